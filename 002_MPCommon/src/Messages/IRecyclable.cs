@@ -1,0 +1,10 @@
+namespace MPCommon.Messages
+{
+    /// <summary>
+    /// Represents reusable message
+    /// </summary>
+    internal interface IRecyclable
+    {
+        void Recycle();
+    }
+}

@@ -1,0 +1,12 @@
+namespace MPCommon.Messages
+{
+    /// <summary>
+    /// Route uses the standard route handler.
+    /// </summary>
+    public enum RideKind
+    {
+        Route,
+
+        OnlineRace
+    }
+}

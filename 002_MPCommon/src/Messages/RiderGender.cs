@@ -1,0 +1,12 @@
+namespace MPCommon.Messages
+{
+    /// <summary>
+    /// The rider's gender.
+    /// </summary>
+    public enum RiderGender
+    {
+        Male,
+
+        Female
+    }
+}

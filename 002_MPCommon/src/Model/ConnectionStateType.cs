@@ -1,0 +1,14 @@
+namespace MPCommon.Model
+{
+    /// <summary>
+    /// Client connection lifecycle.
+    /// </summary>
+    public enum ConnectionStateType
+    {
+        Connecting,
+
+        Connected,
+
+        Disconnected
+    }
+}

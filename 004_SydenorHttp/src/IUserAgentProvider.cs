@@ -1,0 +1,7 @@
+namespace Sydenor.Http
+{
+    public interface IUserAgentProvider
+    {
+        string UserAgent { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace Sydenor.Http.Operation.ContentSetup
+{
+    public interface IApiGatewayOperationContentSetup
+    {
+        HttpContent CreateHttpContent();
+    }
+}

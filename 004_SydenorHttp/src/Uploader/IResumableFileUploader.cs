@@ -1,0 +1,11 @@
+using System;
+
+namespace Sydenor.Http.Uploader
+{
+    public interface IResumableFileUploader : IFileUploader, IDisposable
+    {
+        void Pause();
+
+        void Resume();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Sydenor.Http.Uploader
+{
+    public enum UploadResultStatus
+    {
+        Uploaded,
+        Cancelled,
+        HttpError,
+        NetworkIOError,
+        IOError,
+        UploadInvalidError,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Sydenor.Http.Uploader
+{
+    public enum UploadStatusType
+    {
+        Idle,
+        Init,
+        Uploading,
+        Completed,
+        Failed,
+        Paused,
+    }
+}

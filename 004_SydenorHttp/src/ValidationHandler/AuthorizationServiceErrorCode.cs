@@ -1,0 +1,7 @@
+namespace Sydenor.Http.ValidationHandler
+{
+    static class AuthorizationServiceErrorCode
+    {
+        public const string UnrecognizedClient = "unrecognized_client";
+    }
+}

@@ -1,0 +1,14 @@
+namespace SoldeTia.Bff.Model.Content
+{
+	/// <summary>
+	/// How a content composite is laid out; the numbers are serialized.
+	/// </summary>
+	public enum ContentCompositeContainerType
+	{
+		Page = 0,
+		Swimlane = 1,
+		Grid = 2,
+		CollectionDetail = 3,
+		SwimlaneDetail = 4
+	}
+}

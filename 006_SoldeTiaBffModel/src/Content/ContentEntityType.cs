@@ -1,0 +1,41 @@
+namespace SoldeTia.Bff.Model.Content
+{
+    /// <summary>
+    /// Members are not listed in numeric order. The numbers 12, 13, 14 and 19 have no member. A new
+    /// member needs a number that is not yet taken, not simply the next one in the list.
+    /// </summary>
+    public enum ContentEntityType
+    {
+        Unknown = 0,
+        Route = 1,
+        RouteCollection = 7,
+        RouteSegment = 27,
+        Workout = 2,
+        WorkoutCollection = 3,
+        SlopeControlWorkout = 8,
+        PowerControlWorkout = 9,
+        TrainingPlan = 4,
+        Event = 10,
+        EventInvitation = 11,
+        Achievement = 16,
+        AchievementReward = 17,
+        Achievements = 18,
+        Challenge = 15,
+        ClubChallenge = 34,
+        Reward = 30,
+        LongTermChallenge = 20,
+        GlobalChallenge = 21,
+        GlobalChallengeProgress = 22,
+        GlobalChallengeStage = 23,
+        GlobalChallengeLeaderboard = 24,
+        GlobalChallengeSpecialReward = 25,
+        QuestLog = 26,
+        Friend = 28,
+        AddressRedirection = 5,
+        Promo = 6,
+        Custom = 29,
+        Club = 31,
+        Community = 32,
+        GarageItem = 33
+    }
+}

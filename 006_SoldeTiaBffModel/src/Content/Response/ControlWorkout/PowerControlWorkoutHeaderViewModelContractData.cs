@@ -1,0 +1,15 @@
+using System;
+
+namespace SoldeTia.Bff.Model.Content.Response.ControlWorkout
+{
+	/// <summary>
+	/// Title and description shown at the top of a power-control workout.
+	/// </summary>
+	[Serializable]
+	public class PowerControlWorkoutHeaderViewModelContractData : IContentViewModelContractData
+	{
+		public string Title { get; set; }
+
+		public string Description { get; set; }
+	}
+}

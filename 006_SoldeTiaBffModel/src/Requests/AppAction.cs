@@ -1,0 +1,14 @@
+namespace SoldeTia.Bff.Model.Requests
+{
+    /// <summary>
+    /// Starts at 1, so a default of 0 matches no action.
+    /// </summary>
+    public enum AppAction
+    {
+        TrainerConnected = 1,
+        GarageVisited = 2,
+        RidersPortalOpened = 3,
+        AppTourFinished = 4,
+        TutorialFinished = 5,
+    }
+}

@@ -1,0 +1,9 @@
+namespace SoldeTia.Bff.Model.Requests;
+
+public class RiddenDistanceRequestBody
+{
+	/// <summary>
+	/// Ridden distance in whole meters.
+	/// </summary>
+	public int AmountInMeters { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace SoldeTia.Bff.Model.Requests;
+
+public class UpdateMessageboardLastReadRequestBody
+{
+  public string MessageId { get; set; }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace SoldeTia.Bff.Model.Response
+{
+    [Serializable]
+    public enum ClubChallengeItemType
+    {
+        /// <summary>
+        /// Unknown is 0 and is the unset value.
+        /// </summary>
+        Unknown = 0,
+        Route = 1,
+        Workout = 2
+    }
+}

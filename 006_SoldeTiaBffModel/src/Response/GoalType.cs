@@ -1,0 +1,15 @@
+namespace SoldeTia.Bff.Model.Response
+{
+    /// <summary>
+    /// Types of goals for completing challenges
+    /// </summary>
+    public enum GoalType
+    {
+        /// <summary>
+        /// Distance is 0 and so is the default value.
+        /// </summary>
+        Distance = 0,
+        Elevation = 1,       // Ascent
+        WorkoutCount = 2
+    }
+}

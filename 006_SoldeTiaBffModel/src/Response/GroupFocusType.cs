@@ -1,0 +1,16 @@
+namespace SoldeTia.Bff.Model.Response
+{
+    /// <summary>
+    /// Enum for one of the group stats.
+    /// </summary>
+    public enum GroupFocusType : byte
+    {
+        /// <summary>
+        /// The underlying type is byte. Implicit values run from 0 to 3.
+        /// </summary>
+        None = 0,
+        Casual,
+        Social,
+        Racing
+    }
+}

@@ -1,0 +1,11 @@
+namespace SoldeTia.Bff.Model.Response
+{
+    public enum GroupMessageboardEntryType
+    {
+        /// <summary>
+        /// User is the default value, 0.
+        /// </summary>
+        User = 0,
+        System = 1
+    }
+}

@@ -1,0 +1,17 @@
+namespace SoldeTia.Bff.Model.Response.UserStatistics
+{
+    public enum StatisticType
+    {
+        /// <summary>
+        /// Implicit 0 to 7. Inserting a member renumbers every later one.
+        /// </summary>
+        Distance = 0,
+        Ascent,
+        Duration,
+        Energy,
+        Power,
+        Speed,
+        Count,
+        BurnedCalories    
+    }
+}

@@ -1,0 +1,17 @@
+using PeldaRia.Utils.Extensions;
+
+namespace PeldaRia.Analytics.Model;
+
+/// <summary>
+/// No explicit values, so reordering or inserting members shifts the numbers of later ones.
+/// </summary>
+public enum AnalyticsSubscriptionType
+{
+    Free,
+    Trial,
+    Premium,
+    Expired,
+    Cancelled,
+    Paused,
+    Unknown
+}

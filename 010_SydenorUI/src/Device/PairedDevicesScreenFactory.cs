@@ -1,0 +1,25 @@
+using System;
+using Sydenor.Backend.Features.Cycling;
+using Sydenor.UI.Common.Screens;
+using Sydenor.UI.Device.Cycling;
+using Sydenor.UI.Device.Tapis;
+
+namespace Sydenor.UI.Device
+{
+    /// <summary>
+    /// Every paired-devices screen is currently built as the cycling variant.
+    /// </summary>
+    public static class PairedDevicesScreenFactory
+    {
+        /// <summary>
+        /// onSaveAction may be null; it is passed on unchanged.
+        /// </summary>
+        public static BaseScreen CreateScreen(Action onSaveAction = null, bool firstRide = false)
+        {
+            var screen = CyclingPairedDevicesScreenBase.CreateScreen(false);
+            screen.SetFirstRide(firstRide);
+            screen.SetOnSaveAction(onSaveAction);
+            return screen;
+        }
+    }
+}

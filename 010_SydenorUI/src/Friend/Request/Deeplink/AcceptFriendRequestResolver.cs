@@ -1,0 +1,43 @@
+namespace Sydenor.UI.Friend.Request.Deeplink
+{
+    using System;
+    using System.Threading.Tasks;
+    using Backend.Friend;
+    using Backend.Friend.Request.Deeplink;
+    using UI.Sys.UserDeepLink;
+    using NLog;
+    using PeldaRia.Logging;
+    using PeldaRia.Utils.Threading;
+
+    /// <summary>
+    /// Handles a deep link that accepts a friend request by its id.
+    /// </summary>
+    public class AcceptFriendRequestResolver : DeepLinkMessageResolverBase<AcceptFriendRequestDeepLinkMessage>
+    {
+        private static readonly ILogger          Log = SydenorLogger.GetLogger();
+        private readonly        IFriendManager _friendManager;
+
+        public AcceptFriendRequestResolver(IFriendManager friendManager)
+        {
+            _friendManager = friendManager ?? throw new ArgumentNullException(nameof(friendManager));
+        }
+
+        protected override void Resolve(AcceptFriendRequestDeepLinkMessage message)
+        {
+            // Fire and forget, so Resolve returns before the backend call finishes.
+            TryAcceptFriendRequest(message.FriendRequestId).AsyncCall();
+        }
+
+        private async Task TryAcceptFriendRequest(string requestId)
+        {
+            try
+            {
+                await _friendManager.AcceptFriendRequest(requestId, default);
+            }
+            catch (Exception e)
+            {
+                Log.Warn(e, "Failed to process {Deeplink}: {Message}", nameof(AcceptFriendRequestResolver), e.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Sydenor.UI.Sys.StateMachine
+{
+    /// <summary>
+    /// App-wide state.
+    /// </summary>
+    public enum AppState
+    {
+        Idle,
+        Busy,
+        InTraining
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Sydenor.Backend.Training.OrchestratedTraining;
+
+namespace Sydenor.UI.Training.OrchestratedTraining
+{
+    public static class OrchestratedPreparationStatusExtensions
+    {
+        /// <summary>
+        /// Converts a finished preparation into a result; both AR route timeouts map to ARTimeout.
+        /// </summary>
+        public static TrainingPreparedResult ToTrainingPreparedResult(this OrchestratedPreparationStatus status)
+        {
+            return status switch
+            {
+                OrchestratedPreparationStatus.Success => TrainingPreparedResult.Success,
+                OrchestratedPreparationStatus.Cancel => TrainingPreparedResult.Cancel,
+                OrchestratedPreparationStatus.VideoTimeout => TrainingPreparedResult.VideoTimeout,
+                OrchestratedPreparationStatus.EvoRouteTimeout or OrchestratedPreparationStatus.GeoRouteTimeout => TrainingPreparedResult.ARTimeout,
+                OrchestratedPreparationStatus.MapTimeout => TrainingPreparedResult.MapTimeout,
+                OrchestratedPreparationStatus.MapError => TrainingPreparedResult.MapError,
+                OrchestratedPreparationStatus.Preparing => throw new ArgumentException("Cannot convert 'Preparing' status to TrainingPreparedResult.", nameof(status)),
+                _ => throw new ArgumentOutOfRangeException(nameof(status), $"Unknown preparation status: {status}")
+            };
+        }
+    }
+}

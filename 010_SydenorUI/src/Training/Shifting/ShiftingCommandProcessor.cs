@@ -1,0 +1,55 @@
+using System;
+using Caliburn.Micro;
+using JetBrains.Annotations;
+using Sydenor.Backend.Device;
+using Sydenor.Backend.Device.Shifting;
+using Sydenor.Backend.Device.Shifting.Message;
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using Sydenor.Backend.DeviceSet;
+using Sydenor.Backend.Exceptions;
+using Sydenor.UI.Elements.Decorations;
+using Sydenor.UI.Sys.AppCommand;
+using Sydenor.UI.Training.Device;
+
+namespace Sydenor.UI.Training.Shifting
+{
+    public class ShiftingCommandProcessor : AppCommandProcessorBase<ShiftingStateCommand>
+    {
+        readonly DeviceSetManager deviceSetManager;
+        readonly IEventAggregator messenger;
+
+        public ShiftingCommandProcessor(DeviceSetManager deviceSetManager, IEventAggregator messenger)
+        {
+            this.deviceSetManager = deviceSetManager ?? throw new ArgumentNullException(nameof(deviceSetManager));
+            this.messenger = messenger ?? throw new ArgumentNullException(nameof(messenger));
+        }
+
+        public override void Process(ShiftingStateCommand command)
+        {
+            var deviceSet = this.deviceSetManager.BikeDeviceSet;
+
+            // Without a resistance controller no state message is published at all.
+            if (deviceSet?.ResistanceController == null)
+            {
+                return;
+            }
+
+            var shiftingAdapter = deviceSet.ShiftingAdapter;
+
+            // Published on a background thread, so subscribers must not assume the Unity main
+            // thread.
+            this.messenger.PublishOnBackgroundThread(CreateStateMessage(shiftingAdapter));
+        }
+
+        /// <summary>
+        /// A null adapter still yields a message: indication off, default shifting type and no gear
+        /// indicator.
+        /// </summary>
+        internal static ShiftingStateMessage CreateStateMessage([CanBeNull] IShiftingAdapter shiftingAdapter)
+        {
+            var indicator = shiftingAdapter?.Indicator;
+            return new ShiftingStateMessage(shiftingAdapter?.ShiftingIndicationActive ?? false,
+                indicator?.ShiftingType ?? default, indicator?.CurrentGearIndicator);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using Sydenor.Backend.Route.Model;
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Route.Utils;
+using UnityEngine;
+using UnityEngine.UIElements;
+
+namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts
+{
+    [UxmlElement("TileRouteProfile")]
+    public partial class RouteProfile : VisualElement
+    {
+        [UxmlAttribute]
+        public float Thickness { get; set; } = 4;
+
+        /// <summary>
+        /// The thickness property is not read; the local value 3 is fixed, so the texture is always
+        /// 408 by 48.
+        /// </summary>
+        public void SetData(IReadOnlyList<RouteGeometryPointData> geometry, float ascendedMeters, float progress)
+        {
+            int thickness = 3;
+            // Empty geometry leaves whatever background the element already has.
+            if (geometry == null || geometry.Count == 0) return;
+
+            // Texture size
+            int width = thickness == 3 ? 408 : 840;
+            int height = thickness == 3 ? 48 : 56;
+
+            TileRouteProfileGenerator.DefaultColorProvider defaultColorProvider =
+                new TileRouteProfileGenerator.DefaultColorProvider(
+                    Colors.Design3.NonContextual.JonquilYellow.Default,
+                    Colors.Design3.NonContextual.ElectricIndigo.Default,
+                    progress);
+
+
+            // A new texture with mipmaps is made on each call.
+            Texture2D texture = new Texture2D(width, height, TextureFormat.RGBA32, true);
+            TileRouteProfileGenerator.CreateProfileTexture(
+                texture,
+                4,
+                geometry,
+                (int)ascendedMeters,
+                defaultColorProvider);
+
+            // UI TOOLKIT BACKGROUND IMAGE
+            style.backgroundImage = texture;
+        }
+    }
+}

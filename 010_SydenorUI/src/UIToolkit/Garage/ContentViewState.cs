@@ -1,0 +1,13 @@
+namespace Sydenor.UI.UIToolkit.Garage
+{
+    /// <summary>
+    /// Garage content states; categories come before parts.
+    /// </summary>
+    public enum ContentViewState
+    {
+        LoadingCategories,
+        ShowingCategories,
+        LoadingParts,
+        ShowingParts,
+    }
+}

@@ -1,0 +1,12 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+
+namespace Sydenor.UI.UIToolkit.Training.Shifting
+{
+    /// <summary>
+    /// Turns a virtual gear into the pair of numbers shown for it.
+    /// </summary>
+    public interface IDisplayGearResolver
+    {
+        (int, int) Resolve(VirtualGear gear);
+    }
+}

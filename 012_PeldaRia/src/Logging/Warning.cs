@@ -1,0 +1,24 @@
+using NLog;
+using NLog.LayoutRenderers;
+
+namespace PeldaRia.Logging
+{
+    internal class Warning : System.Exception
+    {
+        private readonly string stack;
+
+        public Warning(LogEventInfo logEvent) : base(logEvent.FormattedMessage)
+        {
+            // The exception's own stack trace wins; otherwise the call site with file name is
+            // rendered from the event.
+            this.stack = !string.IsNullOrEmpty(logEvent.Exception?.StackTrace)
+                ? logEvent.Exception.StackTrace
+                :  renderer.Render(logEvent);
+        }
+
+
+        public override string StackTrace => stack;
+
+        private static readonly CallSiteLayoutRenderer renderer = new CallSiteLayoutRenderer { FileName = true };
+    }
+}

@@ -1,0 +1,18 @@
+using PeldaRia.Analytics;
+using PeldaRia.UI.Events;
+using PeldaRia.Utils;
+
+namespace PeldaRia.UI.Dialogs
+{
+    public enum DialogActionStyle
+    {
+        /// <summary>
+        /// Styles for dialog actions.
+        /// </summary>
+        Default,
+        Cancel,
+        Destructive,
+        Tertiary
+    }
+
+}

@@ -1,0 +1,12 @@
+namespace Sydenor.Backend.Device.Commands
+{
+    public class TargetGearParameter
+    {
+        public double GearRatio { get; }
+
+        public TargetGearParameter(double gearRatio)
+        {
+            GearRatio = gearRatio;
+        }
+    }
+}

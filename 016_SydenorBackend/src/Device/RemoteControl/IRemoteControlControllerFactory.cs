@@ -1,0 +1,10 @@
+namespace Sydenor.Backend.Device.RemoteControl
+{
+    public interface IRemoteControlControllerFactory
+    {
+        /// <summary>
+        /// Creates one controller for the given device.
+        /// </summary>
+        RemoteControlController CreateRemoteControlController(BaseDevice device);
+    }
+}

@@ -1,0 +1,17 @@
+namespace Sydenor.Backend.Device.RemoteControl
+{
+    public enum RemoteControlType
+    {
+        /// <summary>
+        /// None is zero, the default when no remote is identified.
+        /// </summary>
+        None,
+        ZwiftClick = 1,
+        ZwiftRide = 2,
+        WahooShiftButtonsV1 = 3,
+        WahooShiftButtonsV2 = 4,
+        WahooShiftButtonsV3 = 5,
+        EliteSquareButtons = 6,
+        CycplusBc2 = 7,
+    }
+}

@@ -1,0 +1,1 @@
+namespace Sydenor.Backend.FeatureFlags { }

@@ -1,0 +1,14 @@
+using System;
+
+namespace Sydenor.Backend.Http.RequestManager
+{
+    /// <summary>
+    /// Response caching metadata; every field is optional.
+    /// </summary>
+    public class ApiOperationResponseMetadata
+    {
+        public string ETag { get; set; }
+        public DateTimeOffset? LastModified { get; set; }
+        public long? ContentSize { get; set; }
+    }
+}

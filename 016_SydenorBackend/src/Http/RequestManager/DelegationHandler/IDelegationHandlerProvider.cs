@@ -1,0 +1,17 @@
+using System.Net.Http;
+
+namespace Sydenor.Backend.Http.RequestManager.DelegationHandler
+{
+    /// <summary>
+    /// Provider for http message delegation handler.
+    /// </summary>
+    public interface IDelegationHandlerProvider
+    {
+        /// <summary>
+        /// Provides http message delegation handler which can use for requests in configured queue.
+        /// </summary>
+        /// <param name="queue">Queue id value</param>
+        /// <returns>Delegation handler</returns>
+        DelegatingHandler HandlerForRequestQueue(QueueId queue);
+    }
+}

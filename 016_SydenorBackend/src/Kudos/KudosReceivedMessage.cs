@@ -1,0 +1,10 @@
+using MPCommon.Messages;
+
+namespace Sydenor.Backend.Kudos
+{
+    public class KudosReceivedMessage
+    {
+        public KudosType Type { get; set; }
+        public string SenderFirebaseUid { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace Sydenor.Backend.LongTermChallenge.Model
+{
+    /// <summary>
+    /// A reward counts as present when it has coins, experience or non-null parts.
+    /// </summary>
+    public class LongTermChallengeStageRewardData
+    {
+        public int Coins { get; set; }
+        public int Experience { get; set; }
+        /// <summary>
+        /// Starts as an empty list rather than null.
+        /// </summary>
+        public List<LongTermChallengeStageRewardAvatarPartData> Parts { get; set; } = new List<LongTermChallengeStageRewardAvatarPartData>();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Sydenor.Backend.LongTermChallenge
+{
+    /// <summary>
+    /// Reward type; None marks a challenge with no reward.
+    /// </summary>
+    public enum RewardType
+    {
+        Coins,
+        Experience,
+        Parts,
+        None
+    }
+}

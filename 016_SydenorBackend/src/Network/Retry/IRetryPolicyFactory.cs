@@ -1,0 +1,10 @@
+namespace Sydenor.Backend.Network.Retry
+{
+    /// <summary>
+    /// Builds a policy from a RetrySetup.
+    /// </summary>
+    public interface IRetryPolicyFactory
+    {
+        IRetryPolicy GetRetryPolicy(RetrySetup setup);
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using BestHTTP.SignalRCore;
+
+namespace Sydenor.Backend.Network.SignalR.SignalRProvider
+{
+    /// <inheritdoc />
+    public class SignalRDefaultRetryPolicy : IRetryPolicy
+    {
+        /// <summary>
+        /// Max count of retry
+        /// </summary>
+        private const int MaxCount = 10;
+        
+        /// <summary>
+        /// Retry counter
+        /// </summary>
+        private int count;
+        
+        /// <summary>
+        /// Delay between retries
+        /// </summary>
+        private TimeSpan delay = TimeSpan.FromMilliseconds(500);
+        
+        /// <inheritdoc />
+        public TimeSpan? GetNextRetryDelay(RetryContext context)
+        {
+            // The counter never resets, so after ten delays this policy stops all later reconnects
+            // for the connection's lifetime.
+            if (count >= MaxCount)
+            {
+                return null;
+            }
+            
+            count++;
+
+            // Delays grow linearly from zero: 0, 500, 1000 ms up to 4500 ms on the tenth attempt.
+            return new TimeSpan(delay.Ticks * (count - 1));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Sydenor.Backend.Notification.Model;
+
+public enum NotificationStatus
+{
+    Unseen,
+    Seen
+}

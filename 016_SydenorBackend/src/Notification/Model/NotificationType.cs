@@ -1,0 +1,9 @@
+namespace Sydenor.Backend.Notification.Model;
+
+public enum NotificationType
+{
+    Common,
+    UserStatsOverview,
+    EntityCompleted,
+    UserInitiated
+}

@@ -1,0 +1,8 @@
+namespace Sydenor.Backend.Onboarding
+{
+    public interface IOnboardingManager
+    {
+        void SaveDashboardTutorialCompleted();
+        void SaveRideTutorialCompleted();
+    }
+}

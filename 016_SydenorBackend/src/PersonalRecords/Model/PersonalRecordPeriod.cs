@@ -1,0 +1,11 @@
+namespace Sydenor.Backend.PersonalRecords.Model
+{
+    /// <summary>
+    /// Days30 limits a record to the last 30 days.
+    /// </summary>
+    public enum PersonalRecordPeriod
+    {
+        AllTime,
+        Days30
+    }
+}

@@ -1,0 +1,13 @@
+namespace Sydenor.Backend.PersonalRecords.Model
+{
+    public enum PersonalRecordType
+    {
+        LongestRide,
+        BiggestClimb,
+        MostEnergy,
+        NewFtp,
+        PeakPower1Min,
+        PeakPower5Min,
+        PeakPower20Min
+    }
+}

@@ -1,0 +1,9 @@
+namespace Sydenor.Backend.Route.PerformanceTest
+{
+    public enum PerformanceTestMode
+    {
+        None,
+        ConfigFile,
+        DefaultPresets
+    }
+}

@@ -1,0 +1,15 @@
+namespace Sydenor.Backend.Search
+{
+    /// <summary>
+    /// Each member is one search screen.
+    /// </summary>
+    public enum SearchScreenType
+    {
+        Route,
+        Workout,
+        Club,
+        Community,
+        Event,
+        Challenge
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Sydenor.Backend.ContentProvider.Model;
+
+namespace Sydenor.Backend.Social.Search.Model
+{
+	/// <summary>
+	/// Search page of clubs; TotalCount may exceed Items.Count when paging.
+	/// </summary>
+	public class ClubSearchResult
+	{
+		/// <summary>
+		/// Results for search.
+		/// </summary>
+		public IReadOnlyList<IContentData> Items { get; }
+		
+		/// <summary>
+		///  Overall number of social groups satisfying the specified criteria
+		/// </summary>
+		public int? TotalCount { get; }
+
+		/// <summary>
+		/// The list is exposed as given, not copied.
+		/// </summary>
+		public ClubSearchResult(List<IContentData> items, int? totalCount = null)
+		{
+			Items = items;
+			TotalCount = totalCount;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Sydenor.Backend.Storage
+{
+    public class DeviceStorageFullMessage
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System.Text.Json.Serialization;
+using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
+
+namespace Sydenor.Backend.Training.Customization
+{
+    /// <summary>
+    /// Metric in the main stats widget; camel-case JSON, so keep member names stable.
+    /// </summary>
+    [JsonConverter(typeof(CamelCaseEnumConverter))]
+    public enum TrainingStatsMainIndicatorType
+    {
+        Power,
+        PowerPerWeight,
+        PowerPerWeight3SecAvg,
+        Power3SecAvg,
+        Ftp,
+        Ftp3SecAvg,
+        Speed,
+        HeartRate,
+        Cadence,
+        Calories,
+        KJ,
+        Distance,
+        Elevation
+    }
+}

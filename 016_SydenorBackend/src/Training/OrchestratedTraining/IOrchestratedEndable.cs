@@ -1,0 +1,10 @@
+namespace Sydenor.Backend.Training.OrchestratedTraining
+{
+    /// <summary>
+    /// Hook called when the orchestrated session ends.
+    /// </summary>
+    public interface IOrchestratedEndable
+    {
+        void OrchestratedEnd();
+    }
+}

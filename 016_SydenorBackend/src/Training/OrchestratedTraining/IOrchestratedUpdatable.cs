@@ -1,0 +1,7 @@
+namespace Sydenor.Backend.Training.OrchestratedTraining
+{
+    public interface IOrchestratedUpdatable
+    {
+        void OrchestratedUpdate();
+    }
+}

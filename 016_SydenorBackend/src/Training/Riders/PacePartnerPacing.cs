@@ -1,0 +1,12 @@
+namespace Sydenor.Backend.Training.Riders
+{
+    /// <summary>
+    /// Pace partner speed state.
+    /// </summary>
+    public enum PacePartnerPacing
+    {
+        Normal,
+        Crawling,
+        Stopped
+    }
+}

@@ -1,0 +1,8 @@
+namespace Sydenor.Backend.Training.Riders
+{
+    public enum RiderDisplayStyle
+    {
+        NameShort,
+        NameLong
+    }
+}

@@ -1,0 +1,10 @@
+namespace Sydenor.Backend.TrainingPlan.Model
+{
+    /// <summary>
+    /// Only workout units are defined so far.
+    /// </summary>
+    public enum TrainingPlanUnitType
+    {
+        Workout
+    }
+}

@@ -1,0 +1,20 @@
+using Sydenor.Backend.ContentProvider;
+
+namespace Sydenor.Backend.User.Content
+{
+    /// <summary>
+    /// Address that opens the user profile screen. The flag asks the screen to scroll to the
+    /// statistics section.
+    /// </summary>
+    public class UserProfileScreenAddress : BaseScreenAddress
+    {
+        public bool ScrollToStatistiscs { get; }
+
+        public UserProfileScreenAddress(bool scrollToStats = false) : base(
+            ScreenType.UserProfile,
+            AddressParameters.Empty
+        ) {
+            ScrollToStatistiscs = scrollToStats;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Sydenor.Backend.User
+{
+    public class UserManagerDataClearedMessage
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using Sydenor.Backend.Http.DeepLink.Messages;
+
+namespace Sydenor.Backend.Workout.Deeplink
+{
+    public class ShowSlopeControlWorkoutDeepLinkMessage : BaseSydenorDeepLinkMessage
+    {
+        /// <summary>
+        /// "new" hides the base action name, and this value is passed to the base constructor to
+        /// match the link host.
+        /// </summary>
+        public new const string UriHostAction = "show-slope-control-workout";
+
+        public ShowSlopeControlWorkoutDeepLinkMessage(Uri uri) : base(UriHostAction, uri)
+        {
+        }
+    }
+}
