@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.CustomYieldInstruction (the engine): a coroutine waits, checking once a
+// frame, while keepWaiting is true.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public virtual void Reset()
+        {
+        }
+    }
+}

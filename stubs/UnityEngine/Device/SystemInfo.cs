@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Device.SystemInfo (the engine): the device's facts, here
+// UnityEngine.SystemInfo.
+namespace UnityEngine.Device
+{
+    public static class SystemInfo
+    {
+        public static string deviceModel => UnityEngine.SystemInfo.deviceModel;
+    }
+}

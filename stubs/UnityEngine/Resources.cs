@@ -1,0 +1,62 @@
+// Stand-in for UnityEngine.Resources (the engine): Load reads a text file from a "Resources" folder
+// (under Application.dataPath, or beside the program, where parts ship theirs) as a TextAsset;
+// missing art (a type with a non-public parameterless constructor) gives a blank placeholder;
+// missing anything else gives null, as in the engine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly string[] TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml" };
+        private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        private static Object Load(string path, Type type)
+        {
+            if (loaded.TryGetValue((path, type), out var cached) && cached)
+                return cached;
+            var asset = type == typeof(TextAsset) ? LoadText(path) : CreatePlaceholder(type);
+            if (asset == null)
+                return null;
+            asset.name = Path.GetFileName(path);
+            asset.MarkAsAsset();
+            loaded[(path, type)] = asset;
+            return asset;
+        }
+
+        private static Object LoadText(string path)
+        {
+            foreach (var folder in Folders())
+            {
+                foreach (var extension in TextExtensions)
+                {
+                    var file = Path.Combine(folder, path + extension);
+                    if (File.Exists(file))
+                        return new TextAsset(File.ReadAllText(file));
+                }
+            }
+            return null;
+        }
+
+        private static Object CreatePlaceholder(Type type)
+        {
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+                return null;
+            if (type == typeof(Texture))
+                type = typeof(Texture2D);
+            var constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return constructor?.Invoke(null) as Object;
+        }
+
+        private static IEnumerable<string> Folders()
+        {
+            yield return Path.Combine(Application.dataPath, "Resources");
+            yield return Path.Combine(AppContext.BaseDirectory, "Resources");
+        }
+    }
+}

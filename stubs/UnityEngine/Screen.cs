@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Screen (the engine): a headless window of a fixed size on a 96 dpi
+// display; nothing is drawn.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+        public static float dpi => 96f;
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
+        public static DisplayInfo mainWindowDisplayInfo => new DisplayInfo { width = width, height = height };
+    }
+}

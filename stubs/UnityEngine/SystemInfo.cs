@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.SystemInfo (the engine): facts about the machine the player runs on.
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static string deviceModel => "PC";
+    }
+}

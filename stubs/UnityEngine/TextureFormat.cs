@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.TextureFormat (the engine): pixel formats of a Texture2D.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGBA32 = 4
+    }
+}

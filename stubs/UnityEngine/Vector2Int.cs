@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Vector2Int (the engine): a 2D integer vector.
+namespace UnityEngine
+{
+    public struct Vector2Int
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
+
+        public override string ToString() => $"({x}, {y})";
+    }
+}

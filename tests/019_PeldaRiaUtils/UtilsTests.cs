@@ -1,0 +1,43 @@
+using System.Threading.Tasks;
+using PeldaRia.Utils.Formatters;
+using PeldaRia.Utils.Threading;
+using Xunit;
+
+namespace Sydenor.Tests.Utils
+{
+    public class UtilsTests
+    {
+        [Theory]
+        [InlineData(3725, TimeFormat.Style1, "01:02:05")]
+        [InlineData(125, TimeFormat.Style3, "2:05")]
+        [InlineData(3725, TimeFormat.Style3, "1:02:05")]
+        [InlineData(45, TimeFormat.Style4, "45")]
+        [InlineData(-60, TimeFormat.Style7, "-00:01")]
+        [InlineData(90061, TimeFormat.Style14, "1d 1h 1m")]
+        [InlineData(30, TimeFormat.Style15, "30s")]
+        public void TimeFormatterFormatsEachStyle(double seconds, TimeFormat format, string expected)
+        {
+            Assert.Equal(expected, TimeFormatter.Format(seconds, format));
+        }
+
+        [Fact]
+        public async Task RefreshCallbackRunsOnceMoreForCallsMadeWhileItRuns()
+        {
+            var release = new TaskCompletionSource<bool>();
+            int calls = 0;
+            var refresh = new RefreshCallbackAsync(async () =>
+            {
+                if (++calls == 1)
+                    await release.Task;
+            });
+
+            var first = refresh.Invoke();
+            await refresh.Invoke();    // both return at once: the first call is still running
+            await refresh.Invoke();
+            release.SetResult(true);
+            await first;
+
+            Assert.Equal(2, calls);
+        }
+    }
+}
