@@ -3,8 +3,8 @@ using LiteNetLib;
 namespace MPCommon.Clients
 {
     /// <summary>
-    /// Wraps the network layer. Poll dispatches at most maxEvents events to the listener given to
-    /// Start.
+    /// Wraps the network layer. Poll dispatches the pending events to the listener given to Start
+    /// (LiteNetLib 2.1.5 polls all pending events, so maxEvents sets no limit there).
     /// </summary>
     public interface INetLayerManager
     {

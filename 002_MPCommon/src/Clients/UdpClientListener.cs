@@ -151,14 +151,14 @@ public class UdpClientListener: INetEventListener
                     handler.OnRiderInfoRequest(controller);
                     break;
                 case MessageType.RidersRuntimeData:
-                    // The body is decoded with skipPoolCounter: true, unlike the other message
+                    // The body is decoded with usePool: true, unlike the other message
                     // types.
-                    handler.OnRidersRuntimeData(controller, serializer.DeserializeBody<RidersRuntimeDataMessage>(reader, skipPoolCounter: true));
+                    handler.OnRidersRuntimeData(controller, serializer.DeserializeBody<RidersRuntimeDataMessage>(reader, usePool: true));
                     break;
                 
                 // Race features
                 case MessageType.SplitResults:
-                    handler.OnSplitResults(controller,serializer.DeserializeBody<SplitResultsMessage>(reader, skipPoolCounter: true));
+                    handler.OnSplitResults(controller,serializer.DeserializeBody<SplitResultsMessage>(reader, usePool: true));
                     break;
                 case MessageType.KudosData:
                     clientWorker.ReceiveKudos(serializer.DeserializeBody<KudosDataMessage>(reader));

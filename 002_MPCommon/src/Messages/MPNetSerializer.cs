@@ -89,12 +89,12 @@ namespace MPCommon.Messages
         /// Requires empty ctor.
         /// </summary>
         /// <param name="reader">buffered reader positioned on message body</param>
-        /// <param name="protocolVersion">payload version</param>
+        /// <param name="protocolVersion">payload version; the client's own version when left out</param>
         /// <param name="usePool">if true, object pooling will be used</param>
         /// <typeparam name="T">deserialized type, Requires empty ctor</typeparam>
         /// <returns>deserialized object </returns>
         /// <exception cref="MPNetSerializerException"/>
-        public T DeserializeBody<T>(NetDataReader reader, uint protocolVersion, bool usePool = false) 
+        public T DeserializeBody<T>(NetDataReader reader, uint protocolVersion = Config.ProtocolVersion, bool usePool = false) 
             where T : IMPNetSerializable, new()
         {
             var body = usePool ? MessagePool.Get<T>() : new T();

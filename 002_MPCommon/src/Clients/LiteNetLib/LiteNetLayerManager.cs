@@ -28,7 +28,7 @@ public class LiteNetLayerManager: INetLayerManager
     {
         // Start must run before Poll or Connect, since both dereference client without a null
         // check.
-        client = new NetManager(listener, null, true)
+        client = new NetManager(listener, null)
         {
             AutoRecycle = true,
             DisconnectTimeout = 5*1000, 
@@ -40,7 +40,7 @@ public class LiteNetLayerManager: INetLayerManager
 
     public void Poll(int maxEvents)
     {
-        client!.PollEvents(maxEvents);
+        client!.PollEvents();
     }
 
     public void Stop()
