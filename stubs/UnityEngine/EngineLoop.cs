@@ -196,7 +196,8 @@ namespace UnityEngine
         private static void AdvanceTime()
         {
             double now = Time.RealtimeNow;
-            float unscaledDelta = Time.frameCount == 0 ? 0f : (float)(now - lastFrameRealtime);
+            // The first frame, which has no previous one, counts as one fixed step, as in the engine.
+            float unscaledDelta = Time.frameCount == 0 ? Time.fixedDeltaTime : (float)(now - lastFrameRealtime);
             lastFrameRealtime = now;
             Time.frameCount++;
             Time.unscaledDeltaTime = unscaledDelta;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 
 namespace UnityEngine
@@ -147,9 +148,10 @@ namespace UnityEngine
         }
 
         // Copies this component's state into a fresh instance of its type, as instantiating does:
-        // a project class passes on its serialized fields (public, or marked SerializeField), a
-        // stand-in all of its own fields; references to objects of the copied hierarchy are
-        // pointed at their copies, and lists and arrays are copied.
+        // a project class passes on its serialized fields (public or marked SerializeField, of a
+        // type the engine serializes; [Serializable] classes copied deeply), a stand-in all of its
+        // own fields; references to objects of the copied hierarchy point at their copies, and
+        // lists and arrays are copied.
         internal void CopyFieldsTo(Object target, Dictionary<Object, Object> copies)
         {
             for (var type = GetType(); type != null && !IsCoreType(type); type = type.BaseType)
@@ -157,11 +159,8 @@ namespace UnityEngine
                 bool standIn = type.Assembly == typeof(Object).Assembly;
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = field.IsPublic && !field.IsNotSerialized ||
-                                      field.GetCustomAttributes(false).Any(a => a.GetType().Name == "SerializeField");
-                    if (!standIn && !serialized || field.IsInitOnly && !standIn)
-                        continue;
-                    field.SetValue(target, CopyValue(field.GetValue(this), copies));
+                    if (standIn || IsSerialized(field))
+                        field.SetValue(target, CopyValue(field.GetValue(this), copies, standIn ? -1 : 0));
                 }
             }
         }
@@ -170,25 +169,54 @@ namespace UnityEngine
             type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) ||
             type == typeof(MonoBehaviour) || type == typeof(Transform);
 
-        private static object CopyValue(object value, Dictionary<Object, Object> copies)
+        private static bool IsSerialized(FieldInfo field) =>
+            !field.IsInitOnly && !field.IsNotSerialized && IsSerializableType(field.FieldType) &&
+            (field.IsPublic || field.GetCustomAttributes(false).Any(a => a.GetType().Name == "SerializeField"));
+
+        private static bool IsSerializableType(Type type)
+        {
+            if (type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
+                return true;
+            if (type.IsArray)
+                return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType());
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return IsSerializableType(type.GetGenericArguments()[0]);
+            return type.IsClass && !type.IsAbstract && !typeof(Delegate).IsAssignableFrom(type) &&
+                   type.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        // depth -1: a stand-in's value, copied shallowly; else how deep in serialized classes.
+        private static object CopyValue(object value, Dictionary<Object, Object> copies, int depth)
         {
             switch (value)
             {
+                case null:
+                    return null;
                 case Object reference:
                     return copies.TryGetValue(reference, out var copy) ? copy : reference;
+                case string _:
+                    return value;
                 case Array array:
                     var copiedArray = (Array)array.Clone();
                     for (int i = 0; i < copiedArray.Length; i++)
-                        copiedArray.SetValue(CopyValue(copiedArray.GetValue(i), copies), i);
+                        copiedArray.SetValue(CopyValue(copiedArray.GetValue(i), copies, depth), i);
                     return copiedArray;
                 case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     var copiedList = (IList)Activator.CreateInstance(value.GetType());
                     foreach (var item in list)
-                        copiedList.Add(CopyValue(item, copies));
+                        copiedList.Add(CopyValue(item, copies, depth));
                     return copiedList;
-                default:
-                    return value;
             }
+            var type = value.GetType();
+            if (depth < 0 || depth >= 10 || type.IsValueType || !IsSerializableType(type))
+                return value;
+            var copiedObject = FormatterServices.GetUninitializedObject(type);
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    field.SetValue(copiedObject, IsSerialized(field) ? CopyValue(field.GetValue(value), copies, depth + 1) : field.GetValue(value));
+            }
+            return copiedObject;
         }
     }
 }

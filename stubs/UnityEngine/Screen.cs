@@ -4,9 +4,9 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width => 1920;
-        public static int height => 1080;
-        public static float dpi => 96f;
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+        public static float dpi { get; internal set; } = 96f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static DisplayInfo mainWindowDisplayInfo => new DisplayInfo { width = width, height = height };
     }
