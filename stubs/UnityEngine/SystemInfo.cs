@@ -4,5 +4,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => "PC";
+
+        public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
     }
 }

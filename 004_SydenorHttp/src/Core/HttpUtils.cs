@@ -72,7 +72,7 @@ namespace Sydenor.Http.Core
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue(mediaType));
         }
 
-        public static void AddRequestMessageHeaderAcceptJson(HttpRequestMessage request)
+        public static void AddRequestMessageHeaderAcceptJson(this HttpRequestMessage request)
         {
             AddRequestMessageHeaderAccept(request, "application/json");
         }

@@ -27,7 +27,7 @@ public class DownloaderResult
     /// </summary>
     public bool IsSuccess => !IsError && !IsCancelled;
 
-    public static DownloaderResult CreateError(DownloaderResultStatus status, string errorText,
+    public static DownloaderResult CreateError(DownloaderResultStatus status, string errorText = null,
         HttpStatusCode? errorCode = default)
     {
         var result = new DownloaderResult { Status = status, ErrorText = errorText, ErrorCode = errorCode };

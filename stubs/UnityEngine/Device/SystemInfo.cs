@@ -5,5 +5,7 @@ namespace UnityEngine.Device
     public static class SystemInfo
     {
         public static string deviceModel => UnityEngine.SystemInfo.deviceModel;
+
+        public static string operatingSystem => UnityEngine.SystemInfo.operatingSystem;
     }
 }

@@ -53,7 +53,7 @@ public class ValidationErrorStatusValidator : BaseStatusValidator
         throw new ApiGatewayValidationException(
             response.StatusCode,
             error ?? new (response.StatusCode.ToString(), stringContent),
-            rawContent: stringContent
+            rawResponseContent: stringContent
         );
     }
 }
