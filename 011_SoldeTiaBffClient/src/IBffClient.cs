@@ -579,10 +579,10 @@ namespace SoldeTia.Bff.Client
         /// <param name="request">Identifies the content</param>
         /// <param name="limit">Paging limit</param>
         /// <param name="offset">Paging offset</param>
-        /// <param name="token">Paging token</param>
+        /// <param name="continuationToken">Paging token</param>
         /// <param name="ct">If there is a need to cancel the request.</param>
         /// <returns>List of items added to content container.</returns>
-        Task<System.Collections.Generic.List<IContentContainerContractData>> LoadMoreAsync(ContentAddress request, int limit, int? offset, string token, CancellationToken ct = default);
+        Task<System.Collections.Generic.List<IContentContainerContractData>> LoadMoreAsync(ContentAddress request, int limit, int? offset = null, string continuationToken = null, CancellationToken ct = default);
 
     }
 

@@ -56,6 +56,16 @@ namespace SoldeTia.Bff.Client
 			CancellationToken ct = default);
 
 		/// <summary>
+		/// The user's own route collections.
+		/// </summary>
+		public Task<IList<RouteCollectionContractData>> GetRouteCollectionsAsync(CancellationToken ct = default);
+
+		/// <summary>
+		/// The route collections offered to every user.
+		/// </summary>
+		public Task<IList<RouteCollectionContractData>> GetGlobalRouteCollectionsAsync(CancellationToken ct = default);
+
+		/// <summary>
 		/// Three lists allow adding, removing and reordering collection items in one call.
 		/// </summary>
 		public Task<RouteCollectionDetailContractData> UpdateRouteCollectionAsync(

@@ -11,11 +11,12 @@ namespace SoldeTia.Bff.Client
 	public interface IBffTrainingPlansClient
 	{
 		/// <summary>
-		/// tagIds and hoursPerWeek are strings and may be null to skip filtering.
+		/// tagIds and hoursPerWeek are strings and may be null to skip filtering; offset and limit
+		/// may be left out to leave paging to the server.
 		/// </summary>
 		public Task<IList<TrainingPlanContractData>> GetTrainingPlansAsync(
-			int? offset,
-			int? limit,
+			int? offset = null,
+			int? limit = null,
 			string tagIds = null,
 			string hoursPerWeek = null,
 			CancellationToken ct = default);

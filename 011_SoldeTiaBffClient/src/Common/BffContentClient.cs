@@ -145,10 +145,10 @@ namespace SoldeTia.Bff.Client.Common
 
 
         /// <summary>
-        /// limit is required and always sent. offset is added only when it has a value, and token
-        /// only when it is non-empty.
+        /// limit is required and always sent. offset is added only when it has a value, and the
+        /// continuation token only when it is non-empty.
         /// </summary>
-        public async Task<List<IContentContainerContractData>> LoadMoreAsync(ContentAddress request, int limit, int? offset, string token, CancellationToken ct = default(CancellationToken))
+        public async Task<List<IContentContainerContractData>> LoadMoreAsync(ContentAddress request, int limit, int? offset = null, string continuationToken = null, CancellationToken ct = default(CancellationToken))
         {
             var operation = this.client.CreateGetOperation(options.BffUrlHost, LoadMore, ct)
                 .WithQuery(nameof(request.Path), request.Path)
@@ -160,9 +160,9 @@ namespace SoldeTia.Bff.Client.Common
 
             // An empty token is treated the same as null, so neither adds a token key to the
             // query.
-            if (!string.IsNullOrEmpty(token))
+            if (!string.IsNullOrEmpty(continuationToken))
             {
-                operation.WithQuery("token", token);
+                operation.WithQuery("token", continuationToken);
             }
 
             if (request.Parameters != null)

@@ -35,12 +35,12 @@ public class BffFeatureFlagClient : IBffFeatureFlagClient
     {
         var flagType = flagBff.Type;
 
-        // Only Boolean, Integer, Float and String are supported; any other type throws before a
+        // Only Bool, Int, Float and String are supported; any other type throws before a
         // request is built.
         var typeTemplate = flagType switch
         {
-            FeatureFlagType.Boolean => BoolEndpoint,
-            FeatureFlagType.Integer => IntEndpoint,
+            FeatureFlagType.Bool => BoolEndpoint,
+            FeatureFlagType.Int => IntEndpoint,
             FeatureFlagType.Float => FloatEndpoint,
             FeatureFlagType.String => StringEndpoint,
             _ => throw new ArgumentOutOfRangeException(nameof(flagBff.Type), $"Unsupported feature flag type: {flagBff.Type}")

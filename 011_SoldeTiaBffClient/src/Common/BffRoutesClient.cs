@@ -18,6 +18,8 @@ namespace SoldeTia.Bff.Client.Common
         private const string RoutesEndpoint = "routes";
         private const string RouteDetail = "routes/{0}";
         private const string SearchRoutes = "routes/search";
+        private const string RouteCollections = "routes/collections";
+        private const string GlobalRouteCollections = "routes/collections/global";
         private const string RouteCollection = "routes/collections/{0}";
         private const string RouteTagsEndpoint = "routes/tags";
         private const string VirtualPartnersEndpoint = "routes/{0}/virtual-partners-new";
@@ -108,6 +110,22 @@ namespace SoldeTia.Bff.Client.Common
                 .WithQuery("order", order);
 
             return await client.ExecuteAsync<SearchWrapperContractData>(operation)
+                .ConfigureAwait(false);
+        }
+
+        public async Task<IList<RouteCollectionContractData>> GetRouteCollectionsAsync(CancellationToken ct = default(CancellationToken))
+        {
+            var operation = client.CreateGetOperation(options.BffUrlHost, RouteCollections, ct);
+
+            return await client.ExecuteAsync<List<RouteCollectionContractData>>(operation)
+                .ConfigureAwait(false);
+        }
+
+        public async Task<IList<RouteCollectionContractData>> GetGlobalRouteCollectionsAsync(CancellationToken ct = default(CancellationToken))
+        {
+            var operation = client.CreateGetOperation(options.BffUrlHost, GlobalRouteCollections, ct);
+
+            return await client.ExecuteAsync<List<RouteCollectionContractData>>(operation)
                 .ConfigureAwait(false);
         }
 

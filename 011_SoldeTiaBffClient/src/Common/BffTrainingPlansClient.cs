@@ -33,7 +33,7 @@ public class BffTrainingPlansClient : IBffTrainingPlansClient
     /// Offset and limit are always passed to WithQuery, even when null, while tagIds and
     /// hoursPerWeek are added only when they hold text.
     /// </summary>
-    public async Task<IList<TrainingPlanContractData>> GetTrainingPlansAsync(int? offset, int? limit, string? tagIds = null, string? hoursPerWeek = null, CancellationToken ct = default)
+    public async Task<IList<TrainingPlanContractData>> GetTrainingPlansAsync(int? offset = null, int? limit = null, string? tagIds = null, string? hoursPerWeek = null, CancellationToken ct = default)
     {
         var operation = client.CreateGetOperation(options.BffUrlHost, TrainingPlansList, ct)
             .WithQuery(OffsetQueryParamName, offset)

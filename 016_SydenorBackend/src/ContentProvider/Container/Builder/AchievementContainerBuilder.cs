@@ -1,4 +1,3 @@
-using SoldeTia.Bff.Client.Access.Content;
 using SoldeTia.Bff.Model.Content;
 using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Achievement.Model;

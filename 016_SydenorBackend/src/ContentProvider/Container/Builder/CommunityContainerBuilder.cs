@@ -1,4 +1,3 @@
-using SoldeTia.Bff.Client.Access.Content;
 using SoldeTia.Bff.Model.Content;
 using Sydenor.Backend.ContentProvider.EntityLoader;
 using Sydenor.Backend.Social.Community.Content.Container;
