@@ -14,5 +14,21 @@ namespace PeldaRia.Utils
                 File.Delete(path);
             }
         }
+
+        /// <summary>
+        /// Deletes the folder when it exists; a missing folder is not an error.
+        /// </summary>
+        public static void DeleteDirectory(string path, bool recursive)
+        {
+            if (Directory.Exists(path))
+            {
+                Directory.Delete(path, recursive);
+            }
+        }
+
+        public static byte[] ReadAllBytes(string path)
+        {
+            return File.ReadAllBytes(path);
+        }
     }
 }

@@ -7,15 +7,6 @@ namespace Sydenor.Backend.Network.SignalR.AppState.Models
     using System.Text.Json;
     using System.Text.Json.Serialization;
 
-    public enum AppStateTrainingState
-    {
-        None,
-        Prepared,
-        Running,
-        Paused,
-        Finished,
-    }
-
     /// <summary>
     /// Maps the training engine state to the state sent to the companion; any state not listed
     /// becomes None.
