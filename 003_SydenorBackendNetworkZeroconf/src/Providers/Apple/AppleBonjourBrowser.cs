@@ -21,7 +21,7 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Apple
         [JsonPropertyName("txtRecord")]    public Dictionary<string, string> TxtRecord { get; set; }
     }
 
-    public sealed class AppleBonjourBrowser : INetServiceBrowser
+    public sealed class AppleBonjourBrowser : INetServiceBrowser, IDisposable
     {
         private static readonly ILogger Log  = SydenorLogger.GetLogger();
         
