@@ -1,5 +1,3 @@
-using PeldaRia.Utils.Extensions;
-
 namespace PeldaRia.Analytics.Model;
 
 /// <summary>
@@ -13,5 +11,10 @@ public enum AnalyticsSubscriptionType
     Expired,
     Cancelled,
     Paused,
-    Unknown
+    Unknown,
+    Valid,
+    ActiveTrial,
+    ExpiredSubscription,
+    ExpiredTrial,
+    NotPurchased
 }

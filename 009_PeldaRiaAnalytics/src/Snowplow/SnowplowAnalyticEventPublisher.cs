@@ -195,17 +195,17 @@ namespace PeldaRia.Analytics.Snowplow
         private static DevicePlatforms GetPlatformGroup()
         {
             //Enum.DevicePlatforms - https://snowplow.github.io/snowplow-dotnet-tracker/csharp-tracker/html/Enums/DevicePlatforms.html
-            if (Common.Platform.IsMobile)
+            if (global::PeldaRia.Common.Platform.IsMobile)
             {
                 return DevicePlatforms.Mobile;
             }
 
-            if (Common.Platform.IsTvOs)
+            if (global::PeldaRia.Common.Platform.IsTvOs)
             {
                 return DevicePlatforms.ConnectedTV;
             }
 
-            if (Common.Platform.IsDesktop)
+            if (global::PeldaRia.Common.Platform.IsDesktop)
             {
                 return DevicePlatforms.Desktop;
             }
@@ -216,7 +216,7 @@ namespace PeldaRia.Analytics.Snowplow
         private static IEmitter CreateEmitter(IBuildConfig buildConfig, string endpoint)
         {
             //Try to create emitter with persisted event store
-            if (Common.Platform.IsDesktop)
+            if (global::PeldaRia.Common.Platform.IsDesktop)
             {
                 try
                 {
@@ -264,7 +264,7 @@ namespace PeldaRia.Analytics.Snowplow
 
         private static string GetPlatform()
         {
-            return Common.Platform.RuntimePlatform switch
+            return global::PeldaRia.Common.Platform.RuntimePlatform switch
             {
                 UnityEngine.RuntimePlatform.OSXEditor => OsxAppIdPlatform,
                 UnityEngine.RuntimePlatform.OSXPlayer => OsxAppIdPlatform,
