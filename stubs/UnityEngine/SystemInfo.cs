@@ -10,12 +10,12 @@ namespace UnityEngine
     {
         public static string deviceModel => "PC";
 
+        public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+
         public static string deviceName => Environment.MachineName;
 
         // The stand-in is the Windows player (see Application.platform); the text is the real OS's.
         public static OperatingSystemFamily operatingSystemFamily => OperatingSystemFamily.Windows;
-
-        public static string operatingSystem => RuntimeInformation.OSDescription;
 
         // Stable for this machine and user, as the engine's is for the device.
         public static string deviceUniqueIdentifier
