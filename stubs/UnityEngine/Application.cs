@@ -23,7 +23,7 @@ namespace UnityEngine
         public static bool isEditor => false;
 
         public static string dataPath => Path.Combine(EngineLoop.DataFolder, "Data");
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string persistentDataPath => Path.Combine(EngineLoop.DataFolder, "Persistent");
         public static string temporaryCachePath => Path.Combine(EngineLoop.DataFolder, "Cache");
 
