@@ -41,6 +41,13 @@ namespace UnityEngine
 
         public static void Quit() => EngineLoop.RequestQuit();
 
+        // Ends the frame loop; the process exits with the given code.
+        public static void Quit(int exitCode)
+        {
+            Environment.ExitCode = exitCode;
+            EngineLoop.RequestQuit();
+        }
+
         // No browser is opened here: the request is only logged.
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 

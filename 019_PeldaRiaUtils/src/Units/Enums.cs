@@ -58,7 +58,31 @@ namespace PeldaRia.Utils.Units
         
         // Speed back to front
         MinutesPerKilometer,
-        MinutesPerMile
+        MinutesPerMile,
+
+        // Heart-rate and power zone; the zone number is part of the value ("Z2").
+        Zone,
+
+        // Other names of the units above (same values), as the app's code names them.
+        Foot = Feet,
+        Bytes = Byte,
+        Kilobytes = Kilobyte,
+        Megabytes = Megabyte,
+        Gigabytes = Gigabyte,
+        MeterPerSecond = MetersPerSecond,
+        KilometerPerHour = KilometersPerHour,
+        MilePerHour = MilesPerHour,
+        WattKilogram = WattPerKg,
+        BeatPerMinute = BeatsPerMinute,
+        RevolutionPerMinute = RevolutionsPerMinute,
+        StepPerMinute = StepsPerMinute,
+        MinutePerKilometer = MinutesPerKilometer,
+        MinutePerMile = MinutesPerMile,
+        // Calorie is the dietary calorie, shown as kcal.
+        Kilocalorie = Calorie,
+        // FTP values are percentages of the rider's FTP.
+        FunctionalThresholdPower = PercentFtp,
+        TrainingStressScore = Tss,
     }
 
     /// <summary>
@@ -69,5 +93,8 @@ namespace PeldaRia.Utils.Units
     {
         Metric,
         English,
+
+        // Another name of English, as the app's code names it (same value).
+        Imperial = English,
     }
 }
