@@ -17,5 +17,9 @@ namespace Caliburn.Micro
             else
                 EngineLoop.MainThreadContext.Send(_ => action(), null);
         }
+
+        // Queues the action to the UI thread and returns at once; it runs on the loop's next pump.
+        public static void BeginOnUIThread(Action action) =>
+            EngineLoop.MainThreadContext.Post(_ => action(), null);
     }
 }

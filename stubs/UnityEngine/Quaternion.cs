@@ -165,5 +165,17 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Quaternion q && Equals(q);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
         public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
+
+        // Interpolates and normalizes, taking the shorter way round; t is clamped to 0..1.
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float sign = Dot(a, b) < 0f ? -1f : 1f;
+            return Normalize(new Quaternion(
+                a.x + (sign * b.x - a.x) * t,
+                a.y + (sign * b.y - a.y) * t,
+                a.z + (sign * b.z - a.z) * t,
+                a.w + (sign * b.w - a.w) * t));
+        }
     }
 }

@@ -19,5 +19,17 @@ namespace UnityEngine
         public Vector2 size => new Vector2(width, height);
 
         public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
+        {
+        }
+
+        public float xMin => x;
+
+        public float yMin => y;
+
+        public float xMax => x + width;
+
+        public float yMax => y + height;
     }
 }

@@ -173,7 +173,7 @@ namespace UnityEngine
         // The axis is in local space.
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotationField * Quaternion.AngleAxis(angle, axis);
 
-        private Vector3 InverseTransformPoint(Vector3 position)
+        public Vector3 InverseTransformPoint(Vector3 position)
         {
             var inParent = parentField == null ? position : parentField.InverseTransformPoint(position);
             var unrotated = Quaternion.Inverse(localRotationField) * (inParent - localPositionField);

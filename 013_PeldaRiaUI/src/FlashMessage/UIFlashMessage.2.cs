@@ -1,5 +1,4 @@
 using PeldaRia.UI.Animations;
-using PeldaRia.UI.Common;
 using TMPro;
 using UnityEngine;
 

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.UI.Graphic (the engine's UI module): a drawable UI element's colour and
+// raycast setting, on a RectTransform; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        private Color colorField = Color.white;
+
+        public virtual Color color
+        {
+            get => colorField;
+            set => colorField = value;
+        }
+
+        public virtual bool raycastTarget { get; set; } = true;
+
+        public RectTransform rectTransform => transform as RectTransform;
+
+        public Canvas canvas => GetComponentInParent<Canvas>();
+
+        // Sizes the RectTransform to the graphic's own content.
+        public virtual void SetNativeSize()
+        {
+        }
+    }
+}
