@@ -65,16 +65,36 @@ namespace PeldaRia.UI
 
             HandleSlideArea = Create<UIRect>(transform, "Handle Slide Area");
 
-            Handle = Create<UIView>(HandleSlideArea.transform, "Handle");
-            Handle.BackgroundColor = Color.white;
-            Handle.Size = new Vector2(DefaultHandleSize, DefaultHandleSize);
-            // Centred on the point of the slide area that the Slider anchors it to.
-            Handle.RectTransform.pivot = new Vector2(0.5f, 0.5f);
+            Handle = CreateHandle();
 
             SliderComponent = AddComponent<Slider>();
             SliderComponent.targetGraphic = Handle.ImageComponent;
             SliderComponent.handleRect = Handle.RectTransform;
             SliderComponent.direction = Slider.Direction.LeftToRight;
+        }
+
+        /// <summary>
+        /// The handle is a square of this side.
+        /// </summary>
+        public float HandleSize
+        {
+            get => Handle.Width;
+            set
+            {
+                Handle.Size = new Vector2(value, value);
+                NeedsLayoutChildren = true;
+            }
+        }
+
+        protected virtual UIView CreateHandle()
+        {
+            var handle = Create<UIView>(HandleSlideArea.transform, "Handle");
+            handle.BackgroundColor = Color.white;
+            handle.Size = new Vector2(DefaultHandleSize, DefaultHandleSize);
+            // Centred on the point of the slide area that the Slider anchors it to.
+            handle.RectTransform.pivot = new Vector2(0.5f, 0.5f);
+
+            return handle;
         }
 
         protected override void LayoutChildren()

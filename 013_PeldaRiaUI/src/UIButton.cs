@@ -7,18 +7,18 @@ namespace PeldaRia.UI
 {
     /// <summary>
     /// A view with a Button, an optional icon and an optional label, made on first use. The icon
-    /// and label sit side by side, centred, with Spacing between them and the icon on the side
+    /// and label sit side by side, centred, with Space between them and the icon on the side
     /// IconPosition names.
     /// </summary>
-    public class UIButton : UIView, IPointerEnterHandler, IPointerExitHandler, ISelectHandler
+    public class UIButton : UIView, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public class ButtonSelectedEvent : UnityEvent<UIButton> {}
 
         public const float DefaultInset = 10f;
-        public const float DefaultSpacing = 10f;
+        public const float DefaultSpace = 10f;
 
-        private UILabel label;
-        private UIImage image;
+        protected UILabel label;
+        protected UIImage image;
 
         public Button ButtonComponent { get; private set; }
 
@@ -74,11 +74,27 @@ namespace PeldaRia.UI
             }
         }
 
+        public bool Interactable
+        {
+            get => ButtonComponent.interactable;
+            set => ButtonComponent.interactable = value;
+        }
+
+        public Sprite Icon
+        {
+            get => HasImage ? Image.Sprite : null;
+            set
+            {
+                Image.Sprite = value;
+                NeedsLayoutChildren = true;
+            }
+        }
+
         public float LeftInset { get; set; }
 
         public float RightInset { get; set; }
 
-        public float Spacing { get; set; }
+        public float Space { get; set; }
 
         /// <summary>
         /// SetPreferredWidth never goes below MinWidth, nor above MaxWidth when it is above 0.
@@ -96,7 +112,7 @@ namespace PeldaRia.UI
 
             LeftInset = DefaultInset;
             RightInset = DefaultInset;
-            Spacing = DefaultSpacing;
+            Space = DefaultSpace;
         }
 
         /// <summary>
@@ -130,7 +146,7 @@ namespace PeldaRia.UI
 
             if (HasImage && HasLabel)
             {
-                width += Spacing;
+                width += Space;
             }
 
             return width;
@@ -141,7 +157,7 @@ namespace PeldaRia.UI
             base.LayoutChildren();
 
             // The content is centred between the insets; e.g. width 200, insets 10, icon 20,
-            // spacing 10 and label 60 start the icon at 10 + (180 - 90) / 2 = 55.
+            // space 10 and label 60 start the icon at 10 + (180 - 90) / 2 = 55.
             float x = LeftInset + (Width - LeftInset - RightInset - GetContentWidth()) / 2f;
 
             if (HasImage)
@@ -159,7 +175,7 @@ namespace PeldaRia.UI
                 UIRect first = IconPosition == IconPosition.Left ? (UIRect)Image : Label;
                 UIRect second = IconPosition == IconPosition.Left ? (UIRect)Label : Image;
                 first.Left = x;
-                second.Left = first.Right + Spacing;
+                second.Left = first.Right + Space;
             }
             else if (HasImage)
             {
@@ -184,6 +200,10 @@ namespace PeldaRia.UI
         public virtual void OnSelect(BaseEventData eventData)
         {
             OnSelected.Invoke(this);
+        }
+
+        public virtual void OnDeselect(BaseEventData eventData)
+        {
         }
     }
 }

@@ -28,6 +28,37 @@ namespace PeldaRia.UI
             set => ImageComponent.type = value;
         }
 
+        public bool PreserveAspect
+        {
+            get => ImageComponent.preserveAspect;
+            set => ImageComponent.preserveAspect = value;
+        }
+
+        public Image.FillMethod FillMethod
+        {
+            get => ImageComponent.fillMethod;
+            set => ImageComponent.fillMethod = value;
+        }
+
+        public float FillAmount
+        {
+            get => ImageComponent.fillAmount;
+            set => ImageComponent.fillAmount = value;
+        }
+
+        /// <summary>
+        /// The sprite's size in pixels; zero without a sprite.
+        /// </summary>
+        public Vector2 NativeSize => Sprite != null ? Sprite.rect.size : Vector2.zero;
+
+        /// <summary>
+        /// Sizes the rect to the sprite's pixels.
+        /// </summary>
+        public void SetNativeSize()
+        {
+            Size = NativeSize;
+        }
+
         protected override void Initialize()
         {
             base.Initialize();

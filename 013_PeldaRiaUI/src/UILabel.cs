@@ -64,6 +64,57 @@ namespace PeldaRia.UI
             set => TextComponent.overflowMode = value == VerticalWrapMode.Overflow ? TextOverflowModes.Overflow : TextOverflowModes.Truncate;
         }
 
+        public HorizontalAlignmentOptions HorizontalAlignment
+        {
+            get => TextComponent.horizontalAlignment;
+            set => TextComponent.horizontalAlignment = value;
+        }
+
+        public VerticalAlignmentOptions VerticalAlignment
+        {
+            get => TextComponent.verticalAlignment;
+            set => TextComponent.verticalAlignment = value;
+        }
+
+        public TextOverflowModes OverflowMode
+        {
+            get => TextComponent.overflowMode;
+            set => TextComponent.overflowMode = value;
+        }
+
+        public bool EnableWordWrapping
+        {
+            get => TextComponent.enableWordWrapping;
+            set => TextComponent.enableWordWrapping = value;
+        }
+
+        /// <summary>
+        /// Auto sizing picks the font size from FontSizeMin to FontSizeMax.
+        /// </summary>
+        public bool EnableAutoSizing
+        {
+            get => TextComponent.enableAutoSizing;
+            set => TextComponent.enableAutoSizing = value;
+        }
+
+        public float FontSizeMin
+        {
+            get => TextComponent.fontSizeMin;
+            set => TextComponent.fontSizeMin = value;
+        }
+
+        public float FontSizeMax
+        {
+            get => TextComponent.fontSizeMax;
+            set => TextComponent.fontSizeMax = value;
+        }
+
+        public bool RichText
+        {
+            get => TextComponent.richText;
+            set => TextComponent.richText = value;
+        }
+
         protected override void Initialize()
         {
             base.Initialize();
@@ -98,6 +149,22 @@ namespace PeldaRia.UI
         {
             Vector2 size = GetTrimmedSize(width);
             Size = new Vector2(Mathf.Min(size.x, width), size.y);
+        }
+
+        /// <summary>
+        /// Sets the width to the text's on unbounded lines; the height stays.
+        /// </summary>
+        public void TrimWidth()
+        {
+            Width = GetTrimmedSize(float.PositiveInfinity).x;
+        }
+
+        /// <summary>
+        /// Sets the height to the text's at the current width; the width stays.
+        /// </summary>
+        public void TrimHeight()
+        {
+            Height = GetTrimmedSize(Width).y;
         }
 
         private static TMPro.TextAlignmentOptions ToAlignmentOptions(TextAnchor anchor)

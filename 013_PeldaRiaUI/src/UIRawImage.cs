@@ -80,6 +80,32 @@ namespace PeldaRia.UI
             }
         }
 
+        /// <summary>
+        /// Sets the width and the height that keeps the texture's aspect.
+        /// </summary>
+        public void SetWidthPreserveAspect(float width)
+        {
+            if (Texture == null || Texture.width == 0)
+            {
+                return;
+            }
+
+            Size = new Vector2(width, width * Texture.height / Texture.width);
+        }
+
+        /// <summary>
+        /// Sets the height and the width that keeps the texture's aspect.
+        /// </summary>
+        public void SetHeightPreserveAspect(float height)
+        {
+            if (Texture == null || Texture.height == 0)
+            {
+                return;
+            }
+
+            Size = new Vector2(height * Texture.width / Texture.height, height);
+        }
+
         private void ApplyColor()
         {
             RawImageComponent.color = tinted ? color : new Color(1f, 1f, 1f, color.a);

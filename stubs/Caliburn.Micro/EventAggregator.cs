@@ -1,10 +1,12 @@
 // Stand-in for Caliburn.Micro.EventAggregator (Caliburn.Micro, whose served Core 5.x has another
 // API): keeps weak references to its subscribers and delivers each published message to every live
-// subscriber's IHandle<T>.Handle whose T the message is assignable to.
+// subscriber's IHandle<T>.Handle whose T the message is assignable to, on the thread its marshals
+// choose.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Caliburn.Micro
 {
@@ -12,7 +14,11 @@ namespace Caliburn.Micro
     {
         private readonly List<Handler> handlers = new List<Handler>();
 
-        public void Subscribe(object subscriber, Action<Action> marshal)
+        public void Subscribe(object subscriber) => Subscribe(subscriber, null);
+
+        public void SubscribeBeginOnUIThread(object subscriber) => Subscribe(subscriber, Execute.BeginOnUIThread);
+
+        private void Subscribe(object subscriber, Action<Action> marshal)
         {
             if (subscriber == null)
                 throw new ArgumentNullException(nameof(subscriber));
@@ -49,6 +55,32 @@ namespace Caliburn.Micro
                         handlers.RemoveAll(dead.Contains);
                 }
             });
+        }
+
+        public void PublishOnCurrentThread(object message) => Publish(message, action => action());
+
+        public void PublishOnBackgroundThread(object message) => Publish(message, action => Task.Run(action));
+
+        public void PublishOnUIThread(object message) => Publish(message, Execute.OnUIThread);
+
+        public void BeginPublishOnUIThread(object message) => Publish(message, Execute.BeginOnUIThread);
+
+        public Task PublishOnUIThreadAsync(object message)
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Publish(message, action => Execute.BeginOnUIThread(() =>
+            {
+                try
+                {
+                    action();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            }));
+            return done.Task;
         }
 
         private sealed class Handler

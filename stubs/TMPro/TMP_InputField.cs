@@ -1,7 +1,8 @@
 // Stand-in for TMPro.TMP_InputField (TextMesh Pro): an editable text. Activating it focuses it
-// (and selects it in the current EventSystem); deactivating or losing the selection ends the
-// edit and invokes onEndEdit. Setting text invokes onValueChanged when it changes. There is no
-// keyboard here, so only code edits it.
+// (and selects it in the current EventSystem); deactivating or losing the selection ends the edit
+// and invokes onEndEdit. Setting text (cut to characterLimit when there is one) invokes
+// onValueChanged when it changes; selecting and deselecting invoke onSelect and onDeselect. There
+// is no keyboard here, so only code edits it.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,6 +13,40 @@ namespace TMPro
 {
     public class TMP_InputField : Selectable
     {
+        public enum ContentType
+        {
+            Standard,
+            Autocorrected,
+            IntegerNumber,
+            DecimalNumber,
+            Alphanumeric,
+            Name,
+            EmailAddress,
+            Password,
+            Pin,
+            Custom
+        }
+
+        public enum LineType
+        {
+            SingleLine,
+            MultiLineSubmit,
+            MultiLineNewline
+        }
+
+        public enum CharacterValidation
+        {
+            None,
+            Digit,
+            Integer,
+            Decimal,
+            Alphanumeric,
+            Name,
+            Regex,
+            EmailAddress,
+            CustomValidator
+        }
+
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
@@ -22,12 +57,50 @@ namespace TMPro
         {
         }
 
+        [Serializable]
+        public class SelectionEvent : UnityEvent<string>
+        {
+        }
+
         private string textField = string.Empty;
+        private int characterLimitField;
         private bool focused;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+
+        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+
+        public SelectionEvent onSelect { get; set; } = new SelectionEvent();
+
+        public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
+
+        public TMP_Text textComponent { get; set; }
+
+        public Graphic placeholder { get; set; }
+
+        public ContentType contentType { get; set; }
+
+        public LineType lineType { get; set; }
+
+        public CharacterValidation characterValidation { get; set; }
+
+        public TouchScreenKeyboardType keyboardType { get; set; }
+
+        public int caretWidth { get; set; } = 1;
+
+        public bool onFocusSelectAll { get; set; } = true;
+
+        public int characterLimit
+        {
+            get => characterLimitField;
+            set
+            {
+                characterLimitField = Math.Max(0, value);
+                SetText(textField, true);
+            }
+        }
 
         public string text
         {
@@ -56,10 +129,17 @@ namespace TMPro
             onEndEdit.Invoke(textField);
         }
 
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            onSelect.Invoke(textField);
+        }
+
         public override void OnDeselect(BaseEventData eventData)
         {
             DeactivateInputField();
             base.OnDeselect(eventData);
+            onDeselect.Invoke(textField);
         }
 
         protected override void OnDisable()
@@ -71,9 +151,13 @@ namespace TMPro
         private void SetText(string value, bool sendCallback)
         {
             value = value ?? string.Empty;
+            if (characterLimitField > 0 && value.Length > characterLimitField)
+                value = value.Substring(0, characterLimitField);
             if (textField == value)
                 return;
             textField = value;
+            if (textComponent != null)
+                textComponent.text = value;
             if (sendCallback)
                 onValueChanged.Invoke(textField);
         }

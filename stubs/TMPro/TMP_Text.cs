@@ -65,11 +65,6 @@ namespace TMPro
 
         public bool richText { get; set; } = true;
 
-        // Left, top, right, bottom.
-        public Vector4 margin { get; set; }
-
-        public float preferredWidth => GetPreferredValues(float.PositiveInfinity, float.PositiveInfinity).x;
-
         public float preferredHeight
         {
             get
@@ -80,23 +75,18 @@ namespace TMPro
             }
         }
 
-        public Vector2 GetPreferredValues() => GetPreferredValues(textField, float.PositiveInfinity, float.PositiveInfinity);
-
         public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(textField, width, height);
 
-        public Vector2 GetPreferredValues(string text) => GetPreferredValues(text, float.PositiveInfinity, float.PositiveInfinity);
-
         // The size the text needs when it may be at most width wide (wrapping if word wrapping is
-        // on); the margins included.
+        // on).
         public Vector2 GetPreferredValues(string text, float width, float height)
         {
-            float innerWidth = width - margin.x - margin.z;
-            var lines = Lines(text ?? string.Empty, innerWidth);
+            var lines = Lines(text ?? string.Empty, width);
             float widest = 0f;
             foreach (var line in lines)
                 widest = Math.Max(widest, LineWidth(line));
             float lineHeight = fontSize * LineHeightRatio + fontSize * lineSpacing / 100f;
-            return new Vector2(widest + margin.x + margin.z, lines.Count * lineHeight + margin.y + margin.w);
+            return new Vector2(widest, lines.Count * lineHeight);
         }
 
         private float Advance => fontSize * AdvanceRatio + fontSize * characterSpacing / 100f;

@@ -59,30 +59,6 @@ namespace UnityEngine
             }
         }
 
-        // The lower-left corner relative to the lower-left anchor, and the upper-right corner
-        // relative to the upper-right anchor.
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Mul(sizeDeltaField, pivotField);
-            set
-            {
-                var offset = value - offsetMin;
-                Change(() => sizeDeltaField -= offset);
-                anchoredPosition += Mul(offset, Vector2.one - pivotField);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Mul(sizeDeltaField, Vector2.one - pivotField);
-            set
-            {
-                var offset = value - offsetMax;
-                Change(() => sizeDeltaField += offset);
-                anchoredPosition += Mul(offset, pivotField);
-            }
-        }
-
         // The rectangle in local space: its size from the anchors and size delta, its origin so
         // that the pivot lies at 0.
         public Rect rect
@@ -102,25 +78,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.x, r.y + r.height, 0f));
             fourCornersArray[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height, 0f));
             fourCornersArray[3] = TransformPoint(new Vector3(r.x + r.width, r.y, 0f));
-        }
-
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            int i = (int)axis;
-            var parentSize = ParentSize();
-            var delta = sizeDeltaField;
-            float stretched = i == 0 ? (anchorMaxField.x - anchorMinField.x) * parentSize.x : (anchorMaxField.y - anchorMinField.y) * parentSize.y;
-            if (i == 0)
-                delta.x = size - stretched;
-            else
-                delta.y = size - stretched;
-            sizeDelta = delta;
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
 
         private Vector2 Size()
@@ -144,8 +101,6 @@ namespace UnityEngine
             float ay = anchorMinField.y + (anchorMaxField.y - anchorMinField.y) * pivotField.y;
             return new Vector2(parentRect.x + parentRect.width * ax, parentRect.y + parentRect.height * ay);
         }
-
-        private static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
         // Applies a change to this rectangle, keeping this element's and its children's anchored
         // positions, and tells those whose size changed.

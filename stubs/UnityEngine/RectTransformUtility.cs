@@ -15,6 +15,8 @@ namespace UnityEngine
             return true;
         }
 
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => new Vector2(worldPoint.x, worldPoint.y);
+
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
         {
             if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local))

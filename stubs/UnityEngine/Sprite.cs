@@ -1,42 +1,28 @@
-// Stand-in for UnityEngine.Sprite (the engine): a region of a texture with a pivot, pixels per unit
-// and a 9-slice border; nothing is drawn. Missing art loads as a blank sprite.
+// Stand-in for UnityEngine.Sprite (the engine): a region of a texture; nothing is drawn. Missing
+// art loads as a blank sprite.
 namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
         // Blank placeholder that Resources.Load gives for missing art.
-        private Sprite() : this(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f), 100f, Vector4.zero)
+        private Sprite() : this(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0f, 0f, 1f, 1f))
         {
         }
 
-        private Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, Vector4 border)
+        private Sprite(Texture2D texture, Rect rect)
         {
             this.texture = texture;
             this.rect = rect;
-            this.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            this.pixelsPerUnit = pixelsPerUnit;
-            this.border = border;
         }
 
         public Texture2D texture { get; }
 
+        // In the texture's pixels.
         public Rect rect { get; }
 
-        public Rect textureRect => rect;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
 
-        // In pixels from the lower-left corner of the rect.
-        public Vector2 pivot { get; }
-
-        public float pixelsPerUnit { get; }
-
-        // Left, bottom, right, top, in pixels.
-        public Vector4 border { get; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-
+        // The pivot, pixels per unit, mesh and 9-slice border only matter to drawing.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null)
@@ -46,7 +32,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite: the rect lies outside the texture.");
                 return null;
             }
-            return new Sprite(texture, rect, pivot, pixelsPerUnit, border);
+            return new Sprite(texture, rect);
         }
     }
 }

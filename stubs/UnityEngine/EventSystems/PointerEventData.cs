@@ -19,22 +19,16 @@ namespace UnityEngine.EventSystems
 
         public Vector2 delta { get; set; }
 
-        public Vector2 pressPosition { get; set; }
-
         public Vector2 scrollDelta { get; set; }
 
         public InputButton button { get; set; }
 
         public int clickCount { get; set; }
 
-        public bool dragging { get; set; }
-
         public int pointerId { get; set; }
 
         public Camera pressEventCamera { get; set; }
 
         public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => listeners.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
         internal void AddDelegate(Delegate listener)
         {
             if (listener != null)

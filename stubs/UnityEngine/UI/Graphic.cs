@@ -19,8 +19,6 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform => transform as RectTransform;
 
-        public Canvas canvas => GetComponentInParent<Canvas>();
-
         // Sizes the RectTransform to the graphic's own content.
         public virtual void SetNativeSize()
         {

@@ -7,6 +7,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
-        public bool ignoreReversedGraphics { get; set; } = true;
     }
 }

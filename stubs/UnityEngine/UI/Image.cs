@@ -22,11 +22,18 @@ namespace UnityEngine.UI
             Radial360
         }
 
+        // Where a radial 360 fill starts.
+        public enum Origin360
+        {
+            Bottom,
+            Right,
+            Top,
+            Left
+        }
+
         private float fillAmountField = 1f;
 
         public Sprite sprite { get; set; }
-
-        public Sprite overrideSprite { get; set; }
 
         public Type type { get; set; }
 
@@ -44,16 +51,13 @@ namespace UnityEngine.UI
 
         public int fillOrigin { get; set; }
 
-        public float pixelsPerUnitMultiplier { get; set; } = 1f;
-
         public override void SetNativeSize()
         {
-            var shown = overrideSprite != null ? overrideSprite : sprite;
-            if (shown == null || rectTransform == null)
+            if (sprite == null || rectTransform == null)
                 return;
             var r = rectTransform;
             r.anchorMax = r.anchorMin;
-            r.sizeDelta = new Vector2(shown.rect.width, shown.rect.height);
+            r.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 }

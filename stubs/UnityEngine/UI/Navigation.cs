@@ -15,8 +15,6 @@ namespace UnityEngine.UI
 
         public Mode mode { get; set; }
 
-        public bool wrapAround { get; set; }
-
         public Selectable selectOnUp { get; set; }
 
         public Selectable selectOnDown { get; set; }

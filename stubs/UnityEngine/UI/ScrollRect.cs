@@ -57,7 +57,7 @@ namespace UnityEngine.UI
 
         public float elasticity { get; set; } = 0.1f;
 
-        public bool inertia { get; set; } = true;
+        private bool inertia = true;
 
         public float decelerationRate { get; set; } = 0.135f;
 
@@ -67,13 +67,9 @@ namespace UnityEngine.UI
 
         public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
 
-        public float horizontalScrollbarSpacing { get; set; }
-
-        public float verticalScrollbarSpacing { get; set; }
-
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
-        public Vector2 velocity { get; set; }
+        private Vector2 velocity;
 
         public Scrollbar horizontalScrollbar
         {
@@ -99,15 +95,7 @@ namespace UnityEngine.UI
 
         protected RectTransform viewRect => viewport != null ? viewport : transform as RectTransform;
 
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
+        private Vector2 normalizedPosition => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
 
         public float horizontalNormalizedPosition
         {
@@ -128,8 +116,6 @@ namespace UnityEngine.UI
             }
             set => SetNormalizedPosition(value, 1);
         }
-
-        public virtual void StopMovement() => velocity = Vector2.zero;
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
         {
@@ -434,9 +420,9 @@ namespace UnityEngine.UI
                 UpdateBounds();
                 var delta = Vector2.zero;
                 if (vExpand && contentSize.y > viewSize.y + 0.01f && verticalScrollbarField.transform is RectTransform vRect)
-                    delta.x = -(vRect.rect.width + verticalScrollbarSpacing);
+                    delta.x = -vRect.rect.width;
                 if (hExpand && contentSize.x > viewSize.x + 0.01f && horizontalScrollbarField.transform is RectTransform hRect)
-                    delta.y = -(hRect.rect.height + horizontalScrollbarSpacing);
+                    delta.y = -hRect.rect.height;
                 if (delta != Vector2.zero)
                     view.sizeDelta = delta;
             }

@@ -23,7 +23,6 @@ namespace UnityEngine.UI
 
         private float valueField;
         private float sizeField = 0.2f;
-        private int numberOfStepsField;
         private Direction directionField;
         private RectTransform handleRectField;
 
@@ -51,13 +50,7 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get
-            {
-                float v = valueField;
-                if (numberOfStepsField > 1)
-                    v = Mathf.Round(v * (numberOfStepsField - 1)) / (numberOfStepsField - 1);
-                return v;
-            }
+            get => valueField;
             set => Set(value, true);
         }
 
@@ -67,17 +60,6 @@ namespace UnityEngine.UI
             set
             {
                 sizeField = Mathf.Clamp01(value);
-                UpdateVisuals();
-            }
-        }
-
-        public int numberOfSteps
-        {
-            get => numberOfStepsField;
-            set
-            {
-                numberOfStepsField = value;
-                Set(valueField, true);
                 UpdateVisuals();
             }
         }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Selectable (the engine's UI module): a UI element that can be
 // selected and used. Interactability follows the element's own flag and the CanvasGroups above it;
-// a press selects it in the current EventSystem; explicit navigation names its neighbours. The
-// state tints are kept, nothing is drawn.
+// a press selects it in the current EventSystem; the enabled ones are listed. The state tints are
+// kept, nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -17,7 +17,20 @@ namespace UnityEngine.UI
             Animation
         }
 
+        private static readonly List<Selectable> all = new List<Selectable>();
+
         private bool interactableField = true;
+
+        // The selectables that are active and enabled.
+        public static int allSelectableCount => all.Count;
+
+        // Copies as many of them as fit into the array; returns how many it copied.
+        public static int AllSelectablesNoAlloc(Selectable[] selectables)
+        {
+            int count = System.Math.Min(selectables.Length, all.Count);
+            all.CopyTo(0, selectables, 0, count);
+            return count;
+        }
 
         public bool interactable
         {
@@ -47,32 +60,15 @@ namespace UnityEngine.UI
             set => targetGraphic = value;
         }
 
-        protected bool hasSelection { get; private set; }
-
-        protected bool isPointerInside { get; private set; }
-
-        protected bool isPointerDown { get; private set; }
-
-        // False when the element or a CanvasGroup above it (up to one that ignores its parents)
-        // is not interactable.
+        // False when the element or an enabled CanvasGroup above it is not interactable.
         public virtual bool IsInteractable()
         {
             if (!interactableField)
                 return false;
-            var groups = new List<CanvasGroup>();
-            for (var t = transform; t != null; t = t.parent)
+            foreach (var group in GetComponentsInParent<CanvasGroup>())
             {
-                groups.Clear();
-                groups.AddRange(t.GetComponents<CanvasGroup>());
-                bool ignoreParents = false;
-                foreach (var group in groups)
-                {
-                    if (group.enabled && !group.interactable)
-                        return false;
-                    ignoreParents |= group.enabled && group.ignoreParentGroups;
-                }
-                if (ignoreParents)
-                    break;
+                if (group.enabled && !group.interactable)
+                    return false;
             }
             return true;
         }
@@ -84,42 +80,43 @@ namespace UnityEngine.UI
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
+        public virtual void OnSelect(BaseEventData eventData)
+        {
+        }
 
-        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
+        public virtual void OnDeselect(BaseEventData eventData)
+        {
+        }
 
+        // A left press selects the element when it can be navigated to.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+            if (eventData.button == PointerEventData.InputButton.Left && IsInteractable() &&
+                navigation.mode != Navigation.Mode.None && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            isPointerDown = true;
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-                isPointerDown = false;
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+        }
 
-        public virtual void OnPointerExit(PointerEventData eventData) => isPointerInside = false;
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+        }
 
-        // Explicit navigation names the neighbours; other modes find none here.
-        public virtual Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnUp : null;
-
-        public virtual Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnDown : null;
-
-        public virtual Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnLeft : null;
-
-        public virtual Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Explicit ? navigation.selectOnRight : null;
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            all.Add(this);
+        }
 
         protected override void OnDisable()
         {
-            isPointerDown = false;
-            isPointerInside = false;
+            all.Remove(this);
             base.OnDisable();
         }
     }

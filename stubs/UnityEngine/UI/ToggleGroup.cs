@@ -36,23 +36,5 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var toggle in toggles.ToArray())
-            {
-                if (sendCallback)
-                    toggle.isOn = false;
-                else
-                    toggle.SetIsOnWithoutNotify(false);
-            }
-            allowSwitchOff = oldAllowSwitchOff;
-        }
     }
 }
