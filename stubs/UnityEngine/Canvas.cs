@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Canvas (the engine): the root of a UI hierarchy; nothing is drawn. A
-// root canvas in screen space drives its RectTransform as the engine does: the screen's size,
-// centred on the screen.
+// root canvas in screen space drives its RectTransform at the canvas update after it becomes
+// active, as the engine does: the screen's size, centred on the screen.
 namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
@@ -27,11 +27,12 @@ namespace UnityEngine
 
         private bool IsRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>(true) == null;
 
-        internal override void OnGameObjectActivated() => DriveRootRect();
+        // Driven at the next canvas update (the loop's next pump), if it is still a root then.
+        internal override void OnGameObjectActivated() => EngineLoop.MainThreadContext.Post(_ => DriveRootRect(), null);
 
         private void DriveRootRect()
         {
-            if (gameObject == null || !IsRootCanvas || renderModeField == RenderMode.WorldSpace)
+            if (isDestroyed || gameObject == null || !gameObject.activeInHierarchy || !IsRootCanvas || renderModeField == RenderMode.WorldSpace)
                 return;
             if (!(transform is RectTransform rt))
                 rt = gameObject.AddComponent<RectTransform>();
