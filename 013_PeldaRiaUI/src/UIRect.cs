@@ -553,7 +553,17 @@ namespace PeldaRia.UI
             None,
             Width,
             Height,
-            Both
+            Both,
+            // The modes below are set by views of Sydenor.UI; here they act as None: a size change
+            // does not ask for a layout.
+            FitContent,
+            Row,
+            LockChildrenToParents,
+            Manually,
+            CustomLayout,
+            IfNeeded,
+            OwnManager,
+            RelativeToContent
         }
 
         protected LayoutChildrenModeType LayoutChildrenMode { get; set; } = LayoutChildrenModeType.Both;

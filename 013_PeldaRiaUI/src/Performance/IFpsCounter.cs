@@ -15,6 +15,8 @@ namespace PeldaRia.UI.Performance
         PresentLimited,
         CPU,
         GPU,
-        Balanced
+        Balanced,
+        VsyncWait,
+        DeviceWait
     }
 }
