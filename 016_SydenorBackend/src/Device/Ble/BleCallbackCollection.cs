@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Sydenor.Backend.Device.Ble.HwInterface;
 
 namespace Sydenor.Backend.Device.Ble
 {
