@@ -15,5 +15,37 @@ namespace PeldaRia.Utils
         {
             return Enum.IsDefined(typeof(T), value);
         }
+
+        /// <summary>
+        /// Sets result to the named member that the value (a member's name, or a number) stands
+        /// for; false, and result unchanged, when it names none.
+        /// </summary>
+        public static bool TryConvert(object value, ref T result)
+        {
+            if (value is string name)
+            {
+                if (Enum.TryParse(name, out T parsed) && Enum.IsDefined(typeof(T), parsed))
+                {
+                    result = parsed;
+                    return true;
+                }
+
+                return false;
+            }
+
+            if (value == null)
+            {
+                return false;
+            }
+
+            var converted = (T)Enum.ToObject(typeof(T), value);
+            if (!Enum.IsDefined(typeof(T), converted))
+            {
+                return false;
+            }
+
+            result = converted;
+            return true;
+        }
     }
 }

@@ -7,7 +7,6 @@ using Sydenor.Backend.Device.Ble.Scan;
 using Sydenor.Backend.Device.Logging;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Utils;
-using Sydenor.Win.Sdk.Xaml.XXX.Scripts;
 using PeldaRia.Logging;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Clocks;

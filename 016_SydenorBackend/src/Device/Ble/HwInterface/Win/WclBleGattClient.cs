@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using NLog;
 using PeldaRia.Logging;
-using static Sydenor.Backend.Device.Ble.HwInterface.Win.CPPBridge;
+using Sydenor.Backend.Device.Ble.HwInterface.Win.CPPBridge;
 
 namespace Sydenor.Backend.Device.Ble.HwInterface.Win
 {

@@ -1,0 +1,6 @@
+namespace Sydenor.Backend.Device.Ble.Extension
+{
+    public static class GuidExtension
+    {
+    }
+}
