@@ -21,7 +21,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift
         /// Maps a major/minor version to a ZwiftProtocolVersion enum.
         /// Versions 2.3 and above map to V2.3; defaults to V2.0 for other inputs.
         /// </summary>
-        public static ZwiftProtocolVersion FromVersion(System.Version version)
+        public static ZwiftProtocolVersion FromVersion(this System.Version version)
         {
             if (version == null) return ZwiftProtocolVersion.V2_0;
             // Any major above 2 is treated as the newest known version, 2.3, rather than rejected.

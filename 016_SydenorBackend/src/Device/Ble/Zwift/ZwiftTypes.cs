@@ -23,14 +23,6 @@ namespace Sydenor.Backend.Device.Ble.Zwift
         [UsedImplicitly] Hub = 11
     }
 
-    public enum ZwiftProtocolVersion
-    {
-        [UsedImplicitly] V2_0 = 0,
-        [UsedImplicitly] V2_1 = 1,
-        [UsedImplicitly] V2_2 = 2,
-        [UsedImplicitly] V2_3 = 3
-    }
-
     /// <summary>
     /// Bits 14 and 15 are not used, so PowerupRBtn and OnoffRBtn are at bits 16 and 17.
     /// </summary>
