@@ -17,5 +17,28 @@ namespace Caliburn.Micro
             else
                 EngineLoop.MainThreadContext.Send(_ => action(), null);
         }
+
+        // Queues the action to the UI thread and returns at once; it runs on the loop's next pump.
+        public static void BeginOnUIThread(Action action) =>
+            EngineLoop.MainThreadContext.Post(_ => action(), null);
+
+        // Queues the action to the UI thread and returns at once; the task completes when it has run.
+        public static System.Threading.Tasks.Task OnUIThreadAsync(Action action)
+        {
+            var done = new System.Threading.Tasks.TaskCompletionSource<bool>(System.Threading.Tasks.TaskCreationOptions.RunContinuationsAsynchronously);
+            BeginOnUIThread(() =>
+            {
+                try
+                {
+                    action();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task;
+        }
     }
 }
