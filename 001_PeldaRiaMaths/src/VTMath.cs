@@ -14,7 +14,7 @@ namespace PeldaRia.Maths
         public const Double Rad2Deg = 57.295779513082321;
 
         // Clamp------------
-        public static int Clamp(int value, int min, int max)
+        public static int Clamp(this int value, int min, int max)
         {
             // Checks min first, so if min is greater than max the result is min.
             if (value < min)
@@ -25,7 +25,7 @@ namespace PeldaRia.Maths
             return value > max ? max : value;
         }
 
-        public static Double Clamp(Double value, Double min, Double max)
+        public static Double Clamp(this Double value, Double min, Double max)
         {
             if (value < min)
             {
@@ -35,7 +35,7 @@ namespace PeldaRia.Maths
             return value > max ? max : value;
         }
 
-        public static float Clamp(float value, float min, float max)
+        public static float Clamp(this float value, float min, float max)
         {
             if (value < min)
             {

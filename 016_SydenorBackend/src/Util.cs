@@ -117,7 +117,7 @@ namespace Sydenor.Backend
         public static bool IsValid(this Training.Sample.TrainingSample value, TimeSpan currentTime) =>
             value.IsValid(currentTime, DefaultSampleValidTimeSpan);
 
-        public static bool IsValid(this Training.Sample.TrainingSample value) => value.IsValid(PeldaRia.Utils.Clocks.Clock.Now, DefaultSampleValidTimeSpan);
+        public static bool IsValid(this Training.Sample.TrainingSample value) => value.IsValid(global::PeldaRia.Utils.Clocks.Clock.Now, DefaultSampleValidTimeSpan);
 
         /// <summary>
         /// A sample counts only if it is non-null, not NaN, within its type's bounds and strictly
@@ -127,7 +127,7 @@ namespace Sydenor.Backend
         public static bool IsValid(this Training.Sample.TrainingSample value, TimeSpan currentTime, TimeSpan validTimeSpan) =>
            value != null &&
                !Double.IsNaN(value.Value) &&
-               PeldaRia.Maths.VTMath.InBounds(value.Value, value.Type.Min(), value.Type.Max()) &&
+               global::PeldaRia.Maths.VTMath.InBounds(value.Value, value.Type.Min(), value.Type.Max()) &&
                currentTime - value.Timestamp < validTimeSpan;
 
     }

@@ -30,7 +30,7 @@ namespace Sydenor.Backend.Device
     [UsedImplicitly]
     public sealed class MainDeviceAdapter : IDeviceAdapter
     {
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         /// <summary>
         /// Per-adapter debug output needs both the debug log level and the config switch, so it

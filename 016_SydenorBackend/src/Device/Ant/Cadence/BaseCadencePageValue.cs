@@ -2,7 +2,7 @@ namespace Sydenor.Backend.Device.Ant.Cadence
 {
     using Backend.Device.Commands;
     using Common;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
 
     public abstract class BaseCadencePageValue : BasePageValue
     {

@@ -1,7 +1,7 @@
 namespace Sydenor.Backend.Device.Ant.Common
 {
     using System;
-    using PeldaRia.Maths;
+    using global::PeldaRia.Maths;
 
     /// <summary>
     /// One crank torque frequency sample; the constructor throws rather than clamping an

@@ -5,7 +5,7 @@ namespace Sydenor.Backend.Device.Ant.Elite
 
     public static class Identification
     {
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         /// <summary>
         /// Returns null for a non-Elite ID or an unknown model, so the caller can fall back to the

@@ -2,12 +2,12 @@ namespace Sydenor.Backend.Device.Ant.Extensions
 {
     using Logging;
     using NLog;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
     using Zycle;
 
     public static class ManufacturerIdentificationExtension
     {
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         /// <summary>
         /// Display name for a manufacturer; listed but unnamed IDs fall back to the enum name, and

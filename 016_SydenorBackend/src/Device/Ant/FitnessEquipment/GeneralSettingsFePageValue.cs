@@ -30,18 +30,18 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
         {
             CheckPage(FePage.GeneralSettingsPage0X11);
 
-            var rawCycleLength = PeldaRia.Utils.BitConvertHelper.ToUInt8(data, 3);
+            var rawCycleLength = global::PeldaRia.Utils.BitConvertHelper.ToUInt8(data, 3);
             // 0.01 per step, for example raw 210 gives 2.10; 0xFF means not available.
             CycleLength = rawCycleLength != InvalidRawCycleLength ? rawCycleLength * CycleLengthResolution : default(double?);
 
-            var rawIncline = PeldaRia.Utils.BitConvertHelper.ToInt16(data, 4);
+            var rawIncline = global::PeldaRia.Utils.BitConvertHelper.ToInt16(data, 4);
             // Signed, at 0.01 per step; 0x7FFF means no incline value.
             Incline = rawIncline != InvalidRawIncline ? rawIncline * InclineResolution : default(double?);
 
             // ReSharper disable once RedundantAssignment
-            var resistance = PeldaRia.Utils.BitConvertHelper.ToUInt8(data, 6);
+            var resistance = global::PeldaRia.Utils.BitConvertHelper.ToUInt8(data, 6);
 
-            var resistanceMode = PeldaRia.Utils.BitConvertHelper.Lsn(data, 7);
+            var resistanceMode = global::PeldaRia.Utils.BitConvertHelper.Lsn(data, 7);
         }
     }
 }

@@ -2,9 +2,9 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
 {
     using System;
     using Backend.Device.Commands;
-    using PeldaRia.Maths;
-    using PeldaRia.Utils;
-    using PeldaRia.Utils.Units;
+    using global::PeldaRia.Maths;
+    using global::PeldaRia.Utils;
+    using global::PeldaRia.Utils.Units;
     using Utils.IO;
 
     /// <summary>

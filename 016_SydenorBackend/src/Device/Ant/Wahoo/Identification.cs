@@ -5,7 +5,7 @@ namespace Sydenor.Backend.Device.Ant.Wahoo
     public static class Identification
     {
         #region Logging
-        private static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
         #endregion
 
         public static string Model(this ModelIdentification value)

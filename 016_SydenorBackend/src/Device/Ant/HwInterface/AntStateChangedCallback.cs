@@ -1,0 +1,4 @@
+namespace Sydenor.Backend.Device.Ant.HwInterface
+{
+    public delegate void AntStateChangedCallback(IAntHwInterface sender, AntState state);
+}
