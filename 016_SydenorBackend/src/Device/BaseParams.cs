@@ -27,6 +27,11 @@ namespace Sydenor.Backend.Device
             return !(p1 == p2);
         }
 
+        /// <summary>
+        /// Fills the bytes of a command that carry no value.
+        /// </summary>
+        protected const byte InvalidByteValue = 0xFF;
+
         private byte[] byteData;
 
         protected BaseParams()

@@ -16,6 +16,21 @@ namespace Sydenor.Backend.Device.Ant.Common
         public BatteryLifeStatus BatteryLife { get; }
 
         /// <summary>
+        /// From the battery fields of a page: the level byte (absent on some profiles), the
+        /// fractional voltage in 1/256 V, and the descriptive byte, whose low nibble is the coarse
+        /// voltage (0xF: no voltage) and whose bits 4-6 are the life status.
+        /// </summary>
+        public BatteryStatus(byte? level, byte fractionalVoltage, byte descriptive)
+        {
+            var coarseVoltage = (byte)(descriptive & 0x0F);
+            Voltage = coarseVoltage == InvalidVoltageValue
+                ? (double?)null
+                : coarseVoltage + fractionalVoltage / FractionalVoltageResolution;
+            BatteryLife = (BatteryLifeStatus)((descriptive >> 4) & 0x07);
+            BatteryLevel = GetBatteryLevel(level, BatteryLife);
+        }
+
+        /// <summary>
         /// When no level byte is present or it is 0xFF, a percentage is estimated from the life
         /// status; other statuses give null.
         /// </summary>

@@ -1,6 +1,6 @@
 namespace Sydenor.Backend.Device.Ant.Extensions
 {
-    using Logging;
+    using Sydenor.Backend.Logging;
     using NLog;
     using global::PeldaRia.Utils;
     using Zycle;
@@ -248,7 +248,7 @@ namespace Sydenor.Backend.Device.Ant.Extensions
                  * ALL 'valid CPS' belong to 'Zycle'
                  * - valid cps = 'cad' & 'power1' & 'power2' & 'power3'
                  */
-                if (EnumUtils<ModelNumber>.IsDefined(value.RawModelNumber))
+                if (EnumUtils<ModelNumber>.IsDefined((ModelNumber)value.RawModelNumber))
                 {
                     return ManufacturerId.versa_design.ManufacturerToString();
                 }
@@ -382,7 +382,7 @@ namespace Sydenor.Backend.Device.Ant.Extensions
         /// Logs at most once per combination of the label and identification, including the
         /// readable maker name and raw numbers.
         /// </summary>
-        public static void LogOnceUnknown(ModelIdentification value, string what)
+        public static void LogOnceUnknown(this ModelIdentification value, string what)
         {
             Log.OncePerApp(what, value)?.Warn("{Model} manufacturer: {ManufacturerId}, model: {ModelNumber}, hw revision: {HwRevision}", what, value.RawManufacturerId.ManufacturerToString(), value.RawModelNumber, value.RawHwRevision);
         }

@@ -15,6 +15,11 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
 		private const byte FirstManufacturerSpecificDataPage = 0xF0;
 		private const byte LastManufacturerSpecificDataPage = 0xFF;
 
+		/// <summary>
+		/// Byte 7 carries the equipment state in its high nibble and page flags in its low nibble.
+		/// </summary>
+		protected const int StateByteIndex = 7;
+
 		public FePage Page { get; }
 
 		protected BaseFePageValue(byte[] data) : base(AntDeviceType.FitnessEquipment, data)
