@@ -5,7 +5,7 @@ using pb = global::Google.Protobuf;
 using pbc = global::Google.Protobuf.Collections;
 using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
-namespace Norrator.MbFormat.V2 {
+// In the global namespace, beside NorratorApiCsharpReflection and the other messages of its schema.
 
   #region Messages
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
@@ -33,7 +33,7 @@ namespace Norrator.MbFormat.V2 {
     public static pbr::MessageDescriptor Descriptor {
       // The descriptor is found by position 19 in the generated file's message list, so reordering
       // messages in the schema changes this index.
-      get { return global::Norrator.MbFormat.V2.NorratorApiCsharpReflection.Descriptor.MessageTypes[19]; }
+      get { return global::NorratorApiCsharpReflection.Descriptor.MessageTypes[19]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -84,12 +84,12 @@ namespace Norrator.MbFormat.V2 {
     /// The default for an unset status is Error, not the first enum value, so a message with no
     /// status reads as Error.
     /// </summary>
-    private static readonly global::Norrator.MbFormat.V2.BikeStatus StatusDefaultValue = global::Norrator.MbFormat.V2.BikeStatus.Error;
+    private static readonly global::BikeStatus StatusDefaultValue = global::BikeStatus.Error;
 
-    private global::Norrator.MbFormat.V2.BikeStatus status_;
+    private global::BikeStatus status_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
-    public global::Norrator.MbFormat.V2.BikeStatus Status {
+    public global::BikeStatus Status {
       // Each field owns one bit of _hasBits0: status 1, tiltAngle 2, steerAngle 4, up to
       // rightButtonStatus 2048; the getter returns the default while the bit is clear, even if the
       // backing field still holds an older value.
@@ -681,7 +681,7 @@ namespace Norrator.MbFormat.V2 {
           case 8: {
             // The enum value is cast without range checks, so a number this build does not name is
             // stored as is and becomes a set field.
-            Status = (global::Norrator.MbFormat.V2.BikeStatus) input.ReadEnum();
+            Status = (global::BikeStatus) input.ReadEnum();
             break;
           }
           // Tilt and steer angles are read as zigzag sint32, so small negative angles take one or
@@ -739,6 +739,5 @@ namespace Norrator.MbFormat.V2 {
 
   #endregion
 
-}
 
 #endregion Designer generated code
