@@ -66,6 +66,33 @@ namespace PeldaRia.Utils
             return handlers;
         }
 
+        /// <summary>
+        /// Calls every live handler in turn with the arguments; an exception from a handler is
+        /// not caught (SafeInvoke catches and logs it).
+        /// </summary>
+        public void Call(params object[] args)
+        {
+            foreach (Delegate handler in GetHandlers())
+            {
+                try
+                {
+                    handler.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e) when (e.InnerException != null)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
+        }
+
+        public void RemoveAllHandlers()
+        {
+            lock (entries)
+            {
+                entries.Clear();
+            }
+        }
+
         private sealed class Entry
         {
             private readonly WeakReference target;

@@ -685,7 +685,7 @@ namespace Sydenor.Backend.Device.Analytics
     {
         Task CreateAndSendSensorConnectionAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, ZwiftProtocolInfo? zwiftProtocol = null, IDeviceInfo deviceInfo = null);
         Task CreateAndSendSensorConnectionFailedAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, bool cancelledByUser);
-        Task CreateAndSendAutoConnectionAsync(DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
+        Task CreateAndSendAutoConnectionAsync(global::Sydenor.Backend.DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
         Task CreateAndSendSensorScanAsync(IEnumerable<DeviceInfo> devices, IEnumerable<ConnectionInterface> cis);
         void ConnectionStarted();
         void ScanStarted();

@@ -24,7 +24,7 @@ namespace Sydenor.Backend.Device.Extensions
         /// Trims a sensor string value and normalizes it to <see langword="null"/>
         /// when it is not meaningful for diagnostics (empty, whitespace, or NUL padding).
         /// </summary>
-        public static string NullIfBlank(string value)
+        public static string NullIfBlank(this string value)
         {
             // A null input stays null; trailing NUL and whitespace are removed, e.g. "ACME\0\0"
             // becomes "ACME".
