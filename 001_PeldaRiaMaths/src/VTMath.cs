@@ -56,13 +56,18 @@ namespace PeldaRia.Maths
         }
 
         // C值在min和max之间,包括min和max。
-        public static bool InBounds(Double value, Double min, Double max)
+        public static bool InBounds(this Double value, Double min, Double max)
         {
             return (min <= value) && (value <= max);
         }
 
         // 整数值在最小和最大之间
-        public static bool InBounds(int value, int min, int max)
+        public static bool InBounds(this int value, int min, int max)
+        {
+            return (min <= value) && (value <= max);
+        }
+
+        public static bool InBounds(this byte value, byte min, byte max)
         {
             return (min <= value) && (value <= max);
         }

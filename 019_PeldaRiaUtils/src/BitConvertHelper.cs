@@ -14,6 +14,15 @@ namespace PeldaRia.Utils
         public static ushort ToUInt16(this byte[] data, int index) =>
             (ushort)(data[index] | data[index + 1] << 8);
 
+        /// <summary>
+        /// The 12 bits of byte index and the low nibble of the next byte.
+        /// </summary>
+        public static ushort ToUInt12(this byte[] data, int index) =>
+            (ushort)(data[index] | (data[index + 1] & 0x0F) << 8);
+
+        public static uint ToUInt24(this byte[] data, int index) =>
+            (uint)(data[index] | data[index + 1] << 8 | data[index + 2] << 16);
+
         public static short ToInt16(this byte[] data, int index) => (short)ToUInt16(data, index);
 
         public static uint ToUInt32(this byte[] data, int index) =>

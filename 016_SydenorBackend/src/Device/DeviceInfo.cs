@@ -11,7 +11,6 @@ using Sydenor.Backend.Device.Ble.DeviceInformation;
 using Sydenor.Backend.Device.Ble.HwInterface;
 using Sydenor.Backend.Device.Ble.Zwift;
 using Sydenor.Backend.Device.Commands;
-using Sydenor.Backend.Device.Sensor.Data;
 using Sydenor.Backend.Storage;
 
 namespace Sydenor.Backend.Device

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Sydenor.Backend.Device.Commands;
-using Sydenor.Backend.Device.Sensor.Data;
 
 namespace Sydenor.Backend.Device
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Device.Extensions;
+using PeldaRia.Analytics;
 using PeldaRia.Analytics.Common;
 
 namespace Sydenor.Backend.Device.Analytics

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PeldaRia.Analytics;
 using PeldaRia.Analytics.Common;
 
 namespace Sydenor.Backend.Device.Analytics

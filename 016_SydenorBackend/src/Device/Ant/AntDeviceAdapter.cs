@@ -10,7 +10,6 @@ using Sydenor.Backend.Device.Extensions;
 using Sydenor.Backend.Device.Logging;
 using Sydenor.Backend.Device.Scan;
 using Sydenor.Backend.Settings;
-using Sydenor.Domain.Device;
 using PeldaRia.Logging;
 
 namespace Sydenor.Backend.Device.Ant

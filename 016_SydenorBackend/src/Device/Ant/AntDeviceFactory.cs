@@ -9,7 +9,6 @@ using Sydenor.Backend.Device.Ant.StrideSpeedAndDistance;
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Device.Commands;
-using Sydenor.Domain.Device;
 
 namespace Sydenor.Backend.Device.Ant
 {

@@ -3,7 +3,6 @@ using Sydenor.Backend.Device.Ant.Scan;
 using NLog;
 using PeldaRia.Logging;
 using Sydenor.Backend.Settings;
-using Sydenor.Domain.Device;
 
 namespace Sydenor.Backend.Device.Ant
 {

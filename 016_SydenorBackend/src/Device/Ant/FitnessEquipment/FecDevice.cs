@@ -7,10 +7,8 @@ using Sydenor.Backend.Device.Ant.Common;
 using Sydenor.Backend.Device.Ant.HwInterface;
 using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Messages;
-using Sydenor.Backend.Types;
 using PeldaRia.Utils;
 using Caliburn.Micro;
-using Sydenor.Backend.Messages.Track;
 using Sydenor.Backend.Settings;
 using ILogger = NLog.ILogger;
 

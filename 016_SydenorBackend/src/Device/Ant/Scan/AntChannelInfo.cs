@@ -149,7 +149,7 @@ namespace Sydenor.Backend.Device.Ant.Scan
 
         /// <summary>
         /// Gives the attributes and source types implied by the device type alone. Fitness
-        /// equipment starts as NotSupported and gets its source types from the pages it sends.
+        /// equipment starts as None and gets its source types from the pages it sends.
         /// Unknown types return null attributes, which the caller checks for.
         /// </summary>
         private static (IEnumerable<SydenorAttribute>, DeviceSourceType) GetAttributesAndSourceTypes(AntChannelId id)
@@ -157,12 +157,12 @@ namespace Sydenor.Backend.Device.Ant.Scan
             switch (id.DeviceTypeId)
             {
                 case AntDeviceType.HeartRate: return (new[] { SydenorAttribute.HeartRate }, DeviceSourceType.HeartRate);
-                case AntDeviceType.FitnessEquipment: return (new[] { SydenorAttribute.Power, SydenorAttribute.Speed }, DeviceSourceType.NotSupported);
-                case AntDeviceType.SpeedOnly: return (new[] { SydenorAttribute.Speed }, DeviceSourceType.CyclingSpeed);
+                case AntDeviceType.FitnessEquipment: return (new[] { SydenorAttribute.Power, SydenorAttribute.Speed }, DeviceSourceType.None);
+                case AntDeviceType.SpeedOnly: return (new[] { SydenorAttribute.Speed }, DeviceSourceType.CyclingSpeedToPower);
                 case AntDeviceType.CadenceOnly: return (new[] { SydenorAttribute.Cadence }, DeviceSourceType.CyclingCadence);
-                case AntDeviceType.SpeedAndCadence: return (new[] { SydenorAttribute.Cadence, SydenorAttribute.Speed }, DeviceSourceType.CyclingSpeed | DeviceSourceType.CyclingCadence);
+                case AntDeviceType.SpeedAndCadence: return (new[] { SydenorAttribute.Cadence, SydenorAttribute.Speed }, DeviceSourceType.CyclingSpeedToPower | DeviceSourceType.CyclingCadence);
                 case AntDeviceType.BikePower: return (new[] { SydenorAttribute.Power }, DeviceSourceType.CyclingPower);
-                case AntDeviceType.StrideSpeedAndDistance: return (new[] { SydenorAttribute.Cadence, SydenorAttribute.Speed}, DeviceSourceType.RunningSpeedAndCadence);
+                case AntDeviceType.StrideSpeedAndDistance: return (new[] { SydenorAttribute.Cadence, SydenorAttribute.Speed}, DeviceSourceType.RunningSpeed | DeviceSourceType.RunningCadence);
 
                 default:
                     // With debug on, every unknown type is logged. Otherwise each type is warned
@@ -175,7 +175,7 @@ namespace Sydenor.Backend.Device.Ant.Scan
                     {
                         Log.OncePerApp("UnknownAntDeviceType", id.DeviceTypeId)?.Warn("Unknown ANT device type: {DeviceTypeId}", id.DeviceTypeId);
                     }
-                    return (null, DeviceSourceType.NotSupported);
+                    return (null, DeviceSourceType.None);
             }
         }
 

@@ -143,13 +143,13 @@ namespace Sydenor.Backend.Device.Ant.StrideSpeedAndDistance
             if (!sdmCapabilitiesPageValue.Capabilities.HasFlag(SdmCapabilitiesFlags.Cadence))
             {
                 supportedAttributes.Remove(SydenorAttribute.Cadence);
-                supportedSourceTypes &= ~DeviceSourceType.Cadence;
+                supportedSourceTypes &= ~DeviceSourceType.RunningCadence;
             }
 
             if (!sdmCapabilitiesPageValue.Capabilities.HasFlag(SdmCapabilitiesFlags.Speed))
             {
                 supportedAttributes.Remove(SydenorAttribute.Speed);
-                supportedSourceTypes &= ~DeviceSourceType.Speed;
+                supportedSourceTypes &= ~DeviceSourceType.RunningSpeed;
             }
 
             // Attributes can only be removed here, never added; a page with both flags set leaves
