@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model;
-using SoldeTia.Bff.Model.Generated;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Activity.Api;
 using Sydenor.Backend.Activity.Model.Upload;
@@ -19,9 +18,6 @@ using Sydenor.Http.Exceptions;
 using PeldaRia.Logging;
 using NLog;
 using PeldaRia.Utils.Threading;
-using PeldaRia.Utils.Extensions;
-using PeldaRia.Video.Session;
-using PeldaRia.Video.Utils;
 
 namespace Sydenor.Backend.Activity
 {

@@ -8,7 +8,6 @@ using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Route.VirtualPartner;
 using Sydenor.Backend.Training.GroupRide;
 using Sydenor.Backend.Training.GroupRide.MagnetReality;
-using Sydenor.Backend.Training.Present;
 using Sydenor.Backend.Training.Riders;
 using PeldaRia.Logging;
 using PeldaRia.Maths.Spline;

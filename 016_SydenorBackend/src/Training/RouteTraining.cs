@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SoldeTia.Bff.Client.Events.Responses;
-using SoldeTia.Bff.Model.Responses;
 using Google.Protobuf.WellKnownTypes;
 using MPCommon.Messages;
 using Sydenor.Backend.Activity.Model;
@@ -11,22 +9,15 @@ using Sydenor.Backend.Career;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Multiplayer;
-using Sydenor.Backend.Profile.Rider;
-using Sydenor.Backend.Profile.Rider.Response;
 using Sydenor.Backend.Route.Detail;
-using Sydenor.Backend.Route.Response;
 using Sydenor.Backend.Route.VirtualPartner;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Route;
 using Sydenor.Backend.Training.Route.RouteSegments;
 using PeldaRia.GeoMaths;
-using PeldaRia.GeoMaths.Models;
 using PeldaRia.Maths;
-using PeldaRia.Maths.DataGenerators;
-using PeldaRia.Maths.Vectors;
 using PeldaRia.Video;
-using PeldaRia.Video.Models;
 
 namespace Sydenor.Backend.Training
 {

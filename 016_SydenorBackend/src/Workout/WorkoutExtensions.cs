@@ -10,8 +10,8 @@ namespace Sydenor.Backend.Workout
     using System.Linq;
     using NLog;
     using WorkoutContractData = SoldeTia.Bff.Model.Response.WorkoutContractData;
-    using PeldaRia.Logging;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Logging;
+    using global::PeldaRia.Utils;
     using UnityEngine;
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace Sydenor.Backend.Workout
     using System.Text;
     using System.Threading.Tasks;
     using SoldeTia.Bff.Client;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
 
     /// <summary>
     /// <see cref="IWorkoutManager"/> implementation which redirects to the BFF.

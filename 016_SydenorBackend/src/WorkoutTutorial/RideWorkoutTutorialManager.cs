@@ -6,9 +6,9 @@ namespace Sydenor.Backend.WorkoutTutorial
     using Sydenor.Backend.FeatureFlags;
     using NLog;
     using SoldeTia.Bff.Client;
-    using PeldaRia.Logging;
-    using PeldaRia.Utils.Units;
-    using PeldaRia.Analytics;
+    using global::PeldaRia.Logging;
+    using global::PeldaRia.Utils.Units;
+    using global::PeldaRia.Analytics;
 
     /// <summary>
     /// Serves the fixed ride tutorial script; the steps are rebuilt on every request and do not

@@ -1,11 +1,5 @@
 using Sydenor.Backend.Avatar.Model;
-using Sydenor.Backend.Avatar.Model.Requests;
-using Sydenor.Backend.Avatar.Model.Responses;
-using Sydenor.Backend.Avatar.Model.Server;
-using Sydenor.Backend.Avatar.Utils;
-using Sydenor.Backend.Configurations;
 using Sydenor.Backend.User;
-using Sydenor.Http.HowRetryWorks;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

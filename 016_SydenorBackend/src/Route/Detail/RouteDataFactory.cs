@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using Sydenor.Backend.Route.Model;
-using Sydenor.Backend.RouteEditor.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System.Linq;
 using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content.Response.Route;
 using Sydenor.Backend.AnalyticsNew.Common;
-using Sydenor.Backend.Common.Analytics;
+using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Common.Model;
 using Sydenor.Backend.Content.Model;
 using Sydenor.Backend.ContentProvider;

@@ -1,4 +1,3 @@
-using Sydenor.Backend.Route.TestRider.Analysis;
 
 namespace Sydenor.Backend.Route.TestRider
 {

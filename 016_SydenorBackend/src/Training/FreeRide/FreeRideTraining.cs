@@ -1,10 +1,8 @@
 using System;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Device;
-using Sydenor.Backend.Core.Training;
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.Analytics;
-using Sydenor.Backend.Training.Session;
 using Sydenor.Backend.Training.Riders;
 using Object = System.Object;
 

@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Route;
-using Sydenor.Backend.Services.Data.Events.Models;
 using Sydenor.Backend.Training.Riders.Settings;
 using Sydenor.Backend.Training.Sample;
 using Sydenor.Backend.Training.Simulation;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Sydenor.Backend.User.Model;
-using Sydenor.Backend.User.Stats.Interval;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
 using System.Linq;
 using Sydenor.Backend.FeatureFlags;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Sydenor.Backend.Training.Workout
 {

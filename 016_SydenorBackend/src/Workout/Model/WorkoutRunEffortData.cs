@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Sydenor.Backend.Training.Riders;
-using Sydenor.UI.Workout.Model.DataSamplesBuffer;
 namespace Sydenor.Backend.Workout.Model
 {
     public class WorkoutRunEffortData

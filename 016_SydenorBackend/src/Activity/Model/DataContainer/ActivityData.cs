@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Sydenor.Backend.SydenorMP.Model.Routing;
+using Sydenor.Backend.Activity.Model.Upload;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
@@ -100,7 +100,7 @@ namespace Sydenor.Backend.Activity.Model.DataContainer
     public double ElevationGainInMetres { get; set; }
 
     [JsonPropertyName("user")]
-    public ActivityUserData User { get; set; }
+    public ActivityUserUploadData User { get; set; }
 
     [JsonPropertyName("careerInfo")]
     public ActivityCareerInfoData CareerInfo { get; set; }
@@ -115,10 +115,10 @@ namespace Sydenor.Backend.Activity.Model.DataContainer
     public double? LastRoutePositionMeters { get; set; }
 
     [JsonPropertyName("pauses")]
-    public List<ActivityPauseData> Pauses { get; set; }
+    public List<ActivityPausesUploadData> Pauses { get; set; }
 
     [JsonPropertyName("laps")]
-    public List<ActivityLapData> Laps { get; set; }
+    public List<ActivityLapUploadData> Laps { get; set; }
 
     [JsonPropertyName( "nearbyRiders" )]
     public List<string> FlyByRiders { get; set; }
@@ -127,10 +127,10 @@ namespace Sydenor.Backend.Activity.Model.DataContainer
     /// Has no name attribute, so it is written under the serializer's default naming for this
     /// property.
     /// </summary>
-    public List<ActivitySegmentsPassesData> SegmentsPasses { get; set; }
+    public List<ActivitySegmentsPassesUploadData> SegmentsPasses { get; set; }
 
     [JsonPropertyName("sensors")]
-    public ActivitySensorsData SensorsData { get; set; }
+    public ActivitySensorsUploadData SensorsData { get; set; }
 
     [JsonPropertyName("realityLevelModified")]
     public bool RealityLevelModified { get; set; }

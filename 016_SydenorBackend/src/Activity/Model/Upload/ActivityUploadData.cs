@@ -10,7 +10,7 @@ namespace Sydenor.Backend.Activity.Model.Upload
 	/// Root object of a finished ride sent to the server.
 	/// </summary>
 	[Serializable]
-	public class ActivityUploadData
+	public class ActivityUploadData : IActivityData
 	{
 		/// <summary>
 		/// Ids are written through GuidConverter rather than the serializer's default Guid

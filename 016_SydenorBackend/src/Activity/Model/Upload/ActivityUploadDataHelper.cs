@@ -3,9 +3,9 @@ namespace Sydenor.Backend.Activity.Model.Upload
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using PeldaRia.Logging;
-    using PeldaRia.Maths;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Logging;
+    using global::PeldaRia.Maths;
+    using global::PeldaRia.Utils;
     using Sydenor.Backend.Activity.Model.DataContainer;
     using Sydenor.Backend.Career;
     using Sydenor.Backend.Device;

@@ -1,9 +1,6 @@
 using System;
 using Sydenor.Backend.DeviceSet;
-using Sydenor.Backend.Training.ClientCoin;
-using Sydenor.Backend.Training.Erg;
 using Sydenor.Backend.Training.FreeRide;
-using Sydenor.Backend.Training.Workout.Erg;
 using Sydenor.Backend.Training.Workout.ControlWorkout;
 using PeldaRia.Maths;
 

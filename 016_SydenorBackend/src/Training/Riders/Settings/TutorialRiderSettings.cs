@@ -1,5 +1,4 @@
 using PeldaRia.GeoMaths;
-using Sydenor.Backend.Route.Tutorial;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Training.Route;
 

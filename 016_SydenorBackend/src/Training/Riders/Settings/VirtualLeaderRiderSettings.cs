@@ -1,6 +1,5 @@
 using System;
 using PeldaRia.GeoMaths;
-using Sydenor.Backend.Route.VirtualLeader;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Training.Route;
 

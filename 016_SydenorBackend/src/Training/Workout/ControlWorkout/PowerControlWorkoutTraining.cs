@@ -4,7 +4,6 @@ using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.Backend.Workout.Model.Career;
 using MPCommon.Messages;
 
 namespace Sydenor.Backend.Training.Workout.ControlWorkout

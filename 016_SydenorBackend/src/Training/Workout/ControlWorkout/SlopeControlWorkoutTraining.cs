@@ -4,7 +4,6 @@ using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.Backend.Workout.Model.Career;
 using System;
 using MPCommon.Messages;
 
