@@ -12,13 +12,6 @@ using PeldaRia.Maths.Spline;
 
 namespace Sydenor.Backend.Training.Riders {
 
-    public interface IRouteRider : IRider {
-        int Id { get; set; }
-        double RouteDistance { get; set; }
-        double LapDistance { get; }
-        Trajectory Route { get; }
-    }
-
     /// <summary>
     /// Orders riders by RouteDistance. Null riders sort first when ascending and last when
     /// descending.
