@@ -124,7 +124,7 @@ namespace Sydenor.Backend.AR
 			
 			// The AR file is keyed by route id, which is the same key RemoveArFile uses.
 			var key = route.Id.ToString();
-			var filePath = await cache.GetRefreshedAsync(key, url, token: token);
+			var filePath = await cache.GetRefreshedAsync(key, url, QueueId.Models, token);
 			// Returns null, rather than a path, when the cache yields no file on disk.
 			if (!File.Exists(filePath))
 				return null;
@@ -270,7 +270,7 @@ namespace Sydenor.Backend.AR
 			// platform-suffixed URL.
 			var preparedUrl = panoData.url + "_" + PlatformMethods.GetPlatform().ToLowerInvariant();
 			var key = $"pano{panoData.url.GetHashCode()}";
-			var filePath = await cachePanoramas.GetRefreshedAsync(key, preparedUrl, QueueId.Ar, token);
+			var filePath = await cachePanoramas.GetRefreshedAsync(key, preparedUrl, QueueId.Panoramas, token);
 			token.ThrowIfCancellationRequested();
 
 			if (!File.Exists(filePath))
@@ -285,7 +285,7 @@ namespace Sydenor.Backend.AR
 				return null;
 
 			var key = $"chunk{chunkUrl.GetHashCode()}";
-			var filePath = await cacheChunks.GetRefreshedAsync(key, chunkUrl, QueueId.ArChunk, token);
+			var filePath = await cacheChunks.GetRefreshedAsync(key, chunkUrl, QueueId.Models, token);
 			token.ThrowIfCancellationRequested();
 			
 			if (!File.Exists(filePath))
@@ -389,7 +389,7 @@ namespace Sydenor.Backend.AR
 				return null;
 
 			var key = $"model{modelUrl.GetHashCode()}";
-			var filePath = await cacheModels.GetRefreshedAsync(key, modelUrl, QueueId.ArChunk, token);
+			var filePath = await cacheModels.GetRefreshedAsync(key, modelUrl, QueueId.Models, token);
 			token.ThrowIfCancellationRequested();
 			
 			if (!File.Exists(filePath))

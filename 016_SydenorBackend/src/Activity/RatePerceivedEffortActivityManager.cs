@@ -40,9 +40,9 @@ namespace Sydenor.Backend.Activity
         {
             if (trainingActivity == null) throw new ArgumentNullException(nameof(trainingActivity));
 
-            // Unfinished activities, non-workouts, or a survey switched off remotely are uploaded
+            // Warm-up and cool-down activities, non-workouts, or a survey switched off remotely are uploaded
             // at once without waiting.
-            if (trainingActivity.ActivityPhase != ActivityPhase.Completed ||
+            if (trainingActivity.ActivityPhase != ActivityPhase.Normal ||
                 !trainingActivity.IsWorkout ||
                 !IsSurveyEnabled)
             {

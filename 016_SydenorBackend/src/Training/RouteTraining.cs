@@ -111,7 +111,7 @@ namespace Sydenor.Backend.Training
 
 		public virtual MpRideMode GetRideMode()
 		{
-			return MpRideMode.IndoorCycling;
+			return MpRideMode.Ride;
 		}
 
 		#endregion

@@ -69,7 +69,7 @@ namespace Sydenor.Backend.Training
         /// </summary>
         public WorkoutTraining(WorkoutRider rider, RouteDetail route, Guid trainingSessionId, ValvoLiaAthlete ccaAthlete,
             IFeatureFlagManager featureFlagManager = null
-        ) : base(route, rider, trainingSessionId, rider.Workout.IsFtpTest ? ActivityTrainingType.FtpTest : ActivityTrainingType.WorkoutMode)
+        ) : base(route, rider, trainingSessionId, rider.Workout.IsFtpTest ? ActivityTrainingType.WorkoutFtpTest : ActivityTrainingType.Workout)
         {
             targetPowerController = new WorkoutTargetPowerController(Clock.ClockInstance);
             adaptivePauseWatts = ComputeAdaptivePauseWatts(rider.Ftp);
@@ -283,7 +283,7 @@ namespace Sydenor.Backend.Training
 
             // Control mode counts only for power-based segment types; other types reach the
             // controller with a zero power target.
-            bool supportsControlMode = ClassicWorkoutControlMode == ResistanceControlMode.ControlMode &&
+            bool supportsControlMode = ClassicWorkoutControlMode == ResistanceControlMode.ErgMode &&
                                        (Workout.WorkoutSegmentsType == SegmentType.Power ||
                                         Workout.WorkoutSegmentsType == SegmentType.PowerWeight ||
                                         Workout.WorkoutSegmentsType == SegmentType.Ftp);

@@ -1240,7 +1240,7 @@ namespace Sydenor.Backend.AR.Avatar
                 var operation = new HttpRequestOperation(request,
                     HttpCompletionOption.ResponseHeadersRead, ct);
                 var operationResult = await httpRequestManager
-                    .AddOperation(operation, QueueId.Low)
+                    .AddOperation(operation, QueueId.Models)
                     .ConfigureAwait(false);
                 if ((int)operationResult.StatusCode == 404)
                 {

@@ -23,9 +23,9 @@ namespace Sydenor.Backend.Activity.Delayed {
 		}
 
 		public bool ShouldRun(ITrainingActivity activity) {
-			// Runs only for workouts in the Pre phase, and only while the remote setting turns the
+			// Runs only for workouts in the main (Normal) phase, and only while the remote setting turns the
 			// survey on.
-			return activity.ActivityPhase == ActivityPhase.Pre && activity.IsWorkout && userSettingsManager.GetRemoteSettings().ShowPerceivedEffortSurvey;
+			return activity.ActivityPhase == ActivityPhase.Normal && activity.IsWorkout && userSettingsManager.GetRemoteSettings().ShowPerceivedEffortSurvey;
 		}
 
 		public async Task RunAsync(ITrainingActivity activity, CancellationToken ct) {

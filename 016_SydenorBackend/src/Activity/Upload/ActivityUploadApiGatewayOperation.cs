@@ -54,7 +54,7 @@ namespace Sydenor.Backend.Activity.Upload
             // A numeric key is dropped when it maps to no SydenorAttribute value or to the
             // Unknown value.
             if (!EnumUtils<SydenorAttribute>.TryConvert(timeseriesIndex, out SydenorAttribute routeAttribute)
-              || routeAttribute == SydenorAttribute.SydenorAttribute_Unknown)
+              || routeAttribute == SydenorAttribute.None)
             {
               // Remove unexisting timeseries
               trainingActivity.Timeseries.Remove(k);

@@ -55,7 +55,7 @@ namespace Sydenor.Backend.PersonalRecords.Analyzers
             var filter = data.TrainingType;
             
             // exclude CreatorPreview and Unknown 
-            if (trainingType == ActivityTrainingType.Unknown || trainingType == ActivityTrainingType.CreatorPreview)
+            if (trainingType == ActivityTrainingType.Unspecified || trainingType == ActivityTrainingType.CreatorPreview)
                 return false;
             
             switch (filter)

@@ -11,7 +11,7 @@ namespace Sydenor.Backend.PersonalRecords.Analyzers
         /// </summary>
         protected override double AchievedValue(ITrainingActivity trainingActivity, IRealRider realRider)
         {
-            return UnitConverter.ConvertEnergy(realRider.Work, Unit.Joule, Unit.KiloJoule);
+            return UnitConverter.ConvertEnergy(realRider.Work, Unit.Joule, Unit.Kilojoule);
         }
     }
 }

@@ -130,7 +130,7 @@ namespace Sydenor.Backend.Route.Cache
         {
             // Uses the CDN download queue rather than the API queue.
             return await new GetRouteGeometryVideoPointsCdnOperation(id.Url, ct)
-                .SendAsync(httpRequestManager, QueueId.CdnDownload)
+                .SendAsync(httpRequestManager, QueueId.Main)
                 .ConfigureAwait(false);
         }
     }

@@ -234,7 +234,7 @@ namespace Sydenor.Backend.Route.Video
             // The result is stored before Running is cleared, so a status read in between still
             // sees Running rather than a missing result.
             var downloaderResult = data.Result = await Task.Factory.StartNew(async () => await
-                    data.Downloader.DownloadAsync(QueueId.Video, @from, data.CancellationTokenSource.Token)
+                    data.Downloader.DownloadAsync(QueueId.Videos, @from, data.CancellationTokenSource.Token)
                         .ConfigureAwait(false), // This is important so we don't hold Unity main thread too long.
                     TaskCreationOptions.LongRunning)
                 .Unwrap().ConfigureAwait(false);
@@ -439,10 +439,10 @@ namespace Sydenor.Backend.Route.Video
                 }
                 return RouteVideoDownloadStatus.Running;
             }
-            if (data.Result.Status == DownloaderResultStatus.Done) return RouteVideoDownloadStatus.Done;
-            if (data.Result.Status == DownloaderResultStatus.None)
+            if (data.Result.Status == DownloaderResultStatus.Downloaded) return RouteVideoDownloadStatus.Done;
+            if (data.Result.Status == DownloaderResultStatus.NotModified)
             {
-                Log.Error("GetVideoDownloadStatus should never be {DownloaderStatus}", DownloaderResultStatus.None);
+                Log.Error("GetVideoDownloadStatus should never be {DownloaderStatus}", DownloaderResultStatus.NotModified);
                 return RouteVideoDownloadStatus.Failed;
             }
             

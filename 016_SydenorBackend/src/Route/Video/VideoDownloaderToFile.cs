@@ -83,9 +83,9 @@ namespace Sydenor.Backend.Route.Video
         {
             var result = await downloader.DownloadAsync(queueId, from, ct).ConfigureAwait(false);
 
-            if (result.Status == DownloaderResultStatus.Mismatch)
+            if (result.Status == DownloaderResultStatus.DownloadInvalidError)
             {
-                Log.Error("VideoDownloaderToFile should never be {DownloaderStatus}", DownloaderResultStatus.Mismatch);
+                Log.Error("VideoDownloaderToFile should never be {DownloaderStatus}", DownloaderResultStatus.DownloadInvalidError);
             }
 
             return result;

@@ -45,7 +45,7 @@ namespace Sydenor.Backend.Training.Analytics
                 .WithVirtualRidersCount(analyticsData.VirtualRiderCount)
                 .WithDrafting(false)
                 .WithPinTeleportUsed(false)
-                .WithMpLimitation(MPCommon.Messages.ConnectionLimitationStatus.None);
+                .WithMpLimitation(MPCommon.Messages.ConnectionLimitationStatus.NoLimitation);
         }
 
         /// <summary>

@@ -22,13 +22,13 @@ namespace Sydenor.Backend.Training.Analytics
         private static IEnumerable<ConnectionLimitationStatus> ToSingleValueList(this ConnectionLimitationStatus thiz) =>
             EnumUtils<ConnectionLimitationStatus>
                 .GetValues()
-                .Where(eValue => thiz.HasFlag(eValue) && eValue != ConnectionLimitationStatus.None)
+                .Where(eValue => thiz.HasFlag(eValue) && eValue != ConnectionLimitationStatus.NoLimitation)
                 .ToArray();
 
         private static string ToSingleAnalyticsValue(this ConnectionLimitationStatus type) => type switch
         {
-        ConnectionLimitationStatus.Outgoing => OutgoingLimitationGaName,
-        ConnectionLimitationStatus.Incoming => IncomingLimitationGaName,
+        ConnectionLimitationStatus.OutgoingLimitation => OutgoingLimitationGaName,
+        ConnectionLimitationStatus.IncomingLimitation => IncomingLimitationGaName,
         _ => NoLimitationGaName
         };
 
@@ -38,10 +38,10 @@ namespace Sydenor.Backend.Training.Analytics
         /// </summary>
         public static string ToContextAnalyticsValue(this ConnectionLimitationStatus value)
         {
-            if (value == ConnectionLimitationStatus.None) return String.Empty;
-            if (value.HasFlag(ConnectionLimitationStatus.Outgoing) && value.HasFlag(ConnectionLimitationStatus.Incoming)) return "outgoing, incomming";
+            if (value == ConnectionLimitationStatus.NoLimitation) return String.Empty;
+            if (value.HasFlag(ConnectionLimitationStatus.OutgoingLimitation) && value.HasFlag(ConnectionLimitationStatus.IncomingLimitation)) return "outgoing, incomming";
             // Any value without Incoming, even an unknown flag, is reported as outgoing.
-            return value.HasFlag(ConnectionLimitationStatus.Incoming)
+            return value.HasFlag(ConnectionLimitationStatus.IncomingLimitation)
                 ? IncomingLimitationGaName
                 : OutgoingLimitationGaName;
         }

@@ -85,7 +85,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
             {
                 // Hiding net riders only adds the receive restriction to whatever limitation the
                 // server info already set.
-                networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.CannotReceiveOtherRiders;
+                networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.IncomingLimitation;
             }
 
             var networkController = new NetworkControllerWorkout(realRiderTraining, networkControllerSetting, messenger, mpLogger, metricManager);
@@ -126,7 +126,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
                 // the flag.
                 if (hideNetRiders)
                 {
-                    networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.CannotReceiveOtherRiders;
+                    networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.IncomingLimitation;
                 }
                 networkController = new NetworkControllerRide(routeTraining, networkControllerSetting, messenger, mpLogger, metricManager);
             }

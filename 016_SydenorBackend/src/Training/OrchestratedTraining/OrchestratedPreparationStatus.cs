@@ -12,6 +12,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
         ARTimeout = 4,
         ARError = 5,
         MapTimeout = 6,
-        MapError = 7
+        MapError = 7,
+        Idle = 8
     }
 }

@@ -146,7 +146,7 @@ namespace Sydenor.Backend.Training.Riders
         public override string NameShort => nameShort;
 
         public bool ReceivedRuntimeData => riderData != null;
-        public RiderStatus Status => riderData?.Status ?? RiderStatus.Preparing;
+        public RiderStatus Status => riderData?.Status ?? RiderStatus.Prepared;
 
         public TimeSpan TimeSinceLastNetworkUpdate => Clock.Since(networkUpdateTimestamp);
 
@@ -159,9 +159,9 @@ namespace Sydenor.Backend.Training.Riders
             : riderDataDeltaTime + Clock.SecondsSince(riderDataTimestamp);
 
         /// <summary>
-        /// Only a Moving rider has speed. The reported value is clamped to the range 0..60.
+        /// Only a Running rider has speed. The reported value is clamped to the range 0..60.
         /// </summary>
-        private double RiderDataSpeed => riderData is null || riderData.Status != RiderStatus.Moving ? 0 : Math.Clamp(riderData.Speed, 0f, 60f);
+        private double RiderDataSpeed => riderData is null || riderData.Status != RiderStatus.Running ? 0 : Math.Clamp(riderData.Speed, 0f, 60f);
         private double Power => riderData is null ? double.NaN : Status == RiderStatus.Paused ? double.NaN : riderData.Power;
         /// <summary>
         /// 0xff marks an unknown cadence and is reported as NaN, not as 255.
@@ -309,9 +309,9 @@ namespace Sydenor.Backend.Training.Riders
             onlineRace = true;
             timeSinceOnlineRaceStart = timeSinceStart;
 
-            // Stale or duplicate Moving samples are skipped, but status changes with an older time
+            // Stale or duplicate Running samples are skipped, but status changes with an older time
             // still get through.
-            if (riderData is not null && data.Time <= riderData.Time && data.Status == RiderStatus.Moving)
+            if (riderData is not null && data.Time <= riderData.Time && data.Status == RiderStatus.Running)
             {
                 return;
             }
@@ -388,7 +388,7 @@ namespace Sydenor.Backend.Training.Riders
 
             // A Preparing rider only moves in an online race, and only once the race clock has
             // passed zero.
-            if (riderData.Status == RiderStatus.Preparing)
+            if (riderData.Status == RiderStatus.Prepared)
             {
                 if (!onlineRace)
                 {
@@ -414,7 +414,7 @@ namespace Sydenor.Backend.Training.Riders
                 {
                     Speed = RiderDataSpeed;
 
-                    if (riderData.Status == RiderStatus.Moving)
+                    if (riderData.Status == RiderStatus.Running)
                     {
                         estimatedDeltaDistance = Speed * Math.Max(0, currentTimeTotalSeconds);
                     }
@@ -434,7 +434,7 @@ namespace Sydenor.Backend.Training.Riders
                         deltaTimeForSpeedEstimate = 0;
                     }
 
-                    if (riderData.Status == RiderStatus.Moving)
+                    if (riderData.Status == RiderStatus.Running)
                     {
                         estimatedDeltaDistance += Speed * deltaTime;
                     }
@@ -473,12 +473,12 @@ namespace Sydenor.Backend.Training.Riders
 
         private double GetEstimatedDistance()
         {
-            if (riderData == null || riderData.Status == RiderStatus.Preparing)
+            if (riderData == null || riderData.Status == RiderStatus.Prepared)
             {
                 return 0;
             }
 
-            if (riderData.Status == RiderStatus.Stopped)
+            if (riderData.Status == RiderStatus.Paused)
             {
                 return riderData.Distance;
             }
@@ -488,9 +488,9 @@ namespace Sydenor.Backend.Training.Riders
                 return Route.Length;
             }
 
-            if (riderData.Status == RiderStatus.Moving)
+            if (riderData.Status == RiderStatus.Running)
             {
-                // The extrapolated delta is never negative, so a Moving rider is never estimated
+                // The extrapolated delta is never negative, so a Running rider is never estimated
                 // behind its last report.
                 return riderData.Distance + Math.Max(0.0, estimatedDeltaDistance);
             }

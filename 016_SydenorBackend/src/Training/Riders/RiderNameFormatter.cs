@@ -7,12 +7,12 @@ namespace Sydenor.Backend.Training.Riders {
 
         /// <summary>
         /// Uses the real name only when both parts have at least 2 characters; otherwise it falls
-        /// back to the username. Abbreviation produces the first initial, a dot and the last name,
+        /// back to the username. NameShort produces the first initial, a dot and the last name,
         /// for example "J.Smith".
         /// </summary>
         public static string FormatName(RiderDisplayStyle style, string username, string firstName = default, string lastName = default) {
             return FirstnameValid(firstName) && LastnameValid(lastName) ? style switch {
-                RiderDisplayStyle.Abbreviation => $"{firstName[0]}.{lastName}",
+                RiderDisplayStyle.NameShort => $"{firstName[0]}.{lastName}",
                 _ => $"{firstName} {lastName}",
             } : username;
         }

@@ -70,22 +70,22 @@ namespace Sydenor.Backend.TrainingPlan.Model
         }
         
         /// <summary>
-        /// No session or a cancelled one means Inactive, so the plan can start again. Any new
+        /// No session or a cancelled one means NotRegistered, so the plan can start again. Any new
         /// session state throws when the model is built.
         /// </summary>
         private static TrainingPlanState TrainingStateFromSession(TrainingPlanSession session)
         {
             if (session == null)
-                return TrainingPlanState.Inactive;
+                return TrainingPlanState.NotRegistered;
 
             switch (session.State)
             {
                 case TrainingPlanSessionState.Active:
-                    return TrainingPlanState.Active;
+                    return TrainingPlanState.InProgress;
                 case TrainingPlanSessionState.Completed:
                     return TrainingPlanState.Completed;
                 case TrainingPlanSessionState.Cancelled:
-                    return TrainingPlanState.Inactive;  
+                    return TrainingPlanState.NotRegistered;  
                 default:
                     throw new AggregateException("Unknown TrainingPlanSessionState");
             }

@@ -42,7 +42,7 @@ namespace Sydenor.Backend.Activity.Summary.Model
         /// Requires Event to be non-null, so eventDetail must not be null. The constructor also
         /// reads eventDetail.Route.
         /// </summary>
-        public bool HasLeaderboard => Event.Type == EventType.Leaderboard && Leaderboard.HasResults;
+        public bool HasLeaderboard => Event.Type == EventType.Race && Leaderboard.HasResults;
 
         public bool HasFlyByRiders => Event.Type == EventType.GroupRide && FlyByRiders.HasRiders;
 

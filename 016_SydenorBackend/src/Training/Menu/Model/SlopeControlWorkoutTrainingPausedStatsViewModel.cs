@@ -34,7 +34,7 @@ namespace Sydenor.Backend.Training.Menu.Model
         {
             if (manager == null) return null;
             var weeklyGoals = manager.GetWeeklyGoals();
-            return weeklyGoals?.Where(wg => wg.GoalType == SoldeTia.Bff.Model.Response.GoalType.Time).ToList();
+            return weeklyGoals?.Where(wg => wg.GoalType == SoldeTia.Bff.Model.Response.GoalType.WorkoutCount).ToList();
         }
     }
 }

@@ -35,13 +35,13 @@ namespace Sydenor.Backend.Training.Menu.Model
                     var (targetDistance, distanceUnit) = Units.FormatDistanceParts(weeklyGoal.TargetValue, unitSystem);
                     ProgressText = $"{currentDistance} / {targetDistance} {distanceUnit}";
                     break;
-                case SoldeTia.Bff.Model.Response.GoalType.Climb:
+                case SoldeTia.Bff.Model.Response.GoalType.Elevation:
                     var (currentClimb, _) = Units.FormatClimbParts(currentValue, unitSystem);
                     var (targetClimb, climbUnit) = Units.FormatClimbParts(weeklyGoal.TargetValue, unitSystem);
                     ProgressText = $"{currentClimb} / {targetClimb} {climbUnit}";
                     break;
-                case SoldeTia.Bff.Model.Response.GoalType.Time:
-                    // Time values are shown rounded to whole numbers without a unit.
+                case SoldeTia.Bff.Model.Response.GoalType.WorkoutCount:
+                    // Workout counts are shown rounded to whole numbers without a unit.
                     ProgressText = $"{currentValue:0} / {weeklyGoal.TargetValue:0}";
                     break;
                 default:

@@ -133,7 +133,7 @@ namespace Sydenor.Backend.Training.Menu.Model
         
         /// <summary>
         /// For distance and climb goals, a route rider's ride totals are added to the stored
-        /// progress. Duration returns the stored progress unchanged. A distance or climb goal with
+        /// progress. A workout count returns the stored progress unchanged. A distance or climb goal with
         /// a non-route rider throws.
         /// </summary>
         private static double GetCurrentWeeklyGoalValue(WeeklyGoalData weeklyGoal, IRider rider)
@@ -143,10 +143,10 @@ namespace Sydenor.Backend.Training.Menu.Model
                 case GoalType.Distance when rider is RouteRider routeRiderDist:
                     return weeklyGoal.ValueProgress + routeRiderDist.Distance;
 
-                case GoalType.Climb when rider is RouteRider routeRiderClimb:
+                case GoalType.Elevation when rider is RouteRider routeRiderClimb:
                     return weeklyGoal.ValueProgress + routeRiderClimb.Climb;
 
-                case GoalType.Duration:
+                case GoalType.WorkoutCount:
                     return weeklyGoal.ValueProgress;
 
                 default:
@@ -182,7 +182,7 @@ namespace Sydenor.Backend.Training.Menu.Model
         }
         
         /// <summary>
-        /// Workouts count only duration goals. A null manager or a null goal list gives null.
+        /// Workouts count only workout-count goals. A null manager or a null goal list gives null.
         /// </summary>
         private static IEnumerable<WeeklyGoalData> GetWorkoutWeeklyGoals(WeeklyGoalManager manager)
         {
@@ -193,7 +193,7 @@ namespace Sydenor.Backend.Training.Menu.Model
             }
             
             var results = weeklyGoals
-                .Where(wg => wg.GoalType == GoalType.Duration)
+                .Where(wg => wg.GoalType == GoalType.WorkoutCount)
                 .ToList();
 
             return results;

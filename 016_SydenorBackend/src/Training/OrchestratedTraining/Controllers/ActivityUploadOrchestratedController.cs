@@ -78,7 +78,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
             // Upload starts before the main-activity bookkeeping, so it is already running if the
             // second main activity throws.
             Task<string> uploadTask = activityManager.UploadActivityAsync(activity, CancellationToken.None);
-            if (activity.ActivityPhase == ActivityPhase.Main)
+            if (activity.ActivityPhase == ActivityPhase.Normal)
             {
                 if (MainActivity != null)
                 {

@@ -108,9 +108,9 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
         protected override void NetworkController_ConnectionStateChanged(ConnectionStateChangeEventArgs state)
         {
             if (state.ConnectionState == ConnectionStateType.Disconnected &&
-                state.DisconnectedReason == DisconnectedReasonType.ClockSkew)
+                state.DisconnectedReason == DisconnectedReasonType.ServerRefusedInvalidClientTime)
             {
-                // A clock skew disconnect forces a fresh server time sync before the base handler
+                // A disconnect for an invalid client time (clock skew) forces a fresh server time sync before the base handler
                 // queues Disconnected.
                 serverTimeSync.StartServerTimeSynchronization(true, default);
             }
@@ -130,9 +130,9 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
 
         protected override void NetworkController_OnRiderRemoved(NetRider rider)
         {
-            // A leader leaving with Completed status marks the leader as finished so magnet riders
+            // A leader leaving with Finished status marks the leader as finished so magnet riders
             // can finish too.
-            if (UseMagnetMode && GroupRideTraining.IsLeader(rider) && rider.Status == RiderStatus.Completed)
+            if (UseMagnetMode && GroupRideTraining.IsLeader(rider) && rider.Status == RiderStatus.Finished)
                 GroupRideTraining.LeaderFinished = true;
 
             trainingController.Training.RemoveNetRider(rider);

@@ -40,7 +40,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
                 // routes.
                 var resumeResult = routeVideoManager.ResumeVideoDownloadAsync(routeId);
 
-                if (resumeResult != ResumeVideoDownloadResult.OK)
+                if (resumeResult != ResumeVideoDownloadResult.Resumed)
                     Log.Warn("Video download paused for training could not be resumed [Route: {RouteId}, result: {Result}]", routeId, resumeResult);
             }
         }

@@ -33,14 +33,14 @@ namespace Sydenor.Backend.Training.Route.RouteSegments
 			Username = routeRider.Username;
 			ProfileImageUrl = routeRider.AvatarUrl;
 			RiderGender = routeRider.Gender;
-			var bestTime = segment.Efforts.FirstOrDefault(e => e.Type is SoldeTia.Bff.Model.Response.RouteSegmentEffortType.FIRST_PLACE or SoldeTia.Bff.Model.Response.RouteSegmentEffortType.FIRST_FIFTH_PLACE_AVG);
+			var bestTime = segment.Efforts.FirstOrDefault(e => e.Type is SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Kom or SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Qom);
 			// Zero stored times are skipped and leave the field at 0, which makes the matching
 			// Overcome flag never true.
 			if (bestTime != null && bestTime.TimeInSeconds != 0)
 			{
 				TimeBest = bestTime.TimeInSeconds;
 			}
-			var prTime = segment.Efforts.FirstOrDefault(e => e.Type == SoldeTia.Bff.Model.Response.RouteSegmentEffortType.RIDER_BEST);
+			var prTime = segment.Efforts.FirstOrDefault(e => e.Type == SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Pr);
 			if (prTime != null && prTime.TimeInSeconds != 0)
 			{
 				TimePr = prTime.TimeInSeconds;

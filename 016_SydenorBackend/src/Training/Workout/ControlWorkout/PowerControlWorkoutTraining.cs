@@ -36,7 +36,7 @@ namespace Sydenor.Backend.Training.Workout.ControlWorkout
 
         public MpRideMode GetRideMode()
         {
-            return MpRideMode.PowerControlWorkout;
+            return MpRideMode.Workout;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Sydenor.Backend.Training.Workout.ControlWorkout
         {
             // Reports the same ride mode as the power-control variant, so multiplayer does not
             // tell the two apart.
-            return MpRideMode.PowerControlWorkout;
+            return MpRideMode.Workout;
         }
     }
 
