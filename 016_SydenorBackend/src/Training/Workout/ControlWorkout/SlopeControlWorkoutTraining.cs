@@ -4,7 +4,6 @@ using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.Backend.Workout.Model.Career;
 using System;
 using MPCommon.Messages;
 
@@ -34,7 +33,7 @@ namespace Sydenor.Backend.Training.Workout.ControlWorkout
         {
             // Reports the same ride mode as the power-control variant, so multiplayer does not
             // tell the two apart.
-            return MpRideMode.PowerControlWorkout;
+            return MpRideMode.Workout;
         }
     }
 
