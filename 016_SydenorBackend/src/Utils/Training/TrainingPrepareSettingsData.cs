@@ -3,107 +3,93 @@ using Sydenor.Backend.Workout.ControlWorkout;
 
 namespace Sydenor.Backend.Utils.Training
 {
-    // Summary:
-    //     What the user asked to start (route, workout, event, watch, control workout); the
-    //     training screen settings are built from it once the data is loaded
+    /// <summary>
+    /// What a start-training command asks for: the route, and the event, workout or control
+    /// workout ridden on it, or a spectator session. Each instance gets its own session id, which
+    /// follows the ride into analytics and the companion app state.
+    /// </summary>
     public class TrainingPrepareSettingsData
     {
-        // Summary:
-        //     Session ID of the training about to start, kept through analytics and app state
-        public Guid SessionId { get; set; } = Guid.NewGuid();
+        public Guid SessionId { get; } = Guid.NewGuid();
 
-        // Summary:
-        //     Route to ride; 0 lets a workout use its recommended route, an event uses its own
         public int RouteId { get; set; }
 
-        // Summary:
-        //     Workout to ride; 0 or less means no workout
+        /// <summary>
+        /// 0 when no workout is ridden.
+        /// </summary>
         public int WorkoutId { get; set; }
 
-        // Summary:
-        //     Event to join or watch; null or empty means no event
+        /// <summary>
+        /// Null or empty when no event is ridden.
+        /// </summary>
         public string EventSessionId { get; set; }
 
-        // Summary:
-        //     Lap of the event the ride starts at
         public int EventLapNumber { get; set; }
 
-        // Summary:
-        //     Password of a private event
         public string EventPassword { get; set; }
 
-        // Summary:
-        //     Spectating instead of riding
+        /// <summary>
+        /// Spectating instead of riding.
+        /// </summary>
         public bool WatchMode { get; set; }
 
-        // Summary:
-        //     Ride tutorial
-        public bool Tutorial { get; set; }
-
-        // Summary:
-        //     Rider to start next to (or to follow when watching)
-        public string TeleportToUserFirebaseUid { get; set; }
-
-        // Summary:
-        //     Control workout kind; null for every other activity
         public ControlWorkoutType? ControlWorkoutType { get; set; }
 
-        // Summary:
-        //     Starting target of a control workout (power or slope)
         public double? ControlWorkoutTargetValue { get; set; }
 
-        // Summary:
-        //     Countdown requested before the workout starts
-        public bool WithCountdown { get; set; }
+        /// <summary>
+        /// The rider to start beside (ride) or to follow (watch).
+        /// </summary>
+        public string TeleportToUserFirebaseUid { get; set; }
 
-        // Summary:
-        //     Started from the ride-next screen of a previous ride
-        public bool AsRideNext { get; set; }
+        public bool Tutorial { get; set; }
 
-        // Summary:
-        //     Started as a stage of a long term challenge
-        public bool AsLongTermChallengeStage { get; set; }
-
-        // Summary:
-        //     Focus mode requested
         public bool FocusMode { get; set; }
 
-        // Summary:
-        //     Preview of a route from the route creator, read from a local file
+        public bool AsRideNext { get; set; }
+
+        public bool AsLongTermChallengeStage { get; set; }
+
         public bool AsRouteCreatorPreview { get; set; }
 
-        // Summary:
-        //     Local route detail file of a route creator preview
         public string RouteCreatorPreviewFilePath { get; set; }
 
-        // Summary:
-        //     Factory method for a route ride
-        public static TrainingPrepareSettingsData CreateRide(int routeId, bool asRideNext = false,
-            bool asLongTermChallengeStage = false, bool focusMode = false)
+        public bool CountdownBeforeStart { get; set; }
+
+        public bool StartPositionBasedOnSettings { get; set; } = true;
+
+        public bool ForceTrainingSetupScreen { get; set; }
+
+        public static TrainingPrepareSettingsData CreateRide(int routeId, bool countdownBeforeStart = false,
+            bool asLongTermChallengeStage = false, bool forceTrainingSetupScreen = false,
+            bool startPositionBasedOnSettings = true)
         {
             return new TrainingPrepareSettingsData
             {
                 RouteId = routeId,
-                AsRideNext = asRideNext,
+                CountdownBeforeStart = countdownBeforeStart,
                 AsLongTermChallengeStage = asLongTermChallengeStage,
-                FocusMode = focusMode
+                ForceTrainingSetupScreen = forceTrainingSetupScreen,
+                StartPositionBasedOnSettings = startPositionBasedOnSettings,
             };
         }
 
-        // Summary:
-        //     Factory method for a workout; route 0 means the workout's recommended route
-        public static TrainingPrepareSettingsData CreateWorkout(int workoutId, int routeId = 0, bool withCountdown = false)
+        /// <summary>
+        /// A route id of 0 leaves the route to the workout.
+        /// </summary>
+        public static TrainingPrepareSettingsData CreateWorkout(int workoutId, int routeId, bool withCountdown = false)
         {
             return new TrainingPrepareSettingsData
             {
                 WorkoutId = workoutId,
                 RouteId = routeId,
-                WithCountdown = withCountdown
+                CountdownBeforeStart = withCountdown,
             };
         }
 
-        // Summary:
-        //     Factory method for riding an event
+        /// <summary>
+        /// A route id of 0 leaves the route to the event.
+        /// </summary>
         public static TrainingPrepareSettingsData CreateEvent(string eventSessionId, int routeId = 0,
             int eventLapNumber = 0, string eventPassword = null)
         {
@@ -112,53 +98,54 @@ namespace Sydenor.Backend.Utils.Training
                 EventSessionId = eventSessionId,
                 RouteId = routeId,
                 EventLapNumber = eventLapNumber,
-                EventPassword = eventPassword
+                EventPassword = eventPassword,
             };
         }
 
-        // Summary:
-        //     Factory method for watching a route
         public static TrainingPrepareSettingsData CreateWatch(int routeId)
         {
             return new TrainingPrepareSettingsData
             {
                 RouteId = routeId,
-                WatchMode = true
+                WatchMode = true,
             };
         }
 
-        // Summary:
-        //     Factory method for riding a route next to a friend
-        public static TrainingPrepareSettingsData CreateTeleportToRider(string friendFirebaseUid, int routeId)
-        {
-            return new TrainingPrepareSettingsData
-            {
-                RouteId = routeId,
-                TeleportToUserFirebaseUid = friendFirebaseUid
-            };
-        }
-
-        // Summary:
-        //     Factory method for watching a friend ride an event
-        public static TrainingPrepareSettingsData CreateFollowRider(string friendFirebaseUid, int routeId, string eventSessionId)
+        /// <summary>
+        /// Watches the friend's event, following the friend.
+        /// </summary>
+        public static TrainingPrepareSettingsData CreateFollowRider(string firebaseUid, int routeId, string eventSessionId)
         {
             return new TrainingPrepareSettingsData
             {
                 RouteId = routeId,
                 EventSessionId = eventSessionId,
-                TeleportToUserFirebaseUid = friendFirebaseUid,
-                WatchMode = true
+                TeleportToUserFirebaseUid = firebaseUid,
+                WatchMode = true,
             };
         }
 
-        // Summary:
-        //     Factory method for previewing a route from the route creator
+        /// <summary>
+        /// Rides the route, starting beside the friend.
+        /// </summary>
+        public static TrainingPrepareSettingsData CreateTeleportToRider(string firebaseUid, int routeId)
+        {
+            return new TrainingPrepareSettingsData
+            {
+                RouteId = routeId,
+                TeleportToUserFirebaseUid = firebaseUid,
+            };
+        }
+
+        /// <summary>
+        /// Rides a route that the route creator saved to a local file.
+        /// </summary>
         public static TrainingPrepareSettingsData CreateRouteCreatorPreview(string routeDetailFilePath)
         {
             return new TrainingPrepareSettingsData
             {
                 AsRouteCreatorPreview = true,
-                RouteCreatorPreviewFilePath = routeDetailFilePath
+                RouteCreatorPreviewFilePath = routeDetailFilePath,
             };
         }
     }
