@@ -11,6 +11,7 @@ namespace Sydenor.Http.Core
         Models,
         Panoramas,
         ServiceRequests,
-        NetworkChecking
+        NetworkChecking,
+        CacheRequests
     }
 }

@@ -1,4 +1,3 @@
-using BestHTTP;
 
 namespace Sydenor.Backend.AnalyticsNew
 {

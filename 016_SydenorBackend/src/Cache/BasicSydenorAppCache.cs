@@ -190,7 +190,7 @@ namespace Sydenor.Backend.Cache
             
             using var durationScope = metricManager.CreateIntervalDurationScope(Log.ForInfoEvent().Message("SydenorCache | InvalidateMatching"), nameof(InvalidateWhereAsync))
                 .WithSetup(setup);
-            await resolver.ManipulateCacheAsync(new CacheManipulation<K>(CacheManipulationType.InvalidateMatching, durationScope, default, predicate), ct).ConfigureAwait(false);
+            await resolver.ManipulateCacheAsync(new CacheManipulation<K>(CacheManipulationType.InvalidateMatchingItems, durationScope, default, predicate), ct).ConfigureAwait(false);
             
             if (Debug)
                 Log.Debug("Matching items were invalidated | ThreadId: {ThreadId}", System.Threading.Thread.CurrentThread.ManagedThreadId);

@@ -77,7 +77,7 @@ namespace Sydenor.Backend.ContentProvider
 
         // Construction
         public BffContentProvider(IBffContentClient contentClient, ICurrentDateTimeProvider dateTimeProvider, ISydenorCacheBuilderFactory cacheBuilderFactory,
-            IWorkoutManager workoutManager, IRouteManager routeManager) : base(eventAggregator: null, subscribeToEventAggregator: true)
+            IWorkoutManager workoutManager, IRouteManager routeManager) : base(messenger: null, subscribeBeginOnUIThread: true)
         {
             this.contentClient = contentClient;
             this.workoutManager = workoutManager;
@@ -87,8 +87,8 @@ namespace Sydenor.Backend.ContentProvider
             // growth is bounded only by expiry and the invalidation handlers.
             this.contentOutputCache = cacheBuilderFactory
                 .GetCompositeCacheBuilder<ContentAddressCacheKey, IContentContainerContractData>(
-                    cacheName: "content-provider-cache",
-                    cacheProvider: (setup) => new ContentResponseCacheProvider(contentClient, dateTimeProvider, setup))
+                    name: "content-provider-cache",
+                    itemProviderCreator: (setup) => new ContentResponseCacheProvider(contentClient, dateTimeProvider, setup))
                 .WithDefaultItemTimeValidity(TimeSpan.FromMinutes(3))
                 .WithoutSizeLimitation()
                 .WithoutPersisting()

@@ -51,3 +51,33 @@ namespace Sydenor.Backend.Cache.Model
 		Task CommonCompletionSourceTask { get; }
 	}
 }
+
+namespace Sydenor.Backend.Cache.Model
+{
+	/// <summary>
+	/// A read of one item, queued to the cache's resolver; the metric scope times it.
+	/// </summary>
+	internal class CacheItemQuery<K> where K : ISydenorCacheKey
+	{
+		private CacheItemQuery(CacheItemQueryType type, K id, Sydenor.Backend.Logging.Metrics.IIntervalDurationLogScope metricScope)
+		{
+			Type = type;
+			Id = id;
+			MetricScope = metricScope ?? new Sydenor.Backend.Logging.Metrics.Common.OffIntervalDurationLogScope();
+		}
+
+		public CacheItemQueryType Type { get; }
+
+		public K Id { get; }
+
+		public Sydenor.Backend.Logging.Metrics.IIntervalDurationLogScope MetricScope { get; }
+
+		public static CacheItemQuery<K> GetQuery(K id, Sydenor.Backend.Logging.Metrics.IIntervalDurationLogScope metricScope)
+			=> new CacheItemQuery<K>(CacheItemQueryType.Get, id, metricScope);
+
+		public static CacheItemQuery<K> ForceRefreshedGetQuery(K id, Sydenor.Backend.Logging.Metrics.IIntervalDurationLogScope metricScope)
+			=> new CacheItemQuery<K>(CacheItemQueryType.ForceRefreshedGet, id, metricScope);
+
+		public override string ToString() => $"{Type}: {Id}";
+	}
+}

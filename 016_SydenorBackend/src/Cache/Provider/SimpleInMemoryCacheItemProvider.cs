@@ -70,7 +70,7 @@ namespace Sydenor.Backend.Cache.Provider
         /// <summary>
         /// apiMetadata is accepted but not used.
         /// </summary>
-        public override ISydenorCacheItem<K, T> Add(K id, T newValue, Http.Operation.ApiOperationResponseMetadata apiMetadata = null)
+        public override ISydenorCacheItem<K, T> Add(K id, T newValue, Sydenor.Http.Operation.ApiOperationResponseMetadata apiMetadata = null)
         {
             var now = currentDateTimeProvider.GetNow();
             

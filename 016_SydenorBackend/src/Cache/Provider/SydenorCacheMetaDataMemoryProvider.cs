@@ -332,12 +332,12 @@ namespace Sydenor.Backend.Cache.Provider
         }
 
         /// <summary>
-        /// Sets the flag on the objects passed in; for InvalidateAllAsync those are the new
-        /// metadata wrappers, not the instances kept in Items.
+        /// Sets the flag on the entries kept in Items whose keys match the items passed in.
         /// </summary>
         protected virtual bool InvalidateItemsInternal(IEnumerable<ISydenorCacheItem> items)
         {
-            foreach (var item in items)
+            var keys = new HashSet<string>(items.Select(i => i.SerializationKeyData));
+            foreach (var item in Items.Where(i => keys.Contains(i.SerializationKeyData)))
             {
                 item.IsInvalidated = true;
             }

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response.UserStatistics;
+using Sydenor.Backend.Cache;
 using Sydenor.Backend.Cache.Model;
 using Sydenor.Backend.Cache.Provider;
 using Sydenor.Backend.Http.Exceptions;
