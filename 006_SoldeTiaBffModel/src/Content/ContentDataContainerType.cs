@@ -24,6 +24,24 @@ namespace SoldeTia.Bff.Model.Content
         Map = 14,
         Progress =15,
         Upgrade = 16,
-        SocialGetStarted = 17
+        SocialGetStarted = 17,
+
+        // Other names the content parsers and container builders use for the same containers.
+        TileViewModel = Tile,
+        PreviewCard = Tile,
+        WeeklyGoals_TileView = Tile,
+        HeaderViewModel = Header,
+        WeeklyGoals_HeaderView = Header,
+        ButtonsViewModel = Buttons,
+        ButtonGroup = Buttons,
+        WeeklyGoals_TableView = Table,
+        Profile = RouteProfile,
+        RouteProfileViewModel = RouteProfile,
+        DescriptionViewModel = Map,
+        FullMap = Map,
+        ProgressViewModel = Progress,
+        TrackProgress = Progress,
+        RewardsViewModel = Upgrade,
+        Achievement = Upgrade
     }
 }

@@ -36,6 +36,29 @@ namespace SoldeTia.Bff.Model.Content
         Custom = 29,
         Club = 31,
         Community = 32,
-        GarageItem = 33
+        GarageItem = 33,
+        WeeklyGoals = 35,
+
+        // Other names the content parsers and container builders use for the same entities.
+        WorldEvent = Event,
+        EventContent = Event,
+        WorldEventInvitation = EventInvitation,
+        EventInvitationContent = EventInvitation,
+        RouteCollectionList = RouteCollection,
+        WorkoutCollectionList = WorkoutCollection,
+        Address = AddressRedirection,
+        CustomTile = Custom,
+        PromoTile = Promo,
+        ChallengeTile = Challenge,
+        ClubChallengeTile = ClubChallenge,
+        ClubTile = Club,
+        CommunityTile = Community,
+        ControlWorkoutPowerContent = PowerControlWorkout,
+        ControlWorkoutSlopeContent = SlopeControlWorkout,
+        FriendContent = Friend,
+        GarageContent = GarageItem,
+        LongTermChallengeTileContent = LongTermChallenge,
+        QuestLogTileContent = QuestLog,
+        CustomRewardContent = Reward
     }
 }

@@ -94,8 +94,8 @@ namespace Sydenor.Backend.Coins
         /// Returns a value and an exception as a tuple instead of throwing, so callers must check
         /// the Exception item before trusting the int.
         /// </summary>
-        Task<(int, Exception)> ChargePartAsync(string id);
-        Task<(int, Exception)> ChargePresetAsync(string id);
+        Task<(int Balance, Exception ChargeException)> ChargePartAsync(string id);
+        Task<(int Balance, Exception ChargeException)> ChargePresetAsync(string id);
     }
 }
 
@@ -632,7 +632,7 @@ namespace Sydenor.Backend.Device
     public interface ISampleSourceFactory
     {
         ISampleSource CreateSource(SourceDeviceData deviceData, IDeviceAdapter deviceAdapter);
-        DeviceSet.BikeDeviceSet CreateEmptyBikeSet();
+        global::Sydenor.Backend.DeviceSet.BikeDeviceSet CreateEmptyBikeSet();
     }
 
     public interface ISourceDevice
@@ -685,7 +685,7 @@ namespace Sydenor.Backend.Device.Analytics
     {
         Task CreateAndSendSensorConnectionAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, ZwiftProtocolInfo? zwiftProtocol = null, IDeviceInfo deviceInfo = null);
         Task CreateAndSendSensorConnectionFailedAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, bool cancelledByUser);
-        Task CreateAndSendAutoConnectionAsync(DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
+        Task CreateAndSendAutoConnectionAsync(global::Sydenor.Backend.DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
         Task CreateAndSendSensorScanAsync(IEnumerable<DeviceInfo> devices, IEnumerable<ConnectionInterface> cis);
         void ConnectionStarted();
         void ScanStarted();

@@ -8,7 +8,6 @@ using SoldeTia.Bff.Model.Content.Response.Workout;
 using SoldeTia.Bff.Model.Content.Response.Workout.Collection;
 using Sydenor.Backend.ClubChallenge.Models;
 using Sydenor.Backend.ContentProvider.Model;
-using Sydenor.Backend.Data.Content.Response.ControlWorkout.ControlWorkout;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Route.RouteCollection.Model;

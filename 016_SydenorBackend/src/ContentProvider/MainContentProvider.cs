@@ -8,9 +8,7 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.ContentProvider.LoadMore;
 using Sydenor.Backend.Http.RequestManager.Exceptions;
-using Sydenor.Backend.Settings.AppConfig;
 using SoldeTia.Bff.Client.Model.Exceptions;
-using SoldeTia.Bff.Model.Error;
 using SoldeTia.Bff.Model.Response;
 
 using ILogger = NLog.ILogger;

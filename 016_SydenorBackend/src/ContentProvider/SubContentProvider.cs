@@ -9,7 +9,6 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.ContentProvider.LoadMore;
 using Sydenor.Backend.ContentProvider.Messages;
-using Sydenor.Backend.Settings.AppConfig;
 
 using ILogger = NLog.ILogger;
 

@@ -1,7 +1,5 @@
 using System;
-using SoldeTia.Bff.Model.Common;
 using SoldeTia.Bff.Model.Response;
-using SoldeTia.Bff.Model.Response.Deprecated;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;

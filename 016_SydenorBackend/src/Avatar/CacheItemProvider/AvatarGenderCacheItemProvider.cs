@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
-using NodaTime;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Cache;
 using Sydenor.Backend.Cache.Model;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using Sydenor.Backend.Utils;
-using Unity.VisualScripting;
 
 namespace Sydenor.Backend.Avatar.Model
 {

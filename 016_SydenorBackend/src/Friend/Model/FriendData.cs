@@ -5,7 +5,6 @@ using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Friend.DeepLink;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
-using Sydenor.Backend.User.State;
 using Sydenor.Backend.User.Util;
 using Sydenor.Backend.Utils;
 

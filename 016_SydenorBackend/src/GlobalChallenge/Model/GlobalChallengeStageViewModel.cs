@@ -1,4 +1,5 @@
 using SoldeTia.Bff.Model.Content.Response.GlobalChallenge;
+using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Model;

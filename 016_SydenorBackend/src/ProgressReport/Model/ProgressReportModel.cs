@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Activity.Model;
-using Sydenor.Backend.ProgressReport.GrowingPlants;
 using Sydenor.Backend.Training.Route.RouteSegments;
 
 namespace Sydenor.Backend.ProgressReport.Model

@@ -12,7 +12,6 @@ using Sydenor.Backend.Cache.Model;
 using Sydenor.Backend.Cache.Provider.Advanced;
 using Sydenor.Backend.Storage;
 using Sydenor.Backend.Translation;
-using Sydenor.Backend.User.Exceptions;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.User.Util;
 using Sydenor.Backend.Utils.DateTimeHelper;

@@ -9,7 +9,7 @@ using Sydenor.Backend.Utils;
 using PeldaRia.Utils.Units;
 using System;
 using System.Linq;
-using UserGender = Sydenor.Backend.User.Model.UserGender;
+using UserGender = Sydenor.Backend.User.UserGender;
 
 namespace Sydenor.Backend.User.Util
 {

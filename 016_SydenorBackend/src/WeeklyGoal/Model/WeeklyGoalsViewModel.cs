@@ -1,6 +1,5 @@
 using SoldeTia.Bff.Model.Content.Response.WeeklyGoals;
 using SoldeTia.Bff.Model.Response;
-using Sydenor.Backend.Account.Services.Model.Reward;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Goal.Model;

@@ -11,9 +11,9 @@ namespace Sydenor.Backend.ContentProvider.Container.Builder
     {
         public bool CanBuild(ContentEntityType entityType)
         {
-            return entityType == ContentEntityType.AchievementHeader
-                   || entityType == ContentEntityType.AchievementTile
-                   || entityType == ContentEntityType.AchievementScreenHeader;
+            return entityType == ContentEntityType.Achievement
+                   || entityType == ContentEntityType.AchievementReward
+                   || entityType == ContentEntityType.Achievements;
         }
 
         /// <summary>

@@ -15,11 +15,11 @@ namespace Sydenor.Backend.ContentProvider.Container.Builder
         {
             // Adding a new challenge content type here also needs a matching case in Build, or it
             // throws at build time.
-            return entityType == ContentEntityType.GlobalChallengeSmallContent ||
-                entityType == ContentEntityType.GlobalChallengeMediumContent ||
-                entityType == ContentEntityType.GlobalChallengeLargeContent ||
-                entityType == ContentEntityType.GlobalChallengePageContent ||
-                entityType == ContentEntityType.GlobalChallengeStageContent;
+            return entityType == ContentEntityType.GlobalChallenge ||
+                entityType == ContentEntityType.GlobalChallengeProgress ||
+                entityType == ContentEntityType.GlobalChallengeLeaderboard ||
+                entityType == ContentEntityType.GlobalChallengeSpecialReward ||
+                entityType == ContentEntityType.GlobalChallengeStage;
         }
 
         public IContentContainer Build(ContentDataContainerContractData dataContainer)

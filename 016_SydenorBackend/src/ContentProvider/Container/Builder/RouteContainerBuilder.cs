@@ -18,9 +18,9 @@ namespace Sydenor.Backend.ContentProvider.Container.Builder
         public bool CanBuild(ContentEntityType entityType)
         {
             // A new route entity type listed here also needs its payload type matched in Build.
-            return entityType == ContentEntityType.RoutePreviewContent ||
-                entityType == ContentEntityType.RouteProfileContent ||
-                entityType == ContentEntityType.RouteCollectionContent;
+            return entityType == ContentEntityType.Route ||
+                entityType == ContentEntityType.RouteSegment ||
+                entityType == ContentEntityType.RouteCollection;
         }
 
         public IContentContainer Build(ContentDataContainerContractData dataContainer)

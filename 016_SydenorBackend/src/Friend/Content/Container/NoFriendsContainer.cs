@@ -1,3 +1,4 @@
+using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Friend.Model;

@@ -7,7 +7,6 @@ using SoldeTia.Bff.Model.Response.UserStatistics;
 using Sydenor.Backend.Cache;
 using Sydenor.Backend.Cache.Model;
 using Sydenor.Backend.Cache.Provider;
-using Sydenor.Backend.Http.Exceptions;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Http.Operation;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using Sydenor.Backend.Cache.Model;
 using Sydenor.Backend.Cache.Provider;
-using Sydenor.Backend.Error;
 using Sydenor.Backend.User.Subscription.DataContainer;
 using Sydenor.Backend.User.Util;
 using Sydenor.Backend.Utils.DateTimeHelper;
