@@ -21,5 +21,22 @@ namespace PeldaRia.Utils
                 action(item);
             }
         }
+
+        /// <summary>
+        /// Index of the first element equal to the value, or -1.
+        /// </summary>
+        public static int IndexOf<T>(this IReadOnlyList<T> source, T value)
+        {
+            var comparer = EqualityComparer<T>.Default;
+            for (var i = 0; i < source.Count; i++)
+            {
+                if (comparer.Equals(source[i], value))
+                {
+                    return i;
+                }
+            }
+
+            return -1;
+        }
     }
 }

@@ -320,6 +320,7 @@ namespace Sydenor.Backend.ContentProvider
         /// </summary>
         Task<Container.IContentContainer> GetContentContainerAsync(IAddressable address, bool forceLoad = false, CancellationToken ct = default);
         Task<IReadOnlyList<Container.IContentContainer>> LoadMoreAsync(IAddressable address, LoadMore.ILoadMoreContext loadMore, CancellationToken ct = default);
+        Task<bool> InitializeContentProvider(CancellationToken ct = default);
     }
 
     public interface IScreenAddress : IAddressable
@@ -376,7 +377,11 @@ namespace Sydenor.Backend.ContentProvider
         UserProfile,
         Login,
         PairedDevices,
-        Career
+        Career,
+        FriendDetailScreen,
+        GroupMemberDetailScreen,
+        SearchRoutesScreen,
+        Achievements
     }
 }
 

@@ -58,6 +58,7 @@ namespace Sydenor.Backend.ContentProvider
             new GlobalChallengeContainerBuilder(),
             new FriendContainerBuilder(),
             new QuestLogContainerBuilder(),
+            new WeeklyGoalsContainerBuilder(),
             new GarageContainerBuilder(),
             new SpecialContainerBuilder(),
             new ClubContainerBuilder(),
@@ -110,7 +111,7 @@ namespace Sydenor.Backend.ContentProvider
             return await LoadMoreBffAsync(this.contentClient, address, context, ct);
         }
 
-        private Task<bool> InitializeContentProvider(CancellationToken ct = default)
+        public Task<bool> InitializeContentProvider(CancellationToken ct = default)
         {
             // Fire-and-forget: the sync is not awaited, so its failures do not reach the catch in
             // MandatoryDataInit and initialization reports success straight away.

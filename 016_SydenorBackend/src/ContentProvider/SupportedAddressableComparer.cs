@@ -13,7 +13,7 @@ namespace Sydenor.Backend.ContentProvider
         /// A parameterless address used only to test whether another address is a swim-lane detail
         /// screen.
         /// </summary>
-        private static readonly IAddressable AnySwimLaneDetailAddress = new BasicScreenAddress( ScreenType.SwimLaneDetailScreen );
+        private static readonly IScreenAddress AnySwimLaneDetailAddress = new BasicScreenAddress( ScreenType.SwimLaneDetailScreen );
         public override bool Equals( IAddressable? x, IAddressable? y )
         {
             bool baseEq = base.Equals( x, y );

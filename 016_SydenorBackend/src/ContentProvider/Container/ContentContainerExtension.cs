@@ -1,5 +1,4 @@
 using SoldeTia.Bff.Model.Content;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Route.Model;
 

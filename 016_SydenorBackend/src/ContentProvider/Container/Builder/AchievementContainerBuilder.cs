@@ -1,7 +1,6 @@
 using SoldeTia.Bff.Model.Content;
 using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Achievement.Model;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 using System;
 using System.Net.Http;
 

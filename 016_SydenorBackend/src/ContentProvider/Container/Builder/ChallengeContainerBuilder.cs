@@ -1,5 +1,4 @@
 using SoldeTia.Bff.Model.Content;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 using Sydenor.Backend.Challenge.Content.Container;
 using Sydenor.Backend.Challenge.Models;
 using Sydenor.Backend.ClubChallenge.Models;

@@ -3,7 +3,6 @@ using Sydenor.Backend.Social.Club.Content.Container;
 using Sydenor.Backend.Social.Club.Model;
 using System;
 using System.Net.Http;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 
 namespace Sydenor.Backend.ContentProvider.Container.Builder
 {

@@ -1,5 +1,4 @@
 using SoldeTia.Bff.Model.Content;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 using Sydenor.Backend.Social.Community.Content.Container;
 using Sydenor.Backend.Social.Community.Model;
 using Sydenor.Backend.Social.Model;
