@@ -151,7 +151,7 @@ namespace Sydenor.Backend.Social
             catch(BffApiErrorException ex)
             {
                 Log.Warn(ex, "Unable to join club {ClubId} - BFF Error {ErrorMessage}", clubId, ex.Message);
-                throw GenerateSocialException(ex);
+                throw GenerateSocialException(ex, "joinGroup");
             }
         }
 
@@ -199,7 +199,7 @@ namespace Sydenor.Backend.Social
             catch(BffApiErrorException ex)
             {
                 Log.Warn(ex, "Unable to leave group {GroupId} {Cause}", groupId, ex.Message);
-                throw GenerateSocialException(ex);
+                throw GenerateSocialException(ex, "leaveGroup");
             }
         }
 
@@ -219,7 +219,7 @@ namespace Sydenor.Backend.Social
             {
                 // This reads ex.Error.Message, where the other handlers log ex.Message.
                 Log.Warn(ex, "Unable to send join group request {GroupId} - BFF Error {ErrorMessage}", groupId, ex.Error.Message);
-                throw GenerateSocialException(ex);
+                throw GenerateSocialException(ex, "submitJoinRequest");
             }
         }
 
@@ -339,7 +339,7 @@ namespace Sydenor.Backend.Social
             catch(BffApiErrorException ex)
             {
                 Log.Warn(ex, "Unable to accept invitation {RequestId} for group {GroupId} {Cause}", requestId, groupId, ex.Message);
-                throw GenerateSocialException(ex);
+                throw GenerateSocialException(ex, "acceptInvitation");
             }
         }
 
@@ -1032,10 +1032,9 @@ namespace Sydenor.Backend.Social
             }
         }
 
-        private Sydenor.Backend.Social.Club.SocialException GenerateSocialException(BffApiErrorException bffEx)
+        private Sydenor.Backend.Social.Club.SocialException GenerateSocialException(BffApiErrorException bffEx, string operation)
         {
-            // The second argument to FromBffException is always null here.
-            var ex = Sydenor.Backend.Social.Club.SocialException.FromBffException(bffEx, null);
+            var ex = Sydenor.Backend.Social.Club.SocialException.FromBffException(bffEx, operation);
             return ex;
         }
 

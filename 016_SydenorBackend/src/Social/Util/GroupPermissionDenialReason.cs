@@ -25,6 +25,12 @@ namespace Sydenor.Backend.Social.Util
         InsufficientLevel,
         GloballyBlacklisted,
         ClubBlacklisted,
-        NotApplicable
+        NotApplicable,
+        AlreadyMemberOfAnotherGroup,
+        PendingRequestExists,
+        GroupMemberLimit,
+        TooManyRequests,
+        UserBanned,
+        UserBlacklisted
     }
 }
