@@ -58,6 +58,7 @@ namespace Sydenor.Backend.ContentProvider
             new GlobalChallengeContainerBuilder(),
             new FriendContainerBuilder(),
             new QuestLogContainerBuilder(),
+            new WeeklyGoalsContainerBuilder(),
             new GarageContainerBuilder(),
             new SpecialContainerBuilder(),
             new ClubContainerBuilder(),
@@ -77,7 +78,7 @@ namespace Sydenor.Backend.ContentProvider
 
         // Construction
         public BffContentProvider(IBffContentClient contentClient, ICurrentDateTimeProvider dateTimeProvider, ISydenorCacheBuilderFactory cacheBuilderFactory,
-            IWorkoutManager workoutManager, IRouteManager routeManager) : base(eventAggregator: null, subscribeToEventAggregator: true)
+            IWorkoutManager workoutManager, IRouteManager routeManager) : base(messenger: null, subscribeBeginOnUIThread: true)
         {
             this.contentClient = contentClient;
             this.workoutManager = workoutManager;
@@ -87,8 +88,8 @@ namespace Sydenor.Backend.ContentProvider
             // growth is bounded only by expiry and the invalidation handlers.
             this.contentOutputCache = cacheBuilderFactory
                 .GetCompositeCacheBuilder<ContentAddressCacheKey, IContentContainerContractData>(
-                    cacheName: "content-provider-cache",
-                    cacheProvider: (setup) => new ContentResponseCacheProvider(contentClient, dateTimeProvider, setup))
+                    name: "content-provider-cache",
+                    itemProviderCreator: (setup) => new ContentResponseCacheProvider(contentClient, dateTimeProvider, setup))
                 .WithDefaultItemTimeValidity(TimeSpan.FromMinutes(3))
                 .WithoutSizeLimitation()
                 .WithoutPersisting()
@@ -110,7 +111,7 @@ namespace Sydenor.Backend.ContentProvider
             return await LoadMoreBffAsync(this.contentClient, address, context, ct);
         }
 
-        private Task<bool> InitializeContentProvider(CancellationToken ct = default)
+        public Task<bool> InitializeContentProvider(CancellationToken ct = default)
         {
             // Fire-and-forget: the sync is not awaited, so its failures do not reach the catch in
             // MandatoryDataInit and initialization reports success straight away.
