@@ -10,7 +10,7 @@ namespace PeldaRia.Utils
         /// </summary>
         public static void SafeInvoke<T>(this WeakEvent<T> weakEvent, params object[] args) where T : Delegate
         {
-            weakEvent?.Invoke(args);
+            weakEvent?.Call(args);
         }
     }
 }

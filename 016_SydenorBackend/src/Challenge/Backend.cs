@@ -94,8 +94,8 @@ namespace Sydenor.Backend.Coins
         /// Returns a value and an exception as a tuple instead of throwing, so callers must check
         /// the Exception item before trusting the int.
         /// </summary>
-        Task<(int, Exception)> ChargePartAsync(string id);
-        Task<(int, Exception)> ChargePresetAsync(string id);
+        Task<(int Balance, Exception ChargeException)> ChargePartAsync(string id);
+        Task<(int Balance, Exception ChargeException)> ChargePresetAsync(string id);
     }
 }
 
@@ -320,6 +320,7 @@ namespace Sydenor.Backend.ContentProvider
         /// </summary>
         Task<Container.IContentContainer> GetContentContainerAsync(IAddressable address, bool forceLoad = false, CancellationToken ct = default);
         Task<IReadOnlyList<Container.IContentContainer>> LoadMoreAsync(IAddressable address, LoadMore.ILoadMoreContext loadMore, CancellationToken ct = default);
+        Task<bool> InitializeContentProvider(CancellationToken ct = default);
     }
 
     public interface IScreenAddress : IAddressable
@@ -376,7 +377,11 @@ namespace Sydenor.Backend.ContentProvider
         UserProfile,
         Login,
         PairedDevices,
-        Career
+        Career,
+        FriendDetailScreen,
+        GroupMemberDetailScreen,
+        SearchRoutesScreen,
+        Achievements
     }
 }
 
@@ -632,7 +637,7 @@ namespace Sydenor.Backend.Device
     public interface ISampleSourceFactory
     {
         ISampleSource CreateSource(SourceDeviceData deviceData, IDeviceAdapter deviceAdapter);
-        DeviceSet.BikeDeviceSet CreateEmptyBikeSet();
+        global::Sydenor.Backend.DeviceSet.BikeDeviceSet CreateEmptyBikeSet();
     }
 
     public interface ISourceDevice
@@ -685,7 +690,7 @@ namespace Sydenor.Backend.Device.Analytics
     {
         Task CreateAndSendSensorConnectionAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, ZwiftProtocolInfo? zwiftProtocol = null, IDeviceInfo deviceInfo = null);
         Task CreateAndSendSensorConnectionFailedAsync(DeviceSourceType sensorType, ConnectionInterface connInterface, string sensorName, bool cancelledByUser);
-        Task CreateAndSendAutoConnectionAsync(DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
+        Task CreateAndSendAutoConnectionAsync(global::Sydenor.Backend.DeviceSet.BaseDeviceSet deviceSet, IEnumerable<ConnectionInterface> cis, bool cancelledByUser, IEnumerable<ZwiftProtocolInfo?> zwiftProtocols = null);
         Task CreateAndSendSensorScanAsync(IEnumerable<DeviceInfo> devices, IEnumerable<ConnectionInterface> cis);
         void ConnectionStarted();
         void ScanStarted();
