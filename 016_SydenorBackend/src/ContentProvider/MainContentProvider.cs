@@ -7,7 +7,7 @@ using PeldaRia.Logging;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.ContentProvider.LoadMore;
-using Sydenor.Backend.Http.RequestManager.Exceptions;
+using Sydenor.Http.Exceptions;
 using SoldeTia.Bff.Client.Model.Exceptions;
 using SoldeTia.Bff.Model.Response;
 

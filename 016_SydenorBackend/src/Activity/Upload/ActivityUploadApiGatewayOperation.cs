@@ -13,7 +13,8 @@ namespace Sydenor.Backend.Activity.Upload
   using System.Collections.Generic;
   using System.Text.Json.Serialization;
   using Backend.Utils;
-  using Sydenor.Backend.Http.RequestManager.ContentSetup;
+  using Sydenor.Http.Operation.ContentSetup;
+  using Sydenor.Http.Retry;
 
   /**
    * <summary>

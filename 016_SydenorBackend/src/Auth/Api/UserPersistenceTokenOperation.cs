@@ -5,6 +5,7 @@ using Sydenor.Backend.Auth.Model;
 using Sydenor.Backend.Http;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Settings;
+using Sydenor.Http.Retry;
 
 namespace Sydenor.Backend.Auth.Api
 {

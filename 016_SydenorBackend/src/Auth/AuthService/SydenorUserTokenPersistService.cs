@@ -8,6 +8,7 @@ using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Backend.Http;
 using Sydenor.Backend.Settings;
 using PeldaRia.Logging;
+using Sydenor.Http.Core;
 
 namespace Sydenor.Backend.Auth.AuthService
 {

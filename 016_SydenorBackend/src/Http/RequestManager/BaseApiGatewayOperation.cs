@@ -5,6 +5,11 @@ using System.Threading.Tasks;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Backend.Settings;
+using Sydenor.Http;
+using Sydenor.Http.Auth;
+using Sydenor.Http.Core;
+using Sydenor.Http.Operation;
+using Sydenor.Http.Retry;
 
 namespace Sydenor.Backend.Http.RequestManager
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using NLog;
 using PeldaRia.Logging;
+using Sydenor.Http.Streams;
 
 namespace Sydenor.Backend.Http.Streams
 {

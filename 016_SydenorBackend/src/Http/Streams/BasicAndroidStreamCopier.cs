@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using Sydenor.Http.Streams;
 
 namespace Sydenor.Backend.Http.Streams
 {

@@ -12,6 +12,8 @@ using Sydenor.Backend.Network.Storage.Api;
 using Sydenor.Backend.Snapshots.Model;
 using PeldaRia.Logging;
 using UnityEngine;
+using Sydenor.Http;
+using Sydenor.Http.Core;
 
 namespace Sydenor.Backend.Network.Storage
 {

@@ -3,6 +3,7 @@ using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Settings;
 using System.Net.Http;
 using System.Threading;
+using Sydenor.Http.Retry;
 
 namespace Sydenor.Backend.Updater.Api
 {

@@ -1,4 +1,5 @@
 using System.Net.Http;
+using Sydenor.Http.Core;
 
 namespace Sydenor.Backend.Http.RequestManager.DelegationHandler
 {

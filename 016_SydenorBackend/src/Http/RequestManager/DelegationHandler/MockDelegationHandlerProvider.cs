@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using Sydenor.Http.Core;
 
 namespace Sydenor.Backend.Http.RequestManager.DelegationHandler
 {

@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Threading;
 using Sydenor.Backend.Http;
 using Sydenor.Backend.Http.RequestManager;
-using Sydenor.Backend.Http.RequestManager.ContentSetup;
+using Sydenor.Http.Operation.ContentSetup;
 using Sydenor.Backend.Snapshots.Model;
 
 namespace Sydenor.Backend.Network.Storage.Api

@@ -4,6 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Sydenor.Backend.Http;
 using Sydenor.Backend.Http.RequestManager;
+using Sydenor.Http.Operation;
+using Sydenor.Http.Retry;
 
 namespace Sydenor.Backend.Network.Storage.Api
 {
