@@ -586,7 +586,7 @@ namespace Sydenor.Backend.Social
             }, ct);
             // An empty item list becomes a new empty list. A null response or null Items gives
             // null contentResult and null TotalCount passed to SearchResult.
-            IList<Sydenor.Backend.ContentProvider.Model.IContentData> contentResult = response?.Items?.IsNullOrEmpty() == true ? new List<Sydenor.Backend.ContentProvider.Model.IContentData>() : response?.Items?.Select(i => i.ToContentData()).ToList();
+            List<Sydenor.Backend.ContentProvider.Model.IContentData> contentResult = response?.Items?.IsNullOrEmpty() == true ? new List<Sydenor.Backend.ContentProvider.Model.IContentData>() : response?.Items?.Select(i => i.ToContentData()).ToList();
             var   result   = new SearchResult(contentResult, response?.TotalCount);
             return result;
         }
@@ -607,7 +607,7 @@ namespace Sydenor.Backend.Social
                 false,
                 ct
             );
-            IList<Sydenor.Backend.ContentProvider.Model.IContentData> contentResult = response?.Items?.IsNullOrEmpty() == true ? new List<Sydenor.Backend.ContentProvider.Model.IContentData>() : response?.Items?.Select(i => i.ToContentData()).ToList();
+            List<Sydenor.Backend.ContentProvider.Model.IContentData> contentResult = response?.Items?.IsNullOrEmpty() == true ? new List<Sydenor.Backend.ContentProvider.Model.IContentData>() : response?.Items?.Select(i => i.ToContentData()).ToList();
             var   result   = new SearchResult(contentResult, response?.TotalCount);
             return result;
         }

@@ -28,7 +28,7 @@ namespace Sydenor.Backend.Social.Club
             MemberSince
         }
 
-        private static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         private readonly IBffUserClient userClient;
         private readonly IUserProfileManager userProfileManager;

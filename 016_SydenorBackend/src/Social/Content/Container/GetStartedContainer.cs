@@ -7,7 +7,7 @@ namespace Sydenor.Backend.Social.Content.Container {
     /// A content container with only an address and no view model of its own.
     /// </summary>
     public class GetStartedContainer : BaseDataContentContainer<IContentData> {
-        public GetStartedContainer(IAddressable address) : base(address) {
+        public GetStartedContainer(IAddressable address) : base(address, null) {
         }
     }
 }
