@@ -1,9 +1,12 @@
 // Stand-in for Caliburn.Micro.EventAggregator (Caliburn.Micro, whose served Core 5.x has another
-// API): keeps weak references to subscribers and really delivers each message to every IHandle<T>
-// whose T the message is.
+// API): keeps weak references to its subscribers and delivers each published message to every live
+// subscriber's IHandle<T>.Handle whose T the message is assignable to, on the thread its marshals
+// choose.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Caliburn.Micro
 {
@@ -11,110 +14,123 @@ namespace Caliburn.Micro
     {
         private readonly List<Handler> handlers = new List<Handler>();
 
-        public virtual bool HandlerExistsFor(Type messageType)
+        public void Subscribe(object subscriber) => Subscribe(subscriber, null);
+
+        public void SubscribeBeginOnUIThread(object subscriber) => Subscribe(subscriber, Execute.BeginOnUIThread);
+
+        private void Subscribe(object subscriber, Action<Action> marshal)
         {
-            lock (handlers)
-            {
-                return handlers.Any(h => h.Handles(messageType) && !h.IsDead);
-            }
-        }
-
-        public virtual void Subscribe(object subscriber) => Subscribe(subscriber, null);
-
-        public virtual void SubscribeBeginOnUIThread(object subscriber) => Subscribe(subscriber, Execute.BeginOnUIThread);
-
-        private void Subscribe(object subscriber, Action<Action> handlerMarshal)
-        {
-            if (subscriber == null) throw new ArgumentNullException(nameof(subscriber));
+            if (subscriber == null)
+                throw new ArgumentNullException(nameof(subscriber));
             lock (handlers)
             {
                 if (handlers.Any(h => h.Matches(subscriber)))
                     return;
-                handlers.Add(new Handler(subscriber, handlerMarshal));
+                handlers.Add(new Handler(subscriber, marshal));
             }
         }
 
-        public virtual void Unsubscribe(object subscriber)
+        public void Unsubscribe(object subscriber)
         {
-            if (subscriber == null) throw new ArgumentNullException(nameof(subscriber));
+            if (subscriber == null)
+                throw new ArgumentNullException(nameof(subscriber));
             lock (handlers)
-            {
-                handlers.RemoveAll(h => h.Matches(subscriber) || h.IsDead);
-            }
+                handlers.RemoveAll(h => h.Matches(subscriber));
         }
 
-        public virtual void Publish(object message, Action<Action> marshal)
+        public void Publish(object message, Action<Action> marshal)
         {
-            if (message == null) throw new ArgumentNullException(nameof(message));
-            if (marshal == null) throw new ArgumentNullException(nameof(marshal));
-
+            if (message == null)
+                throw new ArgumentNullException(nameof(message));
             Handler[] toNotify;
             lock (handlers)
-            {
-                handlers.RemoveAll(h => h.IsDead);
                 toNotify = handlers.ToArray();
-            }
-
-            marshal(() =>
+            (marshal ?? (a => a()))(() =>
             {
                 var messageType = message.GetType();
-                foreach (var handler in toNotify)
-                    handler.Handle(messageType, message);
+                var dead = toNotify.Where(h => !h.Handle(messageType, message)).ToList();
+                if (dead.Count > 0)
+                {
+                    lock (handlers)
+                        handlers.RemoveAll(dead.Contains);
+                }
             });
+        }
+
+        public void PublishOnCurrentThread(object message) => Publish(message, action => action());
+
+        public void PublishOnBackgroundThread(object message) => Publish(message, action => Task.Run(action));
+
+        public void PublishOnUIThread(object message) => Publish(message, Execute.OnUIThread);
+
+        public void BeginPublishOnUIThread(object message) => Publish(message, Execute.BeginOnUIThread);
+
+        public Task PublishOnUIThreadAsync(object message)
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Publish(message, action => Execute.BeginOnUIThread(() =>
+            {
+                try
+                {
+                    action();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            }));
+            return done.Task;
         }
 
         private sealed class Handler
         {
             private readonly WeakReference reference;
-            private readonly Action<Action> handlerMarshal;
-            private readonly Dictionary<Type, System.Reflection.MethodInfo> supportedHandlers = new Dictionary<Type, System.Reflection.MethodInfo>();
+            private readonly Action<Action> marshal;
+            private readonly Dictionary<Type, MethodInfo> supportedHandlers = new Dictionary<Type, MethodInfo>();
 
-            public Handler(object subscriber, Action<Action> handlerMarshal)
+            public Handler(object subscriber, Action<Action> marshal)
             {
                 reference = new WeakReference(subscriber);
-                this.handlerMarshal = handlerMarshal;
-                foreach (var @interface in subscriber.GetType().GetInterfaces()
+                this.marshal = marshal;
+                foreach (var handle in subscriber.GetType().GetInterfaces()
                              .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IHandle<>)))
                 {
-                    var type = @interface.GetGenericArguments()[0];
-                    supportedHandlers[type] = @interface.GetMethod("Handle");
+                    var type = handle.GetGenericArguments()[0];
+                    supportedHandlers[type] = handle.GetMethod("Handle");
                 }
             }
 
-            public bool IsDead => reference.Target == null;
+            public bool Matches(object subscriber) => ReferenceEquals(reference.Target, subscriber);
 
-            public bool Matches(object instance) => ReferenceEquals(reference.Target, instance);
-
-            public bool Handles(Type messageType) => supportedHandlers.Keys.Any(t => t.IsAssignableFrom(messageType));
-
-            public void Handle(Type messageType, object message)
+            // False once the subscriber has been collected.
+            public bool Handle(Type messageType, object message)
             {
                 var target = reference.Target;
                 if (target == null)
-                    return;
-
+                    return false;
                 foreach (var pair in supportedHandlers)
                 {
                     if (!pair.Key.IsAssignableFrom(messageType))
                         continue;
                     var method = pair.Value;
-                    if (handlerMarshal == null)
-                        Invoke(method, target, message);
+                    Action deliver = () =>
+                    {
+                        try
+                        {
+                            method.Invoke(target, new[] { message });
+                        }
+                        catch (TargetInvocationException e) when (e.InnerException != null)
+                        {
+                            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                        }
+                    };
+                    if (marshal != null)
+                        marshal(deliver);
                     else
-                        handlerMarshal(() => Invoke(method, target, message));
+                        deliver();
                 }
-            }
-
-            private static void Invoke(System.Reflection.MethodInfo method, object target, object message)
-            {
-                try
-                {
-                    method.Invoke(target, new[] { message });
-                }
-                catch (System.Reflection.TargetInvocationException e) when (e.InnerException != null)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
+                return true;
             }
         }
     }

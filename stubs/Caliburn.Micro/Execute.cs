@@ -3,6 +3,7 @@
 // SynchronizationContext. Before any thread runs the loop there is no UI thread, and the work runs
 // at once on the caller's thread.
 using System;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Caliburn.Micro
@@ -18,33 +19,32 @@ namespace Caliburn.Micro
                 EngineLoop.MainThreadContext.Send(_ => action(), null);
         }
 
-        // Queues the action to the UI thread and returns at once; with no UI thread yet it runs
-        // at once on the caller's thread.
-        public static void BeginOnUIThread(Action action)
-        {
-            if (!EngineLoop.HasMainThread)
-                action();
-            else
-                EngineLoop.MainThreadContext.Post(_ => action(), null);
-        }
-
-        // Runs the action on the UI thread; the task ends when it has run (or failed).
-        public static System.Threading.Tasks.Task OnUIThreadAsync(Action action)
+        // Runs the action on the UI thread; the task completes when it has run.
+        public static Task OnUIThreadAsync(Action action)
         {
             if (!EngineLoop.HasMainThread || EngineLoop.IsMainThread)
             {
-                try { action(); }
-                catch (Exception e) { return System.Threading.Tasks.Task.FromException(e); }
-                return System.Threading.Tasks.Task.CompletedTask;
+                action();
+                return Task.CompletedTask;
             }
-
-            var done = new System.Threading.Tasks.TaskCompletionSource<bool>(System.Threading.Tasks.TaskCreationOptions.RunContinuationsAsynchronously);
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             EngineLoop.MainThreadContext.Post(_ =>
             {
-                try { action(); done.SetResult(true); }
-                catch (Exception e) { done.SetException(e); }
+                try
+                {
+                    action();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
             }, null);
             return done.Task;
         }
+
+        // Queues the action to the UI thread and returns at once; it runs on the loop's next pump.
+        public static void BeginOnUIThread(Action action) =>
+            EngineLoop.MainThreadContext.Post(_ => action(), null);
     }
 }

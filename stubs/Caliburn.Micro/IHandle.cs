@@ -1,5 +1,5 @@
-// Stand-in for Caliburn.Micro.IHandle and IHandle<TMessage> (Caliburn.Micro, whose served Core 5.x has
-// another API): the marker of an event-aggregator subscriber and its handler of one message type.
+// Stand-in for Caliburn.Micro.IHandle (Caliburn.Micro, whose served Core 5.x has another API): the
+// marker of an event-aggregator subscriber; IHandle<TMessage> declares what it handles.
 namespace Caliburn.Micro
 {
     public interface IHandle

@@ -1,8 +1,6 @@
-// Stand-in for Caliburn.Micro.IoC (Caliburn.Micro, whose served Core 5.x has another API): the static
-// service locator; the app's container plugs its resolve functions in at start.
+// Stand-in for Caliburn.Micro.IoC (Caliburn.Micro, whose served Core 5.x has another API): the
+// static service locator; the start sets GetInstance to its container's resolver.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace Caliburn.Micro
 {
@@ -11,14 +9,6 @@ namespace Caliburn.Micro
         public static Func<Type, string, object> GetInstance = (service, key) =>
             throw new InvalidOperationException("IoC is not initialized.");
 
-        public static Func<Type, IEnumerable<object>> GetAllInstances = service =>
-            throw new InvalidOperationException("IoC is not initialized.");
-
-        public static Action<object> BuildUp = instance =>
-            throw new InvalidOperationException("IoC is not initialized.");
-
         public static T Get<T>(string key = null) => (T)GetInstance(typeof(T), key);
-
-        public static IEnumerable<T> GetAll<T>() => GetAllInstances(typeof(T)).Cast<T>();
     }
 }

@@ -38,6 +38,13 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
+
+        public static Color black => new Color(0f, 0f, 0f, 1f);
+
         public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
     }
 }
