@@ -58,7 +58,7 @@ namespace Sydenor.Backend.Challenge
             {
                 try
                 {
-                    response = await bffChallengeClient.GetListAsync(request: queryRequestContract, token: cts.Token).ConfigureAwait(false);
+                    response = await bffChallengeClient.GetListAsync(requestParam: queryRequestContract, ct: cts.Token).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {

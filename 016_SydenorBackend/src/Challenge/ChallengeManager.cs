@@ -13,7 +13,7 @@ namespace Sydenor.Backend.Challenge
     {
         private readonly IChallengeDataProvider challengeDataProvider;
 
-        public ChallengeManager(IChallengeDataProvider challengeDataProvider, IEventAggregator messenger) : base(messenger, requireHandle: true)
+        public ChallengeManager(IChallengeDataProvider challengeDataProvider, IEventAggregator messenger) : base(messenger, subscribeBeginOnUIThread: true)
         {
             this.challengeDataProvider = challengeDataProvider ?? throw new ArgumentNullException(nameof(challengeDataProvider));
         }

@@ -45,7 +45,7 @@ namespace Sydenor.Backend.ProgressReport
             var career = new ProgressReportCareerViewModel(
                 levelsReached: GetLevelsReached(progressBefore.Career.Experience, experienceAfter),
                 nextLevel: careerManager.GetNextLevelByExperienceViewModel(experienceAfter),
-                experienceAfter: experienceAfter,
+                experienceOverall: experienceAfter,
                 experienceGained: experienceGained);
 
             // The variant is passed as a delegate so the flag is read only where a promo is
@@ -83,7 +83,7 @@ namespace Sydenor.Backend.ProgressReport
                 career = new ProgressReportCareerViewModel(
                     levelsReached: GetLevelsReached(progress.Career.Experience, progress.Career.Experience),
                     nextLevel: careerManager.GetNextLevelByExperienceViewModel(progress.Career.Experience),
-                    experienceAfter: progress.Career.Experience,
+                    experienceOverall: progress.Career.Experience,
                     experienceGained: null);
             }
 

@@ -12,7 +12,7 @@ namespace Sydenor.Backend.Recommendation
     {
         private readonly IBffRecommendationClient recommendationClient;
         
-        public RecommendationManager(IBffRecommendationClient recommendationClient) : base(null, subscribeLate: true)
+        public RecommendationManager(IBffRecommendationClient recommendationClient) : base(null, subscribeBeginOnUIThread: true)
         {
             this.recommendationClient = recommendationClient;
         }

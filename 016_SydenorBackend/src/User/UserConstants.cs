@@ -6,26 +6,26 @@ namespace Sydenor.Backend.User
     public static class UserConstants
     {
         public static readonly DoubleMinMaxDefault MmdWeight = new DoubleMinMaxDefault(
-            minValue: 20,
-            maxValue: 150,
-            defaultValue: 75,
-            converter: (quantity, from, to) => UnitConverter.ConvertMass(quantity, from, to),
-            from: Unit.Kilogram,
-            to: Unit.Pound,
+            min: 20,
+            max: 150,
+            def: 75,
+            convertFunction: (quantity, from, to) => UnitConverter.ConvertMass(quantity, from, to),
+            metricUnit: Unit.Kilogram,
+            englishUnit: Unit.Pound,
             decimalPlaces: 1);
         
         public static readonly DoubleMinMaxDefault MmdHeight = new DoubleMinMaxDefault(
-            minValue: 100,
-            maxValue: 300,
-            defaultValue: 180,
-            converter: (quantity, from, to) => UnitConverter.ConvertLength(quantity, from, to),
-            from: Unit.Centimeter,
-            to: Unit.Inch,
+            min: 100,
+            max: 300,
+            def: 180,
+            convertFunction: (quantity, from, to) => UnitConverter.ConvertLength(quantity, from, to),
+            metricUnit: Unit.Centimeter,
+            englishUnit: Unit.Inch,
             decimalPlaces: 1);
         
         public static readonly MinMaxDefault<int> MmdFtp = new MinMaxDefault<int>(
-            minValue: 50, 
-            maxValue: 500, 
-            defaultValue: 200);
+            min: 50, 
+            max: 500, 
+            def: 200);
     }
 }

@@ -136,7 +136,7 @@ namespace Sydenor.Backend.WeeklyGoal
             try
             {
                 await weeklyGoalsClient.ClaimWeeklyGoalAsync(weeklyGoalId, ct);
-                InvalidateCache(ct).AsyncCall(tag: "ClaimWeeklyGoal");
+                InvalidateCache(ct).AsyncCall(memberName: "ClaimWeeklyGoal");
 
                 return true;
             }
@@ -162,7 +162,7 @@ namespace Sydenor.Backend.WeeklyGoal
             if (goals.IsNullOrEmpty())
             {
                 cache.GetAsync("weekly_goals_cache_item", ct)
-                    .AsyncCall(tag: "DataInit");
+                    .AsyncCall(memberName: "DataInit");
             }
 
             return Task.FromResult(true);
@@ -179,12 +179,12 @@ namespace Sydenor.Backend.WeeklyGoal
         /// </summary>
         void IHandle<ActivityCreatedMessage>.Handle(ActivityCreatedMessage message)
         {
-            InvalidateCache().AsyncCall(tag: nameof(IHandle<ActivityCreatedMessage>.Handle));
+            InvalidateCache().AsyncCall(memberName: nameof(IHandle<ActivityCreatedMessage>.Handle));
         }
 
         void IHandle<UserSettingsRemoteChangedMessage>.Handle(UserSettingsRemoteChangedMessage message)
         {
-            InvalidateCache().AsyncCall(tag: nameof(IHandle<UserSettingsRemoteChangedMessage>.Handle));
+            InvalidateCache().AsyncCall(memberName: nameof(IHandle<UserSettingsRemoteChangedMessage>.Handle));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Sydenor.Backend.Challenge.Models
         public override ITileAnalyticsData Analytics { get; }
 
         public RewardTileViewModel(RewardTileViewModelContractData data, IAddressable address = null)
-            : base(data.Context, onClickAction: null)
+            : base(data.Context, remoteAppAction: null)
         {
             if (data == null)
             {

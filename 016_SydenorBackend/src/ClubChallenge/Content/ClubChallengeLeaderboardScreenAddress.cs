@@ -19,7 +19,7 @@ namespace Sydenor.Backend.ClubChallenge.Content
         public static readonly BaseScreenAddress Any = new BasicScreenAddress(ScreenType.ClubChallengeLeaderboardScreen);
 
         public ClubChallengeLeaderboardScreenAddress(string challengeId) : base(ScreenType.ClubChallengeLeaderboardScreen, AddressParameters.Builder()
-            .Add(name: ChallengeIdParamName, challengeId)
+            .Add(key: ChallengeIdParamName, challengeId)
             .Build())
         {
             ChallengeId = challengeId;

@@ -23,7 +23,7 @@ namespace Sydenor.Backend.ClubChallenge.Content
         public static readonly BaseScreenAddress Any = new BasicScreenAddress(ScreenType.ClubChallengeMembersScreen);
 
         public ClubChallengeMembersScreenAddress(string challengeId) : base(ScreenType.ClubChallengeMembersScreen, AddressParameters.Builder()
-            .Add(name: ChallengeIdParamName, challengeId)
+            .Add(key: ChallengeIdParamName, challengeId)
             .Build())
         {
             ChallengeId = challengeId;

@@ -18,7 +18,7 @@ namespace Sydenor.Backend.ClubChallenge.Content
         public static readonly BaseScreenAddress Any = new BasicScreenAddress(ScreenType.ClubChallengeDetailScreen);
 
         public ClubChallengeScreenAddress(string challengeId) : base(ScreenType.ClubChallengeDetailScreen, AddressParameters.Builder()
-            .Add(name: ChallengeIdParamName, challengeId)
+            .Add(key: ChallengeIdParamName, challengeId)
             .Build())
         {
             ChallengeId = challengeId;

@@ -16,7 +16,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
     public sealed class ClubChallengeRouteViewModel : BaseTileViewModel
     {
         public ClubChallengeRouteViewModel(ClubChallengeDetailData challengeDetailData,
-            ClubChallengeGoalData goalData) : base(logger: null, null)
+            ClubChallengeGoalData goalData) : base(null, null)
         {
             ChallengeId = challengeDetailData.Id;
             Phase = challengeDetailData.Phase;
@@ -33,7 +33,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
             UserFinished = challengeDetailData.HasUserFinished();
 
             // If TrySetGoal failed, this records route id "0".
-            Analytics = new TileAnalyticsData(tileType: "route", RouteId.ToString());
+            Analytics = new TileAnalyticsData("route", RouteId.ToString());
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
             ClubChallengeLockedItemData lockedItem,
             IPublicUserProfile lockedBy,
             string challengeId,
-            ClubChallengePhase phase) : base(logger: null, null)
+            ClubChallengePhase phase) : base(null, null)
         {
             ChallengeId = challengeId;
             Phase = phase;
@@ -54,7 +54,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
                 SetLockedBy(lockedItem, lockedBy);
             }
 
-            Analytics = new TileAnalyticsData(tileType: "route", RouteId.ToString());
+            Analytics = new TileAnalyticsData("route", RouteId.ToString());
         }
 
         private bool TrySetGoal(ClubChallengeGoalData goalData)
@@ -85,7 +85,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
             {
                 // Locked items carry string ids, so the integer RouteId is compared by its decimal
                 // text, for example 42 becomes "42". A member with no LockedItems list is skipped.
-                ClubChallengeLockedItemData? lockedItem = user.LockedItems?.Find(predicate: x => x.ItemId == RouteId.ToString());
+                ClubChallengeLockedItemData? lockedItem = user.LockedItems?.Find(match: x => x.ItemId == RouteId.ToString());
                 // A lock is taken only when the member's profile is present in the dictionary; a
                 // lock without a profile is passed over and the search goes on.
                 if (lockedItem != null && challengeDetailData.MembersProfilesDictionary.TryGetValue(user.FirebaseUid, out IPublicUserProfile profile))

@@ -59,7 +59,7 @@ namespace Sydenor.Backend.ClubChallenge.Models
         /// The click action comes from the contract data. The address chooses which kind of
         /// analytics payload the tile reports.
         /// </summary>
-        public ClubChallengeTileViewModel(ClubChallengeTileViewModelContractData data, IAddressable? address = null) : base(logger: null, onClickAction: data.OnClickAction)
+        public ClubChallengeTileViewModel(ClubChallengeTileViewModelContractData data, IAddressable? address = null) : base(null, remoteAppAction: data.OnClickAction)
         {
             Id = data.Id;
             Name = data.Name;

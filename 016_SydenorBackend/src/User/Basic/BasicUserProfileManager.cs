@@ -191,7 +191,7 @@ namespace Sydenor.Backend.User.Basic
         {
             try
             {
-                var result = (await userClient.SearchUsersAsync(userName: userName, limit: limit, offset: offset, ct: ct)).Select(x => x.ToUserPublicProfile()).ToList();
+                var result = (await userClient.SearchUsersAsync(username: userName, limit: limit, offset: offset, ct: ct)).Select(x => x.ToUserPublicProfile()).ToList();
                 foreach (var profile in result)
                 {
                     // Results are indexed by uid so GetByUid can answer later without a request. A
@@ -216,7 +216,7 @@ namespace Sydenor.Backend.User.Basic
                 // The ids are sent as one comma-separated value. An empty list produces an empty
                 // string.
                 var usersFbId = string.Join(",", userIds);
-                var result = (await userClient.SearchUsersAsync(userIds: usersFbId, limit: limit, offset: offset, ct: ct)).Select(x => x.ToUserPublicProfile()).ToList();
+                var result = (await userClient.SearchUsersAsync(firebaseUids: usersFbId, limit: limit, offset: offset, ct: ct)).Select(x => x.ToUserPublicProfile()).ToList();
                 foreach (var profile in result)
                 {
                     publicUserProfileByUid[profile.FirebaseUid] = profile;
