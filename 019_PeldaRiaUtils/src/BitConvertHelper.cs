@@ -30,5 +30,11 @@ namespace PeldaRia.Utils
         /// For the few fields sent big-endian: 0x1234 becomes 0x3412.
         /// </summary>
         public static ushort SwapBytes(ushort value) => (ushort)(value << 8 | value >> 8);
+
+        /// <summary>
+        /// 0x12345678 becomes 0x78563412.
+        /// </summary>
+        public static uint SwapBytes(uint value) =>
+            value >> 24 | (value >> 8 & 0x0000FF00) | (value << 8 & 0x00FF0000) | value << 24;
     }
 }

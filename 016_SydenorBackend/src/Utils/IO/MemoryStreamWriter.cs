@@ -12,6 +12,10 @@ namespace Sydenor.Backend.Utils.IO
         {
         }
 
+        public MemoryStreamWriter(int capacity) : base(new MemoryStream(capacity))
+        {
+        }
+
         public MemoryStreamWriter(byte[] buffer) : base(new MemoryStream(buffer))
         {
         }

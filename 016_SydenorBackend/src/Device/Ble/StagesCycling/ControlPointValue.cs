@@ -4,7 +4,7 @@ namespace Sydenor.Backend.Device.Ble.StagesCycling {
     using Characteristic;
     using Device.Commands;
     using Device.Ble.Extension;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
 
     public class ControlPointValue : BaseCharacteristicValue {
         public OperationCode OperationCode { get; }

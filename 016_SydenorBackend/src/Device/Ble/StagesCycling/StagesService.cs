@@ -7,10 +7,10 @@ namespace Sydenor.Backend.Device.Ble.StagesCycling
     using Device.Commands;
     using HwInterface;
     using NLog;
-    using PeldaRia.Logging;
-    using PeldaRia.Maths;
-    using PeldaRia.Utils;
-    using PeldaRia.Utils.Clocks;
+    using global::PeldaRia.Logging;
+    using global::PeldaRia.Maths;
+    using global::PeldaRia.Utils;
+    using global::PeldaRia.Utils.Clocks;
     using Service;
     using Settings;
     using Logging;

@@ -2,8 +2,8 @@ namespace Sydenor.Backend.Device.Ble.StagesCycling
 {
     using System;
     using Utils.IO;
-    using PeldaRia.Maths;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Maths;
+    using global::PeldaRia.Utils;
 
     /// <summary>
     /// Weights travel as unsigned 16-bit values in units of 0.01 kg, so the range is 0 to 655.35.

@@ -11,9 +11,8 @@ namespace Sydenor.Backend.Device.Ble.Tacx {
     using Device.Shifting.VirtualGearing;
     using Backend.Logging;
     using NLog;
-    using PeldaRia.Logging;
+    using global::PeldaRia.Logging;
     using Settings;
-    using Unity.VisualScripting;
     using Utils.IO;
 
     /// <summary>
