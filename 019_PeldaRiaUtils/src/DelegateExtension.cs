@@ -6,9 +6,9 @@ using PeldaRia.Logging;
 namespace PeldaRia.Utils
 {
     /// <summary>
-    /// Raises events and callbacks so that a failing handler cannot break the one raising them: a
-    /// null delegate or event does nothing, every handler runs in turn, and an exception from one
-    /// is logged and the next still runs.
+    /// Raises callbacks so that a failing handler cannot break the one raising them: a null
+    /// delegate does nothing, every handler runs in turn, and an exception from one is logged and
+    /// the next still runs.
     /// </summary>
     public static class DelegateExtension
     {
@@ -19,16 +19,6 @@ namespace PeldaRia.Utils
             if (callback == null) return;
 
             foreach (Delegate handler in callback.GetInvocationList())
-            {
-                InvokeHandler(handler, args);
-            }
-        }
-
-        public static void SafeInvoke<T>(this WeakEvent<T> weakEvent, params object[] args) where T : Delegate
-        {
-            if (weakEvent == null) return;
-
-            foreach (Delegate handler in weakEvent.GetHandlers())
             {
                 InvokeHandler(handler, args);
             }

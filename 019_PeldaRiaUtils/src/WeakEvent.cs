@@ -1,88 +1,31 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace PeldaRia.Utils
 {
     /// <summary>
-    /// The handlers of an event, each held through a weak reference to its target, so a listener
-    /// that never unsubscribes can still be collected; handlers of a collected target are dropped.
-    /// Used as the backing field of an event: field += handler, field -= handler, and
-    /// field.SafeInvoke(args) to raise it (a null field has no handlers).
+    /// An event that does not keep its subscribers alive: a handler on an object is held through a
+    /// weak reference and dropped once that object is collected. Handlers without a target
+    /// (static methods) and compiler-made closures (lambdas), which nothing else holds, are held
+    /// strongly. Used as a field with += and -=, which also work on a null field.
     /// </summary>
-    public sealed class WeakEvent<T> where T : Delegate
+    public class WeakEvent<T> where T : Delegate
     {
         private readonly List<Entry> entries = new List<Entry>();
 
         public static WeakEvent<T> operator +(WeakEvent<T> weakEvent, T handler)
         {
             weakEvent ??= new WeakEvent<T>();
-            if (handler == null) return weakEvent;
-
-            lock (weakEvent.entries)
-            {
-                foreach (Delegate single in handler.GetInvocationList())
-                {
-                    weakEvent.entries.Add(new Entry(single));
-                }
-            }
+            weakEvent.Add(handler);
             return weakEvent;
         }
 
-        /// <summary>
-        /// Removes the last subscription of each handler given, as a delegate's -= does.
-        /// </summary>
         public static WeakEvent<T> operator -(WeakEvent<T> weakEvent, T handler)
         {
-            if (weakEvent == null || handler == null) return weakEvent;
-
-            lock (weakEvent.entries)
-            {
-                foreach (Delegate single in handler.GetInvocationList())
-                {
-                    int index = weakEvent.entries.FindLastIndex(entry => entry.Is(single));
-                    if (index >= 0) weakEvent.entries.RemoveAt(index);
-                }
-                weakEvent.entries.RemoveAll(entry => !entry.IsAlive);
-            }
+            weakEvent?.Remove(handler);
             return weakEvent;
-        }
-
-        /// <summary>
-        /// The handlers whose targets are still alive, in the order they subscribed.
-        /// </summary>
-        public IReadOnlyList<Delegate> GetHandlers()
-        {
-            var handlers = new List<Delegate>();
-            lock (entries)
-            {
-                entries.RemoveAll(entry => !entry.IsAlive);
-                foreach (Entry entry in entries)
-                {
-                    Delegate handler = entry.CreateDelegate();
-                    if (handler != null) handlers.Add(handler);
-                }
-            }
-            return handlers;
-        }
-
-        /// <summary>
-        /// Calls every live handler in turn with the arguments; an exception from a handler is
-        /// not caught (SafeInvoke catches and logs it).
-        /// </summary>
-        public void Call(params object[] args)
-        {
-            foreach (Delegate handler in GetHandlers())
-            {
-                try
-                {
-                    handler.DynamicInvoke(args);
-                }
-                catch (TargetInvocationException e) when (e.InnerException != null)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-            }
         }
 
         public void RemoveAllHandlers()
@@ -93,29 +36,133 @@ namespace PeldaRia.Utils
             }
         }
 
+        /// <summary>
+        /// Calls every live handler with the arguments, in the order they were added; a handler
+        /// that throws does not stop the others, and the first exception is rethrown after all ran.
+        /// </summary>
+        protected internal void Invoke(object[] args)
+        {
+            Exception first = null;
+            foreach (var handler in GetLiveHandlers())
+            {
+                try
+                {
+                    handler.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    first ??= e.InnerException ?? e;
+                }
+            }
+            if (first != null)
+            {
+                throw first;
+            }
+        }
+
+        /// <summary>
+        /// Raises the event: calls every live handler with the arguments (see Invoke).
+        /// </summary>
+        public void Call(params object[] args)
+        {
+            Invoke(args);
+        }
+
+        private void Add(T handler)
+        {
+            if (handler == null)
+            {
+                return;
+            }
+            lock (entries)
+            {
+                foreach (var d in handler.GetInvocationList())
+                {
+                    entries.Add(new Entry(d));
+                }
+            }
+        }
+
+        private void Remove(T handler)
+        {
+            if (handler == null)
+            {
+                return;
+            }
+            lock (entries)
+            {
+                foreach (var d in handler.GetInvocationList())
+                {
+                    // The last one added goes first, as with a plain event.
+                    for (int i = entries.Count - 1; i >= 0; i--)
+                    {
+                        if (entries[i].Matches(d))
+                        {
+                            entries.RemoveAt(i);
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        private List<Delegate> GetLiveHandlers()
+        {
+            var live = new List<Delegate>();
+            lock (entries)
+            {
+                for (int i = 0; i < entries.Count; i++)
+                {
+                    var handler = entries[i].GetHandler();
+                    if (handler == null)
+                    {
+                        entries.RemoveAt(i--);
+                    }
+                    else
+                    {
+                        live.Add(handler);
+                    }
+                }
+            }
+            return live;
+        }
+
         private sealed class Entry
         {
-            private readonly WeakReference target;
+            private readonly Delegate strong;
+            private readonly WeakReference<object> target;
             private readonly MethodInfo method;
 
             public Entry(Delegate handler)
             {
-                method = handler.Method;
-                // Static handlers have no target to lose.
-                target = handler.Target == null ? null : new WeakReference(handler.Target);
+                var owner = handler.Target;
+                if (owner == null || owner.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+                {
+                    strong = handler;
+                }
+                else
+                {
+                    target = new WeakReference<object>(owner);
+                    method = handler.Method;
+                }
             }
 
-            public bool IsAlive => target == null || target.IsAlive;
-
-            public bool Is(Delegate handler) =>
-                handler.Method.Equals(method) &&
-                (target == null ? handler.Target == null : ReferenceEquals(target.Target, handler.Target));
-
-            public Delegate CreateDelegate()
+            public Delegate GetHandler()
             {
-                if (target == null) return Delegate.CreateDelegate(typeof(T), method);
-                object alive = target.Target;
-                return alive == null ? null : Delegate.CreateDelegate(typeof(T), alive, method);
+                if (strong != null)
+                {
+                    return strong;
+                }
+                return target.TryGetTarget(out var owner) ? Delegate.CreateDelegate(typeof(T), owner, method) : null;
+            }
+
+            public bool Matches(Delegate handler)
+            {
+                if (strong != null)
+                {
+                    return strong.Equals(handler);
+                }
+                return method.Equals(handler.Method) && target.TryGetTarget(out var owner) && ReferenceEquals(owner, handler.Target);
             }
         }
     }
