@@ -52,7 +52,7 @@ namespace Sydenor.Backend.Activity.Upload
           if (int.TryParse(k, out int timeseriesIndex))
           {
             // A numeric key is dropped when it maps to no SydenorAttribute value or to the
-            // Unknown value.
+            // None value.
             if (!EnumUtils<SydenorAttribute>.TryConvert(timeseriesIndex, out SydenorAttribute routeAttribute)
               || routeAttribute == SydenorAttribute.None)
             {

@@ -12,6 +12,11 @@ namespace Sydenor.Backend.Training.Simulation
     /// </summary>
     public class RiderBehaviorSimulation
     {
+        /// <summary>
+        /// Length of one simulation step in seconds (200 ms).
+        /// </summary>
+        public const double DeltaT = 0.2;
+
         readonly RiderBehavior behavior;
         readonly RiderPhysics riderPhysics;
         readonly IRouteMaxSpeed brakingController;

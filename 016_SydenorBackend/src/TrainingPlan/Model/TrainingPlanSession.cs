@@ -16,7 +16,7 @@ namespace Sydenor.Backend.TrainingPlan.Model
                 throw new ArgumentNullException(nameof(container));
 
             Id = container.Id;
-            State = container.State;
+            State = (TrainingPlanSessionState)container.State;
             StartTime = container.StartTime;
             FinishedUnitsCount = container.FinishedUnitsCount;
             ElapsedTime = TimeSpan.FromSeconds(container.ElapsedTimeSeconds);

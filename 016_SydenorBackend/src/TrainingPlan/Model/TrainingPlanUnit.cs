@@ -12,7 +12,7 @@ namespace Sydenor.Backend.TrainingPlan.Model
         {
             Id = container.Id;
             UnitId = container.UnitId;
-            UnitType = container.UnitType;
+            UnitType = (TrainingPlanUnitType)container.UnitType;
             // The contract gives duration in seconds, so 3600 becomes one hour.
             Duration = TimeSpan.FromSeconds(container.DurationSecond);
             Order = container.Order;

@@ -43,7 +43,7 @@ namespace Sydenor.Backend.Workout.Model
         {
             Id = data.Id;
             IsFavourite = data.IsFavourite;
-            WorkoutType = data.WorkoutType;
+            WorkoutType = (WorkoutType)data.WorkoutType;
             RouteId = data.RouteId;
             RouteName = data.RouteName;
             RouteCanBeChanged = data.RouteCanBeChanged;

@@ -39,7 +39,7 @@ namespace Sydenor.Backend.Workout.Model
             Id = data.Id;
             RouteId = data.RouteId;
             RouteCanBeChanged = data.RouteCanBeChanged;
-            WorkoutType = data.WorkoutType;
+            WorkoutType = (WorkoutType)data.WorkoutType;
             IsFtpTest = data.IsFtpTest;
             UserFtp = data.UserFtp;
             FtpOverride = data.FtpOverride;

@@ -37,7 +37,7 @@ namespace Sydenor.Backend.Workout.Model
 
             CreatedBy = container.CreatedBy;
             IntensityFactor = container.IntensityFactor;
-            Access = container.Access;
+            Access = (WorkoutAccess)container.Access;
             // Instructions are wrapped in new objects, and null stays null rather than becoming an
             // empty list.
             Instructions = container.Instructions?.Select(i => new WorkoutInstruction(i)).ToList();

@@ -39,7 +39,7 @@ namespace Sydenor.Backend.Workout.Model
 
             Id = container.Id;
             Name = container.Name;
-            WorkoutType = container.WorkoutType;
+            WorkoutType = (WorkoutType)container.WorkoutType;
             CoinsForCompletion = container.CoinsForCompletion;
             Duration = container.Duration;
             SelectedRouteId = container.SelectedRouteId;

@@ -36,7 +36,7 @@ namespace Sydenor.Backend.Activity.Summary.Model
             {
                 Id = -1,
                 Name = "Control Workout Dummy Workout",
-                WorkoutType = activity.WorkoutType,
+                WorkoutType = (SoldeTia.Bff.Model.Response.WorkoutType)activity.WorkoutType,
                 Duration = duration,
                 Intervals = new List<SoldeTia.Bff.Model.Response.WorkoutSegment>()
             };
