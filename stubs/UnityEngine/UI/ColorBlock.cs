@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.UI.ColorBlock (the engine's UI module): the tints of a selectable's
+// states.
+namespace UnityEngine.UI
+{
+    public struct ColorBlock
+    {
+        public Color disabledColor { get; set; }
+
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f)
+        };
+    }
+}
