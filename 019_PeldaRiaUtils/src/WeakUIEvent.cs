@@ -34,7 +34,7 @@ namespace PeldaRia.Utils
             var current = handlers;
             if (current != null)
             {
-                Execute.OnUIThread(() => current.Invoke(args));
+                Execute.OnUIThread(() => current.Call(args));
             }
         }
     }
