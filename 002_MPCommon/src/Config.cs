@@ -35,5 +35,10 @@ namespace MPCommon
         /// interval.
         /// </summary>
         public static readonly TimeSpan ReconnectInterval = TimeSpan.FromSeconds(2);
+
+        /// <summary>
+        /// Debug logging of the multiplayer traffic; the app sets it from its own settings.
+        /// </summary>
+        public static bool Debug { get; set; }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Reflection;
 
 namespace PeldaRia.Utils
 {
@@ -46,6 +48,63 @@ namespace PeldaRia.Utils
 
             result = converted;
             return true;
+        }
+
+        /// <summary>
+        /// Sets result to the named member the text names; false when it names none. With
+        /// allowNumbers false, a number in the text ("3") names none.
+        /// </summary>
+        public static bool TryConvert(string value, out T result, bool ignoreCase = false, bool allowNumbers = true)
+        {
+            result = default;
+            if (string.IsNullOrWhiteSpace(value) || (!allowNumbers && IsNumber(value)))
+            {
+                return false;
+            }
+
+            if (Enum.TryParse(value.Trim(), ignoreCase, out T parsed) && Enum.IsDefined(typeof(T), parsed))
+            {
+                result = parsed;
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The member the text names, or defaultValue when it names none. A null text throws,
+        /// unless useDefaultWhenNull is set.
+        /// </summary>
+        public static T Convert(string value, T defaultValue, bool caseInsensitive = false, bool useDefaultWhenNull = false)
+        {
+            if (value == null)
+            {
+                if (useDefaultWhenNull)
+                {
+                    return defaultValue;
+                }
+
+                throw new ArgumentNullException(nameof(value));
+            }
+
+            return TryConvert(value, out T result, caseInsensitive) ? result : defaultValue;
+        }
+
+        /// <summary>
+        /// The text of the member's [Description], or its name when it has none.
+        /// </summary>
+        public static string GetDescriptionFromEnumValue(T value)
+        {
+            var name = value.ToString();
+            var field = typeof(T).GetField(name);
+            var description = field?.GetCustomAttribute<DescriptionAttribute>();
+            return description?.Description ?? name;
+        }
+
+        private static bool IsNumber(string value)
+        {
+            var text = value.Trim();
+            return text.Length > 0 && (char.IsDigit(text[0]) || text[0] == '-' || text[0] == '+');
         }
     }
 }

@@ -39,6 +39,19 @@ namespace UnityEngine
         public static NetworkReachability internetReachability =>
             NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
+        // The language of the current UI culture (its neutral form, such as "German" for de-AT);
+        // a language the enum has no member for is Unknown.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                var culture = System.Globalization.CultureInfo.CurrentUICulture;
+                while (!culture.IsNeutralCulture && !Equals(culture.Parent, System.Globalization.CultureInfo.InvariantCulture))
+                    culture = culture.Parent;
+                return Enum.TryParse(culture.EnglishName, out SystemLanguage language) ? language : SystemLanguage.Unknown;
+            }
+        }
+
         public static void Quit() => EngineLoop.RequestQuit();
 
         // Ends the frame loop; the process exits with the given code.

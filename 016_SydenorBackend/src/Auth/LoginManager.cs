@@ -212,7 +212,7 @@ namespace Sydenor.Backend.Auth
                 new RetryHttpRequestAsyncPolicy.Builder()
                     .WithConstDelay(maxRetries: 3, delay: 0)
                     .Build());
-            var response = await apiOperation.SendAsync(requestManager, QueueId.UIAction);
+            var response = await apiOperation.SendAsync(requestManager, QueueId.Main);
             // Available means the email is free, so true here means already registered.
             return !response.Available;
         }

@@ -23,6 +23,7 @@ using Sydenor.Http;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using AppConfig = Sydenor.Backend.Settings.AppConfig;
+using Sydenor.Backend.ContentProvider;
 
 namespace Sydenor.Backend.Event
 {
@@ -178,7 +179,7 @@ namespace Sydenor.Backend.Event
         public async Task<EventDetail> GetFreshEventDetailAsync(string id, CancellationToken ct = default)
         {
             // Goes straight to the client with refresh set and leaves the detail cache untouched.
-            var data = await eventsClient.GetEventAsync(id, refresh: true, ct).ConfigureAwait(false);
+            var data = await eventsClient.GetEventAsync(id, force: true, ct).ConfigureAwait(false);
             return await CreateEventDetail(data, ct);
         }
 
@@ -288,9 +289,9 @@ namespace Sydenor.Backend.Event
                         .ToList();
                     if (cachedIds != null)
                     {
-                        // && binds tighter than ||, so the id is added to every WillStart list
-                        // whatever the status, and to Started lists only for active events.
-                        if (data.Status == EventStatus.Active && enumKey == GetEventsContentType.Started || enumKey == GetEventsContentType.WillStart)
+                        // && binds tighter than ||, so the id is added to every Upcoming list
+                        // whatever the status, and to Active lists only for active events.
+                        if (data.Status == Model.EventStatus.Active && enumKey == GetEventsContentType.Active || enumKey == GetEventsContentType.Upcoming)
                         {
                             // When active group ride is undetected by any of backend calls, then we have to search it in all caches
                             cachedIds.Add(data.Id);

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Utils;
+using Sydenor.Http.Retry;
 using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
 using PeldaRia.Utils;
 
@@ -14,6 +17,11 @@ namespace Sydenor.Backend.Event
     /// </summary>
     public class VirtualGroupRideLeaderCdnOperation : BaseCdnOperation<Dictionary<SydenorAttribute, List<double>>>
     {
+        public VirtualGroupRideLeaderCdnOperation(Uri uri, IRetryHttpRequestAsyncPolicy retryPolicy = null, CancellationToken cancellationToken = default)
+            : base(uri, HttpCompletionOption.ResponseContentRead, retryPolicy, cancellationToken)
+        {
+        }
+
         protected override async Task<Dictionary<SydenorAttribute, List<double>>> ParseResponseAsync(HttpResponseMessage response)
         {
             // The response body is JSON whose "timeseries" string holds the gzip-compressed,

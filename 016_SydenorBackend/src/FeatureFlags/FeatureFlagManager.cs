@@ -12,7 +12,6 @@ using SoldeTia.Bff.Model.Requests;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.FeatureFlags.Model;
 using Sydenor.Backend.User.Model;
-using Sydenor.Backend.User.Twin;
 using JetBrains.Annotations;
 using NLog;
 using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
@@ -107,9 +106,9 @@ namespace Sydenor.Backend.FeatureFlags
                 };
                 contexts.Add(userContext);
 
-                // Default is excluded because it maps to no real backend key.
+                // Unknown is excluded because it maps to no real backend key.
                 List<FeatureFlagBff> allFlags = Enum.GetValues(typeof(FeatureFlag)).Cast<FeatureFlag>()
-                    .Where(f => f != FeatureFlag.Default)
+                    .Where(f => f != FeatureFlag.Unknown)
                     .Select(f => f.ToFlag())
                     .ToList();
                 // ToDictionary throws on a duplicate key in the response, which aborts the whole

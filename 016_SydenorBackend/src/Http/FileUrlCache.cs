@@ -73,7 +73,7 @@ namespace Sydenor.Backend.Http
 		/// <summary>
 		///  Returns cached file path and refreshes new file in background if needed.
 		/// </summary>
-		public string GetAndRefresh(string key, string url, QueueId queueId = QueueId.Media)
+		public string GetAndRefresh(string key, string url, QueueId queueId = QueueId.Models)
 		{
 			var item = GetOrCreate(key, url);
 

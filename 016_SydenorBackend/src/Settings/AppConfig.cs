@@ -285,7 +285,7 @@ namespace Sydenor.Backend.Settings
             /// The EditorPlatformType key only has an effect while running in the editor, where it
             /// lets the editor behave like tvOS.
             /// </summary>
-            public static bool TvOsOrEditorTvOs => Platform.IsTvOs || (Application.isEditor && EditorPlatformType == PlatformType.TvOs);
+            public static bool TvOsOrEditorTvOs => Platform.IsTvOs || (Application.isEditor && EditorPlatformType == PlatformType.TvOS);
 
             public static bool CanUseExternalBrowser => !TvOsOrEditorTvOs;
         }

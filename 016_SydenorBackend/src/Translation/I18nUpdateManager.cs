@@ -44,7 +44,7 @@ namespace Sydenor.Backend.Translation {
             var operation = new TranslationsCdnOperation(token);
 
             try {
-                var translationsData = await operation.SendAsync(requestManager, QueueId.MediumTask);
+                var translationsData = await operation.SendAsync(requestManager, QueueId.ServiceRequests);
 
                 foreach (var translationData in translationsData) {
                     // The default language is saved to the root folder, matching

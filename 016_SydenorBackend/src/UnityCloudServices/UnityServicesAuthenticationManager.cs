@@ -6,6 +6,7 @@ using Unity.Services.Authentication;
 using Unity.Services.Core;
 using Unity.Services.Core.Environments;
 using Sydenor.Backend.Auth.AuthService;
+using System.Threading;
 
 namespace Sydenor.Backend.UnityCloudServices
 {
@@ -90,7 +91,7 @@ namespace Sydenor.Backend.UnityCloudServices
                 // token.
                 TrySignOutUser();
 
-                var token = await tokenProvider.GetAccessTokenAsync();
+                var token = await tokenProvider.GetAccessTokenAsync(CancellationToken.None);
                 await AuthenticationService.Instance.SignInWithOpenIdConnectAsync(UnityServicesConsts.OIDC, token);
 
                 Log.Info("Unity Cloud Services User: {UserID}", AuthenticationService.Instance.PlayerId);

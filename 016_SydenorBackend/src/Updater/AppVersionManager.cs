@@ -13,7 +13,6 @@ using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
 using PeldaRia.Common;
 using PeldaRia.Logging;
-using PeldaRia.Misc;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using Sydenor.Backend.Refreshing;
@@ -68,7 +67,7 @@ namespace Sydenor.Backend.Updater
             private set => checkInProgressAtomic.Value = value;
         }
         
-        public AppVersionManager(IHttpRequestManager? requestManager, IBffMiscClient? bffMiscClient, ICurrentDateTimeProvider? currentDateTimeProvider, VersionUpdateInfoDao? versionUpdateInfoDao) : base(default, suspendable: true)
+        public AppVersionManager(IHttpRequestManager? requestManager, IBffMiscClient? bffMiscClient, ICurrentDateTimeProvider? currentDateTimeProvider, VersionUpdateInfoDao? versionUpdateInfoDao) : base(default)
         {
             this.requestManager            = requestManager       ?? IoC.Get<IHttpRequestManager>();
             this.bffMiscClient             = bffMiscClient        ?? IoC.Get<IBffMiscClient>();
@@ -239,9 +238,9 @@ namespace Sydenor.Backend.Updater
                 RequestTimeout = TimeSpan.FromSeconds(15),
             };
 
-            var result = await installerDownloader.DownloadAsync(QueueId.AppVersion);
+            var result = await installerDownloader.DownloadAsync(QueueId.Videos);
             installerDownloader = null;
-            if(result.Status == DownloaderResultStatus.SizeCheckPass || result.Status == DownloaderResultStatus.Success)
+            if(result.Status == DownloaderResultStatus.NotModified || result.Status == DownloaderResultStatus.Downloaded)
             {
                 InstallerDownloadStatus = InstallerFileDownloadStatus.Downloaded;
             }
@@ -262,11 +261,11 @@ namespace Sydenor.Backend.Updater
             CdnVersionInfoResult cdnVersions;
             try
             {
-                cdnVersions = await new AppVersionInfoCdnOperation().SendAsync(requestManager, queueId: QueueId.LowPriority);
+                cdnVersions = await new AppVersionInfoCdnOperation().SendAsync(requestManager, queueId: QueueId.ServiceRequests);
             }
             catch(Exception e)
             {
-                var logLevel = Log.Once("CheckForUpdateInternal", e.Message) ? LogLevel.Warn : LogLevel.Debug;
+                var logLevel = Log.Once("CheckForUpdateInternal", e.Message) != null ? LogLevel.Warn : LogLevel.Debug;
                 Log.Log(logLevel, e.InnerException ?? e, "The fetch of app-versions.json has failed. [Err: {Error}]", e.Message);
                 return CheckOutcome.FetchFailed;
             }
@@ -291,7 +290,7 @@ namespace Sydenor.Backend.Updater
             (IsRequiredUpdate, IsNewVersionAvailable) = CheckVersions(UpdateInfo, AppConfig.Version);
             if(IsRequiredUpdate)
             {
-                var logLevel = Log.Once("IsRequiredUpdate", UpdateInfo.MinimalVersion) ? LogLevel.Info : LogLevel.Debug;
+                var logLevel = Log.Once("IsRequiredUpdate", UpdateInfo.MinimalVersion) != null ? LogLevel.Info : LogLevel.Debug;
                 Log.Log(logLevel, "App update is required [Version: {Version}, MinimalVersion: {MinimalVersion}]", AppConfig.Version, UpdateInfo.MinimalVersion);
                 return CheckOutcome.Checked;
             }

@@ -34,7 +34,7 @@ namespace Sydenor.Backend.Utils
 			}
 
 			// A missing key returns null, the same as a key explicitly mapped to null.
-			return json.GetValueOrDefault(key);
+			return json.TryGetValue(key, out var value) ? value : null;
 		}
 
 		public static IDictionary<string, object> GetJsonObject(IDictionary<string, object> json, string key)
@@ -42,7 +42,7 @@ namespace Sydenor.Backend.Utils
 			return GetValue(json, key) as IDictionary<string, object>;
 		}
 
-		public static IList<object> GetJsonArray(IDictionary<string, object> json, string key)
+		public static IList<object> GetJsonArray(this IDictionary<string, object> json, string key)
 		{
 			return GetValue(json, key) as IList<object>;
 		}
@@ -93,7 +93,7 @@ namespace Sydenor.Backend.Utils
 			return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
-		public static double GetDouble(IDictionary<string, object> json, string key, double defVal = 0D)
+		public static double GetDouble(this IDictionary<string, object> json, string key, double defVal = 0D)
 		{
 			return GetParsedValue(json, key, ParseDouble, defVal);
 		}
@@ -173,7 +173,7 @@ namespace Sydenor.Backend.Utils
 			return result;
 		}
 
-		public static List<T> ParseList<T>(IEnumerable<object> jsonArray, Func<IDictionary<string, object>, T> parseFunc)
+		public static List<T> ParseList<T>(this IEnumerable<object> jsonArray, Func<IDictionary<string, object>, T> parseFunc)
 		{
 			return ParseList<IDictionary<string, object>, T>(jsonArray, parseFunc);
 		}

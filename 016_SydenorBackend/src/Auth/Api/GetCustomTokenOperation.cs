@@ -5,6 +5,7 @@ using Sydenor.Backend.Settings;
 using Sydenor.Http.Core;
 using Sydenor.Http.Operation;
 using Sydenor.Http.Retry;
+using Sydenor.Backend.Http.RequestManager;
 
 namespace Sydenor.Backend.Auth.Api
 {

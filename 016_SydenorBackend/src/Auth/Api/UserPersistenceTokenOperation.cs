@@ -6,6 +6,7 @@ using Sydenor.Backend.Http;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Settings;
 using Sydenor.Http.Retry;
+using Sydenor.Http.Core;
 
 namespace Sydenor.Backend.Auth.Api
 {
@@ -24,8 +25,8 @@ namespace Sydenor.Backend.Auth.Api
         /// count and the delay growth factor.
         /// </summary>
         public UserPersistenceTokenOperation(string accessToken, CancellationToken ct = default) : base(HttpMethod.Post,
-            AppConfig.SydenorApiUrl, PersistenceTokenPath,
-            retryPolicy: new RetryHttpRequestAsyncPolicy.Builder().WithExponentialDelay(3, 2).Build(), ct: ct)
+            AppConfig.Services.BffTykApiUrl, PersistenceTokenPath,
+            retryPolicy: new RetryHttpRequestAsyncPolicy.Builder().WithExponentialDelay(3, 2).Build(), cancellationToken: ct)
         {
             this.accessToken = accessToken;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Sydenor.Backend.Auth.Api;
-using Sydenor.Backend.Auth.Controllers.Login;
 using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Http.Core;
 

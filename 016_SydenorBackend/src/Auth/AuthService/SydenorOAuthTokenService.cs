@@ -11,7 +11,6 @@ using Sydenor.Backend.Jwt;
 using Sydenor.Backend.Refreshing;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.User;
-using Sydenor.Backend.User.Operations;
 using NLog;
 using Sydenor.Http.Auth;
 using Sydenor.Http.Auth.Exceptions;

@@ -27,7 +27,7 @@ namespace Sydenor.Backend.Auth.AuthService
         /// Debug output needs both the logger's debug level and the auth debug flag, so normal
         /// debug builds do not log auth traffic.
         /// </summary>
-        private static bool IsDebugLoggingEnabled => Log.IsDebugEnabled && AppConfig.DebugUserAuth;
+        private static bool IsDebugLoggingEnabled => Log.IsDebugEnabled && AppConfig.Debug.DebugUserAuth;
 
         public SydenorUserTokenPersistService(IHttpClientFactory httpClientFactory,
             IOauthTokenOperationDataFactory tokenOperationDataFactory)

@@ -48,9 +48,9 @@ namespace Sydenor.Backend.Event.Api
             // A limitation value with no mapping throws rather than being treated as none.
             var retVal = connectionLimitation switch
             {
-                EventConnectionLimitationStatus.None => ConnectionLimitationStatus.None,
-                EventConnectionLimitationStatus.TacxRequired => ConnectionLimitationStatus.MissingTacxDevice,
-                EventConnectionLimitationStatus.NotSubscribed => ConnectionLimitationStatus.NotSubscribed,
+                EventConnectionLimitationStatus.NoLimit => ConnectionLimitationStatus.NoLimitation,
+                EventConnectionLimitationStatus.OutgoingLimit => ConnectionLimitationStatus.OutgoingLimitation,
+                EventConnectionLimitationStatus.OutgoingIncomingLimit => ConnectionLimitationStatus.OutgoingLimitation | ConnectionLimitationStatus.IncomingLimitation,
                 _ => throw new ArgumentOutOfRangeException(nameof(connectionLimitation), connectionLimitation,
                     $"Unsupported connection limitation: {connectionLimitation}")
             };

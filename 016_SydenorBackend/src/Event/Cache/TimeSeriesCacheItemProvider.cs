@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Sydenor.Backend.Cache.Model;
 using Sydenor.Backend.Cache.Provider;
-using Sydenor.Backend.Http.Interface;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Http;
 using Sydenor.Http.Core;
@@ -33,7 +32,7 @@ namespace Sydenor.Backend.Event.Cache
             return new VirtualGroupRideLeaderCdnOperation(
                 new Uri(id.Key), 
                 null,
-                ct).SendAsync(requestManager, QueueId.Background);
+                ct).SendAsync(requestManager, QueueId.ServiceRequests);
         }
     }
 }

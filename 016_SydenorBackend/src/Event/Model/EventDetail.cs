@@ -6,7 +6,6 @@ using Sydenor.Backend.Event.Api;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Settings;
 using Sydenor.Backend.Event.Search.Model;
-using Sydenor.Backend.Event.Search.Api;
 using MPCommon.Messages;
 using PeldaRia.Utils;
 using Sydenor.Backend.Utils;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using SoldeTia.Bff.Model.Content.Response.Event;
-using Sydenor.Backend.Cache.ViewModel;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Event.Api;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.Route.Model;
+using Sydenor.Backend.Route.Api;
 
 namespace Sydenor.Backend.Event.Model
 {

@@ -29,7 +29,7 @@ namespace Sydenor.Backend.Http.Bff
         {
             return httpRequestManager.AddOperation(
                 new BffOperationWrapper(operation, oAuthTokenProvider.FirebaseUid),
-                Sydenor.Http.Core.QueueId.PlannerApi);
+                Sydenor.Http.Core.QueueId.ServiceRequests);
         }
     }
 }

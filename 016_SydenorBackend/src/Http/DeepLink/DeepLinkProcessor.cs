@@ -5,7 +5,6 @@ using NLog;
 using PeldaRia.Analytics;
 using PeldaRia.Logging;
 using PeldaRia.Utils.Threading;
-using PeldaRia.Utils.Time;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Event.Deeplink;
 using Sydenor.Backend.Http.DeepLink.Receiver;
@@ -151,7 +150,7 @@ namespace Sydenor.Backend.Http.DeepLink
         {
             if (this.PendingDeepLink != null)
             {
-                Log.Debug("Pending deeplink discarded [Uri: {Uri}]", this.PendingDeepLink.ToLogSafeString());
+                Log.Debug("Pending deeplink discarded [Uri: {Uri}]", BaseSydenorDeepLinkMessage.ToLogSafeString(this.PendingDeepLink));
             }
             this.PendingDeepLink = null;
         }
@@ -172,7 +171,7 @@ namespace Sydenor.Backend.Http.DeepLink
                 }
 
                 this.messenger.PublishOnUIThread(msg);
-                Log.Debug("Deeplink message published [Uri: {Uri}, MessageType: {MessageType}]", uri.ToLogSafeString(), msg.GetType().Name);
+                Log.Debug("Deeplink message published [Uri: {Uri}, MessageType: {MessageType}]", BaseSydenorDeepLinkMessage.ToLogSafeString(uri), msg.GetType().Name);
                 return true;
             }
             catch (ArgumentNullException ex)
@@ -260,7 +259,7 @@ namespace Sydenor.Backend.Http.DeepLink
                 return;
             }
 
-            Log.Info("Received deeplink set as pending [Uri: {Uri}, PreviousPending: {PreviousPending}]", uri.ToLogSafeString(), this.PendingDeepLink.ToLogSafeString());
+            Log.Info("Received deeplink set as pending [Uri: {Uri}, PreviousPending: {PreviousPending}]", BaseSydenorDeepLinkMessage.ToLogSafeString(uri), BaseSydenorDeepLinkMessage.ToLogSafeString(this.PendingDeepLink));
             this.PendingDeepLink = uri;
             this.ExternalDeepLinkReceived?.Invoke(uri);
         }

@@ -10,6 +10,7 @@ using Sydenor.Http.Auth;
 using Sydenor.Http.Core;
 using Sydenor.Http.Operation;
 using Sydenor.Http.Retry;
+using Sydenor.Http.Auth.Exceptions;
 
 namespace Sydenor.Backend.Http.RequestManager
 {
@@ -19,7 +20,7 @@ namespace Sydenor.Backend.Http.RequestManager
 		/// <summary>
 		/// Requests go to the API gateway base URL, with the gateway response validator added.
 		/// </summary>
-		protected BaseApiGatewayOperation(HttpMethod method, string endpointPath, HttpCompletionOption completionOption = HttpCompletionOption.ResponseContentRead, IRetryHttpRequestAsyncPolicy? retryPolicy = null, CancellationToken cancellationToken = default) : base(method, AppConfig.ApiGatewayUrl, endpointPath, completionOption, retryPolicy, cancellationToken)
+		protected BaseApiGatewayOperation(HttpMethod method, string endpointPath, HttpCompletionOption completionOption = HttpCompletionOption.ResponseContentRead, IRetryHttpRequestAsyncPolicy? retryPolicy = null, CancellationToken cancellationToken = default) : base(method, AppConfig.Services.BffApiUrl, endpointPath, completionOption, retryPolicy, cancellationToken)
 		{
 			ValidationHandlerBuilder.WithApiGatewayValidator();
 		}

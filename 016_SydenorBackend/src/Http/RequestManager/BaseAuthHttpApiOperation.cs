@@ -10,6 +10,7 @@ using Sydenor.Http.Auth;
 using Sydenor.Http.Core;
 using Sydenor.Http.Operation;
 using Sydenor.Http.Retry;
+using Sydenor.Http.Auth.Exceptions;
 
 namespace Sydenor.Backend.Http.RequestManager
 {

@@ -42,7 +42,7 @@ namespace Sydenor.Backend.Http.UrlProvider
 			if (!CanProvideAuthenticatedUrl) throw new InvalidOperationException("Authenticated URL can not be provide.Firebase access token is not available");
 			var target = new Uri(targetUri, UriKind.Relative);
 			// A fresh custom token is fetched for each link over the auth queue.
-			var tokenResponse = await new GetCustomTokenOperation(default).SendAsync(requestManager, QueueId.Auth);
+			var tokenResponse = await new GetCustomTokenOperation(default).SendAsync(requestManager, QueueId.Main);
 			if (string.IsNullOrEmpty(tokenResponse?.Token)) throw new ArgumentNullException("token", "Custom token is null or empty.");
 			return BuildAuthUri(target, tokenResponse.Token);
 		}

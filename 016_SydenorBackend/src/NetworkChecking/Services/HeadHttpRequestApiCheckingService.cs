@@ -40,7 +40,7 @@ namespace Sydenor.Backend.NetworkChecking.Services
                     
                     var op = new HttpRequestOperation(request, HttpCompletionOption.ResponseHeadersRead, token);
 
-                    using (var response = await httpRequestManager.AddOperation(op))
+                    using (var response = await httpRequestManager.AddOperation(op, QueueId.NetworkChecking))
                     {
                         sw.Stop();
 

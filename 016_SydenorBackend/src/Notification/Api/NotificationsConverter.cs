@@ -17,8 +17,8 @@ namespace Sydenor.Backend.Notification.Api
         public static NotificationStatus ToNotificationStatus(this NotificationStatusContractData status)
             => status switch
             {
-                NotificationStatusContractData.NotificationStatusUnseen => NotificationStatus.Unseen,
-                NotificationStatusContractData.NotificationStatusSeen => NotificationStatus.Seen,
+                NotificationStatusContractData.Unseen => NotificationStatus.Unseen,
+                NotificationStatusContractData.Seen => NotificationStatus.Seen,
                 _ => throw new ArgumentOutOfRangeException(nameof(status), status,
                     $"Unknown notification status")
             };
@@ -30,9 +30,9 @@ namespace Sydenor.Backend.Notification.Api
         public static NotificationImpression ToNotificationImpression(this NotificationImpressionContractData impression)
             => impression switch
             {
-                NotificationImpressionContractData.NotificationImpressionNone => NotificationImpression.None,
-                NotificationImpressionContractData.NotificationImpressionPositive => NotificationImpression.Positive,
-                NotificationImpressionContractData.NotificationImpressionNegative => NotificationImpression.Negative,
+                NotificationImpressionContractData.None => NotificationImpression.None,
+                NotificationImpressionContractData.Positive => NotificationImpression.Positive,
+                NotificationImpressionContractData.Negative => NotificationImpression.Negative,
                 _ => throw new ArgumentOutOfRangeException(nameof(impression), impression,
                     "Unknown notification impression")
             };
@@ -44,9 +44,9 @@ namespace Sydenor.Backend.Notification.Api
         public static NotificationImpressionContractData ToNotificationImpressionBffData(this NotificationImpression impression)
             => impression switch
             {
-                NotificationImpression.None => NotificationImpressionContractData.NotificationImpressionNone,
-                NotificationImpression.Positive => NotificationImpressionContractData.NotificationImpressionPositive,
-                NotificationImpression.Negative => NotificationImpressionContractData.NotificationImpressionNegative,
+                NotificationImpression.None => NotificationImpressionContractData.None,
+                NotificationImpression.Positive => NotificationImpressionContractData.Positive,
+                NotificationImpression.Negative => NotificationImpressionContractData.Negative,
                 _ => throw new ArgumentOutOfRangeException(nameof(impression), impression,
                     "Unknown notification impression")
             };
@@ -57,9 +57,9 @@ namespace Sydenor.Backend.Notification.Api
         public static NotificationType ToNotificationType(this NotificationTypeContractData type)
             => type switch
             {
-                NotificationTypeContractData.NotificationTypeCommon => NotificationType.Common,
-                NotificationTypeContractData.NotificationTypeEntityCompleted => NotificationType.EntityCompleted,
-                NotificationTypeContractData.NotificationTypeUserStatsOverview => NotificationType.UserStatsOverview,
+                NotificationTypeContractData.Common => NotificationType.Common,
+                NotificationTypeContractData.EntityCompleted => NotificationType.EntityCompleted,
+                NotificationTypeContractData.UserStatsOverview => NotificationType.UserStatsOverview,
                 _ => throw new ArgumentOutOfRangeException(nameof(type), type,
                     "Unknown notification type")
             };

@@ -5,7 +5,6 @@ using System.Text.Json.Serialization;
 using NLog;
 using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
 using PeldaRia.Logging;
-using PeldaRia.Serialization;
 using NLog.Config;
 
 namespace Sydenor.Backend.Storage.KeyValueStorage

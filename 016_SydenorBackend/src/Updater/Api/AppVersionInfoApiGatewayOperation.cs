@@ -20,7 +20,7 @@ namespace Sydenor.Backend.Updater.Api
         /// can cancel the request.
         /// </summary>
         public AppVersionInfoApiGatewayOperation(CancellationToken ct = default)
-            : base(AppConfig.ResolveCdnUri(VersionInfoRelativePath), HttpCompletionOption.ResponseContentRead, new RetryHttpRequestAsyncPolicy.Builder().WithConstDelay(3, 1).Build(), ct)
+            : base(new System.Uri(new System.Uri(AppConfig.Services.CdnUrl), VersionInfoRelativePath), HttpCompletionOption.ResponseContentRead, new RetryHttpRequestAsyncPolicy.Builder().WithConstDelay(3, 1).Build(), ct)
         {
         }
     }

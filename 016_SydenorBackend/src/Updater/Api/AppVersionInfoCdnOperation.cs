@@ -20,7 +20,7 @@ namespace Sydenor.Backend.Updater.Api
             : base(uri: new Uri(new Uri(AppConfig.Services.CdnUrl), VersionInfoRelativePath),
                 completionOption: HttpCompletionOption.ResponseContentRead,
                 retryPolicy: new RetryHttpRequestAsyncPolicy.Builder().WithConstDelay(3, 1).Build(),
-                ct: ct)
+                cancellationToken: ct)
         {
         }
     }

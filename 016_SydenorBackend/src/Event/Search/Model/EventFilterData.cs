@@ -24,6 +24,29 @@ namespace Sydenor.Backend.Event.Search.Model
         public bool IncludeMyEvents { get; }
         public string SortBy { get; }
         public SortOrder SortOrder { get; }
+
+        public EventFilterData(string searchedText, DateTime? dateFrom, DateTime? dateTo, bool upcoming, bool tomorrow,
+            bool raceOnly, bool groupRideOnly, bool excludeNonOfficial, bool excludeNonJoined, bool smartTrainersOnly,
+            bool nonDraftingOnly, IReadOnlyList<string> createdBy, bool includeFriendsEvents, bool includeMyEvents,
+            string sortBy, SortOrder sortOrder)
+        {
+            SearchedText = searchedText;
+            DateFrom = dateFrom;
+            DateTo = dateTo;
+            Upcoming = upcoming;
+            Tomorrow = tomorrow;
+            RaceOnly = raceOnly;
+            GroupRideOnly = groupRideOnly;
+            ExcludeNonOfficial = excludeNonOfficial;
+            ExcludeNonJoined = excludeNonJoined;
+            SmartTrainersOnly = smartTrainersOnly;
+            NonDraftingOnly = nonDraftingOnly;
+            CreatedBy = createdBy;
+            IncludeFriendsEvents = includeFriendsEvents;
+            IncludeMyEvents = includeMyEvents;
+            SortBy = sortBy;
+            SortOrder = sortOrder;
+        }
         public static EventFilterData DefaultState => new (
             searchedText: string.Empty,
             dateFrom: null,

@@ -1,4 +1,3 @@
-using PeldaRia.Common.Build;
 
 namespace Sydenor.Backend.Http.DeepLink.Receiver
 {

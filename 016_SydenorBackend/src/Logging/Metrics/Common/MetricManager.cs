@@ -139,15 +139,14 @@ namespace Sydenor.Backend.Logging.Metrics.Common
       {
          try
          {
-            var monitoring = AppConfig.Monitoring;
-            return (DiagnosticsLevelType)monitoring.DiagnosticsLevel;
+            return (DiagnosticsLevelType)AppConfig.Monitoring.DiagnosticsLevel;
          }
          catch (Exception ex)
          {
             // This reads AppConfig.Monitoring again inside the catch, so it can throw if the
             // failure came from that same access.
             Log.Warn(ex, "Cannot convert AppConfig:{AppConfigName} = {AppConfigValue} to DiagnosticLevel",
-               nameof(Monitoring.DiagnosticsLevel), AppConfig.Monitoring.DiagnosticsLevel);
+               nameof(AppConfig.Monitoring.DiagnosticsLevel), AppConfig.Monitoring.DiagnosticsLevel);
             return DiagnosticsLevelType.None;
          }
       }

@@ -8,6 +8,7 @@ using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Training.Riders;
 using PeldaRia.Utils;
+using Sydenor.Backend.Common.Extensions;
 
 namespace Sydenor.Backend.Network.SignalR.AppState
 {
@@ -185,7 +186,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState
 
             // Binary search only works on the sort order above; a different order can miss the
             // main rider.
-            int mainRiderIdx = allRouteRiders.BinarySearch(mainRider, new RouteRiderDistanceComparer(false));
+            int mainRiderIdx = allRouteRiders.ToListIfNeeded().BinarySearch(mainRider, new RouteRiderDistanceComparer(false));
 
             // Main rider not found: fall back to the first 100 entries.
             if (mainRiderIdx < 0)

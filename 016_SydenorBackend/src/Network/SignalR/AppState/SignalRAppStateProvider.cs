@@ -231,7 +231,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState
             // The timestamp is only updated after a successful push, so skipped or null-data calls
             // do not restart the 500 ms window.
             if (this.lastSendState + this.delay > now 
-                || this.AppState.State != AppStateType.TrainingSession
+                || this.AppState.State != AppStateType.Ride
                 || !training.IsRunning)
             {
                 return;
@@ -262,7 +262,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState
         {
             DateTime now = this.currentDateTimeProvider.GetNow();
             
-            if (this.lastSendState + this.delay > now || this.AppState.State != AppStateType.TrainingSession)
+            if (this.lastSendState + this.delay > now || this.AppState.State != AppStateType.Ride)
             {
                 return;
             }
@@ -371,7 +371,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState
         /// </summary>
         private bool RequireRideFor(string actionName, AppTrainingSessionDialogType type)
         {
-            if (this.AppState.State == AppStateType.TrainingSession)
+            if (this.AppState.State == AppStateType.Ride)
             {
                 return true;
             }

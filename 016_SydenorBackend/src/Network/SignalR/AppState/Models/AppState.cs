@@ -23,7 +23,8 @@ namespace Sydenor.Backend.Network.SignalR.AppState.Models
     public enum AppStateType
     {
         Ride,
-        NoRide
+        NoRide,
+        Undefined
     }
     [JsonConverter(typeof(CamelCaseEnumConverter))]
     public enum AppTrainingSessionType

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.Json.Serialization;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
-using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.Training;
 using Sydenor.Backend.Utils;
 using Sydenor.PeldaRia.ThirdParty.SystemTextJson;
 

@@ -1,4 +1,3 @@
-using Sydenor.Backend.Network.SignalR.AppState.Messages;
 
 namespace Sydenor.Backend.Network.SignalR.Hubs.CompApp
 {

@@ -54,11 +54,11 @@ namespace Sydenor.Backend.Network.SignalR.AppState.Models.Dialog
             {
                 ContentProvider.Model.BaseTileViewModel item = route[i];
 
-                // The Primary button depends on the index in the source list, so if the first tile
-                // is dropped as unsupported, no item is Primary.
+                // The Recommended button depends on the index in the source list, so if the first tile
+                // is dropped as unsupported, no item is Recommended.
                 RideNextDialogButtonDataType buttonType = i == 0
-                    ? RideNextDialogButtonDataType.Primary
-                    : RideNextDialogButtonDataType.Alternative;
+                    ? RideNextDialogButtonDataType.Recommended
+                    : RideNextDialogButtonDataType.Normal;
 
                 // Only route and workout tiles are supported; other tile types are skipped
                 // silently.
