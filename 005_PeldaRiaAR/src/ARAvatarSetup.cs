@@ -7,7 +7,6 @@ using PeldaRia.AR.Objects;
 using PeldaRia.Logging;
 using NLog;
 using UnityEngine;
-using UnityEngine.Animations;
 using Debug = UnityEngine.Debug;
 using System.Threading.Tasks;
 using PeldaRia.Utils;

@@ -19,6 +19,7 @@ namespace PeldaRia.AR
         public Vector3 Scale = Vector3.one;
         public string Hash;
         public const int Layer = 9;
+        public const int depthCameraLayer = Layer;
         public const float VisibilityHidingTime = .5f;
         public const float VisibilityHidingeRange = .5f;
 

@@ -744,7 +744,7 @@ namespace PeldaRia.AR
 			// Update Visibility
 			var visibilityOrg = Route.GetVisibility(videoFrame);
 			var visibilityFront = SelectedPanorama != null ? SelectedPanorama.VisibilityFramesFront : visibilityOrg;
-			var visibilityRear = SelectedPanorama != null ? SelectedPanorama.VisibilityFramesRear : 200;
+			var visibilityRear = SelectedPanorama != null ? SelectedPanorama.VisibilityFramesRear : 200f;
 
 			// A visibility of 0 falls back to 600 frames in each direction.
 			if (visibilityFront == 0.0f)
@@ -908,7 +908,7 @@ namespace PeldaRia.AR
 								{
 									// Version 2 chunk segments are loaded synchronously.
 									var isSync = so.IsChunkSegment && Route.Version == 2;
-									var ambModel = ARCustomModelLoader.GetOrLoadModel(so.FilePath, out var loadError, sync: isSync);
+									var ambModel = ARCustomModelLoader.GetOrLoadModel(so.FilePath, out var loadError, binaryChunk: isSync);
 
 									if (so.IsChunkSegment && ambModel != null && ambModel.TryGetComponent<MeshRenderer>(out var amodelRend))
 									{

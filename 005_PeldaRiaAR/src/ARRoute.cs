@@ -847,7 +847,7 @@ namespace PeldaRia.AR
                     Vector3 p0 = points[i - 1];
                     Vector3 p1 = points[i + 1];
 
-                    if (Geometry.CircleCenter(p0, prev, p1, ref center))
+                    if (Geometry.CircleCenter(p0, prev, p1, out center))
                     {
                         curvature = (center - p0).magnitude;
                         Vector3 test = Vector3.Cross((prev - p0), Vector3.up).normalized;
@@ -1032,7 +1032,7 @@ namespace PeldaRia.AR
                 Vector3 nextPos = GetFilteredCameraPosition((float)nextDist);
 
                 Vector3 center = default;
-                if (!Geometry.CircleCenter(prevPos, pos, nextPos, ref center))
+                if (!Geometry.CircleCenter(prevPos, pos, nextPos, out center))
                 {
                     curvatures[i] = 0;
                     continue;

@@ -33,5 +33,15 @@ namespace UnityEngine
             completedHandlers = null;
             handlers?.Invoke(this);
         }
+
+        // As the engine does, completes on the main thread in a later frame; before any frame has
+        // run, at once.
+        internal void CompleteOnMainThread()
+        {
+            if (EngineLoop.HasMainThread)
+                EngineLoop.MainThreadContext.Post(_ => Complete(), null);
+            else
+                Complete();
+        }
     }
 }

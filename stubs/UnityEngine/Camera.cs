@@ -21,5 +21,43 @@ namespace UnityEngine
                 return null;
             }
         }
+
+        private Matrix4x4? projectionMatrixField;
+
+        public int cullingMask { get; set; } = -1;
+
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+
+        public float depth { get; set; }
+
+        public float fieldOfView { get; set; } = 60f;
+
+        public float nearClipPlane { get; set; } = 0.3f;
+
+        public float farClipPlane { get; set; } = 1000f;
+
+        // The camera now drawing; nothing draws, so none.
+        public static Camera current => null;
+
+        // Until one is set, the perspective of fieldOfView and the clip planes at the screen's aspect.
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                if (projectionMatrixField.HasValue)
+                    return projectionMatrixField.Value;
+                float f = 1f / (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+                float aspect = (float)Screen.width / Screen.height;
+                return new Matrix4x4
+                {
+                    m00 = f / aspect,
+                    m11 = f,
+                    m22 = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane),
+                    m23 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane),
+                    m32 = -1f
+                };
+            }
+            set => projectionMatrixField = value;
+        }
     }
 }

@@ -281,5 +281,17 @@ namespace UnityEngine
             }
             return copy;
         }
+
+        // A renderable shape: its mesh (blank: the engine's built-in art is not here) on a
+        // MeshFilter, and a MeshRenderer.
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        public GameObject gameObject => this;
     }
 }

@@ -46,5 +46,29 @@ namespace UnityEngine
             t = -2f * t * t * t + 3f * t * t;
             return to * t + from * (1f - t);
         }
+
+        public static int Min(int a, int b) => a < b ? a : b;
+
+        public static int Clamp(int value, int min, int max)
+        {
+            if (value < min) return min;
+            return value > max ? max : value;
+        }
+
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+
+        public static float Atan(float f) => (float)Math.Atan(f);
+
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+
+        // Moves current towards target by at most maxDelta, never past it.
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Math.Abs(target - current) <= maxDelta)
+                return target;
+            return current + Math.Sign(target - current) * maxDelta;
+        }
     }
 }

@@ -177,5 +177,24 @@ namespace UnityEngine
                 a.z + (sign * b.z - a.z) * t,
                 a.w + (sign * b.w - a.w) * t));
         }
+
+        // Spherical interpolation along the shorter arc; t is clamped to 0..1.
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float dot = Dot(a, b);
+            if (dot < 0f)
+            {
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                dot = -dot;
+            }
+            if (dot > 0.9995f)
+                return Lerp(a, b, t);
+            double theta = Math.Acos(Math.Min(dot, 1f));
+            double sinTheta = Math.Sin(theta);
+            float wa = (float)(Math.Sin((1 - t) * theta) / sinTheta);
+            float wb = (float)(Math.Sin(t * theta) / sinTheta);
+            return Normalize(new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
+        }
     }
 }

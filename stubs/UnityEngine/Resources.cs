@@ -58,5 +58,17 @@ namespace UnityEngine
             yield return Path.Combine(Application.dataPath, "Resources");
             yield return Path.Combine(AppContext.BaseDirectory, "Resources");
         }
+
+        // Any asset at the path; with no type asked, missing art has no placeholder and gives null.
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        // Nothing is held for assets beyond what references keep, so there is nothing to free;
+        // the operation completes at once.
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
     }
 }

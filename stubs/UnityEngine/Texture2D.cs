@@ -1,12 +1,14 @@
 // Stand-in for UnityEngine.Texture2D (the engine): pixels kept in memory, set and applied as the
-// engine does; nothing is uploaded or drawn.
+// engine does; nothing is uploaded or drawn. JPEG data is decoded and encoded by LibJpeg.NET.
 using System;
+using System.IO;
+using BitMiracle.LibJpeg;
 
 namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        private readonly Color[] pixels;
+        private Color[] pixels;
         private bool readable = true;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
@@ -67,5 +69,96 @@ namespace UnityEngine
             int wrapped = coordinate % size;
             return wrapped < 0 ? wrapped + size : wrapped;
         }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
+            : this(width, height, textureFormat, mipChain)
+        {
+        }
+
+        // Bottom row first, as in the engine.
+        public Color[] GetPixels()
+        {
+            CheckReadable();
+            return (Color[])pixels.Clone();
+        }
+
+        // A new size with blank pixels.
+        public void Reinitialize(int width, int height)
+        {
+            if (width <= 0 || height <= 0)
+                throw new ArgumentException("Texture dimensions must be positive");
+            this.width = width;
+            this.height = height;
+            pixels = new Color[width * height];
+        }
+
+        public void Apply() => Apply(true, false);
+
+        // Replaces size and pixels with the decoded JPEG image; false (texture unchanged) when the
+        // data is not an image the stand-in reads.
+        public bool LoadImage(byte[] data)
+        {
+            CheckReadable();
+            JpegImage image;
+            try
+            {
+                image = new JpegImage(new MemoryStream(data));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            int components = image.ComponentsPerSample;
+            var loaded = new Color[image.Width * image.Height];
+            for (int row = 0; row < image.Height; row++)
+            {
+                var bytes = image.GetRow(row).ToBytes();
+                // JPEG rows run from the top; the texture's first row is the bottom one.
+                int y = image.Height - 1 - row;
+                for (int x = 0; x < image.Width; x++)
+                {
+                    float r = bytes[x * components] / 255f;
+                    float g = components >= 3 ? bytes[x * components + 1] / 255f : r;
+                    float b = components >= 3 ? bytes[x * components + 2] / 255f : r;
+                    loaded[y * image.Width + x] = new Color(r, g, b, 1f);
+                }
+            }
+            width = image.Width;
+            height = image.Height;
+            pixels = loaded;
+            return true;
+        }
+
+        // At the engine's default quality, 75.
+        public byte[] EncodeToJPG()
+        {
+            CheckReadable();
+            var rows = new SampleRow[height];
+            for (int row = 0; row < height; row++)
+            {
+                int y = height - 1 - row;
+                var bytes = new byte[width * 3];
+                for (int x = 0; x < width; x++)
+                {
+                    var color = pixels[y * width + x];
+                    bytes[x * 3] = ToByte(color.r);
+                    bytes[x * 3 + 1] = ToByte(color.g);
+                    bytes[x * 3 + 2] = ToByte(color.b);
+                }
+                rows[row] = new SampleRow(bytes, width, 8, 3);
+            }
+            using (var output = new MemoryStream())
+            {
+                new JpegImage(rows, Colorspace.RGB).WriteJpeg(output, new CompressionParameters { Quality = 75 });
+                return output.ToArray();
+            }
+        }
+
+        // The engine compresses for the GPU; with no GPU the pixels stay as they are.
+        public void Compress(bool highQuality)
+        {
+        }
+
+        private static byte ToByte(float value) => (byte)Math.Round(Mathf.Clamp01(value) * 255f);
     }
 }

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGBA32 = 4
+        RGBA32 = 4,
+        RGB24 = 3
     }
 }

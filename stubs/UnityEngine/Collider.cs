@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Collider (the engine): the base of the physics shapes; no physics runs.
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+    }
+}

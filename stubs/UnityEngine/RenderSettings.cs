@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.RenderSettings (the engine): the scene's render settings; kept, not used.
+namespace UnityEngine
+{
+    public static class RenderSettings
+    {
+        public static Material skybox { get; set; }
+    }
+}
