@@ -14,7 +14,6 @@ using Sydenor.Backend.PersonalRecords.Model;
 using Sydenor.Backend.PersonalRecords.Model.DataContainer;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.User;
-using Sydenor.Backend.UserData;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using PeldaRia.Logging;
 using PeldaRia.Utils;

@@ -1,7 +1,6 @@
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Activity.Model;
-using Sydenor.Backend.SoldeTia.NewEvents;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Route.Detail;
@@ -19,7 +18,6 @@ using Sydenor.Backend.Utils;
 using PeldaRia.Utils;
 using MPCommon.Messages;
 using PeldaRia.Utils.Clocks;
-using Sydenor.Backend.Multiplayer.NewEvents;
 
 namespace Sydenor.Backend.Training
 {

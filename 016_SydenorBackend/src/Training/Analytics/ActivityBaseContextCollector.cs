@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout.ControlWorkout;
 using PeldaRia.Analytics.Common;
-using PeldaRia.Analytics.Model.Event;
 
 namespace Sydenor.Backend.Training.Analytics
 {

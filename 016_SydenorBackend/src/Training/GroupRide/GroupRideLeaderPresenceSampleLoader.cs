@@ -8,7 +8,6 @@ using SoldeTia.Bff.Model.Response;
 using NLog;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Model.Upload;
-using Sydenor.Backend.Repositories;
 using PeldaRia.Logging;
 using UnityEngine;
 

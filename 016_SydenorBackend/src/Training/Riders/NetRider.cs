@@ -9,7 +9,6 @@ using Sydenor.Backend.Http;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Route;
-using Sydenor.Backend.Services;
 using Sydenor.Backend.Training.Riders.Settings;
 using Sydenor.Backend.Training.Sample;
 using Sydenor.Backend.User;

@@ -1,7 +1,6 @@
 using SoldeTia.Bff.Model.Response;
 using Caliburn.Micro;
 using Sydenor.Backend.AR.Avatar;
-using Sydenor.Backend.AR.Track;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.RouteSegments.Model;

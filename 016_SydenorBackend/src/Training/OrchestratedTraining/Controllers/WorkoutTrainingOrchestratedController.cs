@@ -1,6 +1,5 @@
 using System;
 using NLog;
-using Sydenor.Backend.Training.IntervalTraining.Events;
 using Sydenor.Backend.Workout.Model;
 using PeldaRia.Logging;
 using PeldaRia.Utils;
