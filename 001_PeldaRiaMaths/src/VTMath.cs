@@ -211,7 +211,7 @@ namespace PeldaRia.Maths
         }
 
         [Obsolete("This method is obsolete. Use RoundToInt instead.")]
-        public static int RountToInt(double value)
+        public static int RountToInt(this double value)
         {
             return (int)Math.Round(value);
         }

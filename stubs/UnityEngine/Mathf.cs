@@ -46,5 +46,54 @@ namespace UnityEngine
             t = -2f * t * t * t + 3f * t * t;
             return to * t + from * (1f - t);
         }
+            public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+
+        /// <summary>
+        /// Smooth 2D gradient noise in 0..1 (a classic Perlin noise over a fixed permutation).
+        /// </summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            int xi = (int)Math.Floor(x) & 255, yi = (int)Math.Floor(y) & 255;
+            float xf = x - (float)Math.Floor(x), yf = y - (float)Math.Floor(y);
+            float u = Fade(xf), v = Fade(yf);
+            int aa = Perm(Perm(xi) + yi), ab = Perm(Perm(xi) + yi + 1);
+            int ba = Perm(Perm(xi + 1) + yi), bb = Perm(Perm(xi + 1) + yi + 1);
+            float x1 = Lerp(Grad(aa, xf, yf), Grad(ba, xf - 1, yf), u);
+            float x2 = Lerp(Grad(ab, xf, yf - 1), Grad(bb, xf - 1, yf - 1), u);
+            float n = x1 + (x2 - x1) * v;
+            return Clamp01((n + 1f) * 0.5f);
+        }
+
+        private static float Fade(float t) => t * t * t * (t * (t * 6 - 15) + 10);
+
+        private static float Grad(int hash, float x, float y)
+        {
+            switch (hash & 3)
+            {
+                case 0: return x + y;
+                case 1: return -x + y;
+                case 2: return x - y;
+                default: return -x - y;
+            }
+        }
+
+        // Permutation of 0..255 from a fixed linear congruential shuffle.
+        private static readonly int[] PerlinPermutation = BuildPermutation();
+
+        private static int Perm(int i) => PerlinPermutation[i & 255];
+
+        private static int[] BuildPermutation()
+        {
+            var p = new int[256];
+            for (var i = 0; i < 256; i++) p[i] = i;
+            uint seed = 12345;
+            for (var i = 255; i > 0; i--)
+            {
+                seed = seed * 1664525u + 1013904223u;
+                var j = (int)(seed % (uint)(i + 1));
+                (p[i], p[j]) = (p[j], p[i]);
+            }
+            return p;
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Sydenor.Backend.Training.Analytics
         private const string EventVersion = "4-0-0";
         public override string ContextName { get; } = "activity_base_context";
 
-        public override void Init(PeldaRia.Analytics.IAnalyticContextDataCollector contextDataCollector)
+        public override void Init(global::PeldaRia.Analytics.IAnalyticContextDataCollector contextDataCollector)
         {
             base.Init(contextDataCollector);
             DataCollector

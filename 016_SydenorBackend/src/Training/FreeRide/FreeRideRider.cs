@@ -33,7 +33,7 @@ namespace Sydenor.Backend.Training.FreeRide
         /// </summary>
         public override float Slope => IsWarmupOrCooldownRider
             ? DefaultSlope
-            : ControlWorkoutType == Workout.ControlWorkout.ControlWorkoutType.Slope
+            : ControlWorkoutType == Backend.Workout.ControlWorkout.ControlWorkoutType.Slope
                 ? (float)TargetValue
                 : base.Slope;
 
@@ -48,10 +48,10 @@ namespace Sydenor.Backend.Training.FreeRide
             switch (ControlWorkoutType)
             {
                 case null:
-                case Workout.ControlWorkout.ControlWorkoutType.Power:
+                case Backend.Workout.ControlWorkout.ControlWorkoutType.Power:
                     targetResistanceControlModeAtr = SydenorAttribute.TargetPower;
                     break;
-                case Workout.ControlWorkout.ControlWorkoutType.Slope:
+                case Backend.Workout.ControlWorkout.ControlWorkoutType.Slope:
                     targetResistanceControlModeAtr = SydenorAttribute.TargetSlope;
                     break;
                 default:
@@ -105,7 +105,7 @@ namespace Sydenor.Backend.Training.FreeRide
         }
         protected override double CalculateDeltaClimb(double oldDistance, double newDistance)
         {
-            if (ControlWorkoutType == Workout.ControlWorkout.ControlWorkoutType.Slope)
+            if (ControlWorkoutType == Backend.Workout.ControlWorkout.ControlWorkoutType.Slope)
             {
                 // In slope mode, climb is distance times target slope. Negative parts go to
                 // Descend. For example, 10 m at -0.05 adds 0.5 to Descend and returns 0.
@@ -122,7 +122,7 @@ namespace Sydenor.Backend.Training.FreeRide
             var power = GetCurrentValue(SydenorAttribute.Power);
 
             double ret;
-            if (ControlWorkoutType == Workout.ControlWorkout.ControlWorkoutType.Slope && !double.IsNaN(power))
+            if (ControlWorkoutType == Backend.Workout.ControlWorkout.ControlWorkoutType.Slope && !double.IsNaN(power))
             {
                 // In slope mode, speed uses the target slope and any non-NaN power, including
                 // zero.

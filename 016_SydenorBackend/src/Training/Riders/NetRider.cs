@@ -237,7 +237,7 @@ namespace Sydenor.Backend.Training.Riders
             // including the update timestamp.
             if (PeerId != finishSplit.PeerId || finishSplit.Time <= 0u)
             {
-                LogOnceExtension.WarnOncePerUserOrDebug(Log, null, false, () => $"Invalid finish split. PeerId mismatch or finish time is less than or equal to 0. PeerId: {finishSplit.PeerId}, Time: {finishSplit.Time}", finishSplit.PeerId);
+                Backend.Logging.LogOnceExtension.WarnOncePerUserOrDebug(Log, null, false, () => $"Invalid finish split. PeerId mismatch or finish time is less than or equal to 0. PeerId: {finishSplit.PeerId}, Time: {finishSplit.Time}", finishSplit.PeerId);
 
                 return;
             }
@@ -246,7 +246,7 @@ namespace Sydenor.Backend.Training.Riders
 
             if (riderData == null)
             {
-                LogOnceExtension.WarnOncePerUserOrDebug(Log, null, false, () => $"Rider data was null and is being initialized.", finishSplit.PeerId);
+                Backend.Logging.LogOnceExtension.WarnOncePerUserOrDebug(Log, null, false, () => $"Rider data was null and is being initialized.", finishSplit.PeerId);
 
                 riderData = new RiderRuntimeData();
             }

@@ -176,7 +176,7 @@ namespace Sydenor.Backend.Training.Riders
         private Double? lastRouteDistanceUpdate;
         private Double realityLevel = 1;
         
-        private static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
         #endregion
         
         #region Other

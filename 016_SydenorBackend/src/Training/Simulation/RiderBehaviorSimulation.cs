@@ -15,7 +15,7 @@ namespace Sydenor.Backend.Training.Simulation
         /// <summary>
         /// Length of one simulation step in seconds (200 ms).
         /// </summary>
-        public const double DeltaT = 0.2;
+        public const float DeltaT = 0.2f;
 
         readonly RiderBehavior behavior;
         readonly RiderPhysics riderPhysics;
