@@ -94,7 +94,7 @@ namespace Sydenor.Backend.Training
         public double WorkoutTime => GetWorkoutTime(Time);
         public WorkoutSegment CurrentInterval => this.Workout.Intervals[CurrentIntervalIndex];
 
-        public WorkoutSegment PreviousInterval => Workout.Intervals.GetPrevious(CurrentIntervalIndex);
+        public WorkoutSegment PreviousInterval => ListUtils.GetPrevious(Workout.Intervals, CurrentIntervalIndex);
         public WorkoutFtpTestResult FtpTestResult { get; set; }
 
         private bool IsCompleted => WorkoutTime >= this.Workout.Duration;

@@ -317,7 +317,7 @@ namespace Sydenor.Backend.Workout
         }
 
         public static Color GetColor(this  WorkoutSegment me, double ftp, double weight)
-        => me.PrimaryValue.GetSegmentZone((float) ftp, weight, me.PrimaryType).Color;
+        => FtpZoneInfo.GetSegmentZone(me.PrimaryValue, (float) ftp, weight, me.PrimaryType).Color;
 
         public static List<WorkoutOverview> ToOverviewsList(this IEnumerable<WorkoutContractData> workouts)
         {

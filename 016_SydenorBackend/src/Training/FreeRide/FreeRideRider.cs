@@ -32,7 +32,7 @@ namespace Sydenor.Backend.Training.FreeRide
         /// In slope mode, the reported slope is the target value instead of the route slope.
         /// </summary>
         public override float Slope => IsWarmupOrCooldownRider
-            ? DefaultSlope
+            ? (float)DefaultSlope
             : ControlWorkoutType == Backend.Workout.ControlWorkout.ControlWorkoutType.Slope
                 ? (float)TargetValue
                 : base.Slope;
