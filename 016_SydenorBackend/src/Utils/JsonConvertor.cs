@@ -42,7 +42,7 @@ namespace Sydenor.Backend.Utils
 			return GetValue(json, key) as IDictionary<string, object>;
 		}
 
-		public static IList<object> GetJsonArray(IDictionary<string, object> json, string key)
+		public static IList<object> GetJsonArray(this IDictionary<string, object> json, string key)
 		{
 			return GetValue(json, key) as IList<object>;
 		}
@@ -93,7 +93,7 @@ namespace Sydenor.Backend.Utils
 			return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
-		public static double GetDouble(IDictionary<string, object> json, string key, double defVal = 0D)
+		public static double GetDouble(this IDictionary<string, object> json, string key, double defVal = 0D)
 		{
 			return GetParsedValue(json, key, ParseDouble, defVal);
 		}
@@ -152,7 +152,7 @@ namespace Sydenor.Backend.Utils
 		/// Each element is cast to J, so a mismatched element throws InvalidCastException; null
 		/// parse results are skipped.
 		/// </summary>
-		public static List<T> ParseList<J, T>(IEnumerable<object> jsonArray, Func<J, T> parseFunc)
+		public static List<T> ParseList<J, T>(this IEnumerable<object> jsonArray, Func<J, T> parseFunc)
 		{
 			if (jsonArray == null)
 			{
@@ -173,7 +173,7 @@ namespace Sydenor.Backend.Utils
 			return result;
 		}
 
-		public static List<T> ParseList<T>(IEnumerable<object> jsonArray, Func<IDictionary<string, object>, T> parseFunc)
+		public static List<T> ParseList<T>(this IEnumerable<object> jsonArray, Func<IDictionary<string, object>, T> parseFunc)
 		{
 			return ParseList<IDictionary<string, object>, T>(jsonArray, parseFunc);
 		}
