@@ -360,7 +360,7 @@ namespace Sydenor.Backend.Training.Riders
                 slope *= RealityLevel;
             }
 
-            var speed = PhysicalModel.CalculateSpeed(Speed, Power, slope, wind: 0, deltaTrainingTime, rollingResistanceMultiplier: 1);
+            var speed = PhysicalModel.CalculateSpeed(Speed, Power, slope, draftingFactor: 0, deltaTrainingTime, frc: 1);
             Speed = TryApplyBraking(speed, RouteDistance);
             RouteDistance = Math.Min(RouteDistance + Speed * deltaTrainingTime, routeLength);
         }

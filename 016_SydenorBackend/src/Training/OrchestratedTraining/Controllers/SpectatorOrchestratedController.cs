@@ -229,10 +229,10 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
             if (!ShouldFollowLeader)
                 return;
             
-            if (lastAutoFollowActionTimestamp.SecondsSince() < AutoFollowChangeFirstRiderInterval)
+            if (Clock.SecondsSince(lastAutoFollowActionTimestamp) < AutoFollowChangeFirstRiderInterval)
                 return;
 
-            if (lastFollowingFirstRiderCheckTimestamp.SecondsSince() < CheckFollowingFirstRiderInterval)
+            if (Clock.SecondsSince(lastFollowingFirstRiderCheckTimestamp) < CheckFollowingFirstRiderInterval)
                 return;
 
             var firstRider = riders.Values

@@ -111,11 +111,11 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
             var elapsed = VTMath.Clamp(remainingCountdownSeconds, 0, totalCountdownSeconds);
 
             return VTMath.Lerp(
-                from: totalCountdownSeconds,
-                fromValue: warmUpSlope,
-                toMax: 0,
-                toValue: routeStartSlope,
-                current: elapsed
+                totalCountdownSeconds,
+                warmUpSlope,
+                0,
+                routeStartSlope,
+                elapsed
             );
         }
 
