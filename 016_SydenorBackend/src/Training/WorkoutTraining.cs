@@ -373,7 +373,7 @@ namespace Sydenor.Backend.Training
 
         private void SafeInvoke(WeakEvent<EventHandler> callback)
         {
-            callback.SafeInvoke(this, EventArgs.Empty);
+            callback?.Call(this, EventArgs.Empty);
         }
 
         public override MainTrainingActivityAnalyticsData GetAnalyticsData()
