@@ -373,7 +373,7 @@ namespace Sydenor.Backend.Training
 
         private void SafeInvoke(WeakEvent<EventHandler> callback)
         {
-            foreach (var handler in callback?.GetHandlers() ?? Array.Empty<Delegate>()) handler.SafeInvoke(this, EventArgs.Empty);
+            callback?.Call(this, EventArgs.Empty);
         }
 
         public override MainTrainingActivityAnalyticsData GetAnalyticsData()
