@@ -17,6 +17,9 @@ public abstract class WclBleThread
     // Whether the worker thread runs (it may be stopping).
     public bool IsRunning => running;
 
+    // Whether the worker has been asked to stop and is winding down.
+    public bool IsTerminating => running && stopping;
+
     // Whether the worker takes new actions: it runs and is not stopping.
     public bool CanLoadWork => running && !stopping;
 

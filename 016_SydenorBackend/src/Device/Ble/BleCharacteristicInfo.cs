@@ -1,7 +1,7 @@
 using System;
 using Sydenor.Backend.Device.Ble.Extension;
 
-namespace Sydenor.Backend.Device.Ble
+namespace Sydenor.Backend.Device.Ble.HwInterface
 {
     /// <summary>
     /// Characteristic identity is its GUID together with its service; the concrete type must match

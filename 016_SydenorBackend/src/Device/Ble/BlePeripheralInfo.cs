@@ -1,4 +1,4 @@
-namespace Sydenor.Backend.Device.Ble
+namespace Sydenor.Backend.Device.Ble.HwInterface
 {
     /// <summary>
     /// Crossplatform structure used whem we need to keep information about 

@@ -1,7 +1,7 @@
 using System;
 using Sydenor.Backend.Device.Ble.Extension;
 
-namespace Sydenor.Backend.Device.Ble
+namespace Sydenor.Backend.Device.Ble.HwInterface
 {
     /// <summary>
     /// Service identity is its GUID together with its peripheral; the concrete type must match too.

@@ -1,4 +1,5 @@
 using System;
+using Caliburn.Micro;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using Sydenor.Backend.Utils;
 

@@ -6,6 +6,7 @@ using Sydenor.Backend.Device.Ble.Service;
 using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Shifting;
 using Sydenor.Backend.Device.Shifting.Message;
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using PeldaRia.Logging;
 using PeldaRia.Utils.Clocks;
 
@@ -89,11 +90,9 @@ namespace Sydenor.Backend.Device.Ble.Bkool
                 // listeners never see a gear the command rejected.
                 if (success && command.GetTypedParam<TargetGearParameter>(out var gearParam))
                 {
-                    var currentGear = currentGearIndicator;
-                    // The gear index is kept here rather than read back from the device, so a
-                    // deferred or skipped write still advances the indicator.
-                    currentGearIndicator = new GearIndicator(gearParam.Index);
-                    messenger?.PublishOnBackgroundThread(new NativeGearChangedMessage(ShiftingType.Sequential, currentGearIndicator, currentGear));
+                    // The gear is taken from the command rather than read back from the device, so
+                    // a deferred or skipped write still advances the indicator.
+                    messenger?.PublishOnBackgroundThread(new NativeGearChangedMessage(VirtualGear.WithRatio(gearParam.GearRatio)));
                 }
 
                 return success;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
-using PeldaRia.Extensions;
 using PeldaRia.Maths;
 using static System.StringComparison;
 using static System.Text.RegularExpressions.RegexOptions;
@@ -55,19 +54,19 @@ namespace Sydenor.Backend.Device.Ble.Bkool
             return adjustedPower;
         }
 
-        public static bool IsBkoolBikeV2([AllowNull] string deviceName)
+        public static bool IsBkoolBikeV2([AllowNull] this string deviceName)
         {
             // Exact match only; longer names such as ZycleBike2 are not V2.
             return deviceName?.Equals("BkoolBike2", OrdinalIgnoreCase) ?? false;
         }
 
-        public static bool IsZycleBike([AllowNull] string deviceName)
+        public static bool IsZycleBike([AllowNull] this string deviceName)
         {
             return deviceName?.Contains("ZycleZBike", OrdinalIgnoreCase) == true ||
                    deviceName?.Contains("ZycleBike2", OrdinalIgnoreCase) == true;
         }
 
-        public static bool IsBkoolBikeV1([AllowNull] string deviceName)
+        public static bool IsBkoolBikeV1([AllowNull] this string deviceName)
         {
             return deviceName != null &&
                    (BkoolBikeRegex.IsMatch(deviceName) || deviceName.Equals("BkoolBike", OrdinalIgnoreCase));
@@ -78,7 +77,7 @@ namespace Sydenor.Backend.Device.Ble.Bkool
             return IsBkoolBikeV1(deviceName) || IsBkoolBikeV2(deviceName);
         }
 
-        public static bool IsBkoolDevice([AllowNull] string deviceName)
+        public static bool IsBkoolDevice([AllowNull] this string deviceName)
         {
             // Broad substring test; every Bkool bike name also passes it.
             return deviceName?.Contains("Bkool", OrdinalIgnoreCase) ?? false;

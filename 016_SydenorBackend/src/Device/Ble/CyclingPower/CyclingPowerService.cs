@@ -9,7 +9,6 @@ using Sydenor.Backend.Device.Ble.Service;
 using Sydenor.Backend.Device.Ble.Extension;
 using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Logging;
-using Sydenor.Backend.DeviceConnection;
 using PeldaRia.Utils;
 
 namespace Sydenor.Backend.Device.Ble.CyclingPower {

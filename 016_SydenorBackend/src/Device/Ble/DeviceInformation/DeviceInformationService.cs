@@ -5,7 +5,6 @@ using Sydenor.Backend.Device.Ble.Characteristic;
 using Sydenor.Backend.Device.Ble.HwInterface;
 using Sydenor.Backend.Device.Ble.Service;
 using Sydenor.Backend.Device.Commands;
-using PeldaRia.Common.Extensions;
 
 namespace Sydenor.Backend.Device.Ble.DeviceInformation
 {

@@ -4,7 +4,6 @@ using Sydenor.Backend.Device.Ble.HwInterface;
 using Sydenor.Backend.Device.Ble.Service;
 using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Logging;
-using Sydenor.Backend.Device.Models;
 using PeldaRia.Logging;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Sydenor.Backend.Device.Ble.HwInterface;
 using Sydenor.Backend.Device.Ble.Service;
 using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Logging;
-using Sydenor.Backend.Device.Models;
 using Sydenor.Backend.Device.Shifting.Message;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using PeldaRia.Utils;

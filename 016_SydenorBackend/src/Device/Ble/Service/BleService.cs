@@ -6,7 +6,6 @@ using Sydenor.Backend.Device.Ble.HwInterface;
 using Sydenor.Backend.Device.Ble.Extension;
 using Sydenor.Backend.Device.Ble.Characteristic;
 using Sydenor.Backend.Device.Commands;
-using Sydenor.Backend.Device.Commands.Characteristic;
 using Sydenor.Backend.Device.Logging;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Training.Sample;

@@ -6,7 +6,7 @@ namespace Sydenor.Backend.Device.Ble.Tacx
     using Device.Ant;
     using Device.Ant.FitnessEquipment;
     using Device.Tacx;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
     using Extension;
 
     /// <summary>

@@ -783,6 +783,28 @@ namespace Sydenor.Backend.Device.Ble.Zwift
                 return bytes.Length != 0 ? bytes.ToHexString() : null;
             }
 
+            /// <summary>
+            /// The value as UTF-8 text, without trailing NULs; null when it is empty or is not
+            /// printable text.
+            /// </summary>
+            private static string FormatText(Google.Protobuf.ByteString value)
+            {
+                if (value == null || value.IsEmpty)
+                {
+                    return null;
+                }
+                string text;
+                try
+                {
+                    text = new System.Text.UTF8Encoding(false, true).GetString(value.ToByteArray()).TrimEnd('\0');
+                }
+                catch (System.ArgumentException)
+                {
+                    return null;
+                }
+                return text.Length == 0 || text.Any(char.IsControl) ? null : text;
+            }
+
             /// <summary>Looks up the manufacturer name for a known ID; null for an unknown one.</summary>
             private static string ResolveManufacturerName(uint manufacturerId)
             {

@@ -52,7 +52,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift
         /// Effective version chosen between two endpoints (the lower of the two is used).
         /// </summary>
         public static ZwiftProtocolVersion Negotiate(
-            ZwiftProtocolVersion server,
+            this ZwiftProtocolVersion server,
             ZwiftProtocolVersion clientMax)
             => (int)server < (int)clientMax ? server : clientMax;
     }

@@ -184,7 +184,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift
 
     // Gear indexes are used only when device does not support client-side virtual shifting and supports server-side virtual shifting
     private bool SupportsGearIndexShifting =>
-        ProtocolVersion >= ZwiftProtocolVersion.V210 &&
+        ProtocolVersion >= ZwiftProtocolVersion.V2_1 &&
         trainerData.CapabilitiesFor(Zp.DeviceType.CyclingTurboTrainer) is { TrainerSupportsVirtualShiftingServer: true, TrainerSupportsVirtualShiftingClient: false };
 
     private bool RequireEncryption => zwiftCrypto != null;

@@ -10,6 +10,8 @@ namespace Sydenor.Backend.Device.Ble.Zwift
     public enum ZwiftDeviceType
     {
         [UsedImplicitly] None = 0,
+        // What GetDeviceType gives for an advert that is not a known Zwift device.
+        Unknown = None,
         [UsedImplicitly] ClickV1RemoteControl = 1,
         [UsedImplicitly] PlayRemoteControlLeft = 2,
         [UsedImplicitly] PlayRemoteControlRight = 3,

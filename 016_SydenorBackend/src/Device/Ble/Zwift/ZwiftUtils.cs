@@ -113,7 +113,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift {
                                                          s == BleApi.Services.ZwiftV2);
         }
 
-        public static bool IsRemoteControlDevice(ZwiftDeviceType deviceType) {
+        public static bool IsRemoteControlDevice(this ZwiftDeviceType deviceType) {
             return deviceType == ZwiftDeviceType.ClickV1RemoteControl ||
                    deviceType == ZwiftDeviceType.RidePadRemoteControl ||
                    deviceType == ZwiftDeviceType.ClickV2RemoteControl ||
@@ -150,7 +150,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift {
             return name;
         }
         
-        public static bool RequiresEncryption(ZwiftDeviceType deviceType) {
+        public static bool RequiresEncryption(this ZwiftDeviceType deviceType) {
             return deviceType == ZwiftDeviceType.ClickV1RemoteControl ||
                    deviceType == ZwiftDeviceType.PlayRemoteControlRight ||
                    deviceType == ZwiftDeviceType.PlayRemoteControlLeft;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sydenor.Backend.Device.Ble.HwInterface;
 using JetBrains.Annotations;
 using Sydenor.Backend.Device.Ble;
-using Sydenor.Backend.Device.Ble.HwInterface.Android;
 using Sydenor.Backend.Device.Scan;
 using Sydenor.Backend.Device.WahooFtnp.Tcp;
 using Sydenor.Backend.Network.Zeroconf;
@@ -162,6 +161,6 @@ namespace Sydenor.Backend.Device.WahooFtnp.Model
 		}
 
 
-		private static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+		private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Sydenor.Backend.Device.Ble;
 using Sydenor.Backend.Device.Ble.HwInterface;
 
 namespace Sydenor.Backend.Device.WahooFtnp.Model

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Net;
 using NLog;
-using Sydenor.Backend.Device.Ble;
 using Sydenor.Backend.Device.Ble.HwInterface;
 using PeldaRia.Logging;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using SoldeTia.Logging.NLog;
 using JetBrains.Annotations;
 using NLog;
 using PeldaRia.Logging;

@@ -457,7 +457,7 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
 				pCache[address] = new PeripheralAdvertising {PeripheralInfo = new WinBlePeripheralInfo(address, name)};
 			}
 
-			if (packetType == WclBleAdvertisementType.ConnectableDirected || packetType == WclBleAdvertisementType.ConnectableScannable)
+			if (packetType == WclBleAdvertisementType.ConnectableDirected || packetType == WclBleAdvertisementType.ConnectableUndirected)
 			{
 				pCache[address].LastSeen = currentTime;
 			}
@@ -675,7 +675,7 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
 						: null;
 					// Manufacturer and service data come from the latest separate advertisement
 					// callbacks for this address and may be from an earlier packet.
-					var scanRecord = new BleAdvertisementInfo(p, rssi, (packetType == WclBleAdvertisementType.ConnectableScannable || packetType == WclBleAdvertisementType.ConnectableDirected ),
+					var scanRecord = new BleAdvertisementInfo(p, rssi, (packetType == WclBleAdvertisementType.ConnectableUndirected || packetType == WclBleAdvertisementType.ConnectableDirected ),
 						services, TryGetManufactureData(addressStr), TryGetServiceData(addressStr));
 					SafeInvoke(peripheralDiscoveredCallback, this, scanRecord);
 				}

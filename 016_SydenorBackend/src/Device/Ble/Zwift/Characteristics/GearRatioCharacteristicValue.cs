@@ -27,7 +27,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift.Characteristics
       // DeviceInformation.
       if (data[0] != 0x3c) throw new ArgumentException($"Unexpected data flag value. First data item should be {0x3c}, {data[0]} found.");
 
-      DeviceInformation info = DeviceInformation.Parser.ParseFrom(data.Skip(1).ToArray());
+      ProtoBuffer.DeviceInformation info = ProtoBuffer.DeviceInformation.Parser.ParseFrom(data.Skip(1).ToArray());
 
       if (info?.SubContent?.Content?.ReplyData != null && info.SubContent.Content.ReplyData.Count > 0 && info.InformationId == 520)
       {

@@ -1,4 +1,4 @@
-namespace Sydenor.Backend.Device.Ble.HwInterface
+namespace Sydenor.Backend.Device.Ble
 {
     /// <summary>
     /// State of the Bluetooth adapter as the BLE stack reports it.

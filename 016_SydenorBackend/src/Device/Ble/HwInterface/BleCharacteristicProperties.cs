@@ -1,6 +1,6 @@
 using System;
 
-namespace Sydenor.Backend.Device.Ble
+namespace Sydenor.Backend.Device.Ble.HwInterface
 {
     /// <summary>
     /// Characteristic properties as the bit mask of the GATT characteristic declaration; the
