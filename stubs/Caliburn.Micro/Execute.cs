@@ -3,6 +3,7 @@
 // SynchronizationContext. Before any thread runs the loop there is no UI thread, and the work runs
 // at once on the caller's thread.
 using System;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Caliburn.Micro
@@ -18,15 +19,16 @@ namespace Caliburn.Micro
                 EngineLoop.MainThreadContext.Send(_ => action(), null);
         }
 
-        // Queues the action to the UI thread and returns at once; it runs on the loop's next pump.
-        public static void BeginOnUIThread(Action action) =>
-            EngineLoop.MainThreadContext.Post(_ => action(), null);
-
-        // Queues the action to the UI thread and returns at once; the task completes when it has run.
-        public static System.Threading.Tasks.Task OnUIThreadAsync(Action action)
+        // Runs the action on the UI thread; the task completes when it has run.
+        public static Task OnUIThreadAsync(Action action)
         {
-            var done = new System.Threading.Tasks.TaskCompletionSource<bool>(System.Threading.Tasks.TaskCreationOptions.RunContinuationsAsynchronously);
-            BeginOnUIThread(() =>
+            if (!EngineLoop.HasMainThread || EngineLoop.IsMainThread)
+            {
+                action();
+                return Task.CompletedTask;
+            }
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            EngineLoop.MainThreadContext.Post(_ =>
             {
                 try
                 {
@@ -37,8 +39,12 @@ namespace Caliburn.Micro
                 {
                     done.SetException(e);
                 }
-            });
+            }, null);
             return done.Task;
         }
+
+        // Queues the action to the UI thread and returns at once; it runs on the loop's next pump.
+        public static void BeginOnUIThread(Action action) =>
+            EngineLoop.MainThreadContext.Post(_ => action(), null);
     }
 }

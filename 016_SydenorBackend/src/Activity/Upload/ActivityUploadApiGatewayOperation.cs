@@ -52,9 +52,9 @@ namespace Sydenor.Backend.Activity.Upload
           if (int.TryParse(k, out int timeseriesIndex))
           {
             // A numeric key is dropped when it maps to no SydenorAttribute value or to the
-            // Unknown value.
+            // None value.
             if (!EnumUtils<SydenorAttribute>.TryConvert(timeseriesIndex, out SydenorAttribute routeAttribute)
-              || routeAttribute == SydenorAttribute.SydenorAttribute_Unknown)
+              || routeAttribute == SydenorAttribute.None)
             {
               // Remove unexisting timeseries
               trainingActivity.Timeseries.Remove(k);

@@ -1,7 +1,6 @@
 using SoldeTia.Bff.Model.Content;
 using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Achievement.Model;
-using Sydenor.Backend.ContentProvider.EntityLoader;
 using System;
 using System.Net.Http;
 
@@ -11,9 +10,9 @@ namespace Sydenor.Backend.ContentProvider.Container.Builder
     {
         public bool CanBuild(ContentEntityType entityType)
         {
-            return entityType == ContentEntityType.AchievementHeader
-                   || entityType == ContentEntityType.AchievementTile
-                   || entityType == ContentEntityType.AchievementScreenHeader;
+            return entityType == ContentEntityType.Achievement
+                   || entityType == ContentEntityType.AchievementReward
+                   || entityType == ContentEntityType.Achievements;
         }
 
         /// <summary>
