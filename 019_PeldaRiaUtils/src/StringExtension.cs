@@ -14,5 +14,63 @@ namespace PeldaRia.Utils
 
             return value.Substring(0, maxLength);
         }
+    
+
+        /// <summary>
+        /// Whether every character may stand in an XML document (no control characters such as
+        /// \u0001, no lone surrogates); null counts as valid.
+        /// </summary>
+        public static bool IsValidXmlString(this string value)
+        {
+            if (value == null)
+            {
+                return true;
+            }
+
+            for (int i = 0; i < value.Length; i++)
+            {
+                if (System.Xml.XmlConvert.IsXmlChar(value[i]))
+                {
+                    continue;
+                }
+
+                if (i + 1 < value.Length && System.Xml.XmlConvert.IsXmlSurrogatePair(value[i + 1], value[i]))
+                {
+                    i++;
+                    continue;
+                }
+
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The string without the characters that may not stand in an XML document; null stays null.
+        /// </summary>
+        public static string RemoveInvalidXmlCharacters(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var builder = new System.Text.StringBuilder(value.Length);
+            for (int i = 0; i < value.Length; i++)
+            {
+                if (System.Xml.XmlConvert.IsXmlChar(value[i]))
+                {
+                    builder.Append(value[i]);
+                }
+                else if (i + 1 < value.Length && System.Xml.XmlConvert.IsXmlSurrogatePair(value[i + 1], value[i]))
+                {
+                    builder.Append(value[i]).Append(value[i + 1]);
+                    i++;
+                }
+            }
+
+            return builder.ToString();
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Sydenor.Backend.Device.Calibration
         /// </summary>
         private TimeSpan? timestamp;
 
-        public KeepSpeedCalibrationController(Device.Ble.HwInterface.BaseDevice device) : base(device, RollDownCalibrationType.KeepSpeed) { }
+        public KeepSpeedCalibrationController(BaseDevice device) : base(device, RollDownCalibrationType.KeepSpeed) { }
 
         public KeepSpeedCalibrationParameters Parameters { get; private set; }
 

@@ -26,7 +26,7 @@ namespace Sydenor.Backend.Device.Commands
         /// <returns>Command transformer instance</returns>
         public ICommandTransformer GetTransformer(DeviceInfo deviceInfo)
         {
-            var transformerFixType = deviceInfo.GetTransformerFixType();
+            var transformerFixType = BleDeviceInfoHelper.GetTransformerFixType(deviceInfo);
             // Null means no transformation; callers must handle a null transformer.
             if (transformerFixType == TransformerFixType.None)
             {

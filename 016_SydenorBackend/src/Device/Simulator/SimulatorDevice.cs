@@ -39,7 +39,7 @@ namespace Sydenor.Backend.Device.Simulator
         /// <summary>
         /// Speed window used by the warm-up and initializing phases of the simulated roll-down.
         /// </summary>
-        private readonly KeepSpeedCalibrationParameters             calibrationParams = new KeepSpeedCalibrationParameters(requiredSpeedMin: 10, requiredSpeedMax: 15, duration: TimeSpan.FromSeconds(10));
+        private readonly KeepSpeedCalibrationParameters             calibrationParams = new KeepSpeedCalibrationParameters(requiredSpeedMin: 10, requiredSpeedMax: 15, requiredTime: TimeSpan.FromSeconds(10));
 
         public SimulatorDevice(DeviceInfo info, IDeviceEnvironment settings, ICommandTransformer commandTransformer, IEventAggregator messenger = null, CommandType supportedCommands = CommandType.None, int powerSeed = 150)
             : base(info, settings, commandTransformer, messenger)

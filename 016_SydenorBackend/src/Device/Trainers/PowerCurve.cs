@@ -25,7 +25,7 @@ namespace Sydenor.Backend.Device.Trainers
 			}
 			// The input is in km/h, but the coefficients apply to m/s. Example: 36 km/h becomes 10
 			// m/s, and with coefficients {5, 2} that gives 5 + 2*10 = 25.
-			speed = UnitConverter.ConvertSpeed(speed, Unit.KmPerHour, Unit.MetersPerSecond);
+			speed = UnitConverter.ConvertSpeed(speed, Unit.KilometersPerHour, Unit.MetersPerSecond);
 
 			// An empty coefficient array gives 0 for every speed.
 			double power = 0;

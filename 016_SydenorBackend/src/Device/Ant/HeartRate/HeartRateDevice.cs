@@ -23,7 +23,7 @@ namespace Sydenor.Backend.Device.Ant.HeartRate
 
 		private const int RequestPageRetries = 5;
 
-		private static bool Debug => (Log.IsDebugEnabled && (Settings.AppConfig.Devices.DebugDeviceAdapter || Settings.AppConfig.Devices.DebugAntAdapter));
+		private static bool Debug => (Log.IsDebugEnabled && (Sydenor.Backend.Settings.AppConfig.Devices.DebugDeviceAdapter || Sydenor.Backend.Settings.AppConfig.Devices.DebugAntAdapter));
 
 		private HeartRateManufacturerPageValue manufacturerInfoPageValue;
 

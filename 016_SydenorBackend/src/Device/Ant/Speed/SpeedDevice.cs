@@ -61,8 +61,8 @@ namespace Sydenor.Backend.Device.Ant.Speed
                 {
                     if (Debug) Log.Debug("Unable to request page: {Manufacturer} on device {ChannelId}", SpeedPage.ManufacturerInfo0X02, this.ChannelId);
                 },
-                retries: RequestPageRetries,
-                skipOnFail: true));
+                retriesCount: RequestPageRetries,
+                mustBeConnected: true));
 
             this.AddPageRequestCommand(new RequestPageCommandWrapper(
                 this,
@@ -72,8 +72,8 @@ namespace Sydenor.Backend.Device.Ant.Speed
                 {
                     if (Debug) Log.Debug("Unable to request page: {Product} on device {ChannelId}", SpeedPage.ProductInfo0X03, this.ChannelId);
                 },
-                retries: RequestPageRetries,
-                skipOnFail: true));
+                retriesCount: RequestPageRetries,
+                mustBeConnected: true));
         }
 
         protected override void ProcessPageValue(BasePageValue pageValue)

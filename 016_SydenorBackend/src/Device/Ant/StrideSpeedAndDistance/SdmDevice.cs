@@ -57,7 +57,7 @@ namespace Sydenor.Backend.Device.Ant.StrideSpeedAndDistance
                     Log.Debug("Unable to request page {Capabilities} on {ChannelId}, all fields should be supported", SdmPage.Capabilities0X16, this.ChannelId);
                     this.capabilitiesPageIgnored = true;
                 },
-                retries: 6));
+                retriesCount: 6));
         }
 
         /// <inheritdoc />

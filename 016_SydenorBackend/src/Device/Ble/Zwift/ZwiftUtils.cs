@@ -35,7 +35,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift {
             return false;
         }
 
-        public static ZwiftDeviceType GetDeviceType(byte[] manufacturerData) {
+        public static ZwiftDeviceType GetDeviceType(this byte[] manufacturerData) {
             // Two bytes of manufacturer id plus the device type byte at index 2 are needed, so
             // anything shorter maps to None.
             if (manufacturerData == null || manufacturerData.Length < 3) {
@@ -129,7 +129,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift {
             return deviceType == ZwiftDeviceType.ClickV1RemoteControl;
         }
 
-        public static string GetProperZwiftClickName(string name, ZwiftDeviceType deviceType) {
+        public static string GetProperZwiftClickName(this string name, ZwiftDeviceType deviceType) {
             // Null or empty names come back unchanged, so no suffix is ever added to a missing
             // name.
             if(string.IsNullOrEmpty(name)) {
