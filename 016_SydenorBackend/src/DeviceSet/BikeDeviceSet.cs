@@ -364,8 +364,7 @@ namespace Sydenor.Backend.DeviceSet
             SydenorAttribute.Speed => DeviceSourceType.CyclingSpeedToPower,
             SydenorAttribute.Cadence => DeviceSourceType.CyclingCadence,
             SydenorAttribute.PowerBalance or
-                SydenorAttribute.LeftLegPerCentPower or SydenorAttribute.LeftPowerPerCentPower or
-                SydenorAttribute.LeftTorqueEffectiveness or SydenorAttribute.LeftPedalSmoothness => DeviceSourceType.CyclingPower,
+                SydenorAttribute.TorqueEffectivenessLeft or SydenorAttribute.PedalSmoothnessLeft => DeviceSourceType.CyclingPower,
             SydenorAttribute.Power => GetSource(DeviceSourceType.CyclingPower) != null ? DeviceSourceType.CyclingPower : DeviceSourceType.CyclingSpeedToPower,
             _ => base.MapToSampleSourceType(type)
         };

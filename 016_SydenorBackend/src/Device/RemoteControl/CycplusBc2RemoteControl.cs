@@ -37,7 +37,7 @@ namespace Sydenor.Backend.Device.RemoteControl
         }
 
         /// <summary>
-        /// A held button keeps reporting <c>Pressed</c> (or <c>LongPress</c>) until its
+        /// A held button keeps reporting <c>Pressed</c> (or <c>LongPressed</c>) until its
         /// release edge arrives, so translating the latest frame yields the full input set.
         /// </summary>
         public static RemoteControlInputSet PressedButtons(CycplusBc2Value state) =>
@@ -46,9 +46,9 @@ namespace Sydenor.Backend.Device.RemoteControl
                 .With(RemoteControlCommandType.Increase, IsDown(state.PlusButtonState));
 
         /// <summary>
-        /// Any state other than Pressed or LongPress counts as released.
+        /// Any state other than Pressed or LongPressed counts as released.
         /// </summary>
         private static bool IsDown(CycplusButtonState state) =>
-            state == CycplusButtonState.Pressed || state == CycplusButtonState.LongPress;
+            state == CycplusButtonState.Pressed || state == CycplusButtonState.LongPressed;
     }
 }

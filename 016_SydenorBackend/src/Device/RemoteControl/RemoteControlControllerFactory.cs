@@ -39,11 +39,11 @@ namespace Sydenor.Backend.Device.RemoteControl
                 case RemoteControlType.ZwiftRide:
                     remoteControlController = new ZwiftRideRemoteControl((BleDevice) device);
                     break;
-                // Shimano, Bolt and Kickr Bike all use the same Wahoo shifter characteristic, so
-                // one controller serves all three.
-                case RemoteControlType.ShimanoSHIFT:
-                case RemoteControlType.WahooElemntBoltSHIFT:
-                case RemoteControlType.WahooKickrBike:
+                // The three Wahoo handlebar versions use the same shifter characteristic, so one
+                // controller serves all three.
+                case RemoteControlType.WahooShiftButtonsV1:
+                case RemoteControlType.WahooShiftButtonsV2:
+                case RemoteControlType.WahooShiftButtonsV3:
                     remoteControlController = new WahooShiftButtonControl((BleDevice) device);
                     break;
                 case RemoteControlType.EliteSquareButtons:

@@ -9,7 +9,7 @@ namespace Sydenor.Backend.Device.Shifting.VirtualGearing
         GearRangePreset CurrentPreset { get; }
         void SetPreset(GearRangePreset preset);
 
-        (int front, int rear) ToFrontRear(int sequentialIndex);
+        (int Front, int Rear) ToFrontRear(int sequentialIndex);
 
         int ToSequentialIndex(int front, int rear);
 

@@ -9,5 +9,11 @@ namespace Sydenor.Backend.Device.Shifting.VirtualGearing
         ShimanoA = 1,
         ShimanoB = 2,
         Sram = 3,
+        SequentialMulti,
+        SramMulti,
+        /// <summary>
+        /// No shifting style: shift inputs are left unclaimed.
+        /// </summary>
+        Off,
     }
 }

@@ -1,0 +1,10 @@
+namespace Sydenor.Backend.Device
+{
+    /// <summary>
+    /// Tells which source types it can supply.
+    /// </summary>
+    public interface IDeviceSourceTypeProvider
+    {
+        DeviceSourceType SupportedSourceTypes { get; }
+    }
+}
