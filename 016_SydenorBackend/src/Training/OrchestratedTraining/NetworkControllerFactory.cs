@@ -1,20 +1,14 @@
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Training.FreeRide;
-using Sydenor.Backend.Training.Mode;
 using Sydenor.Backend.Training.Riders;
-using Sydenor.Backend.Training.Riders.Parameter;
 using Sydenor.Backend.Training.Route;
-using Sydenor.Backend.Training.Workout.Erg;
 using MPCommon.Loggers;
 using Sydenor.Backend.DeviceSet;
-using Sydenor.Backend.DeviceSet.Position;
-using Sydenor.Backend.Group.Ride;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using PeldaRia.Logging;
 using PeldaRia.Maths;
 using PeldaRia.Utils;
-using Sydenor.Backend.Training.ClientCoin;
 using Sydenor.Backend.Logging.Metrics;
 using Sydenor.Backend.Network;
 using Sydenor.Backend.Training.Settings;
@@ -85,7 +79,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
             {
                 // Hiding net riders only adds the receive restriction to whatever limitation the
                 // server info already set.
-                networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.CannotReceiveOtherRiders;
+                networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.IncomingLimitation;
             }
 
             var networkController = new NetworkControllerWorkout(realRiderTraining, networkControllerSetting, messenger, mpLogger, metricManager);
@@ -126,7 +120,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
                 // the flag.
                 if (hideNetRiders)
                 {
-                    networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.CannotReceiveOtherRiders;
+                    networkControllerSetting.ConnectionLimitation |= MPCommon.Messages.ConnectionLimitationStatus.IncomingLimitation;
                 }
                 networkController = new NetworkControllerRide(routeTraining, networkControllerSetting, messenger, mpLogger, metricManager);
             }

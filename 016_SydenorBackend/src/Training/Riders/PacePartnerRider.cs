@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Route;
-using Sydenor.Backend.Services.Data.Events.Models;
 using Sydenor.Backend.Training.Riders.Settings;
 using Sydenor.Backend.Training.Sample;
 using Sydenor.Backend.Training.Simulation;
@@ -361,7 +360,7 @@ namespace Sydenor.Backend.Training.Riders
                 slope *= RealityLevel;
             }
 
-            var speed = PhysicalModel.CalculateSpeed(Speed, Power, slope, wind: 0, deltaTrainingTime, rollingResistanceMultiplier: 1);
+            var speed = PhysicalModel.CalculateSpeed(Speed, Power, slope, draftingFactor: 0, deltaTrainingTime, frc: 1);
             Speed = TryApplyBraking(speed, RouteDistance);
             RouteDistance = Math.Min(RouteDistance + Speed * deltaTrainingTime, routeLength);
         }

@@ -12,6 +12,11 @@ namespace Sydenor.Backend.Training.Simulation
     /// </summary>
     public class RiderBehaviorSimulation
     {
+        /// <summary>
+        /// Length of one simulation step in seconds (200 ms).
+        /// </summary>
+        public const float DeltaT = 0.2f;
+
         readonly RiderBehavior behavior;
         readonly RiderPhysics riderPhysics;
         readonly IRouteMaxSpeed brakingController;
