@@ -42,11 +42,11 @@ namespace UnityEngine
 
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
 
-        public void SetTexture(int nameID, Texture value) => textures[nameID] = value;
+        private void SetTexture(int nameID, Texture value) => textures[nameID] = value;
 
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 
-        public Texture GetTexture(int nameID) => textures.TryGetValue(nameID, out var texture) ? texture : null;
+        private Texture GetTexture(int nameID) => textures.TryGetValue(nameID, out var texture) ? texture : null;
 
         public void SetMatrix(string name, Matrix4x4 value) => matrices[Shader.PropertyToID(name)] = value;
     }

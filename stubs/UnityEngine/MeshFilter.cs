@@ -28,11 +28,6 @@ namespace UnityEngine
                 }
                 return sharedMeshField;
             }
-            set
-            {
-                sharedMeshField = value;
-                ownsMesh = true;
-            }
         }
     }
 }

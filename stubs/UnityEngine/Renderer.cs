@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Renderer (the engine): a component that would draw its GameObject; it
 // keeps its enabled state, materials, shadow settings and property block, and draws nothing.
-// Reading material gives this renderer its own copy of the shared one (a new blank material when
-// it has none), as the engine does.
+// Reading material gives this renderer its own material (a new blank one when it has none), as
+// the engine does.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -15,16 +15,6 @@ namespace UnityEngine
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
 
         public bool receiveShadows { get; set; } = true;
-
-        public Material sharedMaterial
-        {
-            get => sharedMaterialField;
-            set
-            {
-                sharedMaterialField = value;
-                ownsMaterial = false;
-            }
-        }
 
         public Material material
         {
