@@ -49,33 +49,54 @@ namespace PeldaRia.Utils
             result = converted;
             return true;
         }
+            public static T[] GetValues()
+        {
+            return (T[])Enum.GetValues(typeof(T));
+        }
 
         /// <summary>
-        /// Sets result to the named member the text names; false when it names none. With
-        /// allowNumbers false, a number in the text ("3") names none.
+        /// Reads a defined member from its name (or, when acceptNumbers, its number written as
+        /// text) or from its numeric value; false for anything else, result then default.
         /// </summary>
-        public static bool TryConvert(string value, out T result, bool ignoreCase = false, bool allowNumbers = true)
+        public static bool TryConvert(object value, out T result, bool ignoreCase = false, bool acceptNumbers = true)
         {
             result = default;
-            if (string.IsNullOrWhiteSpace(value) || (!allowNumbers && IsNumber(value)))
+            if (value == null)
             {
                 return false;
             }
 
-            if (Enum.TryParse(value.Trim(), ignoreCase, out T parsed) && Enum.IsDefined(typeof(T), parsed))
+            if (value is string name)
             {
-                result = parsed;
-                return true;
+                if (!acceptNumbers && name.Trim().Length > 0 && (char.IsDigit(name.Trim()[0]) || name.Trim()[0] == '-'))
+                {
+                    return false;
+                }
+
+                if (Enum.TryParse(name, ignoreCase, out T parsed) && Enum.IsDefined(typeof(T), parsed))
+                {
+                    result = parsed;
+                    return true;
+                }
+
+                return false;
             }
 
-            return false;
+            var converted = (T)Enum.ToObject(typeof(T), value);
+            if (!Enum.IsDefined(typeof(T), converted))
+            {
+                return false;
+            }
+
+            result = converted;
+            return true;
         }
 
         /// <summary>
-        /// The member the text names, or defaultValue when it names none. A null text throws,
-        /// unless useDefaultWhenNull is set.
+        /// The member value names, or defaultValue when it names none. A null value gives
+        /// defaultValue when useDefaultWhenNull, else throws.
         /// </summary>
-        public static T Convert(string value, T defaultValue, bool caseInsensitive = false, bool useDefaultWhenNull = false)
+        public static T Convert(object value, T defaultValue, bool caseInsensitive = false, bool useDefaultWhenNull = false)
         {
             if (value == null)
             {
@@ -99,12 +120,6 @@ namespace PeldaRia.Utils
             var field = typeof(T).GetField(name);
             var description = field?.GetCustomAttribute<DescriptionAttribute>();
             return description?.Description ?? name;
-        }
-
-        private static bool IsNumber(string value)
-        {
-            var text = value.Trim();
-            return text.Length > 0 && (char.IsDigit(text[0]) || text[0] == '-' || text[0] == '+');
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Activity.Model;
-using Sydenor.Backend.SoldeTia.NewEvents;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Route.Detail;
@@ -19,7 +18,6 @@ using Sydenor.Backend.Utils;
 using PeldaRia.Utils;
 using MPCommon.Messages;
 using PeldaRia.Utils.Clocks;
-using Sydenor.Backend.Multiplayer.NewEvents;
 
 namespace Sydenor.Backend.Training
 {
@@ -96,7 +94,7 @@ namespace Sydenor.Backend.Training
         public double WorkoutTime => GetWorkoutTime(Time);
         public WorkoutSegment CurrentInterval => this.Workout.Intervals[CurrentIntervalIndex];
 
-        public WorkoutSegment PreviousInterval => Workout.Intervals.GetPrevious(CurrentIntervalIndex);
+        public WorkoutSegment PreviousInterval => ListUtils.GetPrevious(Workout.Intervals, CurrentIntervalIndex);
         public WorkoutFtpTestResult FtpTestResult { get; set; }
 
         private bool IsCompleted => WorkoutTime >= this.Workout.Duration;
@@ -375,7 +373,7 @@ namespace Sydenor.Backend.Training
 
         private void SafeInvoke(WeakEvent<EventHandler> callback)
         {
-            callback.SafeInvoke(this, EventArgs.Empty);
+            callback?.Call(this, EventArgs.Empty);
         }
 
         public override MainTrainingActivityAnalyticsData GetAnalyticsData()

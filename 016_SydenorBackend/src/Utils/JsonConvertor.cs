@@ -152,7 +152,7 @@ namespace Sydenor.Backend.Utils
 		/// Each element is cast to J, so a mismatched element throws InvalidCastException; null
 		/// parse results are skipped.
 		/// </summary>
-		public static List<T> ParseList<J, T>(IEnumerable<object> jsonArray, Func<J, T> parseFunc)
+		public static List<T> ParseList<J, T>(this IEnumerable<object> jsonArray, Func<J, T> parseFunc)
 		{
 			if (jsonArray == null)
 			{
