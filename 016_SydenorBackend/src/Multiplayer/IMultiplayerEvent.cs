@@ -8,4 +8,12 @@ namespace Sydenor.Backend.Multiplayer
         double EventTime { get; }
         bool IsRunning { get; }
     }
+
+    /// <summary>
+    /// A multiplayer event training with its main rider.
+    /// </summary>
+    public interface IMultiplayerEvent<out TMainRider> : IMultiplayerTraining<TMainRider>, IMultiplayerEvent
+        where TMainRider : IMultiplayerRider
+    {
+    }
 }

@@ -4,7 +4,6 @@ using MPCommon.Messages;
 using Sydenor.Backend.Avatar;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Device.ClassicTrainers;
-using Sydenor.Backend.Extensions;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Settings;
 using Sydenor.Backend.User;
@@ -52,7 +51,7 @@ namespace Sydenor.Backend.Multiplayer {
         public static NetRiderTrainerType ToNetRiderTrainerType(this TrainerType trainerType) =>
             trainerType switch {
                 TrainerType.Unknown => NetRiderTrainerType.Unknown,
-                TrainerType.SmartTrainer => NetRiderTrainerType.SmartTrainer,
+                TrainerType.Smart => NetRiderTrainerType.SmartTrainer,
                 TrainerType.PowerMeter => NetRiderTrainerType.PowerMeter,
                 TrainerType.Classic => NetRiderTrainerType.Classic,
                 _ => NetRiderTrainerType.Unknown
@@ -108,7 +107,7 @@ namespace Sydenor.Backend.Multiplayer {
                 return TrainerType.PowerMeter;
             }
 
-            return TrainerType.SmartTrainer;
+            return TrainerType.Smart;
         }
 
         public static UserGender ToUserGender(this RiderGender gender) =>
@@ -132,7 +131,7 @@ namespace Sydenor.Backend.Multiplayer {
             // The order of these checks matters: prepared wins over paused, and paused wins over
             // finished.
             if (training.IsPrepared) {
-                runtimeData.Status = RiderStatus.Unknown;
+                runtimeData.Status = RiderStatus.Prepared;
             }
             else if (training.IsPaused) {
                 runtimeData.Status = RiderStatus.Paused;
@@ -141,7 +140,7 @@ namespace Sydenor.Backend.Multiplayer {
                 runtimeData.Status = RiderStatus.Finished;
             }
             else {
-                runtimeData.Status = RiderStatus.Played;
+                runtimeData.Status = RiderStatus.Running;
             }
 
             return runtimeData;
@@ -160,11 +159,11 @@ namespace Sydenor.Backend.Multiplayer {
                 runtimeData.Time = (int)(finishResult.Time > int.MaxValue ? int.MaxValue : finishResult.Time);
             } else {
                 if (training.IsPrepared) {
-                    runtimeData.Status = RiderStatus.Unknown;
+                    runtimeData.Status = RiderStatus.Prepared;
                     runtimeData.Time = 0;
                 }
                 else {
-                    runtimeData.Status = RiderStatus.Played;
+                    runtimeData.Status = RiderStatus.Running;
                     // EventTime times 1000, the same scale as the clamped int Time. For example,
                     // 12.5 gives 12500.
                     var time = training.EventTime * 1000;

@@ -1,10 +1,8 @@
 using Caliburn.Micro;
-using Sydenor.Backend.Cloud;
 using Sydenor.Backend.Logging.Metrics;
 using MPCommon.Loggers;
 using MPCommon.Messages;
 using PeldaRia.Utils.Clocks;
-using PeldaRia.Utils.Structs;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Multiplayer;

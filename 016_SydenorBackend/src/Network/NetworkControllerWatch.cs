@@ -240,8 +240,8 @@ namespace Sydenor.Backend.Network
             {
                 switch (e.ConnectionState)
                 {
-                    case ConnectionStateType.Disconnecting:
-                        //disconnected: internal exception while connection, lost connection
+                    case ConnectionStateType.Connecting:
+                        //connecting again: internal exception while connection, lost connection
                         ClientConnectionStateChanged?.Invoke(e);
                         break;
                     case ConnectionStateType.Connected:

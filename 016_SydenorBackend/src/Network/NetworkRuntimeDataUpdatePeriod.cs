@@ -20,7 +20,7 @@ namespace Sydenor.Backend.Network
         
         public NetworkRuntimeDataUpdatePeriod()
         {
-            RuntimeDataPacketHeaderSize = DeliveryMethod.Unreliable.UdpHeaderSize() + MessageType.RiderRuntimeData.HeaderSize();
+            RuntimeDataPacketHeaderSize = DeliveryMethod.Unreliable.UdpHeaderSize() + MessageType.RidersRuntimeData.HeaderSize();
             HighRatePeriod = DefaultHighRatePeriod;
         }
 

@@ -245,6 +245,18 @@ namespace Sydenor.Backend.Settings
             public static bool DebugVideoPlayer => ConfigParser.GetBoolValue("DebugVideoPlayer");
         }
 
+        /// <summary>
+        /// The same switches as Debug, under the name some callers use for them.
+        /// </summary>
+        public static class DebugLog
+        {
+            public static bool DebugContentProviders => Debug.DebugContentProviders;
+            public static bool DebugHttp => Debug.DebugHttp;
+            public static bool DebugRouteSegments => Debug.DebugRouteSegments;
+            public static bool DebugVideoMonitoring => Debug.DebugVideoMonitoring;
+            public static bool DebugWebRequestManagerOperations => Debug.DebugWebRequestManagerOperations;
+        }
+
         public static class Monitoring
         {
             public static int MonitoringVideoFramesIgnoreGap => ConfigParser.GetIntValue("MonitoringVideoFramesIgnoreGap");

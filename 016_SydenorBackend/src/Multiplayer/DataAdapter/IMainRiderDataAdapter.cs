@@ -2,7 +2,6 @@
 using System;
 using MPCommon.Messages;
 using Sydenor.Backend.Multiplayer.Model;
-using Sydenor.Backend.Training.SydenorSensor.DataSource;
 
 namespace Sydenor.Backend.Multiplayer.DataAdapter
 {

@@ -14,6 +14,7 @@ using PeldaRia.Logging;
 using UnityEngine;
 using Sydenor.Http;
 using Sydenor.Http.Core;
+using Sydenor.Backend.Network.Storage.Model;
 
 namespace Sydenor.Backend.Network.Storage
 {
@@ -150,7 +151,7 @@ namespace Sydenor.Backend.Network.Storage
 
             // Only a finished state, success or otherwise, triggers the replay. If the message
             // still carries no activity id, PersistSelected parks the request again.
-            if (message.State is ActivityUploadState.Idle or ActivityUploadState.Uploading)
+            if (message.State is ActivityUploadState.None or ActivityUploadState.Uploading)
                 return;
             
             if (unfinishedPersistenceRequests.IsEmpty)

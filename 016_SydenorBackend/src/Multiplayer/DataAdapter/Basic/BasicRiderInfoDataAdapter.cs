@@ -12,6 +12,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
     using Training.Riders;
     using Training.Riders.Settings;
     using User;
+    using Sydenor.Backend.Avatar;
 
 
     public class BasicRiderInfoDataAdapter : IRiderInfoDataAdapter
@@ -181,7 +182,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
 
         private void UpdateNetRiderInfo(NetRider netRider, RiderInfo info)
         {
-            netRider.UpdateWithNetworkInfo(info, isServer: false);
+            netRider.UpdateWithNetworkInfo(info, showRealName: false);
             RiderUpdated?.Invoke(netRider);
         }
 
@@ -220,7 +221,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
                 AvatarSetup = info.AvatarInfo.ToAvatarSetup(),
                 ForceMalePresetId = networkControllerSetting.ForceMalePresetId,
                 ForceFemalePresetId = networkControllerSetting.ForceFemalePresetId,
-                RiderGender = (UserGender)(info.Gender == RiderGender.MALE ? 0 : 1),
+                RiderGender = (UserGender)(info.Gender == RiderGender.Male ? 0 : 1),
                 RealityLevel = info.ToRealityLevel(),
                 TrainerType = info.TrainerType.ToNetRiderTrainerType(),
                 RideMode = info.RideMode.ToNetRiderRideMode()
@@ -228,7 +229,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
 
             var netRider = new NetRider(settings);
             netRiders.Add(info.PeerId, netRider);
-            netRider.UpdateWithNetworkInfo(info, isServer: false);
+            netRider.UpdateWithNetworkInfo(info, showRealName: false);
             firebasePeers[info.FirebaseUid] = info.PeerId;
             RiderAdded?.Invoke(info.PeerId, netRider);
         }

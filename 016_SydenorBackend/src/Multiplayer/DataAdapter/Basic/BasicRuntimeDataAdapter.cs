@@ -44,7 +44,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
         {
             if (rider == null)
             {
-                if (data.Status != RiderStatus.AT_FINISH)
+                if (data.Status != RiderStatus.Finished)
                 {
                     // Only the latest update per peer id is kept.
                     notMatchRuntimeData[data.Id] = data;
@@ -86,7 +86,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
             }
 
             // Fires once on the change into AT_FINISH, not on every finish packet.
-            if (data.Status == RiderStatus.AT_FINISH && prevRiderStatus != RiderStatus.AT_FINISH)
+            if (data.Status == RiderStatus.Finished && prevRiderStatus != RiderStatus.Finished)
             {
                 OnRiderDisconnected(rider);
             }

@@ -60,7 +60,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
         public virtual void UpdateDistance(RiderRuntimeData data)
         {
             // Keeps the first confirmation time; later FINISHED packets do not move it.
-            if (IsFinishStatusConfirmed == false && data.Status == RiderStatus.FINISHED)
+            if (IsFinishStatusConfirmed == false && data.Status == RiderStatus.Finished)
             {
                 finishConfirmTimeStamp = DateTime.UtcNow;
             }
@@ -87,7 +87,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
         }
 
         public bool IsInitsDone { get; private set; }
-        public bool IsMainRiderBanned => banReason == MpBanReason.BAN;
+        public bool IsMainRiderBanned => banReason == MpBanReason.Banned;
         public void UpdateBannedReason(MpBanReason riderBanReason)
         {
             banReason = riderBanReason;

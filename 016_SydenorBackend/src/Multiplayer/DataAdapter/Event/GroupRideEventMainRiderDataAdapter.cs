@@ -18,7 +18,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Event
 
             if (eventTraining.IsPrepared)
             {
-                baseData.Status = RiderStatus.Normal;
+                baseData.Status = RiderStatus.Prepared;
                 baseData.Time = 0;
             }
             else
@@ -27,7 +27,7 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Event
                 // reported as riding.
                 if (baseData.Status == RiderStatus.Finished && !eventTraining.MainRider.IsAtFinish)
                 {
-                    baseData.Status = RiderStatus.Riding;
+                    baseData.Status = RiderStatus.Running;
                 }
                 baseData.Time = (int)(eventTraining.EventTime * 1000);
             }

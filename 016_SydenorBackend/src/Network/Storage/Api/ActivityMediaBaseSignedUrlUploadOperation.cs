@@ -4,6 +4,7 @@ using Sydenor.Backend.Http;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Http.Operation.ContentSetup;
 using Sydenor.Backend.Snapshots.Model;
+using Sydenor.Backend.Network.Storage.Model;
 
 namespace Sydenor.Backend.Network.Storage.Api
 {

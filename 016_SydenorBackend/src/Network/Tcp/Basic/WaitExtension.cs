@@ -34,14 +34,14 @@ namespace Sydenor.Backend.Network.Tcp.Basic
                 cts.Cancel();
                 // The cancelled delay is observed in the background so its cancellation is not
                 // left unobserved.
-                _ = timeoutTask.AsyncCall();
+                timeoutTask.AsyncCall();
                 // Awaiting the finished task returns its result or rethrows its exception.
                 return await workingTask.ConfigureAwait(true);
             }
             
             // The abandoned task keeps running; it is observed in the background so a later
             // failure is not left unobserved.
-            _ = workingTask.AsyncCall();
+            workingTask.AsyncCall();
             cts.Cancel();
             throw new TimeoutException(timeoutMessage);
         }
