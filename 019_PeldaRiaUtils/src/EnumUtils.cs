@@ -47,5 +47,13 @@ namespace PeldaRia.Utils
             result = converted;
             return true;
         }
+
+        /// <summary>
+        /// Every member of the enum, in the order of their values.
+        /// </summary>
+        public static T[] GetValues()
+        {
+            return (T[])Enum.GetValues(typeof(T));
+        }
     }
 }

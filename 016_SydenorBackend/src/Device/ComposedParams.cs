@@ -19,6 +19,12 @@ namespace Sydenor.Backend.Device
             Param2 = param2;
         }
 
+        public void Deconstruct(out T1 param1, out T2 param2)
+        {
+            param1 = Param1;
+            param2 = Param2;
+        }
+
         protected override byte[] GenerateBytes()
         {
             return Param1.ByteData.Concat(Param2.ByteData).ToArray();

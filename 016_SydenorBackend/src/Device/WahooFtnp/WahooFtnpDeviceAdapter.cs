@@ -68,7 +68,7 @@ namespace Sydenor.Backend.Device.WahooFtnp
         {
             // A browser left running from an earlier scan is stopped and disposed before a new one
             // replaces it.
-            if (netServiceBrowser != null && netServiceBrowser.State != NetServiceBrowserState.NotBrowsing)
+            if (netServiceBrowser != null && netServiceBrowser.State != NetServiceBrowserState.Stopped)
             {
                 Log.Warn("StartScanInternal called but netServiceBrowser is not stopped. Current state: {State}", netServiceBrowser.State);
                 StopScanInternal();
@@ -99,7 +99,7 @@ namespace Sydenor.Backend.Device.WahooFtnp
                 return;
             }
 
-            if (netServiceBrowser.State != NetServiceBrowserState.NotBrowsing)
+            if (netServiceBrowser.State != NetServiceBrowserState.Stopped)
             {
                 netServiceBrowser.StopBrowsing();
             }

@@ -181,7 +181,7 @@ namespace Sydenor.Backend.Device.WahooFtnp
         {
             // A browser that stopped on its own is dropped, so the next status change creates a
             // new one.
-            if (state == NetServiceBrowserState.NotBrowsing)
+            if (state == NetServiceBrowserState.Stopped)
             {
                 DisposeServiceBrowser();
             }

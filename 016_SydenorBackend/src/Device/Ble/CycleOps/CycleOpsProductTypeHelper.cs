@@ -19,7 +19,7 @@ namespace Sydenor.Backend.Device.Ble.CycleOps
         public static bool IsCycleOpsProduct(PnPId pnp) {
             // Matches only when the vendor ID is USB-IF assigned. The same number under Bluetooth
             // SIG is treated as another vendor.
-            return pnp.VendorIdSource == VendorIdSource.UsbImplementersForum && pnp.VendorId == 0x22BB;
+            return pnp.VendorIdSource == VendorIdSource.UsbImplementerForumAssignedVendorId && pnp.VendorId == 0x22BB;
         }
 
         public static ProductType CreateFromProductPnpId(PnPId pnp) {

@@ -74,8 +74,8 @@ namespace Sydenor.Backend.Device.Ble.CycleOps
                     // Keep-speed window is 18 to 21 km/h (about 5.0 to 5.83 m/s), held for 120
                     // seconds.
                     command.InvokeAction(CommandResponseCode.Success,
-                                         new KeepSpeedCalibrationParameters(UnitConverter.ConvertSpeed(18, Unit.kmPerHour, Unit.ms),
-                                                                            UnitConverter.ConvertSpeed(21, Unit.kmPerHour, Unit.ms),
+                                         new KeepSpeedCalibrationParameters(UnitConverter.ConvertSpeed(18, Unit.KilometersPerHour, Unit.MetersPerSecond),
+                                                                            UnitConverter.ConvertSpeed(21, Unit.KilometersPerHour, Unit.MetersPerSecond),
                                                                             TimeSpan.FromSeconds(120)));
                     return true;
                 case CommandType.GetRollDownCalibrationType:

@@ -50,9 +50,9 @@ namespace Sydenor.Backend.Device.Ble.DeviceInformation
 				}
 			});
 
-			// The service is Online as soon as at least one wanted characteristic is found, even
+			// The service is Ready as soon as at least one wanted characteristic is found, even
 			// before any read has finished.
-			State = CheckState() ? ServiceState.Online : ServiceState.Failed;
+			State = CheckState() ? ServiceState.Ready : ServiceState.Failed;
 		}
 
 		/// <summary>

@@ -5,6 +5,7 @@ using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Logging;
 using Sydenor.Backend.Device.Shifting.Message;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using PeldaRia.Logging;
 using PeldaRia.Utils;
 using System;
 using System.Collections.Generic;
@@ -69,13 +70,13 @@ namespace Sydenor.Backend.Device.Ble.Elite
                 {
                     squareStatusCharacteristic = characteristic;
                     // Status subscription marks the device as able to shift internally.
-                    SubscribeCharacteristic(squareStatusCharacteristic, SquareStatusSubscribed, SquareStatusRead, forceSubscribe: true);
+                    SubscribeCharacteristic(squareStatusCharacteristic, SquareStatusSubscribed, SquareStatusRead);
                     AddSupportedCapability(DeviceCapability.InternalShifting);
                 }
                 else if (characteristic.MatchGuid(BleApi.Characteristics.EliteStatusButtonsBike))
                 {
                     squareButtonsCharacteristic = characteristic;
-                    SubscribeCharacteristic(squareButtonsCharacteristic, SquareButtonsSubscribed, SquareButtonsRead, forceSubscribe: true);
+                    SubscribeCharacteristic(squareButtonsCharacteristic, SquareButtonsSubscribed, SquareButtonsRead);
                     // The buttons characteristic makes the device also act as a remote control.
                     CheckAndAddCapabilities(SydenorAttribute.None, DeviceSourceType.RemoteControl);
                 }

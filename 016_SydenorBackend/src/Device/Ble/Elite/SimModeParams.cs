@@ -55,7 +55,7 @@ namespace Sydenor.Backend.Device.Ble.Elite
 			WindResistanceCoefficient = windResistanceCoefficient;
 			// Wind speed arrives in m/s and is kept in km/h because the raw encoding counts whole
 			// km/h.
-			WindSpeed = windSpeed.ConvertSpeed(Unit.MeterPerSecond, Unit.KilometrePerHour);
+			WindSpeed = UnitConverter.ConvertSpeed(windSpeed, Unit.MeterPerSecond, Unit.KilometersPerHour);
 			DraftingFactor = draftingFactor;
 		}
 

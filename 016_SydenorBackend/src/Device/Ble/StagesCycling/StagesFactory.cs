@@ -9,7 +9,7 @@ namespace Sydenor.Backend.Device.Ble.StagesCycling {
         public static byte[] SetSystemWeightPacket(SystemWeightParams p) {
             MemoryStreamWriter packet = new MemoryStreamWriter();
             packet.Write((byte)OperationCode.GetSetWeight);
-            packet.Write((byte)GetSetWeightSubCommand.SetWeight);
+            packet.Write((byte)OperationType.SetWeight);
             packet.Write(p.ByteData);
             return packet.GetBytes();
         }

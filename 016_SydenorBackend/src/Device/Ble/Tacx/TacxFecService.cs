@@ -98,10 +98,10 @@ namespace Sydenor.Backend.Device.Ble.Tacx
       switch (command.Type)
       {
         case CommandType.SetTargetPower:
-          return ProcessBasicCommand(command, charact, power => new PowerParams(power), SendTargetPower);
+          return ProcessBasicCommand(command, charact, (int power) => new PowerParams(power), SendTargetPower);
         case CommandType.SetSimParameters:
           return ProcessBasicCommand(command, charact,
-            simParams => new ComposedParams<TrackParams, WindParams>(new TrackParams(simParams, settings),
+            (SimModeParameters simParams) => new ComposedParams<TrackParams, WindParams>(new TrackParams(simParams, settings),
               new WindParams(simParams, settings)), SendSimParams);
       }
 

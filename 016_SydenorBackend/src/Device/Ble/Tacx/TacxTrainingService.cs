@@ -12,6 +12,7 @@ namespace Sydenor.Backend.Device.Ble.Tacx {
     using Backend.Logging;
     using NLog;
     using global::PeldaRia.Logging;
+    using global::PeldaRia.Utils;
     using Settings;
     using Utils.IO;
 

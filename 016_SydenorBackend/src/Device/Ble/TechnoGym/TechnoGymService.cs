@@ -58,10 +58,10 @@ namespace Sydenor.Backend.Device.Ble.TechnoGym
             switch (command.Type)
             {
                 case CommandType.SetTargetPower:
-                    return ProcessBasicCommand(command, characteristic, power => new PowerParams(power), SendTargetPower);
+                    return ProcessBasicCommand(command, characteristic, (int power) => new PowerParams(power), SendTargetPower);
                 case CommandType.SetSimParameters:
                     return ProcessBasicCommand(command, characteristic,
-                        simParams => new SimModeParams(simParams, settings), SendTargetSlope);
+                        (SimModeParameters simParams) => new SimModeParams(simParams, settings), SendTargetSlope);
                 default:
                     return base.SendCommand(command);
                     

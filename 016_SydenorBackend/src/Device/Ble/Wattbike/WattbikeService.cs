@@ -11,6 +11,7 @@ using Sydenor.Backend.Device.Shifting.Message;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using Sydenor.Backend.Settings;
 using PeldaRia.Logging;
+using PeldaRia.Utils;
 
 namespace Sydenor.Backend.Device.Ble.Wattbike;
 

@@ -15,6 +15,15 @@ namespace Sydenor.Backend.Device.Ble.Wattbike
         GetErgMode = 0xBA,
         BikeRightShifterEvent = 0xF0,
         BikeLeftShifterEvent = 0xC9,
+        // The names the packet factory and the response value use for the same commands: the
+        // init packet is echoed as SystemInit, the gear request is answered as GetGear.
+        SetGlobalMessage = SystemInit,
+        SimulationParameters = SetWeight,
+        GetCurrentGear = GetGear,
+        // Messages the bike sends unasked (not handled, only length-checked); their numbers are
+        // not known from this code.
+        BikeConfiguration = 0x3A,
+        AtomStatusMessage = 0x3B,
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ namespace Sydenor.Backend.Device.WahooFtnp.Tcp
 				Identifier = (WftnpMessageTypes)data[1],
 				Id = data[2],
 				ResponseCode = (WftnpMessageResponseCode)data[3],
-				BodyLength = BitConverter.ToUInt16((new[] { data[4], data[5] }.Reverse()).ToArray(), 0)
+				BodyLength = BitConverter.ToUInt16(Enumerable.Reverse(new[] { data[4], data[5] }).ToArray(), 0)
 			};
 
 			var expectedLength = 6 + header.BodyLength; // 6 is the header size
