@@ -95,5 +95,23 @@ namespace UnityEngine
             }
             return p;
         }
+
+        public static int Min(int a, int b) => a < b ? a : b;
+
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+
+        public static float Atan(float f) => (float)Math.Atan(f);
+
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+
+        // Moves current towards target by at most maxDelta, never past it.
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Math.Abs(target - current) <= maxDelta)
+                return target;
+            return current + Math.Sign(target - current) * maxDelta;
+        }
     }
 }
