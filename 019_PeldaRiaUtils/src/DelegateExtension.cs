@@ -6,9 +6,9 @@ using PeldaRia.Logging;
 namespace PeldaRia.Utils
 {
     /// <summary>
-    /// Raises callbacks so that a failing handler cannot break the one raising them: a null
-    /// delegate does nothing, every handler runs in turn, and an exception from one is logged and
-    /// the next still runs.
+    /// Raises callbacks and weak events so that a failing handler cannot break the one raising
+    /// them: a null delegate or event does nothing, every handler runs in turn, and an exception
+    /// from one is logged and the next still runs.
     /// </summary>
     public static class DelegateExtension
     {
@@ -22,6 +22,11 @@ namespace PeldaRia.Utils
             {
                 InvokeHandler(handler, args);
             }
+        }
+
+        public static void SafeInvoke<T>(this WeakEvent<T> weakEvent, params object[] args) where T : Delegate
+        {
+            weakEvent?.SafeCall(handler => InvokeHandler(handler, args));
         }
 
         private static void InvokeHandler(Delegate handler, object[] args)

@@ -68,6 +68,17 @@ namespace PeldaRia.Utils
             Invoke(args);
         }
 
+        /// <summary>
+        /// Hands every live handler, in the order they were added, to the caller's invoker.
+        /// </summary>
+        internal void SafeCall(Action<Delegate> invoker)
+        {
+            foreach (var handler in GetLiveHandlers())
+            {
+                invoker(handler);
+            }
+        }
+
         private void Add(T handler)
         {
             if (handler == null)

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Sydenor.Http.Operation;
 using Sydenor.Http.Operation.ContentSetup;
+using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Settings;
 using Sydenor.Http;
 using Sydenor.Http.Retry;

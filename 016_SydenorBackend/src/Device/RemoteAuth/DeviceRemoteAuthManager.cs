@@ -72,7 +72,7 @@ namespace Sydenor.Backend.Device.RemoteAuth
 
                 DeviceAuthChallengeOperation operation = new DeviceAuthChallengeOperation(message.Payload, cancellationToken);
                 // The operation receives the token, so cancelling stops the HTTP request as well.
-                byte[] responseData = await operation.SendAsync(httpRequestManager, QueueId.Weak);
+                byte[] responseData = await operation.SendAsync(httpRequestManager, QueueId.ServiceRequests);
 
                 // Checked again after the await so that a response to a superseded challenge is
                 // never written.
