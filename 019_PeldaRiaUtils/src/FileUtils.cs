@@ -30,5 +30,10 @@ namespace PeldaRia.Utils
         {
             return File.ReadAllBytes(path);
         }
+
+        public static string ReadAllText(string path)
+        {
+            return File.ReadAllText(path);
+        }
     }
 }

@@ -12,6 +12,13 @@ namespace Sydenor.Http.Core
         Panoramas,
         ServiceRequests,
         NetworkChecking,
-        CacheRequests
+
+        // Other names of the queues above (same values), as the app's code names them; each is a
+        // queue that the request manager has. Cached files (avatar assets) go with the models, and
+        // CDN and high-priority calls on the main queue, which has no limit.
+        CacheRequests = Models,
+        Cache = Models,
+        Cdn = Main,
+        High = Main,
     }
 }

@@ -10,5 +10,9 @@ namespace Sydenor.Http.Downloader
         NetworkIOError,
         IOError,
         DownloadInvalidError,
+
+        // Other names of the statuses above (same values), as the app's code names them.
+        Ok = Downloaded,
+        NoDownload = NotModified,
     }
 }

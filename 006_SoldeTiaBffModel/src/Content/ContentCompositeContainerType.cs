@@ -9,6 +9,10 @@ namespace SoldeTia.Bff.Model.Content
 		Swimlane = 1,
 		Grid = 2,
 		CollectionDetail = 3,
-		SwimlaneDetail = 4
+		SwimlaneDetail = 4,
+
+		// Other names of the types above (same values), as the app's code names them.
+		SwimLane = Swimlane,
+		SwimLaneDetail = SwimlaneDetail,
 	}
 }

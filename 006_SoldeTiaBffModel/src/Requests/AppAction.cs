@@ -10,5 +10,12 @@ namespace SoldeTia.Bff.Model.Requests
         RidersPortalOpened = 3,
         AppTourFinished = 4,
         TutorialFinished = 5,
+
+        // Other names of the actions above (same values), as the app's code names them.
+        ConnectTrainer = TrainerConnected,
+        VisitGarage = GarageVisited,
+        OpenRidersPortal = RidersPortalOpened,
+        FinishAppTour = AppTourFinished,
+        FinishTutorial = TutorialFinished,
     }
 }

@@ -16,6 +16,13 @@ namespace SoldeTia.Bff.Model.Response
         Duration = 3,
         Calories = 4,
         CountriesVisited = 5,
-        WorkoutsCompleted = 6
+        WorkoutsCompleted = 6,
+        Sessions = 7,
+        DeviceDays = 8,
+
+        // Other names of the types above (same values), as the app's code names them.
+        Climb = Elevation,
+        Kcal = Calories,
+        Time = Duration,
     }
 }

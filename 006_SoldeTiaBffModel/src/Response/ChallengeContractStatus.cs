@@ -14,6 +14,13 @@ namespace SoldeTia.Bff.Model.Response
         /// </summary>
         Planned,
         Running,
-        Closed
+        Closed,
+
+        // Other names of the statuses above (same values), as the app's code names them: NONE is a
+        // challenge not yet started, ACTUAL a running one, HISTORY a closed one.
+        CHALLENGE_STATUS_NONE = Planned,
+        CHALLENGE_STATUS_ACTUAL = Running,
+        CHALLENGE_STATUS_HISTORY = Closed,
+        Active = Running,
     }
 }

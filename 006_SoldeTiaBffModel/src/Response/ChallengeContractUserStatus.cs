@@ -16,6 +16,13 @@ namespace SoldeTia.Bff.Model.Response
         Registered,
         InProgress,
         Unlocked,
-        Failed
+        Failed,
+
+        // Other names of the statuses above (same values), as the app's code names them: SIGNED and
+        // Joined are registered, Completed is the unlocked trophy.
+        CHALLENGE_USER_STATUS_NONE = NotRegistered,
+        CHALLENGE_USER_STATUS_SIGNED = Registered,
+        Joined = Registered,
+        Completed = Unlocked,
     }
 }

@@ -10,6 +10,9 @@ namespace SoldeTia.Bff.Model.Response
         /// </summary>
         Unknown = 0,
         Route = 1,
-        Workout = 2
+        Workout = 2,
+
+        // Another name of Route (same value), as the app's code names it.
+        ROUTE = Route,
     }
 }

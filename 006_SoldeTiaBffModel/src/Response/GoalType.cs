@@ -10,6 +10,11 @@ namespace SoldeTia.Bff.Model.Response
         /// </summary>
         Distance = 0,
         Elevation = 1,       // Ascent
-        WorkoutCount = 2
+        WorkoutCount = 2,
+
+        // Other names of the types above (same values), as the app's code names them.
+        DISTANCE = Distance,
+        ELEVATION = Elevation,
+        WORKOUT = WorkoutCount,
     }
 }

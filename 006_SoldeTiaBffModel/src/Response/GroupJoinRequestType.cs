@@ -9,6 +9,9 @@ namespace SoldeTia.Bff.Model.Response
         /// JoinRequest is the default value, 0.
         /// </summary>
         JoinRequest = 0, // user wants to join
-        Invitation = 1    // user was invited
+        Invitation = 1,   // user was invited
+
+        // Another name of JoinRequest (same value), as the app's code names it.
+        Request = JoinRequest,
     }
 }

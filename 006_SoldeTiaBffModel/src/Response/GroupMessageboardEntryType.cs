@@ -6,6 +6,10 @@ namespace SoldeTia.Bff.Model.Response
         /// User is the default value, 0.
         /// </summary>
         User = 0,
-        System = 1
+        System = 1,
+
+        // Other names of the types above (same values), as the app's code names them.
+        UserMessage = User,
+        SystemMessage = System,
     }
 }

@@ -6,7 +6,7 @@ namespace SoldeTia.Bff.Model.Response
     public enum LoadingScreenTrainingType
     {
         /// <summary>
-        /// Unknown is 0. The other values are explicit, from 1 to 6.
+        /// Unknown is 0. The other values are explicit, from 1 to 7.
         /// </summary>
         Unknown = 0,
         Tutorial = 1,
@@ -14,6 +14,10 @@ namespace SoldeTia.Bff.Model.Response
         Workout = 3,
         TimeTrial = 4,
         JustRide = 5,
-        Event = 6
+        Event = 6,
+        SmartRide = 7,
+
+        // Another name of JustRide (same value), as the app's code names it.
+        JustDrive = JustRide,
     }
 }

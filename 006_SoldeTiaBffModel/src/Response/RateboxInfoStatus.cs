@@ -11,6 +11,12 @@ namespace SoldeTia.Bff.Model.Response
         DoNotShow = 0,
         Show = 1,
         Rated = 2,
-        Declined = 3
+        Declined = 3,
+
+        // The app's own state before the server has answered; the server never sends it.
+        CheckAvailability = 4,
+
+        // Another name of Show (same value), as the app's code names it.
+        CanShow = Show,
     }
 }

@@ -11,6 +11,10 @@ namespace SoldeTia.Bff.Model.Response
         Latest = 0,
         New = 1,
         Waiting = 2,
-        Expired = 3
+        Expired = 3,
+
+        // Other names of the statuses above (same values), as the app's code names them.
+        UpToDate = Latest,
+        UpdateRequested = Expired,
     }
 }

@@ -10,6 +10,10 @@ namespace Sydenor.Backend.Activity
         Uploaded,
         Success,
         Error,
-        Pending
+        Pending,
+        UploadSkipped,
+
+        // Another name of Error (same value), as the app's code names it.
+        Failed = Error,
     }
 }

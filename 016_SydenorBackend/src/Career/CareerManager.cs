@@ -911,7 +911,7 @@ namespace Sydenor.Backend.Career
             }
 
             FindLevelById(levelId, levels, out var levelIndex);
-            var previousLevel = levels.GetPrevious(levelIndex);
+            var previousLevel = ListUtils.GetPrevious(levels, levelIndex);
             // Duration is set only when the previous level's reach time is in the history;
             // otherwise it keeps its default.
             if (previousLevel != null && careerInfo.History.TryGetValue(previousLevel.Id, out var levelStart))
@@ -944,7 +944,7 @@ namespace Sydenor.Backend.Career
                 return null;
             }
 
-            var previousLevel = mainLevels.GetPrevious(levelIndex);
+            var previousLevel = ListUtils.GetPrevious(mainLevels, levelIndex);
             if (previousLevel != null && careerInfo.History.TryGetValue(previousLevel.Sublevels[0].Id, out var levelStart))
             {
                 completion.Duration = completion.ReachedAt - levelStart;

@@ -200,7 +200,10 @@ namespace Sydenor.Backend.ContentProvider
     public enum AddressType
     {
         AbsoluteAddress,
-        RelativeAddress
+        RelativeAddress,
+
+        // Another name of AbsoluteAddress (same value): a screen's address, the root of its containers.
+        RootAddress = AbsoluteAddress,
     }
 
     public static class AddressableConstants
@@ -510,7 +513,9 @@ namespace Sydenor.Backend.Device
         Connecting,
         Connected,
         Disconnected,
-        Released
+        Released,
+        NotPaired,
+        ErrorOccurred
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ using SoldeTia.Bff.Model.Response;
 using Caliburn.Micro;
 using NLog;
 using Sydenor.Backend.ClubChallenge.Models;
+using Sydenor.Backend.Sort;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using PeldaRia.Logging;

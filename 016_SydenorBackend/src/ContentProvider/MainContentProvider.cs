@@ -27,7 +27,7 @@ namespace Sydenor.Backend.ContentProvider
         public HashSet<IContentProvider> RegisteredContentProviders { get; } = new ();
         public bool MandatoryDataReady { get; private set; }
 
-        private static bool DebugLog => Settings.AppConfig.DebugLog.DebugContentProviders && Log.IsDebugEnabled;
+        private static bool DebugLog => Settings.AppConfig.Debug.DebugContentProviders && Log.IsDebugEnabled;
 
         public async Task<bool> InitializeContentProvider( CancellationToken ct = default )
         {

@@ -43,7 +43,7 @@ namespace Sydenor.Backend.ContentProvider
                 Func<IAddressable, ILoadMoreContext,CancellationToken, Task<IReadOnlyList<IContentContainer>?>>>
             supportedDynamicContent = new( new SupportedAddressableComparer() );
 
-        private static bool DebugLog => Settings.AppConfig.DebugLog.DebugContentProviders && Log.IsDebugEnabled;
+        private static bool DebugLog => Settings.AppConfig.Debug.DebugContentProviders && Log.IsDebugEnabled;
 
         public virtual Task<bool> InitializeContentProvider( CancellationToken ct = default )
         {

@@ -7,6 +7,13 @@ namespace Sydenor.Backend.Route
     {
         NotRidden,
         InProgress,
-        Completed
+        Completed,
+
+        // Club challenges: the route is locked by a member who has not completed it.
+        Locked,
+
+        // Other names of the values above (same values), as the app's code names them.
+        COMPLETION = Completed,
+        LOCK = Locked,
     }
 }

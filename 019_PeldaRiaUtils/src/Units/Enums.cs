@@ -83,6 +83,9 @@ namespace PeldaRia.Utils.Units
         // FTP values are percentages of the rider's FTP.
         FunctionalThresholdPower = PercentFtp,
         TrainingStressScore = Tss,
+        KCal = Calorie,
+        kmh = KilometersPerHour,
+        mph = MilesPerHour,
     }
 
     /// <summary>
@@ -96,5 +99,7 @@ namespace PeldaRia.Utils.Units
 
         // Another name of English, as the app's code names it (same value).
         Imperial = English,
+        // US customary units: miles and feet, as English.
+        Ussc = English,
     }
 }

@@ -12,6 +12,13 @@ namespace SoldeTia.Bff.Model.Response.UserStatistics
         Power,
         Speed,
         Count,
-        BurnedCalories    
+        BurnedCalories,
+
+        // Other names of the types above (same values), as the app's code names them.
+        Climb = Ascent,
+        AveragePower = Power,
+        AverageSpeed = Speed,
+        Activities = Count,
+        Calories = BurnedCalories,
     }
 }

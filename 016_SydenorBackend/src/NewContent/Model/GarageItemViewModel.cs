@@ -44,7 +44,7 @@ namespace Sydenor.Backend.NewContent.Model
             
             // With no address, analytics falls back to the fixed "new-content" tile source.
             Analytics = address is null
-                ? new TileAnalyticsData("new-content")
+                ? new TileAnalyticsData("new-content", Id)
                 : new AddressableTileAnalyticsData(address);
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.PersonalRecords.Model;
 using Sydenor.Backend.Training.Route.RouteSegments;
@@ -106,10 +107,10 @@ namespace Sydenor.Backend.ProgressReport.Model
 
         public static int CompletedWorkoutCount(this IEnumerable<ProgressReportActivity> activities)
         {
-            // Only finished activities count; a power or slope control workout counts with 15
-            // minutes of moving time even if not flagged as completed.
+            // Only main activities count, not warm-ups or cool-downs; a power or slope control
+            // workout counts with 15 minutes of moving time even if not flagged as completed.
             return activities.Count(a =>
-                a.Activity.ActivityPhase == TrainingActivityPhase.Finished &&
+                a.Activity.ActivityPhase == ActivityPhase.Normal &&
                 (a.WorkoutCompleted || IsLongEnoughControlWorkout(a.Activity)));
         }
 
@@ -127,7 +128,7 @@ namespace Sydenor.Backend.ProgressReport.Model
         {
             // Duplicates are kept when the same route is finished more than once.
             return activities
-                .Where(a => a.Activity.ActivityPhase == TrainingActivityPhase.Finished &&
+                .Where(a => a.Activity.ActivityPhase == ActivityPhase.Normal &&
                             a.Activity.IsRouteCompleted())
                 .Select(a => a.Activity.RouteId)
                 .ToList();

@@ -200,7 +200,7 @@ namespace Sydenor.Backend.QuestLog.Actions
             return device is
             {
                 ConnectionStatus: DeviceConnectionStatus.Connected,
-                DeviceInfo.Interface: not DeviceInterface.Undefined
+                DeviceInfo.Interface: not ConnectionInterface.None
             } && device.SupportedSourceTypes.HasFlag(DeviceSourceType.CyclingControllable);
         }
 

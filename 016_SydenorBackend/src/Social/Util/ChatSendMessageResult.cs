@@ -7,5 +7,9 @@ public enum ChatSendMessageResult
 {
     Success,
     ConnectionError,
-    CooldownError
+    CooldownError,
+
+    // Another name of ConnectionError (same value), as the app's code names it: the hub did not
+    // take the message.
+    Error = ConnectionError
 }

@@ -91,7 +91,7 @@ namespace Sydenor.Backend.User.Statistics
             if (message.ActivityLocalId == Guid.Empty)
                 return;
 
-            if (message.State == ActivityUploadState.Success)
+            if (message.State == ActivityUploadState.Uploaded)
             {
                 this.cache.InvalidateAllAsync(); // Forcing cache invalidation to recalculate statistics
             }

@@ -65,7 +65,7 @@ namespace Sydenor.Backend.User.Util
                 Weight = (float)Math.Round(data.Weight ?? UserConstants.MmdWeight.Default, 1),
                 Height = Math.Round(data.Height ?? UserConstants.MmdHeight.Default, 0),
                 Ftp = (int)data.Ftp,
-                FtpSource = (FtpSource)data.FtpSource,
+                FtpSource = (Model.FtpSource)data.FtpSource,
                 MaxHeartRate = data.MaxHeartRate,
                 IsPrivate = data.IsPrivate,
                 Age = data.Age,
