@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout.ControlWorkout;
 using PeldaRia.Analytics.Common;
-using PeldaRia.Analytics.Model.Event;
 
 namespace Sydenor.Backend.Training.Analytics
 {
@@ -17,7 +16,7 @@ namespace Sydenor.Backend.Training.Analytics
         private const string EventVersion = "4-0-0";
         public override string ContextName { get; } = "activity_base_context";
 
-        public override void Init(PeldaRia.Analytics.IAnalyticContextDataCollector contextDataCollector)
+        public override void Init(global::PeldaRia.Analytics.IAnalyticContextDataCollector contextDataCollector)
         {
             base.Init(contextDataCollector);
             DataCollector
