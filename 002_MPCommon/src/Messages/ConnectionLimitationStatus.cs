@@ -12,8 +12,9 @@ namespace MPCommon.Messages
         OutgoingLimitation = 0b0001,
         IncomingLimitation = 0b0010,
 
-        // What the client drops of what comes in: other riders' info (set while the rider hides
-        // the others), their runtime data, kudos; and no client at all, only the broadcast.
+        // What the client drops of what comes in (IncomingLimitation drops all three): other
+        // riders' info (set while the rider hides the others), their runtime data, kudos; and no
+        // client at all, only the broadcast.
         RidersInfo = 0b0100,
         RuntimeData = 0b1000,
         Kudos = 0b1_0000,

@@ -244,7 +244,7 @@ namespace Sydenor.Backend.Multiplayer
 
 		public void UpdateRidersInfo(RidersInfoMessage msg)
 		{
-			if (ConnectionLimitation.HasFlag(ConnectionLimitationStatus.RidersInfo))
+			if (ConnectionLimitation.HasFlag(ConnectionLimitationStatus.RidersInfo) || ConnectionLimitation.HasFlag(ConnectionLimitationStatus.IncomingLimitation))
 			{
 				return;
 			}
@@ -276,7 +276,7 @@ namespace Sydenor.Backend.Multiplayer
 
 		public void UpdateRidersRuntimeData(RidersRuntimeDataMessage msg, RidersInfoRequestMessage infoRequestMsg)
 		{
-			if (ConnectionLimitation.HasFlag(ConnectionLimitationStatus.RuntimeData))
+			if (ConnectionLimitation.HasFlag(ConnectionLimitationStatus.RuntimeData) || ConnectionLimitation.HasFlag(ConnectionLimitationStatus.IncomingLimitation))
 			{
 				return;
 			}
@@ -329,7 +329,7 @@ namespace Sydenor.Backend.Multiplayer
 
 		public void ReceiveKudos(KudosDataMessage msg)
 		{
-			if (!ConnectionLimitation.HasFlag(ConnectionLimitationStatus.Kudos))
+			if (!ConnectionLimitation.HasFlag(ConnectionLimitationStatus.Kudos) && !ConnectionLimitation.HasFlag(ConnectionLimitationStatus.IncomingLimitation))
 			{
 				kudosDataAdapter.ReceiveKudos(msg, this);
 				if (DebugLog)

@@ -33,9 +33,9 @@ namespace BestHTTP.SignalRCore
             Protocol = protocol ?? throw new ArgumentNullException(nameof(protocol));
         }
 
-        public Uri Uri { get; }
+        private Uri Uri { get; }
 
-        public IProtocol Protocol { get; }
+        private IProtocol Protocol { get; }
 
         public IAuthenticationProvider AuthenticationProvider { get; set; }
 
