@@ -30,5 +30,63 @@ namespace PeldaRia.Utils
         {
             return File.ReadAllBytes(path);
         }
+    
+
+        /// <summary>
+        /// Whether the folder's entries can be listed: null when the folder does not exist (nothing
+        /// to check yet), false when access is denied.
+        /// </summary>
+        public static bool? CheckFolderReadAccess(string path)
+        {
+            if (!Directory.Exists(path))
+            {
+                return null;
+            }
+
+            try
+            {
+                using (Directory.EnumerateFileSystemEntries(path).GetEnumerator())
+                {
+                }
+                return true;
+            }
+            catch (System.UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Whether a file can be created in the folder (a probe file, deleted on close): null when the
+        /// folder does not exist, false when access is denied.
+        /// </summary>
+        public static bool? CheckFolderWriteAccess(string path)
+        {
+            if (!Directory.Exists(path))
+            {
+                return null;
+            }
+
+            try
+            {
+                using (new FileStream(Path.Combine(path, Path.GetRandomFileName()), FileMode.CreateNew,
+                           FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose))
+                {
+                }
+                return true;
+            }
+            catch (System.UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The files in the folder whose names match the pattern; none when the folder does not exist.
+        /// </summary>
+        public static string[] GetFiles(string path, string searchPattern)
+        {
+            return Directory.Exists(path) ? Directory.GetFiles(path, searchPattern) : new string[0];
+        }
     }
 }

@@ -60,5 +60,10 @@ namespace UnityEngine
                 loaded.Remove(this);
             DestroyNow();
         }
+
+        // The bundle holds no assets: no asset of any name, and an empty list.
+        public T LoadAsset<T>(string name) where T : Object => null;
+
+        public Object[] LoadAllAssets() => new Object[0];
     }
 }

@@ -160,5 +160,44 @@ namespace UnityEngine
         }
 
         private static byte ToByte(float value) => (byte)Math.Round(Mathf.Clamp01(value) * 255f);
+
+        // The stand-in's raw data is 8-bit RGBA, bottom row first, whatever format the texture was made with.
+        public UnityEngine.Experimental.Rendering.GraphicsFormat graphicsFormat =>
+            UnityEngine.Experimental.Rendering.GraphicsFormat.R8G8B8A8_SRGB;
+
+        // A copy of the pixels in the layout graphicsFormat names (the engine gives a view of its own memory).
+        public Unity.Collections.NativeArray<T> GetRawTextureData<T>() where T : struct
+        {
+            CheckReadable();
+            var bytes = new byte[width * height * 4];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                var color = pixels[i];
+                bytes[i * 4] = ToByte(color.r);
+                bytes[i * 4 + 1] = ToByte(color.g);
+                bytes[i * 4 + 2] = ToByte(color.b);
+                bytes[i * 4 + 3] = ToByte(color.a);
+            }
+            var elements = System.Runtime.InteropServices.MemoryMarshal.Cast<byte, T>(bytes).ToArray();
+            return new Unity.Collections.NativeArray<T>(elements, Unity.Collections.Allocator.Persistent);
+        }
+
+        // PNG data with alpha, written by BigGustave.
+        public byte[] EncodeToPNG()
+        {
+            CheckReadable();
+            var builder = BigGustave.PngBuilder.Create(width, height, true);
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    var color = pixels[y * width + x];
+                    // PNG rows run from the top; the texture's first row is the bottom one.
+                    builder.SetPixel(new BigGustave.Pixel(ToByte(color.r), ToByte(color.g), ToByte(color.b), ToByte(color.a), false),
+                        x, height - 1 - y);
+                }
+            }
+            return builder.Save();
+        }
     }
 }

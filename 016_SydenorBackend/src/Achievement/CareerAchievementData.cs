@@ -265,7 +265,7 @@ namespace Sydenor.Backend.Achievement
 		/// from formatting the total. Unhandled types yield three empty strings.
 		/// </summary>
 		public static (string Current, string Total, string Postfix) GetAchievementProgressStrings(
-			SoldeTia.Bff.Model.Response.AchievementType type,
+			this SoldeTia.Bff.Model.Response.AchievementType type,
 			double currentProgress,
 			double totalGoal,
 			UnitSystem unitSystem

@@ -425,10 +425,10 @@ namespace Sydenor.Backend.Activity
 
             list.Add(new Lap(
                 name: $"Lap {list.Count + 1}",
-                endOffsetMovingTime: lastLap.EndOffsetMovingTime,
-                endOffsetElapsedTime: lastLap.EndOffsetElapsedTime,
-                lapEndMovingTime: movingTime,
-                lapEndElapsedTime: elapsedTime,
+                startOffsetMovingTime: lastLap.EndOffsetMovingTime,
+                startOffsetElapsedTime: lastLap.EndOffsetElapsedTime,
+                endOffsetMovingTime: movingTime,
+                endOffsetElapsedTime: elapsedTime,
                 startDistance: lastLap.EndDistance,
                 endDistance: elapsedDistance));
 

@@ -94,7 +94,7 @@ namespace Sydenor.Backend.Avatar
         /// <summary>
         /// Any value other than "female", including null or an unknown id, maps to Male.
         /// </summary>
-        public static UserGender ConvertGender(string genderId)
+        public static UserGender ConvertGender(this string genderId)
         {
             return genderId switch
             {

@@ -171,37 +171,37 @@ namespace Sydenor.Backend.Route
         public async Task<SearchResult> SearchAsync(SearchQuery query, string searchForWorkoutId = null, CancellationToken ct = default)
         {
             var searchResponse = await routesClient.SearchRoutesAsync(
-                term: query.SearchTerm,
+                searchQuery: query.SearchTerm,
                 minDistance: query.MinDistance,
                 maxDistance: query.MaxDistance,
                 minAscended: query.MinAscended,
                 maxAscended: query.MaxAscended,
                 minEta: query.MinEta,
                 maxEta: query.MaxEta,
-                minMax: query.MinMaxSlope,
-                maxMax: query.MaxMaxSlope,
-                minAvg: query.MinAvgSlope,
-                maxAvg: query.MaxAvgSlope,
-                minLat: query.MinLatitude,
-                maxLat: query.MaxLatitude,
-                minLon: query.MinLongitude,
-                maxLon: query.MaxLongitude,
+                minMaxSlope: query.MinMaxSlope,
+                maxMaxSlope: query.MaxMaxSlope,
+                minAvgSlope: query.MinAvgSlope,
+                maxAvgSlope: query.MaxAvgSlope,
+                minLatitude: query.MinLatitude,
+                maxLatitude: query.MaxLatitude,
+                minLongitude: query.MinLongitude,
+                maxLongitude: query.MaxLongitude,
                 createdBy: query.CreatedBy != null ? string.Join(",", query.CreatedBy) : null,
                 countries: query.Countries != null ? string.Join(",", query.Countries) : null,
-                racts: query.RouteTags != null ? string.Join(",", query.RouteTags) : null,
+                routeTags: query.RouteTags != null ? string.Join(",", query.RouteTags) : null,
                 multiLapOnly: query.MultiLapOnly,
                 inCollectionSlug: query.InCollectionSlug,
                 contentSource: query.ContentSource,
-                createdByMyFriends: query.CreatedByFriends,
-                createdByMe: query.CreatedByMe,
-                includesNonAr: query.IncludeNonAR,
-                ExcludeRiddenRoutes: query.ExcludeRiddenRoutes,
-                searchFromWorkoutId: searchForWorkoutId,
+                includeFriendsRoutes: query.CreatedByFriends,
+                includeMyRoutes: query.CreatedByMe,
+                includeNonArRoutes: query.IncludeNonAR,
+                excludeRiddenRoutes: query.ExcludeRiddenRoutes,
+                searchForWorkoutId: searchForWorkoutId,
                 offset: query.Offset,
                 limit: query.Limit,
-                sortBy: query.SortBy,
-                sortOrder: query.SortOrder.ToQueryParam(),
-                cancellationToken: ct);
+                sort: query.SortBy,
+                order: query.SortOrder.ToQueryParam(),
+                ct: ct);
 
             var searchItems = searchResponse?.Items;
             var totalCount = searchResponse?.TotalCount;
@@ -406,7 +406,7 @@ namespace Sydenor.Backend.Route
             }
 
             return overviews.Select(route =>
-                new RouteTileViewModel(route, isOwnedByMe: true, new RemoteAppActionContractData()
+                new RouteTileViewModel(route, showDetailedVideoInfo: true, new RemoteAppActionContractData()
                 {
                     AppActionUrl = AddressRedirectionDeeplinkResolver.GetGoToRouteDetailDeeplink(route.Id)
                 })).ToList();

@@ -63,7 +63,7 @@ namespace Sydenor.Backend.Training
 			if (serverTimeSync.SynchronizationDateTimeUtc == DateTime.MinValue) 
 			{
 				Log.Once(this)?.Error("Cannot start training without NTP sync, trying to synchronize");
-				serverTimeSync.StartServerTimeSynchronization(false, cancellation: default);
+				serverTimeSync.StartServerTimeSynchronization(false, ct: default);
 				return false;
 			}
 

@@ -69,8 +69,11 @@ namespace Sydenor.Backend.Training
             IFeatureFlagManager featureFlagManager = null
         ) : base(route, rider, trainingSessionId, rider.Workout.IsFtpTest ? ActivityTrainingType.WorkoutFtpTest : ActivityTrainingType.Workout)
         {
-            targetPowerController = new WorkoutTargetPowerController(Clock.ClockInstance);
             adaptivePauseWatts = ComputeAdaptivePauseWatts(rider.Ftp);
+            // A rider who has stopped pedalling (0 W) gets the pause wattage, then eases up to the
+            // target over the same window as the resume ramp.
+            targetPowerController = new WorkoutTargetPowerController(Clock.ClockInstance, lowPower: 0,
+                powerSeed: (int)Math.Round(adaptivePauseWatts), rampUpTimespan: RampDurationSeconds);
             ValvoLiaAthlete = ccaAthlete;
 
             ExecutionTracker = new WorkoutExecutionTracker(rider.Workout, rider.Ftp, rider.PowerZones, featureFlagManager);
@@ -232,7 +235,7 @@ namespace Sydenor.Backend.Training
             // Cleared here as well because slope paths return early and never reach the power
             // controller that would otherwise consume the flag.
             intervalChangedThisFrame = false;
-            return controller.SetTargetSlope(MainRider.PhysicalModel, slope);
+            return controller.SetTargetSlope(MainRider.PhysicalModel, slope, MainRider.DraftingController?.FactorForResistanceControl ?? 0);
         }
 
         protected override bool UpdateResistanceCycling(ResistanceController controller)

@@ -32,7 +32,7 @@ namespace Sydenor.Backend.TrainingPlan {
         /// <summary>
         /// trainingPlansClient is not null-checked here; a null value fails on first use.
         /// </summary>
-        public TrainingPlanManager(IBffTrainingPlansClient trainingPlansClient, ICurrentDateTimeProvider currentDateTimeProvider, ISydenorCacheBuilderFactory cacheBuilderFactory, IFeatureFlagManager featureFlagManager) : base(null, singleCollector: true) {
+        public TrainingPlanManager(IBffTrainingPlansClient trainingPlansClient, ICurrentDateTimeProvider currentDateTimeProvider, ISydenorCacheBuilderFactory cacheBuilderFactory, IFeatureFlagManager featureFlagManager) : base(null, subscribeBeginOnUIThread: true) {
             this.featureFlagManager = featureFlagManager ?? throw new ArgumentNullException(nameof(featureFlagManager));
             this.trainingPlansClient = trainingPlansClient;
             this.tpDetailCache = cacheBuilderFactory

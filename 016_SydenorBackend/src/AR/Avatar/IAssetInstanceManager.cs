@@ -73,7 +73,7 @@ namespace Sydenor.Backend.AR.Avatar
 
         Task SetupAvatarAsync(global::PeldaRia.AR.ARAvatarSetup avatarSetup, UserAvatarSetup setup, CancellationToken ct = default);
 
-        (GameObject, Color) LoadDefaultPart(string gender, string category);
+        (GameObject go, Color color) LoadDefaultPart(string gender, string category);
 
         /// <summary>
         /// Looks a part up by asset id instead of by category and part id.

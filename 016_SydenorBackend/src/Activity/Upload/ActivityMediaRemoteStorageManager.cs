@@ -12,6 +12,7 @@ using Sydenor.Backend.Network.Storage;
 using Sydenor.Backend.Network.Storage.Model;
 using Sydenor.Backend.Snapshots.Model;
 using Sydenor.Http;
+using Sydenor.Http.Core;
 using PeldaRia.Logging;
 using PeldaRia.Utils;
 using UnityEngine;
@@ -72,7 +73,7 @@ namespace Sydenor.Backend.Activity.Upload
 
             await Awaitable.BackgroundThreadAsync();
             await new ActivityMediaBaseSignedUrlUploadOperation(remoteMediaEntry.Url, activityImage)
-                .SendAsync(requestManager).ConfigureAwait(false);
+                .SendAsync(requestManager, QueueId.ServiceRequests).ConfigureAwait(false);
         }
 
         private static readonly ILogger Log = SydenorLogger.GetLogger();

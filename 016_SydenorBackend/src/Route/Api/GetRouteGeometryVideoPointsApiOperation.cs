@@ -15,7 +15,7 @@ namespace Sydenor.Backend.Route.Api {
     /// being built.
     /// </summary>
     public GetRouteGeometryVideoPointsApiOperation(string url, CancellationToken ct = default) 
-      : base(new Uri(url), ct: ct) {
+      : base(new Uri(url), cancellationToken: ct) {
     }
 
     protected override RouteGeometryVideoPointsData ParseResponseData(string jsonData) {

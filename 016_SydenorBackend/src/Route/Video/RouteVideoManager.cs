@@ -194,7 +194,7 @@ namespace Sydenor.Backend.Route.Video
             DeleteVideoTempFiles(routeId);
             dao.Delete(routeId);
             videoData.Remove(routeId);
-            messenger?.PublishOnBackgroundThread(new RouteVideoDownloadedMessage(routeId, deleted: true));
+            messenger?.PublishOnBackgroundThread(new RouteVideoDownloadedMessage(routeId, removed: true));
             return true;
         }
 
@@ -314,7 +314,7 @@ namespace Sydenor.Backend.Route.Video
             
             dao.Save(videoInfo);
             StartVideoDownloadAsync(videoInfo).AsyncCall();
-            messenger?.PublishOnBackgroundThread(new RouteVideoDownloadedMessage(routeId, deleted: false));
+            messenger?.PublishOnBackgroundThread(new RouteVideoDownloadedMessage(routeId, removed: false));
             unauthorizedAccess = false;
             return true;
         }

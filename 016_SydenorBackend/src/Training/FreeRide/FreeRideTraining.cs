@@ -30,7 +30,7 @@ namespace Sydenor.Backend.Training.FreeRide
             return ControlMode switch
             {
                 ResistanceControlMode.ErgMode => controller.SetTargetPower(TargetValue),
-                ResistanceControlMode.SimMode => controller.SetTargetSlope(MainRider.PhysicalModel, TargetValue),
+                ResistanceControlMode.SimMode => controller.SetTargetSlope(MainRider.PhysicalModel, TargetValue, MainRider.DraftingController?.FactorForResistanceControl ?? 0),
                 _ => controller.SetTargetPower(TargetValue)
             };
         }

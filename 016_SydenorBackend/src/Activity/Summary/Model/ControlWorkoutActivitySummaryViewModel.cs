@@ -9,6 +9,15 @@ namespace Sydenor.Backend.Activity.Summary.Model
 {
     public class ControlWorkoutActivitySummaryViewModel : WorkoutActivitySummaryViewModel
     {
+        #region Constructors
+
+        public ControlWorkoutActivitySummaryViewModel(ITrainingActivity activity, IEnumerable<CareerTrainingSession> sessions, RouteDetail route, IReadOnlyList<PersonalRecords.Model.PersonalRecordItem> personalRecords) :
+            base(activity, sessions, route, CreateDummyWorkoutForControlWorkoutMode(activity, out var plotData), personalRecords, plotData)
+        {
+        }
+
+        #endregion
+
         #region Private Methods
 
         /// <summary>

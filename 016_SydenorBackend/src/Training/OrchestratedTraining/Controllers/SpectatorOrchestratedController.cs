@@ -124,7 +124,7 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
 
             // In case an event forcefully enforce a preset for the gender we retrieve it from
             // the event detail and apply it to the virtual rider
-            var forcePresetId = virtualRiderSettings.Gender != RiderGender.Male
+            var forcePresetId = virtualRiderSettings.Gender != UserGender.Male
                 ? settings.EventData?.ForcePresetFemaleId ?? settings.GroupRide?.ForcePresetFemaleId 
                 : settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId;
             // A forced event preset wins over both the stored avatar and the fallback preset.

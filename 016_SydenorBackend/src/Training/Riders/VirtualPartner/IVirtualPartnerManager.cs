@@ -16,7 +16,7 @@ namespace Sydenor.Backend.Training.Riders.VirtualPartner
         /// Returns a single partner plus a page; limit 10 and offset 0 by default, and filters are
         /// skipped when null.
         /// </summary>
-        Task<(VirtualPartnerData, List<VirtualPartnerData>)> GetVirtualPartners(int routeId, string username = null, double? wkg = null, double? timeSeconds = null, bool friendsOnly = false, int limit = 10, int offset = 0, CancellationToken ct = default(CancellationToken));
+        Task<(VirtualPartnerData personalRecord, List<VirtualPartnerData> virtualPartners)> GetVirtualPartners(int routeId, string username = null, double? wkg = null, double? timeSeconds = null, bool friendsOnly = false, int limit = 10, int offset = 0, CancellationToken ct = default(CancellationToken));
         
         /// <summary>
         /// Local choice per routeId, saved through SaveChosenVirtualPartners.
