@@ -30,7 +30,11 @@ namespace PeldaRia.Utils
         {
             return File.ReadAllBytes(path);
         }
-    
+
+        public static string ReadAllText(string path)
+        {
+            return File.ReadAllText(path);
+        }
 
         /// <summary>
         /// Whether the folder's entries can be listed: null when the folder does not exist (nothing
