@@ -23,5 +23,8 @@ namespace UnityEngine.Profiling
             using (var process = Process.GetCurrentProcess())
                 return Math.Max(process.WorkingSet64, process.PrivateMemorySize64);
         }
+
+        // Bytes of native engine memory the object holds; the stand-in's objects live on the managed heap alone.
+        public static long GetRuntimeMemorySizeLong(Object o) => 0;
     }
 }
