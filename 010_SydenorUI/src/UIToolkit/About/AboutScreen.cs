@@ -10,7 +10,6 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.Updater;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Dashboard.Analytics;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;

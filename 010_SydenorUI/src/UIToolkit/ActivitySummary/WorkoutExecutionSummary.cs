@@ -1,5 +1,4 @@
 using Sydenor.Backend.Activity.Summary.Model;
-using Sydenor.UI.UIToolkit.Common.Elements.RichText;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
 using Res = Sydenor.Backend.Translation.I18n;

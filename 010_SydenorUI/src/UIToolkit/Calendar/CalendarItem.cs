@@ -5,7 +5,7 @@ using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Event.Common;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts;

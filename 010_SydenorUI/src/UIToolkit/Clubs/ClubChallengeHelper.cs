@@ -9,7 +9,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using PeldaRia.Utils.Units;
 using UnityEngine;
 using UnityEngine.UIElements;

@@ -12,7 +12,6 @@ using SoldeTia.Bff.Model.Response;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Sydenor.Backend.ClubChallenge.Engine;
 using PeldaRia.Logging;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;

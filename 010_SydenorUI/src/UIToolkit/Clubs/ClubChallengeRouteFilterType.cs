@@ -1,5 +1,4 @@
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.ContentProvider.Structures;
 using Sydenor.Backend.Translation;
 
 namespace Sydenor.UI.UIToolkit.Clubs

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using NLog;
 using Sydenor.Backend.Career;
-using Sydenor.Backend.ServiceProvider;
 using Sydenor.Backend.Social.Club.Chat;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

@@ -1,6 +1,5 @@
 using Sydenor.Backend.Achievement.Model;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.Localization;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
 

@@ -1,14 +1,10 @@
 using Sydenor.Backend;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Content.Model;
-using Sydenor.Backend.Localization;
 using Sydenor.Backend.Search;
-using Sydenor.Backend.Content.Utils;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Sydenor.UI.UIToolkit.Common.Elements.Extensions;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
-using Sydenor.UI.UIToolkit.Common.Elements.Touch;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Search;
 using UnityEngine.UIElements;

@@ -9,7 +9,6 @@ using Sydenor.Backend.Http.UrlProvider;
 using Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Utils.Training;
-using Sydenor.Backend.Localization;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Challenge.Command;
 using Sydenor.UI.Common;

@@ -17,11 +17,8 @@ namespace Sydenor.UI.UIToolkit.Detail
     using Common.Elements.Tiles;
     using Common.Elements.Utils;
     using Common.Navigation;
-    using Common.Utils;
-    using Common.Utils.Lists;
     using Detail.Components;
-    using PeldaRia.Utils.Threading;
-    using Sydenor.Backend.Analytics.Attributes;
+    using global::PeldaRia.Utils.Threading;
     using Sydenor.Backend.AnalyticsNew.Common;
     using Sydenor.Backend.ClubChallenge;
     using Sydenor.Backend.ClubChallenge.Content;
@@ -35,9 +32,9 @@ namespace Sydenor.UI.UIToolkit.Detail
     using Sydenor.Backend.User;
     using Sydenor.Backend.Utils;
     using Sydenor.UI.Common.AddressableScreens;
-    using Sydenor.UI.Common.Consts.Colors.Design3;
-    using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Consts.Colors.Design3;
+    using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
     using Sydenor.UI.Common.ScreenSystem;
     using Sydenor.UI.UIToolkit.Clubs;
     using Sydenor.UI.UIToolkit.Common.Dialogs;

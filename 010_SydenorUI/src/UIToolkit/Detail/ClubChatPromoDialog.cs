@@ -6,7 +6,6 @@ using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using PeldaRia.Logging.Providers;
 using UnityEngine.UIElements;
 using Button = UnityEngine.UIElements.Button;
 using Label = UnityEngine.UIElements.Label;

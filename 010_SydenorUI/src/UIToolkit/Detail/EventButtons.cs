@@ -1,17 +1,11 @@
 using System;
-using PeldaRia.Utils.Caching;
-using PeldaRia.Utils.Data.MonoBehaviour.Security;
 using PeldaRia.Utils.Threading;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Event.Invitation.Model;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Route.Video;
 using Sydenor.Backend.Sys;
-using Sydenor.Backend.Sys.JsonSerialization;
-using Sydenor.Backend.Sys.Settings;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.ContentProvider;
-using Sydenor.UI.Common.Loading;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Button;

@@ -6,7 +6,7 @@ using Sydenor.Backend.User;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout.ControlWorkout;
 using Sydenor.Backend.Workout.ControlWorkout.Model;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Route.Content.ControlComponents;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

@@ -19,7 +19,6 @@ using Sydenor.UI.Utils;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Navigation.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;

@@ -1,14 +1,11 @@
 using System.Threading.Tasks;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.Services.Training;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Utils.Training;
-using Sydenor.Backend.Workout.Common.Base;
 using Sydenor.Backend.Workout.ControlWorkout;
 using Sydenor.Backend.Workout.ControlWorkout.Model;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Controller;
 using Sydenor.UI.Route.Content.ControlComponents;
 using Sydenor.UI.Sys.AppCommand;
 using Sydenor.UI.UIToolkit.Common.Elements;

@@ -2,7 +2,6 @@ using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Helpers;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using UnityEngine.UIElements;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using SoldeTia.Bff.Model;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.Ride.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;

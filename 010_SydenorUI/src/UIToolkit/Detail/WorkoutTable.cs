@@ -5,7 +5,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
 using Sydenor.Backend.Workout;
 using Sydenor.UI.Workout.Content;
-using Sydenor.Backend.Workout.Charts;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {

@@ -10,9 +10,7 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
-using Sydenor.UI.UIToolkit.Common.InputActions;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Screens;
 using PeldaRia.Utils.Threading;
 using System;
 using System.Collections.Generic;
@@ -23,7 +21,6 @@ using UnityEngine.InputSystem.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Window = Sydenor.UI.Common.InputActions.Window;
 
 namespace Sydenor.UI.UIToolkit.Device
 {

@@ -13,14 +13,12 @@ using Sydenor.Backend.Settings;
 using Sydenor.Backend.Training.Physics;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Screens.Dashboard;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Button = UnityEngine.UIElements.Button;
 using Screen = UnityEngine.Device.Screen;
 using Sydenor.UI.Common.Screens;
-using Sydenor.UI.UIToolkit.Common.Screens;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 

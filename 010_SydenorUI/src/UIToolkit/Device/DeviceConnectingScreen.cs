@@ -1,7 +1,6 @@
 using System;
 
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Screens.Dashboard;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,7 +9,6 @@ using UnityEngine.UIElements;
 using Button = UnityEngine.UIElements.Button;
 using Screen = UnityEngine.Device.Screen;
 using Sydenor.UI.Common.Screens;
-using Sydenor.UI.UIToolkit.Common.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

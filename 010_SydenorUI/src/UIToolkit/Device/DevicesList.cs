@@ -17,7 +17,6 @@ using Sydenor.UI.Device;
 using Sydenor.UI.Device.Extensions;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Screens;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils.Threading;
 using UnityEngine.UIElements;

@@ -5,20 +5,16 @@ using Caliburn.Micro;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.Backend;
 using Sydenor.Backend.Device;
-using Sydenor.UI.Common.Analytics;
-using Sydenor.UI.Common.Device.Ant;
 using Sydenor.UI.Device;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Device.ClassicTrainers;
-using Sydenor.UI.Common.UnitConversions;
 using Sydenor.UI.UIToolkit.Common;
 using Sydenor.Backend.Settings;
 using Sydenor.UI.Common;
 using Sydenor.Backend.Device.Ant;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Device.Ble;
-using Sydenor.UI.Device.RemoteControl;
 using Sydenor.UI.UIToolkit.Device.RemoteControl;
 using Sydenor.UI.Input;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
@@ -33,8 +29,6 @@ using Sydenor.Backend.Training.Sample;
 using Sydenor.Backend.Device.WahooFtnp;
 using Sydenor.Backend.Translation;
 using UnityEngine.UIElements;
-using PeldaRia.AR.Analytics;
-using PeldaRia.AR.Common;
 
 namespace Sydenor.UI.UIToolkit.Device
 {

@@ -11,7 +11,6 @@ using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Sample;
-using Sydenor.Backend.Training.Units;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;

@@ -19,7 +19,6 @@ using Sydenor.Backend.Translation;
 using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.ScreenSystem.Screens;
 using Sydenor.UI.Event.Common;
 using Sydenor.UI.Training.Command;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;

@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 using Sydenor.Assets.Scripts.UI.UIToolkit.Garage;
 using Sydenor.Backend.AR.Avatar;
 using Sydenor.Backend.Avatar;
-using Sydenor.Backend.Avatar.AI;
 using Sydenor.Backend.Avatar.Model;
-using Sydenor.Backend.AzureBlob;
 using Sydenor.Backend.Common;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Route;
@@ -27,9 +25,7 @@ using PeldaRia.Utils.Threading;
 using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Avatar = Sydenor.Backend.AR.Avatar.Avatar;
 using IEnumerable = System.Collections.IEnumerable;
-using ImageType = Sydenor.Backend.Avatar.AI.ImageType;
 using MenuView = Sydenor.UI.UIToolkit.Garage.Menu.MenuView;
 
 namespace Sydenor.UI.UIToolkit.Garage

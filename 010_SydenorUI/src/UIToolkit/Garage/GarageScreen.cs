@@ -15,7 +15,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.PolarLib;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

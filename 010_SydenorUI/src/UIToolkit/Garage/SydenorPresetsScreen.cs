@@ -8,7 +8,6 @@ using Sydenor.Backend.Avatar;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Route.Content;
-using Sydenor.Backend.Singletons;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Consts;

@@ -1,7 +1,6 @@
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Settings;
-using Sydenor.Backend.Sys.EventDispatcherSystem.ClientMessaging;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Command;
 using Sydenor.UI.UIToolkit.Common.Elements;

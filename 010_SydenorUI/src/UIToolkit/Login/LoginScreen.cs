@@ -19,7 +19,6 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Command;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.ViewModel;
 using Sydenor.UI.Login;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;

@@ -4,7 +4,6 @@ using NLog;
 using PeldaRia.Common;
 using Sydenor.Backend.Http.UrlProvider;
 using Sydenor.Backend.Http.UrlProvider.AccountPortal;
-using Sydenor.Backend.Http.UrlProvider.Extensions;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Sydenor.Backend.Http.UrlProvider;
 using Sydenor.Backend.Http.UrlProvider.AccountPortal;
-using Sydenor.Backend.Http.UrlProvider.Extensions;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.UI.Common;

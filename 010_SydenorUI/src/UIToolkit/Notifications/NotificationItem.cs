@@ -8,7 +8,6 @@ using Sydenor.Backend.Notification;
 using Sydenor.Backend.Notification.Model;
 using Sydenor.Backend.Notification.Model.Customizations;
 using Sydenor.Backend.Settings;
-using Sydenor.Backend.System;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.UIToolkit.Common.Dialogs;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using Sydenor.Backend.Sys.EventDispatcherSystem.ClientMessaging;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Notification.PopUp;
 using Sydenor.UI.Sys.RemoteAnalytics;

@@ -14,9 +14,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.UIToolkit.UiActions;
 using PeldaRia.Utils.Threading;
-using Sydenor.UI.UIToolkit.Common.Elements.Screen.Scroll;
 using UnityEngine;
 using UnityEngine.UIElements;
 

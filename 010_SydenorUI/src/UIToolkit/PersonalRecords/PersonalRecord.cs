@@ -1,5 +1,4 @@
 using Sydenor.Backend.PersonalRecords.Model;
-using Sydenor.Backend.Settings.Common.Models;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;

@@ -9,7 +9,6 @@ using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
 using Sydenor.Backend.PersonalRecords.Model;
 using Caliburn.Micro;
 using Sydenor.UI.UIToolkit.Common;
-using Sydenor.UI.UIToolkit.Common.ScreenSystem;
 
 namespace Sydenor.UI.UIToolkit.PersonalRecords
 {

@@ -19,7 +19,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Scrollers;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Templates;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.WeeklyGoals;
 using Sydenor.UI.UserProfile.AvatarSetup;

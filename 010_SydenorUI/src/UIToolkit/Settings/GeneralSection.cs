@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Sydenor.Backend.Common.ScreenSystem;
-using Sydenor.Backend.Services;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Settings;

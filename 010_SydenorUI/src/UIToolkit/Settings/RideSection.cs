@@ -7,7 +7,6 @@ using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
-using static Sydenor.Backend.Training.Settings.SettingsValues;
 using static Sydenor.Backend.Training.Settings.TrainingScreenSettingsExtensions;
 using static Sydenor.Backend.Translation.I18n;
 using static Sydenor.UI.UIToolkit.Common.Elements.Utils.VisualElementExtensions;
@@ -135,17 +134,17 @@ namespace Sydenor.UI.UIToolkit.Settings
 
             controller.SetRoute(settings.Route);
 
-            Root.AssertQ("PacePartners").SetDisplay(IsClassicRide(settings) && !settings.FocusMode && settings.IsArRoute);
-            Root.AssertQ("GhostRiders").SetDisplay(IsClassicRide(settings) && settings.IsArRoute && !settings.FocusMode);
+            Root.AssertQ("PacePartners").SetDisplay(settings.IsClassicRide() && !settings.FocusMode && settings.IsArRoute);
+            Root.AssertQ("GhostRiders").SetDisplay(settings.IsClassicRide() && settings.IsArRoute && !settings.FocusMode);
             Root.AssertQ("HideOthers").SetDisplay(settings.CanMultiplayer() && !settings.IsCompetitiveMode() && !settings.FocusMode);
-            Root.AssertQ("RouteSegments").SetDisplay((IsClassicRide(settings) || IsRace(settings)) && settings.IsVideoRoute && !settings.FocusMode);
-            Root.AssertQ("RealityLevel").SetDisplay(IsClassicRide(settings));
+            Root.AssertQ("RouteSegments").SetDisplay((settings.IsClassicRide() || settings.IsRace()) && settings.IsVideoRoute && !settings.FocusMode);
+            Root.AssertQ("RealityLevel").SetDisplay(settings.IsClassicRide());
             Root.AssertQ("CameraDistance").SetDisplay(settings.IsArRoute && !settings.FocusMode);
 
             // Stored before SetRealityLevelSection because that method and UpdateRealityLevel read
             // it.
             openedAsLongTermChallengeStage = settings.AsLongTermChallengeStage;
-            if (IsClassicRide(settings))
+            if (settings.IsClassicRide())
                 SetRealityLevelSection(realityLevelModified);
         }
 

@@ -23,8 +23,6 @@ using Sydenor.Backend.Route.Model;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.ScreenSystem.Screens;
-using Sydenor.UI.Common.UIToolkit;
 using Sydenor.UI.Menu.Settings;
 using Sydenor.UI.Sys.Sounds;
 using Sydenor.UI.Training;

@@ -1,12 +1,10 @@
 using System;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.Backend.Settings;
-using Sydenor.Backend.Store;
 using Sydenor.Backend.Training.Settings;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Sydenor.UI.UIToolkit.Common.Elements.Settings;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Sydenor.UI.UIToolkit.Common.Analytics;

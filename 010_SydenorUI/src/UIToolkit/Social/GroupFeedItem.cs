@@ -14,7 +14,6 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.ScreenSystem.Screens;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Dialogs;

@@ -5,10 +5,8 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Logging;
 using PeldaRia.UI;
-using Sydenor.UI.UIToolkit.FriendsAndRewards;
 using Sydenor.UI.UIToolkit.VirtualScrollView;
 using UnityEngine.UIElements;
-using SectionView = Sydenor.UI.UIToolkit.Common.Elements.Utils.SectionView;
 
 namespace Sydenor.UI.UIToolkit.Social
 {

@@ -1,9 +1,7 @@
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.ScreenSystem.Commands;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
-using Sydenor.UI.UIToolkit.Common.Dialogs.Definitions;
 using Sydenor.UI.UIToolkit.Toasts;
 using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;

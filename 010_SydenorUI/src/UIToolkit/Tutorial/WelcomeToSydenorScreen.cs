@@ -13,7 +13,6 @@ using Sydenor.Backend.Tutorial.Model;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Garage.Avatar;
 using Sydenor.UI.Training.Command;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;

@@ -1,5 +1,4 @@
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.UIToolkit.Common.Elements.Template;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;

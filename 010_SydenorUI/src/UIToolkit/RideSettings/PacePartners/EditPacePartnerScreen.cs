@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using Sydenor.Backend.Training.Riders.PacePartner;
 using Sydenor.Backend.Training.Simulation;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;

@@ -10,7 +10,6 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Screens;
 using PeldaRia.Common;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Formatters;

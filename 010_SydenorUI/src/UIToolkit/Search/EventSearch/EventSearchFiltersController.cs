@@ -7,8 +7,6 @@ using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Event.Search.Model;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
-using Sydenor.Backend.Utils.DateTime;
-using Sydenor.UI.UIToolkit.Landing.Search;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 

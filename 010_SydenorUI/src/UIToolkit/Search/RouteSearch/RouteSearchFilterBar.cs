@@ -8,7 +8,6 @@ using Sydenor.Backend.Search;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.UI;
 using Sydenor.UI.UIToolkit.Search.Filters;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Units;

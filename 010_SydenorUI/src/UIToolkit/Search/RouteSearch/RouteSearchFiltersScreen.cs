@@ -15,7 +15,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Slider;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Search.Filters;
-using Sydenor.UI.UIToolkit.Search.Model;
 using MPCommon.Messages;
 using UnityEngine;
 using UnityEngine.UIElements;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using SoldeTia.Bff.Model.Request;
 using SoldeTia.Bff.Model.Response;
 using Caliburn.Micro;
 using Sydenor.Backend;

@@ -9,7 +9,6 @@ using Sydenor.Backend.Social;
 using Sydenor.Backend.Social.Search;
 using Sydenor.Backend.Social.Search.Model;
 using Sydenor.Backend.ContentProvider.Model;
-using Sydenor.UI.Search.SocialSearch;
 using PeldaRia.Utils.Threading;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch

@@ -5,7 +5,6 @@ using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Search;
 using Sydenor.Backend.Social.Search.Model;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.UIToolkit.Common.Common.Filters;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Search.Filters;

@@ -8,21 +8,15 @@ using UnityEngine;
 using UnityEngine.UIElements;
 
 using Sydenor.UI.Common;
-using Sydenor.UI.LazyLoading;
-using Sydenor.UI.Common.Assets;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Search.Filters;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Elements.Selection;
 using Sydenor.UI.UIToolkit.Common.Elements.Scrollers;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.ScreenSystem.Controllers;
 
 using static Sydenor.UI.UIToolkit.Search.Filters.SearchFilterButton;
 using static Sydenor.Backend.Translation.I18n;
-using Sydenor.UI.UIToolkit.Common.Elements.ProgressBars;
-using Sydenor.UI.UIToolkit.Common.Selection;
 
 using PeldaRia.Utils;
 

@@ -7,7 +7,6 @@ using Sydenor.Backend.Workout.Search;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Search;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Search;
 using Sydenor.UI.UIToolkit.Common;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;

@@ -13,7 +13,6 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Search;
 using Sydenor.UI.Common;
-using Sydenor.UI.Trainings;
 using Sydenor.UI.Workout.Search.FilterPanel;
 using PeldaRia.Utils.Threading;
 

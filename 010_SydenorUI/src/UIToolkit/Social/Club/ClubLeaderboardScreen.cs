@@ -14,7 +14,6 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status;
 using Sydenor.UI.UIToolkit.Common.Elements.Dropdown;
-using Sydenor.UI.UIToolkit.Common.Elements.Rows;
 using Sydenor.UI.UIToolkit.Common.Elements.Scrollers;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
