@@ -152,5 +152,28 @@ namespace UnityEngine
             messageMethods[key] = found;
             return found;
         }
+
+        private System.Threading.CancellationTokenSource destroyTokenSource;
+
+        // Cancelled when this behaviour is destroyed; already cancelled once it has been.
+        public System.Threading.CancellationToken destroyCancellationToken
+        {
+            get
+            {
+                if (destroyTokenSource == null)
+                {
+                    destroyTokenSource = new System.Threading.CancellationTokenSource();
+                    if (isDestroyed)
+                        destroyTokenSource.Cancel();
+                }
+                return destroyTokenSource.Token;
+            }
+        }
+
+        internal override void DestroyNow()
+        {
+            base.DestroyNow();
+            destroyTokenSource?.Cancel();
+        }
     }
 }

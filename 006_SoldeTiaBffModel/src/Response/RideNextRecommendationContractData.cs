@@ -45,10 +45,13 @@ namespace SoldeTia.Bff.Model.Response
     }
 
     /// <summary>
-    /// Named in the user's progress; the app reads none of its fields.
+    /// How regularly the user rides: the days of the current week with a ride, and the number of
+    /// weeks in a row with rides (null without a streak).
     /// </summary>
     [Serializable]
     public class RideFrequencyContractData
     {
+        public List<DateTime> RideDays { get; set; }
+        public int? WeeksStreak { get; set; }
     }
 }

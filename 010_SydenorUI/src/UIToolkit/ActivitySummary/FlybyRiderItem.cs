@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Sydenor.Backend.User;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
@@ -58,7 +59,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             nameLabel.text = riderInfo.Username;
             var countryFlag = new Image { sprite = riderInfo.CountryCode.CreateSprite() };
             flag.Add(countryFlag);
-            genderLabel.text = I18n.Get(riderInfo.Gender == RiderInfoGender.Male ? "GenderMale" : "GenderFemale");
+            genderLabel.text = I18n.Get(riderInfo.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             teamLabel.text = riderInfo.Team;
             timeLabel.text = riderInfo.FlyByTimeInSeconds.Format();
         }

@@ -71,7 +71,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 Colors.WithAlpha(color, 0.0f)
             };
             backgroundGradient.style.backgroundImage =
-                PeldaRia.Utils.Drawing.Graphics2DUtils.CreateRadialGradientTexture(635, gradientColors, radius: 0.5f,
+                global::PeldaRia.Utils.Drawing.Graphics2DUtils.CreateRadialGradientTexture(635, gradientColors, radius: 0.5f,
                     aspectRatio: 1f);
 
             title.text = insight.Title;

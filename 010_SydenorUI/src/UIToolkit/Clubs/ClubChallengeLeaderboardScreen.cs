@@ -24,6 +24,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Screen that loads one club challenge, its top-club leaderboard and the user's club together,
     /// and switches between loading, error and content views.

@@ -25,6 +25,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class ClubChallengeMembersScreen : UitkScreen, IScaling<DashboardScaling>, IAddressableScreen
     {
         private string challengeId;

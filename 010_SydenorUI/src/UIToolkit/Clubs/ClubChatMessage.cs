@@ -69,7 +69,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             {
                 // On mobile, a 500 ms long press with 10 px of movement tolerance replaces the
                 // visible report button.
-                if (PeldaRia.Common.Platform.IsMobile)
+                if (global::PeldaRia.Common.Platform.IsMobile)
                 {
                     reportButton.SetDisplay(false);
                     root.AddManipulator(new LongPressManipulator(ReportPressAction(root, messageData, reportAction),

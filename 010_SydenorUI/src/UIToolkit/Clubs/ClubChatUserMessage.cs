@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     // and delete is unreachable from this bubble.
                     if (reportAction != null)
                     {
-                        if (PeldaRia.Common.Platform.IsMobile)
+                        if (global::PeldaRia.Common.Platform.IsMobile)
                         {
                             multiActionButton.SetDisplay(false);
                             // On mobile the button is hidden and a long press on the whole bubble
@@ -103,7 +103,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     }
                     else if (deleteMessageAction != null)
                     {
-                        if (PeldaRia.Common.Platform.IsMobile)
+                        if (global::PeldaRia.Common.Platform.IsMobile)
                         {
                             multiActionButton.SetDisplay(false);
                             root.AddManipulator(new LongPressManipulator(DeleteMessageAction(root, messageData,

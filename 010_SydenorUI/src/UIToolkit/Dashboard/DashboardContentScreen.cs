@@ -26,6 +26,8 @@ using static Sydenor.UI.UIToolkit.Common.Navigation.UitkNavigationExtensions;
 
 namespace Sydenor.UI.UIToolkit.Dashboard
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class DashboardContentScreen : UitkScreen, IAddressableScreen, IScaling<DashboardScaling>
     {
         private readonly List<(IContentContainer container, DetailContainerScript containerScript)> contentContainers = new();

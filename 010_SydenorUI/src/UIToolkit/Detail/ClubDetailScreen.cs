@@ -42,8 +42,12 @@ using Sydenor.UI.UIToolkit.Social;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Consts = Sydenor.UI.Common.Consts;
+using Styles = Sydenor.UI.Common.Styles;
 
 namespace Sydenor.UI.UIToolkit.Detail {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Detail screen for one club. Content loads once an address arrives through SetAddress and is
     /// reloaded through RequestContainerUpdate. Only one load is live at a time: each new load

@@ -37,10 +37,12 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Detail.Components;
 using Sydenor.UI.UIToolkit.Social;
 using UnityEngine.UIElements;
+using Consts = Sydenor.UI.Common.Consts;
 using Color = UnityEngine.Color;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     /// <summary>
     /// Detail screen for one community. It moves between loading, error and content views and is
     /// refreshed through IAddressableScreen.

@@ -5,6 +5,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Common;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Detail;
 

@@ -25,6 +25,8 @@ using VisualElement = UnityEngine.UIElements.VisualElement;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class DetailContentScreen : UitkScreen, IAddressableScreen, IScaling<DashboardScaling>
     {
         private CancellationTokenSource loadCts;

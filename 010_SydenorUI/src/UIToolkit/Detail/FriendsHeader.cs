@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.UrlProvider;
+using RidersPortal = Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.UIToolkit.Common.Dialogs;

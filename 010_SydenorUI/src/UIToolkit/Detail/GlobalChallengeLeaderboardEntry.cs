@@ -1,3 +1,4 @@
+using Sydenor.Backend.User;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
@@ -38,7 +39,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             root.AssertQ<FlagImage>("FlagImage").CountryCode = entry.CountryCode;
             root.AssertQ("FriendIndicator").SetDisplay(entry.IsFriend && !isCurrentUser);
             // Any gender other than Man shows the female label.
-            root.AssertQ<Label>("CategoryLabel").text = I18n.Get(entry.Gender == Gender.Man ? "GenderMale" : "GenderFemale");
+            root.AssertQ<Label>("CategoryLabel").text = I18n.Get(entry.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             root.AssertQ<Label>("AgeLabel").text = entry.AgeGroup;
             root.AssertQ<Label>("TeamLabel").text = entry.Team;
 

@@ -4,6 +4,7 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.TrainingPlan.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.TrainingPlan.Content;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

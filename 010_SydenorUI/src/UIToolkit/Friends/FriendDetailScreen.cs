@@ -4,6 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using MPCommon.Messages;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.ContentProvider;
@@ -18,6 +20,7 @@ using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Content.Screens;
+using Sydenor.UI.Common.Formatting;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Event.Common;
 using Sydenor.UI.Training.Command;
@@ -29,6 +32,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Friends
 {
@@ -167,10 +171,10 @@ namespace Sydenor.UI.UIToolkit.Friends
             // Only these four states count as online; every other state renders the status without
             // the "online" class.
             bool isOnline = friendData.OnlineState.State is
-                FriendOnlineState.ONLINE_IN_SETUP_ZONE or
-                FriendOnlineState.ONLINE_IN_SETUP_ZONE_TELEPORTING or
-                FriendOnlineState.ONLINE_IN_TRAINING or
-                FriendOnlineState.ONLINE_TRAINING_TELEPORTING;
+                UserOnlineState.Online or
+                UserOnlineState.InTraining or
+                UserOnlineState.InEvent or
+                UserOnlineState.InWorkout;
 
             // Matching ignores case, so "de" and "DE" find the same entry. With no match, the raw
             // code is shown and the flag is hidden.
@@ -182,7 +186,7 @@ namespace Sydenor.UI.UIToolkit.Friends
             username.text = friendData.UserName.ToUpper();
 
             // Any gender other than MALE is shown as female.
-            gender.text = I18n.Get(friendData.Gender == Gender.MALE ? "GenderMale" : "GenderFemale");
+            gender.text = I18n.Get(friendData.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             ageGroup.text = new AgeGroup(friendData.Age).ToString();
 
             if (country == null)
@@ -217,7 +221,7 @@ namespace Sydenor.UI.UIToolkit.Friends
             }
 
             status.EnableInClassList("online", isOnline);
-            statusText.text = friendData.OnlineState.State.GetOnlineStateText();
+            statusText.text = friendData.OnlineState.GetOnlineStateText();
 
             SetActivity(routeOverview, eventDetail, friendData.FirebaseUid);
 
@@ -252,14 +256,14 @@ namespace Sydenor.UI.UIToolkit.Friends
                 AddActivityTag(EventTypeTag(eventDetail.Type));
 
             if (eventDetail?.IsOfficial == true)
-                AddActivityTag(null, Common.Consts.Colors.Design3.NonContextual.JonquilYellow.Default, null, "Images/Vector/icon-sydenor", Common.Consts.Colors.Design3.NonContextual.DarkInkBlue.Default);
+                AddActivityTag(null, Consts.Colors.Design3.NonContextual.JonquilYellow.Default, null, "Images/Vector/icon-sydenor", Consts.Colors.Design3.NonContextual.DarkInkBlue.Default);
 
             activityAttributes.Clear();
 
-            AddActivityAttribute(new PeldaRia.Maths.Base.Distance(routeOverview.DistanceMeters).GetFormattedValue(), "Images/Vector/icon-distance");
-            AddActivityAttribute(new PeldaRia.Maths.Base.Climb(routeOverview.AscendedMeters).GetFormattedValue(), "Images/Vector/icon-elevation");
-            AddActivityAttribute(new PeldaRia.Maths.Base.EstimatedTime(routeOverview.EstimatedTime.TotalSeconds).GetFormattedValue(), "Images/Vector/icon-eta");
-            AddActivityAttribute(new PeldaRia.Maths.Base.Coins(routeOverview.CoinsForCompletion).GetFormattedValue(), "Images/Vector/icon-coin", Common.Consts.Colors.Design3.NonContextual.JonquilYellow.Default);
+            AddActivityAttribute(new ApiBaseFormatters.Distance(routeOverview.DistanceMeters).GetFormattedValue(), "Images/Vector/icon-distance");
+            AddActivityAttribute(new ApiBaseFormatters.Climb(routeOverview.AscendedMeters).GetFormattedValue(), "Images/Vector/icon-elevation");
+            AddActivityAttribute(new ApiBaseFormatters.EstimatedTime(routeOverview.EstimatedTime.TotalSeconds).GetFormattedValue(), "Images/Vector/icon-eta");
+            AddActivityAttribute(new ApiBaseFormatters.Coins(routeOverview.CoinsForCompletion).GetFormattedValue(), "Images/Vector/icon-coin", Consts.Colors.Design3.NonContextual.JonquilYellow.Default);
 
             SetActivityAction(routeOverview, eventDetail, fuid);
         }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Sydenor.Backend.FeatureFlags;
 using Sydenor.Backend.Http.UrlProvider;
+using RidersPortal = Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;

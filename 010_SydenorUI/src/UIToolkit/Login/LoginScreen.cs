@@ -120,7 +120,7 @@ namespace Sydenor.UI.UIToolkit.Login {
             closeButton = header.AssertQ<Button>("CloseButton");
             closeButton.Clicked(() => ApplicationUtils.Quit(), "close");
             // The quit button is shown only on desktop platforms.
-            closeButton.SetDisplay(PeldaRia.Common.Platform.IsDesktop);
+            closeButton.SetDisplay(global::PeldaRia.Common.Platform.IsDesktop);
         }
 
         public override void OnScreenAppeared(bool pushed) {

@@ -19,6 +19,7 @@ using UnityEngine;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Notifications;
+using Notification = Sydenor.Backend.Notification.Model.Notification;
 
 /// <summary>
 /// Overlay that pages notifications in from the backend and reports the ones the user saw when it

@@ -19,6 +19,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.ProgressReport
 {
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Progress report screen: the avatar, headline and achievements reveal on fixed delays, while
     /// the two widget columns also wait for Refresh. After a ride an animated screen may be pushed

@@ -28,6 +28,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.QuestLog
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Lists the rider's quests with a progress bar and the log's avatar reward. It keeps one of
     /// three views visible (loading, error or content) and rebuilds controller navigation for

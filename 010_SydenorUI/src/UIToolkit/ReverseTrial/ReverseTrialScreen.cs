@@ -156,7 +156,7 @@ namespace Sydenor.UI.UIToolkit.ReverseTrial
             endRideButton.SetDisplay(isInTraining);
             // Desktop users can open the portal directly, while other platforms pay through the QR
             // code and then confirm with Already paid.
-            ShowCtaButton(PeldaRia.Common.Platform.IsDesktop ? buyButton : alreadyPaidButton);
+            ShowCtaButton(global::PeldaRia.Common.Platform.IsDesktop ? buyButton : alreadyPaidButton);
 		}
 
 		public void ShowSubscriptionCheck()

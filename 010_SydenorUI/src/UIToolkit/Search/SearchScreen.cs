@@ -28,6 +28,8 @@ using UnityEngine;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class SearchScreen: UitkScreen, IAddressableScreen, IScaling<DashboardScaling> {
         private SearchScreenController controller;
         private ContentMenu contentMenu;

@@ -19,6 +19,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Settings
 {
+	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+	using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
 	public class ActivityBackupsScreen : UitkScreen, IScaling<DashboardScaling>
 	{
 		private ContentMenu contentMenu;

@@ -14,6 +14,7 @@ using SoldeTia.Bff.Client;
 
 namespace Sydenor.UI.UIToolkit.Settings
 {
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Settings screen with the content menu on one side and the settings panel on the other, both
     /// built from the loaded UI tree.

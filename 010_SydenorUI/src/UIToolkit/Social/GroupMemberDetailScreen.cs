@@ -175,9 +175,9 @@ namespace Sydenor.UI.UIToolkit.Social
 
         private void SetData(GroupMemberDetailData memberData)
         {
-            // Offline is counted as "online" here, so the "online" class is off for any other
-            // state. Keep this list in step with the one in SetFriendData.
-            var online = memberData.Status is UserOnlineStateTypeData.Online or UserOnlineStateTypeData.Riding or UserOnlineStateTypeData.Watching or UserOnlineStateTypeData.Offline;
+            // These four states count as online; the "online" class is off for any other state.
+            // Keep this list in step with the one in SetFriendData.
+            var online = memberData.Status is UserOnlineState.Online or UserOnlineState.InTraining or UserOnlineState.InEvent or UserOnlineState.InWorkout;
 
             // Country codes are matched case-insensitively against the two-letter ISO 3166 code.
             // If nothing matches, the raw code is shown without a flag.
@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Social
             levelBadge.SetLevel(memberData.CareerLevel.GetLevelModel(careerManager));
             username.text = memberData.UserName.ToUpper();
             // Any value other than male, including unknown values, shows the female label.
-            gender.text = I18n.Get(memberData.UserGender == UserGender.UGMale ? "GenderMale" : "GenderFemale");
+            gender.text = I18n.Get(memberData.UserGender == UserGender.Male ? "GenderMale" : "GenderFemale");
 
             if (memberData.Age.HasValue)
             {
@@ -230,14 +230,14 @@ namespace Sydenor.UI.UIToolkit.Social
 
         private void SetFriendData(FriendData friendData, RouteOverview routeOverview, EventDetail eventDetail)
         {
-            var online = friendData.OnlineState.State is FriendOnlineState.Online or FriendOnlineState.Riding or FriendOnlineState.Watching or FriendOnlineState.Offline;
+            var online = friendData.OnlineState.State is UserOnlineState.Online or UserOnlineState.InTraining or UserOnlineState.InEvent or UserOnlineState.InWorkout;
 
             var country = CountryIso3166.Countries.FirstOrDefault(country => string.Equals(country.TwoLetterCode, friendData.CountryCode, StringComparison.OrdinalIgnoreCase));
 
             avatarImage.Url = friendData.AvatarUrl;
             levelBadge.SetLevel(friendData.CareerLevel.GetLevelModel(careerManager));
             username.text = friendData.UserName.ToUpper();
-            gender.text = I18n.Get(friendData.Gender == FriendData.FriendGender.Male ? "GenderMale" : "GenderFemale");
+            gender.text = I18n.Get(friendData.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             ageGroup.text = new AgeGroup(friendData.Age).ToString();
 
             if (country == null)
@@ -255,7 +255,7 @@ namespace Sydenor.UI.UIToolkit.Social
             // Unlike SetData, this path ignores showStatus and only updates the status element.
             // Its visibility is whatever it was before.
             this.status.EnableInClassList("online", online);
-            statusText.text = friendData.OnlineState.State.GetOnlineStateText();
+            statusText.text = friendData.OnlineState.GetOnlineStateText();
 
             SetActivity(routeOverview, eventDetail, friendData.FirebaseUid);
 

@@ -14,7 +14,7 @@ namespace Sydenor.UI.UIToolkit.Social
         public string UserId { get; }
         public string ProfileImageUrl { get; }
         public string UserName { get; }
-        public UserOnlineStateTypeData Status { get; }
+        public UserOnlineState Status { get; }
         public CareerSubLevelData CareerLevel { get; }
         public bool ShowStatus { get; }
         /// <summary>
@@ -22,7 +22,7 @@ namespace Sydenor.UI.UIToolkit.Social
         /// </summary>
         public bool IsOwner { get; set; }
 
-        public GroupMemberData(string userId, string profileImageUrl, string userName, UserOnlineStateTypeData status, CareerSubLevelData careerLevel, bool showStatus, bool isOwner)
+        public GroupMemberData(string userId, string profileImageUrl, string userName, UserOnlineState status, CareerSubLevelData careerLevel, bool showStatus, bool isOwner)
         {
             UserId = userId;
             ProfileImageUrl = profileImageUrl;
@@ -44,7 +44,7 @@ namespace Sydenor.UI.UIToolkit.Social
         public int? Age { get; }
         public string CountryCode { get; }
 
-        public GroupMemberDetailData(string userId, string profileImageUrl, string userName, UserOnlineStateTypeData status, CareerSubLevelData careerLevel, bool showStatus, bool isOwner, UserGender userGender, int? age, string countryCode) : base(userId, profileImageUrl, userName, status, careerLevel, showStatus, isOwner)
+        public GroupMemberDetailData(string userId, string profileImageUrl, string userName, UserOnlineState status, CareerSubLevelData careerLevel, bool showStatus, bool isOwner, UserGender userGender, int? age, string countryCode) : base(userId, profileImageUrl, userName, status, careerLevel, showStatus, isOwner)
         {
             UserGender = userGender;
             Age = age;

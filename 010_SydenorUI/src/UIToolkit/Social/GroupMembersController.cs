@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Social
         /// Pairs each member with an online state, keeping the input order and one entry per input
         /// member. Null or empty input gives null, not an empty list.
         /// </summary>
-        public async Task<List<(GroupUserData GroupUserData, UserOnlineStateTypeData UserOnlineState)>> GetUsersStatusAsync(
+        public async Task<List<(GroupUserData GroupUserData, UserOnlineState UserOnlineState)>> GetUsersStatusAsync(
             List<GroupUserData> groupUsers,
             CancellationToken ct = default)
         {
@@ -84,14 +84,14 @@ namespace Sydenor.UI.UIToolkit.Social
                 // ToDictionary throws on a duplicate FirebaseUid or a null status entry; the catch
                 // below turns that into a null result for the whole batch.
                 Dictionary<string, UserStatusData> statusDictionary = queryUserStatus.ToDictionary(s => s.FirebaseUid, s => s);
-                List<(GroupUserData, UserOnlineStateTypeData)> result = new List<(GroupUserData, UserOnlineStateTypeData)>();
+                List<(GroupUserData, UserOnlineState)> result = new List<(GroupUserData, UserOnlineState)>();
 
                 foreach (GroupUserData groupUser in groupUsers)
                 {
                     statusDictionary.TryGetValue(groupUser.UserId, out UserStatusData userStatus);
                     // A member with no matching status gets Undefined rather than being dropped,
                     // so the result always has the same count as the input.
-                    UserOnlineStateTypeData onlineState = userStatus?.OnlineState ?? UserOnlineStateTypeData.Undefined;
+                    UserOnlineState onlineState = userStatus?.OnlineState ?? UserOnlineState.Unknown;
                     result.Add((groupUser, onlineState));
                 }
 
@@ -108,7 +108,7 @@ namespace Sydenor.UI.UIToolkit.Social
         /// Builds display rows from members with states. Members without a profile are skipped, so
         /// the result can be shorter than the input, down to an empty list.
         /// </summary>
-        public async Task<List<GroupMemberData>> GetMembersDataAsync(List<(GroupUserData GroupUserData, UserOnlineStateTypeData UserOnlineState)> groupUsersWithStatus, CancellationToken ct = default)
+        public async Task<List<GroupMemberData>> GetMembersDataAsync(List<(GroupUserData GroupUserData, UserOnlineState UserOnlineState)> groupUsersWithStatus, CancellationToken ct = default)
         {
             try
             {
@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
                 List<GroupMemberData> memberDataList = new List<GroupMemberData>();
                 
-                foreach ((GroupUserData groupUser, UserOnlineStateTypeData onlineState) in groupUsersWithStatus)
+                foreach ((GroupUserData groupUser, UserOnlineState onlineState) in groupUsersWithStatus)
                 {
                     if (!profileDictionary.TryGetValue(groupUser.UserId, out IPublicUserProfile userProfile))
                     {
@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Social
                         userProfile.Username,
                         onlineState,
                         userProfile.CareerLevel,
-                        onlineState != UserOnlineStateTypeData.Undefined,
+                        onlineState != UserOnlineState.Unknown,
                         groupUser.UserRole == SoldeTia.Bff.Model.Response.GroupUserRole.Admin
                     );
 
@@ -186,7 +186,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 var userIds = new List<string> { userId };
 
                 // Undefined is the fallback whenever the status is skipped, missing or not found.
-                UserOnlineStateTypeData onlineState = UserOnlineStateTypeData.Undefined;
+                UserOnlineState onlineState = UserOnlineState.Unknown;
                 if (showStatus)
                 {
                     List<UserStatusData> queryUserStatus = await userProfileManager.GetUsersStatusAsync(userIds, ct);
@@ -258,10 +258,10 @@ namespace Sydenor.UI.UIToolkit.Social
         /// <summary>
         /// Undefined counts as not online, so an unknown state is never shown as online.
         /// </summary>
-        public bool IsUserOnline(UserOnlineStateTypeData onlineState)
+        public bool IsUserOnline(UserOnlineState onlineState)
         {
-            return onlineState != UserOnlineStateTypeData.Undefined && 
-                   onlineState != UserOnlineStateTypeData.Offline;
+            return onlineState != UserOnlineState.Unknown && 
+                   onlineState != UserOnlineState.Offline;
         }
 
         /// <summary>

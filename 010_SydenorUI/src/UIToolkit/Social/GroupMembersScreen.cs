@@ -27,6 +27,8 @@ using UitkNavigation = Sydenor.UI.UIToolkit.Common.Navigation.UitkNavigation;
 using UitkNavigationExtensions = Sydenor.UI.UIToolkit.Common.Navigation.UitkNavigationExtensions;
 
 namespace Sydenor.UI.UIToolkit.Social;
+using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
 
 /// <summary>
 /// Lists a club's or community's members in two grids, loading more pages as the user scrolls.
@@ -253,7 +255,7 @@ public class GroupMembersScreen : UitkScreen, IScaling<DashboardScaling>, IAddre
         // tiles land in the offline grid while its label stays hidden.
         var statuses = showStatus
             ? await controller.GetUsersStatusAsync(users, ct)
-            : users?.Select(m => (m, UserOnlineStateTypeData.Offline)).ToList();
+            : users?.Select(m => (m, UserOnlineState.Offline)).ToList();
 
         var membersData = await controller.GetMembersDataAsync(statuses, ct);
 
@@ -283,7 +285,7 @@ public class GroupMembersScreen : UitkScreen, IScaling<DashboardScaling>, IAddre
 
             // Unknown status is grouped with offline, so only known online states go into the
             // online grid.
-            if (status is UserOnlineStateTypeData.Unknown or UserOnlineStateTypeData.Offline)
+            if (status is UserOnlineState.Unknown or UserOnlineState.Offline)
             {
                 offlineItems.Add(tileElement.Root);
             }

@@ -59,7 +59,7 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             try
             {
-                List<(GroupUserData, Backend.User.Model.UserOnlineStateTypeData)> statuses;
+                List<(GroupUserData, Backend.User.Model.UserOnlineState)> statuses;
 
                 if (showStatus)
                 {
@@ -68,13 +68,13 @@ namespace Sydenor.UI.UIToolkit.Social
                     // so the widget still fills; otherwise only online members are kept, capped at
                     // five after filtering.
                     statuses = statusList == null
-                        ? members.Take(MaxDisplayedMembers).Select(m => (m, Backend.User.Model.UserOnlineStateTypeData.Unknown)).ToList()
+                        ? members.Take(MaxDisplayedMembers).Select(m => (m, Backend.User.Model.UserOnlineState.Unknown)).ToList()
                         : statusList.Where(x => controller.IsUserOnline(x.Item2)).Take(MaxDisplayedMembers).ToList();
                 }
                 else
                 {
                     statuses = members.Take(MaxDisplayedMembers)
-                        .Select(m => (m, Backend.User.Model.UserOnlineStateTypeData.Unknown)).ToList();
+                        .Select(m => (m, Backend.User.Model.UserOnlineState.Unknown)).ToList();
                 }
 
                 var result = await controller.GetMembersDataAsync(statuses, ct);

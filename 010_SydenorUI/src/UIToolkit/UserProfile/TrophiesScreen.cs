@@ -24,6 +24,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.UserProfile
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class TrophiesScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private const int LoadItemLimit = 48;

@@ -27,6 +27,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.WeeklyGoals
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class WeeklyGoalsScreen: UitkScreen, IScaling<DashboardScaling>, IAddressableScreen
     {
         private CancellationTokenSource cts;

@@ -20,11 +20,15 @@ namespace Sydenor.Backend.ProgressReport.Model
         public ProgressReportAchievementsViewModel Achievements { get; }
         public ProgressReportTrainingInsightsViewModel TrainingInsights { get; }
         public ProgressReportCompAppPromoViewModel CompAppPromo { get; }
+        /// <summary>
+        /// Null when the progress holds no ride frequency.
+        /// </summary>
+        public ProgressReportRideStreakViewModel RideStreak { get; }
 
         private ProgressReportViewModel(bool isAfterRide, ProgressReportCareerViewModel career,
             ProgressReportChallengesViewModel challenges, ProgressReportWeeklyQuestsViewModel weeklyQuests,
             ProgressReportAchievementsViewModel achievements, ProgressReportTrainingInsightsViewModel trainingInsights,
-            ProgressReportCompAppPromoViewModel compAppPromo)
+            ProgressReportCompAppPromoViewModel compAppPromo, ProgressReportRideStreakViewModel rideStreak)
         {
             IsAfterRide = isAfterRide;
             Career = career;
@@ -35,6 +39,7 @@ namespace Sydenor.Backend.ProgressReport.Model
             // insights are replaced by it.
             TrainingInsights = compAppPromo == null ? trainingInsights : null;
             CompAppPromo = compAppPromo;
+            RideStreak = rideStreak;
         }
 
         /// <summary>
@@ -57,7 +62,10 @@ namespace Sydenor.Backend.ProgressReport.Model
                     ? new ProgressReportTrainingInsightsViewModel(progressBefore.TrainingInsights, trainingInsightsAfter)
                     : null,
                 compAppPromo: ProgressReportCompAppPromoViewModel.CreateUnlessCompAppConnected(
-                    compAppConnected, activities.RideTrainingLoad(), getCompAppPromoVariant));
+                    compAppConnected, activities.RideTrainingLoad(), getCompAppPromoVariant),
+                rideStreak: progressBefore.RideFrequency != null
+                    ? new ProgressReportRideStreakViewModel(progressBefore.RideFrequency, DateTime.Now, rodeToday: true)
+                    : null);
         }
 
         /// <summary>
@@ -82,7 +90,10 @@ namespace Sydenor.Backend.ProgressReport.Model
                     ? new ProgressReportTrainingInsightsViewModel(null, progress.TrainingInsights)
                     : null,
                 compAppPromo: ProgressReportCompAppPromoViewModel.CreateUnlessCompAppConnected(
-                    compAppConnected, null, getCompAppPromoVariant));
+                    compAppConnected, null, getCompAppPromoVariant),
+                rideStreak: progress.RideFrequency != null
+                    ? new ProgressReportRideStreakViewModel(progress.RideFrequency, DateTime.Now, rodeToday: false)
+                    : null);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using Sydenor.Backend.Activity.Summary.Model;
+using Sydenor.Backend.User;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.UIToolkit.Common.Elements;
@@ -71,7 +73,7 @@ public LeaderboardEntry(VisualElement                                           
     flagContainer.Add(flag);
 
     // Any gender value other than Male is shown with the female label.
-    genderLabel.text = (entry.Gender == Gender.Male ? "GenderMale" : "GenderFemale").Get();
+    genderLabel.text = (entry.Gender == UserGender.Male ? "GenderMale" : "GenderFemale").Get();
 
     timeLabel.text = TimeFormatter.Format(entry.EventResultTime.TotalSeconds, TimeFormat.HoursMinutesSeconds);
     // The winner's gap label is hidden rather than collapsed so the row layout stays aligned.

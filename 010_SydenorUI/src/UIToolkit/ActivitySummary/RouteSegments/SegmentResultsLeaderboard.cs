@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using Sydenor.Backend.User;
 using Sydenor.Backend.Route.RouteSegments.Model;
 using Sydenor.Backend.Training.Route.RouteSegments;
 using Sydenor.Backend.Utils;
@@ -118,7 +119,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			if (index == 0 || expectedResult.Leaderboard.Count == 0)
 			{
 				var trackRecord = leaderboard[0];
-				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == BeRiderGender.Male ? RouteSegmentEffortType.TrackRecordStarMale : RouteSegmentEffortType.TrackRecordStarFemale);
+				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == UserGender.Male ? RouteSegmentEffortType.TrackRecordStarMale : RouteSegmentEffortType.TrackRecordStarFemale);
 				// The entry pushed down to second place is rebuilt with the default effort type,
 				// which clears any record marker it carried.
 				if (leaderboard.Count > 1)

@@ -29,6 +29,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail.Collection
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class CollectionScreen : UitkScreen, IAddressableScreen, IScaling<DashboardScaling>, IScaling
     {
         private CollectionScreenController controller;

@@ -142,12 +142,12 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         private string MinDistancePlaceholder => "0";
 
         private string MaxDistancePlaceholder =>
-            UnitSystem == PeldaRia.Utils.Units.UnitSystem.Metric ? "150+" : "93+";
+            UnitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? "150+" : "93+";
 
         private string MinElevationPlaceholder => "0";
 
         private string MaxElevationPlaceholder =>
-            UnitSystem == PeldaRia.Utils.Units.UnitSystem.Metric ? "3000+" : "9800+";
+            UnitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? "3000+" : "9800+";
 
         private string MinAvgGradePlaceholder => "-15";
 

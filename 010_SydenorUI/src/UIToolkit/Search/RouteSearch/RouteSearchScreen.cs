@@ -26,6 +26,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class RouteSearchScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private enum ContentState

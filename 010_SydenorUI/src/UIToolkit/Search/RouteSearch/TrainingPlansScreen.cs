@@ -17,6 +17,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// List of training plans shown as tiles that load page by page, with a row of per-category
     /// filter buttons and loading, no-results and error states.

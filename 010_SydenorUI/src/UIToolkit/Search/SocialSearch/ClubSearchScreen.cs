@@ -27,6 +27,8 @@ using UnityEngine.UIElements;
 using Uri=System.Uri;
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Screen that shows club search results, with paging on scroll and a link to club creation;
     /// the search state itself lives in ClubSearchController.

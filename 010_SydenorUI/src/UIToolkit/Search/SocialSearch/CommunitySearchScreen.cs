@@ -27,6 +27,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Community search screen. It shows exactly one of five content states and appends result
     /// tiles as the controller pages in more communities.

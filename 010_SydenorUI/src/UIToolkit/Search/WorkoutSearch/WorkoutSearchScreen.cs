@@ -18,6 +18,8 @@ using UnityEngine;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
+	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+	using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
 	/// <summary>
 	/// Workout search screen. It shows exactly one content state at a time and appends tiles page
 	/// by page as the rider scrolls near the bottom.

@@ -28,6 +28,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Social.Club
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Screen for displaying a leaderboard of club members with stats and sorting options
     /// </summary>
