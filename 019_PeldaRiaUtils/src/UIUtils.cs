@@ -108,5 +108,21 @@ namespace PeldaRia.Utils
 
             return Mathf.Min(outer, inner);
         }
+
+        /// <summary>
+        /// A texture decoded from downloaded image data, or null when the data is no image. It stays
+        /// readable only when asked (e.g. to be blurred afterwards).
+        /// </summary>
+        public static Texture2D CreateTexture(byte[] data, bool readable)
+        {
+            var texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+            if (!texture.LoadImage(data))
+            {
+                return null;
+            }
+
+            texture.Apply(false, !readable);
+            return texture;
+        }
     }
 }

@@ -1,4 +1,3 @@
-using PeldaRia.Logging.Providers;
 using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using Sydenor.Backend.AnalyticsNew.Common;

@@ -1,19 +1,16 @@
 using System;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
 using Sydenor.Backend.Network.SignalR.AppState.Models.Dialog;
-using Sydenor.Backend.Network.SignalR.AppState.Models.Dialog.Content;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.States.RidingState;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Screen = Sydenor.UI.Common.ScreenSystem.Screen;
 
 namespace Sydenor.UI.UIToolkit.Common.Dialogs
 {

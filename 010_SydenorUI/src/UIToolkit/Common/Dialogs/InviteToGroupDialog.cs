@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using SoldeTia.Bff.Model.Request;
 using SoldeTia.Bff.Model.Response;
 using Caliburn.Micro;
 using NLog;

@@ -9,7 +9,6 @@ using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using PeldaRia.Core.ScreenManagement;
 using PeldaRia.Logging;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NLog;
 using Sydenor.Backend.Route.Detail;
-using Sydenor.Backend.Training.BLE.Sensor.Resistance;
 using Sydenor.Backend.Training.Route;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;

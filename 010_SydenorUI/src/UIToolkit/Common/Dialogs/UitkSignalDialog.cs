@@ -1,7 +1,6 @@
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Network.SignalR.AppState;
-using PeldaRia.Logging.Providers;
 
 namespace Sydenor.UI.UIToolkit.Common.Dialogs
 {

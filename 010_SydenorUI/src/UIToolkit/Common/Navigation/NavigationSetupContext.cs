@@ -1,5 +1,5 @@
 using System;
-using UitkNavigation;
+using static Sydenor.UI.UIToolkit.Common.Navigation.UitkNavigation;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Common.Navigation

@@ -1,7 +1,7 @@
 namespace Sydenor.UI.UIToolkit.Common.Elements.Image
 {
     using System;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
     using Sydenor.Backend.Http;
     using UnityEngine;
     using UnityEngine.UIElements;

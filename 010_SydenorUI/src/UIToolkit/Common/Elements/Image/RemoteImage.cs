@@ -431,7 +431,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
                     SetVector(vector);
                 return;
             }
-            var tex = PeldaRia.Utils.UIUtils.CreateTexture(data, false);
+            var tex = global::PeldaRia.Utils.UIUtils.CreateTexture(data, false);
             if (tex != null)
                 SetTexture(tex);
         }

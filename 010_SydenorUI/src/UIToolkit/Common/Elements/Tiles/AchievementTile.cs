@@ -5,7 +5,7 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Threading;

@@ -10,9 +10,9 @@ using Sydenor.Backend.Route;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
-using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Clubs;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
@@ -21,9 +21,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils.Threading;
-using Unity.Mathematics;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles

@@ -15,7 +15,7 @@ using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Design3 = Sydenor.UI.Common.Consts.Colors.Design3;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Clubs;
 using Sydenor.UI.UIToolkit.Common.Dialogs;

@@ -1,4 +1,3 @@
-using Sydenor.Backend.ContentProvider.Analytics;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.NewContent.Model;
 using Sydenor.Backend.Training.Physics;

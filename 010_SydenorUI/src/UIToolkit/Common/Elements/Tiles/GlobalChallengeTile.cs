@@ -1,6 +1,5 @@
 using Caliburn.Micro;
-using Sydenor.Backend.ContentProvider.AddressRegistry;
-using Sydenor.Backend.ContentProvider.Analytics;
+using static Sydenor.Backend.ContentProvider.AddressRegistry;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.Translation;

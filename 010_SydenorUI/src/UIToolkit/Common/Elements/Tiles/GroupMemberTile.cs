@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.ContentProvider;
-using Sydenor.Backend.ContentProvider.Analytics;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Social;
 using Sydenor.Backend.Translation;

@@ -8,8 +8,6 @@ using Image = Sydenor.UI.UIToolkit.Common.Elements.Image.Image;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.AnalyticsNew.Common;
-using PeldaRia.Configuration;
-using Sydenor.Backend.Analytics;
 
 namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 {

@@ -4,7 +4,7 @@ using Sydenor.Backend.Route.RouteCollection.Model;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Parts;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

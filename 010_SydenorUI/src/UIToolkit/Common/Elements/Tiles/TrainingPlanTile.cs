@@ -4,7 +4,7 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.TrainingPlan.Model;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Parts;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

@@ -24,7 +24,6 @@ using Sydenor.Backend.Social.Community.Model;
 using Sydenor.Backend.TrainingPlan.Model;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.WorkoutCollection.Model;
-using Sydenor.UI.UIToolkit.TileContainer;
 using PeldaRia.UI.Controller;
 
 namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles

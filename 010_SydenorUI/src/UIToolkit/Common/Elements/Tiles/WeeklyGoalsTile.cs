@@ -7,7 +7,6 @@ using NLog;
 
 using SoldeTia.Bff.Model.Content.Response;
 
-using Sydenor.Backend.Content.Behaviour;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Model;
@@ -18,8 +17,8 @@ using Sydenor.Backend.WeeklyGoal.Model;
 
 using UnityEngine.UIElements;
 
-using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Parts;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

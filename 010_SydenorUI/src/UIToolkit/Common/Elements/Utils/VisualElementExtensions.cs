@@ -9,7 +9,6 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
-using Sydenor.UI.UIToolkit.Common.Elements.UicDocument;
 using Sydenor.UI.UIToolkit.Detail;
 using UnityEngine;
 using UnityEngine.UIElements;

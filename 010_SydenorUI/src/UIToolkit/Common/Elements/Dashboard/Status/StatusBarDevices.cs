@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Dashboard;
 using Sydenor.Backend.Device;
-using Sydenor.Common.Utils;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;

@@ -1,3 +1,4 @@
+using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status {

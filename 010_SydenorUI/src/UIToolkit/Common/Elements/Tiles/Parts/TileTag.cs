@@ -1,7 +1,6 @@
-using Sydenor.UI.Common.Consts.Colors.Design3;
+using static Sydenor.UI.Common.Consts.Colors.Design3;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Utils;
 
 using UnityEngine;
 using UnityEngine.UIElements;
