@@ -31,5 +31,17 @@ namespace UnityEngine
         public float xMax => x + width;
 
         public float yMax => y + height;
+
+        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+        public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
+
+        public static bool operator !=(Rect a, Rect b) => !(a == b);
+
+        public override bool Equals(object obj) => obj is Rect other && this == other;
+
+        public override int GetHashCode() => (x, y, width, height).GetHashCode();
     }
 }

@@ -123,5 +123,12 @@ namespace Sydenor.Backend.FeatureFlags
         /// Add new flags after this one with value 29 or higher.
         /// </summary>
         DisableVirtualLeaderWkgCap = 28,
+
+        // Switches of the orchestrated training screens; no backend key maps them (ToFlag gives
+        // "unknown"), so they read as off.
+        WorkoutOrchestratedChanges = 29,
+        WorkoutBffOrchestration = 30,
+        OrchestratedTrainingScreen = 31,
+        NewSpectatorUITemporaryViaOrchestrator = 32,
     }
 }

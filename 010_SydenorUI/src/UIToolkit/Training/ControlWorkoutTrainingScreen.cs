@@ -123,7 +123,7 @@ namespace Sydenor.UI.UIToolkit.Training
             
             // Ride chat exists only in power control workouts; in slope workouts the chat widgets
             // stay hidden and ChatToggle is never subscribed.
-            var isRideChatTraining = trainingScreenSettings.ActivityTrainingType == ActivityTrainingType.PowerControl;
+            var isRideChatTraining = trainingScreenSettings.ActivityTrainingType == ActivityTrainingType.PowerControlWorkout;
             if (isRideChatTraining)
             {
                 rideChatButtonWidget.InitForWorkout(userSettingsManager, false);
@@ -148,8 +148,8 @@ namespace Sydenor.UI.UIToolkit.Training
             // after all subscriptions are already in place.
             screenAnalyticsName = settings.ActivityTrainingType switch
             {
-                ActivityTrainingType.PowerControl => "power-control-workout-training",
-                ActivityTrainingType.SlopeControl => "slope-control-workout-training",
+                ActivityTrainingType.PowerControlWorkout => "power-control-workout-training",
+                ActivityTrainingType.SlopeControlWorkout => "slope-control-workout-training",
                 var _ => throw new ArgumentOutOfRangeException(nameof(settings.ActivityTrainingType),
                     $"Unsupported {nameof(settings.ActivityTrainingType)}: {settings.ActivityTrainingType}")
             };
@@ -211,7 +211,7 @@ namespace Sydenor.UI.UIToolkit.Training
         {
             // The flag is read once, when the controller is created; isOrchestrated then picks
             // both the controller type and the resume action in the menu.
-            isOrchestrated = IoC.Get<IFeatureFlagManager>().GetBool(FeatureFlag.WorkoutOrchestratedChanges);
+            isOrchestrated = Caliburn.Micro.IoC.Get<IFeatureFlagManager>().GetBool(FeatureFlag.WorkoutOrchestratedChanges);
 
             // Both controller types must implement IControlWorkoutTrainingScreenController, or the
             // cast below throws.
@@ -426,7 +426,7 @@ namespace Sydenor.UI.UIToolkit.Training
             var allWidgets = mockedTraningScreen.Widgets
                 .OfType<UitkTemplateScript>()
                 .ToList();
-            var isPowerControlType = trainingScreenSettings.ActivityTrainingType == ActivityTrainingType.PowerControl;
+            var isPowerControlType = trainingScreenSettings.ActivityTrainingType == ActivityTrainingType.PowerControlWorkout;
             // Power workouts leave out both slope widgets and slope workouts leave out the power
             // adjust widget, so only widgets that can appear in this workout type are offered for
             // arranging.

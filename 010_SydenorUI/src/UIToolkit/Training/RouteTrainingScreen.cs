@@ -895,7 +895,7 @@ namespace Sydenor.UI.UIToolkit.Training
 		/// Builds a mock copy of this screen and a customisation screen on top of it. With no
 		/// active training screen, only the mock is cleaned up on close.
 		/// </summary>
-		public static void OpenCustomizeScreen(RideScreenVariant variant = RideScreenVariant.DefaultVariant, RouteTrainingScreen activeTrainingScreen = null)
+		public static void OpenCustomizeScreen(RideScreenVariant variant = RideScreenVariant.Route, RouteTrainingScreen activeTrainingScreen = null)
 		{
 			// Instantiate route training screen
 			var mockedTraningScreen = UitkScreensManager.Instance.InstantiateScreen<RouteTrainingScreen>();

@@ -435,7 +435,7 @@ namespace Sydenor.UI.UIToolkit.Training
         /// This builds a separate mock instance of this screen for layout editing. The live ride
         /// screen, when one is passed, is only refreshed after the customization screen closes.
         /// </summary>
-        public static void OpenCustomizeScreen(RideScreenVariant variant = RideScreenVariant.Chat, WorkoutTrainingScreen activeTrainingScreen = null)
+        public static void OpenCustomizeScreen(RideScreenVariant variant = RideScreenVariant.Workout, WorkoutTrainingScreen activeTrainingScreen = null)
         {
             var mockedTraningScreen = UitkScreensManager.Instance.InstantiateScreen<WorkoutTrainingScreen>();
             mockedTraningScreen.name += "(Customization mock)";

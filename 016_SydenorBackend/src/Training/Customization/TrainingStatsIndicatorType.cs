@@ -45,6 +45,9 @@ namespace Sydenor.Backend.Training.Customization
         LapSpeedAvg,
         LapHeartRateAvg,
         LapPowerAvg,
-        LapCadenceAvg
+        LapCadenceAvg,
+        // Focus-mode indicators (numbered past AdvancedGradeFocus).
+        PowerZone = 33,
+        LapRemaining
     }
 }

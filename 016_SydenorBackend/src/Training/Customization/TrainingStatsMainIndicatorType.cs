@@ -21,6 +21,15 @@ namespace Sydenor.Backend.Training.Customization
         Calories,
         KJ,
         Distance,
-        Elevation
+        Elevation,
+        // Named by the ride-screen widgets (font sizes, focus-mode power panels).
+        Pace,
+        SlopePercent,
+        SlopeFramed,
+        SlopeMeters,
+        DistanceToGo,
+        AltitudeToGo,
+        Power10s,
+        Power30s
     }
 }

@@ -65,17 +65,17 @@ namespace Sydenor.UI.UIToolkit.Training.Braking
             var t = (float)rider.BrakingEventTime;
             switch (rider.BrakingEvent)
             {
-                case BrakingEstimator.BrakingEvent.Dropping:
-                case BrakingEstimator.BrakingEvent.Passed:
+                case BrakingEstimator.BrakingEvent.None:
+                case BrakingEstimator.BrakingEvent.HasStoppedBraking:
                     background.AddToClassList(HiddenStyleSheetClassName);
                     break;
-                case BrakingEstimator.BrakingEvent.Expect:
+                case BrakingEstimator.BrakingEvent.WillStartBraking:
                     UpdateWidgetBeforeBraking(t);
                     break;
-                case BrakingEstimator.BrakingEvent.Started:
+                case BrakingEstimator.BrakingEvent.Braking:
                     UpdateWidgetOnBraking();
                     break;
-                case BrakingEstimator.BrakingEvent.Finishing:
+                case BrakingEstimator.BrakingEvent.WillStopBraking:
                     UpdateWidgetBeforeBrakingEnds(t);
                     break;
             }

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Caliburn.Micro;
 using Sydenor.Backend.Career;
-using Sydenor.Backend.Career.Api;
 using Sydenor.Backend.Career.Model;
 using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.Common;
 using Sydenor.Backend.Training.Customization;
-using Sydenor.UI.Common.Commands;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Notifications;
 using Sydenor.UI.UIToolkit.Training.Customization;
 using UnityEngine.UIElements;
 
@@ -155,6 +152,6 @@ namespace Sydenor.UI.UIToolkit.Training.Career
             initialProgressFill.style.width = new Length(25f, LengthUnit.Percent);
         }
 
-        private int RoundedExperience => (trainingSessions.Sum(s => s.Experience)).RoundExperience();
+        private int RoundedExperience => CareerHelper.RoundExperience(trainingSessions.Sum(s => s.Experience));
     }
 }

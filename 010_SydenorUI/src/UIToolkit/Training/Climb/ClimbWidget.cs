@@ -19,7 +19,6 @@ using PeldaRia.Logging;
 using PeldaRia.Maths;
 using UnityEngine;
 using UnityEngine.UIElements;
-using LogFactory = PeldaRia.Logging.LogFactory;
 
 namespace Sydenor.UI.UIToolkit.Training.Climb
 {

@@ -43,7 +43,7 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             // metric is.
             fallbackZones = Caliburn.Micro.IoC.Get<IUserProfileManager>()
                 .GetUserZones()
-                .GetZone(ZoneType.heart_rate);
+                .GetZone(ZoneType.HeartRate);
             // Each fallback zone gets an equal share, e.g. five zones give 0.2 each. The array is
             // null when no heart-rate zones are loaded.
             fallbackZonesDistribution = fallbackZones?.Items?
@@ -56,7 +56,7 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             foreach (var zone in fallbackZones?.Items ?? Array.Empty<IUserZoneItem>()) 
             {
                 var cloneTree = zoneTemplate.CloneTree();
-                var zoneView = new Sydenor.UI.UIToolkit.Training.Main.Zone(cloneTree, zone.Name, zone.Color.FromHex());
+                var zoneView = new Sydenor.UI.UIToolkit.Training.Main.Zone(cloneTree, zone.Name, ColorUtils.FromHex(zone.Color));
                 zones.Add((zoneView, zone));
                 zoneLine.Add(cloneTree);
             }
@@ -138,15 +138,15 @@ namespace Sydenor.UI.UIToolkit.Training.Common
         protected string[] GetMainIndicatorValueParts(SydenorRider rider, double power) => currentIndicatorType switch
         {
             TrainingStatsMainIndicatorType.Power 
-                or TrainingStatsMainIndicatorType.Power3sec when !double.IsNaN(power) 
+                or TrainingStatsMainIndicatorType.Power3SecAvg when !double.IsNaN(power) 
                 => new[] { $"{power:0}", "W" },
                 
-            TrainingStatsMainIndicatorType.PowerToWeight 
-                or TrainingStatsMainIndicatorType.PowerToWeight3sec when !double.IsNaN(power)
+            TrainingStatsMainIndicatorType.PowerPerWeight 
+                or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg when !double.IsNaN(power)
                 => new[] { $"{power / rider.Weight:F1}", "W/KG" },
 
-            TrainingStatsMainIndicatorType.PowerToFtp 
-                or TrainingStatsMainIndicatorType.PowerToFtp3sec when !double.IsNaN(power) 
+            TrainingStatsMainIndicatorType.Ftp 
+                or TrainingStatsMainIndicatorType.Ftp3SecAvg when !double.IsNaN(power) 
                 => new[] { $"{power / rider.Ftp * 100d:0}", "%" }, 
             
             TrainingStatsMainIndicatorType.Speed when !double.IsNaN(rider.GetCurrentValue(SydenorAttribute.Speed)) 
@@ -158,16 +158,16 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             TrainingStatsMainIndicatorType.Cadence when !double.IsNaN(rider.GetCurrentValue(SydenorAttribute.Cadence)) 
                 => GetCadence(rider),
             
-            TrainingStatsMainIndicatorType.BurnedCalories 
+            TrainingStatsMainIndicatorType.Calories 
                 => GetBurnedCalories(rider),
 
-            TrainingStatsMainIndicatorType.Work 
+            TrainingStatsMainIndicatorType.KJ 
                 => GetWork(rider),
                 
             TrainingStatsMainIndicatorType.Distance 
                 => GetDistance(rider),
                 
-            TrainingStatsMainIndicatorType.Climb 
+            TrainingStatsMainIndicatorType.Elevation 
                 => GetClimb(rider),
             
             _ => null
@@ -178,47 +178,47 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             // Riders without a route, or a NaN climb, show zero rather than a placeholder. The
             // distance, work and calorie getters below follow the same rule.
             var value = (rider as RouteRider)?.Climb ?? 0;
-            return Sydenor.Backend.Utils.Units.FormatClimbParts(double.IsNaN(value) ? 0 : value, UnitSystem);
+            return Sydenor.Backend.Utils.Units.FormatClimbParts(double.IsNaN(value) ? 0 : value, UnitSystem).ToArray();
         }
 
         private string[] GetDistance(SydenorRider rider)
         {
             var value = (rider as RealRider)?.Distance ?? 0;
-            return Sydenor.Backend.Utils.Units.FormatDistanceParts(double.IsNaN(value) ? 0 : value, UnitSystem);
+            return Sydenor.Backend.Utils.Units.FormatDistanceParts(double.IsNaN(value) ? 0 : value, UnitSystem).ToArray();
         }
 
         private string[] GetWork(SydenorRider rider)
         {
             var value = (rider as RealRider)?.Work ?? 0;
-            return Sydenor.Backend.Utils.Units.FormatEnergyParts(double.IsNaN(value) ? 0 : value);
+            return Sydenor.Backend.Utils.Units.FormatEnergyParts(double.IsNaN(value) ? 0 : value).ToArray();
         }
 
         private string[] GetBurnedCalories(SydenorRider rider)
         {
             var value = (rider as RealRider)?.BurnedKCal ?? 0;
-            return Sydenor.Backend.Utils.Units.FormatCaloriesParts(double.IsNaN(value) ? 0 : value);
+            return Sydenor.Backend.Utils.Units.FormatCaloriesParts(double.IsNaN(value) ? 0 : value).ToArray();
         }
 
         private string[] GetCadence(SydenorRider rider)
         {
             var value = rider.GetCurrentValue(SydenorAttribute.Cadence);
-            return Sydenor.Backend.Utils.Units.FormatCadenceParts(value);
+            return Sydenor.Backend.Utils.Units.FormatCadenceParts(value).ToArray();
         }
 
         private string[] GetHeartRate(SydenorRider rider)
         {
             var value = rider.GetCurrentValue(SydenorAttribute.HeartRate);
-            return Sydenor.Backend.Utils.Units.FormatHeartRateParts(value);
+            return Sydenor.Backend.Utils.Units.FormatHeartRateParts(value).ToArray();
         }
 
         private string[] GetSpeedString(SydenorRider rider)
         {
             var value = rider.GetCurrentValue(SydenorAttribute.Speed);
-            return Sydenor.Backend.Utils.Units.FormatSpeedParts(value, UnitSystem, 1);
+            return Sydenor.Backend.Utils.Units.FormatSpeedParts(value, UnitSystem, 1).ToArray();
         }
 
         private static double Get3SecAvg(SydenorRider rider) => rider is RealRider real 
-            ? real.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.Sec3) 
+            ? real.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) 
             : double.NaN;
 
         /// <summary>
@@ -228,30 +228,30 @@ namespace Sydenor.UI.UIToolkit.Training.Common
         protected string[] GetSecondaryIndicatorValueParts(SydenorRider rider) => rider is not RealRider real ? null : currentIndicatorType switch 
         {
             TrainingStatsMainIndicatorType.Power 
-                or TrainingStatsMainIndicatorType.Power3sec when !double.IsNaN(real.PowerBuffer.Average)
+                or TrainingStatsMainIndicatorType.Power3SecAvg when !double.IsNaN(real.PowerBuffer.Average)
                 => new[] { $"{real.PowerBuffer.Average:0}", "W" },
                 
-            TrainingStatsMainIndicatorType.PowerToWeight 
-                or TrainingStatsMainIndicatorType.PowerToWeight3sec when !double.IsNaN(real.PowerBuffer.Average / rider.Weight)
+            TrainingStatsMainIndicatorType.PowerPerWeight 
+                or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg when !double.IsNaN(real.PowerBuffer.Average / rider.Weight)
                 => new[] { $"{real.PowerBuffer.Average / rider.Weight:F1}", "W/KG" },
 
-            TrainingStatsMainIndicatorType.PowerToFtp 
-                or TrainingStatsMainIndicatorType.PowerToFtp3sec when !double.IsNaN(real.PowerBuffer.Average / rider.Ftp * 100d) 
+            TrainingStatsMainIndicatorType.Ftp 
+                or TrainingStatsMainIndicatorType.Ftp3SecAvg when !double.IsNaN(real.PowerBuffer.Average / rider.Ftp * 100d) 
                 => new[] { $"{real.PowerBuffer.Average / rider.Ftp * 100d:0}", "%" }, 
             
             TrainingStatsMainIndicatorType.Speed when !double.IsNaN(real.GetSamplesBuffer(SydenorAttribute.Speed)?.Average ?? double.NaN) 
-                => Sydenor.Backend.Utils.Units.FormatSpeedParts(real.GetSamplesBuffer(SydenorAttribute.Speed)!.Average, UnitSystem, 1),
+                => Sydenor.Backend.Utils.Units.FormatSpeedParts(real.GetSamplesBuffer(SydenorAttribute.Speed)!.Average, UnitSystem, 1).ToArray(),
                 
             TrainingStatsMainIndicatorType.HeartRate when !double.IsNaN(real.GetSamplesBuffer(SydenorAttribute.HeartRate)?.Average ?? double.NaN)
-                => Sydenor.Backend.Utils.Units.FormatHeartRateParts(real.GetSamplesBuffer(SydenorAttribute.HeartRate)!.Average),
+                => Sydenor.Backend.Utils.Units.FormatHeartRateParts(real.GetSamplesBuffer(SydenorAttribute.HeartRate)!.Average).ToArray(),
                 
             TrainingStatsMainIndicatorType.Cadence when !double.IsNaN(real.GetSamplesBuffer(SydenorAttribute.Cadence)?.Average ?? double.NaN) 
-                => Sydenor.Backend.Utils.Units.FormatCadenceParts(real.GetSamplesBuffer(SydenorAttribute.Cadence)!.Average),
+                => Sydenor.Backend.Utils.Units.FormatCadenceParts(real.GetSamplesBuffer(SydenorAttribute.Cadence)!.Average).ToArray(),
             
-            TrainingStatsMainIndicatorType.BurnedCalories 
-            or TrainingStatsMainIndicatorType.Work 
+            TrainingStatsMainIndicatorType.Calories 
+            or TrainingStatsMainIndicatorType.KJ 
             or TrainingStatsMainIndicatorType.Distance 
-            or TrainingStatsMainIndicatorType.Climb 
+            or TrainingStatsMainIndicatorType.Elevation 
                 => new []{ string.Empty, string.Empty },
             
             _ => null
@@ -263,7 +263,7 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             if (zones.Count == 0 || index < 0 || index >= zones.Count)
                 return;
             
-            mainValueIcon.tintColor = currentIndicatorType.HasColoredIcon() ? zones[index].zone.Color.FromHex() : Color.white;
+            mainValueIcon.tintColor = currentIndicatorType.HasColoredIcon() ? ColorUtils.FromHex(zones[index].zone.Color) : Color.white;
 
             for (int i = 0; i < zones.Count; i++)
             {

@@ -123,7 +123,7 @@ namespace Sydenor.UI.UIToolkit.Training.CountDown {
       if (!training.IsPrepared && !training.IsPaused) return;
 
       if (countDown > 0) {
-        countDown -= Time.deltaTime;
+        countDown -= UnityEngine.Time.deltaTime;
         signalRAppStateProvider?.SetCountdown(countDown);
         // The custom callback can veto the digit redraw by returning false; without a callback the
         // digit is always drawn.

@@ -241,8 +241,8 @@ namespace Sydenor.UI.UIToolkit.Training.Customization
         
         private void UpdateRidersLabelsPowerUnit(OtherRidersPowerUnit indicatorUnit, bool showValue)
         {
-            riderLabelsImage.EnableInClassList("wkg", showValue && indicatorUnit == OtherRidersPowerUnit.RelativeNumber);
-            riderLabelsImage.EnableInClassList("ftp", showValue && indicatorUnit == OtherRidersPowerUnit.AbsoluteNumber);
+            riderLabelsImage.EnableInClassList("wkg", showValue && indicatorUnit == OtherRidersPowerUnit.PowerPerWeight);
+            riderLabelsImage.EnableInClassList("ftp", showValue && indicatorUnit == OtherRidersPowerUnit.Ftp);
         }
         private void ResetZoom()
         {

@@ -306,15 +306,15 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
 
             switch (data.PowerUnit)
             {
-                case OtherRidersPowerUnit.WattsPerKg:
+                case OtherRidersPowerUnit.PowerPerWeight:
                     // Watts per kg divides by weight; for example 250 W at 70 kg gives about 3.57.
                     powerValue.text = Units.FormatWkgValue(power / data.Weight).ToUpper();
-                    powerUnit.text = UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Wkg).ToUpper();
+                    powerUnit.text = UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.WattPerKg).ToUpper();
                     break;
-                case OtherRidersPowerUnit.PercentageFtp:
+                case OtherRidersPowerUnit.Ftp:
                     // Percent FTP; for example 200 W with an FTP of 250 gives 80.
                     powerValue.text = Units.FormatFtpValue(power / data.Ftp * 100).ToUpper();
-                    powerUnit.text = UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.PercentFtp).ToUpper();
+                    powerUnit.text = UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.PercentFtp).ToUpper();
                     break;
                 default:
                     // Any other power unit throws, and the exception is not caught inside

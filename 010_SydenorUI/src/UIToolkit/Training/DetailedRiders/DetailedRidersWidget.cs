@@ -85,7 +85,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
         private RideScreenVariant rideScreenVariant;
         private EventFinish? eventFinish;
         private DetailedRidersWidgetFilter filter;
-        private OtherRidersPowerUnit otherRidersPowerUnit = null!;
+        private OtherRidersPowerUnit otherRidersPowerUnit = default;
 
         public DetailedRidersWidget(VisualElement root, Action<int>? onRiderClick = null) : base(root)
         {

@@ -72,7 +72,7 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting
             enabled = isEnabled;
 
             // Unit is read from the SplitScreenLeft settings whatever variant is passed in.
-            draftingUnit = customizationManager.GetDraftingWidget(RideScreenVariant.SplitScreenLeft).IndicatorUnit;
+            draftingUnit = customizationManager.GetDraftingWidget(RideScreenVariant.Route).IndicatorUnit;
 
             RegisterUpdateFunc(UpdateWidget, TimeSpan.FromMilliseconds(500));
             SetDisplay(false);
@@ -150,8 +150,8 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting
                 };
             }
 
-            var indicatorValue = draftingUnit == DraftingUnit.Watts
-                ? draftingController.PowerSaving.FormatPower(UnitFormat.ShortUnits)
+            var indicatorValue = draftingUnit == DraftingUnit.Watt
+                ? Units.FormatPower(draftingController.PowerSaving)
                 : $"{(int)draftingController.PowerPercentSaving} %";
             draftingValue.text = $"{draftingIndicatorText} {indicatorValue}";
         }
@@ -175,7 +175,7 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting
 
         void ICustomizableAffected.OnCustomizeUpdate()
         {
-            draftingUnit = customizationManager.GetDraftingWidget(RideScreenVariant.SplitScreenLeft).IndicatorUnit;
+            draftingUnit = customizationManager.GetDraftingWidget(RideScreenVariant.Route).IndicatorUnit;
         }
 
         private void FillWithMockedData()
@@ -185,8 +185,8 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting
             draftingValue.RemoveFromClassList(draftingIndicator.ToString().ToLower());
             draftingValue.AddToClassList(DraftingIndicator.Great.ToString().ToLower());
             draftingIndicatorText = draftingLabelTextGreat;
-            var indicatorValue = customizationManager.GetDraftingWidget(RideScreenVariant.SplitScreenLeft).IndicatorUnit == DraftingUnit.Watts
-                ? 42.0.FormatPower(UnitFormat.LongUnitsUpperCase)
+            var indicatorValue = customizationManager.GetDraftingWidget(RideScreenVariant.Route).IndicatorUnit == DraftingUnit.Watt
+                ? Units.FormatPower(42.0).ToUpper()
                 : "11 %";
             draftingValue.text = $"{draftingIndicatorText} {indicatorValue}";
         }

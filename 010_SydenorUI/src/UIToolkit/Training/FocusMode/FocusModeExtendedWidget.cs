@@ -33,7 +33,7 @@ namespace Sydenor.UI.UIToolkit.Training.FocusMode
         /// </summary>
         private bool IsPowerBasedWidget => currentIndicatorType
             is TrainingStatsMainIndicatorType.Power
-            or TrainingStatsMainIndicatorType.Power3s
+            or TrainingStatsMainIndicatorType.Power3SecAvg
             or TrainingStatsMainIndicatorType.Power10s
             or TrainingStatsMainIndicatorType.Power30s;
 
@@ -114,7 +114,7 @@ namespace Sydenor.UI.UIToolkit.Training.FocusMode
             // labels are not refreshed.
             var powerValue = GetRiderPowerValue(rider);
             var updateFrequency = MainWidgetIndicators.GetIndicatorUpdateFrequency(currentIndicatorType);
-            if (Time.time - lastExtendedWidgetUpdate < updateFrequency.TotalSeconds)
+            if (UnityEngine.Time.time - lastExtendedWidgetUpdate < updateFrequency.TotalSeconds)
                 return;
 
             var mainIndicatorValueParts = GetMainIndicatorValueParts(rider, powerValue);
@@ -130,7 +130,7 @@ namespace Sydenor.UI.UIToolkit.Training.FocusMode
                 ? "-"
                 : secondaryIndicatorValueParts[0] + " " + secondaryIndicatorValueParts[1];
 
-            lastExtendedWidgetUpdate = Time.time;
+            lastExtendedWidgetUpdate = UnityEngine.Time.time;
 
             // Zone distribution is accumulated for every indicator type, so switching to a power
             // type later does not start from empty.

@@ -87,7 +87,7 @@ namespace Sydenor.UI.UIToolkit.Training.FocusMode
         public void Init(RouteDetail routeToSet, IRideScreenCustomizationManager customizationManager)
         {
             // Focus mode always reads and writes the Pure variant's customization.
-            const RideScreenVariant rideScreenVariant = RideScreenVariant.Pure;
+            const RideScreenVariant rideScreenVariant = RideScreenVariant.Route;
             this.rideScreenVariant = rideScreenVariant;
             rideCustomizationManager = customizationManager;
             routeDetail = routeToSet;

@@ -55,10 +55,10 @@ namespace Sydenor.UI.UIToolkit.Training.FreeTier
             // The ratio uses raw meters, so it does not depend on the unit conversion. A
             // TotalMetersAvailable of zero gives infinity or NaN.
             var current = controller.MetersRidden / (float)controller.TotalMetersAvailable;
-            var units = PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(
-                UnitSystem == PeldaRia.Utils.Units.UnitSystem.Metric
-                    ? PeldaRia.Utils.Units.Unit.Kilometer
-                    : PeldaRia.Utils.Units.Unit.Mile
+            var units = global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(
+                UnitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric
+                    ? global::PeldaRia.Utils.Units.Unit.Kilometer
+                    : global::PeldaRia.Utils.Units.Unit.Mile
             );
             
             // One decimal place here, unlike the whole-number focus-mode widget.

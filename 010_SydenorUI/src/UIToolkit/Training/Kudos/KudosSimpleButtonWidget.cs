@@ -39,7 +39,7 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
         {
             button = root.AssertQ<Button>();
             // The single button always sends the YouMotivatedMe kind of kudos.
-            button.Clicked(() => SendKudos(KudosType.YouMotivatedMe));
+            button.Clicked(() => SendKudos(KudosType.Kudos));
         }
 
         /// <summary>

@@ -53,8 +53,8 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 			
 			kudosButtons = new[] {Nice, GoAhead, FollowMe};
 			
-			Nice.Clicked(() => SendKudos(KudosType.Nice));
-			GoAhead.Clicked(() => SendKudos(KudosType.GoAhead));
+			Nice.Clicked(() => SendKudos(KudosType.Kudos));
+			GoAhead.Clicked(() => SendKudos(KudosType.TakePull));
 			FollowMe.Clicked(() => SendKudos(KudosType.FollowMe));
 		}
 

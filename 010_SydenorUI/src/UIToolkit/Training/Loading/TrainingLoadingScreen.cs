@@ -113,7 +113,7 @@ namespace Sydenor.UI.UIToolkit.Training.Loading
             // Progress only moves forward; a lower target leaves the bar where it is.
             if (targetProgress <= currentProgress) return;
 
-            var delta = progressSpeed * Time.deltaTime;
+            var delta = progressSpeed * UnityEngine.Time.deltaTime;
             // At completion the bar moves linearly so it actually reaches 1. Before that, it eases
             // toward the target and approaches it asymptotically without arriving.
             if (targetProgress == 1f)

@@ -215,7 +215,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             var throttleInterval = MainWidgetIndicators.GetIndicatorUpdateFrequency(currentIndicatorType);
             // Each metric has its own refresh interval so fast-changing values stay readable;
             // zones and indicators still update every tick.
-            if (Time.time - lastMainIndicatorUpdate < throttleInterval.TotalSeconds)
+            if (UnityEngine.Time.time - lastMainIndicatorUpdate < throttleInterval.TotalSeconds)
                 return;
 
             var mainIndicatorValue = GetMainIndicatorValueParts(rider, currentPowerValue);
@@ -233,23 +233,23 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 secondaryValueBox.SetDisplay(true);
             }
 
-            lastMainIndicatorUpdate = Time.time;
+            lastMainIndicatorUpdate = UnityEngine.Time.time;
         }
 
         public static float GetMainIndicatorFontSize(TrainingStatsMainIndicatorType indicatorType)
         {
             return indicatorType switch
             {
-                TrainingStatsMainIndicatorType.Power or TrainingStatsMainIndicatorType.PowerPerKg => 80,
+                TrainingStatsMainIndicatorType.Power or TrainingStatsMainIndicatorType.PowerPerWeight => 80,
                 TrainingStatsMainIndicatorType.Speed or TrainingStatsMainIndicatorType.Pace => 68,
                 TrainingStatsMainIndicatorType.SlopePercent => 80,
                 TrainingStatsMainIndicatorType.SlopeFramed => 80,
                 TrainingStatsMainIndicatorType.SlopeMeters => 58,
-                TrainingStatsMainIndicatorType.Hr => 72,
+                TrainingStatsMainIndicatorType.HeartRate => 72,
                 TrainingStatsMainIndicatorType.Cadence => 72,
                 TrainingStatsMainIndicatorType.Distance => 72,
                 TrainingStatsMainIndicatorType.DistanceToGo => 72,
-                TrainingStatsMainIndicatorType.Altitude => 72,
+                TrainingStatsMainIndicatorType.Elevation => 72,
                 TrainingStatsMainIndicatorType.AltitudeToGo => 72,
                 _ => 72
             };
@@ -299,7 +299,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             MockMainIndicator();
 
             // The vertical layout preview hides the average box.
-            secondaryValueBox.SetDisplay(variant != RideScreenVariant.Vertical);
+            secondaryValueBox.SetDisplay(variant != RideScreenVariant.Watch);
         }
 
         void MockMainIndicator()

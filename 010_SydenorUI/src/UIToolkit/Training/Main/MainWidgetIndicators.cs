@@ -94,12 +94,12 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                     TrainingStatsIndicatorType.Speed,
                     TrainingStatsIndicatorType.HeartRate,
                     TrainingStatsIndicatorType.Cadence,
-                    TrainingStatsIndicatorType.CaloriesKcal,
-                    TrainingStatsIndicatorType.CaloriesKj,
+                    TrainingStatsIndicatorType.BurnedKcal,
+                    TrainingStatsIndicatorType.Energy,
                     TrainingStatsIndicatorType.Distance,
                     TrainingStatsIndicatorType.Climb,
                     TrainingStatsIndicatorType.Grade,
-                    TrainingStatsIndicatorType.GradeAdvanced,
+                    TrainingStatsIndicatorType.AdvancedGrade,
                 }
             ),
             (
@@ -107,11 +107,11 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 new[]
                 {
                     TrainingStatsIndicatorType.Power,
-                    TrainingStatsIndicatorType.PowerWkg,
+                    TrainingStatsIndicatorType.PowerPerWeight,
                     TrainingStatsIndicatorType.Power3SecAvg,
                     TrainingStatsIndicatorType.Power10SecAvg,
                     TrainingStatsIndicatorType.NormalizedPower,
-                    TrainingStatsIndicatorType.TrainingStressScore,
+                    TrainingStatsIndicatorType.Tss,
                     TrainingStatsIndicatorType.Ftp,
                 }
             ),
@@ -119,22 +119,22 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 I18n.Get("IndicatorCategoryAverage"),
                 new[]
                 {
-                    TrainingStatsIndicatorType.AvgSpeed,
-                    TrainingStatsIndicatorType.AvgHeartRate,
-                    TrainingStatsIndicatorType.AvgCadence,
-                    TrainingStatsIndicatorType.AvgPower,
-                    TrainingStatsIndicatorType.AvgPowerWkg,
+                    TrainingStatsIndicatorType.SpeedAvg,
+                    TrainingStatsIndicatorType.HeartRateAvg,
+                    TrainingStatsIndicatorType.CadenceAvg,
+                    TrainingStatsIndicatorType.PowerAvg,
+                    TrainingStatsIndicatorType.PowerPerWeightAvg,
                 }
             ),
             (
                 I18n.Get("IndicatorCategoryMax"),
                 new[]
                 {
-                    TrainingStatsIndicatorType.MaxSpeed,
-                    TrainingStatsIndicatorType.MaxHeartRate,
-                    TrainingStatsIndicatorType.MaxCadence,
-                    TrainingStatsIndicatorType.MaxPower,
-                    TrainingStatsIndicatorType.MaxPowerWkg,
+                    TrainingStatsIndicatorType.SpeedMax,
+                    TrainingStatsIndicatorType.HeartRateMax,
+                    TrainingStatsIndicatorType.CadenceMax,
+                    TrainingStatsIndicatorType.PowerMax,
+                    TrainingStatsIndicatorType.PowerPerWeightMax,
                 }
             ),
             (
@@ -142,10 +142,10 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 new[]
                 {
                     TrainingStatsIndicatorType.LapTime,
-                    TrainingStatsIndicatorType.LapSpeed,
-                    TrainingStatsIndicatorType.LapHeartRate,
-                    TrainingStatsIndicatorType.LapPower,
-                    TrainingStatsIndicatorType.LapCadence,
+                    TrainingStatsIndicatorType.LapSpeedAvg,
+                    TrainingStatsIndicatorType.LapHeartRateAvg,
+                    TrainingStatsIndicatorType.LapPowerAvg,
+                    TrainingStatsIndicatorType.LapCadenceAvg,
                 }
             ),
         };
@@ -169,7 +169,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // AdvancedGradeIndicator.
             return type switch
             {
-                TrainingStatsIndicatorType.GradeAdvanced or TrainingStatsIndicatorType.Grade87 => new AdvancedGradeIndicator(root, type),
+                TrainingStatsIndicatorType.AdvancedGrade or TrainingStatsIndicatorType.AdvancedGradeFocus => new AdvancedGradeIndicator(root, type),
                 _ => new Indicator(root, type, GetIndicatorUpdateFrequency(type))
             };
         }
@@ -182,7 +182,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
         {
             return type switch
             {
-                TrainingStatsIndicatorType.GradeAdvanced or TrainingStatsIndicatorType.Grade87 => new AdvancedGradeIndicator(root, type),
+                TrainingStatsIndicatorType.AdvancedGrade or TrainingStatsIndicatorType.AdvancedGradeFocus => new AdvancedGradeIndicator(root, type),
                 _ => new Indicator(root, type, GetIndicatorUpdateFrequency(type))
             };
         }
@@ -234,7 +234,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatCadenceParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.CaloriesKcal:
+                    case TrainingStatsIndicatorType.BurnedKcal:
                         UpdateIndicator
                         (
                             item,
@@ -242,7 +242,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatCaloriesParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.CaloriesKj:
+                    case TrainingStatsIndicatorType.Energy:
                         UpdateIndicator
                         (
                             item,
@@ -257,13 +257,13 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator(item, () => (rider as BaseRouteRider)?.Climb ?? double.NaN, value => Units.FormatClimbParts(value, unitSystem));
                         break;
                     case TrainingStatsIndicatorType.Grade:
-                    case TrainingStatsIndicatorType.GradeAdvanced:
-                    case TrainingStatsIndicatorType.Grade87:
+                    case TrainingStatsIndicatorType.AdvancedGrade:
+                    case TrainingStatsIndicatorType.AdvancedGradeFocus:
                         UpdateIndicator
                         (
                             item,
                             () => (rider as BaseRouteRider)?.Slope * 100 ?? double.NaN,
-                            value => Units.FormatSlopeParts(value, item.Type is TrainingStatsIndicatorType.GradeAdvanced or TrainingStatsIndicatorType.Grade87)
+                            value => Units.FormatSlopeParts(value, item.Type is TrainingStatsIndicatorType.AdvancedGrade or TrainingStatsIndicatorType.AdvancedGradeFocus)
                         );
                         break;
                     case TrainingStatsIndicatorType.Power:
@@ -274,7 +274,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatPowerParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.PowerWkg:
+                    case TrainingStatsIndicatorType.PowerPerWeight:
                         UpdateIndicator
                         (
                             item,
@@ -307,7 +307,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatPowerParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.TrainingStressScore:
+                    case TrainingStatsIndicatorType.Tss:
                         UpdateIndicator
                         (
                             item,
@@ -326,36 +326,36 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         // overrides whatever the formatter put in the unit label.
                         item.Unit.text = "FTP (%)";
                         break;
-                    case TrainingStatsIndicatorType.AvgSpeed:
+                    case TrainingStatsIndicatorType.SpeedAvg:
                         UpdateIndicator(item, () => realRider?.SpeedBuffer.Average ?? double.NaN, value => Units.FormatSpeedParts(value, unitSystem), AvgPattern);
                         break;
-                    case TrainingStatsIndicatorType.AvgHeartRate:
+                    case TrainingStatsIndicatorType.HeartRateAvg:
                         UpdateIndicator(item, () => realRider?.HeartRateBuffer.Average ?? double.NaN, Units.FormatHeartRateParts, AvgPattern);
                         break;
-                    case TrainingStatsIndicatorType.AvgCadence:
+                    case TrainingStatsIndicatorType.CadenceAvg:
                         UpdateIndicator(item, () => realRider?.CadenceBuffer.Average ?? double.NaN, Units.FormatCadenceParts, AvgPattern);
                         break;
-                    case TrainingStatsIndicatorType.AvgPower:
+                    case TrainingStatsIndicatorType.PowerAvg:
                         UpdateIndicator(item, () => realRider?.PowerBuffer.Average ?? double.NaN, Units.FormatPowerParts, AvgPattern);
                         break;
-                    case TrainingStatsIndicatorType.AvgPowerWkg:
+                    case TrainingStatsIndicatorType.PowerPerWeightAvg:
                         // The watts-per-kilogram values divide the buffer figure by rider weight.
                         // Example: 160 W / 59 kg ≈ 2.7.
                         UpdateIndicator(item, () => realRider?.PowerBuffer.Average / rider?.Weight ?? double.NaN, Units.FormatWkgParts, AvgPattern);
                         break;
-                    case TrainingStatsIndicatorType.MaxSpeed:
+                    case TrainingStatsIndicatorType.SpeedMax:
                         UpdateIndicator(item, () => realRider?.SpeedBuffer.Maximum ?? double.NaN, value => Units.FormatSpeedParts(value, unitSystem), MaxPattern);
                         break;
-                    case TrainingStatsIndicatorType.MaxHeartRate:
+                    case TrainingStatsIndicatorType.HeartRateMax:
                         UpdateIndicator(item, () => realRider?.HeartRateBuffer.Maximum ?? double.NaN, Units.FormatHeartRateParts, MaxPattern);
                         break;
-                    case TrainingStatsIndicatorType.MaxCadence:
+                    case TrainingStatsIndicatorType.CadenceMax:
                         UpdateIndicator(item, () => realRider?.CadenceBuffer.Maximum ?? double.NaN, Units.FormatCadenceParts, MaxPattern);
                         break;
-                    case TrainingStatsIndicatorType.MaxPower:
+                    case TrainingStatsIndicatorType.PowerMax:
                         UpdateIndicator(item, () => realRider?.PowerBuffer.Maximum ?? double.NaN, Units.FormatPowerParts, MaxPattern);
                         break;
-                    case TrainingStatsIndicatorType.MaxPowerWkg:
+                    case TrainingStatsIndicatorType.PowerPerWeightMax:
                         UpdateIndicator(item, () => realRider?.PowerBuffer.Maximum / rider?.Weight ?? double.NaN, Units.FormatWkgParts, MaxPattern);
                         break;
                     case TrainingStatsIndicatorType.LapTime:
@@ -381,7 +381,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             value => Units.FormatDurationParts(value).Append(I18n.Get("TrainingIndicatorTypeLapTime")).ToArray()
                         );
                         break;
-                    case TrainingStatsIndicatorType.LapSpeed:
+                    case TrainingStatsIndicatorType.LapSpeedAvg:
                         UpdateIndicator
                         (
                             item,
@@ -389,7 +389,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             value => Units.FormatSpeedParts(value, unitSystem)
                         );
                         break;
-                    case TrainingStatsIndicatorType.LapHeartRate:
+                    case TrainingStatsIndicatorType.LapHeartRateAvg:
                         UpdateIndicator
                         (
                             item,
@@ -397,7 +397,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatHeartRateParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.LapPower:
+                    case TrainingStatsIndicatorType.LapPowerAvg:
                         UpdateIndicator
                         (
                             item,
@@ -405,7 +405,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                             Units.FormatPowerParts
                         );
                         break;
-                    case TrainingStatsIndicatorType.LapCadence:
+                    case TrainingStatsIndicatorType.LapCadenceAvg:
                         UpdateIndicator
                         (
                             item,
@@ -445,10 +445,10 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 case TrainingStatsIndicatorType.Cadence:
                     UpdateMockIndicator(item, 103, Units.FormatCadenceParts);
                     break;
-                case TrainingStatsIndicatorType.CaloriesKcal:
+                case TrainingStatsIndicatorType.BurnedKcal:
                     UpdateMockIndicator(item, 839, Units.FormatCaloriesParts);
                     break;
-                case TrainingStatsIndicatorType.CaloriesKj:
+                case TrainingStatsIndicatorType.Energy:
                     UpdateMockIndicator(item, 516_000, Units.FormatEnergyParts);
                     break;
                 case TrainingStatsIndicatorType.Distance:
@@ -458,15 +458,15 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                     UpdateMockIndicator(item, 141, value => Units.FormatClimbParts(value, unitSystem));
                     break;
                 case TrainingStatsIndicatorType.Grade:
-                case TrainingStatsIndicatorType.GradeAdvanced:
-                case TrainingStatsIndicatorType.Grade87:
+                case TrainingStatsIndicatorType.AdvancedGrade:
+                case TrainingStatsIndicatorType.AdvancedGradeFocus:
                     UpdateMockIndicator(item, 8.2, value => Units.FormatSlopeParts(value));
                     (item as AdvancedGradeIndicator)?.Grade.MockInit();
                     break;
                 case TrainingStatsIndicatorType.Power:
                     UpdateMockIndicator(item, 150, Units.FormatPowerParts);
                     break;
-                case TrainingStatsIndicatorType.PowerWkg:
+                case TrainingStatsIndicatorType.PowerPerWeight:
                     UpdateMockIndicator(item, 3.9, Units.FormatWkgParts);
                     break;
                 case TrainingStatsIndicatorType.Power3SecAvg:
@@ -478,7 +478,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 case TrainingStatsIndicatorType.NormalizedPower:
                     UpdateMockIndicator(item, 205, Units.FormatPowerParts);
                     break;
-                case TrainingStatsIndicatorType.TrainingStressScore:
+                case TrainingStatsIndicatorType.Tss:
                     UpdateMockIndicator(item, 32, Units.TssFormatter.FormatParts);
                     break;
                 case TrainingStatsIndicatorType.Ftp:
@@ -487,36 +487,36 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                     UpdateMockIndicator(item, 103, Units.FormatFtpParts, "FTP ({0})");
                     item.Unit.text = "FTP (%)";
                     break;
-                case TrainingStatsIndicatorType.AvgSpeed:
+                case TrainingStatsIndicatorType.SpeedAvg:
                     // The speed samples are passed straight to the speed formatter, so they are in
                     // the formatter's input unit, not a display unit.
                     UpdateMockIndicator(item, 6.19f, value => Units.FormatSpeedParts(value, unitSystem), AvgPattern);
                     break;
-                case TrainingStatsIndicatorType.AvgHeartRate:
+                case TrainingStatsIndicatorType.HeartRateAvg:
                     UpdateMockIndicator(item, 131, Units.FormatHeartRateParts, AvgPattern);
                     break;
-                case TrainingStatsIndicatorType.AvgCadence:
+                case TrainingStatsIndicatorType.CadenceAvg:
                     UpdateMockIndicator(item, 97, Units.FormatCadenceParts, AvgPattern);
                     break;
-                case TrainingStatsIndicatorType.AvgPower:
+                case TrainingStatsIndicatorType.PowerAvg:
                     UpdateMockIndicator(item, 160, Units.FormatPowerParts, AvgPattern);
                     break;
-                case TrainingStatsIndicatorType.AvgPowerWkg:
+                case TrainingStatsIndicatorType.PowerPerWeightAvg:
                     UpdateMockIndicator(item, 2.7, Units.FormatWkgParts, AvgPattern);
                     break;
-                case TrainingStatsIndicatorType.MaxSpeed:
+                case TrainingStatsIndicatorType.SpeedMax:
                     UpdateMockIndicator(item, 24.5, value => Units.FormatSpeedParts(value, unitSystem), MaxPattern);
                     break;
-                case TrainingStatsIndicatorType.MaxHeartRate:
+                case TrainingStatsIndicatorType.HeartRateMax:
                     UpdateMockIndicator(item, 178, Units.FormatHeartRateParts, MaxPattern);
                     break;
-                case TrainingStatsIndicatorType.MaxCadence:
+                case TrainingStatsIndicatorType.CadenceMax:
                     UpdateMockIndicator(item, 99, Units.FormatCadenceParts, MaxPattern);
                     break;
-                case TrainingStatsIndicatorType.MaxPower:
+                case TrainingStatsIndicatorType.PowerMax:
                     UpdateMockIndicator(item, 254, Units.FormatPowerParts, MaxPattern);
                     break;
-                case TrainingStatsIndicatorType.MaxPowerWkg:
+                case TrainingStatsIndicatorType.PowerPerWeightMax:
                     UpdateMockIndicator(item, 3.9, Units.FormatWkgParts, MaxPattern);
                     break;
                 case TrainingStatsIndicatorType.LapTime:
@@ -528,7 +528,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         null
                     );
                     break;
-                case TrainingStatsIndicatorType.LapSpeed:
+                case TrainingStatsIndicatorType.LapSpeedAvg:
                     UpdateMockIndicator
                     (
                         item,
@@ -537,7 +537,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         AvgPattern
                     );
                     break;
-                case TrainingStatsIndicatorType.LapHeartRate:
+                case TrainingStatsIndicatorType.LapHeartRateAvg:
                     UpdateMockIndicator
                     (
                         item,
@@ -546,7 +546,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         AvgPattern
                     );
                     break;
-                case TrainingStatsIndicatorType.LapPower:
+                case TrainingStatsIndicatorType.LapPowerAvg:
                     UpdateMockIndicator
                     (
                         item,
@@ -555,7 +555,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         AvgPattern
                     );
                     break;
-                case TrainingStatsIndicatorType.LapCadence:
+                case TrainingStatsIndicatorType.LapCadenceAvg:
                     UpdateMockIndicator
                     (
                         item,
@@ -581,16 +581,16 @@ namespace Sydenor.UI.UIToolkit.Training.Main
         public static string GetMainIndicatorMockValue(TrainingStatsMainIndicatorType type, UnitSystem unitSystem) =>
             type switch
             {
-                TrainingStatsMainIndicatorType.PowerBar or TrainingStatsMainIndicatorType.Power => Units.FormatPower(150).ToUpper(),
-                TrainingStatsMainIndicatorType.PowerRider or TrainingStatsMainIndicatorType.PowerRiderWkg => Units.FormatWkg(3.9).ToUpper(),
-                TrainingStatsMainIndicatorType.FtpBar or TrainingStatsMainIndicatorType.Ftp => $"{Units.FormatFtpParts(103)[0]} %",
+                TrainingStatsMainIndicatorType.Power3SecAvg or TrainingStatsMainIndicatorType.Power => Units.FormatPower(150).ToUpper(),
+                TrainingStatsMainIndicatorType.PowerPerWeight or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => Units.FormatWkg(3.9).ToUpper(),
+                TrainingStatsMainIndicatorType.Ftp3SecAvg or TrainingStatsMainIndicatorType.Ftp => $"{Units.FormatFtpParts(103)[0]} %",
                 TrainingStatsMainIndicatorType.Speed => Units.FormatSpeed(5.74, unitSystem).ToUpper(),
                 TrainingStatsMainIndicatorType.HeartRate => Units.FormatHeartRate(140).ToUpper(),
                 TrainingStatsMainIndicatorType.Cadence => Units.FormatCadence(103).ToUpper(),
-                TrainingStatsMainIndicatorType.CaloriesKcal => Units.FormatCalories(839).ToUpper(),
-                TrainingStatsMainIndicatorType.CaloriesKj => Units.FormatEnergy(516_000).ToUpper(),
+                TrainingStatsMainIndicatorType.Calories => Units.FormatCalories(839).ToUpper(),
+                TrainingStatsMainIndicatorType.KJ => Units.FormatEnergy(516_000).ToUpper(),
                 TrainingStatsMainIndicatorType.Distance => Units.FormatDistance(5470, unitSystem).ToUpper(),
-                TrainingStatsMainIndicatorType.Climb => Units.FormatClimb(141, unitSystem).ToUpper(),
+                TrainingStatsMainIndicatorType.Elevation => Units.FormatClimb(141, unitSystem).ToUpper(),
                 _ => MainIndicatorValuePlaceholder
             };
 
@@ -601,35 +601,35 @@ namespace Sydenor.UI.UIToolkit.Training.Main
         public static string GetMainIndicatorAvgMockValue(TrainingStatsMainIndicatorType type, UnitSystem unitSystem) =>
             type switch
             {
-                TrainingStatsMainIndicatorType.PowerBar => "160",
+                TrainingStatsMainIndicatorType.Power3SecAvg => "160",
                 TrainingStatsMainIndicatorType.Power => "160",
-                TrainingStatsMainIndicatorType.PowerRider => "2.7",
-                TrainingStatsMainIndicatorType.PowerRiderWkg => "2.7",
-                TrainingStatsMainIndicatorType.FtpBar => "98",
+                TrainingStatsMainIndicatorType.PowerPerWeight => "2.7",
+                TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => "2.7",
+                TrainingStatsMainIndicatorType.Ftp3SecAvg => "98",
                 TrainingStatsMainIndicatorType.Ftp => "98",
                 TrainingStatsMainIndicatorType.Speed => Units.FormatSpeedParts(6.19f, unitSystem)[0],
                 TrainingStatsMainIndicatorType.HeartRate => "131",
                 TrainingStatsMainIndicatorType.Cadence => "97",
-                TrainingStatsMainIndicatorType.CaloriesKcal => string.Empty,
-                TrainingStatsMainIndicatorType.CaloriesKj => string.Empty,
+                TrainingStatsMainIndicatorType.Calories => string.Empty,
+                TrainingStatsMainIndicatorType.KJ => string.Empty,
                 TrainingStatsMainIndicatorType.Distance => string.Empty,
-                TrainingStatsMainIndicatorType.Climb => string.Empty,
+                TrainingStatsMainIndicatorType.Elevation => string.Empty,
                 _ => MainIndicatorValuePlaceholder
             };
 
         public static string GetMainIndicatorName(TrainingStatsMainIndicatorType type) =>
             type switch
             {
-                TrainingStatsMainIndicatorType.PowerBar or TrainingStatsMainIndicatorType.Power => I18n.Get("MainWidgetIndicatorTypeAbsolutePower"),
-                TrainingStatsMainIndicatorType.PowerRider or TrainingStatsMainIndicatorType.PowerRiderWkg => I18n.Get("MainWidgetIndicatorTypeWeightedPower"),
-                TrainingStatsMainIndicatorType.FtpBar or TrainingStatsMainIndicatorType.Ftp => I18n.Get("MainWidgetIndicatorTypeFTP"),
+                TrainingStatsMainIndicatorType.Power3SecAvg or TrainingStatsMainIndicatorType.Power => I18n.Get("MainWidgetIndicatorTypeAbsolutePower"),
+                TrainingStatsMainIndicatorType.PowerPerWeight or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => I18n.Get("MainWidgetIndicatorTypeWeightedPower"),
+                TrainingStatsMainIndicatorType.Ftp3SecAvg or TrainingStatsMainIndicatorType.Ftp => I18n.Get("MainWidgetIndicatorTypeFTP"),
                 TrainingStatsMainIndicatorType.Speed => I18n.Get("MainWidgetIndicatorTypeSpeed"),
                 TrainingStatsMainIndicatorType.HeartRate => I18n.Get("MainWidgetIndicatorTypeHR"),
                 TrainingStatsMainIndicatorType.Cadence => I18n.Get("MainWidgetIndicatorTypeCadence"),
-                TrainingStatsMainIndicatorType.CaloriesKcal => I18n.Get("MainWidgetIndicatorTypeCalories"),
-                TrainingStatsMainIndicatorType.CaloriesKj => I18n.Get("MainWidgetIndicatorTypeKJ"),
+                TrainingStatsMainIndicatorType.Calories => I18n.Get("MainWidgetIndicatorTypeCalories"),
+                TrainingStatsMainIndicatorType.KJ => I18n.Get("MainWidgetIndicatorTypeKJ"),
                 TrainingStatsMainIndicatorType.Distance => I18n.Get("MainWidgetIndicatorTypeDistance"),
-                TrainingStatsMainIndicatorType.Climb => I18n.Get("MainWidgetIndicatorTypeElevation"),
+                TrainingStatsMainIndicatorType.Elevation => I18n.Get("MainWidgetIndicatorTypeElevation"),
                 _ => string.Empty
             };
 
@@ -639,34 +639,34 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 TrainingStatsIndicatorType.Speed => I18n.Get("TrainingIndicatorTypeSpeed"),
                 TrainingStatsIndicatorType.HeartRate => I18n.Get("TrainingIndicatorTypeHeartRate"),
                 TrainingStatsIndicatorType.Cadence => I18n.Get("TrainingIndicatorTypeCadence"),
-                TrainingStatsIndicatorType.CaloriesKcal => I18n.Get("TrainingIndicatorTypeBurnedKcal"),
-                TrainingStatsIndicatorType.CaloriesKj => I18n.Get("TrainingIndicatorTypeBurnedKj"),
+                TrainingStatsIndicatorType.BurnedKcal => I18n.Get("TrainingIndicatorTypeBurnedKcal"),
+                TrainingStatsIndicatorType.Energy => I18n.Get("TrainingIndicatorTypeBurnedKj"),
                 TrainingStatsIndicatorType.Distance => I18n.Get("TrainingIndicatorTypeRiddenDistance"),
                 TrainingStatsIndicatorType.Climb => I18n.Get("TrainingIndicatorTypeElevationGain"),
                 TrainingStatsIndicatorType.Grade => I18n.Get("TrainingIndicatorTypeGrade"),
-                TrainingStatsIndicatorType.GradeAdvanced => I18n.Get("TrainingIndicatorTypeAdvancedGrade"),
+                TrainingStatsIndicatorType.AdvancedGrade => I18n.Get("TrainingIndicatorTypeAdvancedGrade"),
                 TrainingStatsIndicatorType.Power => I18n.Get("TrainingIndicatorTypeAbsolutePower"),
-                TrainingStatsIndicatorType.PowerWkg => I18n.Get("TrainingIndicatorTypeWeightedPower"),
+                TrainingStatsIndicatorType.PowerPerWeight => I18n.Get("TrainingIndicatorTypeWeightedPower"),
                 TrainingStatsIndicatorType.Power3SecAvg => I18n.Get("TrainingIndicatorTypePower3SecAvg"),
                 TrainingStatsIndicatorType.Power10SecAvg => I18n.Get("TrainingIndicatorTypePower10SecAvg"),
                 TrainingStatsIndicatorType.NormalizedPower => I18n.Get("TrainingIndicatorTypeNormalizedPower"),
-                TrainingStatsIndicatorType.TrainingStressScore => I18n.Get("TrainingIndicatorTypeTss"),
+                TrainingStatsIndicatorType.Tss => I18n.Get("TrainingIndicatorTypeTss"),
                 TrainingStatsIndicatorType.Ftp => I18n.Get("TrainingIndicatorTypeFtp"),
-                TrainingStatsIndicatorType.AvgSpeed => I18n.Get("TrainingIndicatorTypeAvgSpeed"),
-                TrainingStatsIndicatorType.AvgHeartRate => I18n.Get("TrainingIndicatorTypeAvgHeartRate"),
-                TrainingStatsIndicatorType.AvgCadence => I18n.Get("TrainingIndicatorTypeAvgCadence"),
-                TrainingStatsIndicatorType.AvgPower => I18n.Get("TrainingIndicatorTypeAvgPower"),
-                TrainingStatsIndicatorType.AvgPowerWkg => I18n.Get("TrainingIndicatorTypeAvgPowerWkg"),
-                TrainingStatsIndicatorType.MaxSpeed => I18n.Get("TrainingIndicatorTypeMaxSpeed"),
-                TrainingStatsIndicatorType.MaxHeartRate => I18n.Get("TrainingIndicatorTypeMaxHeartRate"),
-                TrainingStatsIndicatorType.MaxCadence => I18n.Get("TrainingIndicatorTypeMaxCadence"),
-                TrainingStatsIndicatorType.MaxPower => I18n.Get("TrainingIndicatorTypeMaxPower"),
-                TrainingStatsIndicatorType.MaxPowerWkg => I18n.Get("TrainingIndicatorTypeMaxPowerWkg"),
+                TrainingStatsIndicatorType.SpeedAvg => I18n.Get("TrainingIndicatorTypeAvgSpeed"),
+                TrainingStatsIndicatorType.HeartRateAvg => I18n.Get("TrainingIndicatorTypeAvgHeartRate"),
+                TrainingStatsIndicatorType.CadenceAvg => I18n.Get("TrainingIndicatorTypeAvgCadence"),
+                TrainingStatsIndicatorType.PowerAvg => I18n.Get("TrainingIndicatorTypeAvgPower"),
+                TrainingStatsIndicatorType.PowerPerWeightAvg => I18n.Get("TrainingIndicatorTypeAvgPowerWkg"),
+                TrainingStatsIndicatorType.SpeedMax => I18n.Get("TrainingIndicatorTypeMaxSpeed"),
+                TrainingStatsIndicatorType.HeartRateMax => I18n.Get("TrainingIndicatorTypeMaxHeartRate"),
+                TrainingStatsIndicatorType.CadenceMax => I18n.Get("TrainingIndicatorTypeMaxCadence"),
+                TrainingStatsIndicatorType.PowerMax => I18n.Get("TrainingIndicatorTypeMaxPower"),
+                TrainingStatsIndicatorType.PowerPerWeightMax => I18n.Get("TrainingIndicatorTypeMaxPowerWkg"),
                 TrainingStatsIndicatorType.LapTime => I18n.Get("TrainingIndicatorTypeLapTime"),
-                TrainingStatsIndicatorType.LapSpeed => I18n.Get("TrainingIndicatorTypeLapAvgSpeed"),
-                TrainingStatsIndicatorType.LapHeartRate => I18n.Get("TrainingIndicatorTypeLapAvgHeartRate"),
-                TrainingStatsIndicatorType.LapPower => I18n.Get("TrainingIndicatorTypeLapAvgPower"),
-                TrainingStatsIndicatorType.LapCadence => I18n.Get("TrainingIndicatorTypeLapAvgCadence"),
+                TrainingStatsIndicatorType.LapSpeedAvg => I18n.Get("TrainingIndicatorTypeLapAvgSpeed"),
+                TrainingStatsIndicatorType.LapHeartRateAvg => I18n.Get("TrainingIndicatorTypeLapAvgHeartRate"),
+                TrainingStatsIndicatorType.LapPowerAvg => I18n.Get("TrainingIndicatorTypeLapAvgPower"),
+                TrainingStatsIndicatorType.LapCadenceAvg => I18n.Get("TrainingIndicatorTypeLapAvgCadence"),
                 _ => string.Empty
             };
 

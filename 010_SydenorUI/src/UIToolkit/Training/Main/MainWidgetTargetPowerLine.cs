@@ -192,9 +192,9 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // Indicator types other than power, W/kg or percent of FTP fall back to watts.
             value.text = mainIndicatorType switch
             {
-                TrainingStatsMainIndicatorType.P1 or TrainingStatsMainIndicatorType.P3Avg => Units.FormatPower(currentPowerTarget),
-                TrainingStatsMainIndicatorType.W1 or TrainingStatsMainIndicatorType.W3Avg => Units.FormatWkg(currentPowerTarget / weight),
-                TrainingStatsMainIndicatorType.Ftp1 or TrainingStatsMainIndicatorType.Ftp3Avg => (Units.FormatFtpValue(currentPowerTarget / ftp * 100) + " %"),
+                TrainingStatsMainIndicatorType.Power or TrainingStatsMainIndicatorType.Power3SecAvg => Units.FormatPower(currentPowerTarget),
+                TrainingStatsMainIndicatorType.PowerPerWeight or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => Units.FormatWkg(currentPowerTarget / weight),
+                TrainingStatsMainIndicatorType.Ftp or TrainingStatsMainIndicatorType.Ftp3SecAvg => (Units.FormatFtpValue(currentPowerTarget / ftp * 100) + " %"),
                 _ => Units.FormatPower(currentPowerTarget),
             };
 

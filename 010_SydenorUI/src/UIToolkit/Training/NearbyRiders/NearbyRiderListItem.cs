@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameLoop.Attempts.Ride.Scripts.MP;
 using MPCommon.Messages;
 using Sydenor.Backend.Career.Model;
 using Sydenor.Backend.Training.Customization;
@@ -17,7 +16,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.GeoMaths;
 using PeldaRia.Utils.Formatters;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UIElements;
 using BikePhysicalModelProperties = Sydenor.Backend.Training.Physics.BikePhysicalModelProperties;
 using SydenorAttribute = Sydenor.Backend.SydenorAttribute;
@@ -299,8 +297,8 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 
             // Free riding is only marked on the Cockpit screen variant; group ride and race are
             // never marked here.
-            background.EnableInClassList(InRideClass, netRider.RideMode == NetRiderRideMode.Free && rideScreenVariant == RideScreenVariant.Cockpit);
-            background.EnableInClassList(InWorkoutClass, netRider.RideMode == NetRiderRideMode.Structured);
+            background.EnableInClassList(InRideClass, netRider.RideMode == NetRiderRideMode.Ride && rideScreenVariant == RideScreenVariant.Watch);
+            background.EnableInClassList(InWorkoutClass, netRider.RideMode == NetRiderRideMode.Workout);
             background.EnableInClassList(InGroupRideClass, false);
             background.EnableInClassList(InRaceClass, false);
         }
@@ -317,7 +315,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
         {
             if (Mathf.Approximately(realityLevel, 1f))
             {
-                return Consts.Colors.Clear;
+                return Sydenor.UI.Common.Consts.Colors.Clear;
             }
 
             // Written as !(x > 1) so NaN falls into this branch. Below 1 the colour blends from
@@ -434,9 +432,9 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
             }
 
             background.EnableInClassList(KudosPlayClass, true);
-            background.EnableInClassList(Kudos1Class, type == KudosType.Kudos1);
-            background.EnableInClassList(Kudos2Class, type == KudosType.Kudos2);
-            background.EnableInClassList(Kudos3Class, type == KudosType.Kudos3);
+            background.EnableInClassList(Kudos1Class, type == KudosType.Kudos);
+            background.EnableInClassList(Kudos2Class, type == KudosType.TakePull);
+            background.EnableInClassList(Kudos3Class, type == KudosType.FollowMe);
         }
 
         private void KudosAnimationFinished(TransitionEndEvent e)
@@ -513,11 +511,11 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
             
             switch (unit)
             {
-                case OtherRidersPowerUnit.Watt:
+                case OtherRidersPowerUnit.PowerPerWeight:
                     // Shows W/kg. For example, 200 W at 80 kg shows 2.5. Zero weight gives
                     // infinity, not NaN, so it is not replaced by "-".
                     powerValue.text = !double.IsNaN(power) ? Units.FormatWkgValue(power / weight): "-";
-                    powerUnit.text = UnitFormatter.FormatUnit(Unit.Wkg);
+                    powerUnit.text = UnitFormatter.FormatUnit(Unit.WattPerKg);
                     break;
                 case OtherRidersPowerUnit.Ftp:
                     // Shows a percentage of FTP. For example, 200 W with an FTP of 250 shows 80.
@@ -532,7 +530,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
         private void UpdateDistanceValue(double distanceDifference)
         {
             // Returns the value and the unit as two parts, in the user's unit system.
-            string[] texts = Units.FormatDistanceParts(distanceDifference, UnitSystem);
+            string[] texts = Units.FormatDistanceParts(distanceDifference, UnitSystem).ToArray();
             
             distanceValue.text = texts[0];
             distanceUnit.text = texts[1];
@@ -600,95 +598,12 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
         {
             return rideMode switch
             {
-                NetRiderRideMode.Free => I18n.Get("NearbyRidersInRide"),
-                NetRiderRideMode.Structured => I18n.Get("NearbyRidersInWorkout"),
+                NetRiderRideMode.Ride => I18n.Get("NearbyRidersInRide"),
+                NetRiderRideMode.Workout => I18n.Get("NearbyRidersInWorkout"),
                 NetRiderRideMode.GroupRide => I18n.Get("NearbyRidersInGroupRide"),
                 NetRiderRideMode.Race => I18n.Get("NearbyRidersInRace"),
                 _ => string.Empty
             };
-        }
-        
-        /// <summary>
-        /// Bit flags: a rider can carry several at once, for example Friend | Leader, which is 6.
-        /// New values must be new powers of two.
-        /// </summary>
-        [Flags]
-        public enum VisualRiderType
-        {
-            /// <summary>
-            /// Visual representation of rider in a standard situation
-            /// </summary>
-            Normal = 0,
-            
-            /// <summary>
-            ///  Followed rider visualization
-            /// </summary>
-            Followed = 1,
-            
-            /// <summary>
-            ///  Leader rider visualization
-            /// </summary>
-            Leader = 2,
-            
-            /// <summary>
-            ///  Friend rider visualization
-            /// </summary>
-            Friend = 4,
-            
-            /// <summary>
-            ///  Personal Record rider visualization
-            /// </summary>
-            Pr = 8,
-            
-            /// <summary>
-            ///  Segment challenger rider visualization
-            /// </summary>
-            SegmentChallenger = 16,
-            
-            /// <summary>
-            ///  Segment user rider visualization
-            /// </summary>
-            SegmentUser = 32,
-            
-            /// <summary>
-            ///  Is virtual rider?
-            /// </summary>
-            Virtual = 64,
-            
-            /// <summary>
-            /// Segment Climb Rider
-            /// </summary>
-            SegmentClimb = 128,
-            
-            /// <summary>
-            /// Segment Sprint Rider
-            /// </summary>
-            SegmentSprint = 256,
-            
-            /// <summary>
-            /// Segment Rolling Rider
-            /// </summary>
-            SegmentRolling = 512,
-            
-            /// <summary>
-            /// Segment Queen of the Mountains Rider
-            /// </summary>
-            SegmentQom = 1024,
-            
-            /// <summary>
-            /// Segment King of the Mountains Rider
-            /// </summary>
-            SegmentKom = 2048,
-            
-            /// <summary>
-            /// Pace Partner Rider
-            /// </summary>
-            PacePartner = 4096,
-            
-            /// <summary>
-            /// Tutorial Rider
-            /// </summary>
-            TutorialRider = 8192
         }
     }
 }

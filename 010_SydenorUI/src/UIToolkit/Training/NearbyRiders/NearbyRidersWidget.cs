@@ -551,7 +551,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 		{
 			customizationManager.SetNearbyRidersWidget(rideScreenVariant, (x) =>
 			{
-				x.IndicatorUnit = OtherRidersPowerUnit.Wkg;
+				x.IndicatorUnit = OtherRidersPowerUnit.PowerPerWeight;
 			});
 		}
 

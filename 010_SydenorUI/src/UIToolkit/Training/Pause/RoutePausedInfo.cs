@@ -127,12 +127,12 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             climbDoneValue.text = climbParts[0];
             climbDoneUnit.text = climbParts[1];
 
-            movingTime.text = PeldaRia.Utils.Formatters.TimeFormatter.Format(data.MovingTimeInSeconds);
+            movingTime.text = global::PeldaRia.Utils.Formatters.TimeFormatter.Format(data.MovingTimeInSeconds);
             
             careerBox.Set(data.EarnedExperience, data.CareerSnapshot);
 
             // Set now so the immediate Animate call below sees t = 0 and draws the start state.
-            targetAnimationTime = Time.time + AnimationDurationSec;
+            targetAnimationTime = UnityEngine.Time.time + AnimationDurationSec;
 
             riderPositionAnimatedValue = 0;
 
@@ -141,7 +141,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
                 {
                     // Reset when the delayed start fires, so the full duration runs from then, not
                     // from SetData.
-                    targetAnimationTime = Time.time + AnimationDurationSec;
+                    targetAnimationTime = UnityEngine.Time.time + AnimationDurationSec;
                     animationSchedule = Root.schedule.Execute(Animate).Every(0);
                     explosionAnimation.Play();
                 })
@@ -154,7 +154,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
         private void Animate()
         {
-            var time = Time.time;
+            var time = UnityEngine.Time.time;
             // t goes from 0 to 1 over the duration. Example: 0.25 s before the target gives (1 -
             // 0.25) / 1 = 0.75.
             var t = Mathf.Clamp01((AnimationDurationSec - (targetAnimationTime - time)) / AnimationDurationSec);

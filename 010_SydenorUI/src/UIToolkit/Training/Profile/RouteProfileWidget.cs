@@ -235,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Training.Profile {
 
         private void SparseUpdate() {
             // If focus timeout, exit "keyboard seek mode"
-            if (keyboardTeleportInProgress && Time.time - keyboardSeekLastActivityTime > KeyboardSeekTimeoutSeconds) {
+            if (keyboardTeleportInProgress && UnityEngine.Time.time - keyboardSeekLastActivityTime > KeyboardSeekTimeoutSeconds) {
                 ExitKeyboardDragMode();
             }
 
@@ -478,7 +478,7 @@ namespace Sydenor.UI.UIToolkit.Training.Profile {
                 // The seek starts from the rider's current distance, and each arrow press steps
                 // from there.
                 seekDistance = mainRider?.RouteDistance ?? lastKnownRiderDistance;
-                keyboardSeekLastActivityTime = Time.time;
+                keyboardSeekLastActivityTime = UnityEngine.Time.time;
                 DraggingPlayerPosition = true;
                 keyboardTeleportInProgress = true;
 
@@ -564,7 +564,7 @@ namespace Sydenor.UI.UIToolkit.Training.Profile {
         }
 
         private void OnRiderNavDrag(bool left) {
-            keyboardSeekLastActivityTime = Time.time;
+            keyboardSeekLastActivityTime = UnityEngine.Time.time;
 
             double distanceDelta = route.RouteOverview.DistanceMeters;
             double sign = left ? -NavigationTeleportDistance : NavigationTeleportDistance;

@@ -96,7 +96,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideAlert
 
             // Starting from now means the first alert waits the full gap after the widget is
             // built.
-            lastAlertHidden = Time.time;
+            lastAlertHidden = UnityEngine.Time.time;
         }
 
         public void PushAlert(RideAlertData data)
@@ -108,7 +108,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideAlert
         {
             // At most one alert is dequeued per frame, and only after the gap since the last one
             // was hidden.
-            if (alerts.Count > 0 && Time.time >= lastAlertHidden + DelayBetweenAlertsSec)
+            if (alerts.Count > 0 && UnityEngine.Time.time >= lastAlertHidden + DelayBetweenAlertsSec)
             {
                 ShowAlert(alerts.Dequeue());
             }
@@ -178,7 +178,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideAlert
                 {
                     background.SetDisplay(false);
                     SetPhase(0);
-                    lastAlertHidden = Time.time;
+                    lastAlertHidden = UnityEngine.Time.time;
                 }).StartingIn(DelayOnPhase3MilliSec);
             }
         }

@@ -155,7 +155,7 @@ namespace Sydenor.UI.UIToolkit.Training.Tutorial
             }
 
             // Uses frame delta time, so time spent paused is not counted toward step timings.
-            currentTime += Time.deltaTime;
+            currentTime += UnityEngine.Time.deltaTime;
             TryTriggerSteps();
 
             var other = Screens.GetScreen(x => x != this);

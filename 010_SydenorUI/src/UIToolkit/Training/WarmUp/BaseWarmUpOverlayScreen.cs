@@ -142,7 +142,7 @@ namespace Sydenor.UI.UIToolkit.Training.WarmUp
 
             customizationButton.Clicked(() =>
             {
-                RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.WarmUp, routeTrainingScreen);
+                RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Route, routeTrainingScreen);
             });
 
             // UpdateUI runs every 1000 ms and also before Init. Its null guard covers the ticks

@@ -42,7 +42,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
         private readonly List<(Zone zone, IUserZoneItem zoneItem)> zones = new();
 
         private readonly IRideScreenCustomizationManager customizationManager;
-        private RideScreenVariant rideScreenVariant = RideScreenVariant.Classic;
+        private RideScreenVariant rideScreenVariant = RideScreenVariant.Workout;
                 
         public PowerControlWorkoutAdjustWidget(VisualElement root) : base(root)
         {
@@ -189,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
         {
             var screen = UitkScreensManager.Instance.InstantiateScreen<Customization.WorkoutAdjustmentCustomizationScreen>();
             
-            screen.Init(rideScreenVariant, ActivityTrainingType.Workout, () => ((ICustomizableMock)this).MockInit(rideScreenVariant));
+            screen.Init(rideScreenVariant, ActivityTrainingType.PowerControlWorkout, () => ((ICustomizableMock)this).MockInit(rideScreenVariant));
 
             Sydenor.UI.Common.ScreenSystem.Screens.Push(screen);
         }

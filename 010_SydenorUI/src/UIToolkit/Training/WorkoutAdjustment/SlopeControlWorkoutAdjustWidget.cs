@@ -42,7 +42,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
         private double lastSlopeValue;
         private float firstGraphSegment;
         private readonly IRideScreenCustomizationManager customizationManager;
-        private RideScreenVariant rideScreenVariant = RideScreenVariant.Classic;
+        private RideScreenVariant rideScreenVariant = RideScreenVariant.Workout;
 
         public SlopeControlWorkoutAdjustWidget(VisualElement root) : base(root)
         {
@@ -115,7 +115,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
             
             // Scrolls left by elapsed seconds and wraps by one unit, keeping the offset within
             // [-1, 0) so the five points always cover the 3-unit-wide graph.
-            firstGraphSegment -= Time.deltaTime;
+            firstGraphSegment -= UnityEngine.Time.deltaTime;
             if (firstGraphSegment < -1)
             {
                 firstGraphSegment++;

@@ -268,19 +268,19 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutList
             switch (mainIndicatorType)
             {
                 case TrainingStatsMainIndicatorType.Power:
-                case TrainingStatsMainIndicatorType.Watt:
+                case TrainingStatsMainIndicatorType.Power3SecAvg:
                     value = isRamp
                         ? Units.FormatPowerRange(wattsMin, wattsMax)
                         : Units.FormatPower(watts);
                     break;
-                case TrainingStatsMainIndicatorType.RelativePower:
-                case TrainingStatsMainIndicatorType.WattPerKg:
+                case TrainingStatsMainIndicatorType.PowerPerWeight:
+                case TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg:
                     value = isRamp
                         ? Units.FormatWkgRange(wattsMin / weight, wattsMax / weight)
                         : Units.FormatWkg(watts / weight);
                     break;
-                case TrainingStatsMainIndicatorType.FtpPercentage:
-                case TrainingStatsMainIndicatorType.FtpTip:
+                case TrainingStatsMainIndicatorType.Ftp:
+                case TrainingStatsMainIndicatorType.Ftp3SecAvg:
                     value = isRamp
                         ? Units.FormatFtpValueRange(wattsMin / ftp * 100, wattsMax / ftp * 100) + " %"
                         : Units.FormatFtpValue(watts / ftp * 100) + " %";

@@ -47,12 +47,12 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutProgress
         private int lastSampleCount;
 
         bool ICustomizableHeartRate.GetVisibility() =>
-            customizationManager.GetWorkoutProgressWidget(RideScreenVariant.WorkoutProgressWidget).HeartRateVisibility;
+            customizationManager.GetWorkoutProgressWidget(RideScreenVariant.Workout).HeartRateVisibility;
 
         void ICustomizableHeartRate.SetVisibility(bool value)
         {
             // This toggle only affects the effort layer, so only that layer is repainted.
-            customizationManager.SetWorkoutProgressWidget(RideScreenVariant.WorkoutProgressWidget, x => { x.HeartRateVisibility = value; });
+            customizationManager.SetWorkoutProgressWidget(RideScreenVariant.Workout, x => { x.HeartRateVisibility = value; });
             effort.MarkDirtyRepaint();
         }
 

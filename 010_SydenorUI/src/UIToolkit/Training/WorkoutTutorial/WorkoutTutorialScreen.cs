@@ -177,7 +177,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutTutorial
                 return;
             }
 
-            currentTime += Time.deltaTime;
+            currentTime += UnityEngine.Time.deltaTime;
             
             TryTriggerSteps();
 

@@ -51,8 +51,8 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting.Customization
             unitOptions.Clear();
             wattsSelectButton = root.AssertQ<Button>("Watts");
             percentageSelectButton = root.AssertQ<Button>("Percentage");
-            unitOptions.Add(DraftingUnit.WATTS, wattsSelectButton);
-            unitOptions.Add(DraftingUnit.PERCENTAGE, percentageSelectButton);
+            unitOptions.Add(DraftingUnit.Watt, wattsSelectButton);
+            unitOptions.Add(DraftingUnit.Percent, percentageSelectButton);
 
             doneButton = root.AssertQ<Button>("DoneButton");
             doneButton.Clicked(Finish);
@@ -115,8 +115,8 @@ namespace Sydenor.UI.UIToolkit.Training.Drafting.Customization
             // Drops any old highlight before the selected unit's button is marked again.
             unitOptions.ForEach(unit => unit.Value.RemoveFromClassList("current"));
 
-            SetUpUnitButton(DraftingUnit.WATTS);
-            SetUpUnitButton(DraftingUnit.PERCENTAGE);
+            SetUpUnitButton(DraftingUnit.Watt);
+            SetUpUnitButton(DraftingUnit.Percent);
         }
 
         private void SetUpUnitButton(DraftingUnit option)

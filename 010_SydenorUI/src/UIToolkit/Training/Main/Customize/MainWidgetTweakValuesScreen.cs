@@ -51,14 +51,14 @@ namespace Sydenor.UI.UIToolkit.Training.Main.Customize
             var options = menuPanel.AssertQ("UnitOptions");
             unitOptions = new()
             {
-                { TrainingStatsMainIndicatorType.AbsolutePower, options.AssertQ("Absolute") },
-                { TrainingStatsMainIndicatorType.WeightedPower, options.AssertQ("Weighted") },
-                { TrainingStatsMainIndicatorType.PercentualPower, options.AssertQ("Percentual") },
+                { TrainingStatsMainIndicatorType.Power, options.AssertQ("Absolute") },
+                { TrainingStatsMainIndicatorType.PowerPerWeight, options.AssertQ("Weighted") },
+                { TrainingStatsMainIndicatorType.Ftp, options.AssertQ("Percentual") },
                 { TrainingStatsMainIndicatorType.Speed, options.AssertQ("Speed") },
                 { TrainingStatsMainIndicatorType.HeartRate, options.AssertQ("HeartRate") },
                 { TrainingStatsMainIndicatorType.Cadence, options.AssertQ("Cadence") },
                 { TrainingStatsMainIndicatorType.Calories, options.AssertQ("Calories") },
-                { TrainingStatsMainIndicatorType.KiloJoules, options.AssertQ("KJ") },
+                { TrainingStatsMainIndicatorType.KJ, options.AssertQ("KJ") },
                 { TrainingStatsMainIndicatorType.Distance, options.AssertQ("Distance") },
                 { TrainingStatsMainIndicatorType.Elevation, options.AssertQ("Elevation") }
             };
@@ -97,14 +97,14 @@ namespace Sydenor.UI.UIToolkit.Training.Main.Customize
         {
             // A Last3Sec type is shown as its base power unit with the average toggle on; for
             // example WeightedLast3Sec selects "Weighted" with the toggle set.
-            var is3SecAvg = mainType is TrainingStatsMainIndicatorType.WeightedLast3Sec or
-                TrainingStatsMainIndicatorType.AbsoluteLast3Sec or
-                TrainingStatsMainIndicatorType.PercentualLast3Sec;
+            var is3SecAvg = mainType is TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg or
+                TrainingStatsMainIndicatorType.Power3SecAvg or
+                TrainingStatsMainIndicatorType.Ftp3SecAvg;
             var type = mainType switch
             {
-                TrainingStatsMainIndicatorType.WeightedLast3Sec => TrainingStatsMainIndicatorType.WeightedPower,
-                TrainingStatsMainIndicatorType.PercentualLast3Sec => TrainingStatsMainIndicatorType.PercentualPower,
-                TrainingStatsMainIndicatorType.AbsoluteLast3Sec => TrainingStatsMainIndicatorType.AbsolutePower,
+                TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => TrainingStatsMainIndicatorType.PowerPerWeight,
+                TrainingStatsMainIndicatorType.Ftp3SecAvg => TrainingStatsMainIndicatorType.Ftp,
+                TrainingStatsMainIndicatorType.Power3SecAvg => TrainingStatsMainIndicatorType.Power,
                 _ => mainType
             };
             
@@ -153,15 +153,15 @@ namespace Sydenor.UI.UIToolkit.Training.Main.Customize
             // non-power units the toggle value is ignored, so Speed stays Speed.
             var type = activeUnits switch
             {
-                TrainingStatsMainIndicatorType.WeightedPower => is3SecAvg
-                    ? TrainingStatsMainIndicatorType.WeightedLast3Sec
-                    : TrainingStatsMainIndicatorType.WeightedPower,
-                TrainingStatsMainIndicatorType.AbsolutePower => is3SecAvg
-                    ? TrainingStatsMainIndicatorType.AbsoluteLast3Sec
-                    : TrainingStatsMainIndicatorType.AbsolutePower,
-                TrainingStatsMainIndicatorType.PercentualPower => is3SecAvg
-                    ? TrainingStatsMainIndicatorType.PercentualLast3Sec
-                    : TrainingStatsMainIndicatorType.PercentualPower,
+                TrainingStatsMainIndicatorType.PowerPerWeight => is3SecAvg
+                    ? TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg
+                    : TrainingStatsMainIndicatorType.PowerPerWeight,
+                TrainingStatsMainIndicatorType.Power => is3SecAvg
+                    ? TrainingStatsMainIndicatorType.Power3SecAvg
+                    : TrainingStatsMainIndicatorType.Power,
+                TrainingStatsMainIndicatorType.Ftp => is3SecAvg
+                    ? TrainingStatsMainIndicatorType.Ftp3SecAvg
+                    : TrainingStatsMainIndicatorType.Ftp,
                 _ => activeUnits
             };
                 

@@ -19,7 +19,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main.Indicators
         
         public bool ShouldUpdate()
         {
-            var nowTime = Time.time;
+            var nowTime = UnityEngine.Time.time;
 
             // Uses Unity scaled game time, so the interval stretches when timeScale changes and
             // pauses when it is zero.

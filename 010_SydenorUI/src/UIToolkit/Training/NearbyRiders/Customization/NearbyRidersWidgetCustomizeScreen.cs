@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders.Customization
             
             // Cleared first so that loading the views again does not throw on duplicate keys.
             unitOptions.Clear();
-            unitOptions.Add(OtherRidersPowerUnit.Wkg, weightedPowerSelectButton);
+            unitOptions.Add(OtherRidersPowerUnit.PowerPerWeight, weightedPowerSelectButton);
             unitOptions.Add(OtherRidersPowerUnit.Ftp, ftpSelectButton);
             
             var saveButtons = root.AssertQ("SaveButtons");
@@ -150,7 +150,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders.Customization
         {
             // Clearing every highlight first leaves exactly one button marked as current.
             unitOptions.ForEach(unit => unit.Value.RemoveFromClassList("current"));
-            SetUpUnitButton(OtherRidersPowerUnit.Wkg);
+            SetUpUnitButton(OtherRidersPowerUnit.PowerPerWeight);
             SetUpUnitButton(OtherRidersPowerUnit.Ftp);
         }
 

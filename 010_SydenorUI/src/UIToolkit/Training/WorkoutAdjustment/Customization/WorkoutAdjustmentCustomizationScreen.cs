@@ -144,13 +144,13 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment.Customization
             ((ICustomizableAffected)powerAdjustmentWidget).OnCustomizeUpdate();
             ((ICustomizableAffected)slopeAdjustmentWidget).OnCustomizeUpdate();
 
-            workoutAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.ErgStructured);
-            powerAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.PowerControl);
-            slopeAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.SlopeControl);
+            workoutAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.Workout);
+            powerAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.PowerControlWorkout);
+            slopeAdjustmentWidget.SetDisplay(trainingType == ActivityTrainingType.SlopeControlWorkout);
 
             // Pause only gets a preview slot in slope and power control. In ErgStructured the
             // pause button is shown inside the workout adjustment widget instead.
-            pauseWidget.SetDisplay(trainingType is ActivityTrainingType.SlopeControl or ActivityTrainingType.PowerControl);
+            pauseWidget.SetDisplay(trainingType is ActivityTrainingType.SlopeControlWorkout or ActivityTrainingType.PowerControlWorkout);
             // Minors never get ride chat. Both the preview and its toggle row are hidden, and the
             // slope-control rule below is skipped.
             if (isUserMinor)
@@ -160,8 +160,8 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment.Customization
                 return;
             }
 
-            rideChatWidget.SetDisplay(trainingType != ActivityTrainingType.SlopeControl);
-            rideChatToggle.parent.SetDisplay(trainingType != ActivityTrainingType.SlopeControl);
+            rideChatWidget.SetDisplay(trainingType != ActivityTrainingType.SlopeControlWorkout);
+            rideChatToggle.parent.SetDisplay(trainingType != ActivityTrainingType.SlopeControlWorkout);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)
