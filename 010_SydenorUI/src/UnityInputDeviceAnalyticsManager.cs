@@ -4,8 +4,8 @@ namespace Sydenor.UI
    using System.Threading.Tasks;
    using JetBrains.Annotations;
    using NLog;
-   using PeldaRia.Analytics;
-   using PeldaRia.Logging;
+   using global::PeldaRia.Analytics;
+   using global::PeldaRia.Logging;
    using UnityEngine;
    using UnityEngine.InputSystem;
    using UnityEngine.InputSystem.Layouts;

@@ -1,8 +1,8 @@
 namespace Sydenor.UI
 {
-   using PeldaRia.Analytics;
-   using PeldaRia.Analytics.Common;
-   using PeldaRia.Analytics.Model;
+   using global::PeldaRia.Analytics;
+   using global::PeldaRia.Analytics.Common;
+   using global::PeldaRia.Analytics.Model;
 
    /// <summary>
    /// Analytics context for input-device change events. Each With method adds one string parameter,

@@ -41,7 +41,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
                 InteractionEventDataCollector.WithAddressable(addressableAnalyticView, button.transform.GetParentAnalyticsPath(3));
 
                 // Screen sections do not record a parent addressable. Other view types do.
-                if (addressableAnalyticView.AnalyticPath.AnalyticViewType != PeldaRia.Analytics.Model.AnalyticsComponentType.ScreenSection)
+                if (addressableAnalyticView.AnalyticPath.AnalyticViewType != global::PeldaRia.Analytics.Model.AnalyticsComponentType.ScreenSection)
                 {
                     // The cast assumes the view is a MonoBehaviour, which is always so when it
                     // comes from GetComponentInParent.

@@ -30,7 +30,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
         {
             return GetElementDisplayAnalyticCollector()
                 .WithName(elementName)
-                .WithType(PeldaRia.Analytics.Model.AnalyticsComponentType.UIElement);
+                .WithType(global::PeldaRia.Analytics.Model.AnalyticsComponentType.UIElement);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
             var viewAnalytic = GetElementDisplayAnalyticCollector();
             viewAnalytic
                 .WithName(viewName)
-                .WithType(PeldaRia.Analytics.Model.AnalyticsComponentType.View);
+                .WithType(global::PeldaRia.Analytics.Model.AnalyticsComponentType.View);
 
             return viewAnalytic;
         }

@@ -283,7 +283,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
             return uiView.GetAnalytics<AnalyticsInteractionComponentList>();
         }
 
-        public static PeldaRia.Analytics.IAddressableAnalyticView GetParentAddressableAnalyticsView(this MonoBehaviour uiView)
+        public static global::PeldaRia.Analytics.IAddressableAnalyticView GetParentAddressableAnalyticsView(this MonoBehaviour uiView)
         {
             if (uiView == null)
             {

@@ -65,7 +65,7 @@ namespace Sydenor.UI.Sys.UserDeepLink
         /// </summary>
         private bool canResolveUserDeeplink = false;
 
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         public SydenorDeeplinkResolver(IEventAggregator messenger, DeepLinkProcessor deepLinkProcessor, PlatformMethods platformMethods, IAppStateMachine stateMachine, SydenorUrlProvider urlProvider
             , IAppCommandDispatcher commandDispatcher, ILoginManager loginManager)

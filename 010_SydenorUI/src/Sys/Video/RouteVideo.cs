@@ -7,10 +7,10 @@ namespace Sydenor.UI.Sys.Video
     using Backend.Route.Detail;
     using Backend.Settings;
     using RemoteAnalytics;
-    using PeldaRia.AR;
-    using PeldaRia.UI.Controller;
-    using PeldaRia.Video;
-    using PeldaRia.Video.SXPlayer;
+    using global::PeldaRia.AR;
+    using global::PeldaRia.UI.Controller;
+    using global::PeldaRia.Video;
+    using global::PeldaRia.Video.SXPlayer;
     using Sydenor.Backend.Training.Riders;
     using UnityEngine;
 
@@ -166,7 +166,7 @@ namespace Sydenor.UI.Sys.Video
         {
             // Select is lazy, so the points are read when VideoPointsSync enumerates them, not at
             // this call.
-            var newArray = videoPoints.Select(x => new PeldaRia.Video.VideoPoint
+            var newArray = videoPoints.Select(x => new global::PeldaRia.Video.VideoPoint
             {
                 Distance = (float)x.Distance,
                 Time = (float)x.VideoTime,

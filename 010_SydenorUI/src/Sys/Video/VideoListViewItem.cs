@@ -1,7 +1,7 @@
 namespace Sydenor.UI.Sys.Video
 {
-    using PeldaRia.UI;
-    using PeldaRia.UI.ListView;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.UI.ListView;
     using UIToolkit.Toasts;
     using Sydenor.Backend.Route.Video;
     using Sydenor.Backend.Translation;

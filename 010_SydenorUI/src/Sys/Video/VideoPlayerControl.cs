@@ -1,12 +1,12 @@
 namespace Sydenor.UI.Sys.Video
 {
     using Backend.Logging;
-    using PeldaRia.GeoMaths;
+    using global::PeldaRia.GeoMaths;
     using NLog;
-    using PeldaRia.AR;
-    using PeldaRia.Logging.Extensions;
-    using PeldaRia.Maths;
-    using PeldaRia.Video;
+    using global::PeldaRia.AR;
+    using global::PeldaRia.Logging.Extensions;
+    using global::PeldaRia.Maths;
+    using global::PeldaRia.Video;
     using UnityEngine;
 
     /// <summary>
@@ -15,7 +15,7 @@ namespace Sydenor.UI.Sys.Video
     /// </summary>
     public class VideoPlayerControl
     {
-        static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         public bool AllowUpdate { get; set; } = true;
 

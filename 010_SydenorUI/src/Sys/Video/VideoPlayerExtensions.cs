@@ -2,8 +2,8 @@ namespace Sydenor.UI.Sys.Video
 {
     using System;
     using Backend.Logging.Metrics.Common;
-    using PeldaRia.Video;
-    using PeldaRia.Video.SXPlayer;
+    using global::PeldaRia.Video;
+    using global::PeldaRia.Video.SXPlayer;
 
     public static class VideoPlayerExtensions
     {

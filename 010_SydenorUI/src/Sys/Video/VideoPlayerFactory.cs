@@ -4,16 +4,16 @@ namespace Sydenor.UI.Sys.Video
     using Sydenor.Backend.FeatureFlags;
     using UnityEngine;
     using NLog;
-    using PeldaRia.Logging.Extensions;
+    using global::PeldaRia.Logging.Extensions;
 
     using System;
-    using PeldaRia.Video;
-    using PeldaRia.Video.SXPlayer;
+    using global::PeldaRia.Video;
+    using global::PeldaRia.Video.SXPlayer;
 
     [UsedImplicitly]
     public class VideoPlayerFactory : IVideoPlayerFactory
     {
-        static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         readonly IFeatureFlagManager featureFlagManager;
 

@@ -98,7 +98,7 @@ namespace Sydenor.UI.Sys.Debug.AdminDebugView
             
             public void OnPointerDown(PointerEventData eventData)
             {
-                downTimestamp = PeldaRia.Utils.Clocks.Clock.Now;
+                downTimestamp = global::PeldaRia.Utils.Clocks.Clock.Now;
             }
             
             public void OnPointerUp(PointerEventData eventData)
@@ -107,7 +107,7 @@ namespace Sydenor.UI.Sys.Debug.AdminDebugView
                 // left the button, because the timestamp is default then.
                 if (downTimestamp != default)
                 {
-                    if (PeldaRia.Utils.Clocks.Clock.SecondsSince(downTimestamp) < 1)
+                    if (global::PeldaRia.Utils.Clocks.Clock.SecondsSince(downTimestamp) < 1)
                     {
                         Clicked?.Invoke();
                     }

@@ -4,7 +4,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
     using System.Threading.Tasks;
     using Logging;
     using NLog;
-    using PeldaRia.Analytics;
+    using global::PeldaRia.Analytics;
 
     /// <summary>
     /// Wraps one "videoplayer_used" event at version "2-0-0". Each setter writes to the analytics

@@ -7,9 +7,9 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
     using JetBrains.Annotations;
     using Logging;
     using NLog;
-    using PeldaRia.Analytics;
-    using PeldaRia.Analytics.Common;
-    using PeldaRia.Video.SXPlayer;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.Analytics.Common;
+    using global::PeldaRia.Video.SXPlayer;
     using Training.Monitoring;
 
     [UsedImplicitly]

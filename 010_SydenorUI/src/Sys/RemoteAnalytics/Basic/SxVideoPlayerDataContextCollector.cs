@@ -5,9 +5,9 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
     using JetBrains.Annotations;
     using Logging;
     using NLog;
-    using PeldaRia.Analytics;
-    using PeldaRia.Analytics.Common;
-    using PeldaRia.Analytics.Model;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.Analytics.Common;
+    using global::PeldaRia.Analytics.Model;
 
     /// <summary>
     /// The manager builds this context for SXPlayer, and only when frame-rate monitoring is

@@ -12,7 +12,7 @@ namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
     public class LoginByCustomTokenResolver : DeepLinkMessageResolverBase<LoginByCustomTokenDeepLinkMessage>
     {
         private readonly ILoginManager loginManager;
-        private static readonly NLog.ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         public LoginByCustomTokenResolver(ILoginManager loginManager)
         {

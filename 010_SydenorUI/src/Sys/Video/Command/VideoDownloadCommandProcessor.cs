@@ -4,7 +4,7 @@ namespace Sydenor.UI.Sys.Video.Command
     using Backend.Route.Detail;
     using Backend.Route.Video;
     using Sydenor.UI.Sys.AppCommand;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.Utils.Threading;
 
     public class VideoDownloadCommandProcessor : AppCommandProcessorBase<StartVideoDownloadCommand>
     {
