@@ -113,5 +113,24 @@ namespace UnityEngine
                 return target;
             return current + Math.Sign(target - current) * maxDelta;
         }
+
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
+
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Abs(t - length);
+        }
     }
 }

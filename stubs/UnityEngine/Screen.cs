@@ -9,5 +9,19 @@ namespace UnityEngine
         public static float dpi { get; internal set; } = 96f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static DisplayInfo mainWindowDisplayInfo => new DisplayInfo { width = width, height = height };
+
+        // The headless display runs at 60 Hz.
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
+
+        public static bool fullScreen { get; set; } = true;
+
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
     }
 }

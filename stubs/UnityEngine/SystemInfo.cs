@@ -38,5 +38,9 @@ namespace UnityEngine
         public static string graphicsDeviceVendor => string.Empty;
 
         public static int graphicsMemorySize => 0;
+
+        public static UnityEngine.Rendering.GraphicsDeviceType graphicsDeviceType => UnityEngine.Rendering.GraphicsDeviceType.Null;
+
+        public static int graphicsShaderLevel => 0;
     }
 }

@@ -60,5 +60,19 @@ namespace UnityEngine.EventSystems
                 current = null;
             base.OnDisable();
         }
+
+        // The first enabled input module on the event system's object.
+        public BaseInputModule currentInputModule
+        {
+            get
+            {
+                foreach (var module in GetComponents<BaseInputModule>())
+                {
+                    if (module.isActiveAndEnabled)
+                        return module;
+                }
+                return null;
+            }
+        }
     }
 }

@@ -41,6 +41,74 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action { get; }
+
+            internal InputControl activeControl;
+            internal object activeValue;
+
+            public InputControl control => activeControl;
+
+            // The value the action had when the phase was entered; default when nothing actuated it.
+            public TValue ReadValue<TValue>() where TValue : struct => activeValue is TValue value ? value : default;
+        }
+
+        private readonly List<InputBinding> bindingList = new List<InputBinding>();
+        private int bindingPathsTaken;
+
+        public InputActionMap actionMap { get; internal set; }
+
+        // The paths given to AddBinding, then composites, in the order they were added.
+        public UnityEngine.InputSystem.Utilities.ReadOnlyArray<InputBinding> bindings => new UnityEngine.InputSystem.Utilities.ReadOnlyArray<InputBinding>(SyncedBindings().ToArray());
+
+        // Pressed when a control that one of its bindings names ("<Layout>/control") is pressed on a
+        // device added to InputSystem.
+        public bool IsPressed()
+        {
+            if (!enabled)
+                return false;
+            foreach (var binding in SyncedBindings())
+            {
+                var path = binding.overridePath ?? binding.path;
+                var layoutEnd = path?.IndexOf('>') ?? -1;
+                if (layoutEnd < 1 || !path.StartsWith("<") || layoutEnd + 2 > path.Length)
+                    continue;
+                var layout = path.Substring(1, layoutEnd - 1);
+                var controlName = path.Substring(path.IndexOf('/', layoutEnd) + 1);
+                foreach (var device in InputSystem.devices)
+                {
+                    for (var type = device.GetType(); type != null; type = type.BaseType)
+                    {
+                        if (!string.Equals(type.Name, layout, StringComparison.OrdinalIgnoreCase))
+                            continue;
+                        foreach (var control in device.controls)
+                        {
+                            if (string.Equals(control.name, controlName, StringComparison.OrdinalIgnoreCase) && control.IsPressed())
+                                return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+
+        public void Dispose()
+        {
+            Disable();
+            performed = null;
+        }
+
+        internal List<InputBinding> SyncedBindings()
+        {
+            while (bindingPathsTaken < bindingPaths.Count)
+                bindingList.Add(new InputBinding { path = bindingPaths[bindingPathsTaken++] });
+            return bindingList;
+        }
+
+        internal void SetOverridePath(int bindingIndex, string path)
+        {
+            var list = SyncedBindings();
+            var binding = list[bindingIndex];
+            binding.overridePath = path;
+            list[bindingIndex] = binding;
         }
     }
 }
