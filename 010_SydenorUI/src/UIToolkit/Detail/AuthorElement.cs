@@ -8,7 +8,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Search;
 using UnityEngine.UIElements;
-using UnityEngine.Video;
 using UnityEngine;
 using Sydenor.Backend.ContentProvider.Container;
 

@@ -14,7 +14,6 @@ using Sydenor.Backend.Training.Physics;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Button = UnityEngine.UIElements.Button;
 using Screen = UnityEngine.Device.Screen;

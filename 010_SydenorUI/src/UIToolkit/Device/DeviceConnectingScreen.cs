@@ -3,7 +3,6 @@ using System;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 
 using Button = UnityEngine.UIElements.Button;
