@@ -97,7 +97,7 @@ namespace Sydenor.UI.UIToolkit {
         private UitkDialog modalDialog;
         private IDropdown dropDown;
 
-        protected IAnalyticEventManager bhh;
+        protected IAnalyticEventManager analyticsService;
         protected IEventAggregator messenger;
         public UnitSystem UnitSystem { get; private set; }
 
@@ -120,7 +120,7 @@ namespace Sydenor.UI.UIToolkit {
 
         protected virtual void Awake() {
             BaseController = CreateController();
-            bhh = IoC.Get<IAnalyticEventManager>();
+            analyticsService = IoC.Get<IAnalyticEventManager>();
             messenger = IoC.Get<IEventAggregator>();
             if (this != null) {
                 // listen when any part of UI changes language using Caliburn.Micro

@@ -15,6 +15,7 @@ using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.Backend.Network.Storage.Model;
 using Res = Sydenor.Backend.Translation.I18n;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary

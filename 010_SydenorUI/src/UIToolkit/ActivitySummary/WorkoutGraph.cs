@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.Workout.Common;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {

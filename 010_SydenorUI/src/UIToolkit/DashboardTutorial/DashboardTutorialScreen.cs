@@ -17,6 +17,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UIElements;
 using SoldeTia.Bff.Model.Requests;
+using Caliburn.Micro;
 
 namespace Sydenor.UI.UIToolkit.DashboardTutorial
 {

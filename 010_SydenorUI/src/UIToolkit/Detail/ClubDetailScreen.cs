@@ -42,6 +42,7 @@ using Sydenor.UI.UIToolkit.Social;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Social.Club;
 using Consts = Sydenor.UI.Common.Consts;
 using Styles = Sydenor.UI.Common.Styles;
 

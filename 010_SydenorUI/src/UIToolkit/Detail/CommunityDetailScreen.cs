@@ -37,6 +37,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Detail.Components;
 using Sydenor.UI.UIToolkit.Social;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Social.Club;
 using Consts = Sydenor.UI.Common.Consts;
 using Color = UnityEngine.Color;
 

@@ -18,6 +18,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using PeldaRia.Utils.Formatters;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.Workout.Common;
 using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Detail

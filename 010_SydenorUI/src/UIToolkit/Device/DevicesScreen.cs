@@ -29,6 +29,7 @@ using Sydenor.Backend.Training.Sample;
 using Sydenor.Backend.Device.WahooFtnp;
 using Sydenor.Backend.Translation;
 using UnityEngine.UIElements;
+using PeldaRia.Common;
 
 namespace Sydenor.UI.UIToolkit.Device
 {

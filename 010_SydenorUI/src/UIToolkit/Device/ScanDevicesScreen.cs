@@ -94,6 +94,11 @@ namespace Sydenor.UI.UIToolkit.Device
         private Backend.Device.BaseDevice pendingConnectionDevice;
         private DeviceConnectingScreen connectingScreen;
 
+        /// <summary>
+        /// Set once the user has moved the navigation focus on this screen.
+        /// </summary>
+        private bool NavigationPerformed { get; set; }
+
         public override string AnalyticName => analyticsName;
 
         protected override bool ApplySafeRightOffset => true;
@@ -117,6 +122,7 @@ namespace Sydenor.UI.UIToolkit.Device
         protected override void LoadViews()
         {
             base.LoadViews();
+            root.RegisterCallback<NavigationMoveEvent>(_ => NavigationPerformed = true);
             title = root.AssertQ("Header").AssertQ<Label>("Title");
             debugButton = root.AssertQ<Button>("DebugButton");
             debugButton.Clicked(() => Screens.Push(Screens.Create<DebugDeviceScreen>()));

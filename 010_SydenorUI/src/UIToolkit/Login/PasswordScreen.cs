@@ -137,12 +137,12 @@ public class PasswordScreen : UitkScreen, IScaling<DashboardScaling>
     }
     protected override void SetUpNavigation(INavigationSetup navigation)
     {
-        var emptyPassword = UitkNavigation.NavTarget.Of(inputFieldContainer);
-        var loginButton = UitkNavigation.NavTarget.Of(logInButton);
-        var forgotPassword = UitkNavigation.NavTarget.Of(forgottenPasswordButton);
-        var closeButtonTarget = UitkNavigation.NavTarget.Of(closeButton);
+        var emptyPassword = new UitkNavigation.NavTarget(inputFieldContainer);
+        var loginButton = new UitkNavigation.NavTarget(logInButton);
+        var forgotPassword = new UitkNavigation.NavTarget(forgottenPasswordButton);
+        var closeButtonTarget = new UitkNavigation.NavTarget(closeButton);
 
-        navigation.Default = UitkNavigation.NavTarget.Of(inputFieldContainer);
+        navigation.Default = new UitkNavigation.NavTarget(inputFieldContainer);
         closeButton.Navigation(navigation)
             .Down( emptyPassword );
         // Down goes to the login button or, if that cannot take focus, to the forgotten-password

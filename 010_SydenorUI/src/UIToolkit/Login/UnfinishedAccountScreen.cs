@@ -109,8 +109,8 @@ public class UnfinishedAccountScreen : UitkScreen, IScaling<DashboardScaling>
 
     protected override void SetUpNavigation(INavigationSetup navigation)
     {
-        var ctaButtonTarget = UitkNavigation.NavTarget.Of(ctaButton);
-        var closeButtonTarget = UitkNavigation.NavTarget.Of(closeButton);
+        var ctaButtonTarget = new UitkNavigation.NavTarget(ctaButton);
+        var closeButtonTarget = new UitkNavigation.NavTarget(closeButton);
 
         // Focuses the CTA button by default, falling back to close when it is hidden.
         navigation.Default = ctaButton.Then(closeButtonTarget);

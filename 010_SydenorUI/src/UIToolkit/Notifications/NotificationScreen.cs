@@ -17,6 +17,7 @@ using Sydenor.UI.Common.ScreenSystem;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Caliburn.Micro;
 
 namespace Sydenor.UI.UIToolkit.Notifications;
 using Notification = Sydenor.Backend.Notification.Model.Notification;

@@ -392,9 +392,9 @@ namespace Sydenor.UI.UIToolkit.Search {
             
             contentMenu.NestedNavigation(navigationToSet, 
                 right: statusBar,
-                up: null, 
-                down: null, 
-                left: null);
+                up: default, 
+                down: default, 
+                left: default);
 
             // content
             var tiles = results.Children().ToList();

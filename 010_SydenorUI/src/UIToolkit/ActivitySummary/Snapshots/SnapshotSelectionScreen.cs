@@ -15,6 +15,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.Backend.Network.Storage.Model;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.Snapshots
 {

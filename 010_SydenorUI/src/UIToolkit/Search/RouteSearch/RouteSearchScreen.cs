@@ -23,6 +23,7 @@ using Sydenor.UI.UIToolkit.Search.Sort;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 
 namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 {
@@ -390,11 +391,11 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 .Up(searchField)
                 .Down(resultsHeader, results, includeNonOfficialButton);
             
-            filters.NestedNavigation(navigationToSet, searchField, UitkNavigationExtensions.OneOf(resultsHeader, results, includeNonOfficialButton), filterPanelButton);
+            filters.NestedNavigation(navigationToSet, searchField, UitkNavigation.NavTarget.OneOf(resultsHeader, results, includeNonOfficialButton), filterPanelButton);
             
             sortButton.Navigation(navigationToSet)
                 .Left(contentMenu)
-                .Up(UitkNavigationExtensions.OneOf(filters.Root, filterPanelButton))
+                .Up(UitkNavigation.NavTarget.OneOf(filters.Root, filterPanelButton))
                 .Down(results, includeNonOfficialButton);
             
             contentMenu.NestedNavigation(navigationToSet, defaultDown: statusBar);
@@ -407,7 +408,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 x.Navigation(navigationToSet)
                     .Left(tiles, contentMenu)
                     .Right(tiles)
-                    .Up(tiles, UitkNavigationExtensions.OneOf(resultsHeader, filterPanelButton))
+                    .Up(tiles, UitkNavigation.NavTarget.OneOf(resultsHeader, filterPanelButton))
                     .Down(tiles);
                 // Tiles are made focusable here, so tiles added since the last navigation build
                 // cannot take focus until it runs again.

@@ -24,6 +24,7 @@ using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 using Uri=System.Uri;
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
@@ -215,7 +216,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             navigationToSet.Default = contentMenu;
 
             statusBar
-                .NestedNavigation(navigationToSet, left: contentMenu, down: UitkNavigationExtensions.OneOf(linkButton, searchField));
+                .NestedNavigation(navigationToSet, left: contentMenu, down: UitkNavigation.NavTarget.OneOf(linkButton, searchField));
 
             linkButton
                 .Navigation(navigationToSet)

@@ -24,6 +24,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
@@ -218,7 +219,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             statusBar.NestedNavigation(
                 navigationToSet,
                 default,
-                UitkNavigationExtensions.OneOf(linkButton, searchField),
+                UitkNavigation.NavTarget.OneOf(linkButton, searchField),
                 contentMenu);
 
             linkButton.Navigation(navigationToSet)

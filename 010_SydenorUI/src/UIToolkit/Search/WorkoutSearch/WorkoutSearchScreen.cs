@@ -16,6 +16,8 @@ using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
+using Sydenor.Backend.Workout.Search.Model;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
@@ -252,7 +254,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 
 			// Down from the filters goes to whichever of the results or the include button is
 			// currently showing.
-			filters.NestedNavigation(navigationToSet, up: searchField, down: UitkNavigationExtensions.OneOf(new VisualElement[] { results, includeNonOfficialButton }), left: filterPanelButton);
+			filters.NestedNavigation(navigationToSet, up: searchField, down: UitkNavigation.NavTarget.OneOf(new VisualElement[] { results, includeNonOfficialButton }), left: filterPanelButton);
 
 			contentMenu.NestedNavigation(navigationToSet, right: statusBar);
 

@@ -18,6 +18,7 @@ using PeldaRia.Utils.Threading;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
 {
+    using ScreenSystem = Sydenor.UI.Common.ScreenSystem;
     /// <summary>
     /// Pages through workout search results LoadLimit at a time, rebuilding the list whenever
     /// CurrentFilter changes to a different value.

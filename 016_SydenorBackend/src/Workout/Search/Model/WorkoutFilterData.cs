@@ -19,7 +19,12 @@ namespace Sydenor.Backend.Workout.Search.Model
             new List<string>(), 
             false);
 
-        public (int?, int?) Duration { get; }
+        public (int? Min, int? Max) Duration { get; }
+
+        /// <summary>
+        /// Whether either duration bound is set.
+        /// </summary>
+        public bool AffectsDuration => Duration.Min.HasValue || Duration.Max.HasValue;
 
         public string SearchedText { get; }
 
