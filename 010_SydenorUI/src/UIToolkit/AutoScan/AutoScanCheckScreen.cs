@@ -27,7 +27,7 @@ namespace Sydenor.UI.UIToolkit.AutoScan
         }
 
         private const string CardDisabledClass = "auto_scan_check-card--disabled";
-        private static readonly Backend.Device.ConnectionInterface[] Interfaces = { Backend.Device.ConnectionInterface.Bluetooth, Backend.Device.ConnectionInterface.ANTPlus };
+        private static readonly Backend.Device.ConnectionInterface[] Interfaces = { Backend.Device.ConnectionInterface.BLE, Backend.Device.ConnectionInterface.ANT };
 
         private AutoScanCheckScreenController controller;
         private State state;

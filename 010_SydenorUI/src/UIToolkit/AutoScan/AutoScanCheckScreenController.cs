@@ -60,7 +60,7 @@ namespace Sydenor.UI.UIToolkit.AutoScan
             // Success is judged by whether a trainer source is set, not by the scan result, so
             // finishing without a trainer counts as an error.
             AbstractDevice trainer
-                = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.Trainer);
+                = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.CyclingControllable);
             if (trainer != null)
             {
                 screen.ShowConnectedView(trainer.Name);
@@ -123,7 +123,7 @@ namespace Sydenor.UI.UIToolkit.AutoScan
 
         private void RemoveDevice()
         {
-            deviceSetManager.SetSource(DeviceSourceType.Trainer, null);
+            deviceSetManager.SetSource(DeviceSourceType.CyclingControllable, null);
             deviceSetManager.ReleaseRemovedDevices();
         }
     }

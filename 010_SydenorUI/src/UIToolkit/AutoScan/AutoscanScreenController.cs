@@ -56,7 +56,7 @@ namespace Sydenor.UI.UIToolkit.AutoScan
 
             // A scan is only possible with an active device adapter; otherwise the screen finishes
             // straight away, also as not cancelled.
-            if (deviceSetManager.DeviceAdapter.State == Backend.Device.DeviceAdapterState.Active)
+            if (deviceSetManager.DeviceAdapter.State == Backend.Device.DeviceAdapterState.On)
             {
                 scanController = new Backend.Device.Autoscan.AutoscanController(
                     AutoscanCompleted,

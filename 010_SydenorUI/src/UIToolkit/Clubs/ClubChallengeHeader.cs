@@ -113,8 +113,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
 			// null, and the helper then builds the text from AvailableFrom alone.
 			var phaseEndDate = challengeDetailData.Phase switch
 			{
-				ClubChallengePhase.PreparationPhase => challengeDetailData.PreparationPhaseAvailableTo,
-				ClubChallengePhase.RidingPhase => challengeDetailData.RidingPhaseAvailableTo,
+				ClubChallengePhase.Preparation => challengeDetailData.PreparationPhaseAvailableTo,
+				ClubChallengePhase.Riding => challengeDetailData.RidingPhaseAvailableTo,
 				_ => default(DateTime?)
 			};
 			
@@ -150,7 +150,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 			routesLockedIcon.vectorImage = phaseIconVectorImage;
 			
 			string routesLockedText;
-			if (challengeDetailData.Phase == ClubChallengePhase.PreparationPhase)
+			if (challengeDetailData.Phase == ClubChallengePhase.Preparation)
 			{
 				// Preparation phase shows club-wide locked routes against total routes, for
 				// example "3/10". The other phases show completed routes instead.
@@ -167,7 +167,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 
 			// Results and ended phases use the compact layout with no personal progress, and the
 			// button leads to results.
-			var challengeIsFinished = challengeDetailData.Phase is ClubChallengePhase.ResultsPhase or ClubChallengePhase.EndedPhase;
+			var challengeIsFinished = challengeDetailData.Phase is ClubChallengePhase.Results or ClubChallengePhase.Finished;
 
 			PlaceViewChallengeButton(challengeIsFinished);
 			
@@ -182,7 +182,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 				viewChallengeButton.text = I18n.Get("ClubChallengeViewChallengeButton").ToUpper();
 				// Member progress may be null, which counts as 0. In preparation phase every
 				// locked item counts. Later phases count only the locked items that are completed.
-				var lockedRoutesInChallenge = memberProgressData != null ? challengeDetailData.Phase == ClubChallengePhase.PreparationPhase 
+				var lockedRoutesInChallenge = memberProgressData != null ? challengeDetailData.Phase == ClubChallengePhase.Preparation 
 					? memberProgressData.LockedItems.Count 
 					: memberProgressData.LockedItems.Count(x => x.Completed) : 0;
 				var maxLockedRoutesAllowed = challengeDetailData.Rules.MaxCountOfItemsLockedByUser;
@@ -265,7 +265,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 		/// </summary>
 		private bool TrySetExtraInfo(ClubChallengeDetailData challengeDetailData, string countDownText, string clubId, bool isClubOwner)
 		{
-			if (challengeDetailData.Phase == ClubChallengePhase.AvailableSoonPhase)
+			if (challengeDetailData.Phase == ClubChallengePhase.Upcoming)
 			{
 				return SetExtraInfoAndReturn(countDownText, 
 					I18n.Get("ClubChallengeUpcomingPhaseDescriptionLabel", challengeDetailData.Rules.MinActiveMembersToCompleteChallenge), 
@@ -296,7 +296,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 				case ClubChallengeHelper.ClubChallengeExtraInfoState.NotEnoughMembers:
 					// All members aren't enough to qualify for ridding phase
 					return SetExtraInfoAndReturn(countDownText,
-						challengeDetailData.Phase == ClubChallengePhase.PreparationPhase
+						challengeDetailData.Phase == ClubChallengePhase.Preparation
 							? I18n.Get("ClubChallengeInviteMembersDescriptionLabel", 
 								challengeDetailData.Rules.MinActiveMembersToCompleteChallenge)
 							: I18n.Get("ClubChallengeInviteMembersForNextOneDescriptionLabel"),

@@ -45,7 +45,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     endPhaseDate.HasValue ? TimeTextHelper.Abbreviate(endPhaseDate.Value.ToUniversalTime() - DateTime.UtcNow) : null),
                 ClubChallengePhase.Riding => I18n.Get("ClubChallengeEndsInLabel",
                     endPhaseDate.HasValue ? TimeTextHelper.Abbreviate(endPhaseDate.Value.ToUniversalTime() - DateTime.UtcNow) : null),
-                ClubChallengePhase.Cancelled or ClubChallengePhase.Completed =>
+                ClubChallengePhase.Finished or ClubChallengePhase.Results =>
                     I18n.Get("ClubChallengeCompletedLabel"),
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 ClubChallengePhase.Upcoming => LockedIcon,
                 ClubChallengePhase.Preparation => LockedIcon,
                 ClubChallengePhase.Riding => CompletedIcon,
-                ClubChallengePhase.Cancelled or ClubChallengePhase.Completed => CompletedIcon,
+                ClubChallengePhase.Finished or ClubChallengePhase.Results => CompletedIcon,
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
             return result;
@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
         public static ClubChallengeExtraInfoState GetExtraInfoState(ClubChallengePhase phase, bool hasClubEnoughMembers,
             bool hasQualifiedForRidingPhase, int userGoalsLockedCount, int goalsLockedCount, int goalsCount)
         {
-            if (phase == ClubChallengePhase.Cancelled || phase == ClubChallengePhase.Completed) return ClubChallengeExtraInfoState.None;
+            if (phase == ClubChallengePhase.Finished || phase == ClubChallengePhase.Results) return ClubChallengeExtraInfoState.None;
 
             if (!hasClubEnoughMembers) return ClubChallengeExtraInfoState.NotEnoughMembers;
 

@@ -90,7 +90,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 
             // Set progress values for number labels
             var memberFinished = hasLockedItems &&
-                                 (challengePhase == ClubChallengePhase.Base
+                                 (challengePhase == ClubChallengePhase.Preparation
                                      ? (totalLockedCount == totalRoutes || clubChallengeMemberProgress.LockingCompleted)
                                      : totalCompletedCount == totalLockedCount);
 
@@ -98,14 +98,14 @@ namespace Sydenor.UI.UIToolkit.Clubs
 
             // Base shows locked/total routes and bonus shows completed/locked, so the same labels
             // switch meaning by phase.
-            var labelsBlockedClassName = challengePhase == ClubChallengePhase.Base ? LockedClassName : CompletedClassName;
-            lockedRoutesLabel.text = challengePhase == ClubChallengePhase.Base
+            var labelsBlockedClassName = challengePhase == ClubChallengePhase.Preparation ? LockedClassName : CompletedClassName;
+            lockedRoutesLabel.text = challengePhase == ClubChallengePhase.Preparation
                 ? totalLockedCount.ToString()
                 : totalCompletedCount.ToString();
 
             lockedRoutesLabel.EnableInClassList(labelsBlockedClassName, memberFinished);
             slashLabel.EnableInClassList(labelsBlockedClassName, memberFinished);
-            totalRoutesLabel.text = challengePhase == ClubChallengePhase.Base
+            totalRoutesLabel.text = challengePhase == ClubChallengePhase.Preparation
                 ? totalRoutes.ToString()
                 : totalLockedCount.ToString();
             totalRoutesLabel.EnableInClassList(labelsBlockedClassName, memberFinished);
@@ -124,15 +124,15 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 // "blocked-outlined".
                 var visualClassName = challengePhase switch
                 {
-                    ClubChallengePhase.Base when !memberFinished => i < totalLockedCount
+                    ClubChallengePhase.Preparation when !memberFinished => i < totalLockedCount
                         ? ProgressLockedClassName
                         : null,
-                    ClubChallengePhase.Base when lockingCompleted && i >= totalLockedCount => LockedCompletedClassName,
-                    ClubChallengePhase.Base => LockedClassName,
-                    ClubChallengePhase.Bonus when i < totalCompletedCount =>
+                    ClubChallengePhase.Preparation when lockingCompleted && i >= totalLockedCount => LockedCompletedClassName,
+                    ClubChallengePhase.Preparation => LockedClassName,
+                    ClubChallengePhase.Riding when i < totalCompletedCount =>
                         memberFinished ? CompletedClassName : ProgressLockedClassName,
-                    ClubChallengePhase.Bonus when memberFinished => ProgressBonusCompletedClassName,
-                    ClubChallengePhase.Bonus when i >= totalLockedCount => ProgressBonusClassName,
+                    ClubChallengePhase.Riding when memberFinished => ProgressBonusCompletedClassName,
+                    ClubChallengePhase.Riding when i >= totalLockedCount => ProgressBonusClassName,
                     _ => null
                 };
 

@@ -208,11 +208,11 @@ namespace Sydenor.UI.UIToolkit.Clubs
             
             title.text = I18n.Get("SocialClubMembersTitle").ToUpper();
             
-            // Phases other than JOINING and IN_PROGRESS leave the widgets unchanged but still show
+            // Phases other than Preparation and Riding leave the widgets unchanged but still show
             // the content view.
             switch (data.Phase)
             {
-                case SoldeTia.Bff.Model.Response.ClubChallengePhase.JOINING:
+                case SoldeTia.Bff.Model.Response.ClubChallengePhase.Preparation:
                     var membersWithoutLocked = members.FindAll(m => m.LockedItems.Count == 0);
                     leftMembersWidget.SetDetailedData(data, membersWithoutLocked, data.Phase, I18n.Get("SocialClubChallengeUnlockedMembersTitle"), maxLimit, true, clubMembers);
                     
@@ -228,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     rightMembersWidget.SetDetailedData(data, membersWithFullyLocked, data.Phase, I18n.Get("SocialClubChallengeFullyLockedMembersTitle"), maxLimit, false);
                     break;
                 
-                case SoldeTia.Bff.Model.Response.ClubChallengePhase.IN_PROGRESS:
+                case SoldeTia.Bff.Model.Response.ClubChallengePhase.Riding:
                     // All() is true for an empty item list, so members with no locked items count
                     // as not started.
                     var membersNotStarted = members.Where((progressData) => 

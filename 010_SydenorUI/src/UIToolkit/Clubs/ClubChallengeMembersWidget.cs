@@ -94,7 +94,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 
             // During launch the count shows members who locked items. In later phases it shows
             // members who completed items, always out of the total club size passed in.
-            clubMembersCountLabel.text = challengeDetailData.Phase == ClubChallengePhase.LAUNCH
+            clubMembersCountLabel.text = challengeDetailData.Phase == ClubChallengePhase.Preparation
                 ? I18n.Get("ClubChallengeMembersWidgetMembersCount", challengeDetailData.MembersWithLockedItemsCount, totalClubMembers)
                 : I18n.Get("ClubChallengeMembersWidgetMembersCount", ClubChallengeHelper.MembersCompletedItemsCount(challengeDetailData), totalClubMembers);
             
@@ -128,7 +128,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 // In training, a member with no locked items goes to the non-pokable list only
                 // when the challenge has all its goals locked. Otherwise they stay in the main
                 // list.
-                if (phase == ClubChallengePhase.TRAINING)
+                if (phase == ClubChallengePhase.Riding)
                 {
                     if (memberProgress?.LockedItems == null || !memberProgress.LockedItems.Any())
                     {

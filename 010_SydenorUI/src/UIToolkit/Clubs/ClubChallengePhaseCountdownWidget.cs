@@ -130,15 +130,15 @@ namespace Sydenor.UI.UIToolkit.Clubs {
             
             // && binds tighter than ||. Riding is shown for the whole riding phase, or in
             // preparation once the user has confirmed their locks.
-            var isRiding = challengeDetailData.Phase == ClubChallengePhase.RIDING_PHASE ||
-                           challengeDetailData.Phase == ClubChallengePhase.PREPARATION_PHASE &&
+            var isRiding = challengeDetailData.Phase == ClubChallengePhase.Riding ||
+                           challengeDetailData.Phase == ClubChallengePhase.Preparation &&
                            lockedRoutesConfirmed;
 
             // We want to show this state for the rest of RIDING_PHASE(not only the preparation part) too - when no routes are available for locking, but the user can still complete them.
-            var showNoRoutesAvailableIfInPreparationPhase = challengeDetailData.Phase == ClubChallengePhase.PREPARATION_PHASE && !routesAvailable && challengeDetailData.UserGoalsLockedCount == 0;
+            var showNoRoutesAvailableIfInPreparationPhase = challengeDetailData.Phase == ClubChallengePhase.Preparation && !routesAvailable && challengeDetailData.UserGoalsLockedCount == 0;
             // In the riding phase, a user who locked nothing gets the no-routes state, whether or
             // not goals remain.
-            var showNoRoutesAvailableIfInRidingPhase = challengeDetailData.Phase == ClubChallengePhase.RIDING_PHASE && challengeDetailData.UserGoalsLockedCount == 0;
+            var showNoRoutesAvailableIfInRidingPhase = challengeDetailData.Phase == ClubChallengePhase.Riding && challengeDetailData.UserGoalsLockedCount == 0;
             var showNoRoutesAvailableClass = showNoRoutesAvailableIfInPreparationPhase || showNoRoutesAvailableIfInRidingPhase;
             
             Root.EnableInClassList("riding", isRiding);
@@ -149,8 +149,8 @@ namespace Sydenor.UI.UIToolkit.Clubs {
             // the whole challenge.
             this.phaseEndDate = challengeDetailData.Phase switch
             {
-                ClubChallengePhase.PREPARATION_PHASE => challengeDetailData.PreparationPhaseAvailableTo,
-                ClubChallengePhase.RIDING_PHASE => challengeDetailData.RidingPhaseAvailableTo,
+                ClubChallengePhase.Preparation => challengeDetailData.PreparationPhaseAvailableTo,
+                ClubChallengePhase.Riding => challengeDetailData.RidingPhaseAvailableTo,
                 _ => challengeDetailData.AvailableTo
             };
 
@@ -174,7 +174,7 @@ namespace Sydenor.UI.UIToolkit.Clubs {
             // whatever was set before.
             switch (phase)
             {
-                case ClubChallengePhase.PREPARATION_PHASE:
+                case ClubChallengePhase.Preparation:
                 {
                     if (lockedRoutesConfirmed)
                     {
@@ -197,7 +197,7 @@ namespace Sydenor.UI.UIToolkit.Clubs {
                     finishedIcon.tintColor = Colors.Design3.Text.Subtle;
                     break;
                 }
-                case ClubChallengePhase.RIDING_PHASE:
+                case ClubChallengePhase.Riding:
                 {
                     preparationIcon.vectorImage = lockedRoutes > 0
                         ? Resources.Load<VectorImage>("Images/Vector/icon-yes-circle")
@@ -248,7 +248,7 @@ namespace Sydenor.UI.UIToolkit.Clubs {
         {
             switch (phase)
             {
-                case ClubChallengePhase.PREPARATION_PHASE:
+                case ClubChallengePhase.Preparation:
                 {
                     // Confirmation alone is not enough. Confirmed with zero locks still shows
                     // preparation content, while the root class "riding" is already set.
@@ -258,7 +258,7 @@ namespace Sydenor.UI.UIToolkit.Clubs {
                         SetPreparationContent(clubData, lockedRoutes, routesAvailable);
                     break;
                 }
-                case ClubChallengePhase.RIDING_PHASE:
+                case ClubChallengePhase.Riding:
                 {
                     // Riding content is shown only while the user has unfinished locked routes.
                     // Otherwise finished content is shown, which also covers users who locked
@@ -312,7 +312,7 @@ namespace Sydenor.UI.UIToolkit.Clubs {
 
         private void SetRidingContent(ClubChallengePhase phase, int lockedRoutes, int completedRoutes)
         {
-            if (phase == ClubChallengePhase.RIDING_PHASE)
+            if (phase == ClubChallengePhase.Riding)
             {
                 UpdateRidingCountdownLabel();
                 RegisterUpdateFunc(UpdateRidingCountdownLabel, TimeSpan.FromMinutes(1));
@@ -323,10 +323,10 @@ namespace Sydenor.UI.UIToolkit.Clubs {
                 ridingCountdownLabel.text = I18n.Get("ClubChallengePhaseWidgetComingNext").ToUpper();
             }
             
-            rideNowButton.SetDisplay(phase == ClubChallengePhase.RIDING_PHASE);
-            startsInLabel.SetDisplay(phase != ClubChallengePhase.RIDING_PHASE);
+            rideNowButton.SetDisplay(phase == ClubChallengePhase.Riding);
+            startsInLabel.SetDisplay(phase != ClubChallengePhase.Riding);
 
-            if (phase == ClubChallengePhase.RIDING_PHASE)
+            if (phase == ClubChallengePhase.Riding)
                 rideNowButton.AsyncClicked(RideRoute);
             else
             {

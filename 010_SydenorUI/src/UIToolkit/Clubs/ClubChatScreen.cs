@@ -658,7 +658,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 // Every message in the group is reported in parallel. Success is shown when at
                 // least one report comes back as not null.
                 var reports = await Task.WhenAll(data.Select(msg => socialManager.CreateReportAsync(
-                    ReportSubjectType.CLUB_MESSAGE,
+                    ReportSubjectType.Message,
                     msg.Id,
                     message)));
 

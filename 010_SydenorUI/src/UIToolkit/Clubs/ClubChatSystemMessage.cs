@@ -66,8 +66,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
         /// </summary>
         private static Color GetTextColor(GroupSystemMessageVariant variant) => variant switch
         {
-            GroupSystemMessageVariant.Winner => Colors.Design3.Text.Positive,
-            GroupSystemMessageVariant.Started => Colors.Design3.Text.Accent,
+            GroupSystemMessageVariant.Success => Colors.Design3.Text.Positive,
+            GroupSystemMessageVariant.Highlight => Colors.Design3.Text.Accent,
             _ => Colors.Design3.Text.Muted,
         };
     }

@@ -59,8 +59,8 @@ namespace Sydenor.UI.UIToolkit.Detail
         /// </summary>
         void OnDownloadStatusChanged(RouteVideoDownloadStatus status)
         {
-            downloadButton.SetDisplay(status != RouteVideoDownloadStatus.Downloaded);
-            downloadedIcon.SetDisplay(status == RouteVideoDownloadStatus.Downloaded);
+            downloadButton.SetDisplay(status != RouteVideoDownloadStatus.Done);
+            downloadedIcon.SetDisplay(status == RouteVideoDownloadStatus.Done);
         }
 
         public void Handle(ControlWorkoutRouteChangedMessage message)

@@ -262,7 +262,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 return false;
             }
 
-            if (challengeDetailData.Phase != ClubChallengePhase.PREPARATION)
+            if (challengeDetailData.Phase != ClubChallengePhase.Preparation)
             {
                 return false;
             }
@@ -300,9 +300,9 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // does not show stale results.
                 leaderboardData = null;
                 var challengePhase = challengeDetailData?.Phase;
-                var needsLeaderboard = challengePhase is ClubChallengePhase.RIDING
-                    or ClubChallengePhase.ENDED_FINISHED
-                    or ClubChallengePhase.ENDED_COMPLETED;
+                var needsLeaderboard = challengePhase is ClubChallengePhase.Riding
+                    or ClubChallengePhase.Finished
+                    or ClubChallengePhase.Results;
                 if (needsLeaderboard)
                 {
                     leaderboardData = await clubChallengeManager.GetClubChallengeLeaderboardAsync(challengeId, null, NumberOfClubsToLoadForLeaderboard, ct);
@@ -369,15 +369,15 @@ namespace Sydenor.UI.UIToolkit.Detail
             // participants, and while riding it is members who completed routes.
             joinedLabel.text = challengeDetailData.Phase switch
             {
-                ClubChallengePhase.PREPARATION => I18n.Get(
+                ClubChallengePhase.Preparation => I18n.Get(
                     "ClubChallengeJoinedMembers", challengeDetailData.MembersWithLockedItemsCount),
-                ClubChallengePhase.ENDED_COMPLETED or
-                    ClubChallengePhase.ENDED_FINISHED => I18n.Get(
+                ClubChallengePhase.Results or
+                    ClubChallengePhase.Finished => I18n.Get(
                     "ClubChallengeParticipantsMembers", challengeDetailData.MembersProgress.Count),
                 _ => I18n.Get("ClubChallengeJoinedMembers", challengeDetailData.MembersCompletedItemsCount())
             };
-            if (challengeDetailData.Phase == ClubChallengePhase.ENDED_FINISHED ||
-                challengeDetailData.Phase == ClubChallengePhase.ENDED_COMPLETED)
+            if (challengeDetailData.Phase == ClubChallengePhase.Finished ||
+                challengeDetailData.Phase == ClubChallengePhase.Results)
             {
                 finishedRoutesIcon.vectorImage = Resources.Load<VectorImage>("Images/Vector/icon-route-check");
                 // When every goal is done, the label shows a single count. Otherwise it shows
@@ -398,8 +398,8 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 // Before riding counts, or while riding without having qualified, the label shows
                 // locked routes instead of finished ones.
-                finishedRoutesLabel.text = challengeDetailData.Phase == ClubChallengePhase.PREPARATION ||
-                                           challengeDetailData.Phase == ClubChallengePhase.RIDING &&
+                finishedRoutesLabel.text = challengeDetailData.Phase == ClubChallengePhase.Preparation ||
+                                           challengeDetailData.Phase == ClubChallengePhase.Riding &&
                                            !challengeDetailData.HasQualifiedForRidingPhase
                     ? I18n.Get("ClubChallengeLockedRoutes", challengeDetailData.GoalsLockedCount)
                     : I18n.Get("ClubChallengeFinishedRoutes", challengeDetailData.GoalsCompletedCount);
@@ -409,9 +409,9 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // The bar counts completed goals once riding has started, and locked goals during
             // preparation.
-            var numberOfCompleted = challengeDetailData.Phase is ClubChallengePhase.RIDING
-                or ClubChallengePhase.ENDED_COMPLETED
-                or ClubChallengePhase.ENDED_FINISHED
+            var numberOfCompleted = challengeDetailData.Phase is ClubChallengePhase.Riding
+                or ClubChallengePhase.Results
+                or ClubChallengePhase.Finished
                     ? challengeDetailData.GoalsCompletedCount
                     : challengeDetailData.GoalsLockedCount;
             progressBar.UpdateProgress(
@@ -427,14 +427,14 @@ namespace Sydenor.UI.UIToolkit.Detail
             // order is kept.
             DisplayRoutes(ct, reload);
 
-            widgetsContainer.SetDisplay(challengeDetailData.Phase is not (ClubChallengePhase.ENDED_FINISHED
-                or ClubChallengePhase.ENDED_COMPLETED));
-            resultLeaderboardContainer.SetDisplay(challengeDetailData.Phase is ClubChallengePhase.ENDED_FINISHED
-                or ClubChallengePhase.ENDED_COMPLETED);
-            resultWidgetContainer.SetDisplay(challengeDetailData.Phase is ClubChallengePhase.ENDED_FINISHED
-                or ClubChallengePhase.ENDED_COMPLETED);
-            if (challengeDetailData.Phase is ClubChallengePhase.ENDED_FINISHED
-                or ClubChallengePhase.ENDED_COMPLETED)
+            widgetsContainer.SetDisplay(challengeDetailData.Phase is not (ClubChallengePhase.Finished
+                or ClubChallengePhase.Results));
+            resultLeaderboardContainer.SetDisplay(challengeDetailData.Phase is ClubChallengePhase.Finished
+                or ClubChallengePhase.Results);
+            resultWidgetContainer.SetDisplay(challengeDetailData.Phase is ClubChallengePhase.Finished
+                or ClubChallengePhase.Results);
+            if (challengeDetailData.Phase is ClubChallengePhase.Finished
+                or ClubChallengePhase.Results)
             {
                 resultWidget.SetData(challengeDetailData, leaderboardData?.ClubResult, userProfileManager.GetUser().FirebaseUid);
                 resultLeaderboardWidget.SetData(challengeDetailData.Id, leaderboardData, challengeDetailData.GoalsCount, isFullRanking: true,
@@ -464,7 +464,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 clubPointsLabel.text =
                     I18n.Get("ClubChallengePointsUpTo", challengeDetailData.TotalClubPoints);
 
-                if (challengeDetailData.Phase == ClubChallengePhase.RIDING &&
+                if (challengeDetailData.Phase == ClubChallengePhase.Riding &&
                     !challengeDetailData.HasQualifiedForRidingPhase)
                 {
                     messageAlertContainer.SetDisplay(true);
@@ -481,12 +481,12 @@ namespace Sydenor.UI.UIToolkit.Detail
                 {
                     messageAlertContainer.SetDisplay(false);
                     widgetsContainer.SetDisplay(true);
-                    challengeRoutesDescription.text = challengeDetailData.Phase == ClubChallengePhase.RIDING
+                    challengeRoutesDescription.text = challengeDetailData.Phase == ClubChallengePhase.Riding
                         ? I18n.Get("ClubChallengeRoutesRidingDescription", challengeDetailData.GoalsCount)
                         : I18n.Get("ClubChallengeRoutesPreparationDescription", challengeDetailData.GoalsCount,
                             challengeDetailData.Rules.MinCountOfItemsLockedToCompleteChallenge);
                     challengeRoutesDescription.SetDisplay(true);
-                    finishedRoutesIcon.vectorImage = challengeDetailData.Phase == ClubChallengePhase.PREPARATION
+                    finishedRoutesIcon.vectorImage = challengeDetailData.Phase == ClubChallengePhase.Preparation
                         ? Resources.Load<VectorImage>("Images/Vector/icon-route")
                         : Resources.Load<VectorImage>("Images/Vector/icon-route-check");
 
@@ -499,7 +499,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                     phaseCountdownWidget.ConfirmLockedRoutesButtonAction =
                         () => OpenFinishPreparationDialog();
 
-                    if (challengeDetailData.Phase == ClubChallengePhase.PREPARATION)
+                    if (challengeDetailData.Phase == ClubChallengePhase.Preparation)
                     {
                         // Chat is set up only in preparation, which matches when it is visible.
                         clubChatWidget.SetClub(clubDetailData);
@@ -507,12 +507,12 @@ namespace Sydenor.UI.UIToolkit.Detail
 
                     membersWidget.SetData(challengeDetailData, clubDetailData.MembersCount, clubMembers);
                     rewardWidget.SetData(challengeDetailData);
-                    leaderboardWidget.SetDisplay(challengeDetailData.Phase == ClubChallengePhase.RIDING);
-                    clubChatWidget.SetDisplay(challengeDetailData.Phase == ClubChallengePhase.PREPARATION);
+                    leaderboardWidget.SetDisplay(challengeDetailData.Phase == ClubChallengePhase.Riding);
+                    clubChatWidget.SetDisplay(challengeDetailData.Phase == ClubChallengePhase.Preparation);
 
                     // The leaderboard data is loaded only for riding and ended phases, so it is
                     // not bound in preparation.
-                    if (challengeDetailData.Phase != ClubChallengePhase.PREPARATION)
+                    if (challengeDetailData.Phase != ClubChallengePhase.Preparation)
                     {
                         leaderboardWidget.SetData(challengeDetailData, leaderboardData, clubDetailData);
                     }
@@ -584,21 +584,21 @@ namespace Sydenor.UI.UIToolkit.Detail
             // phases look the same.
             var tagColor = data.Phase switch
             {
-                ClubChallengePhase.RIDING => ElectricIndigo.Default,
-                ClubChallengePhase.ENDED_COMPLETED or ClubChallengePhase.ENDED_FINISHED => JonquilYellow.Default,
+                ClubChallengePhase.Riding => ElectricIndigo.Default,
+                ClubChallengePhase.Results or ClubChallengePhase.Finished => JonquilYellow.Default,
                 _ => JeansBlue.Default
             };
             var tagTextColor = data.Phase switch
             {
-                ClubChallengePhase.RIDING => Text.Default,
-                ClubChallengePhase.ENDED_COMPLETED or ClubChallengePhase.ENDED_FINISHED => Text.OnColor,
+                ClubChallengePhase.Riding => Text.Default,
+                ClubChallengePhase.Results or ClubChallengePhase.Finished => Text.OnColor,
                 _ => Text.OnColor
             };
             const string defaultIcon = "Images/Vector/icon-clock-outline";
             var iconFileName = data.Phase switch
             {
-                ClubChallengePhase.RIDING => "Images/Vector/icon-ride-default",
-                ClubChallengePhase.ENDED_COMPLETED or ClubChallengePhase.ENDED_FINISHED => "Images/Vector/icon-trophy",
+                ClubChallengePhase.Riding => "Images/Vector/icon-ride-default",
+                ClubChallengePhase.Results or ClubChallengePhase.Finished => "Images/Vector/icon-trophy",
                 _ => defaultIcon
             };
             _ = new Tag(
@@ -612,7 +612,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             timeDescription.text = GetPhaseDescriptionText(data.Phase, data);
 
             // Ended challenges hide the countdown and show an end date in the description instead.
-            if (data.Phase is ClubChallengePhase.ENDED_FINISHED or ClubChallengePhase.ENDED_COMPLETED)
+            if (data.Phase is ClubChallengePhase.Finished or ClubChallengePhase.Results)
             {
                 timeCountdown.Root.SetVisible(false);
                 return;
@@ -622,8 +622,8 @@ namespace Sydenor.UI.UIToolkit.Detail
             // overall end date.
             var date = data.Phase switch
             {
-                ClubChallengePhase.PREPARATION => data.PreparationPhaseAvailableTo,
-                ClubChallengePhase.RIDING => data.RidingPhaseAvailableTo,
+                ClubChallengePhase.Preparation => data.PreparationPhaseAvailableTo,
+                ClubChallengePhase.Riding => data.RidingPhaseAvailableTo,
                 _ => data.AvailableTo
             };
             timeCountdown.SetCountdown(date);
@@ -633,9 +633,9 @@ namespace Sydenor.UI.UIToolkit.Detail
         {
             return phase switch
             {
-                ClubChallengePhase.PREPARATION => I18n.Get("ClubChallengePreparationPhaseName"),
-                ClubChallengePhase.RIDING => I18n.Get("ClubChallengeRidingPhaseName"),
-                ClubChallengePhase.ENDED_FINISHED or ClubChallengePhase.ENDED_COMPLETED =>
+                ClubChallengePhase.Preparation => I18n.Get("ClubChallengePreparationPhaseName"),
+                ClubChallengePhase.Riding => I18n.Get("ClubChallengeRidingPhaseName"),
+                ClubChallengePhase.Finished or ClubChallengePhase.Results =>
                     I18n.Get("ClubChallengeEndedPhaseName"),
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
@@ -645,9 +645,9 @@ namespace Sydenor.UI.UIToolkit.Detail
         {
             return phase switch
             {
-                ClubChallengePhase.PREPARATION => I18n.Get("ClubChallengePreparationPhaseTime"),
-                ClubChallengePhase.RIDING => I18n.Get("ClubChallengeRidingPhaseTime"),
-                ClubChallengePhase.ENDED_FINISHED or ClubChallengePhase.ENDED_COMPLETED =>
+                ClubChallengePhase.Preparation => I18n.Get("ClubChallengePreparationPhaseTime"),
+                ClubChallengePhase.Riding => I18n.Get("ClubChallengeRidingPhaseTime"),
+                ClubChallengePhase.Finished or ClubChallengePhase.Results =>
                     I18n.Get("ClubChallengeEndedPhaseTime", data.AvailableTo.ToOrdinalDateString()),
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
@@ -699,9 +699,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             // without having qualified, or when the challenge ended as completed. Otherwise tiles
             // can be selected.
             var listItemMode = challengeDetailData.HasUserFinished()
-                               || challengeDetailData.Phase == ClubChallengePhase.RIDING
+                               || challengeDetailData.Phase == ClubChallengePhase.Riding
                                && !challengeDetailData.HasQualifiedForRidingPhase
-                               || challengeDetailData.Phase == ClubChallengePhase.ENDED_COMPLETED
+                               || challengeDetailData.Phase == ClubChallengePhase.Results
                 ? ClubChallengeRouteTile.Mode.Started
                 : ClubChallengeRouteTile.Mode.Unselected;
 
@@ -755,7 +755,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 ClubUserData:
                 {
-                    UserRole: GroupUserRole.ADMIN or GroupUserRole.SUPERADMIN
+                    UserRole: GroupUserRole.Admin or GroupUserRole.Owner
                 }
             };
 

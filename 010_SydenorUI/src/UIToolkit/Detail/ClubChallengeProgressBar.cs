@@ -42,7 +42,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         /// </summary>
         public void UpdateProgress(int completed, int total, ClubChallengePhase challengePhase, int minLockedRoutes)
         {
-            var isPreparationPhase = challengePhase == ClubChallengePhase.PreparationPeriod;
+            var isPreparationPhase = challengePhase == ClubChallengePhase.Preparation;
 
             progressLabel.UpdateProgress(completed.ToString(), GetTotalText(total, challengePhase), isPreparationPhase);
             progressBar.value = completed;
@@ -86,7 +86,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
         private string GetTotalText(int total, ClubChallengePhase challengePhase)
         {
-            return challengePhase == ClubChallengePhase.PreparationPeriod
+            return challengePhase == ClubChallengePhase.Preparation
                 ? I18n.Get("ClubChallengeLockedRoutes", total)
                 : I18n.Get("ClubChallengeFinishedRoutes", total);
         }

@@ -226,7 +226,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
                 () => Screens.Push(new ClubLeaderboardScreenAddress(clubId)));
             membersWidget = new GroupMembersWidget(
                 root.AssertQ("ClubMembers"),
-                () => Screens.Push(new GroupMembersScreenAddress(clubId, GroupType.ClubGroup)));
+                () => Screens.Push(new GroupMembersScreenAddress(clubId, GroupType.Club)));
 
             // Starts a fresh token so that any load still running is cancelled. It loads as a
             // first load, with reload false, so the loading view shows and a failure shows the
@@ -359,7 +359,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
             wKg.text = "";
             focus.text = "";
             
-            joinButton.text = data.RestrictionType == GroupRestrictionType.Approval 
+            joinButton.text = data.RestrictionType == GroupRestrictionType.ApprovalOnly 
                 ? I18n.Get("SocialRequestToJoinButton").ToUpper() 
                 : I18n.Get("SocialJoinButton").ToUpper();
 
@@ -420,11 +420,11 @@ namespace Sydenor.UI.UIToolkit.Detail {
 
             // The last argument tells the feed that joining is currently blocked, either because
             // the club is full or because the request limit is reached.
-            feedWidget.SetData(isMember, clubId, isOwner, GroupType.ClubGroup, true, ClubIsFull() || MaxRequestsReached()).AsyncCall();
+            feedWidget.SetData(isMember, clubId, isOwner, GroupType.Club, true, ClubIsFull() || MaxRequestsReached()).AsyncCall();
             feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.Approved);
             LoadLeaderboard(data.ApprovalStatus == GroupApprovalStatus.Approved);
             LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
-            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.ClubGroup);
+            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Club);
 
             // Action buttons
             joinButton.AsyncClicked(HandleJoinClubAsync, "join-button");
@@ -507,12 +507,12 @@ namespace Sydenor.UI.UIToolkit.Detail {
             }
             else {
                 switch (data.RestrictionType) {
-                    case GroupRestrictionType.Open:
+                    case GroupRestrictionType.None:
                         tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("SocialClubOpen"),
                             Consts.Colors.Design3.Background.Canvas, null,
                             "Images/Vector/icon-unlock").Root);
                         break;
-                    case GroupRestrictionType.Approval:
+                    case GroupRestrictionType.ApprovalOnly:
                         tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("SocialClubApprovalRequired"),
                             Consts.Colors.Design3.Background.Canvas, null,
                             "Images/Vector/icon-eye").Root);
@@ -528,11 +528,11 @@ namespace Sydenor.UI.UIToolkit.Detail {
         private async Task HandleJoinClubAsync() {
             try {
                 switch (clubData.RestrictionType) {
-                    case GroupRestrictionType.Open: {
+                    case GroupRestrictionType.None: {
                         await socialManager.JoinClubAsync(clubData.Id, cts.Token);
                         break;
                     }
-                    case GroupRestrictionType.Approval: {
+                    case GroupRestrictionType.ApprovalOnly: {
                         await socialManager.JoinGroupRequestAsync(clubData.Id, cts.Token);
                         break;
                     }
@@ -741,7 +741,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
 
             // Ownership is read from clubData at click time rather than from the isOwner field.
             var isOwner = clubData.ClubUserData is {UserRole: GroupUserRole.Owner};
-            Screens.ShowUitkDialog(new InviteToGroupDialog(clubId, GroupType.ClubGroup, isOwner), false);
+            Screens.ShowUitkDialog(new InviteToGroupDialog(clubId, GroupType.Club, isOwner), false);
         }
 
         private async Task CancelRequestButton_Clicked(string clubDataId) {

@@ -154,7 +154,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             feedWidget = new GroupFeedWidget(tableContainer.AssertQ("CommunityFeed"));
             groupApprovalStatus = new GroupApprovalStatusWidget(tableContainer.AssertQ("GroupApprovalStatus"));
             membersWidget = new Sydenor.UI.UIToolkit.Social.GroupMembersWidget(root.AssertQ("CommunityMembers"), 
-                () => Screens.Push(new GroupMembersScreenAddress(communityId, GroupType.COMMUNITY)));
+                () => Screens.Push(new GroupMembersScreenAddress(communityId, GroupType.Community)));
 
             // Try again starts a fresh first load, cancelling any load still running.
             tryAgainButton.Clicked(() =>
@@ -266,11 +266,11 @@ namespace Sydenor.UI.UIToolkit.Detail
             members.text = I18n.Get("SocialMemberCount", data.MembersCount);
             var isMember = data.CommunityUserData != null;
             // Owner means a member whose role is ADMIN. A non-member is never an owner.
-            isOwner = isMember && data.CommunityUserData.UserRole == GroupUserRole.ADMIN;
+            isOwner = isMember && data.CommunityUserData.UserRole == GroupUserRole.Admin;
             // Join, share, the action menu, the feed and the members list are shown only for an
             // accepted community. Waiting and rejected communities show just the header and the
             // approval status.
-            if (data.ApprovalStatus == GroupApprovalStatus.ACCEPTED)
+            if (data.ApprovalStatus == GroupApprovalStatus.Approved)
             {
                 // Join and share are mutually exclusive: non-members see join, members see share.
                 joinButton.SetDisplay(!isMember);
@@ -286,10 +286,10 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // Missing permissions count as not allowed to post.
             var canPost = communityPermissions != null && communityPermissions.CanPost.Allowed;
-            feedWidget.SetData(isMember, communityId, isOwner, GroupType.COMMUNITY, canPost).AsyncCall();
-            feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.ACCEPTED);
-            LoadMembers(data.ApprovalStatus == GroupApprovalStatus.ACCEPTED);
-            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.COMMUNITY);
+            feedWidget.SetData(isMember, communityId, isOwner, GroupType.Community, canPost).AsyncCall();
+            feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.Approved);
+            LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
+            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Community);
 
             joinButton.AsyncClicked(OnJoinButtonClickedAsync, elementName:"join-button");
 
@@ -352,15 +352,15 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             switch (data.ApprovalStatus)
             {
-                case GroupApprovalStatus.ACCEPTED:
+                case GroupApprovalStatus.Approved:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("JoinedTag"), Consts.Colors.Design3.NonContextual.Eucalyptus.Default,
                         Consts.Colors.Design3.Text.OnColor, "Images/Vector/icon-yes", Consts.Colors.Design3.Text.OnColor).Root);
                     break;
-                case GroupApprovalStatus.WAITING:
+                case GroupApprovalStatus.Pending:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("PendingTag"), Consts.Colors.Design3.NonContextual.JeansBlue.Default,
                         Consts.Colors.Design3.NonContextual.DarkInkBlue.Default).Root);
                     break;
-                case GroupApprovalStatus.REJECTED:
+                case GroupApprovalStatus.Rejected:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("RejectedTag"), Consts.Colors.Design3.NonContextual.CrimsonRed.Default,
                         Consts.Colors.Design3.Text.Default).Root);
                     break;
@@ -414,7 +414,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
         private void ShowShareCommunityDialog()
         {
-            Screens.ShowUitkDialog(new InviteToGroupDialog(communityId, GroupType.COMMUNITY, false), false);
+            Screens.ShowUitkDialog(new InviteToGroupDialog(communityId, GroupType.Community, false), false);
         }
         
         private async Task OpenWebForCommunityDetail()
@@ -504,7 +504,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 // A null result from the report call is treated as a failure, the same as an
                 // exception.
-                if (await socialManager.CreateReportAsync(ReportSubjectType.COMMUNITY, communityId, reportText) == null)
+                if (await socialManager.CreateReportAsync(ReportSubjectType.Group, communityId, reportText) == null)
                 {
                     SocialReportingUtils.ShowReportErrorToastMessage();
                     return;

@@ -27,7 +27,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         private readonly Label text;
         private readonly RouteVideoManager videoManager;
         private int? routeId;
-        private RouteVideoDownloadStatus lastStatus = RouteVideoDownloadStatus.NotDownloaded;
+        private RouteVideoDownloadStatus lastStatus = RouteVideoDownloadStatus.None;
         private IVisualElementScheduledItem schedule;
         private bool compactVersion;
 
@@ -35,7 +35,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         /// False when no route is set; otherwise asks the manager directly rather than trusting
         /// lastStatus, so it is current even before the first poll.
         /// </summary>
-        public bool IsDownloaded => routeId.HasValue && (videoManager.GetVideoDownloadStatus(routeId.Value) == RouteVideoDownloadStatus.Downloaded);
+        public bool IsDownloaded => routeId.HasValue && (videoManager.GetVideoDownloadStatus(routeId.Value) == RouteVideoDownloadStatus.Done);
         public Action<RouteVideoDownloadStatus> DownloadStatusChanged { get; set; }
 
         public DownloadRouteButton(Button downloadButton, bool compact = false) : base(downloadButton)
@@ -94,11 +94,11 @@ namespace Sydenor.UI.UIToolkit.Detail
         {
             // Every status with no download in progress counts as idle: only the idle icon shows
             // and the button turns circular.
-            var idle = status == RouteVideoDownloadStatus.NotDownloaded || status == RouteVideoDownloadStatus.Error || status == RouteVideoDownloadStatus.NoFreeSpace || status == RouteVideoDownloadStatus.NetworkError;
+            var idle = status == RouteVideoDownloadStatus.None || status == RouteVideoDownloadStatus.Cancelled || status == RouteVideoDownloadStatus.Failed;
             iconIdle.SetDisplay(idle);
 
             iconPause.SetDisplay(status == RouteVideoDownloadStatus.Pausing || status == RouteVideoDownloadStatus.Paused);
-            iconProgress.SetDisplay(status == RouteVideoDownloadStatus.Downloading);
+            iconProgress.SetDisplay(status == RouteVideoDownloadStatus.Running);
             
             // The compact button is always circular; the full one widens only while a label is
             // shown.
@@ -118,8 +118,8 @@ namespace Sydenor.UI.UIToolkit.Detail
                 {
                     RouteVideoDownloadStatus.Pausing => I18n.Get("DownloadRouteButtonPaused"),
                     RouteVideoDownloadStatus.Paused => I18n.Get("DownloadRouteButtonPaused"),
-                    RouteVideoDownloadStatus.Downloaded => I18n.Get("DownloadRouteButtonDownloaded"),
-                    RouteVideoDownloadStatus.Downloading => $"{progress?.DownloadedBytes / 1000000} / {progress?.TotalBytes / 1000000} MB",
+                    RouteVideoDownloadStatus.Done => I18n.Get("DownloadRouteButtonDownloaded"),
+                    RouteVideoDownloadStatus.Running => $"{progress?.DownloadedBytes / 1000000} / {progress?.TotalBytes / 1000000} MB",
                     _ => string.Empty
                 }).ToUpper();
             
@@ -130,14 +130,14 @@ namespace Sydenor.UI.UIToolkit.Detail
             // than silently showing no tooltip.
             var tooltip = status switch
             {
-                RouteVideoDownloadStatus.NotDownloaded => "DownloadRouteButtonTooltip",
-                RouteVideoDownloadStatus.NoFreeSpace => null,
-                RouteVideoDownloadStatus.Error => null,
-                RouteVideoDownloadStatus.NetworkError => null,
+                RouteVideoDownloadStatus.None => "DownloadRouteButtonTooltip",
+                RouteVideoDownloadStatus.Cancelled => "DownloadRouteButtonTooltip",
+                RouteVideoDownloadStatus.Failed => null,
+                RouteVideoDownloadStatus.Cancelling => null,
                 RouteVideoDownloadStatus.Pausing => null,
                 RouteVideoDownloadStatus.Paused => "DownloadRouteButtonResumeTooltip",
-                RouteVideoDownloadStatus.Downloaded => null,
-                RouteVideoDownloadStatus.Downloading => "DownloadRouteButtonPauseTooltip",
+                RouteVideoDownloadStatus.Done => null,
+                RouteVideoDownloadStatus.Running => "DownloadRouteButtonPauseTooltip",
                 _ => throw new ArgumentOutOfRangeException(nameof(status))
             };
             
@@ -150,21 +150,21 @@ namespace Sydenor.UI.UIToolkit.Detail
             // Assumes SetRoute has been called with a value; a click before that throws.
             var status = videoManager.GetVideoDownloadStatus(routeId!.Value);
             
-            // Pausing, Downloaded, Error and NoFreeSpace fall through, so clicks in those states
-            // do nothing.
+            // Pausing, Cancelling and Done fall through, so clicks in those states do nothing.
             switch (status)
             {
-                case RouteVideoDownloadStatus.NotDownloaded:
+                case RouteVideoDownloadStatus.None:
+                case RouteVideoDownloadStatus.Cancelled:
                     StartVideoDownload();
                     break;
                 
                 case RouteVideoDownloadStatus.Paused:
-                // A network error resumes like a pause, going through the same free-space check.
-                case RouteVideoDownloadStatus.NetworkError:
+                // A failed download resumes like a pause, going through the same free-space check.
+                case RouteVideoDownloadStatus.Failed:
                     ResumeVideoDownload();
                     break;
                 
-                case RouteVideoDownloadStatus.Downloading:
+                case RouteVideoDownloadStatus.Running:
                     videoManager.PauseVideoDownload(routeId.Value);
                     break;
             }

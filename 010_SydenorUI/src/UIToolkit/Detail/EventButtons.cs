@@ -96,7 +96,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // changes during polling.
             downloadButton.DownloadStatusChanged += (RouteVideoDownloadStatus status) =>
             {
-                var childrenDownloaded = status == RouteVideoDownloadStatus.Downloaded;
+                var childrenDownloaded = status == RouteVideoDownloadStatus.Done;
 
                 downloadedInfo.SetDisplay(childrenDownloaded);
                 this.downloadButton.SetDisplay(!childrenDownloaded);

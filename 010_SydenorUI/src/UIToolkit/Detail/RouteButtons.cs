@@ -137,7 +137,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // only when the page loads.
             downloadButton.DownloadStatusChanged += (RouteVideoDownloadStatus status) =>
             {
-                bool isDownloaded = status == RouteVideoDownloadStatus.Downloaded;
+                bool isDownloaded = status == RouteVideoDownloadStatus.Done;
                 UpdateDownloadView(isDownloaded);
             };
         }

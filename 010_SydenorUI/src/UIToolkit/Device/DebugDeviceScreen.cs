@@ -282,14 +282,14 @@ namespace Sydenor.UI.UIToolkit.Device
         private void UpdateWirelessIndicators()
         {
             wirelessIndicatorBluetooth.EnableInClassList("on",
-                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ble) == DeviceAdapterState.Polling);
+                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE) == DeviceAdapterState.On);
             // Checks support first so an adapter state is never read for an unsupported ANT radio.
             wirelessIndicatorAnt.EnableInClassList("on",
                 AntDeviceAdapterFactory.AntPlusSupported
-                && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ant) == DeviceAdapterState.Polling);
+                && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT) == DeviceAdapterState.On);
             // The Wi-Fi indicator reflects the simulated-device interface.
             wirelessIndicatorWifi.EnableInClassList("on",
-                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.SimulatedDevice) == DeviceAdapterState.Polling);
+                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Simulator) == DeviceAdapterState.On);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)

@@ -99,7 +99,7 @@ namespace Sydenor.UI.UIToolkit.Device
             // Releasing runs before the event, so subscribers see the device set already cleaned
             // up.
             deviceSetManager.ReleaseRemovedDevices();
-            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Removed);
+            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Canceled);
         }
 
         void IHandle<DeviceDiscoveredMessage>.Handle(DeviceDiscoveredMessage message)
@@ -202,9 +202,9 @@ namespace Sydenor.UI.UIToolkit.Device
             // A missing name shows as empty text, while a missing manufacturer hides its label.
             item.AssertQ<Label>("DeviceName").text = info.Name ?? "";
             item.AssertQ<Label>("DeviceManufaturer").SetTextOrHide(info.Manufacturer);
-            item.EnableInClassList("bluetooth", info.Interface == ConnectionInterface.Ble);
-            item.EnableInClassList("wifi", info.Interface == ConnectionInterface.Wifi);
-            item.EnableInClassList("ant", info.Interface == ConnectionInterface.Ant);
+            item.EnableInClassList("bluetooth", info.Interface == ConnectionInterface.BLE);
+            item.EnableInClassList("wifi", info.Interface == ConnectionInterface.WFTNP);
+            item.EnableInClassList("ant", info.Interface == ConnectionInterface.ANT);
             item.EnableInClassList("simulator", info.Interface == ConnectionInterface.Simulator);
         }
 
@@ -299,8 +299,8 @@ namespace Sydenor.UI.UIToolkit.Device
                     if (connectionSuccessful)
                         sourceType |= deviceSetManager.DeviceSet.GetSourceTypesDeviceIsAssignedTo(pendingConnectionDevice);
                     break;
-                case DeviceConnectionStatus.ConnectionFailed:
-                case DeviceConnectionStatus.ConnectionLost:
+                case DeviceConnectionStatus.ErrorOccurred:
+                case DeviceConnectionStatus.Disconnected:
                     // Cleanup device if the source is not set as this device
                     deviceSetManager.ReleaseRemovedDevices();
 
@@ -325,7 +325,7 @@ namespace Sydenor.UI.UIToolkit.Device
             OnConnectingDeviceChanged?.Invoke(null,
                 pendingConnectionDevice.ConnectionStatus == DeviceConnectionStatus.Connected
                     ? DeviceConnectionChangeReason.Connected
-                    : DeviceConnectionChangeReason.ConnectionFailed);
+                    : DeviceConnectionChangeReason.Failed);
 
             // Cleared last, because the switch, the analytics call and the event above all read
             // the pending device.
@@ -341,10 +341,6 @@ namespace Sydenor.UI.UIToolkit.Device
             try
             {
                 deviceSetManager.SetSource(deviceType, device);
-
-                // If speed is the selected source and it is assigned to HrSpeed then remove SpeedHr source
-                if (deviceType == DeviceSourceType.Speed)
-                    deviceSetManager.SetSource(DeviceSourceType.HrSpeed, null);
 
                 return true;
             }
@@ -474,10 +470,10 @@ namespace Sydenor.UI.UIToolkit.Device
 
             private static bool IsExcludedDevice(DeviceSourceType deviceType, DeviceInfo info)
             {
-                // A device that reports speed is kept out of the main section for the HrSpeed
+                // A device that reports speed is kept out of the main section for the heart rate
                 // view.
-                return deviceType == DeviceSourceType.HrSpeed &&
-                       info.SupportedAttributes.Contains(SydenorAttribute.HasSpeed);
+                return deviceType == DeviceSourceType.HeartRate &&
+                       info.SupportedAttributes.Contains(SydenorAttribute.Speed);
             }
         }
     }

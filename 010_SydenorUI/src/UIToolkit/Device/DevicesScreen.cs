@@ -137,10 +137,10 @@ namespace Sydenor.UI.UIToolkit.Device
             // RemoteControlDeviceBox
             remoteControlDeviceBox = root.AssertQ("RemoteControlDeviceBox");
 
-            SetButtons(smartTrainerDeviceBox, DeviceSourceType.SmartTrainer);
-            SetButtons(classicTrainerDeviceBox, DeviceSourceType.Speed);
-            SetButtons(powerDeviceBox, DeviceSourceType.Power);
-            SetButtons(cadenceDeviceBox, DeviceSourceType.Cadence);
+            SetButtons(smartTrainerDeviceBox, DeviceSourceType.CyclingControllable);
+            SetButtons(classicTrainerDeviceBox, DeviceSourceType.CyclingSpeedToPower);
+            SetButtons(powerDeviceBox, DeviceSourceType.CyclingPower);
+            SetButtons(cadenceDeviceBox, DeviceSourceType.CyclingCadence);
             SetButtons(heartRateDeviceBox, DeviceSourceType.HeartRate);
             SetButtons(remoteControlDeviceBox, DeviceSourceType.RemoteControl);
 
@@ -219,9 +219,9 @@ namespace Sydenor.UI.UIToolkit.Device
             deviceBox.EnableInClassList($"{nameof(DeviceConnectionStatus.Connected).ToLower()}", status == DeviceConnectionStatus.Connected);
             deviceBox.EnableInClassList($"{nameof(DeviceConnectionStatus.Connecting).ToLower()}", status == DeviceConnectionStatus.Connecting);
 
-            deviceBox.EnableInClassList("ant", connectionInterface == ConnectionInterface.Ant);
-            deviceBox.EnableInClassList("bluetooth", connectionInterface == ConnectionInterface.Bluetooth);
-            deviceBox.EnableInClassList("wifi", connectionInterface == ConnectionInterface.Wifi);
+            deviceBox.EnableInClassList("ant", connectionInterface == ConnectionInterface.ANT);
+            deviceBox.EnableInClassList("bluetooth", connectionInterface == ConnectionInterface.BLE);
+            deviceBox.EnableInClassList("wifi", connectionInterface == ConnectionInterface.WFTNP);
             deviceBox.EnableInClassList("simulator", connectionInterface == ConnectionInterface.Simulator);
             
             // If deviceDox contains the currently focused item, we need to make sure one of the navigation targets
@@ -238,17 +238,17 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             switch (type)
             {
-                case DeviceSourceType.SmartTrainer:
+                case DeviceSourceType.CyclingControllable:
                     return smartTrainerDeviceBox;
-                case DeviceSourceType.Speed:
+                case DeviceSourceType.CyclingSpeedToPower:
                     return classicTrainerDeviceBox;
-                case DeviceSourceType.Cadence:
+                case DeviceSourceType.CyclingCadence:
                     return cadenceDeviceBox;
                 case DeviceSourceType.HeartRate:
                     return heartRateDeviceBox;
                 case DeviceSourceType.RemoteControl:
                     return remoteControlDeviceBox;
-                case DeviceSourceType.Power:
+                case DeviceSourceType.CyclingPower:
                     return powerDeviceBox;
                 default:
                     return null;
@@ -259,13 +259,13 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             // Speed is only allowed while no power device is connected. The first connect runs
             // classic trainer setup and then the scan, and later taps go straight to the scan.
-            if (type == DeviceSourceType.Speed)
+            if (type == DeviceSourceType.CyclingSpeedToPower)
             {
                 // The following states are not possible, but checking just in case:
                 // Speed, connected
                 // Speed, null
                 // Power, null
-                if (deviceSetManager.GetDevice(DeviceSourceType.Power) != null)
+                if (deviceSetManager.GetDevice(DeviceSourceType.CyclingPower) != null)
                 {
                     // Switch from Power to Speed, fail.
                     new Toast(
@@ -275,7 +275,7 @@ namespace Sydenor.UI.UIToolkit.Device
                             ToastStyle.Warning)
                         .Show();
                 }
-                else if (deviceSetManager.GetDevice(DeviceSourceType.Speed) == null)
+                else if (deviceSetManager.GetDevice(DeviceSourceType.CyclingSpeedToPower) == null)
                 {
                     // Connect to speed, then connect to power.
                     Screens.Push(ClassicTrainerSetupScreen.CreateScreen(null, helper =>
@@ -307,12 +307,12 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             foreach (DeviceSourceType t in new[]
                      {
-                         DeviceSourceType.SmartTrainer,
-                         DeviceSourceType.Speed,
-                         DeviceSourceType.Cadence,
+                         DeviceSourceType.CyclingControllable,
+                         DeviceSourceType.CyclingSpeedToPower,
+                         DeviceSourceType.CyclingCadence,
                          DeviceSourceType.HeartRate,
                          DeviceSourceType.RemoteControl,
-                         DeviceSourceType.Power,
+                         DeviceSourceType.CyclingPower,
                      })
             {
                 t.RequiredAttribute();
@@ -325,9 +325,9 @@ namespace Sydenor.UI.UIToolkit.Device
                 // box.
                 ConnectionInterface? connectionInterface = (device is SingleDeviceWrapper wrapper ? wrapper.Device : device) switch
                 {
-                    BleDevice => ConnectionInterface.Bluetooth,
-                    AntDevice => ConnectionInterface.Ant,
-                    WftnpDevice => ConnectionInterface.Wifi,
+                    BleDevice => ConnectionInterface.BLE,
+                    AntDevice => ConnectionInterface.ANT,
+                    WftnpDevice => ConnectionInterface.WFTNP,
                     SimulatorDevice => ConnectionInterface.Simulator,
                     _ => null
                 };
@@ -336,8 +336,8 @@ namespace Sydenor.UI.UIToolkit.Device
                 UpdateDeviceValue(device, t);
 
                 // Verify power connection status to hide banner
-                if (t == DeviceSourceType.Power &&
-                    connectionStatus is DeviceConnectionStatus.Disconnected or DeviceConnectionStatus.Disconnecting)
+                if (t == DeviceSourceType.CyclingPower &&
+                    connectionStatus is DeviceConnectionStatus.Disconnected or DeviceConnectionStatus.Released)
                 {
                     // The same translated text is used as the key to hide the warning toast raised
                     // in ConnectOrEditDevice. Once power is gone, that warning no longer applies.
@@ -385,11 +385,11 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateWirelessIndicators()
         {
-            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Bluetooth) == DeviceAdapterState.ON);
+            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE) == DeviceAdapterState.On);
             // ANT is reported off whenever ANT+ is unsupported, matching the hidden indicator set
             // in LoadViews.
-            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ant) == DeviceAdapterState.ON);
-            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Wifi) == DeviceAdapterState.ON);
+            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT) == DeviceAdapterState.On);
+            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WFTNP) == DeviceAdapterState.On);
         }
 
         private void UpdateDeviceValue(AbstractDevice device, DeviceSourceType type)

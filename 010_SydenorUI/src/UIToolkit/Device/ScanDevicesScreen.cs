@@ -210,16 +210,16 @@ namespace Sydenor.UI.UIToolkit.Device
             devicesList.OnConnectingDeviceChanged += OnConnectingDeviceChanged;
             devicesList.DeviceDiscovered += DeviceDiscovered;
 
-            selectedDevice.EnableInClassList("smart-trainer", type == DeviceSourceType.SmartTrainer);
-            selectedDevice.EnableInClassList("classic-trainer", type == DeviceSourceType.ClassicTrainer);
-            selectedDevice.EnableInClassList("power", type == DeviceSourceType.Power);
-            selectedDevice.EnableInClassList("cadence", type == DeviceSourceType.Cadence);
+            selectedDevice.EnableInClassList("smart-trainer", type == DeviceSourceType.CyclingControllable);
+            selectedDevice.EnableInClassList("classic-trainer", type == DeviceSourceType.CyclingSpeedToPower);
+            selectedDevice.EnableInClassList("power", type == DeviceSourceType.CyclingPower);
+            selectedDevice.EnableInClassList("cadence", type == DeviceSourceType.CyclingCadence);
             selectedDevice.EnableInClassList("heart-rate", type == DeviceSourceType.HeartRate);
             selectedDevice.EnableInClassList("remote-control", type == DeviceSourceType.RemoteControl);
             
             selectedDeviceCurrentValue.SetDisplay(type.RequiredAttribute() != SydenorAttribute.None);
-            selectedDeviceClassicOptions.SetDisplay(type == DeviceSourceType.ClassicTrainer);
-            debugButton.SetDisplay(AppConfig.Development.ShowDebugBar && type == DeviceSourceType.SmartTrainer);
+            selectedDeviceClassicOptions.SetDisplay(type == DeviceSourceType.CyclingSpeedToPower);
+            debugButton.SetDisplay(AppConfig.Development.ShowDebugBar && type == DeviceSourceType.CyclingControllable);
 
             UpdateDeviceState();
             // Polling every 500 ms keeps scanning, the selected device panel and the wireless
@@ -320,9 +320,9 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateWirelessIndicators()
         {
-            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Bluetooth) == DeviceAdapterState.Enabled);
-            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ant) == DeviceAdapterState.Enabled);
-            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Wifi) == DeviceAdapterState.Enabled);
+            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE) == DeviceAdapterState.On);
+            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT) == DeviceAdapterState.On);
+            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WFTNP) == DeviceAdapterState.On);
         }
 
         /// <summary>
@@ -381,9 +381,9 @@ namespace Sydenor.UI.UIToolkit.Device
             // A wrapper exposes its inner device, and a bare BaseDevice is used as it is. Any
             // other kind gives a null interface, which clears all four interface classes.
             var deviceInterface = ((device as SingleDeviceWrapper)?.Device ?? device as Backend.Device.BaseDevice)?.DeviceInfo.Interface;
-            selectedDevice.EnableInClassList("bluetooth", deviceInterface == ConnectionInterface.Bluetooth);
-            selectedDevice.EnableInClassList("wifi", deviceInterface == ConnectionInterface.Wifi);
-            selectedDevice.EnableInClassList("ant", deviceInterface == ConnectionInterface.Ant);
+            selectedDevice.EnableInClassList("bluetooth", deviceInterface == ConnectionInterface.BLE);
+            selectedDevice.EnableInClassList("wifi", deviceInterface == ConnectionInterface.WFTNP);
+            selectedDevice.EnableInClassList("ant", deviceInterface == ConnectionInterface.ANT);
             selectedDevice.EnableInClassList("simulator", deviceInterface == ConnectionInterface.Simulator);
         }
 
@@ -420,7 +420,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateSelectedDeviceClassicTrainerOptions(AbstractDevice device)
         {
-            if (deviceType != DeviceSourceType.ClassicTrainer || device is not Backend.Device.ClassicTrainers.SpeedToPowerDevice sourceDevice)
+            if (deviceType != DeviceSourceType.CyclingSpeedToPower || device is not Backend.Device.ClassicTrainers.SpeedToPowerDevice sourceDevice)
             {
                 return;
             }
@@ -443,7 +443,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateSelectedDeviceVirtualShifting()
         {
-            if (deviceType != DeviceSourceType.SmartTrainer)
+            if (deviceType != DeviceSourceType.CyclingControllable)
             {
                 virtualShiftingLine.SetDisplay(false);
                 return;
@@ -532,7 +532,7 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             // A smart trainer cannot be removed while an online race that allows only smart
             // trainers is in progress. The rider gets a warning and the screen stays open.
-            if (deviceType == DeviceSourceType.SmartTrainer)
+            if (deviceType == DeviceSourceType.CyclingControllable)
             {
                 var onlineRace = trainingManager.GetTraining<RaceTraining>(t => t.OnlineRace.IsOnlySmartTrainers);
                 if (onlineRace != null)

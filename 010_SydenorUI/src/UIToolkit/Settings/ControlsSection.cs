@@ -137,25 +137,25 @@ namespace Sydenor.UI.UIToolkit.Settings
 
         protected override void InitOnHoverHints()
         {
-            OnItemHover(Root.AssertQ("CustomDevice"), SettingsType.SettingsControlsCustomDeviceInfoBtn);
-            OnItemHover(Root.AssertQ("NavigationRight"), SettingsType.SettingsControlsNavigationRightBtn);
-            OnItemHover(Root.AssertQ("NavigationLeft"), SettingsType.SettingsControlsNavigationLeftBtn);
-            OnItemHover(Root.AssertQ("NavigationUp"), SettingsType.SettingsControlsNavigationUpBtn);
-            OnItemHover(Root.AssertQ("NavigationDown"), SettingsType.SettingsControlsNavigationDownBtn);
-            OnItemHover(Root.AssertQ("SelectAction"), SettingsType.SettingsControlsSelectBtn);
-            OnItemHover(Root.AssertQ("BackCancel"), SettingsType.SettingsControlsBackCancelBtn);
-            OnItemHover(Root.AssertQ("VirtualShiftingGearUp"), SettingsType.SettingsControlsVirtualShiftingGearUpBtn);
+            OnItemHover(Root.AssertQ("CustomDevice"), SettingsType.CustomDevice);
+            OnItemHover(Root.AssertQ("NavigationRight"), SettingsType.NavigationRight);
+            OnItemHover(Root.AssertQ("NavigationLeft"), SettingsType.NavigationLeft);
+            OnItemHover(Root.AssertQ("NavigationUp"), SettingsType.NavigationUp);
+            OnItemHover(Root.AssertQ("NavigationDown"), SettingsType.NavigationDown);
+            OnItemHover(Root.AssertQ("SelectAction"), SettingsType.SelectAction);
+            OnItemHover(Root.AssertQ("BackCancel"), SettingsType.BackCancel);
+            OnItemHover(Root.AssertQ("VirtualShiftingGearUp"), SettingsType.VirtualShiftingGearUp);
             OnItemHover(Root.AssertQ("VirtualShiftingGearDown"),
-                SettingsType.SettingsControlsVirtualShiftingGearDownBtn);
-            OnItemHover(Root.AssertQ("Kudos"), SettingsType.SettingsControlsKudosBtn);
-            OnItemHover(Root.AssertQ("Snapshot"), SettingsType.SettingsControlsSnapshotBtn);
-            OnItemHover(Root.AssertQ("PauseResume"), SettingsType.SettingsControlsPauseResumeBtn);
-            OnItemHover(Root.AssertQ("HideInterface"), SettingsType.SettingsControlsHideInterfaceBtn);
-            OnItemHover(Root.AssertQ("SkipWorkoutSegment"), SettingsType.SettingsControlSkipWorkoutSegmentBtn);
-            OnItemHover(Root.AssertQ("ErgModeOnOff"), SettingsType.SettingsControlsErgModeOnOffBtn);
-            OnItemHover(Root.AssertQ("CreateLap"), SettingsType.SettingsControlsCreateLapBtn);
-            OnItemHover(Root.AssertQ("ChatToggle"), SettingsType.SettingsControlsChatToggleBtn);
-            OnItemHover(resetDefaultControlsButton, SettingsType.SettingsResetToDefaultsBtn);
+                SettingsType.VirtualShiftingGearDown);
+            OnItemHover(Root.AssertQ("Kudos"), SettingsType.Kudos);
+            OnItemHover(Root.AssertQ("Snapshot"), SettingsType.Snapshot);
+            OnItemHover(Root.AssertQ("PauseResume"), SettingsType.PauseResume);
+            OnItemHover(Root.AssertQ("HideInterface"), SettingsType.HideInterface);
+            OnItemHover(Root.AssertQ("SkipWorkoutSegment"), SettingsType.SkipWorkoutSegment);
+            OnItemHover(Root.AssertQ("ErgModeOnOff"), SettingsType.ErgModeOnOff);
+            OnItemHover(Root.AssertQ("CreateLap"), SettingsType.CreateLap);
+            OnItemHover(Root.AssertQ("ChatToggle"), SettingsType.ChatToggle);
+            OnItemHover(resetDefaultControlsButton, SettingsType.Unknown);
         }
 
         public void SetItemValues()

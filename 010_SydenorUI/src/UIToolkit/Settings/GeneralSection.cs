@@ -229,26 +229,26 @@ namespace Sydenor.UI.UIToolkit.Settings
 
         protected override void InitOnHoverHints()
         {
-            OnItemHover(Root.AssertQ("RideScreen"), SettingsType.SETTINGS_RIDE_SCREEN);
-            OnItemHover(Root.AssertQ("WorkoutScreen"), SettingsType.SETTINGS_WORKOUT_SCREEN);
-            OnItemHover(Root.AssertQ("MenuScale"), SettingsType.SETTINGS_MENU_SCALE);
-            OnItemHover(Root.AssertQ("Sounds"), SettingsType.SETTINGS_SOUNDS);
-            OnItemHover(Root.AssertQ("Language"), SettingsType.SETTINGS_LANGUAGE);
-            OnItemHover(Root.AssertQ("Downloads"), SettingsType.SETTINGS_DOWNLOADS);
-            OnItemHover(Root.AssertQ("Panorama"), SettingsType.SETTINGS_PANORAMA);
-            OnItemHover(Root.AssertQ("RideNext"), SettingsType.SETTINGS_RIDE_NEXT);
-            OnItemHover(Root.AssertQ("EnableWarmupCooldown"), SettingsType.SETTINGS_WARMUP_COOLDOWN_ENABLED);
-            OnItemHover(Root.AssertQ("EnableWifiSensor"), SettingsType.SETTINGS_WIFI_SENSOR_ENABLED);
-            OnItemHover(Root.AssertQ("OnScreenVirtualShifting"), SettingsType.SETTINGS_ONSCREEN_VIRTUAL_SHIFTING);
-            OnItemHover(Root.AssertQ("AutoSnapshots"), SettingsType.SETTINGS_AUTO_SNAPSHOTS);
-            OnItemHover(Root.AssertQ("SaveWarmupCooldown"), SettingsType.SETTINGS_SAVE_WARMUP_COOLDOWN);
-            OnItemHover(Root.AssertQ("RPE"), SettingsType.SETTINGS_RPE);
-            OnItemHover(Root.AssertQ("AppleHealth"), SettingsType.SETTINGS_APPLE_HEALTH);
+            OnItemHover(Root.AssertQ("RideScreen"), SettingsType.RideScreenCustomization);
+            OnItemHover(Root.AssertQ("WorkoutScreen"), SettingsType.WorkoutScreenCustomization);
+            OnItemHover(Root.AssertQ("MenuScale"), SettingsType.MenuUiScale);
+            OnItemHover(Root.AssertQ("Sounds"), SettingsType.Sounds);
+            OnItemHover(Root.AssertQ("Language"), SettingsType.Language);
+            OnItemHover(Root.AssertQ("Downloads"), SettingsType.Downloads);
+            OnItemHover(Root.AssertQ("Panorama"), SettingsType.Panorama);
+            OnItemHover(Root.AssertQ("RideNext"), SettingsType.RideNext);
+            OnItemHover(Root.AssertQ("EnableWarmupCooldown"), SettingsType.EnableWarmupCooldown);
+            OnItemHover(Root.AssertQ("EnableWifiSensor"), SettingsType.EnableWifiSensor);
+            OnItemHover(Root.AssertQ("OnScreenVirtualShifting"), SettingsType.OnScreenVirtualShifting);
+            OnItemHover(Root.AssertQ("AutoSnapshots"), SettingsType.AutoSnapshots);
+            OnItemHover(Root.AssertQ("SaveWarmupCooldown"), SettingsType.SaveWarmupCooldown);
+            OnItemHover(Root.AssertQ("RPE"), SettingsType.ShowPerceivedEffortSurvey);
+            OnItemHover(Root.AssertQ("AppleHealth"), SettingsType.AppleHealth);
             // These buttons get a hover handler with no specific hint type, so hovering them still
             // goes through OnItemHover.
-            OnItemHover(moreSettingsButton, SettingsType.SETTINGS_NONE);
-            OnItemHover(activityBackupsButton, SettingsType.SETTINGS_NONE);
-            OnItemHover(resetButton, SettingsType.SETTINGS_NONE);
+            OnItemHover(moreSettingsButton, SettingsType.Unknown);
+            OnItemHover(activityBackupsButton, SettingsType.Unknown);
+            OnItemHover(resetButton, SettingsType.Unknown);
         }
 
         void OpenMenuScaleDropdown(Button button)

@@ -124,7 +124,7 @@ namespace Sydenor.UI.UIToolkit.Settings
             OnItemHover(Root.AssertQ("GhostRiders"), SettingsType.GhostRiders);
             OnItemHover(Root.AssertQ("RealityLevel"), SettingsType.RealityLevel);
             OnItemHover(Root.AssertQ("CameraDistance"), SettingsType.CameraDistance);
-            OnItemHover(Root.AssertQ("HideOthers"), SettingsType.HideOthersToggle);
+            OnItemHover(Root.AssertQ("HideOthers"), SettingsType.HideOthers);
             OnItemHover(Root.AssertQ("RouteSegments"), SettingsType.RouteSegments);
         }
 

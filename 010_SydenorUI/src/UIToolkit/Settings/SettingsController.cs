@@ -93,10 +93,10 @@ namespace Sydenor.UI.UIToolkit.Settings
         private async Task FetchHints()
         {
             var hints = await bffMiscClient.GetSettingsHintsAsync();
-            // Hint types that map to SettingsType.None are dropped before building the dictionary.
+            // Hint types that map to SettingsType.Unknown are dropped before building the dictionary.
             // Two hints mapping to the same type would make ToDictionary throw. A null response
             // leaves an empty dictionary, never null.
-            HintsData = hints?.Where(h => h.Type.ConvertToSettingsType() != SettingsType.None).ToDictionary(h => h.Type.ConvertToSettingsType(), h => new SettingsHintData(h)) 
+            HintsData = hints?.Where(h => h.Type.ConvertToSettingsType() != SettingsType.Unknown).ToDictionary(h => h.Type.ConvertToSettingsType(), h => new SettingsHintData(h)) 
                         ?? new Dictionary<SettingsType, SettingsHintData>();
         }
 

@@ -55,7 +55,7 @@ namespace Sydenor.UI.UIToolkit.Settings {
                 this.selectedItem = value;
                 // A null selection or an item typed None clears the hint panel instead of showing
                 // an empty one.
-                if ( selectedItem is not null && selectedItem.Item2 != SettingsType.None ) {
+                if ( selectedItem is not null && selectedItem.Item2 != SettingsType.Unknown ) {
                     ShowHint();
                 }
                 else {

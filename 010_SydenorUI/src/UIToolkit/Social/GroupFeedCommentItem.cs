@@ -295,7 +295,7 @@ namespace Sydenor.UI.UIToolkit.Social {
         // A null result from the report call counts as failure and shows the same error toast as
         // an exception.
         if (await socialManager.CreateReportAsync(
-                ReportSubjectType.GROUP_COMMENT,
+                ReportSubjectType.Message,
                 groupFeedCommentData.Id,
                 reportText) == null) {
           SocialReportingUtils.ShowReportErrorToastMessage();

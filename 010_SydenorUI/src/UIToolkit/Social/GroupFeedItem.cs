@@ -687,7 +687,7 @@ namespace Sydenor.UI.UIToolkit.Social
             try
             {
                 var result =
-                    await socialManager.CreateReportAsync(ReportSubjectType.Post, groupFeedItemData.Id, reportText);
+                    await socialManager.CreateReportAsync(ReportSubjectType.Message, groupFeedItemData.Id, reportText);
 
                 // A null result counts as a failed report and shows the same error toast as an
                 // exception.

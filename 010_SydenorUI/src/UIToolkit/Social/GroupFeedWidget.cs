@@ -160,10 +160,10 @@ namespace Sydenor.UI.UIToolkit.Social
             this.groupId = groupId;
             isGroupOwner = isOwner;
             this.canPostInGroup = canPost;
-            // Curated feed: a Feed-type group the user joined but may neither post in nor own.
+            // Curated feed: a community the user joined but may neither post in nor own.
             // Members can read it but get the explanation panel in place of the compose area.
             var isCuratedFeed =
-                groupType == GroupType.Feed
+                groupType == GroupType.Community
                 && isJoined
                 && !canPostInGroup
                 && !isOwner;
@@ -497,7 +497,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
         private void SetFeedNotAvailableTexts(GroupType groupType, bool curatedFeed, bool fullClubOrMaxRequests)
         {
-            // Group types other than Club and Feed fall through with empty title and description.
+            // Group types other than Club and Community fall through with empty title and description.
             var title = "";
             var description = "";
             switch (groupType)
@@ -517,7 +517,7 @@ namespace Sydenor.UI.UIToolkit.Social
                     }
 
                     break;
-                case GroupType.Feed:
+                case GroupType.Community:
                     if (curatedFeed)
                     {
                         title = I18n.Get("SocialCuratedGroupTitleMessage");

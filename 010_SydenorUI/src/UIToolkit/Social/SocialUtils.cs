@@ -49,11 +49,11 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             switch (avgRidingTime)
             {
-                case GroupAvgRidingTimeType.AvgRidingTimeLessThan1H:
+                case GroupAvgRidingTimeType.LessThan1Hour:
                     return I18n.Get("SocialSearchAvgRidingTimeLessThan1h");
-                case GroupAvgRidingTimeType.AvgRidingTimeBetween1And2H:
+                case GroupAvgRidingTimeType.Between1And2Hours:
                     return I18n.Get("SocialSearchAvgRidingTimeBetween1And2h");
-                case GroupAvgRidingTimeType.AvgRidingTimeMoreThan2H:
+                case GroupAvgRidingTimeType.MoreThan2Hours:
                     return I18n.Get("SocialSearchAvgRidingTimeMoreThan2h");
                 default:
                     return string.Empty;
@@ -68,15 +68,15 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             switch (avgWattsPerKg)
             {
-                case GroupAvgWattsPerKgType.AvgWattsPerKgAllLevels:
+                case GroupAvgWattsPerKgType.AllLevels:
                     return I18n.Get("SocialSearchAvgWKgAllLevels");
-                case GroupAvgWattsPerKgType.AvgWattsPerKgLessThan2:
+                case GroupAvgWattsPerKgType.LessThan2:
                     return I18n.Get("SocialSearchAvgWKgLessThan2");
-                case GroupAvgWattsPerKgType.AvgWattsPerKgBetweenMinAnd2_5:
+                case GroupAvgWattsPerKgType.Between2And2_5:
                     return I18n.Get("SocialSearchAvgWKgBetween2And2_5");
-                case GroupAvgWattsPerKgType.AvgWattsPerKgBetween2_5And3_25:
+                case GroupAvgWattsPerKgType.Between2_5And3_25:
                     return I18n.Get("SocialSearchAvgWKgBetween2_5And3_25");
-                case GroupAvgWattsPerKgType.AvgWattsPerKgMoreThan3_25:
+                case GroupAvgWattsPerKgType.MoreThan3_25:
                     return I18n.Get("SocialSearchAvgWKgMoreThan3_25");
                 default:
                     return string.Empty;

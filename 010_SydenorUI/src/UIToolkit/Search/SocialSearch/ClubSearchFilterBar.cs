@@ -115,7 +115,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
                 ),
                 (ApprovalRequiredTag, 
                     I18n.Get("SocialClubApprovalRequired"), 
-                    (ISearchFilterData f) => f is SocialSearchFilter { AccessLevel: GroupAccessLevel.Request },
+                    (ISearchFilterData f) => f is SocialSearchFilter { AccessLevel: GroupAccessLevel.Restricted },
                     (_) => true
                 ),
             }));
@@ -129,7 +129,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
                 ),
                 (RacingTag, 
                     I18n.Get("SocialGroupFocusRacing"), 
-                    (ISearchFilterData f) => f is SocialSearchFilter { FocusTypes: { } v } && v.Contains(GroupFocusType.Race),
+                    (ISearchFilterData f) => f is SocialSearchFilter { FocusTypes: { } v } && v.Contains(GroupFocusType.Racing),
                     (_) => true
                 ),
                 (SocialTag, 
@@ -275,13 +275,13 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
                 return filter.WithAccessLevel(buttonSelected ? GroupAccessLevel.Open : (GroupAccessLevel?)null);
             
             if (slug == ApprovalRequiredTag)
-                return filter.WithAccessLevel(buttonSelected ? GroupAccessLevel.Request : (GroupAccessLevel?)null);
+                return filter.WithAccessLevel(buttonSelected ? GroupAccessLevel.Restricted : (GroupAccessLevel?)null);
             
             if (slug == CasualTag)
                 return filter.WithFocus(filter.GetFilterListValue(filter.FocusTypes?.ToList(), GroupFocusType.Casual, buttonSelected));
 
             if (slug == RacingTag)
-                return filter.WithFocus(filter.GetFilterListValue(filter.FocusTypes?.ToList(), GroupFocusType.Race, buttonSelected));
+                return filter.WithFocus(filter.GetFilterListValue(filter.FocusTypes?.ToList(), GroupFocusType.Racing, buttonSelected));
             
             if (slug == SocialTag)
                 return filter.WithFocus(filter.GetFilterListValue(filter.FocusTypes?.ToList(), GroupFocusType.Social, buttonSelected));

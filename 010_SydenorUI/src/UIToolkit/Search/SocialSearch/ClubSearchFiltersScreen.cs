@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch {
             focusSocial.SelectionChanged = (_, selected) => { SetFocus(GroupFocusType.Social, selected, focusSocial); };
 
             // Avg WKG
-            wKgAllLevels.SelectionChanged = (_, selected) => { SetAvgWkg(GroupAvgWattsPerKgType.NoData, selected, wKgAllLevels); };
+            wKgAllLevels.SelectionChanged = (_, selected) => { SetAvgWkg(GroupAvgWattsPerKgType.AllLevels, selected, wKgAllLevels); };
             wKgLessThan2.SelectionChanged = (_, selected) => { SetAvgWkg(GroupAvgWattsPerKgType.LessThan2, selected, wKgLessThan2); };
             wKgBetween2And2_5.SelectionChanged = (_, selected) => { SetAvgWkg(GroupAvgWattsPerKgType.Between2And2_5, selected, wKgBetween2And2_5); };
             wKgBetween2_5And3_25.SelectionChanged = (_, selected) => { SetAvgWkg(GroupAvgWattsPerKgType.Between2_5And3_25, selected, wKgBetween2_5And3_25); };
@@ -367,7 +367,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch {
             focusCasual.Selected = controller.Filter.FocusTypes?.Contains(GroupFocusType.Casual) == true;
             focusRacing.Selected = controller.Filter.FocusTypes?.Contains(GroupFocusType.Racing) == true;
             focusSocial.Selected = controller.Filter.FocusTypes?.Contains(GroupFocusType.Social) == true;
-            wKgAllLevels.Selected = controller.Filter.AvgWattsPerKgTypes?.Contains(GroupAvgWattsPerKgType.NoData) == true;
+            wKgAllLevels.Selected = controller.Filter.AvgWattsPerKgTypes?.Contains(GroupAvgWattsPerKgType.AllLevels) == true;
             wKgLessThan2.Selected = controller.Filter.AvgWattsPerKgTypes?.Contains(GroupAvgWattsPerKgType.LessThan2) == true;
             wKgBetween2And2_5.Selected = controller.Filter.AvgWattsPerKgTypes?.Contains(GroupAvgWattsPerKgType.Between2And2_5) == true;
             wKgBetween2_5And3_25.Selected = controller.Filter.AvgWattsPerKgTypes?.Contains(GroupAvgWattsPerKgType.Between2_5And3_25) == true;
@@ -378,8 +378,8 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch {
             // Recruiting is a separate flag from AccessLevel, so it can be combined with either
             // access button.
             memberAccessRecruiting.Selected = controller.Filter.IsRecruiting;
-            memberAccessOpenToJoin.Selected = controller.Filter.AccessLevel == GroupAccessLevel.Public;
-            memberAccessApprovalRequired.Selected = controller.Filter.AccessLevel == GroupAccessLevel.RequestAccess;
+            memberAccessOpenToJoin.Selected = controller.Filter.AccessLevel == GroupAccessLevel.Open;
+            memberAccessApprovalRequired.Selected = controller.Filter.AccessLevel == GroupAccessLevel.Restricted;
         }
 
         /// <summary>
@@ -414,13 +414,13 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch {
         private void SetMembersAccessOpenToJoin(bool selected) {
             memberAccessOpenToJoin.Selected = selected;
             memberAccessApprovalRequired.Selected = false;
-            controller.Filter = controller.Filter.WithAccessLevel(selected ? GroupAccessLevel.Public : default(GroupAccessLevel?));
+            controller.Filter = controller.Filter.WithAccessLevel(selected ? GroupAccessLevel.Open : default(GroupAccessLevel?));
         }
 
         private void SetMembersAccessApprovalRequired(bool selected) {
             memberAccessApprovalRequired.Selected = selected;
             memberAccessOpenToJoin.Selected = false;
-            controller.Filter = controller.Filter.WithAccessLevel(selected ? GroupAccessLevel.RequestAccess : default(GroupAccessLevel?));
+            controller.Filter = controller.Filter.WithAccessLevel(selected ? GroupAccessLevel.Restricted : default(GroupAccessLevel?));
         }
         #endregion
 
