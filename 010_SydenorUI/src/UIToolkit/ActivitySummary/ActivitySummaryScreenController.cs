@@ -183,7 +183,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 {
                     // After a failed upload the server id may point to nothing useful, so the
                     // authenticated link goes to the list instead.
-                    var authUrl = string.IsNullOrEmpty(activityServerId) || activityUploadState == ActivityUploadState.UploadFailed
+                    var authUrl = string.IsNullOrEmpty(activityServerId) || activityUploadState == ActivityUploadState.Failed
                         ? await this.urlProvider.GetAuthUrl(RidersPortalAuthUrl.MyActivities)
                         : await this.urlProvider.GetAuthUrl(RidersPortalAuthUrl.ActivityDetail, this.activityServerId);
 
@@ -387,12 +387,12 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         }
 
         /// <summary>
-        /// Only a stuck Processing state times out. Uploading, Uploaded and other states are never
+        /// Only a stuck Pending state times out. Uploading, Uploaded and other states are never
         /// changed here.
         /// </summary>
         private void DoActivityProcessCheck()
         {
-            if (activityUploadState != ActivityUploadState.Processing)
+            if (activityUploadState != ActivityUploadState.Pending)
             {
                 return;
             }
@@ -403,7 +403,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 return;
             }
 
-            activityUploadState = ActivityUploadState.UploadFailed;
+            activityUploadState = ActivityUploadState.Failed;
             screen.UpdateUploadInfo(activityUploadState);
         }
 
@@ -499,10 +499,10 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.EndTrainingSession:
+                case CompAppIncomingActionType.CloseSummary:
                     this.screen.Close();
                     break;
-                case CompAppIncomingActionType.ToggleFtp:
+                case CompAppIncomingActionType.ToggleSaveFtp:
                     this.screen.ToggleFtp();
                     break;
             }

@@ -24,11 +24,11 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         private Action reUploadAction;
 
         /// <summary>
-        /// While the upload is reserved or awaiting its file there is no action, so the button is
+        /// While the upload is running or has not started there is no action, so the button is
         /// hidden.
         /// </summary>
-        private bool IsProcessing => uploadState == ActivityUploadState.Reserved ||
-                                     uploadState == ActivityUploadState.AwaitingForFileToUpload;
+        private bool IsProcessing => uploadState == ActivityUploadState.Uploading ||
+                                     uploadState == ActivityUploadState.None;
 
         public UploadInfo(VisualElement root) : base(root)
         {
@@ -47,7 +47,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         {
             showMoreAction = newShowMoreAction;
             reUploadAction = newReUploadAction;
-            Update(ActivityUploadState.Reserved);
+            Update(ActivityUploadState.Uploading);
         }
 
         public void Update(ActivityUploadState newState)
@@ -58,17 +58,17 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             stateVE.ClearClassList();
             actionButton.SetDisplay(!IsProcessing);
             // The button icon appears only with the portal action, not with retry.
-            actionButtonIcon.SetDisplay(uploadState == ActivityUploadState.UpToDate ||
+            actionButtonIcon.SetDisplay(uploadState == ActivityUploadState.Uploaded ||
                                         uploadState == ActivityUploadState.Pending);
 
             switch (uploadState)
             {
-                case ActivityUploadState.Reserved:
-                case ActivityUploadState.AwaitingForFileToUpload:
+                case ActivityUploadState.Uploading:
+                case ActivityUploadState.None:
                     stateVE.EnableInClassList("loading", true);
                     stateLabel.text = Res.Get("ActivitySummaryUploadInProgressLabel");
                     break;
-                case ActivityUploadState.RemoteError:
+                case ActivityUploadState.Error:
                     stateVE.EnableInClassList("error", true);
                     stateLabel.text = Res.Get("ActivitySummaryUploadErrorLabel");
                     actionButtonLabel.text = Res.Get("ActivitySummaryUploadTryAgainButton").ToUpper();
@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                     actionButtonLabel.text = Res.Get("ActivitySummaryUploadRidersPortalButton").ToUpper();
                     actionButton.Clicked(showMoreAction, "upload-info/show-more");
                     break;
-                case ActivityUploadState.UpToDate:
+                case ActivityUploadState.Uploaded:
                     stateVE.EnableInClassList("success", true);
                     stateLabel.text = Res.Get("ActivitySummaryUploadSuccessLabel");
                     actionButtonLabel.text = Res.Get("ActivitySummaryUploadRidersPortalButton").ToUpper();

@@ -162,19 +162,19 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             var message = ex.ErrorType switch
             {
-                (ClubChallengeExceptionReason.GoalWasAlreadyLocked) =>
+                (ClubChallengeExceptionReason.AlreadyLocked) =>
                     I18n.Get("ClubChallengeLockRouteAlreadyLockedErrorMessage"),
 
-                (ClubChallengeExceptionReason.MaxGoalsLocksReached) =>
+                (ClubChallengeExceptionReason.MaxLocksReached) =>
                     I18n.Get("ClubChallengeLockRouteMaxLocksReachedErrorMessage"),
 
-                (ClubChallengeExceptionReason.GoalIsNotFromChallenge) =>
+                (ClubChallengeExceptionReason.NotInChallenge) =>
                     I18n.Get("ClubChallengeLockRouteNotInChallengeErrorMessage"),
 
-                (ClubChallengeExceptionReason.LockNotFoundOrNotOwnByUser) =>
+                (ClubChallengeExceptionReason.NotLockedByUser) =>
                     I18n.Get("ClubChallengeLockRouteNotLockedByUserErrorMessage"),
 
-                (ClubChallengeExceptionReason.PhaseIsNotValidToBlockGoal) =>
+                (ClubChallengeExceptionReason.WrongPhase) =>
                     I18n.Get("ClubChallengeLockRouteWrongPhaseErrorMessage"),
 
                 _ => I18n.Get("ClubChallengeLockRouteUnknownErrorMessage")
@@ -190,10 +190,10 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             var message = ex.ErrorType switch
             {
-                (ClubChallengeExceptionReason.GoalIsNotFromChallenge) =>
+                (ClubChallengeExceptionReason.NotInChallenge) =>
                     I18n.Get("ClubChallengeLockRouteNotInChallengeErrorMessage"),
 
-                (ClubChallengeExceptionReason.PhaseIsNotValidToBlockGoal) =>
+                (ClubChallengeExceptionReason.WrongPhase) =>
                     I18n.Get("ClubChallengeUnlockRouteWrongPhaseErrorMessage"),
 
                 _ => I18n.Get("ClubChallengeUnlockRouteUnknownErrorMessage")

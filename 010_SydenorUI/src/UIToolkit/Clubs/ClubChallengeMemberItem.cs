@@ -173,8 +173,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 pokeMemberButton.SetSoftEnabled(false);
                 await clubChallengeManager.SendClubChallengePokeAsync(challengeId, memberFirebaseUid);
             }
-            catch (ClubChallengeException ex) when (ex.ErrorType is ClubChallengeExceptionReason.PokePeriodOver or
-                                                    ClubChallengeExceptionReason.PokeDailyMaxReached)
+            catch (ClubChallengeException ex) when (ex.ErrorType is ClubChallengeExceptionReason.WrongPhase or
+                                                    ClubChallengeExceptionReason.AlreadyPoked)
             {
                 Log.Info(
                     "Club challenge member can no longer be poked [ChallengeId: {ChallengeId}, MemberId: {MemberId}, Reason: {Reason}]",

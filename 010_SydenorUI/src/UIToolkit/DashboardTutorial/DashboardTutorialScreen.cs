@@ -161,7 +161,7 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
             messageRect.SetDisplay(false);
             initialPanel.SetDisplay(false);
             // The dashboard underneath switches to the Routes tab while the outro plays.
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Routes));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.RouteTab));
             outroPanel.SetDisplay(true);
             outroAnimation.Play();
             Focus(outroButton, false);

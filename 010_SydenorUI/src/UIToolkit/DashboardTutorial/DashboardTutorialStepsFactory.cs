@@ -136,7 +136,7 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
                         var root = ScreenRoot(screen);
                         // Looks up the route-search tile by content address; the step is skipped
                         // if it is not visible and scrolled to if it is.
-                        return new DashboardTutorialStep.TargetView(null, root?.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.Like).WithComponent("RoutesMenu", "CustomTile", "route-search")));
+                        return new DashboardTutorialStep.TargetView(null, root?.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.RootAddress).WithComponent("RoutesMenu", "CustomTile", "route-search")));
                     },
                     SkipWhenHighlightedViewIsNotVisible = true,
                     ScrollToHighlightedView = true,
@@ -197,7 +197,7 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
                         var root = ScreenRoot(screen);
                         return new DashboardTutorialStep.TargetView(
                             null, 
-                            root?.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Like).WithComponent("Clubs"))?.Q("ScrollView"));
+                            root?.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RootAddress).WithComponent("Clubs"))?.Q("ScrollView"));
                     },
                     ScrollToHighlightedView = true,
                 });
@@ -210,7 +210,7 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
                         var root = ScreenRoot(screen);
                         return new DashboardTutorialStep.TargetView(
                             null, 
-                            root?.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Like).WithComponent("Communities"))?.Q("ScrollView"));
+                            root?.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RootAddress).WithComponent("Communities"))?.Q("ScrollView"));
                     },
                     ScrollToHighlightedView = true,
                 });

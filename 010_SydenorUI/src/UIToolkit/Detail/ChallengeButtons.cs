@@ -46,7 +46,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 {
                     return data.ChallengeSegments.Any(x => !x.Finished &&
                                                            (x.SegmentType is
-                                                               ChallengeSegmentType.Training or
+                                                               ChallengeSegmentType.Route or
                                                                ChallengeSegmentType.Workout));
                 }
 
@@ -116,9 +116,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             // Uses the same filter as CanRideNext; First throws if no such segment remains, so
             // this relies on the button being shown only when CanRideNext held.
             var next = data.ChallengeSegments.First(x => !x.Finished &&
-                                  (x.SegmentType is ChallengeSegmentType.Training or ChallengeSegmentType.Workout));
-            // Training segments start a route ride; Workout segments start the workout by id.
-            if (next.SegmentType == ChallengeSegmentType.Training)
+                                  (x.SegmentType is ChallengeSegmentType.Route or ChallengeSegmentType.Workout));
+            // Route segments start a route ride; Workout segments start the workout by id.
+            if (next.SegmentType == ChallengeSegmentType.Route)
             {
                 UIController.Instance.AppCommandDispatcher.Dispatch(new StartTrainingCommand(
                     TrainingPrepareSettingsData.CreateRide(next.RouteId, false, false, false)));

@@ -152,7 +152,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 invitation.SetDisplay(true);
                 // In the Invited state, data must be an EventInvitationButtonsViewModel; otherwise
                 // the cast gives null and reading FromUserName throws.
-                invitationLabel.text = I18n.Get(((EventType)data.Type == EventType.SoloRide ? "EventInvitationDetailButtonsRaceInfoText" : "EventInvitationDetailButtonsGroupRideInfoText"), (data as EventInvitationButtonsViewModel).FromUserName);
+                invitationLabel.text = I18n.Get(((EventType)data.Type == EventType.Race ? "EventInvitationDetailButtonsRaceInfoText" : "EventInvitationDetailButtonsGroupRideInfoText"), (data as EventInvitationButtonsViewModel).FromUserName);
             } else if (buttonState == EventButtonsController.EventDetailState.CannotJoin) {
                 mainButton.SetDisplay(false);
                 invitation.SetDisplay(false);

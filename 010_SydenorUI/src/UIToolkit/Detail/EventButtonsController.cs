@@ -99,23 +99,23 @@ namespace Sydenor.UI.UIToolkit.Detail
             // branches leaves CurrentState at its previous value.
             if (invitationData != null)
                 CurrentState = EventDetailState.Invited;
-            else if (data.Status == EventStatus.Ended)
+            else if (data.Status == EventStatus.Finished)
                 CurrentState = EventDetailState.Ended;
-            else if (data.Status == EventStatus.Started)
+            else if (data.Status == EventStatus.Active)
                 CurrentState = data.IsEnterable
                     ? (data.IsRegistered || data.IsRegistrable ? EventDetailState.EnterEvent : EventDetailState.CannotJoin)
                     : EventDetailState.CannotJoin;
-            else if (data.Status == EventStatus.Entered)
+            else if (data.Status == EventStatus.WarmUp)
                 CurrentState = data.IsEnterable
                     ? (data.IsRegistered || data.IsRegistrable ? EventDetailState.EnterLobby : EventDetailState.CannotJoin)
                     : EventDetailState.CannotJoin;
-            else if (data.Status == EventStatus.Created)
+            else if (data.Status == EventStatus.Upcoming)
                 CurrentState = data.IsRegistered ? EventDetailState.Joined : data.IsRegistrable ? EventDetailState.Joinable : EventDetailState.CannotJoin;
 
             // Watching needs at least one registered rider and an event that is in its lobby or
             // running.
-            WatchButtonEnabled = data.RegisteredCount > 0 && (data.Status == EventStatus.Entered || data.Status == EventStatus.Started);
-            StartListButtonEnabled = data.RegisteredCount > 0 && data.Status != EventStatus.Ended;
+            WatchButtonEnabled = data.RegisteredCount > 0 && (data.Status == EventStatus.WarmUp || data.Status == EventStatus.Active);
+            StartListButtonEnabled = data.RegisteredCount > 0 && data.Status != EventStatus.Finished;
 
             // The view reads CurrentState to choose the visible buttons, so the state must be set
             // before this call.

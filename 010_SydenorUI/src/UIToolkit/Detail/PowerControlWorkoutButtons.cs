@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 RouteId = changeRouteWidget.RouteId,
                 ControlWorkoutTargetValue = startingValueWidget.CurrentValue,
-                ControlWorkoutType = Sydenor.Backend.Workout.ControlWorkout.ControlWorkoutType.PowerControl
+                ControlWorkoutType = Sydenor.Backend.Workout.ControlWorkout.ControlWorkoutType.Power
             };
 
             UIController.Instance.AppCommandDispatcher.Dispatch(new StartTrainingCommand(settings));

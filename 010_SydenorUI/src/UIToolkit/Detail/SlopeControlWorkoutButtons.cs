@@ -78,7 +78,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 RouteId = changeRouteWidget.RouteId,
                 ControlWorkoutTargetValue = startingValueWidget.CurrentValue,
-                ControlWorkoutType = ControlWorkoutType.OneMinuteControlWorkout
+                ControlWorkoutType = ControlWorkoutType.Slope
             };
 
             UIController.Instance.AppCommandDispatcher.Dispatch(new StartTrainingCommand(settings));

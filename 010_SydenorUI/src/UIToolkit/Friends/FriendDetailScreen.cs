@@ -416,8 +416,8 @@ namespace Sydenor.UI.UIToolkit.Friends
         {
             return type switch
             {
-                EventType.RACE => I18n.Get("EventTileTypeRaceTag"),
-                EventType.GROUP_RIDE => I18n.Get("EventTileTypeGroupRideTag"),
+                EventType.Race => I18n.Get("EventTileTypeRaceTag"),
+                EventType.GroupRide => I18n.Get("EventTileTypeGroupRideTag"),
                 _ => null,
             };
         }

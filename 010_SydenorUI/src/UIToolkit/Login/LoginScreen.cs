@@ -336,7 +336,7 @@ namespace Sydenor.UI.UIToolkit.Login {
 
                 // loginTask has already completed by this point, so reading Result does not block;
                 // a faulted login would have thrown from WhenAll into the catch instead.
-                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.AccountPortal, loginTask.Result).AsyncCall();
+                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.UserId, loginTask.Result).AsyncCall();
 
                 // The waiting screen is closed before navigating away so it does not stay on top
                 // of the start-up screen; the finally block then sees loginInProgress already
@@ -348,7 +348,7 @@ namespace Sydenor.UI.UIToolkit.Login {
                 LogRememberedUserLoginFailure(ex, firebaseUid);
 
                 loginAnalyticsEventManager.SendLoginFailedAsync(
-                    AuthType.AccountPortal,
+                    AuthType.UserId,
                     ex.ToAnalyticReasonMessage()).AsyncCall();
 
                 // The failure is still logged and reported above even when the screen is gone;

@@ -190,7 +190,7 @@ public class PasswordScreen : UitkScreen, IScaling<DashboardScaling>
             // for that long.
             await Task.WhenAll(loginTask, waitingScreen.MinDurationElapsed);
             // loginTask has completed here, so Result does not block.
-            loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.Password, loginTask.Result).AsyncCall();
+            loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.EmailPass, loginTask.Result).AsyncCall();
 
             // Navigation may destroy this screen, which is why the handlers below check this for
             // null.
@@ -199,7 +199,7 @@ public class PasswordScreen : UitkScreen, IScaling<DashboardScaling>
         catch (Exception exception)
         {
             // Failure analytics are sent for every exception, including cancellation.
-            loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.Password, exception.ToAnalyticReasonMessage()).AsyncCall();
+            loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.EmailPass, exception.ToAnalyticReasonMessage()).AsyncCall();
             
             var errorMessage = GetErrorMessage(exception);
             // in case login was successful the login screen may already be destroyed here

@@ -32,7 +32,7 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
             
             // The count comes from Set, so SetData should run before the screen appears or zero is
             // reported.
-            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.PersonalRecord, new PersonalRecordDialogData { PersonalRecordQty = recordCount});
+            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.PersonalRecordDialog, new PersonalRecordDialogData { PersonalRecordQty = recordCount});
         }
 
         protected override void Awake()
@@ -54,7 +54,7 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
         public void Close()
         {
             // Tells the companion app the dialog is gone before closing the screen.
-            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.PersonalRecord);
+            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.PersonalRecordDialog);
             screen.Close();
         }
 
@@ -77,7 +77,7 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
         /// </summary>
         private static bool CanHandleMessage(CompAppActionMessage<CompAppDialogActionData> message)
         {
-            if (message?.Action != CompAppIncomingActionType.DialogCommand)
+            if (message?.Action != CompAppIncomingActionType.DialogAction)
             {
                 return false;
             }
@@ -88,7 +88,7 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
                 return false;
             }
 
-            return actionData.Type == AppTrainingSessionDialogType.PersonalRecord;
+            return actionData.Type == AppTrainingSessionDialogType.PersonalRecordDialog;
         }
     }
 }

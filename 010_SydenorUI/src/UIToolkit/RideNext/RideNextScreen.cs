@@ -95,7 +95,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
         {
             // Tells the companion app that the ride-next dialog is open. Close clears it again.
             signalRAppStateProvider?.SetTrainingSessionDialog(
-                AppTrainingSessionDialogType.RideNext,
+                AppTrainingSessionDialogType.RideNextDialog,
                 DialogDataFactory.CreateRideNextDialogData(data));
 
             title.text = data.Title.ToUpperInvariant();
@@ -304,7 +304,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
 
         public override void Close()
         {
-            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.RideNext);
+            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.RideNextDialog);
             
             base.Close();
         }
@@ -359,19 +359,19 @@ namespace Sydenor.UI.UIToolkit.RideNext
         void IHandle<CompAppActionMessage<CompAppDialogActionData>>.Handle(CompAppActionMessage<CompAppDialogActionData> message)
         {
             var data = message?.Data;
-            if (data == null || data.Type != AppTrainingSessionDialogType.RideNext)
+            if (data == null || data.Type != AppTrainingSessionDialogType.RideNextDialog)
             {
                 return;
             }
 
             switch (message.Data.Action)
             {
-                case CompAppDialogActionType.Close:
+                case CompAppDialogActionType.Cancel:
                     // A close from the companion app ends the ride without sending any analytics
                     // event, unlike EndRide.
                     OnEnd?.Invoke();
                     break;
-                case CompAppDialogActionType.AcceptTileSelect:
+                case CompAppDialogActionType.Primary:
                     if (message.Data.Data is RideNextDialogActionData rideNextDialogActionData)
                     {
                         // The index counts the tiles list, where index 0 is the current route's

@@ -473,9 +473,9 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             switch (type)
             {
-                case EventType.RACE:
+                case EventType.Race:
                     return I18n.Get("EventTileTypeRaceTag");
-                case EventType.GROUP_RIDE:
+                case EventType.GroupRide:
                     return I18n.Get("EventTileTypeGroupRideTag");
                 default:
                     return null;

@@ -44,7 +44,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Rating
         /// OnAppear or the dialog type and id are wrong.
         /// </summary>
         private AppTrainingSessionDialogType dialogType => 
-            isWorkout ? AppTrainingSessionDialogType.RateWorkout : AppTrainingSessionDialogType.RateRoute;
+            isWorkout ? AppTrainingSessionDialogType.RateWorkoutDialog : AppTrainingSessionDialogType.RateRouteDialog;
 
         //True means that rating was sent even if screen is closed by the user
         private bool ratingSent;
@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Rating
 
         public void Close()
         {
-            var type = isWorkout ? AppTrainingSessionDialogType.RateWorkout : AppTrainingSessionDialogType.RateRoute;
+            var type = isWorkout ? AppTrainingSessionDialogType.RateWorkoutDialog : AppTrainingSessionDialogType.RateRouteDialog;
             signalRAppStateProvider?.CloseTrainingSessionDialog(type);
 
             // Skip analytics fire only when no rating went out; once SendRating ran, closing
@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Rating
         {
             if (message == null) return;
 
-            if (message.Action == CompAppIncomingActionType.SwitchFavouriteRouteState)
+            if (message.Action == CompAppIncomingActionType.ToggleFavourite)
             {
                 // The companion toggle reuses the local click path, so analytics, backend call and
                 // companion sync all run the same way.
@@ -199,7 +199,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Rating
         {
             if (message == null) return;
 
-            if (message.Action == CompAppIncomingActionType.SendRouteRating)
+            if (message.Action == CompAppIncomingActionType.Rate)
             {
                 // Routed through the screen so the UI shows the companion's choice, rather than
                 // calling SendRating directly.
@@ -211,13 +211,13 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Rating
         {
             if (message == null) return;
 
-            if (message.Action == CompAppIncomingActionType.RatingDialog)
+            if (message.Action == CompAppIncomingActionType.DialogAction)
             {
                 // Closes only for rating dialogs; close actions for other dialog types are
                 // ignored.
-                var isRightType = message?.Data?.Type == AppTrainingSessionDialogType.RateRoute ||
-                              message?.Data?.Type == AppTrainingSessionDialogType.RateWorkout;
-                if (isRightType && message.Data.Action == CompAppDialogActionType.Close)
+                var isRightType = message?.Data?.Type == AppTrainingSessionDialogType.RateRouteDialog ||
+                              message?.Data?.Type == AppTrainingSessionDialogType.RateWorkoutDialog;
+                if (isRightType && message.Data.Action == CompAppDialogActionType.Cancel)
                 {
                     Close();
                 }
