@@ -130,5 +130,10 @@ namespace Sydenor.Backend.FeatureFlags
         WorkoutBffOrchestration = 30,
         OrchestratedTrainingScreen = 31,
         NewSpectatorUITemporaryViaOrchestrator = 32,
+
+        // Switches of the first-ride tutorial and of the athlete category in the FTP settings; no
+        // backend key maps them either, so they read as off.
+        TutorialsOff = 33,
+        ValvoLiaFeaturesInAppController = 34,
     }
 }

@@ -174,7 +174,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             {
                 hoverInfoTargetIcon.SetDisplay(true);
                 hoverInfoTargetLabel.SetDisplay(true);
-                if (targetedSegment.IntervalType == IntervalType.RampUp)
+                if (targetedSegment.IntervalType == IntervalType.Ramp)
                 {
                     var startWatt = targetedSegment.PrimaryType.ConvertWorkoutUnitsToWatts(
                         targetedSegment.PrimaryStartValue,

@@ -56,7 +56,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             }
 
             // Only the first Information-type remote control is used for the info button.
-            var infoAction = container.MetaData?.RemoteControls?.FirstOrDefault(r => r.ActionType == RemoteAppActionType.Information);
+            var infoAction = container.MetaData?.RemoteControls?.FirstOrDefault(r => r.ActionType == RemoteAppActionType.Info);
             if (infoAction != null)
             {
                 info.SetDisplay(true);

@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 		{
 			if (segment == null) return;
 
-			if (segment.IntervalType == IntervalType.Interval)
+			if (segment.IntervalType == IntervalType.Ramp)
 			{
 				var w1 = WorkoutExtensions.ConvertWorkoutUnitsToWatts(segment.PrimaryType, segment.PrimaryStartValue, userWeight,
 					userFtp);
@@ -274,7 +274,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 				// Only the number part of the start wattage is used, so the unit appears once,
 				// after the end value.
 				hoverInfoTarget.text = $"{Units.FormatPowerParts(w1)[0]} - {Units.FormatPower(w2)}";
-				if (segment.SecondaryType == SegmentType.SecondaryCadence && segment.GetSecondaryValue() > 0)
+				if (segment.SecondaryType == SegmentType.Cadence && segment.GetSecondaryValue() > 0)
 				{
 					hoverInfo.AddToClassList("shows-cadence");
 					hoverInfoCadence.text = $"{Units.FormatCadenceParts(segment.SecondaryMin)[0]} - {Units.FormatCadence(segment.SecondaryMax)}";
@@ -300,7 +300,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 				hoverInfoZone.text = z1.Name;
 				hoverInfoZone.style.color = z1.Color;
 				hoverInfoTarget.text = Units.FormatPower(w1);
-				if (segment.SecondaryType == SegmentType.SecondaryCadence && segment.GetSecondaryValue() > 0)
+				if (segment.SecondaryType == SegmentType.Cadence && segment.GetSecondaryValue() > 0)
 				{
 					hoverInfo.AddToClassList("shows-cadence");
 					hoverInfoCadence.text = $"{Units.FormatCadence(segment.GetSecondaryValue())}";

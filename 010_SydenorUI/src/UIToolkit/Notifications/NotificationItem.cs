@@ -48,13 +48,13 @@ namespace Sydenor.UI.UIToolkit.Notifications
       root.AssertQ<Label>("Title").text = HighlightText(payload.Message);
       root.AssertQ<RemoteImage>("Image").Url = payload.ImageUrl;
       root.AssertQ<RemoteImage>("SubImage").Url = payload.SubImageUrl;
-      root.AssertQ("Indicator").SetDisplay(data.Status == NotificationStatus.NEW);
+      root.AssertQ("Indicator").SetDisplay(data.Status == NotificationStatus.Unseen);
       SetTeaser(data);
       SetActions(data);
 
       // Seen-tracking only runs for entries that are not yet SEEN. It polls every 200 ms instead
       // of reacting to layout events and stops itself once the entry is fully visible.
-      if (data.Status != NotificationStatus.SEEN)
+      if (data.Status != NotificationStatus.Seen)
         RegisterUpdateFunc(CheckMessageSeen, TimeSpan.FromMilliseconds(200));
     }
 
@@ -155,7 +155,7 @@ namespace Sydenor.UI.UIToolkit.Notifications
 
       // Once the user has reacted, the buttons are not shown again. Only the matching action's
       // OnPressText is displayed.
-      if (data.UserImpression != NotificationImpression.NOT_SET)
+      if (data.UserImpression != NotificationImpression.None)
       {
         SetImpressionAction(data);
         return;
@@ -183,7 +183,7 @@ namespace Sydenor.UI.UIToolkit.Notifications
       {
         Text = payload.CompanionAppButtonText,
         AppActionUrl = payload.CompanionAppPromoUrl,
-        Impression = NotificationImpressionContractData.NOT_SET
+        Impression = NotificationImpressionContractData.None
       });
       promo.SetTextOrHide(payload.CompanionAppPromoText);
       actionLine.Add(CreateInlineActionButton(actionData, data.Id));
@@ -207,8 +207,8 @@ namespace Sydenor.UI.UIToolkit.Notifications
 
       var icon = impression.AssertQ<Image>();
 
-      icon.EnableInClassList("positive", data.UserImpression == NotificationImpression.POSITIVE);
-      icon.EnableInClassList("negative", data.UserImpression == NotificationImpression.NEGATIVE);
+      icon.EnableInClassList("positive", data.UserImpression == NotificationImpression.Positive);
+      icon.EnableInClassList("negative", data.UserImpression == NotificationImpression.Negative);
 
       impression.AssertQ<Label>().text = action.OnPressText;
     }
@@ -226,7 +226,7 @@ namespace Sydenor.UI.UIToolkit.Notifications
     {
       var button = new Button();
       button.AddToClassList("small");
-      button.AddToClassList(action.Impression == NotificationImpression.NEGATIVE ? "alternative" : "default");
+      button.AddToClassList(action.Impression == NotificationImpression.Negative ? "alternative" : "default");
       button.text = action.Text.ToUpper();
       button.Clicked(() => { TriggerAction(action, notificationId).AsyncCall(); }, $"{notificationId}/{action.Impression}");
       return button;
@@ -266,7 +266,7 @@ namespace Sydenor.UI.UIToolkit.Notifications
     {
       // The impression is stored on the server before the link is followed. If that call fails,
       // the URL is not opened and false is returned.
-      if (action.Impression != NotificationImpression.NOT_SET)
+      if (action.Impression != NotificationImpression.None)
       {
         try
         {

@@ -31,12 +31,12 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
             // Sunbeams rotate continuously; they are shown only for all-time records below.
             Spinner.Spin(effect, 15f);
 
-            categoryText.text = I18n.Get(data.Period == PersonalRecordPeriod.Perpetually ? "PersonalRecordScreenAllTime" : "PersonalRecordScreen30Days").ToUpper();
+            categoryText.text = I18n.Get(data.Period == PersonalRecordPeriod.AllTime ? "PersonalRecordScreenAllTime" : "PersonalRecordScreen30Days").ToUpper();
             typeText.text = data.RootName;
             valueText.text = PersonalRecordsHelper.FormatQuantity(data.Value, data.Type, UnitSystem);
             
             // Only all-time records get the sunbeam effect; 30-day records hide it.
-            effect.SetDisplay(data.Period == PersonalRecordPeriod.Perpetually);
+            effect.SetDisplay(data.Period == PersonalRecordPeriod.AllTime);
             // A record without an icon yields a null URL.
             image.Url = data.IconUri?.AbsoluteUri;
         }

@@ -54,7 +54,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
 			
 			// A label appears only for all-time distance records; every other record leaves it
 			// empty.
-			label.text = isAllTimeRecord && record.Type == PersonalRecordType.Distance ? record.RootName : null;
+			label.text = isAllTimeRecord && record.Type == PersonalRecordType.LongestRide ? record.RootName : null;
 
 			// Records show a vector icon instead of the remote image, with a fixed blurred glow
 			// behind it.

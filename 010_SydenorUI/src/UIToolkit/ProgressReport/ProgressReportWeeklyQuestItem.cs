@@ -77,7 +77,7 @@ public class ProgressReportWeeklyQuestItem : UitkTemplateScript
         return type switch
         {
             GoalType.Distance => Units.FormatDistanceParts(value, unitSystem, floor: floor),
-            GoalType.Climbing => Units.FormatClimbParts(value, unitSystem, floor),
+            GoalType.Elevation => Units.FormatClimbParts(value, unitSystem, floor),
 
             _ => (Mathf.FloorToInt(value).ToString("N0"), string.Empty)
         };

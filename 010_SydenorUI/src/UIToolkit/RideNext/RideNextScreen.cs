@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
             // route before, the choices appear at once without the done-tag animation. Otherwise
             // they appear only after the animation's callback.
             if (
-                data.RideNextMode == RideNextMode.UserSelection && 
+                data.RideNextMode == RideNextMode.RideLater && 
                 data.WasTrainingModified && 
                 !data.CurrentRouteCompletedBefore)
             {
@@ -175,11 +175,11 @@ namespace Sydenor.UI.UIToolkit.RideNext
             // add the recommended items
             foreach (BaseTileViewModel recommendedItem in data.RecommendedItems)
             {
-                // Only the first recommendation is offered as RideNow; every later one becomes
-                // RideLater.
+                // Only the first recommendation is offered as Recommended; every later one becomes
+                // Normal.
                 RideNextButtonType type = data.RecommendedItems.First() == recommendedItem
-                        ? RideNextButtonType.RideNow
-                        : RideNextButtonType.RideLater;
+                        ? RideNextButtonType.Recommended
+                        : RideNextButtonType.Normal;
 
                 switch (recommendedItem)
                 {
@@ -390,9 +390,9 @@ namespace Sydenor.UI.UIToolkit.RideNext
         }
         
         /// <summary>
-        /// This stays Default until Init copies the mode from the data. It is included in every
+        /// This stays Ride until Init copies the mode from the data. It is included in every
         /// analytics event.
         /// </summary>
-        private RideNextMode rideNextMode = RideNextMode.Default;
+        private RideNextMode rideNextMode = RideNextMode.Ride;
     }
 }

@@ -84,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.Settings
 
             // Interface
             rideScreenCustomizationButton.Clicked(() => {
-                RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Ride, null);
+                RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Route, null);
             });
             workoutScreenCustomizationButton.Clicked(() => {
                 WorkoutTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Workout, null);

@@ -549,7 +549,7 @@ namespace Sydenor.UI.UIToolkit.Settings
         }
 
         public bool ShowDevSection => featureFlagManager.CanShowDevSettings();
-        public bool AllowActivityBackupsScreen() => !Platform.IsTvOs && featureFlagManager.GetBool(FeatureFlag.ActivityBackup);
+        public bool AllowActivityBackupsScreen() => !Platform.IsTvOs && featureFlagManager.GetBool(FeatureFlag.ActivityBackupsManagement);
         public bool ShowRemoteControlSection => !Platform.IsTvOs;
 
         public bool SimulatorEnabled

@@ -227,7 +227,7 @@ namespace Sydenor.UI.UIToolkit.Tutorial
             {
                 RideTutorialRiderType.Adventure => I18n.Get("RiderTypeAdventureDescription"),
                 RideTutorialRiderType.Training => I18n.Get("RiderTypeTrainingDescription"),
-                RideTutorialRiderType.SocialOvertake => I18n.Get("RiderTypeSocialDescription"),
+                RideTutorialRiderType.Social => I18n.Get("RiderTypeSocialDescription"),
                 RideTutorialRiderType.Triathlon => I18n.Get("RiderTypeTriathlonDescription"),
                 _ => description
             };

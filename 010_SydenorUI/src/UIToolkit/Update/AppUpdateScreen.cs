@@ -67,7 +67,7 @@ namespace Sydenor.UI.UIToolkit.Update
             SetUpdateInfo();
             // Sets the button to match whatever download state already exists, so reopening the
             // screen mid-download or after a failure shows the right label.
-            UpdateStatus(updater?.InstallerDownloadStatus ?? InstallerFileDownloadStatus.NotDownloaded);
+            UpdateStatus(updater?.InstallerDownloadStatus ?? InstallerFileDownloadStatus.None);
         }
 
         private void SetUpdateInfo()
@@ -110,7 +110,7 @@ namespace Sydenor.UI.UIToolkit.Update
             }
 
             var status = updater.InstallerDownloadStatus;
-            if (status == InstallerFileDownloadStatus.Downloading)
+            if (status == InstallerFileDownloadStatus.DownloadInProgress)
             {
                 // An unknown total size (zero) skips the update, which avoids dividing by zero.
                 // The button then keeps its previous text until the size is known.
@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Update
             updateButton.text = status switch
             {
                 InstallerFileDownloadStatus.Downloaded => I18n.General.Get("installButton").ToUpper(),
-                InstallerFileDownloadStatus.DownloadFailed => I18n.General.Get("tryAgainButton").ToUpper(),
+                InstallerFileDownloadStatus.Failed => I18n.General.Get("tryAgainButton").ToUpper(),
                 _ => I18n.General.Get("updateButton").ToUpper()
             };
             
@@ -159,7 +159,7 @@ namespace Sydenor.UI.UIToolkit.Update
             // The button is soft-disabled only while a download is running, so it cannot start a
             // second one. Downloaded and failed states make it clickable again as install or
             // retry.
-            updateButton.SetSoftEnabled(status != InstallerFileDownloadStatus.Downloading);
+            updateButton.SetSoftEnabled(status != InstallerFileDownloadStatus.DownloadInProgress);
         }
 
         /// <summary>

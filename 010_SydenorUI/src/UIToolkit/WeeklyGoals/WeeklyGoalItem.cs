@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
     {
       VisualElement floatP = Root.AssertQ("FloatProgress");
       VisualElement segmented = Root.AssertQ("SegmentedProgress");
-      if (data.ProgressType == ProgressType.Whole)
+      if (data.ProgressType == ProgressType.Segments)
       {
         floatP.SetDisplay(false);
         segmented.SetDisplay(true);
@@ -116,9 +116,9 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
     {
       switch (type)
       {
-        case GoalType.DistanceKm:
+        case GoalType.Distance:
           return Units.FormatDistanceParts(value, UnitSystem, floor:floor);
-        case GoalType.ElevationGainM:
+        case GoalType.Elevation:
           return Units.FormatClimbParts(value, UnitSystem, floor);
         default:
           // Unknown goal types get one optional decimal and no unit, e.g. 3.25 shows as "3.2" or

@@ -284,7 +284,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
             collectionControlButtons.Clear();
 
             var remoteAppActions =
-                controller.CollectionMetaData?.RemoteControls?.Where(x => x.ActionType == RemoteAppActionType.RemoteApp)
+                controller.CollectionMetaData?.RemoteControls?.Where(x => x.ActionType == RemoteAppActionType.Button)
                 ?? new List<RemoteAppAction>();
 
             foreach (var remoteAppAction in remoteAppActions)
