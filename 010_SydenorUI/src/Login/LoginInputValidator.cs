@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Sydenor.Backend.Translation;
@@ -20,13 +21,33 @@ namespace Sydenor.UI.Login
 
             AddValidation("username", new List<Condition>
             {
-                new Condition(value => value.Length > 0, () => I18n.Other.Get("loginEmailEmptyError")),
-                new Condition(value => EmailPattern.IsMatch(value), () => I18n.Other.Get("loginEmailInvalidError"))
+                new Rule(value => value.Length > 0, "loginEmailEmptyError"),
+                new Rule(value => EmailPattern.IsMatch(value), "loginEmailInvalidError")
             });
             AddValidation("password", new List<Condition>
             {
-                new Condition(value => value.Length > 0, () => I18n.Other.Get("loginPasswordEmptyError"))
+                new Rule(value => value.Length > 0, "loginPasswordEmptyError")
             });
+        }
+
+        /// <summary>
+        /// A rule with its message's translation key; the message is translated at each failure, so
+        /// it follows the current language.
+        /// </summary>
+        private class Rule : Condition
+        {
+            private readonly Func<string, bool> rule;
+            private readonly string errorKey;
+
+            public Rule(Func<string, bool> rule, string errorKey)
+            {
+                this.rule = rule;
+                this.errorKey = errorKey;
+            }
+
+            public override bool Validate(string value) => rule(value);
+
+            public override string GetErrorMessage() => I18n.Other.Get(errorKey);
         }
     }
 }

@@ -133,7 +133,7 @@ namespace Sydenor.Backend.FeatureFlags
 
         // Switches of the first-ride tutorial and of the athlete category in the FTP settings; no
         // backend key maps them either, so they read as off.
-        TutorialsOff = 33,
-        ValvoLiaFeaturesInAppController = 34,
+        TutorialsOff = 34,
+        ValvoLiaFeaturesInAppController = 35,
     }
 }

@@ -101,7 +101,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
 
                 if (string.IsNullOrEmpty(userClubId))
                 {
-                    Screens.NavigateTo(new SearchScreenAddress(Backend.Search.SearchScreenType.Clubs));
+                    Screens.NavigateTo(new SearchScreenAddress(Backend.Search.SearchScreenType.Club));
                 }
                 else
                 {

@@ -50,7 +50,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // Before Set has supplied a workout there is nothing to search routes for, so the
             // click is ignored.
             if (workoutId == null) return;
-            Screens.Push(new SearchScreenAddress(SearchScreenType.Routes, workoutId));
+            Screens.Push(new SearchScreenAddress(SearchScreenType.Route, workoutId));
         }
         
         /// <summary>

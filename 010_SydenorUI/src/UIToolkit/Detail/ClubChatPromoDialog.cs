@@ -36,7 +36,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         {
             // Close first so the dialog is not left over the search screen.
             Close();
-            Screens.NavigateTo(new SearchScreenAddress(SearchScreenType.CLUBS));
+            Screens.NavigateTo(new SearchScreenAddress(SearchScreenType.Club));
         }
     }
 }

@@ -285,7 +285,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             element.AssertQ("Climb").AssertQ<Label>("Value").text = segment.ElevationMeters.FormatClimb(UnitSystem);
             element.AssertQ("Grade").AssertQ<Label>("Value").text = segment.AverageGrade.FormatSlope();
             
-            element.AssertQ("Grade").SetDisplay(segment.Type == RouteSegmentType.CLIMB);
+            element.AssertQ("Grade").SetDisplay(segment.Type == RouteSegmentType.Climb);
             
             return element;
         }

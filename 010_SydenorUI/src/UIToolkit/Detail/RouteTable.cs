@@ -147,19 +147,19 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             switch (quality)
             {
-                case RouteVideoQuality.OriginalResolution:
+                case RouteVideoQuality.Unknown:
                     features.Add(I18n.Get("RouteDetailTableNoVideoLabel"));
                     break;
                 
-                case RouteVideoQuality.Hd1080:
+                case RouteVideoQuality.FullHD:
                     features.Add("HD");
                     break;
                 
-                case RouteVideoQuality.Hd1440:
+                case RouteVideoQuality.QHD:
                     features.Add("2K");
                     break;
                 
-                case RouteVideoQuality.Hd2160:
+                case RouteVideoQuality.UHD:
                     features.Add("4K");
                     break;
             }

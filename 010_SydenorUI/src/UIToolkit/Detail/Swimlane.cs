@@ -70,7 +70,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 .ToList();
             tileList.SetData(tileViewModels);
             // Unlike the lines above, this reads MetaData without a null check.
-            Root.EnableInClassList("reduced-top-margin", container.MetaData.PresentationStyle == TileSizeType.Tile);
+            Root.EnableInClassList("reduced-top-margin", container.MetaData.PresentationStyle == TileSizeType.Tiny);
             // Only the first remote control of type Button is shown.
             SetRemoteActionButton(container.MetaData.RemoteControls?.FirstOrDefault(x => x.ActionType == RemoteAppActionType.Button));
         }

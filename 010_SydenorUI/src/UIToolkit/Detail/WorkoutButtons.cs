@@ -110,12 +110,12 @@ namespace Sydenor.UI.UIToolkit.Detail
             // data.
             SetFavouriteButton(data.IsFavourite);
 
-            ftpWidget.SetDisplay(data?.WorkoutType == WorkoutType.FtpTest);
+            ftpWidget.SetDisplay(data?.WorkoutType == WorkoutType.FtpTest20Minutes);
             // An FtpOverride wins only until the user changes FTP; from then on UserFtp is shown.
             int effectiveFtp = ResolveEffectiveFtp(data);
             ftpWidgetLabel.text = Units.FormatPower(effectiveFtp);
 
-            targetFtpWidget.SetDisplay(data?.WorkoutType == WorkoutType.MetabolicMDTest);
+            targetFtpWidget.SetDisplay(data?.WorkoutType == WorkoutType.RampTest);
 
             // Re-initialised on every load so the start value follows the current workout and
             // manual-change state; 5 and 25 are passed unchanged to the widget.

@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // For an FTP test the target is either the user-edited FTP or cleared, leaving the
             // manager default.
-            if (data != null && data.WorkoutType == WorkoutType.FtpTest)
+            if (data != null && data.WorkoutType == WorkoutType.FtpTest20Minutes)
             {
                 if (userManuallyChangedFtp)
                 {

@@ -109,7 +109,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 				// user FTP and any override picked above.
 				userFtp = workoutManager.GetTargetFtp();
 
-				if (workout.WorkoutType == WorkoutType.TestWorkout)
+				if (workout.WorkoutType == WorkoutType.FtpTest20Minutes)
 				{
 					foreach (var segment in segments)
 					{
@@ -371,7 +371,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			if (workout == null) return;
 			// Only test workouts set their targets from the test FTP, so other workouts have
 			// nothing to redraw.
-			if (workout.Data.WorkoutType != WorkoutType.TestWorkout) return;
+			if (workout.Data.WorkoutType != WorkoutType.FtpTest20Minutes) return;
 
 			Set(workout);
 		}

@@ -150,9 +150,9 @@ namespace Sydenor.UI.UIToolkit.Device
             gearRatioLabel = gearBox.AssertQ<Label>("GearRatio");
 
             gearPlusButton = gearBox.AssertQ<Button>("GearPlus");
-            gearPlusButton.Clicked(() => Applyshift(ShiftAction.Up));
+            gearPlusButton.Clicked(() => Applyshift(ShiftAction.GearHarder));
             gearMinusButton = gearBox.AssertQ<Button>("GearMinus");
-            gearMinusButton.Clicked(() => Applyshift(ShiftAction.Down));
+            gearMinusButton.Clicked(() => Applyshift(ShiftAction.GearEasier));
 
             // Refreshes about three times a second; each refresh also resends the current target
             // to the trainer, not only the labels.

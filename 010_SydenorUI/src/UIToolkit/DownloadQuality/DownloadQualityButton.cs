@@ -54,9 +54,9 @@ namespace Sydenor.UI.UIToolkit.DownloadQuality
         {
             if (bytes > 1e9)
             {
-                return Math.Round(UnitConverter.ConvertInformation(bytes, Unit.Byte, Unit.GigaByte), 1) + " GB";
+                return Math.Round(UnitConverter.ConvertInformation(bytes, Unit.Byte, Unit.Gigabyte), 1) + " GB";
             }
-            return Math.Round(UnitConverter.ConvertInformation(bytes, Unit.Byte, Unit.MegaByte), 0) + " MB";
+            return Math.Round(UnitConverter.ConvertInformation(bytes, Unit.Byte, Unit.Megabyte), 0) + " MB";
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Sydenor.UI.UIToolkit.Search
                     filter => CurrentFilter = filter,
                     tags => TagsLoaded?.Invoke(tags)
                 ),
-                SearchScreenType.People => new CommunitySearchControllerProvider(
+                SearchScreenType.Community => new CommunitySearchControllerProvider(
                     () => CurrentFilter,
                     filter => CurrentFilter = filter,
                     tags => TagsLoaded?.Invoke(tags)

@@ -7,7 +7,7 @@ using Sydenor.UI.Common;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using PeldaRia.Utils.Formatters;
+using Sydenor.Backend.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine.UIElements;
 using Label = UnityEngine.UIElements.Label;

@@ -60,7 +60,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Laps
             // average power
             {
                 var avgPowerLabel = root.AssertQ<Label>("AvgPowerLabel");
-                avgPowerLabel.text = lap.HasAvgPower ? Units.FormatPower(lap.AvgPower, UnitFormat.ShortLower).ToUpper() : InvalidValue;
+                avgPowerLabel.text = lap.HasAvgPower ? Units.FormatPower(lap.AvgPower).ToUpper() : InvalidValue;
             }
 
             // workout zone color

@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 		{
 			// The rider's entry is a fresh object, so later lookups find it by reference (==), not
 			// by name or time.
-			var myResult = new RouteSegmentLeaderboardEntry(null, resultData.Time, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.MyEffort);
+			var myResult = new RouteSegmentLeaderboardEntry(null, resultData.Time, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.User);
 			var expectedResult = resultData.ExpectedResult;
 
 			var leaderboardTitle = Root.AssertQ<Label>("LeaderboardTitle");
@@ -119,7 +119,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			if (index == 0 || expectedResult.Leaderboard.Count == 0)
 			{
 				var trackRecord = leaderboard[0];
-				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == UserGender.Male ? RouteSegmentEffortType.TrackRecordStarMale : RouteSegmentEffortType.TrackRecordStarFemale);
+				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == UserGender.Male ? RouteSegmentEffortType.Kom : RouteSegmentEffortType.Qom);
 				// The entry pushed down to second place is rebuilt with the default effort type,
 				// which clears any record marker it carried.
 				if (leaderboard.Count > 1)
@@ -147,7 +147,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			// strictly-slower rule.
 			if (resultData.TimePr > 0.0)
 			{
-				var timePrEffort = new RouteSegmentLeaderboardEntry(null, resultData.TimePr, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.MyPersonalResult);
+				var timePrEffort = new RouteSegmentLeaderboardEntry(null, resultData.TimePr, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.Pr);
 				index = friendsLeaderboard.FindIndex(e => resultData.TimePr < e.TimeInSeconds);
 
 				if (index < 0)

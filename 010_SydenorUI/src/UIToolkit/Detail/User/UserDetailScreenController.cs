@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
             // A friend with no online state reads as offline, and offline text is used for the
             // label.
             var onlineState = friend.OnlineState;
-            var state = onlineState?.State ?? UserOnlineState.OFFLINE;
+            var state = onlineState?.State ?? UserOnlineState.Offline;
             var entityTileContent = onlineState?.EntityTile;
 
             return new UserDetailData(
@@ -179,7 +179,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
             // With status hidden no request is made and the state stays UNKNOWN, which IsOnline
             // treats as offline.
             if (!showStatus)
-                return UserOnlineState.UNKNOWN;
+                return UserOnlineState.Unknown;
 
             var statuses = await userProfileManager.GetUsersStatusAsync(new List<string> { userId }, ct);
             var status = statuses?.Find(s => s?.FirebaseUid == userId);
@@ -188,7 +188,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
                 return status.OnlineState;
 
             Log.Warn("User status not found for user {UserId}", userId);
-            return UserOnlineState.UNKNOWN;
+            return UserOnlineState.Unknown;
         }
 
         public async Task<bool> PokeUserAsync(string challengeId, string userId, CancellationToken ct)
@@ -215,14 +215,14 @@ namespace Sydenor.UI.UIToolkit.Detail.User
         }
 
         /// <summary>
-        /// OFFLINE, UNKNOWN and any state not listed count as offline.
+        /// Offline, Unknown and any state not listed count as offline.
         /// </summary>
         private static bool IsOnline(UserOnlineState state)
         {
-            return state is UserOnlineState.ONLINE
-                or UserOnlineState.JOINABLE
-                or UserOnlineState.BUSY
-                or UserOnlineState.MEETING;
+            return state is UserOnlineState.Online
+                or UserOnlineState.InEvent
+                or UserOnlineState.InTraining
+                or UserOnlineState.InWorkout;
         }
     }
 }

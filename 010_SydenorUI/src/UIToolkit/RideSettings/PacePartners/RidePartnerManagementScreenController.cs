@@ -363,7 +363,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
         {
             // The personal record is hidden through a local setting and not removed from the
             // chosen list.
-            if (partnerToRemove.Type == VirtualRiderType.PersonalRecord)
+            if (partnerToRemove.Type == VirtualRiderType.MyPersonalBest)
             {
                 userSettingsManager.SaveLocalSettings(settings => settings.PersonalBestVirtualRider = false);
                 screen.ReloadVirtualPartners();

@@ -224,7 +224,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.VirtualPartners
         public bool IsVirtualPartnerAdded(VirtualPartnerData vp)
         {
             // The personal best lives in local settings as a flag, not in the per-route list.
-            if (vp.Type == VirtualRiderType.BestActivity)
+            if (vp.Type == VirtualRiderType.MyPersonalBest)
             {
                 return userSettingsManager.GetLocalSettings().PersonalBestVirtualRider;
             }
@@ -234,7 +234,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.VirtualPartners
         
         public void AddVirtualPartner(VirtualPartnerData vp)
         {
-            if (vp.Type == VirtualRiderType.BestActivity)
+            if (vp.Type == VirtualRiderType.MyPersonalBest)
             {
                 userSettingsManager.SaveLocalSettings(settings =>
                 {
@@ -258,7 +258,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.VirtualPartners
         
         public void RemoveVirtualPartner(VirtualPartnerData vp)
         {
-            if (vp.Type == VirtualRiderType.BestActivity)
+            if (vp.Type == VirtualRiderType.MyPersonalBest)
             {
                 userSettingsManager.SaveLocalSettings(settings =>
                 {

@@ -102,12 +102,12 @@ namespace Sydenor.UI.UIToolkit.Search.Filters
         private static double ConvertDistance(int meters, UnitSystem unitSystem)
         {
             return
-                UnitConverter.ConvertLength(meters, Unit.Metre, unitSystem == UnitSystem.Imperial ? Unit.Mile : Unit.Kilometre);
+                UnitConverter.ConvertLength(meters, Unit.Meter, unitSystem == UnitSystem.Imperial ? Unit.Mile : Unit.Kilometer);
         }
 
         private static string GetDistanceUnit(UnitSystem unitSystem)
         {
-            return UnitFormatter.FormatUnit(unitSystem == UnitSystem.Imperial ? Unit.Mile : Unit.Kilometre);
+            return UnitFormatter.FormatUnit(unitSystem == UnitSystem.Imperial ? Unit.Mile : Unit.Kilometer);
         }
     }
 }

@@ -96,12 +96,12 @@ namespace Sydenor.UI.UIToolkit.Search.Filters
         /// </summary>
         private static double ConvertAscended(int meters, UnitSystem unitSystem)
         {
-            return UnitConverter.ConvertLength(meters, Unit.Metre, unitSystem == UnitSystem.Imperial ? Unit.Feet : Unit.Metre);
+            return UnitConverter.ConvertLength(meters, Unit.Meter, unitSystem == UnitSystem.Imperial ? Unit.Feet : Unit.Meter);
         }
 
         private static string GetAscendedUnit(UnitSystem unitSystem)
         {
-            return UnitFormatter.FormatUnit(unitSystem == UnitSystem.Imperial ? Unit.Feet : Unit.Metre);
+            return UnitFormatter.FormatUnit(unitSystem == UnitSystem.Imperial ? Unit.Feet : Unit.Meter);
         }
     }
 }

@@ -189,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
         {
             try
             {
-                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Wide);
+                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Large);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
             }

@@ -84,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         private void ToggleSection()
         {
             var activeOrder = GetActiveSortOrder();
-            var newOrder = activeOrder == SortOrder.desc ? SortOrder.asc : SortOrder.desc;
+            var newOrder = activeOrder == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
             SetOrderType(newOrder);
         }
 
@@ -96,11 +96,11 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         {
             var state = orderSwitch.value;
             if (state[0])
-                return SortOrder.desc; 
+                return SortOrder.Descending; 
             if (state[1])
-                return SortOrder.asc; 
+                return SortOrder.Ascending; 
 
-            return SortOrder.desc;
+            return SortOrder.Descending;
         }
 
         private void OnOrderSwitchChanged(ToggleButtonGroupState evtNewValue)
@@ -109,7 +109,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
 
             // Only the first active option counts; index 0 gives descending and any other gives
             // ascending.
-            var sortOrder = activeIds[0] == 0 ? SortOrder.desc : SortOrder.asc;
+            var sortOrder = activeIds[0] == 0 ? SortOrder.Descending : SortOrder.Ascending;
             SetOrderType(sortOrder);
         }
         
@@ -212,7 +212,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
 
         private void SetOrderType(SortOrder sortOrder)
         {
-            var sortOrderId = sortOrder == SortOrder.desc ? 0 : 1;
+            var sortOrderId = sortOrder == SortOrder.Descending ? 0 : 1;
             SetInitialOrder(sortOrderId);
             // Keeps sort in step with the switch; the switch is set without notify, so the change
             // callback does not run again.
