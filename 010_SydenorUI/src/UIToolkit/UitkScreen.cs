@@ -249,6 +249,12 @@ namespace Sydenor.UI.UIToolkit {
         /// Usually means user tried to close a dialog/screen pressing key
         public virtual void OnEscape() { }
 
+        /// <summary>
+        /// Called each time this screen becomes the top of the screen stack; pushed is false when it
+        /// shows again after a screen above it closed.
+        /// </summary>
+        public virtual void OnScreenAppeared(bool pushed) { }
+
         public void ShowDialog(UitkDialog dialog, bool showCloseButton = true) {
             if (modalDialog != null) {
                 if (dialog == modalDialog) {

@@ -48,6 +48,8 @@ namespace Sydenor.Backend.Settings
 
         public static string SystemLang => ConfigParser.GetValue("SystemLang");
 
+        public static bool CanUseExternalBrowser => TargetPlatform.CanUseExternalBrowser;
+
         public static class Secret
         {
             public static string ClientId => ConfigParser.GetValue("ClientId");

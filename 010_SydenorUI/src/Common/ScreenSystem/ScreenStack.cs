@@ -389,6 +389,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             {
                 case UitkScreen uitkScreen:
                     uitkScreen.BaseController?.OnAppear(pushedNewScreen);
+                    uitkScreen.OnScreenAppeared(pushedNewScreen);
                     break;
                 case BaseScreen baseScreen:
                     baseScreen.GetController()?.OnAppear(pushedNewScreen);

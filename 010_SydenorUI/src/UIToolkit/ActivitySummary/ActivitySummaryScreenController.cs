@@ -437,7 +437,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
 
         private async Task UploadPersonalRecords(Texture2D screenshot)
         {
-            var snapshotInfo = SnapshotImageInfo.CreatePersonalRecordImage(screenshot, trainingSessionId);
+            var snapshotInfo = await SnapshotImageInfo.CreatePersonalRecordImageAsync(screenshot, trainingSessionId);
             await this.snapshotManager.UploadAccomplishmentImage(snapshotInfo);
             // Refreshes the screen's snapshot list so it includes the new accomplishment image.
             screen.SetSnapshots(false);

@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.Dashboard
 
             if (!Address.IsOfScreen(DashboardScreenAddress.Any))
             {
-                Log.Error($"For {typeof(DashboardContentScreen)} is expected address of root {nameof(DashboardScreenAddress.DashboardScreen)}, address: {{Address}}", Address);
+                Log.Error($"For {typeof(DashboardContentScreen)} is expected address of root {nameof(ScreenType.DashboardScreen)}, address: {{Address}}", Address);
                 ShowError();
                 return;
             }

@@ -702,8 +702,8 @@ namespace Sydenor.UI.UIToolkit.Detail
                                || challengeDetailData.Phase == ClubChallengePhase.Riding
                                && !challengeDetailData.HasQualifiedForRidingPhase
                                || challengeDetailData.Phase == ClubChallengePhase.Results
-                ? ClubChallengeRouteTile.Mode.Started
-                : ClubChallengeRouteTile.Mode.Unselected;
+                ? ClubChallengeRouteTile.Mode.ReadOnlyOwn
+                : ClubChallengeRouteTile.Mode.Interactive;
 
             var userFirebaseUid = userProfileManager.GetUser().FirebaseUid;
 

@@ -225,7 +225,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // or missing picture never leaves the old one showing.
             backgroundImage.Url = null;
             backgroundImage.SetDisplay(true);
-            if (container.MetaData.Background.Type == BackgroundImageViewModel.BackgroundType.Remote)
+            if (container.MetaData.Background.Type == BackgroundImageViewModel.BackgroundType.Dynamic)
             {
                 backgroundImage.Blurred = container.MetaData.Background.Blurred;
                 backgroundImage.Url = container.MetaData.Background.ResourcePath;

@@ -116,7 +116,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             elevation.text = formatter.UpClimb.GetFormattedValue();
             registeredUsers.text = formatter.RegisteredUsers.GetFormattedValue();
             // Official events style their coin reward differently from normal ones.
-            coins.text = formatter.Coins.Style(data.IsOfficial ? Coins.FormatStyle.Official : Coins.FormatStyle.Normal).GetFormattedValue();
+            coins.text = formatter.Coins.Style(data.IsOfficial ? Coins.FormatStyle.Exact : Coins.FormatStyle.LessOrEqual).GetFormattedValue();
             experience.text = formatter.Experience.GetFormattedValue();
             // The whole experience attribute, not just its label, is hidden when the formatter
             // says not to show it.

@@ -152,7 +152,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
                 // Any answer other than Join still starts the workout, just without registration.
                 if (result is OngoingChallengeDialog.Result ongoingChallengeDialogResult &&
-                    ongoingChallengeDialogResult == OngoingChallengeDialog.Result.Join)
+                    ongoingChallengeDialogResult == OngoingChallengeDialog.Result.JoinChallenge)
                 {
                     await challengeManager.RegisterToChallengeAsync(challenge.Id);
                 }

@@ -244,9 +244,9 @@ namespace Sydenor.UI.UIToolkit.Device
             if (ShiftingController != null)
             {
                 // With no resolver the default style is used, which shows the rear index alone.
-                switch (shiftInputResolver?.PreferredStyle ?? ShiftInputResolver.Style.Default)
+                switch (shiftInputResolver?.PreferredStyle ?? ShiftStyle.Sequential)
                 {
-                    case ShiftInputResolver.Style.Default:
+                    case ShiftStyle.Sequential:
                         gearIndexLabel.text = $"{ShiftingController.CurrentGear.RearIndex}";
                         break;
                     default:

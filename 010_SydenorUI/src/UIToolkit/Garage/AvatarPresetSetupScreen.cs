@@ -270,9 +270,9 @@ namespace Sydenor.UI.UIToolkit.Garage
             currentUserSetup = workingSetup;
             
             // to gain performance and reactivity, always publish changes from working setup
-            UserAvatarSetupChangedMessage statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Submitting);
+            UserAvatarSetupChangedMessage statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Started);
             
-            // The Submitting message goes out before the backend call so listeners can update at
+            // The Started message goes out before the backend call so listeners can update at
             // once. Saved or Failed follows, carrying the same initialSetup for comparison.
             messenger.PublishOnUIThread(statusMessage);
 
@@ -283,7 +283,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 workingSetup = await avatarInfoManager.SetCurrentAvatarSetupAsync(workingSetup);
                 
                 // SetCurrentAvatarSetupAsync() can differentiate for gender avatar asset, if that's the case, we only need to send out updated setup
-                statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Saved);
+                statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Done);
                 
                 messenger.PublishOnUIThread(statusMessage);
             }

@@ -740,7 +740,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             }
 
             var presetSetup = new UserAvatarSetupBuilder().WithChangedParts(currentPreset.Parts).Build();
-            var presetChangedMessage = new UserAvatarSetupChangedMessage(presetSetup, null, UserAvatarSetupChangedMessage.Status.ModelSaved);
+            var presetChangedMessage = new UserAvatarSetupChangedMessage(presetSetup, null, UserAvatarSetupChangedMessage.Status.Done);
             messenger.PublishOnUIThread(presetChangedMessage);
             contentScrollView.SetCurrentPreset(currentPreset, isCurrentPresetSelected);
         }
@@ -769,13 +769,13 @@ namespace Sydenor.UI.UIToolkit.Garage
             {
                 newSetup = await avatarInfoManager.SetCurrentAvatarSetupAsync(newSetup);
                 // current user avatar setup successfully updated
-                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.ModelSaved);
+                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Done);
                 messenger.PublishOnUIThread(avatarChangedMessage);
             }
             catch
             {
                 // saving new user avatar setup failed, notify that saving failed and revert back to the initial avatar
-                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.ModelSaveError);
+                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Failed);
                 messenger.PublishOnUIThread(avatarChangedMessage);
             }
         }

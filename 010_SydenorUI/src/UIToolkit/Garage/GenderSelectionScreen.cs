@@ -193,7 +193,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 
 				var message = new UserAvatarSetupChangedMessage(setup,
 					originalAvatarSetup,
-					UserAvatarSetupChangedMessage.Status.ChangesStarted);
+					UserAvatarSetupChangedMessage.Status.Started);
 				
 				messenger.PublishOnUIThread(message);
 			
@@ -205,14 +205,14 @@ namespace Sydenor.UI.UIToolkit.Garage
 					
 					message = new UserAvatarSetupChangedMessage(setup, 
 						originalAvatarSetup,
-						UserAvatarSetupChangedMessage.Status.ChangesFinished);
+						UserAvatarSetupChangedMessage.Status.Done);
 					messenger.PublishOnUIThread(message);
 				}
 				catch
 				{
 					message = new UserAvatarSetupChangedMessage(setup, 
 						originalAvatarSetup,
-						UserAvatarSetupChangedMessage.Status.ChangesError);
+						UserAvatarSetupChangedMessage.Status.Failed);
 					messenger.PublishOnUIThread(message);
 				}
 			}

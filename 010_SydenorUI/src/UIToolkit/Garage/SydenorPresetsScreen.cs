@@ -270,7 +270,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             var message = new UserAvatarSetupChangedMessage(
                 newSetup,
                 initialSetup,
-                UserAvatarSetupChangedMessage.Status.Saving);
+                UserAvatarSetupChangedMessage.Status.Started);
             
             // Saving is announced before the backend call so listeners can react straight away;
             // Saved or Failed follows.
@@ -284,7 +284,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 message = new UserAvatarSetupChangedMessage(
                     newSetup,
                     initialSetup,
-                    UserAvatarSetupChangedMessage.Status.Saved);
+                    UserAvatarSetupChangedMessage.Status.Done);
                 
                 this.messenger.PublishOnUIThread(message);
             }

@@ -112,6 +112,37 @@ namespace Sydenor.UI.Common.Dialog.QR
         /// <summary>
         /// The caller's URL is used both in the message and in the QR code, with no pretty form.
         /// </summary>
+        /// <summary>
+        /// The leaderboard of one club challenge; its address holds the challenge id, so the
+        /// message shows the full public URL.
+        /// </summary>
+        public static QRDialogViewModel CreateClubChallengeExploreMore(SydenorUrlProvider urlProvider, string challengeId)
+        {
+            if (urlProvider == null)
+            {
+                throw new ArgumentNullException(nameof(urlProvider));
+            }
+
+            string url = urlProvider.GetPublicUrl(RidersPortalAuthUrl.ClubChallengeLeaderboard.ToPublic(), challengeId).ToString();
+
+            return new QRDialogViewModel(
+                title: I18n.Get("ClubChallengeLeaderboardExploreMoreQRDialogTitle"),
+                message: I18n.Get("QRDialogMessage", url),
+                url: url
+            );
+        }
+
+        public static QRDialogViewModel CreateDeactivateAccount(SydenorUrlProvider urlProvider)
+        {
+            string url = GetUrl(urlProvider, AccountPortalAuthUrl.DeactivateAccount.ToPublic());
+            string prettyUrl = urlProvider.GetPrettyUrl(AccountPortalAuthUrl.DeactivateAccount);
+            return new QRDialogViewModel(
+                title: I18n.Get("aboutDeactivateAccount"),
+                message: I18n.Get("QRDialogMessage", prettyUrl),
+                url: url
+            );
+        }
+
         public static QRDialogViewModel CreateGlobalChallengeMoreInfo(string url)
         {
             return new QRDialogViewModel(

@@ -249,7 +249,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
 
             backgroundImage.SetDisplay(true);
 
-            if (background.Type == BackgroundImageViewModel.BackgroundType.RemoteUrl)
+            if (background.Type == BackgroundImageViewModel.BackgroundType.Dynamic)
             {
                 backgroundImage.Blurred = background.Blurred;
                 backgroundImage.SetImageSource(imageUrl: background.ResourcePath);

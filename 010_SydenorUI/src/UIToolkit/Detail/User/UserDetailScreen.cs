@@ -684,8 +684,8 @@ namespace Sydenor.UI.UIToolkit.Detail.User
                 // Tiles locked by the viewer get a different mode from routes locked by someone
                 // else, comparing against the uid read once in Awake.
                 var mode = lockedRoute.LockedByUserId == currentUserId
-                    ? ClubChallengeRouteTile.Mode.LockedByCurrentUser
-                    : ClubChallengeRouteTile.Mode.LockedByOtherUser;
+                    ? ClubChallengeRouteTile.Mode.ReadOnlyOwn
+                    : ClubChallengeRouteTile.Mode.ReadOnlyOther;
                 var tile = new ClubChallengeRouteTile(clubChallengeRouteAsset.CloneTree(), clubChallengeManager, currentUserId, null, mode);
                 tile.Set(lockedRoute, clubChallengeManager, () => AddressRedirectionDeeplinkResolver.GoToRouteDetail(lockedRoute.RouteId).AsyncCall());
                 tile.SetGridMargins();

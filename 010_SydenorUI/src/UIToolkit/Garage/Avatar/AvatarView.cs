@@ -205,7 +205,7 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             // After a successful save the avatar reloads with the new setup; after a failed save
             // it reverts to the initial one. Either reload is skipped if a load is already
             // running.
-            if (message.SavingStatus == UserAvatarSetupChangedMessage.Status.Saved
+            if (message.SavingStatus == UserAvatarSetupChangedMessage.Status.Done
                 && message.NewAvatarSetup != null)
             {
                 LoadAvatar(message.NewAvatarSetup);

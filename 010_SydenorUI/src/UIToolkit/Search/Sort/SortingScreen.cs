@@ -247,10 +247,10 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
                 sortingItem.UpdateVisualState(sortingButtonKey);
             }
 
-            var orderings = SortSettingsOptions.OrderingSupportPerKey(sortingButtonKey);
+            var orderings = SortSettingsOptions.GetSupportedOrders(sortingButtonKey);
 
             // A key that supports only one order turns the switch off and forces that order.
-            orderingEnabled = orderings.Length == 2;
+            orderingEnabled = orderings.Count == 2;
             orderSwitch.SetEnabled(orderingEnabled);
 
             if (orderingEnabled) return;

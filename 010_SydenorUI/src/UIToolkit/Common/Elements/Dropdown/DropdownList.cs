@@ -41,6 +41,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dropdown
         public Action CloseDropdown { get; set; }
         
         public Action<int> OnSelect { get; set; }
+        /// <summary>
+        /// Called with an option's index when the option takes the focus.
+        /// </summary>
+        public Action<int> OnHighlight { get; set; }
         public Action<int, bool> OnCheckableToggle { get; set; }
         
         public UitkNavigation Navigation { get; private set; } = null;
@@ -269,6 +273,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dropdown
                 item.AddToClassList("selected");
             
             item.Clicked(() => onClick(item));
+            var index = list.childCount;
+            item.RegisterCallback<FocusInEvent>(_ => OnHighlight?.Invoke(index));
             children.ForEach(x => item.Add(x));
             list.Add(item);
         }
