@@ -1,7 +1,7 @@
 // The stand-in's own entry (not an engine API): the frame loop the engine runs. The start and the
 // tests call it: SetDataFolder chooses where Application's folders and PlayerPrefs live, RunFrame
 // runs one frame (Time, Start, FixedUpdate, Update, Invoke, coroutines, the main-thread
-// SynchronizationContext, LateUpdate, destroys, end-of-frame coroutines), Run runs frames until
+// SynchronizationContext, the UI Toolkit update, LateUpdate, destroys, end-of-frame coroutines), Run runs frames until
 // Application.Quit, and RunRuntimeInitializeMethods calls the [RuntimeInitializeOnLoadMethod]
 // methods of the given assemblies. Nothing is rendered.
 using System;
@@ -131,6 +131,7 @@ namespace UnityEngine
             RunInvokes();
             StepCoroutines(false);
             context.Pump();
+            UIElements.UIElementsRuntime.Update();
             CallOnLive(behaviours.ToArray(), "LateUpdate");
             RunPendingDestroys();
             StepCoroutines(true);

@@ -31,5 +31,16 @@ namespace UnityEngine
         public float xMax => x + width;
 
         public float yMax => y + height;
+
+        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+
+        public Vector2 position => new Vector2(x, y);
+
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+        // Whether the point lies inside (the lower and left edges included, the upper and right ones not).
+        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+
+        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
     }
 }

@@ -199,5 +199,19 @@ namespace UnityEngine
             }
             return builder.Save();
         }
+    
+
+        // Copies a block of the active render texture into the texture at (destX, destY); nothing is rendered, so the
+        // block is transparent.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            CheckReadable();
+            if (RenderTexture.active == null)
+                throw new ArgumentException("ReadPixels called without an active render texture");
+            int w = Math.Min((int)source.width, width - destX), h = Math.Min((int)source.height, height - destY);
+            for (int row = 0; row < h; row++)
+                for (int col = 0; col < w; col++)
+                    pixels[(destY + row) * width + destX + col] = new Color(0f, 0f, 0f, 0f);
+        }
     }
 }

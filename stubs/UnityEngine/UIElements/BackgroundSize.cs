@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.UIElements.BackgroundSize (the engine's UI Toolkit): the size of a background image.
+using System;
+
+namespace UnityEngine.UIElements
+{
+    public struct BackgroundSize : IEquatable<BackgroundSize>
+    {
+        public BackgroundSize(Length sizeX, Length sizeY)
+        {
+            sizeType = BackgroundSizeType.Length;
+            x = sizeX;
+            y = sizeY;
+        }
+
+        public BackgroundSize(BackgroundSizeType sizeType)
+        {
+            this.sizeType = sizeType;
+            x = Length.Auto();
+            y = Length.Auto();
+        }
+
+        public BackgroundSizeType sizeType { get; set; }
+
+        public Length x { get; set; }
+
+        public Length y { get; set; }
+
+        public static bool operator ==(BackgroundSize lhs, BackgroundSize rhs) => lhs.Equals(rhs);
+
+        public static bool operator !=(BackgroundSize lhs, BackgroundSize rhs) => !lhs.Equals(rhs);
+
+        public bool Equals(BackgroundSize other) => sizeType == other.sizeType && x == other.x && y == other.y;
+
+        public override bool Equals(object obj) => obj is BackgroundSize other && Equals(other);
+
+        public override int GetHashCode() => HashCode.Combine(sizeType, x, y);
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.UIElements.MouseManipulator (the engine's UI Toolkit): a manipulator started by the mouse buttons of its activators.
+using System.Collections.Generic;
+
+namespace UnityEngine.UIElements
+{
+    public abstract class MouseManipulator : Manipulator
+    {
+        private ManipulatorActivationFilter m_currentActivator;
+
+        public List<ManipulatorActivationFilter> activators { get; private set; } = new List<ManipulatorActivationFilter>();
+
+        protected bool CanStartManipulation(IMouseEvent e)
+        {
+            foreach (var activator in activators)
+            {
+                if (activator.Matches(e))
+                {
+                    m_currentActivator = activator;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        protected bool CanStopManipulation(IMouseEvent e) => e != null && e.button == (int)m_currentActivator.button;
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UIElements.MouseUpEvent (the engine's UI Toolkit): a mouse button released.
+namespace UnityEngine.UIElements
+{
+    public sealed class MouseUpEvent : MouseEventBase<MouseUpEvent>
+    {
+    }
+}
