@@ -213,5 +213,8 @@ namespace UnityEngine
                 for (int col = 0; col < w; col++)
                     pixels[(destY + row) * width + destX + col] = new Color(0f, 0f, 0f, 0f);
         }
+    
+
+        public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
     }
 }

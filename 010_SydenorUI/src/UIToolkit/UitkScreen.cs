@@ -382,8 +382,8 @@ namespace Sydenor.UI.UIToolkit {
                 });
         }
 
-        private void ProtectTextElements(VisualElement rootElement) {
-            var allLabels = rootElement.Query().ClassName(TextElement.ussClassName).OfType<TextElement>().ToList();
+        public static void ProtectTextElements(VisualElement rootElement) {
+            var allLabels = rootElement.Query().Class(TextElement.ussClassName).OfType<TextElement>().ToList();
             foreach (var item in allLabels) {
                 item.enableRichText = item.ClassListContains("rich-text-label");
             }

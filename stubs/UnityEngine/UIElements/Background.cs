@@ -11,13 +11,17 @@ namespace UnityEngine.UIElements
 
         public VectorImage vectorImage { get; set; }
 
+    public RenderTexture renderTexture { get; set; }
+
         public static Background FromTexture2D(Texture2D t) => new Background { texture = t };
 
         public static Background FromSprite(Sprite s) => new Background { sprite = s };
 
         public static Background FromVectorImage(VectorImage vi) => new Background { vectorImage = vi };
 
-        internal bool IsEmpty() => texture == null && sprite == null && vectorImage == null;
+    public static Background FromRenderTexture(RenderTexture rt) => new Background { renderTexture = rt };
+
+        public bool IsEmpty() => texture == null && sprite == null && vectorImage == null && renderTexture == null;
 
         public static implicit operator Background(Texture2D v) => FromTexture2D(v);
 
@@ -29,10 +33,10 @@ namespace UnityEngine.UIElements
 
         public static bool operator !=(Background lhs, Background rhs) => !lhs.Equals(rhs);
 
-        public bool Equals(Background other) => texture == other.texture && sprite == other.sprite && vectorImage == other.vectorImage;
+        public bool Equals(Background other) => texture == other.texture && sprite == other.sprite && vectorImage == other.vectorImage && renderTexture == other.renderTexture;
 
         public override bool Equals(object obj) => obj is Background other && Equals(other);
 
-        public override int GetHashCode() => HashCode.Combine(texture, sprite, vectorImage);
+        public override int GetHashCode() => HashCode.Combine(texture, sprite, vectorImage, renderTexture);
     }
 }

@@ -13,11 +13,7 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleBackground(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
-        public StyleBackground(Texture2D v) : this(Background.FromTexture2D(v), StyleKeyword.Undefined)
+                public StyleBackground(Texture2D v) : this(Background.FromTexture2D(v), StyleKeyword.Undefined)
         {
         }
 
@@ -51,7 +47,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleBackground(StyleKeyword keyword) => new StyleBackground(keyword);
+        public static implicit operator StyleBackground(StyleKeyword keyword) => new StyleBackground(default, keyword);
 
         public static implicit operator StyleBackground(Background v) => new StyleBackground(v);
 

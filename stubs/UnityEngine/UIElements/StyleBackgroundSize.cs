@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleBackgroundSize(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleBackgroundSize(BackgroundSize v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleBackgroundSize(StyleKeyword keyword) => new StyleBackgroundSize(keyword);
+        public static implicit operator StyleBackgroundSize(StyleKeyword keyword) => new StyleBackgroundSize(default, keyword);
 
         public static implicit operator StyleBackgroundSize(BackgroundSize v) => new StyleBackgroundSize(v);
 

@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleColor(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleColor(Color v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleColor(StyleKeyword keyword) => new StyleColor(keyword);
+        public static implicit operator StyleColor(StyleKeyword keyword) => new StyleColor(default, keyword);
 
         public static implicit operator StyleColor(Color v) => new StyleColor(v);
 

@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleEnum(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleEnum(T v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleEnum<T>(StyleKeyword keyword) => new StyleEnum<T>(keyword);
+        public static implicit operator StyleEnum<T>(StyleKeyword keyword) => new StyleEnum<T>(default, keyword);
 
         public static implicit operator StyleEnum<T>(T v) => new StyleEnum<T>(v);
 

@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleFloat(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleFloat(float v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleFloat(StyleKeyword keyword) => new StyleFloat(keyword);
+        public static implicit operator StyleFloat(StyleKeyword keyword) => new StyleFloat(default, keyword);
 
         public static implicit operator StyleFloat(float v) => new StyleFloat(v);
 

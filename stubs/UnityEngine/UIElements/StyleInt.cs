@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleInt(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleInt(int v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleInt(StyleKeyword keyword) => new StyleInt(keyword);
+        public static implicit operator StyleInt(StyleKeyword keyword) => new StyleInt(default, keyword);
 
         public static implicit operator StyleInt(int v) => new StyleInt(v);
 

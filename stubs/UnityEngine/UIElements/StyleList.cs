@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleList(StyleKeyword keyword) : this(null, keyword)
-        {
-        }
-
         internal StyleList(List<T> v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleList<T>(StyleKeyword keyword) => new StyleList<T>(keyword);
+        public static implicit operator StyleList<T>(StyleKeyword keyword) => new StyleList<T>(null, keyword);
 
         public static implicit operator StyleList<T>(List<T> v) => new StyleList<T>(v);
 

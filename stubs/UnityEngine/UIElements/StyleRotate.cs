@@ -13,10 +13,6 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleRotate(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
         internal StyleRotate(Rotate v, StyleKeyword keyword)
         {
             m_Value = v;
@@ -39,7 +35,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleRotate(StyleKeyword keyword) => new StyleRotate(keyword);
+        public static implicit operator StyleRotate(StyleKeyword keyword) => new StyleRotate(default, keyword);
 
         public static implicit operator StyleRotate(Rotate v) => new StyleRotate(v);
 

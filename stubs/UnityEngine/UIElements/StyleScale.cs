@@ -13,11 +13,7 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleScale(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
-        public StyleScale(Vector2 v) : this(new Scale(v), StyleKeyword.Undefined)
+                public StyleScale(Vector2 v) : this(new Scale(v), StyleKeyword.Undefined)
         {
         }
 
@@ -43,7 +39,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleScale(StyleKeyword keyword) => new StyleScale(keyword);
+        public static implicit operator StyleScale(StyleKeyword keyword) => new StyleScale(default, keyword);
 
         public static implicit operator StyleScale(Scale v) => new StyleScale(v);
 

@@ -13,11 +13,7 @@ namespace UnityEngine.UIElements
         {
         }
 
-        public StyleTranslate(StyleKeyword keyword) : this(default, keyword)
-        {
-        }
-
-        public StyleTranslate(Vector2 v) : this(new Translate(v.x, v.y), StyleKeyword.Undefined)
+                public StyleTranslate(Vector2 v) : this(new Translate(v.x, v.y), StyleKeyword.Undefined)
         {
         }
 
@@ -43,7 +39,7 @@ namespace UnityEngine.UIElements
             set => m_Keyword = value;
         }
 
-        public static implicit operator StyleTranslate(StyleKeyword keyword) => new StyleTranslate(keyword);
+        public static implicit operator StyleTranslate(StyleKeyword keyword) => new StyleTranslate(default, keyword);
 
         public static implicit operator StyleTranslate(Translate v) => new StyleTranslate(v);
 
