@@ -42,5 +42,13 @@ namespace UnityEngine
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
         public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+
+        public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
+
+        public static bool operator !=(Rect a, Rect b) => !(a == b);
+
+        public override bool Equals(object obj) => obj is Rect other && this == other;
+
+        public override int GetHashCode() => (x, y, width, height).GetHashCode();
     }
 }

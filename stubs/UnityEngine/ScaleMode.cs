@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ScaleMode (the engine): how an image fits its rectangle.
+// Stand-in for UnityEngine.ScaleMode (the engine): how an image is fitted into its box.
 namespace UnityEngine
 {
     public enum ScaleMode

@@ -1,11 +1,20 @@
-// Stand-in for UnityEngine.TouchScreenKeyboard (the engine): the on-screen keyboard of touch devices; the desktop player opens
-// none.
+// Stand-in for UnityEngine.TouchScreenKeyboard (the engine): the on-screen keyboard; the desktop player
+// has none, so it is never visible.
 namespace UnityEngine
 {
     public class TouchScreenKeyboard
     {
-        public bool active { get; set; }
+        public enum Status
+        {
+            Visible = 0,
+            Done = 1,
+            Canceled = 2,
+            LostFocus = 3
+        }
 
-        public string text { get; set; } = string.Empty;
+        public static bool visible => false;
+
+        // Whether this keyboard is open (never, on the desktop player).
+        public bool active { get; set; }
     }
 }
