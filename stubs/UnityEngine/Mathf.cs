@@ -113,5 +113,21 @@ namespace UnityEngine
                 return target;
             return current + Math.Sign(target - current) * maxDelta;
         }
+    
+
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+
+        public static float Log(float f) => (float)Math.Log(f);
+
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
     }
 }

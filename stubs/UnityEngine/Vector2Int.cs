@@ -15,5 +15,7 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
 
         public override string ToString() => $"({x}, {y})";
+
+        public int sqrMagnitude => x * x + y * y;
     }
 }

@@ -18,7 +18,7 @@ namespace Sydenor.Backend.Training
         public double ElapsedTime => EndOffsetElapsedTime - StartOffsetElapsedTime;
         public double Distance => EndDistance - StartDistance;
 
-        private Dictionary<SydenorAttribute, ValueStats> StatsOnLapCreation { get; } = new();
+        public Dictionary<SydenorAttribute, ValueStats> StatsOnLapCreation { get; } = new();
 
         public Lap(string name, 
             double startOffsetMovingTime, 

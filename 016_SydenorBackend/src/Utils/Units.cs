@@ -691,6 +691,13 @@ namespace Sydenor.Backend.Utils
             return UnitsFormatter.Format(value, unit, UnitsFormatter.SpacingFormat.Space);
         }
 
+        // Duration:
+        public static string[] FormatDurationParts(double seconds)
+        {
+            // A duration carries no unit of its own, so only the value part is given.
+            return new[] { TimeFormatter.Format(seconds, TimeFormat.HoursMinutesSeconds) };
+        }
+
         // System memory:
         public static (string, string) FormatMemoryParts(double bytes)
         {

@@ -5,7 +5,7 @@ namespace PeldaRia.Utils.Formatters
 {
     public static class TimeFormatter
     {
-        public static string Format(double interval, TimeFormat formatType)
+        public static string Format(double interval, TimeFormat formatType = TimeFormat.Style1)
         {
             var ts = TimeSpan.FromSeconds(interval);
             switch (formatType)

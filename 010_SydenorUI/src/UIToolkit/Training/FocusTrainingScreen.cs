@@ -17,7 +17,6 @@ using Sydenor.Backend.Training.Settings;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.ScreenSystem.FlowScreens;
 using Sydenor.UI.Device.Cycling;
 using Sydenor.UI.ReverseTrial;
 using Sydenor.UI.Training;
@@ -116,7 +115,7 @@ namespace Sydenor.UI.UIToolkit.Training
             InputController.Instance.Increase += Controller.HandleIncrease;
             InputController.Instance.Decrease += Controller.HandleDecrease;
 
-            UpdateWidgetVisibility();
+            UpdateWidgetVisibility(TrainingUiInactive);
         }
 
         public override void SetNewTraining(IRealRiderTraining<BaseRouteRider> training)
@@ -223,7 +222,7 @@ namespace Sydenor.UI.UIToolkit.Training
             // profileWidget is created here.
             Controller.CurrentlyDraggingPlayerPositionFunc = () => profileWidget.DraggingPlayerPosition;
             
-            UpdateWidgetVisibility();
+            UpdateWidgetVisibility(TrainingUiInactive);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)
@@ -403,7 +402,7 @@ namespace Sydenor.UI.UIToolkit.Training
             // Visibility is refreshed after the finished popup starts so other widgets can react
             // to it.
             finishedPopUp.Start(finishedAction);
-            UpdateWidgetVisibility();
+            UpdateWidgetVisibility(TrainingUiInactive);
         }
 
         public void ShowRideNextScreen(RideNextRecommendationViewModel data)

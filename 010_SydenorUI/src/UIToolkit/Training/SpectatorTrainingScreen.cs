@@ -22,6 +22,7 @@ using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
+using Sydenor.UI.UIToolkit.Training.Customization;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.Training.Climb;
 using Sydenor.UI.UIToolkit.Training.CountDown;

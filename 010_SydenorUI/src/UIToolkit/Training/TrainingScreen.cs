@@ -8,6 +8,7 @@ using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Settings;
+using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Training;

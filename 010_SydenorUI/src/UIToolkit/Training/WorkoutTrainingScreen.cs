@@ -7,7 +7,6 @@ using Sydenor.Backend.Career;
 using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.FeatureFlags;
-using Sydenor.Backend.FeatureFlags.Variants;
 using Sydenor.Backend.Kudos;
 using Sydenor.Backend.Social.Training.RideChat;
 using Sydenor.Backend.Training;

@@ -70,6 +70,9 @@ namespace Sydenor.Backend.Training.Riders {
 
         public ActivityPowerBuffer PowerBuffer => this.GetSamplesBuffer(SydenorAttribute.Power) as ActivityPowerBuffer;
         public ActivityValuesBuffer DistanceBuffer => this.GetSamplesBuffer(SydenorAttribute.Distance);
+        public ActivityValuesBuffer SpeedBuffer => this.GetSamplesBuffer(SydenorAttribute.Speed);
+        public ActivityValuesBuffer HeartRateBuffer => this.GetSamplesBuffer(SydenorAttribute.HeartRate);
+        public ActivityValuesBuffer CadenceBuffer => this.GetSamplesBuffer(SydenorAttribute.Cadence);
 
         public IUserZoneItemsContainer HrZones { get; }
         public IUserZoneItemsContainer PowerZones { get; }

@@ -137,7 +137,7 @@ namespace Sydenor.UI.UIToolkit.Training.Climb
             var slope = (float)(rider?.Route.GetSlope(distance) ?? 0) * 100f;
 
             // Only the first part of the formatted slope is shown.
-            elevationValueLabel.text = Units.FormatSlopeParts(slope, true)[0];
+            elevationValueLabel.text = Units.FormatSlopeParts(slope, true).Item1;
 
             graph.MarkDirtyRepaint();
         }

@@ -13,10 +13,11 @@ using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.NearbyRiders;
-using Sydenor.UI.UIToolkit.Training.RouteDetail;
 using PeldaRia.Utils.Formatters;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
 {
@@ -329,7 +330,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             // gap.
             if (isFinished)
             {
-                distanceValue.text = TimeFormatter.Format(rider.FinishTime, TimeFormat.StopWatch);
+                distanceValue.text = TimeFormatter.Format(rider.FinishTime, TimeFormat.HoursMinutesSecondsTenths);
                 distanceUnit.SetDisplay(false);
                 return;
             }
@@ -338,14 +339,14 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             // own route distance.
             if (distanceDifference <= 0)
             {
-                var parts = Units.FormatDistanceParts(rider.RouteDistance, UnitSystem);
+                var parts = Units.FormatDistanceParts(rider.RouteDistance, UnitSystem).ToArray();
                 distanceValue.text = parts[0].ToUpper();
                 distanceUnit.text = parts[1].ToUpper();
                 distanceUnit.SetDisplay(true);
                 return;
             }
 
-            var partsDifference = Units.FormatDistanceParts(distanceDifference, UnitSystem);
+            var partsDifference = Units.FormatDistanceParts(distanceDifference, UnitSystem).ToArray();
             // A positive gap gets a plus sign, for example 120 m shown as +120 M, with units from
             // the item's unit system.
             distanceValue.text = ("+" + partsDifference[0]).ToUpper();
@@ -362,7 +363,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
                 speedUnit.SetDisplay(false);
             }
 
-            var parts = Units.FormatSpeedParts(speed, UnitSystem, 1);
+            var parts = Units.FormatSpeedParts(speed, UnitSystem, 1).ToArray();
             speedValue.text = parts[0].ToUpper();
             speedUnit.text = parts[1].ToUpper();
         }

@@ -129,7 +129,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             for (int i = 0; i < ListItemsLimit; i++)
             {
                 DetailedRidersItem item = new(riderItemTemplate.CloneTree(), onRiderClick);
-                item.SetDisplay(show: false);
+                item.SetDisplay(false);
                 riderItems.Add(item);
                 riderItemList.Add(item.Root);
             }
@@ -271,13 +271,13 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             if ((this.filter & DetailedRidersWidgetFilter.Women) != 0)
             {
                 ridersToOrderBy = ridersToOrderBy
-                    .Where(x => x.Gender == Backend.User.UserGender.Woman || x.IsOneOf(followedRider, grLeader))
+                    .Where(x => x.Gender == Backend.User.UserGender.Female || x.IsOneOf(followedRider, grLeader))
                     .ToList();
             }
             else if ((this.filter & DetailedRidersWidgetFilter.Men) != 0)
             {
                 ridersToOrderBy = ridersToOrderBy
-                    .Where(x => x.Gender == Backend.User.UserGender.Man || x.IsOneOf(followedRider, grLeader))
+                    .Where(x => x.Gender == Backend.User.UserGender.Male || x.IsOneOf(followedRider, grLeader))
                     .ToList();
             }
 
@@ -449,7 +449,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
                 selectedOption = 2;
             }
 
-            var dropdown = new DropdownList(button, this.categoryDropdownOptions.Values, selectedOption, itemHeight: 240, uss: "gender-category");
+            var dropdown = new DropdownList(button, this.categoryDropdownOptions.Values, selectedOption, 240, "gender-category");
             dropdown.OnSelect += (i) =>
             {
                 // This maps the chosen index back to a filter through the dictionary's key order,

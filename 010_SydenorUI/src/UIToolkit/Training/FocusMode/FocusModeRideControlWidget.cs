@@ -15,7 +15,6 @@ using Sydenor.UI.Training;
 using Sydenor.UI.Training.EventFinish;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Templates;
 using Sydenor.UI.UIToolkit.Training.Career;
 using Sydenor.UI.UIToolkit.Training.FreeTier;
 using Sydenor.UI.UIToolkit.Training.Laps;

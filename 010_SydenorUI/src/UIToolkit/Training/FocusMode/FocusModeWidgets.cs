@@ -4,7 +4,6 @@ using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.Units;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.Main;

@@ -6,6 +6,8 @@ using Sydenor.UI.UIToolkit.Training.Customization;
 using Sydenor.UI.Workout.Training.FtpTest;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.FtpTest
 {
@@ -94,7 +96,7 @@ namespace Sydenor.UI.UIToolkit.Training.FtpTest
         private void ShowViolationView(double remainingTime)
         {
             // remainingTime is in seconds, formatted as m:ss with an " S" suffix.
-            violationValueLabel.text = TimeFormatter.Format(remainingTime, TimeFormat.MinutesAndSecondsDigital) + " S";
+            violationValueLabel.text = TimeFormatter.Format(remainingTime, TimeFormat.AdaptivePaddedMinutesSeconds) + " S";
             
             violationView.SetDisplay(true);
             startView.SetDisplay(false);

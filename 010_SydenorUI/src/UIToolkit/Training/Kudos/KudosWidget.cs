@@ -3,7 +3,6 @@ using System.Linq;
 using MPCommon.Messages;
 using Sydenor.Backend.Kudos;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Analytics;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Common;
 using Sydenor.UI.UIToolkit.Common.Analytics;
@@ -31,6 +30,7 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 		private KudosManager kudosManager;
 		private UitkNavigation navigation;
 
+		string IDropdown.AnalyticsName => null;
 		UitkNavigation IDropdown.Navigation => navigation;
 		VisualElement IDropdown.Element => Root;
 
@@ -84,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 			}
 			
 			var result = kudosManager.SendKudos(type);
-			if (result is SendKudosResult.NetworkError)
+			if (result is SendKudosResult.Error)
 			{
 				// Only a network error shows a toast; other results pass silently.
 				new Toast(I18n.Get(("KudosFailedToSend")), ToastStyle.Error)

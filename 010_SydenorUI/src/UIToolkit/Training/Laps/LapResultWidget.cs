@@ -1,10 +1,12 @@
 using Sydenor.Backend.Training;
-using Sydenor.Backend.Training.Training.Laps;
+using Sydenor.UI.UIToolkit.Training.Customization;
 using Sydenor.UI.Training.EventFinish;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Formatters;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Laps
 {
@@ -49,7 +51,7 @@ namespace Sydenor.UI.UIToolkit.Training.Laps
             }
 
             lapTitle.text = lap.Name;
-            finalTime.text = TimeFormatter.Format(lap.MovingTime, TimeFormat.Default);
+            finalTime.text = TimeFormatter.Format(lap.MovingTime, TimeFormat.HoursMinutesSeconds);
 
             if (bestLap == null)
             {
@@ -57,7 +59,7 @@ namespace Sydenor.UI.UIToolkit.Training.Laps
             }
             else
             {
-                bestTime.text = TimeFormatter.Format(bestLap.MovingTime, TimeFormat.Default);
+                bestTime.text = TimeFormatter.Format(bestLap.MovingTime, TimeFormat.HoursMinutesSeconds);
                 bestLapBox.SetDisplay(true);
             }
 

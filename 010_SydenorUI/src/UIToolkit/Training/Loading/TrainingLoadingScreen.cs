@@ -1,5 +1,4 @@
 using System;
-using Sydenor.Backend.Training.Training.Loading;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;

@@ -11,6 +11,8 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.Customization;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Magnet
 {
@@ -143,7 +145,7 @@ namespace Sydenor.UI.UIToolkit.Training.Magnet
             pullingIndicator.EnableInClassList(PullBackwardClassName, gap < 0);
             
             // Update labels
-            gapLabel.text = $"{TimeFormatter.Format(Math.Abs(gap), TimeFormat.Short)} {I18n.Training.Get(gap > 0 ? "magnetViewBehind" : "magnetViewAhead")}";
+            gapLabel.text = $"{TimeFormatter.Format(Math.Abs(gap), TimeFormat.AdaptiveSecondsSuffix)} {I18n.Training.Get(gap > 0 ? "magnetViewBehind" : "magnetViewAhead")}";
             // RealityLevel is a percentage where 100 means no help, so 80 displays as 20.
             var effortPercentage = $"{Math.Abs(100 - training.RideReality.RealityLevel):0}";
             savingsLabel.text = gap >= 0 ? I18n.Get("MagnetWidgetPullingLabel", effortPercentage) : I18n.Get("MagnetWidgetPullingBackLabel", effortPercentage);

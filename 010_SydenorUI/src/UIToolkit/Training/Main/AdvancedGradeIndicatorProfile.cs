@@ -13,9 +13,7 @@ using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Workout.ControlWorkout;
-using PeldaRia.Utils.WorldMath;
 using PeldaRia.Maths;
-using PeldaRia.Utils.Constants;
 
 namespace Sydenor.UI.UIToolkit.Training.Main
 {
@@ -70,7 +68,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
 
             // Hill repeats hide the profile and marker entirely; the grade indicator still exists
             // but draws nothing.
-            renderGeometry = riderToSet is not FreeRideRider { ControlWorkoutType: ControlWorkoutType.HillRepeats };
+            renderGeometry = riderToSet is not FreeRideRider { ControlWorkoutType: ControlWorkoutType.Slope };
             rider = riderToSet as IRouteRider;
         }
 
@@ -233,12 +231,12 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // relies on at least two geometry points.
             relevantGeometry[0] = new RouteGeometryPointData()
             {
-                Altitude = geometry[includedBeg].Distance.Lerp(geometry[includedBeg].Altitude, geometry[includedBeg + 1].Distance, geometry[includedBeg + 1].Altitude, graphBeg),
+                Altitude = VTMath.Lerp(geometry[includedBeg].Distance, geometry[includedBeg].Altitude, geometry[includedBeg + 1].Distance, geometry[includedBeg + 1].Altitude, graphBeg),
                 Distance = graphBeg
             };
             relevantGeometry[^1] = new RouteGeometryPointData()
             {
-                Altitude = geometry[includedEnd - 1].Distance.Lerp(geometry[includedEnd - 1].Altitude, geometry[includedEnd].Distance, geometry[includedEnd].Altitude, graphEnd),
+                Altitude = VTMath.Lerp(geometry[includedEnd - 1].Distance, geometry[includedEnd - 1].Altitude, geometry[includedEnd].Distance, geometry[includedEnd].Altitude, graphEnd),
                 Distance = graphEnd
             };
 
@@ -296,7 +294,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // If the rider is outside the listed points, riderPosition keeps its previous value.
             if (prevPoint != null && nextPoint != null)
             {
-                float altitude = (float)prevPoint.Distance.Lerp(prevPoint.Altitude, nextPoint.Distance, nextPoint.Altitude, riderDistance);
+                float altitude = (float)VTMath.Lerp(prevPoint.Distance, prevPoint.Altitude, nextPoint.Distance, nextPoint.Altitude, riderDistance);
                 float normY = ((altitude - minYFloat) / yRange);
                 riderPosition = new Vector2(riderInRange * contentRect.width, contentRect.height - normY * contentRect.height);
             }

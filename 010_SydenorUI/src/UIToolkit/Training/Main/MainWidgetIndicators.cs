@@ -17,6 +17,8 @@ using PeldaRia.Utils.Formatters;
 using PeldaRia.Utils.Units;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Main
 {
@@ -270,7 +272,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator
                         (
                             item,
-                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan._3s) ?? double.NaN,
+                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) ?? double.NaN,
                             Units.FormatPowerParts
                         );
                         break;
@@ -278,7 +280,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator
                         (
                             item,
-                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan._3s) / rider.Weight ?? double.NaN,
+                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) / rider.Weight ?? double.NaN,
                             Units.FormatWkgParts
                         );
                         break;
@@ -286,7 +288,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator
                         (
                             item,
-                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan._3s) ?? double.NaN,
+                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) ?? double.NaN,
                             Units.FormatPowerParts
                         );
                         break;
@@ -294,7 +296,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator
                         (
                             item,
-                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan._10s) ?? double.NaN,
+                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan10Seconds) ?? double.NaN,
                             Units.FormatPowerParts
                         );
                         break;
@@ -583,7 +585,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             {
                 TrainingStatsMainIndicatorType.Power3SecAvg or TrainingStatsMainIndicatorType.Power => Units.FormatPower(150).ToUpper(),
                 TrainingStatsMainIndicatorType.PowerPerWeight or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => Units.FormatWkg(3.9).ToUpper(),
-                TrainingStatsMainIndicatorType.Ftp3SecAvg or TrainingStatsMainIndicatorType.Ftp => $"{Units.FormatFtpParts(103)[0]} %",
+                TrainingStatsMainIndicatorType.Ftp3SecAvg or TrainingStatsMainIndicatorType.Ftp => $"{Units.FormatFtpParts(103).Item1} %",
                 TrainingStatsMainIndicatorType.Speed => Units.FormatSpeed(5.74, unitSystem).ToUpper(),
                 TrainingStatsMainIndicatorType.HeartRate => Units.FormatHeartRate(140).ToUpper(),
                 TrainingStatsMainIndicatorType.Cadence => Units.FormatCadence(103).ToUpper(),
@@ -607,7 +609,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => "2.7",
                 TrainingStatsMainIndicatorType.Ftp3SecAvg => "98",
                 TrainingStatsMainIndicatorType.Ftp => "98",
-                TrainingStatsMainIndicatorType.Speed => Units.FormatSpeedParts(6.19f, unitSystem)[0],
+                TrainingStatsMainIndicatorType.Speed => Units.FormatSpeedParts(6.19f, unitSystem).Item1,
                 TrainingStatsMainIndicatorType.HeartRate => "131",
                 TrainingStatsMainIndicatorType.Cadence => "97",
                 TrainingStatsMainIndicatorType.Calories => string.Empty,
@@ -791,16 +793,23 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             UpdateIndicatorCommon(item, mockValue, partsFormatFunc, unitOverrideFormat);
         }
 
+        // Units gives most parts as a (value, unit) pair.
+        private static void UpdateIndicator(Indicator item, Func<double> valueFetchFunc, Func<double, (string, string)> partsFormatFunc, string unitOverrideFormat = null) =>
+            UpdateIndicator(item, valueFetchFunc, value => partsFormatFunc(value).ToArray(), unitOverrideFormat);
+
+        private static void UpdateMockIndicator(Indicator item, double mockValue, Func<double, (string, string)> partsFormatFunc, string unitOverrideFormat = null) =>
+            UpdateMockIndicator(item, mockValue, value => partsFormatFunc(value).ToArray(), unitOverrideFormat);
+
         private static string[] FormatDistanceParts(double meters, UnitSystem unitSystem)
         {
             // From 100 km up to, but not including, 1000 km, one decimal digit is requested. Other
             // distances use the formatter's default precision. Inputs are in meters.
             if (meters >= 100_000 && meters < 1_000_000)
             {
-                return Units.FormatDistanceParts(meters, unitSystem, 1);
+                return Units.FormatDistanceParts(meters, unitSystem, 1).ToArray();
             }
 
-            return Units.FormatDistanceParts(meters, unitSystem);
+            return Units.FormatDistanceParts(meters, unitSystem).ToArray();
         }
 
         /// <summary>
@@ -828,7 +837,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             
             Lap lastLap = rider.Laps.Last();
             double avgOfCompleted = samplesBuffer.Average;
-            ValueStats? attributeStatsOnLastLapCreation = lastLap.StatsOnLapCreation[attribute];
+            ValueStats? attributeStatsOnLastLapCreation = lastLap.StatsOnLapCreation.GetValueOrDefault(attribute);
 
             // A lap that did not record stats for this attribute leaves no baseline, so no lap
             // value can be derived.
@@ -837,7 +846,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 return double.NaN;
             }
 
-            int lapSamplesCount = samplesBuffer.Count - attributeStatsOnLastLapCreation.SamplesCount;
+            int lapSamplesCount = samplesBuffer.Count - attributeStatsOnLastLapCreation.AverageSamplesCount;
 
             // Right after a lap is created no new samples exist yet. Dividing by zero here would
             // give infinity, so NaN is returned and the tile shows the placeholder.
@@ -851,7 +860,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // averaging A + n0 / (N − n0) · (A − A0). Example: N = 300 at A = 200, n0 = 200 at A0
             // = 190 gives 200 + 200/100 · 10 = 220. Both averages must come from the same buffer,
             // or the difference is meaningless.
-            return avgOfCompleted + (double) attributeStatsOnLastLapCreation.SamplesCount / lapSamplesCount * (avgOfCompleted - attributeStatsOnLastLapCreation.Average);
+            return avgOfCompleted + (double) attributeStatsOnLastLapCreation.AverageSamplesCount / lapSamplesCount * (avgOfCompleted - attributeStatsOnLastLapCreation.Average);
         }
     }
 }

@@ -179,7 +179,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 return;
             }
 
-            if (interval.IntervalType == IntervalType.Steady)
+            if (interval.IntervalType == IntervalType.Constant)
             {
                 var currentPowerTarget = interval.PrimaryType.ConvertWorkoutUnitsToWatts(interval.PrimaryValue, weight, ftp);
                 UpdateValues(interval, currentPowerTarget);
@@ -207,7 +207,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             targetLine.visible = true;
             targetLine.style.backgroundColor = intervalZoneInfo.Color;
 
-            var currentPower = mainIndicatorType.Is3SecAvg()? training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.Last3S) : training.MainRider.GetCurrentValue(SydenorAttribute.Power);
+            var currentPower = mainIndicatorType.Is3SecAvg()? training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) : training.MainRider.GetCurrentValue(Sydenor.Backend.SydenorAttribute.Power);
             
             // No reading or zero power hides the pointer and both highlights rather than pinning
             // the pointer to the left edge.

@@ -2,7 +2,6 @@ using Sydenor.Backend.Training.Menu.Model;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
-using Sydenor.UI.UIToolkit.Common.Focus;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Training.Pause;
 using PeldaRia.Utils.Clocks;

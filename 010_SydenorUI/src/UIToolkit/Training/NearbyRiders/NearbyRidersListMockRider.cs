@@ -1,14 +1,10 @@
 using PeldaRia.GeoMaths;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Training.Customization;
-using Sydenor.Backend.Training.FunFacts;
 using Sydenor.Backend.Training.Physics;
-using Sydenor.Backend.Training.ResourceTracking;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Route;
-using Sydenor.Backend.Models;
 using Sydenor.Backend.User;
-using Sydenor.iMAGOR;
 using UnityEngine;
 using SydenorAttribute = Sydenor.Backend.SydenorAttribute;
 

@@ -23,7 +23,6 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.Customization;
-using Sydenor.UI.UIToolkit.Training.Ride.Common;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.UI.UIToolkit.Training.NearbyRiders.Customization;
 

@@ -7,7 +7,6 @@ using Sydenor.Backend.Route.RouteSegments.Model;
 using Sydenor.Backend.Training.Route.RouteSegments;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
-using Sydenor.UI.Common.ModelView;
 using Sydenor.UI.RouteSegments;
 using Sydenor.UI.Training.RouteSegments;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
@@ -16,6 +15,8 @@ using PeldaRia.Utils.Formatters;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = PeldaRia.Utils.Formatters.TimeFormat;
+using TimeFormatter = PeldaRia.Utils.Formatters.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.RouteSegments
 {
@@ -366,7 +367,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteSegments
                 globalDiff.EnableInClassList("overcome", delta < 0);
                 globalSign.EnableInClassList("minus", delta < 0);
                 globalValue.text = TimeFormatter.Format(Math.Abs(delta));
-                globalName.text = results.RiderGender == RouteSegmentRiderGender.Male ? "KOM" : "QOM";
+                globalName.text = results.RiderGender == Sydenor.Backend.User.UserGender.Male ? "KOM" : "QOM";
             }
             else
                 globalDiff.SetDisplay(false);

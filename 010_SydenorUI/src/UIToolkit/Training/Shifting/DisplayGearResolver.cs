@@ -86,7 +86,7 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
         /// </summary>
         private (int front, int rear) CollapseFrontIfSequentialStyle(int front, int rear, int sequentialIndex)
         {
-            if (shiftInputResolver.PreferredStyle == ShiftingTypes.Sequential)
+            if (shiftInputResolver.PreferredStyle == ShiftStyle.Sequential)
             {
                 return (-1, sequentialIndex);
             }

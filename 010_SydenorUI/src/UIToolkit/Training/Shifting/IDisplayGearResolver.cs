@@ -7,6 +7,6 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
     /// </summary>
     public interface IDisplayGearResolver
     {
-        (int, int) Resolve(VirtualGear gear);
+        (int front, int rear) Resolve(VirtualGear gear);
     }
 }

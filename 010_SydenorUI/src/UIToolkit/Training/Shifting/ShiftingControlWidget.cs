@@ -69,8 +69,8 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
             }
 
             // When the current gear is unknown (null), both buttons stay enabled.
-            this.shiftPlusButton.SetSoftEnabled(ctrl.CurrentGear?.IsLast != true);
-            this.shiftMinusButton.SetSoftEnabled(ctrl.CurrentGear?.IsFirst != true);
+            this.shiftPlusButton.SetSoftEnabled(ctrl.CurrentGear == null || ctrl.SequentialIndex < ctrl.GearsCount - 1);
+            this.shiftMinusButton.SetSoftEnabled(ctrl.CurrentGear == null || ctrl.SequentialIndex > 0);
         }
 
         void ICustomizableMock.MockInit(Backend.Training.Customization.RideScreenVariant variant)

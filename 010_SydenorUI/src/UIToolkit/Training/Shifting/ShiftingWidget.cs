@@ -55,19 +55,19 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
             // yet; in those cases the views are left as they were.
             this.SetDisplay(msg.Active);
 
-            if (!msg.Active || msg.ShiftingType == ShiftingType.NotSupported || msg.CurrentGear == null)
+            if (!msg.Active || msg.ShiftingType == ShiftingType.None || msg.CurrentGear == null)
             {
                 return;
             }
 
             switch (msg.ShiftingType)
             {
-                case ShiftingType.OneGear:
+                case ShiftingType.Sequential:
                     this.twoGearView.SetDisplay(false);
                     this.oneGearView.SetGear(msg.CurrentGear);
                     this.oneGearView.SetDisplay(true);
                     break;
-                case ShiftingType.TwoGears:
+                case ShiftingType.FronAndRear:
                     this.oneGearView.SetDisplay(false);
                     this.twoGearView.SetGear(msg.CurrentGear.FrontGearIndex, msg.CurrentGear.RearGearIndex);
                     this.twoGearView.SetDisplay(true);
@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
             // Unlike the state handler, this does not change the widget's own visibility.
             switch (msg.ShiftingType)
             {
-                case ShiftingType.OneGear:
+                case ShiftingType.Sequential:
                     this.twoGearView.SetDisplay(false);
                     this.oneGearView.SetDisplay(true);
                     if (msg.RearGearChanged)
@@ -104,7 +104,7 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
                     }
 
                     break;
-                case ShiftingType.TwoGears:
+                case ShiftingType.FronAndRear:
                     this.oneGearView.SetDisplay(false);
                     this.twoGearView.SetDisplay(true);
                     // The indices are set right away and then animated. The front gear takes

@@ -11,7 +11,8 @@ namespace Sydenor.UI.UIToolkit.Training.Time
     using Sydenor.UI.UIToolkit.Common.Elements.Utils;
     using Sydenor.UI.UIToolkit.Training.Customization;
     using Sydenor.UI.Training.EventFinish;
-    using PeldaRia.Utils.Formatters;
+    using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     using UnityEngine.UIElements;
 
     /// <summary>
@@ -111,14 +112,14 @@ namespace Sydenor.UI.UIToolkit.Training.Time
 
         private void PrintTime(TimeSpan time, TimeSpan? remainingTime = null)
         {
-            this.timeLabel.text = TimeFormatter.Format(time.TotalSeconds, TimeFormat.Standard);
+            this.timeLabel.text = TimeFormatter.Format(time.TotalSeconds, TimeFormat.HoursMinutesSeconds);
 
             // The remaining-time box is hidden whenever no remaining time is given, so a
             // non-workout session never keeps a stale value.
             this.remainingDurationBox.SetDisplay(remainingTime != null);
             if (remainingTime != null)
             {
-                this.remainingDurationLabel.text = TimeFormatter.Format(remainingTime.Value.TotalSeconds, TimeFormat.Standard);
+                this.remainingDurationLabel.text = TimeFormatter.Format(remainingTime.Value.TotalSeconds, TimeFormat.HoursMinutesSeconds);
             }
         }
 

@@ -14,7 +14,6 @@ using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Training;
 using Sydenor.UI.Training.TutorialRiders;
 using Sydenor.UI.UIToolkit.Common.Analytics;
-using Sydenor.UI.UIToolkit.Common.AssetManagement;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

@@ -5,7 +5,6 @@ using Sydenor.Backend.Social.Training.RideChat;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Device.Training.Alerts;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;

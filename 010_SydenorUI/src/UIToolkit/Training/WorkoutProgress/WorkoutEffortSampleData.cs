@@ -3,8 +3,6 @@ using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Device;
-using Sydenor.UI.Training.CursedThings.Fragments;
-using Sydenor.UI.UIToolkit.Common.Mcv;
 using UnityEngine;
 
 namespace Sydenor.UI.UIToolkit.Training.WorkoutProgress

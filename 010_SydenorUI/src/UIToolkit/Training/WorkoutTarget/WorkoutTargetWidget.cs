@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Training;
-using Sydenor.Backend.Training.Extensions;
 using Sydenor.Backend.Training.Workout;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Workout.Model;

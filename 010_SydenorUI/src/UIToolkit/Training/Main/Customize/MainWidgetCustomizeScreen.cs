@@ -8,8 +8,8 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.Training.Customization;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Screens = Sydenor.UI.UIToolkit.Common.ScreenSystem.UitkScreensManager;
-using Sydenor.UI.Common.Consts.Colors;
+using Screens = Sydenor.UI.UIToolkit.UitkScreensManager;
+using static Sydenor.UI.Common.Consts.Colors;
 using Caliburn.Micro;
 
 namespace Sydenor.UI.UIToolkit.Training.Main.Customize

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Training.Customization;
-using Sydenor.UI.Common.Analytics;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Training.Main.Widget;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Training.Main.Customize
