@@ -8,6 +8,8 @@ namespace Sydenor.Backend.Friend.Model
         Accepted,
         Declined,
         Pending,
-        NotSent
+        NotSent,
+        // The rider's own entry (ride chat user menu); no request can be sent.
+        Me
     }
 }

@@ -143,8 +143,8 @@ namespace Sydenor.UI.UIToolkit.Training.InRideInstructions
         {
             return instruction.Type switch
             {
-                InRideInstructionType.WorkoutTime => ShouldShowTimeInstruction(instruction),
-                InRideInstructionType.RouteDistance => ShouldShowDistanceInstruction(instruction),
+                InRideInstructionType.Time => ShouldShowTimeInstruction(instruction),
+                InRideInstructionType.Distance => ShouldShowDistanceInstruction(instruction),
                 _ => false
             };
         }

@@ -72,7 +72,7 @@ namespace Sydenor.UI.UIToolkit.Training.Laps
 
             currentTrainingState = state;
             // Laps can be created only while riding; every other state soft-disables the button.
-            lapButton.SetSoftEnabled(currentTrainingState == TrainingState.Riding);
+            lapButton.SetSoftEnabled(currentTrainingState == TrainingState.Running);
         }
         
         private void UpdateVisibility() => lapButton.SetDisplay(!lapButtonDisabledByMode && LapButtonAllowed);

@@ -299,8 +299,8 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 				VisualRiderType visualType = VisualRiderType.None;
 				if (rider.Id == followedRiderId) visualType |= VisualRiderType.Followed;
 				if (rider.FirebaseUid == leaderFirebaseUid) visualType |= VisualRiderType.Leader;
-				if (rider is VirtualRider { RiderType: VirtualRiderType.PrBoard }) visualType |= VisualRiderType.Pr;
-				if (rider is VirtualRider { RiderType: VirtualRiderType.Virtual }) visualType |= VisualRiderType.Virtual;
+				if (rider is VirtualRider { RiderType: VirtualRiderType.MyPersonalBest }) visualType |= VisualRiderType.Pr;
+				if (rider is VirtualRider { RiderType: VirtualRiderType.VirtualLeader }) visualType |= VisualRiderType.Virtual;
 				if (IsFriend(rider)) visualType |= VisualRiderType.Friend;
 				if (rider is GhostRider) visualType |= VisualRiderType.Ghost;
 				if (rider is PacePartnerRider) visualType |= VisualRiderType.PacePartner;
@@ -310,10 +310,10 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 				{
 					visualType = visualType | segmentRider.EffortType switch
 					{
-						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.PR => VisualRiderType.Pr | VisualRiderType.SegmentChallenger,
-						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.QOM => VisualRiderType.SegmentQom,
-						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.KOM => VisualRiderType.SegmentKom,
-						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Virtual => VisualRiderType.Virtual | VisualRiderType.SegmentChallenger,
+						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Pr => VisualRiderType.Pr | VisualRiderType.SegmentChallenger,
+						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Qom => VisualRiderType.SegmentQom,
+						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Kom => VisualRiderType.SegmentKom,
+						SoldeTia.Bff.Model.Response.RouteSegmentEffortType.BeatMe => VisualRiderType.Virtual | VisualRiderType.SegmentChallenger,
 						_ => VisualRiderType.Virtual | VisualRiderType.SegmentUser
 					};
 
@@ -327,7 +327,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 				}
 
 				var realityLevel = 1f;
-				var trainerType = NetRiderTrainerType.Bike;
+				var trainerType = NetRiderTrainerType.SmartTrainer;
 
 				if (rider is NetRider netRider)
 				{
@@ -421,7 +421,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 			if (raceInProgress && rider is not null)
 			{
 				var frontTime = updateResolver.FrontTimeAtDistance(rider.RouteDistance);
-				return RaceGapCalculator.EstimateSecondsBehindFront(rider, frontTime);
+				return RaceGapCalculator.SecondsBehindFront(rider, frontTime);
 			}
 
 			return RaceGapCalculator.EstimateSecondsBehindLeader(rider, leader, MinGapSpeedMps);
@@ -634,15 +634,15 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 					var rider = new NearbyRidersListMockRider(i, i == middleRiderIndex);
 					if (i < middleRiderIndex)
 					{
-						AddOrUpdateRiderItem(rider, i, -distances[middleRiderIndex - i], VisualRiderType.None, GetRiderLevel(rider), 1f, NetRiderTrainerType.Trainer);
+						AddOrUpdateRiderItem(rider, i, -distances[middleRiderIndex - i], VisualRiderType.None, GetRiderLevel(rider), 1f, NetRiderTrainerType.SmartTrainer);
 					}
 					else if (i == middleRiderIndex)
 					{
-						AddOrUpdateRiderItem(rider, i, 0, VisualRiderType.Followed, GetRiderLevel(rider), 1f, NetRiderTrainerType.Trainer);
+						AddOrUpdateRiderItem(rider, i, 0, VisualRiderType.Followed, GetRiderLevel(rider), 1f, NetRiderTrainerType.SmartTrainer);
 					}
 					else
 					{
-						AddOrUpdateRiderItem(rider, i, deviations[i - middleRiderIndex], VisualRiderType.None, GetRiderLevel(rider), 1f, NetRiderTrainerType.Trainer);
+						AddOrUpdateRiderItem(rider, i, deviations[i - middleRiderIndex], VisualRiderType.None, GetRiderLevel(rider), 1f, NetRiderTrainerType.SmartTrainer);
 					}
 				}
 			}

@@ -673,8 +673,8 @@ namespace Sydenor.UI.UIToolkit.Training.Profile {
                 previewVideoPlayer.SetTargetFrame(0, true);
             };
             previewVideoPlayer.VideoOpenCompleted += previewVideoOpenedHandler;
-            previewVideoPlayer.CreatePreviousTextureMode = SXPlayerCreatePreviousTextureMode.HalfScale;
-            previewVideoPlayer.UpdatePreviousTextureMode = SXPlayerUpdatePreviousTextureMode.HalfScale;
+            previewVideoPlayer.CreatePreviousTextureMode = SXPlayerCreatePreviousTextureMode.Enabled;
+            previewVideoPlayer.UpdatePreviousTextureMode = SXPlayerUpdatePreviousTextureMode.Enabled;
             previewVideoPlayer.OpenVideoAsync(video.Url, false);
         }
 

@@ -60,23 +60,23 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
             // The checks run in priority order because a user can carry several flags. For
             // example, Self plus InRide shows white, and GRFriend plus InWorkout shows gold, not
             // blue.
-            if (userType.HasFlag(RideChatUserType.Self))
+            if (userType.HasFlag(RideChatUserType.Me))
             {
                 userNameColor = DefaultColor;
             }
-            else if (userType.HasFlag(RideChatUserType.GRLeader) || userType.HasFlag(RideChatUserType.GRFriend))
+            else if (userType.HasFlag(RideChatUserType.GroupRideLeader) || userType.HasFlag(RideChatUserType.Friend))
             {
                 userNameColor = GRLeaderOrFriendColor;
             }
-            else if (userType.HasFlag(RideChatUserType.InWorkout))
+            else if (userType.HasFlag(RideChatUserType.WorkoutRider))
             {
                 userNameColor = UserInWorkoutColor;
             }
-            else if (userType.HasFlag(RideChatUserType.InRide))
+            else if (userType.HasFlag(RideChatUserType.RouteRider))
             {
                 userNameColor = UserInRideColor;
             }
-            else if (userType.HasFlag(RideChatUserType.WatchMode))
+            else if (userType.HasFlag(RideChatUserType.Spectator))
             {
                 userNameColor = WatchModeUserColor;
             }
@@ -88,15 +88,15 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
             // The icon is chosen on its own, separate from the colour. A leader always gets the
             // leader icon even in watch mode. A friend in watch mode gets the watch icon tinted
             // gold to match the friend colour.
-            if (userType.HasFlag(RideChatUserType.GRLeader))
+            if (userType.HasFlag(RideChatUserType.GroupRideLeader))
             {
                 userNameIcon = GRLeaderIcon;
             }
-            else if (userType.HasFlag(RideChatUserType.GRFriend) && userType.HasFlag(RideChatUserType.WatchMode))
+            else if (userType.HasFlag(RideChatUserType.Friend) && userType.HasFlag(RideChatUserType.Spectator))
             {
                 userNameIcon = WatchModeFriendIcon;
             }
-            else if (userType.HasFlag(RideChatUserType.WatchMode))
+            else if (userType.HasFlag(RideChatUserType.Spectator))
             {
                 userNameIcon = WatchModeIcon;
             }
@@ -108,7 +108,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
         
         private void ComposeNameAndMessageText(string message)
         {
-            var resolvedUserName = userType.HasFlag(RideChatUserType.Self)
+            var resolvedUserName = userType.HasFlag(RideChatUserType.Me)
                 ? I18n.Get("RideChatOwnUserNameLabel")
                 : userName;
             

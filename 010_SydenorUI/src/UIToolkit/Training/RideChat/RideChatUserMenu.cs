@@ -150,7 +150,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
                     addFriendButton.text = I18n.Get("RideChatRequestFriendDeclinedButton");
                     addFriendButton.iconImage = FriendButtonImage(friendRequestState);
                     break;
-                case FriendRequestState.NotFriend:
+                case FriendRequestState.NotSent:
                     addFriendButton.SetDisplay(true);
                     addFriendButton.SetSoftEnabled(true);
                     addFriendButton.text = I18n.Get("RideChatAddFriendButton");

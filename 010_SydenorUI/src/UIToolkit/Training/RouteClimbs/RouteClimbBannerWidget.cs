@@ -260,7 +260,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 				RouteClimb.ClimbType.Cat3 => "Images/Vector/icon-segment-climb-3", 
 				RouteClimb.ClimbType.Cat4 => "Images/Vector/icon-segment-climb-4", 
 				RouteClimb.ClimbType.Cat5 => "Images/Vector/icon-segment-climb-5", 
-				RouteClimb.ClimbType.Cat6 => "Images/Vector/icon-segment-climb-hc", 
+				RouteClimb.ClimbType.Hc => "Images/Vector/icon-segment-climb-hc", 
 				_ => "Images/Vector/icon-segment-climb", 
 			};
 		}

@@ -37,13 +37,13 @@ namespace Sydenor.UI.UIToolkit.Training.RouteSegments
             name.text = effort.Rider.Name;
             // Both leader and winner efforts count as the leader, which the widget always keeps
             // visible when rows are trimmed.
-            IsLeader = effort.Type is RouteSegmentEffortType.Leader or RouteSegmentEffortType.Winner;
+            IsLeader = effort.Type is RouteSegmentEffortType.Kom or RouteSegmentEffortType.Qom;
 
             rider.EnableInClassList("current", false);
             rider.EnableInClassList("leader", IsLeader);
             rider.EnableInClassList("friend", isFriend);
-            rider.EnableInClassList("pr", effort.Type == RouteSegmentEffortType.PersonalRecord);
-            rider.EnableInClassList("beat-me", effort.Type == RouteSegmentEffortType.Beater);
+            rider.EnableInClassList("pr", effort.Type == RouteSegmentEffortType.Pr);
+            rider.EnableInClassList("beat-me", effort.Type == RouteSegmentEffortType.BeatMe);
 
             time.text = TimeFormatter.Format(effort.TimeInSeconds);
         }

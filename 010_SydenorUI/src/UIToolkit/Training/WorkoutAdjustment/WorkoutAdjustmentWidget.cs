@@ -109,12 +109,12 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
 			SetDisplay(true);
 			UpdatePauseButtonVisibility();
 
-			pauseButton.SetSoftEnabled(training.State == TrainingState.Playing);
+			pauseButton.SetSoftEnabled(training.State == TrainingState.Running);
 			// In FTP tests the test controller decides skip availability; otherwise skipping needs
 			// the training to be playing.
-			SkipButton.SetSoftEnabled(training.Workout.IsFtpTest ? ftpTestController.SegmentControlButtonsEnabled : training.State == TrainingState.Playing);
+			SkipButton.SetSoftEnabled(training.Workout.IsFtpTest ? ftpTestController.SegmentControlButtonsEnabled : training.State == TrainingState.Running);
 
-			bool resistanceButtonsEnabled = training.Workout.IsFtpTest ? ftpTestController.ResistanceButtonsEnabled : training.State == TrainingState.Playing;
+			bool resistanceButtonsEnabled = training.Workout.IsFtpTest ? ftpTestController.ResistanceButtonsEnabled : training.State == TrainingState.Running;
 			// The min/max limits are checked in addition to the state gate, so at 0.5 at the
 			// minimum only Increase stays enabled.
 			adjustDecreaseButton.SetSoftEnabled(!effortController.MultiplicatorAtMinimum && resistanceButtonsEnabled);
@@ -172,13 +172,13 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
 		{
 			switch (message.Action)
 			{
-				case CompAppIncomingActionType.AdjustIncrease:
+				case CompAppIncomingActionType.IncreasePower:
 					AdjustIncrease();
 					break;
-				case CompAppIncomingActionType.AdjustDecrease:
+				case CompAppIncomingActionType.DecreasePower:
 					AdjustDecrease();
 					break;
-				case CompAppIncomingActionType.AdjustReset:
+				case CompAppIncomingActionType.ResetPower:
 					AdjustReset();
 					break;
 			}

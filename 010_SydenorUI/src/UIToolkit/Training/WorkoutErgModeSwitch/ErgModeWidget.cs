@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch
             // locally, so it always reflects the mode the training actually ended up in.
             SwitchMode?.Invoke();
             
-            isErgOn = training.ClassicWorkoutControlMode == ResistanceControlMode.Erg;
+            isErgOn = training.ClassicWorkoutControlMode == ResistanceControlMode.ErgMode;
             ergButton.EnableInClassList("off", !isErgOn);
 
             DisplayLabel();
@@ -90,7 +90,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch
                 return;
             }
 
-            isErgOn = training.ClassicWorkoutControlMode == ResistanceControlMode.Erg;
+            isErgOn = training.ClassicWorkoutControlMode == ResistanceControlMode.ErgMode;
             
             // Re-checks IsErgSwitchEnabled every 500 ms because the training can allow or block
             // switching while the screen is open.
@@ -128,7 +128,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch
         
         void Caliburn.Micro.IHandle<CompAppActionMessage>.Handle(CompAppActionMessage message)
         {
-            if (message.Action == CompAppIncomingActionType.SetErgMode)
+            if (message.Action == CompAppIncomingActionType.SwitchControlMode)
             {
                 SwitchErgModeState();
             }

@@ -189,21 +189,21 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutList
             executionData = execution;
 
             ExecutionIcon.EnableInClassList("perfect-score",
-                execution.SegmentScoreState == SegmentScoreState.Perfect);
+                execution.SegmentScoreState == SegmentScoreState.FullStar);
             ExecutionIcon.EnableInClassList("great-score",
-                execution.SegmentScoreState == SegmentScoreState.Good);
+                execution.SegmentScoreState == SegmentScoreState.HalfStar);
         }
 
         public SegmentScoreState GetExecutionStatus()
         {
             // An item with no execution data counts as missed, so it earns 0 coins and triggers no
             // notification.
-            return executionData?.SegmentScoreState ?? SegmentScoreState.Missed;
+            return executionData?.SegmentScoreState ?? SegmentScoreState.NoStar;
         }
 
         public bool ShouldTriggerNotification()
         {
-            return GetExecutionStatus() != SegmentScoreState.Missed; 
+            return GetExecutionStatus() != SegmentScoreState.NoStar; 
         }
 
         public int GetEarnedCoins()

@@ -317,8 +317,8 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutList
             label.SetDisplay(!Platform.IsMobile);
             label.text = item.GetExecutionStatus() switch
             {
-                SegmentScoreState.Perfect => I18n.Get("WorkoutExecutionNotificationPerfect").ToUpper(),
-                SegmentScoreState.Good => I18n.Get("WorkoutExecutionNotificationGood").ToUpper(),
+                SegmentScoreState.FullStar => I18n.Get("WorkoutExecutionNotificationPerfect").ToUpper(),
+                SegmentScoreState.HalfStar => I18n.Get("WorkoutExecutionNotificationGood").ToUpper(),
                 _ => ""
             };
             segmentExecutionNotification.AssertQ<Label>("CoinValue").text = $"+{item.GetEarnedCoins()}";

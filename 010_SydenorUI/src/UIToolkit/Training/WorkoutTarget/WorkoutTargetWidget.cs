@@ -147,7 +147,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutTarget
             var interval = training.Workout.GetInterval(training.WorkoutTime);
             // Only cadence-type secondary targets are checked; an unavailable sensor reading never
             // produces a hint.
-            if (!isAvailable || interval.SecondaryType != SegmentType.IntervalCadence)
+            if (!isAvailable || interval.SecondaryType != SegmentType.Cadence)
             {
                 return AttributeIndicatorState.JustFine;
             }
