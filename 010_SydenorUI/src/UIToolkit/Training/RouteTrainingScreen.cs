@@ -498,7 +498,7 @@ namespace Sydenor.UI.UIToolkit.Training
 			// Braking widget
 			brakingWidget = new BrakingWidget(root.AssertQ("BrakingWidget"));
 			// Count down widget
-			countDownWidget = new CountDownWidget(root.AssertQ("CountDownWidget"), isVideoRide: false);
+			countDownWidget = new CountDownWidget(root.AssertQ("CountDownWidget"), mustShowBackground: false);
 			// Finished pop-up
 			finishedPopUp = new FinishedPopUp(root.AssertQ("FinishedPopUp"));
 			// Ride alert

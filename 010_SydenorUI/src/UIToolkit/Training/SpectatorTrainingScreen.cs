@@ -102,7 +102,7 @@ namespace Sydenor.UI.UIToolkit.Training
             {
                 // The lambda reads OnlineRaceTime on every call, so the widget always shows the
                 // controller's current value instead of a copy taken at Init.
-                trainingTimeWidget.Init(settings, onlineRaceTimeGetter: () => Controller.OnlineRaceTime);
+                trainingTimeWidget.Init(settings, alternativeTimeSource: () => Controller.OnlineRaceTime);
             }
             else
             {

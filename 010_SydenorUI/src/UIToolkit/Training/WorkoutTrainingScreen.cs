@@ -226,7 +226,7 @@ namespace Sydenor.UI.UIToolkit.Training
                 ResumeButton = new TrainingMenuScreenContextButton(true, isOrchestrated ? Controller.ResumeTraining : ResumeRideWithCountDown) {OverrideText = I18n.Get("RideScreenMenuResumeWorkout")},
                 EndButton = new TrainingMenuScreenContextButton(true, () =>
                 {
-                    Controller.EndRide();
+                    Controller.EndRide(false);
                 }) {OverrideText = I18n.Get("RideScreenMenuEndWorkout")},
                 WorkoutTutorialButton = new TrainingMenuScreenContextButton(!Controller.IsWorkoutTutorial && Controller.IsWorkoutTutorialEligible, PlayTutorial)
             };
@@ -304,7 +304,7 @@ namespace Sydenor.UI.UIToolkit.Training
             menuButton.EnableInClassList("ui-hidden", uiHidden);
         }
 
-        protected override void SetUpNavigation(Common.Navigation.INavigationSetup navigation)
+        protected override void SetUpNavigation(Sydenor.UI.UIToolkit.Common.Navigation.INavigationSetup navigation)
         {
             navigation.Default = menuButton;
             // Every widget root and the menu button are shared targets in all four directions.

@@ -4,6 +4,7 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
+using TimeFormatter = PeldaRia.Utils.Formatters.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Pause
 {
@@ -47,11 +48,11 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
             // Value and unit are split so each can go into its own label; index 0 is the value, 1
             // the unit.
-            var distanceParts = Units.FormatDistanceParts(data.RiderCurrentPosition, UnitSystem);
+            var distanceParts = Units.FormatDistanceParts(data.RiderCurrentPosition, UnitSystem).ToArray();
             distanceDoneValue.text = distanceParts[0];
             distanceDoneUnit.text = distanceParts[1];
 
-            var kcalParts = Units.FormatCaloriesParts(data.RiderBurnedKCal);
+            var kcalParts = Units.FormatCaloriesParts(data.RiderBurnedKCal).ToArray();
             energyDoneValue.text = kcalParts[0];
             energyDoneUnit.text = kcalParts[1];
 

@@ -107,7 +107,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             viewModel = data;
             // Samples are rebuilt for each model; DrawRouteProfile indexes them by sample
             // position.
-            routeProfileDrawSamples = RouteGraphPainter.PrepareRouteProfileSamples(viewModel.Route.Geometry);
+            routeProfileDrawSamples = RouteGraphPainter.PrepareRouteProfileSamples(viewModel.Route.Geometry, null);
 
             title.text = data.TrainingTitle.ToUpper();
 
@@ -119,11 +119,11 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             // Hidden again so a repeated SetData plays the reveal afresh.
             valuesToGain.style.opacity = 0;
             
-            var distanceParts = FormatDistanceParts(data.RiderDistance, UnitSystem);
+            var distanceParts = FormatDistanceParts(data.RiderDistance, UnitSystem).ToArray();
             distanceDoneValue.text = distanceParts[0];
             distanceDoneUnit.text = distanceParts[1];
 
-            var climbParts = FormatClimbParts(data.RiderClimb, UnitSystem);
+            var climbParts = FormatClimbParts(data.RiderClimb, UnitSystem).ToArray();
             climbDoneValue.text = climbParts[0];
             climbDoneUnit.text = climbParts[1];
 

@@ -3,6 +3,7 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
+using TimeFormatter = PeldaRia.Utils.Formatters.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Pause
 {
@@ -45,11 +46,11 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             
             // Value and unit go to separate labels; index 0 is the value, 1 the unit, in the
             // user's unit system.
-            var distanceParts = Units.FormatDistanceParts(data.RiderCurrentPosition, UnitSystem);
+            var distanceParts = Units.FormatDistanceParts(data.RiderCurrentPosition, UnitSystem).ToArray();
             distanceDoneValue.text = distanceParts[0];
             distanceDoneUnit.text = distanceParts[1];
 
-            var climbParts = Units.FormatClimbParts(data.RiderClimb, UnitSystem);
+            var climbParts = Units.FormatClimbParts(data.RiderClimb, UnitSystem).ToArray();
             climbDoneValue.text = climbParts[0];
             climbDoneUnit.text = climbParts[1];
             

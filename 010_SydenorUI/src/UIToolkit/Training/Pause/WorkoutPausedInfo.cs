@@ -5,6 +5,8 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Pause
 {
@@ -102,11 +104,11 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
             // The formatter returns value and unit as separate strings, index 0 and 1, so they can
             // sit in separate labels.
-            var energy = Units.FormatCaloriesParts(data.RiderBurnedKCal);
+            var energy = Units.FormatCaloriesParts(data.RiderBurnedKCal).ToArray();
             energyDoneValue.text = energy[0];
             energyDoneUnit.text = energy[1];
-            movingTime.text = TimeFormatter.Format(data.MovingTimeInSeconds, TimeFormat.HMS);
-            var power = Units.FormatPowerParts(viewModel.RiderAvgPower);
+            movingTime.text = TimeFormatter.Format(data.MovingTimeInSeconds, TimeFormat.HoursMinutesSeconds);
+            var power = Units.FormatPowerParts(viewModel.RiderAvgPower).ToArray();
             avgPowerValue.text = power[0];
             avgPowerUnit.text = power[1];
             careerBox.Set(data.EarnedExperience, data.CareerSnapshot);

@@ -12,6 +12,8 @@ using PeldaRia.Utils.Formatters;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 {

@@ -507,12 +507,11 @@ namespace Sydenor.UI.UIToolkit.Training.Tutorial
 
         private void ShowEndDialog()
         {
-            var confirmation = new SimpleUitkDialog(I18n.Get("TutorialEndDialogTitle"),
+            var confirmation = new SimpleUitkDialog(I18n.Get("TutorialEndDialogTitle"), null,
                 buttons: new[]
                 {
                     new SimpleUitkDialog.ButtonDefinition(SimpleUitkDialog.ButtonStyle.Default,
-                        I18n.Get("TutorialEndDialogNo"),
-                        isCancel: true),
+                        I18n.Get("TutorialEndDialogNo")),
                     new SimpleUitkDialog.ButtonDefinition(SimpleUitkDialog.ButtonStyle.Danger,
                         I18n.Get("TutorialEndDialogYes"),
                         ForceQuitTutorial)

@@ -66,7 +66,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch
 
             DisplayLabel();
 
-            (ParentScreen.AnalyticName + "/erg-mode-switch").Fire(isErgOn ? "erg-mode-switch-on" : "erg-mode-switch-off");
+            AnalyticsExtensions.Fire(ParentScreen.AnalyticName + "/erg-mode-switch", isErgOn ? "erg-mode-switch-on" : "erg-mode-switch-off");
         }
 
         private void DisplayLabel()

@@ -11,6 +11,8 @@ using PeldaRia.Utils.Formatters;
 using System;
 using UnityEngine;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.WorkoutList
 {
@@ -163,7 +165,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutList
             currentProgress = progress;
             progressCurrent.style.width = new Length(progress * 100, LengthUnit.Percent);
 
-            progressLabel.text = TimeFormatter.Format(remainingDuration, TimeFormat.M_S);
+            progressLabel.text = TimeFormatter.Format(remainingDuration, TimeFormat.AdaptiveMinutesSeconds);
 
             // Only ramp intervals change zone during progress, so other types skip the
             // recalculation on every tick.

@@ -13,6 +13,7 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
 using Sydenor.UI.UIToolkit.Training.Customization;
+using Sydenor.UI.Workout.Common;
 using Sydenor.UI.Workout.Training;
 using UnityEngine;
 using UnityEngine.UIElements;
