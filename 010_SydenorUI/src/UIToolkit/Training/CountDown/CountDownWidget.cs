@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Caliburn.Micro;
 using Sydenor.Backend.Network.SignalR.AppState;
@@ -22,7 +23,7 @@ namespace Sydenor.UI.UIToolkit.Training.CountDown {
     private const int SafeGuardBackgroundDelayMs = 1500;
     private const int SafeGuardTextDelayMs = 2000;
 
-    private static readonly StyleList<TimeValue> TransitionDisabled = new(new() {new(0, TimeUnit.Millisecond)});
+    private static readonly StyleList<TimeValue> TransitionDisabled = new(new List<TimeValue> {new(0, TimeUnit.Millisecond)});
 
     /// <summary>
     /// float.MinValue marks "not running"; the tolerance is needed because the value is a float

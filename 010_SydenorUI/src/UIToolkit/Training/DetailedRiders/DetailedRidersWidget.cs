@@ -128,7 +128,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
 
             for (int i = 0; i < ListItemsLimit; i++)
             {
-                DetailedRidersItem item = new(riderItemTemplate.CloneTree(), onRiderClick);
+                DetailedRidersItem item = new(riderItemTemplate.CloneTree(), onRiderClick, null);
                 item.SetDisplay(false);
                 riderItems.Add(item);
                 riderItemList.Add(item.Root);
@@ -176,7 +176,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             this.riderItems.ForEach(item => item.CareerManager = careerManager);
             // The button stays hidden until UpdateFriendsButtons finds at least one friend on the
             // route.
-            this.friendsButton.SetDisplay(show: false);
+            this.friendsButton.SetDisplay(false);
 
             RegisterUpdateFunc(SparseUpdate, TimeSpan.FromMilliseconds(250));
         }
@@ -343,11 +343,11 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
                     return;
                 }
 
-                this.friendsButton.SetDisplay(show: false);
+                this.friendsButton.SetDisplay(false);
                 return;
             }
 
-            this.friendsButton.SetDisplay(show: true);
+            this.friendsButton.SetDisplay(true);
             this.friendsButtonLabel.text = I18n.Get("RideScreenNumberOfFriends", friendCount).ToUpper();
             this.friendsButton.EnableInClassList("toggled", isFiltered);
         }

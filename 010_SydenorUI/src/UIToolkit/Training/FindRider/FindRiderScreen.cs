@@ -122,7 +122,7 @@ namespace Sydenor.UI.UIToolkit.Training.FindRider
         private VisualElement CreateItem()
         {
             var container = riderElementTemplate.CloneTree();
-            var button = container.AssertQ<VisualElement>(classes: RiderItemUssClass);
+            var button = container.AssertQ<VisualElement>(className: RiderItemUssClass);
             
             button.RegisterCallback<FocusEvent>(_ =>
             {
@@ -139,7 +139,7 @@ namespace Sydenor.UI.UIToolkit.Training.FindRider
             item.AssertQ<Label>("UserName").text = rider.Username;
             item.AssertQ<RemoteImage>("ProfileImage").Url = rider.AvatarUrl;
 
-            var button = item.AssertQ(classes: RiderItemUssClass);
+            var button = item.AssertQ(className: RiderItemUssClass);
             // The uid stored here is what follow and focus restore look up.
             button.userData = rider.FirebaseUid;
 

@@ -9,6 +9,7 @@ using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dropdown;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.Training.Customization;
 using PeldaRia.Utils;
@@ -130,12 +131,15 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 			}
 
 			navigation.Clear();
-			SetUpNavigation(navigation);
-			navigation.SetUp(Root);
+			using (var setup = navigation.GetSetup())
+			{
+				SetUpNavigation(setup);
+			}
+			navigation.ScanHierarchy(Root);
 			navigation.FocusDefault();
 		}
 
-		private void SetUpNavigation(UitkNavigation navigation)
+		private void SetUpNavigation(INavigationSetup navigation)
 		{
 			var buttons = kudosButtons.Select(x => (VisualElement)x).ToList();
 

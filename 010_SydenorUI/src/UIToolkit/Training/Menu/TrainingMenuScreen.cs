@@ -306,7 +306,7 @@ namespace Sydenor.UI.UIToolkit.Training.Menu
                 var newValue = !toggle.value;
                 toggle.SetValueWithoutNotify(newValue);
                 newContext.SetValue?.Invoke(newValue);
-            }, analyticsName: analyticsName == null ? null : new Func<string>(() => $"{analyticsName}/toggle/{!toggle.value}"));
+            }, analyticsNameFunc: analyticsName == null ? null : new Func<string>(() => $"{analyticsName}/toggle/{!toggle.value}"));
         }
 
         private void UpdateDisplay()

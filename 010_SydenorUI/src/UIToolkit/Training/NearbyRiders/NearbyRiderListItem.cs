@@ -12,6 +12,7 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.Common;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.GeoMaths;
 using PeldaRia.Utils.Formatters;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Training.PacePartnerRiders;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;

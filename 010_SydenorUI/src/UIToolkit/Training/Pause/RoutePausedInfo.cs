@@ -240,7 +240,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             
             RouteGraphPainter.DrawRouteMesh(mgc, drawData);
 
-            RouteGraphPainter.DrawRouteLine(mgc, drawData);
+            RouteGraphPainter.DrawRouteLine(mgc, drawData, GraphLineThickness);
 
             // Style changes are deferred out of mesh generation to a scheduled callback.
             graph.schedule.Execute(() =>

@@ -3,6 +3,7 @@ using Sydenor.Backend.Utils;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
+using Sydenor.UI.Workout.Common;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
 using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
@@ -147,7 +148,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
             // The returned function maps a workout position to a point in the graph's content
             // space, used to place the marker.
-            var transFn = mgc.DrawWorkoutProfile(viewModel.Workout, weight, ftp);
+            var transFn = WorkoutGraphPainter.DrawWorkoutProfile(mgc, viewModel.Workout, weight, ftp);
             var riderPos = transFn((float) viewModel.RiderCurrentPosition);
             // Style changes are deferred to the scheduler because changing layout styles from
             // inside mesh generation is not applied in that pass.

@@ -281,7 +281,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 					// The hidden class starts the fade first. Display is turned off 500 ms later
 					// so the transition can finish.
 					mainPart.AddToClassList("hidden");
-					scheduledHiding = Root.schedule.Execute(delegate
+					scheduledHiding = Root.schedule.Execute(() =>
 					{
 						UpdateWidgetVisibility(false);
 					});
@@ -293,7 +293,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 					// Display must be on before the hidden class is removed. Removing it on a
 					// later tick lets the fade-in transition run instead of snapping.
 					UpdateWidgetVisibility(true);
-					scheduledHiding = Root.schedule.Execute(delegate
+					scheduledHiding = Root.schedule.Execute(() =>
 					{
 						mainPart.RemoveFromClassList("hidden");
 					});
@@ -301,7 +301,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 				}
 				// The slide to the new state's panel is delayed 50 ms so the pre-offset jump is
 				// already applied.
-				mainPartContentSpace.schedule.Execute(delegate
+				mainPartContentSpace.schedule.Execute(() =>
 				{
 					UpdateOffset(state, prevState);
 				}).ExecuteLater(50L);
@@ -324,7 +324,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 			// no-transition makes this jump instant. UpdateOffset removes the class before setting
 			// the final position, so only that move animates.
 			mainPartContentSpace.AddToClassList("no-transition");
-			mainPartContentSpace.schedule.Execute(delegate
+			mainPartContentSpace.schedule.Execute(() =>
 			{
 				mainPartContentSpace.style.top = -offset;
 			}).ExecuteLater(1L);
@@ -346,7 +346,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 				_ => -96, 
 			};
 			mainPartContentSpace.RemoveFromClassList("no-transition");
-			mainPartContentSpace.schedule.Execute(delegate
+			mainPartContentSpace.schedule.Execute(() =>
 			{
 				mainPartContentSpace.style.top = -offset;
 			}).ExecuteLater(2L);

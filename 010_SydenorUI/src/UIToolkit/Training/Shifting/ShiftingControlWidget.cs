@@ -46,16 +46,16 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
         public void SetActions(Action shiftPlusAction, Action shiftMinusAction)
         {
             this.shiftPlusButton.Clicked(
-                action: () => shiftPlusAction?.Invoke(),
-                repeatedAction: () => shiftPlusAction?.Invoke(),
-                repeatedActionDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
-                repeatedActionInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
+                callback: () => shiftPlusAction?.Invoke(),
+                repeatedCallback: () => shiftPlusAction?.Invoke(),
+                repeatDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
+                repeatInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
 
             this.shiftMinusButton.Clicked(
-                action: () => shiftMinusAction?.Invoke(),
-                repeatedAction: () => shiftMinusAction?.Invoke(),
-                repeatedActionDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
-                repeatedActionInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
+                callback: () => shiftMinusAction?.Invoke(),
+                repeatedCallback: () => shiftMinusAction?.Invoke(),
+                repeatDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
+                repeatInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
         }
 
         private void UpdateButtonsSoftDisabled()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using UnityEngine.UIElements;
