@@ -3,13 +3,13 @@ using System.Linq;
 using MPCommon.Messages;
 using Sydenor.Backend.Kudos;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Analytics;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Common;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dropdown;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.Training.Customization;
 using PeldaRia.Utils;
@@ -31,6 +31,7 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 		private KudosManager kudosManager;
 		private UitkNavigation navigation;
 
+		string IDropdown.AnalyticsName => null;
 		UitkNavigation IDropdown.Navigation => navigation;
 		VisualElement IDropdown.Element => Root;
 
@@ -84,7 +85,7 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 			}
 			
 			var result = kudosManager.SendKudos(type);
-			if (result is SendKudosResult.NetworkError)
+			if (result is SendKudosResult.Error)
 			{
 				// Only a network error shows a toast; other results pass silently.
 				new Toast(I18n.Get(("KudosFailedToSend")), ToastStyle.Error)
@@ -130,12 +131,15 @@ namespace Sydenor.UI.UIToolkit.Training.Kudos
 			}
 
 			navigation.Clear();
-			SetUpNavigation(navigation);
-			navigation.SetUp(Root);
+			using (var setup = navigation.GetSetup())
+			{
+				SetUpNavigation(setup);
+			}
+			navigation.ScanHierarchy(Root);
 			navigation.FocusDefault();
 		}
 
-		private void SetUpNavigation(UitkNavigation navigation)
+		private void SetUpNavigation(INavigationSetup navigation)
 		{
 			var buttons = kudosButtons.Select(x => (VisualElement)x).ToList();
 
