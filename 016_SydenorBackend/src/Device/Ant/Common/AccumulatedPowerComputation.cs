@@ -12,6 +12,8 @@ namespace Sydenor.Backend.Device.Ant.Common
 
         public bool Process(AccumulatedPower power)
         {
+            // A trainer page with no power (0xFFF) has no counters: it is skipped.
+            if (power == null) return false;
             if (lastPower == null)
             {
                 lastPower = power;

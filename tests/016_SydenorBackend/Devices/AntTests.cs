@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using ANT_Managed_Library;
+using Caliburn.Micro;
+using Sydenor.Backend;
+using Sydenor.Backend.Device;
+using Sydenor.Backend.Device.Ant;
+using Sydenor.Backend.Device.Ant.Common;
+using Sydenor.Backend.Device.Ant.FitnessEquipment;
+using Sydenor.Backend.Device.Commands;
+using Sydenor.Backend.Device.Messages;
+using UnityEngine;
+using Xunit;
+
+namespace Sydenor.Tests.Backend.Devices
+{
+    /// <summary>
+    /// The ANT+ adapter on the stand-in stick: a trainer in range is scanned, created and read.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class AntTests
+    {
+        private const ushort TrainerNumber = 4321;
+        private const byte FitnessEquipment = 17;
+
+        private sealed class Discovered : IHandle<DeviceDiscoveredMessage>
+        {
+            public readonly List<DeviceInfo> Devices = new List<DeviceInfo>();
+            public void Handle(DeviceDiscoveredMessage message) => Devices.Add(message.DeviceInfo);
+        }
+
+        // The trainer broadcasts a page; every open channel whose id matches hears it.
+        private static void Broadcast(params byte[] page)
+        {
+            for (int i = 0; i < ANT_Device.Current.getNumChannels(); i++)
+                ANT_Device.Current.getChannel(i).Broadcast(TrainerNumber, FitnessEquipment, 5, page);
+        }
+
+        // Specific trainer data (page 0x19): event count, cadence, accumulated power, 12-bit instant power.
+        private static byte[] TrainerPage(byte events, byte cadence, ushort accumulated, ushort instant = 250) =>
+            new byte[] { 0x19, events, cadence, (byte)accumulated, (byte)(accumulated >> 8), (byte)instant, (byte)(instant >> 8), 0x30 };
+
+        private static BaseDevice ConnectTrainer(out AntDeviceAdapter adapter, out List<DeviceInfo> discovered)
+        {
+            EngineLoop.RunFrame();
+            var aggregator = new EventAggregator();
+            var handler = new Discovered();
+            aggregator.Subscribe(handler);
+            IoC.GetInstance = (type, key) => type == typeof(IEventAggregator) ? aggregator : null;
+            ANT_Common.DetectedUSBDevices = 1;
+            adapter = new AntDeviceAdapter(DeviceEnvironment.GetInstance(), new CommandTransformerFactory());
+            Assert.True(adapter.StartScan());
+            Broadcast(TrainerPage(1, 80, 100));
+            discovered = handler.Devices;
+            return discovered.Count == 1 ? adapter.CreateDevice(discovered[0]) : null;
+        }
+
+        // Disposing the adapter disposes the process-wide stick interface, so the next test starts afresh.
+        private static void Unplug(AntDeviceAdapter adapter)
+        {
+            adapter?.Dispose();
+            ANT_Common.DetectedUSBDevices = 0;
+        }
+
+        [Fact]
+        public void AScannedTrainerIsPublishedAndItsPagesGiveCadenceAndPower()
+        {
+            AntDeviceAdapter adapter = null;
+            try
+            {
+                var device = ConnectTrainer(out adapter, out var discovered);
+
+                Assert.Equal(ConnectionInterface.ANT, Assert.Single(discovered).Interface);
+                Assert.IsType<FecDevice>(device);
+                Broadcast(TrainerPage(1, 85, 100));
+                Broadcast(TrainerPage(3, 90, 600));
+
+                Assert.Equal(90, device.CurrentValue(SydenorAttribute.Cadence).Value);
+                Assert.Equal(250, device.CurrentValue(SydenorAttribute.Power).Value);
+            }
+            finally
+            {
+                Unplug(adapter);
+            }
+        }
+
+        [Fact]
+        public void AveragePowerComesFromTheCountersAndAPageWithoutPowerIsSkipped()
+        {
+            var power = new AccumulatedPowerComputation();
+
+            Assert.False(power.Process(new AccumulatedPower(250, 65000)));
+            Assert.True(power.Process(new AccumulatedPower(4, 1464)));
+            Assert.Equal(200, power.Power);
+            // A trainer page with power 0xFFF carries no counters.
+            Assert.False(power.Process(null));
+            Assert.True(power.Process(new AccumulatedPower(6, 2064)));
+            Assert.Equal(300, power.Power);
+        }
+
+        [Theory]
+        [InlineData(250, 90, 250, 90)]
+        [InlineData(0xFFF, 90, null, 90)]
+        [InlineData(1000, 0xFF, 1000, null)]
+        public void TheTrainerPageReadsTwelveBitPowerAndMarksNoValues(int rawPower, int rawCadence, int? power, int? cadence)
+        {
+            var page = new BikeTrainerFePageValue(TrainerPage(7, (byte)rawCadence, 4000, (ushort)rawPower));
+
+            Assert.Equal(power, page.InstantPower);
+            Assert.Equal(cadence, (int?)page.Cadence);
+            Assert.Equal(power != null, page.AccumulatedPower != null);
+        }
+
+        [Fact]
+        public void AnotherPageIsRefusedByTheTrainerPageReader()
+        {
+            Assert.Throws<System.ArgumentException>(() => new BikeTrainerFePageValue(new byte[] { 0x10, 0, 0, 0, 0, 0, 0, 0 }));
+        }
+
+        [Theory]
+        [InlineData(250, "31-FF-FF-FF-FF-FF-E8-03")]
+        [InlineData(5000, "31-FF-FF-FF-FF-FF-80-3E")]
+        [InlineData(-20, "31-FF-FF-FF-FF-FF-00-00")]
+        public void TargetPowerIsSentInQuarterWattsClampedToTheTrainerRange(int watts, string packet)
+        {
+            Assert.Equal(packet, System.BitConverter.ToString(FeFactory.SetPowerPacket(new PowerParams(watts))));
+        }
+    }
+}
