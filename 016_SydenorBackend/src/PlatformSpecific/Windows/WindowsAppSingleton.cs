@@ -100,8 +100,9 @@ namespace Sydenor.Backend.PlatformSpecific.Windows
         {
             try
             {
-                // Do not allow additional process to acces locked file
-                lockFile = new FileStream(lockPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Delete);
+                // Do not allow additional process to acces locked file (only FileShare.None locks it
+                // exclusively outside Windows too)
+                lockFile = new FileStream(lockPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
                 return true;
             }
             catch (IOException)
