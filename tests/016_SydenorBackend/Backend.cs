@@ -39,7 +39,7 @@ namespace Sydenor.Tests.Backend
     {
         public Backend()
         {
-            IoC.GetInstance = (type, key) => null;
+            IoC.GetInstance = (type, key) => type == typeof(IEventAggregator) ? Messenger : null;
             Server = new TestServer();
             AppConfig.LoadForTests($"BffApiUrl={Server.BaseUri}");
             var config = new SydenorHttpConfig();
