@@ -13,5 +13,8 @@ namespace UnityEngine
         }
 
         public static bool visible => false;
+
+        // Whether this keyboard is open (never, on the desktop player).
+        public bool active { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Training;
-using Sydenor.Backend.Training.Extensions;
 using Sydenor.Backend.Training.Workout;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Workout.Model;
@@ -148,7 +147,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutTarget
             var interval = training.Workout.GetInterval(training.WorkoutTime);
             // Only cadence-type secondary targets are checked; an unavailable sensor reading never
             // produces a hint.
-            if (!isAvailable || interval.SecondaryType != SegmentType.IntervalCadence)
+            if (!isAvailable || interval.SecondaryType != SegmentType.Cadence)
             {
                 return AttributeIndicatorState.JustFine;
             }
