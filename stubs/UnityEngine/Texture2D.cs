@@ -216,5 +216,11 @@ namespace UnityEngine
     
 
         public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
+
+        // As GetPixels, with 8-bit channels.
+        public Color32[] GetPixels32() => Array.ConvertAll(GetPixels(), c => (Color32)c);
+
+        // As SetPixels, with 8-bit channels.
+        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
     }
 }

@@ -25,6 +25,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.About
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// About page: version, update status, help and contact links, rating and account deactivation,

@@ -37,6 +37,8 @@ using UnityEngine;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Drives the post-ride summary screen. It tracks the activity's upload state from bus messages
     /// and from a timeout polled every frame. It opens rider-portal pages in a browser or as a QR

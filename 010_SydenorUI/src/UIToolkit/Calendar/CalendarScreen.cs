@@ -23,6 +23,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Calendar
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Overlay listing upcoming training days. It shows exactly one of three views (loading, error,
     /// or the day list) and retries on request.

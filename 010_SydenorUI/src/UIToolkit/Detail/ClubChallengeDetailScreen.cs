@@ -1,5 +1,6 @@
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using Button = UnityEngine.UIElements.Button;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -47,6 +47,8 @@ using Consts = Sydenor.UI.Common.Consts;
 using Styles = Sydenor.UI.Common.Styles;
 
 namespace Sydenor.UI.UIToolkit.Detail {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>

@@ -43,6 +43,7 @@ using Color = UnityEngine.Color;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     /// <summary>
     /// Detail screen for one community. It moves between loading, error and content views and is

@@ -8,7 +8,6 @@ using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Sydenor.UI.UIToolkit.Common.Elements.Button;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;

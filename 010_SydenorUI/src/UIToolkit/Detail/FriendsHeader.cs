@@ -13,6 +13,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 /// <summary>
 /// Header for the friends detail page: shows the title and opens friend management either in an
 /// external browser or as a QR code dialog.

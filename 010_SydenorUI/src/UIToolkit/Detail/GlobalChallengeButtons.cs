@@ -17,6 +17,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Shows either a join button or the rider's stage progress, depending on whether the user
     /// joined and whether the challenge is completed.

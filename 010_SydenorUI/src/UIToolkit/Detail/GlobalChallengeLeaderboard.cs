@@ -21,6 +21,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Leaderboard with a friends-only filter; the current user is highlighted in the list or, when
     /// outside it, shown below a separator line.

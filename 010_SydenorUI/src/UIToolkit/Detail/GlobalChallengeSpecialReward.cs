@@ -1,4 +1,5 @@
 namespace Sydenor.UI.UIToolkit.Detail;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 using System.Threading.Tasks;
 using UnityEngine.UIElements;

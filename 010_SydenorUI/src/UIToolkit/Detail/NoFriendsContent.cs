@@ -13,6 +13,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Empty friends list whose button opens friend management in a browser, or as a QR code when
     /// no external browser may be used.

@@ -23,6 +23,7 @@ using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+	using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 	public class WorkoutGraph: DetailContainerScript, IHandle<TestTargetFtpChangedMessage>
 	{
 		private readonly HorizontalGraphRuler horizontalRuler;

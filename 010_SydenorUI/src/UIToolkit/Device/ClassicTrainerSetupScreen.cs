@@ -24,6 +24,7 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+	using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 	public class ClassicTrainerSetupScreen : UitkScreen, IScaling<DashboardScaling>
 	{
 		public override string AnalyticName => "classic-trainer-setup-screen";

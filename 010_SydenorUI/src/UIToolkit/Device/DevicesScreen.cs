@@ -33,6 +33,7 @@ using PeldaRia.Common;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class DevicesScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private DeviceSetManager deviceSetManager;

@@ -29,6 +29,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class ScanDevicesScreen : UitkScreen, IScaling<DashboardScaling>
     {
         /// <summary>

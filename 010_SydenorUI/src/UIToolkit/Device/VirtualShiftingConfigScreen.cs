@@ -23,6 +23,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Virtual shifting preset (style) and gear range (lineup) selection dialog.
     /// </summary>

@@ -36,6 +36,7 @@ using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Friends
 {
+    using Attribute = Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts.Attribute;
     /// <summary>
     /// Overlay showing one friend's profile, club, online status and current route or event. Data
     /// loads asynchronously whenever an address is set, a status update for that friend arrives, or

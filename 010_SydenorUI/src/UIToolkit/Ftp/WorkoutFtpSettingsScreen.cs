@@ -29,6 +29,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Ftp
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class WorkoutFtpSettingsScreen : UitkScreen, IScaling<DashboardScaling>
     {
         /// <summary>

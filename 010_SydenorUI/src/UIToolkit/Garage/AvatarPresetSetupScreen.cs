@@ -22,7 +22,6 @@ using Sydenor.UI.UIToolkit.Garage.Common;
 using Sydenor.UI.UIToolkit.Garage.Menu;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
-using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
 using IEnumerable = System.Collections.IEnumerable;

@@ -25,7 +25,6 @@ using Sydenor.UI.UIToolkit.Garage.Content;
 using Sydenor.UI.UIToolkit.Garage.Menu;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils.Threading;
-using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Color = UnityEngine.Color;

@@ -25,6 +25,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.GlobalChallenge
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Overlay screen listing a stage's coin and XP rewards, avatar part rewards and real-world
     /// rewards, plus a more info link.

@@ -12,6 +12,7 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 
 namespace Sydenor.UI.UIToolkit.Login;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 /// <summary>
 /// Actions for the unfinished-account screen: open the account portal, or show a QR code when no

@@ -21,6 +21,7 @@ using VisualElementExtensions = Sydenor.UI.UIToolkit.Common.Elements.Utils.Visua
 
 namespace Sydenor.UI.UIToolkit.Notifications
 {
+  using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
   using Notification = Sydenor.Backend.Notification.Model.Notification;
   /// <summary>
   /// One row of the notification list. Built once per notification; the action area is rebuilt from

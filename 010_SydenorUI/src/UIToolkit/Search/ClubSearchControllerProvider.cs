@@ -20,6 +20,7 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 
 namespace Sydenor.UI.UIToolkit.Search;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 public class ClubSearchControllerProvider : SearchControllerProvider {
     private readonly SocialManager socialManager;

@@ -20,6 +20,7 @@ using Sydenor.UI.UIToolkit.Common.Dialogs;
 
 namespace Sydenor.UI.UIToolkit.Search
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Search provider for communities. It has no filter panel or tags, and it adds a title link
     /// button that opens the create-community page.

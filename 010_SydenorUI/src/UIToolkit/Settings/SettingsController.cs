@@ -38,6 +38,8 @@ using UnityEngine;
 
 namespace Sydenor.UI.UIToolkit.Settings
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class SettingsController : EventAggregatorSubscriber
     {
         private readonly AppSettingsManager            appSettingsManager;

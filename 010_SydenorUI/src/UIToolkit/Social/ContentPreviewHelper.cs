@@ -5,7 +5,6 @@ using Sydenor.UI.Common.Consts;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
-using UnityEngine.UIElements.Experimental;
 
 namespace Sydenor.UI.UIToolkit.Social
 {

@@ -17,6 +17,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Social
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class GetStarted : DetailContainerScript
     {
         private readonly SydenorUrlProvider urlProvider;

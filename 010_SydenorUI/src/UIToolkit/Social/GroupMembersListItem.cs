@@ -5,7 +5,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Logging;
 using PeldaRia.UI;
-using Sydenor.UI.UIToolkit.VirtualScrollView;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Social

@@ -3,7 +3,6 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Toasts;
-using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
 

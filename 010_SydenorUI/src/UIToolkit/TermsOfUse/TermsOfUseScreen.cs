@@ -17,6 +17,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.TermsOfUse
 {
+	using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 	/// <summary>
 	/// Overlay consent dialog; when the terms have expired, declining logs the user out instead of
 	/// just closing.

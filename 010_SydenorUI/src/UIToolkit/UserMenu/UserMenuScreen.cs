@@ -43,6 +43,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.UserMenu
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class UserMenuScreen : UitkScreen, IAddressableScreen, IScaling<DashboardScaling>
     {

@@ -7,6 +7,7 @@ using PeldaRia.Utils.Formatters;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.Laps
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     /// <summary>
     /// One lap row; missing measurements show a dash instead of a zero.
     /// </summary>

@@ -19,6 +19,8 @@ using System.Collections.Generic;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 {
+	using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+	using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 	/// <summary>
 	/// Card for one completed route segment: segment stats, the rider's own result, and two result
 	/// columns built from the expected leaderboards.

@@ -46,7 +46,7 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             this.Q("unity-dragger").Add(colorDot);
             
             background = this.Q("unity-tracker");
-            RegisterValueChangedCallback(ValueChanged);
+            this.RegisterValueChangedCallback(ValueChanged);
         }
 
         private void ValueChanged(ChangeEvent<float> evt)
@@ -80,7 +80,7 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             
             UpdateBackgroundTexture();
             
-            var index = sliderColors.IndexOfClosest(selectedColor);
+            var index = ColorUtils.IndexOfClosest(sliderColors, selectedColor);
             // Index 0 is the top of the reversed gradient; dividing by Length-1 maps the last
             // index to exactly 1.
             value = index > -1 ? (float)index / (sliderColors.Length - 1) : 0;

@@ -19,6 +19,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
 {
+    using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     public class EditPacePartnerScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private VisualElement backdrop;
@@ -269,7 +271,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
                 return;
             }
             
-            estimatedTimeValue.text = TimeFormatter.Format(timeSeconds, TimeFormat.Minutes);
+            estimatedTimeValue.text = TimeFormatter.Format(timeSeconds, TimeFormat.HoursMinutes);
             estimatedTimeValue.SetDisplay(true);
             estimatedTimeSpinner.SetDisplay(false);
             

@@ -15,6 +15,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     /// <summary>
     /// This overlay lists adaptive, pacing and virtual partners and wires their buttons to the
     /// controller. It also builds explicit gamepad/keyboard navigation between them.

@@ -18,6 +18,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.RideSettings.VirtualPartners
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     public class VirtualPartnerSelectionScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private const string RiderSelectedClass = "checked";

@@ -13,6 +13,7 @@ using PeldaRia.Utils.Threading;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using SearchQuery = Sydenor.Backend.Social.Search.Model.SearchQuery;
     /// <summary>
     /// Pages through clubs by search text, LoadLimit at a time, reloading whenever the text
     /// changes.

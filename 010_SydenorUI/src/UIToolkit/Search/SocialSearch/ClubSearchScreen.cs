@@ -28,6 +28,8 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Uri=System.Uri;
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>

@@ -28,6 +28,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>

@@ -12,6 +12,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Social.Club
 {
+	using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 	public class ClubLeaderboardScreenItem : UitkTemplateScript
 	{
 		private readonly VisualElement background;

@@ -17,6 +17,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Social.Club
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class GroupApprovalStatusWidget : UitkTemplateScript
     {
         private SydenorUrlProvider urlProvider;
