@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.FilterMode (the engine): how a texture is sampled; nothing is drawn.
+// Stand-in for UnityEngine.FilterMode (the engine): how a texture is sampled.
 namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
+        Point = 0,
+        Bilinear = 1,
+        Trilinear = 2
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.RenderTexture (the engine): a texture that is rendered into (nothing is rendered: it keeps its size).
+// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; no camera
+// renders here, so it holds only what Graphics.Blit copied into it (else cleared pixels).
 namespace UnityEngine
 {
     public class RenderTexture : Texture
@@ -12,13 +13,17 @@ namespace UnityEngine
 
         public int depth { get; set; }
 
-        // The render texture that ReadPixels reads from.
+        // What was copied into it (Graphics.Blit); null while it holds nothing.
+        internal Color[] pixels;
+
+        // The texture that ReadPixels reads from and Blit writes to when given null.
         public static RenderTexture active { get; set; }
 
         public bool Create() => true;
 
         public void Release()
         {
+            pixels = null;
         }
 
         // Whether the texture would keep mipmaps; nothing is rendered.

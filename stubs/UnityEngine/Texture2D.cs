@@ -199,28 +199,56 @@ namespace UnityEngine
             }
             return builder.Save();
         }
-    
 
-        // Copies a block of the active render texture into the texture at (destX, destY); nothing is rendered, so the
-        // block is transparent.
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            CheckReadable();
+            return pixels[Index(y, height) * width + Index(x, width)];
+        }
+
+        // Copies a block of RenderTexture.active (cleared pixels when it holds none) to (destX, destY).
         public void ReadPixels(Rect source, int destX, int destY)
         {
             CheckReadable();
-            if (RenderTexture.active == null)
-                throw new ArgumentException("ReadPixels called without an active render texture");
-            int w = Math.Min((int)source.width, width - destX), h = Math.Min((int)source.height, height - destY);
-            for (int row = 0; row < h; row++)
-                for (int col = 0; col < w; col++)
-                    pixels[(destY + row) * width + destX + col] = new Color(0f, 0f, 0f, 0f);
+            var active = RenderTexture.active;
+            for (var y = 0; y < (int)source.height; y++)
+            {
+                for (var x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, tx = destX + x, ty = destY + y;
+                    if (tx < 0 || ty < 0 || tx >= width || ty >= height)
+                        continue;
+                    var inSource = active != null && active.pixels != null && active.pixels.Length == active.width * active.height && sx >= 0 && sy >= 0 && sx < active.width && sy < active.height;
+                    pixels[ty * width + tx] = inSource ? active.pixels[sy * active.width + sx] : Color.clear;
+                }
+            }
         }
-    
 
         public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
 
-        // As GetPixels, with 8-bit channels.
-        public Color32[] GetPixels32() => Array.ConvertAll(GetPixels(), c => (Color32)c);
+        public bool isReadable => readable;
 
-        // As SetPixels, with 8-bit channels.
-        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
+        // Bottom row first, as in the engine.
+        public Color32[] GetPixels32()
+        {
+            CheckReadable();
+            var result = new Color32[pixels.Length];
+            for (int i = 0; i < pixels.Length; i++)
+                result[i] = pixels[i];
+            return result;
+        }
+
+        public void SetPixels32(Color32[] colors)
+        {
+            CheckReadable();
+            if (colors == null || colors.Length < pixels.Length)
+                throw new ArgumentException("Texture2D.SetPixels32: too few colours for the texture");
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = colors[i];
+        }
     }
 }

@@ -704,7 +704,7 @@ namespace Sydenor.Backend.Social
             }
         }
 
-        public CareerLevelViewModel GetAvatarCareerLevel(string authorId)
+        public CareerLevelViewModel GetAvatarCareerLevel(string authorId = null)
         {
             // An empty or null authorId is treated as the current user. Other authors always get
             // null, because career level is available only for the local player.
@@ -728,6 +728,19 @@ namespace Sydenor.Backend.Social
             // try/catch. A missing author or club yields null.
             var author = await userProfileManager.GetByUidAsync(authorId);
             return author?.Club?.Name;
+        }
+
+        /// <summary>
+        /// Name, avatar and career level of a feed author; an empty or null authorId means the
+        /// current user. An author whose profile cannot be found gives nulls.
+        /// </summary>
+        public async Task<(string Name, string AvatarUrl, CareerSubLevelData CareerLevel)> GetAuthorDataAsync(string authorId = null)
+        {
+            if (string.IsNullOrEmpty(authorId))
+                authorId = userProfileManager.GetUser().FirebaseUid;
+
+            var author = await userProfileManager.GetByUidAsync(authorId);
+            return (author?.Username, author?.ProfileImageUrl, author?.CareerLevel);
         }
 
         public bool IsCurrentUser(string authorId)

@@ -22,6 +22,13 @@ namespace Sydenor.Backend.Translation {
             return culture?.TwoLetterISOLanguageName;
         }
 
+        /// <summary>
+        /// The translation of a key, as I18n.Get; with a count the plural form that fits it.
+        /// </summary>
+        public static string Get(this string key, params object[] args) => I18n.Get(key, args);
+
+        public static string Get(this string key, long count, params object[] args) => I18n.Get(key, count, args);
+
         public static void Init() {
             var log = SydenorLogger.GetLogger(typeof(I18n));
             LogError = s => log.Error(s);

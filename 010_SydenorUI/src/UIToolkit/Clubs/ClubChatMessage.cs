@@ -7,6 +7,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {

@@ -32,6 +32,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
             CareerManager careerManager)
             : base(root)
         {
+            // Stored on the element, as ClubChatMessage does, so the chat finds the group from it.
+            root.userData = this;
             messageData.Add(data);
 
             var usernameLabel = root.AssertQ<Label>("Username");

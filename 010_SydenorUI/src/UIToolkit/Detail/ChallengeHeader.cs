@@ -96,9 +96,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             ClearContainers();
 
             // The tag strip is hidden when no tag will be added, so an empty strip takes no space.
-            tags.SetDisplay(viewModel.Data.IsCompleted || viewModel.Data.IsSigned);
+            tags.SetDisplay(viewModel.IsCompleted || viewModel.IsSigned);
 
-            if (viewModel.Data.IsCompleted)
+            if (viewModel.IsCompleted)
             {
                 var doneTag = new Tag(tagAsset.CloneTree(), I18n.Get("DoneTag"),
                     Colors.Design3.NonContextual.JonquilYellow.Default, Colors.Design3.Text.OnColor,
@@ -106,7 +106,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 tags.Add(doneTag.Root);
             }
 
-            if (viewModel.Data.IsSigned)
+            if (viewModel.IsSigned)
             {
                 var joinedTag = new Tag(tagAsset.CloneTree(), I18n.Get("JoinedTag"),
                     Colors.Design3.NonContextual.Eucalyptus.Default, Colors.Design3.Text.OnColor,
@@ -116,21 +116,21 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             topText.text = ChallengeTimeHelper.GetChallengeTimeStatusText(viewModel.Data, true);
             exactTimeLabel.text = ChallengeTimeHelper.GetChallengeExactTimeText(viewModel.Data);
-            title.text = viewModel.Data.Title.ToUpper();
-            badge.Url = viewModel.Data.LogoUrl;
+            title.text = viewModel.Title.ToUpper();
+            badge.Url = viewModel.LogoUrl;
 
             // The reward classes and display are only ever added here, never removed, so a reload
             // without a preview keeps the earlier reward layout.
-            if (viewModel.Data.PartRewardsPreview != null)
+            if (viewModel.PartRewardsPreview != null)
             {
-                reward.Url = viewModel.Data.PartRewardsPreview.ImageUrl;
+                reward.Url = viewModel.PartRewardsPreview.ImageUrl;
                 rewardText.text = I18n.Get("AchievementDetailRewardTitle");
                 badgeRewardContainer.AddToClassList("show-reward");
                 badge.AddToClassList("reward");
                 reward.SetDisplay(true);
             }
 
-            description.SetText(viewModel.Data.Description);
+            description.SetText(viewModel.Description);
 
             var formatter = new ChallengeFormatter(viewModel.Data);
 
@@ -139,7 +139,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             
             // Segment count is suppressed when any segment is progressable, because those segments
             // get a progress bar instead of a count.
-            segmentCount.SetDisplay(formatter.SegmentCount.ShouldShow && viewModel.Data.ChallengeSegments.All(s => !s.IsProgressable()));
+            segmentCount.SetDisplay(formatter.SegmentCount.ShouldShow && viewModel.ChallengeSegments.All(s => !s.IsProgressable()));
             segmentLabel.text = formatter.SegmentCount.GetFormattedValue();
 
             experience.SetDisplay(formatter.Experience.ShouldShow);
@@ -148,14 +148,14 @@ namespace Sydenor.UI.UIToolkit.Detail
             coins.SetDisplay(formatter.Coins.ShouldShow);
             coinsLabel.text = formatter.Coins.GetFormattedValue();
 
-            SetProgressView(viewModel.Data, UnitSystem);
+            SetProgressView(viewModel, UnitSystem);
         }
 
         /// <summary>
         /// Three layouts: one bar and label per segment for combos, a single bar for one
         /// progressable segment, otherwise one box per segment with a finished count.
         /// </summary>
-        private void SetProgressView(ChallengeItem data, UnitSystem unitSystem)
+        private void SetProgressView(ChallengeHeaderViewModel data, UnitSystem unitSystem)
         {
             if (data.IsCombo)
             {

@@ -21,6 +21,7 @@ using UnityEngine.InputSystem.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Sydenor.UI.UIToolkit.Common.Elements;
+using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 
 namespace Sydenor.UI.UIToolkit.Device
 {

@@ -32,6 +32,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Friends

@@ -24,6 +24,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.Social {
   public class GroupFeedCommentItem : UitkTemplateScript, IScrollTargetElement {
@@ -63,7 +64,7 @@ namespace Sydenor.UI.UIToolkit.Social {
 
       VisualElement commentSelectContainer = root.AssertQ("CommentSelectContainer");
       
-      bool isCurrentUser = socialManager.IsCurrentUser(groupFeedCommentData.AuthorId);
+      bool isCurrentUser = socialManager.IsCurrentUser(groupFeedCommentData.Author?.FirebaseUid);
       
       var multiActionButton = root.AssertQ<Button>("CommentActionButton");
       // Hidden by default; on mobile it stays hidden and the long press replaces it.
@@ -135,7 +136,7 @@ namespace Sydenor.UI.UIToolkit.Social {
       messageLabel.text = groupFeedCommentData.Content;
 
       // Fire-and-forget: name, avatar and level fill in after the rest of the item is shown.
-      LoadAuthorData(socialManager, careerManager, groupFeedCommentData.AuthorId, authorLabel, authorAvatar,
+      LoadAuthorData(socialManager, careerManager, groupFeedCommentData.Author?.FirebaseUid, authorLabel, authorAvatar,
           authorLevelBadge)
           .AsyncCall();
     }

@@ -163,7 +163,7 @@ namespace Sydenor.UI.UIToolkit.Social
             pinnedBadgeContainer.SetDisplay(groupFeedItemData.IsPinned);
             CreateDropDownActionMenu();
             
-            var (displayName, avatarUrl, careerLevel) = await socialManager.GetAuthorDataAsync(groupFeedItemData.AuthorId);
+            var (displayName, avatarUrl, careerLevel) = await socialManager.GetAuthorDataAsync(groupFeedItemData.Author?.FirebaseUid);
             feedAuthorLabel.text = displayName;
             avatarImage.Url = avatarUrl;
             
@@ -186,7 +186,7 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             // Which options appear depends on two checks: group owners may pin, anyone but the
             // author may report, and the group owner or the author may delete.
-            var isCurrentUser = socialManager.IsCurrentUser(groupFeedItemData.AuthorId);
+            var isCurrentUser = socialManager.IsCurrentUser(groupFeedItemData.Author?.FirebaseUid);
             
             multiActionButton.SetDisplay(true);
             var options = new List<string>();

@@ -34,6 +34,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Button = UnityEngine.UIElements.Button;
 using Attribute = Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts.Attribute;
 using EventType = Sydenor.Backend.Event.Model.EventType;

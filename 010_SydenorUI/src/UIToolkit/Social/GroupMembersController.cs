@@ -73,7 +73,7 @@ namespace Sydenor.UI.UIToolkit.Social
                     return null;
                 }
 
-                List<string> userIds = groupUsers.Select(m => m.UserId).ToList();
+                List<string> userIds = groupUsers.Select(m => m.User.FirebaseUid).ToList();
                 List<UserStatusData> queryUserStatus = await userProfileManager.GetUsersStatusAsync(userIds, ct);
                 if (queryUserStatus == null)
                 {
@@ -88,7 +88,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
                 foreach (GroupUserData groupUser in groupUsers)
                 {
-                    statusDictionary.TryGetValue(groupUser.UserId, out UserStatusData userStatus);
+                    statusDictionary.TryGetValue(groupUser.User.FirebaseUid, out UserStatusData userStatus);
                     // A member with no matching status gets Undefined rather than being dropped,
                     // so the result always has the same count as the input.
                     UserOnlineState onlineState = userStatus?.OnlineState ?? UserOnlineState.Unknown;
@@ -118,7 +118,7 @@ namespace Sydenor.UI.UIToolkit.Social
                     return null;
                 }
 
-                List<string> userIds = groupUsersWithStatus.Select(m => m.GroupUserData.UserId).ToList();
+                List<string> userIds = groupUsersWithStatus.Select(m => m.GroupUserData.User.FirebaseUid).ToList();
                 List<IPublicUserProfile> queryUserProfiles = await GetUserProfilesAsync(userIds, ct);
                 if (queryUserProfiles == null)
                 {
@@ -137,16 +137,16 @@ namespace Sydenor.UI.UIToolkit.Social
                 
                 foreach ((GroupUserData groupUser, UserOnlineState onlineState) in groupUsersWithStatus)
                 {
-                    if (!profileDictionary.TryGetValue(groupUser.UserId, out IPublicUserProfile userProfile))
+                    if (!profileDictionary.TryGetValue(groupUser.User.FirebaseUid, out IPublicUserProfile userProfile))
                     {
-                        Log.Warn("User profile not found for group member {UserId}", groupUser.UserId);
+                        Log.Warn("User profile not found for group member {UserId}", groupUser.User.FirebaseUid);
                         continue;
                     }
 
                     // ShowStatus is true only when a state was resolved; Undefined hides the
                     // status label in the list row.
                     GroupMemberData memberData = new GroupMemberData(
-                        groupUser.UserId,
+                        groupUser.User.FirebaseUid,
                         userProfile.ProfileImageUrl,
                         userProfile.Username,
                         onlineState,

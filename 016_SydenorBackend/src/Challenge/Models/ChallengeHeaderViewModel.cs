@@ -39,6 +39,11 @@ namespace Sydenor.Backend.Challenge.Models
 
         public bool IsCombo { get; }
 
+        /// <summary>
+        /// The same challenge as an item, as the time texts and formatters take it.
+        /// </summary>
+        public ChallengeItem Data { get; }
+
         public ChallengeHeaderViewModel(ChallengeHeaderViewModelContractData data)
         {
             if (data == null)
@@ -64,6 +69,18 @@ namespace Sydenor.Backend.Challenge.Models
                                 new List<ChallengeSegmentItem>().AsReadOnly() :
                                 data.ChallengeSegments.Select(ch => new ChallengeSegmentItem(ch)).
                                 OrderBy(ch => ch.Finished).ToList().AsReadOnly();
+            Data = new ChallengeItem(new ChallengeContractData
+            {
+                StartDateTime = data.StartDateTime,
+                EndDateTime = data.EndDateTime,
+                Title = data.Title,
+                Description = data.Description,
+                Logo = data.LogoUrl,
+                RegisteredCount = data.RegisteredCount,
+                Coins = data.Coins,
+                Experience = data.Experience,
+                ChallengeSegments = data.ChallengeSegments ?? new List<ChallengeContractSegmentItemData>()
+            });
         }
     }
 }
