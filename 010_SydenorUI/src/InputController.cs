@@ -12,7 +12,6 @@ using NLog.Fluent;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PeldaRia.UI.Device;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;

@@ -109,7 +109,7 @@ namespace Sydenor.UI
         /// Read once from AppConfig. ShowMandatoryDataWaiting clears it, so the forced loading
         /// screen appears at most once per process.
         /// </summary>
-        private static bool forceShowMandatoryLoading = AppConfig.ForceShowMandatoryLoading;
+        private static bool forceShowMandatoryLoading = AppConfig.Development.ForceShowMandatoryLoading;
 
         private void Awake()
         {
@@ -145,7 +145,7 @@ namespace Sydenor.UI
 
             this.deepLinkProcessor.ExternalDeepLinkReceived += this.DeepLinkProcessorOnExternalDeepLinkReceived;
 
-            UIScreen.EditorPlatformType = AppConfig.EditorPlatformType ?? UIScreen.EditorPlatformType;
+            UIScreen.EditorPlatformType = AppConfig.TargetPlatform.EditorPlatformType ?? UIScreen.EditorPlatformType;
 
             InitLowMemoryWarnings();
 
@@ -197,7 +197,7 @@ namespace Sydenor.UI
 
             this.ToastController = this.AddController<ToastController>("ToastController");
 
-            if (this.BuildConfig.IsDebug && AppConfig.ShowDebugBar)
+            if (this.BuildConfig.IsDebug && AppConfig.Development.ShowDebugBar)
             {
                 // GameObject.Find returns null when no DebugBar exists in the scene, and the next
                 // line would then throw. This assumes debug builds include it.
@@ -492,11 +492,11 @@ namespace Sydenor.UI
 
             try
             {
-                var formattedSpace = Units.FormatMemory(FilesystemUtils.GetFreeSpace(AppConfig.DataDir));
-                this.log.Info("Available disk space data dir ({DataDir}): {FreeSpace}", AppConfig.DataDir, formattedSpace);
+                var formattedSpace = Units.FormatMemory(FilesystemUtils.GetFreeSpace(AppConfig.Storage.DataDir));
+                this.log.Info("Available disk space data dir ({DataDir}): {FreeSpace}", AppConfig.Storage.DataDir, formattedSpace);
 
-                formattedSpace = Units.FormatMemory(FilesystemUtils.GetFreeSpace(AppConfig.LargeDataDir));
-                this.log.Info("Available disk space large data dir ({LargeDataDir}): {FreeSpace}", AppConfig.LargeDataDir, formattedSpace);
+                formattedSpace = Units.FormatMemory(FilesystemUtils.GetFreeSpace(AppConfig.Storage.LargeDataDir));
+                this.log.Info("Available disk space large data dir ({LargeDataDir}): {FreeSpace}", AppConfig.Storage.LargeDataDir, formattedSpace);
 
                 this.log.Info("GraphicsDeviceType: {GraphicsDeviceType}", SystemInfo.graphicsDeviceType);
                 this.log.Info("VRAM: {GraphicsMemorySize}, CPUs: {CpuCount}, shaderLevel: {ShaderLevel}",

@@ -9,6 +9,9 @@ namespace MPCommon.Model
 
         Connected,
 
-        Disconnected
+        Disconnected,
+
+        // The name the UI uses for a connection that was lost.
+        Lost = Disconnected
     }
 }

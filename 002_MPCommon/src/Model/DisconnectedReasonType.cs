@@ -21,6 +21,13 @@ namespace MPCommon.Model
 
         ConnectionRejected = 7,
 
-        ServerRefusedInvalidClientTime = 8
+        ServerRefusedInvalidClientTime = 8,
+
+        // The names the UI uses for the same reasons.
+        Logout = ByClient,
+        Network = ByNetwork,
+        ClientAppVersionIsTooOld = ServerRefusedOldClient,
+        DuplicatedConnection = ServerRefusedRiderAlreadyConnected,
+        TimeDesync = ServerRefusedInvalidClientTime
     }
 }

@@ -4,6 +4,7 @@ using System.Text.Json;
 
 using NLog;
 
+using Sydenor.Backend.Device;
 using Sydenor.Backend.Device.RemoteControl;
 
 using PeldaRia.Logging;

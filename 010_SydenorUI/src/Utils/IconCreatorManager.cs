@@ -267,7 +267,7 @@ namespace Sydenor.UI.Utils
 
         private void GetAllAvailableParts()
         {
-            var filePath = AppConfig.LargeDataDir + "/garage/avatar_parts/all_parts_id.json";
+            var filePath = AppConfig.Storage.LargeDataDir + "/garage/avatar_parts/all_parts_id.json";
             json = File.ReadAllText(filePath);
             // The asset server URL is cut out of the raw text, not parsed as JSON. It starts three
             // characters after the first ':' and ends two characters before the first ','. With
@@ -371,7 +371,7 @@ namespace Sydenor.UI.Utils
         // --- Manifest ---
         private async Task LoadManifestAsync(CancellationToken ct = default)
         {
-            var bundle = AssetBundle.LoadFromFile(AppConfig.LargeDataDir + "/garage/avatar/" + platformDirectoryName);
+            var bundle = AssetBundle.LoadFromFile(AppConfig.Storage.LargeDataDir + "/garage/avatar/" + platformDirectoryName);
             if (bundle == null) throw new Exception("Loading manifest asset bundle failed.");
 
             manifest = bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");

@@ -57,7 +57,7 @@ public static class UIMpClientStateHelper
         
         // Where an external browser can be opened, the help link is a toast button; otherwise the
         // rider scans a QR code on another device.
-        if (AppConfig.CanUseExternalBrowser)
+        if (AppConfig.TargetPlatform.CanUseExternalBrowser)
         {
             var action = new RemoteAppAction(timeSyncUrl, null, null);
 

@@ -15,5 +15,6 @@ namespace Sydenor.Backend.Activity
 
         // Another name of Error (same value), as the app's code names it.
         Failed = Error,
+        Completed = Success,
     }
 }

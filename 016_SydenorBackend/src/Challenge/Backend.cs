@@ -181,7 +181,8 @@ namespace Sydenor.Backend.Common.ScreenSystem
         S,
         M,
         L,
-        XL
+        XL,
+        Xl = XL
     }
 }
 
@@ -275,7 +276,11 @@ namespace Sydenor.Backend.ContentProvider
         SearchTab,
         ChallengesTab,
         SocialTab,
-        NewContentTab
+        NewContentTab,
+
+        // The names deep links and the UI controller use for the same tabs.
+        Dashboard = HomeTab,
+        Adventure = ChallengesTab
     }
 
     /// <summary>
@@ -384,7 +389,11 @@ namespace Sydenor.Backend.ContentProvider
         FriendDetailScreen,
         GroupMemberDetailScreen,
         SearchRoutesScreen,
-        Achievements
+        Achievements,
+
+        // The names deep links use for the same screens.
+        Dashboard = DashboardScreen,
+        MyGarage = Garage
     }
 }
 
@@ -477,7 +486,10 @@ namespace Sydenor.Backend.Device
         BLE,
         ANT,
         WFTNP,
-        UnityInputDevice
+        UnityInputDevice,
+
+        // A HID remote read through the engine's input system.
+        HID = UnityInputDevice
     }
 
     public enum DeviceAdapterState
@@ -543,7 +555,8 @@ namespace Sydenor.Backend.Device
         RunningCadence = 1 << 7,
         [ObsoleteRunningMode]
         RunningControllable = 1 << 8,
-        RemoteControl = 1 << 9
+        RemoteControl = 1 << 9,
+        Mobile = 1 << 10
     }
 
     /// <summary>

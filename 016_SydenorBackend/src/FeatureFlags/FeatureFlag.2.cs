@@ -123,5 +123,16 @@ namespace Sydenor.Backend.FeatureFlags
         /// Add new flags after this one with value 29 or higher.
         /// </summary>
         DisableVirtualLeaderWkgCap = 28,
+
+        /// <summary>
+        /// Shows the training recommendation screen after the ride tutorial; it has no remote key,
+        /// so it reads as off.
+        /// </summary>
+        RideTutorialTrainingRecommendationScreen = 29,
+
+        // The names the UI uses for the same flags.
+        TargetFrameRate = AppleTV60Fps,
+        DisableReverseTrial = HideReverseTrialScreen,
+        AnalyticTilePath = TileViewAnalytics,
     }
 }

@@ -10,6 +10,9 @@ namespace Sydenor.Backend.Search
         Club,
         Community,
         Event,
-        Challenge
+        Challenge,
+
+        // Search over every kind of content.
+        All
     }
 }

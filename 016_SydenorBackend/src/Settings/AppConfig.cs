@@ -191,6 +191,8 @@ namespace Sydenor.Backend.Settings
 
             public static bool ShowDebugBar => BuildConfig.IsDebug && ConfigParser.GetBoolValue("ShowDebugBar");
 
+            public static bool ForceShowMandatoryLoading => BuildConfig.IsDebug && ConfigParser.GetBoolValue("ForceShowMandatoryLoading");
+
             /// <summary>
             /// 0 means no editor frame-rate override, and is also returned for every release build.
             /// </summary>

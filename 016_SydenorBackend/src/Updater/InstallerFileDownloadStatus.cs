@@ -8,6 +8,12 @@ namespace Sydenor.Backend.Updater
         None = 0,
         DownloadInProgress = 1,
         Downloaded = 2,
-        Failed = 3
+        Failed = 3,
+
+        // The names the update screen uses for the same states.
+        NotAvailable = None,
+        NotDownloaded = None,
+        InProgress = DownloadInProgress,
+        Complete = Downloaded
     }
 }

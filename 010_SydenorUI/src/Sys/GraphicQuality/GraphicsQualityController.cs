@@ -961,7 +961,7 @@ public class GraphicsQualityController : MonoBehaviourWithLog,
             // In the editor VSync is off and the frame rate comes from config, with -1 meaning no
             // cap.
             QualitySettings.vSyncCount = 0;
-            Application.targetFrameRate = AppConfig.EditorFps > 0 ? AppConfig.EditorFps : -1;
+            Application.targetFrameRate = AppConfig.Development.EditorFps > 0 ? AppConfig.Development.EditorFps : -1;
         }
     }
 

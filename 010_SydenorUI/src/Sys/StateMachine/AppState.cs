@@ -7,6 +7,9 @@ namespace Sydenor.UI.Sys.StateMachine
     {
         Idle,
         Busy,
-        InTraining
+        InTraining,
+
+        // The name some callers use for Idle: only the dashboard makes the app idle.
+        Dashboard = Idle
     }
 }

@@ -31,7 +31,7 @@ namespace Sydenor.UI.Sys.Url
         /// </summary>
         public async Task OpenUrlAsync(string actionUrl)
         {
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var qrDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(qrDialog, () => qrDialog.SetData(QRDialogViewModelFactory.CreateFromStringUrl(actionUrl, String.Empty))));

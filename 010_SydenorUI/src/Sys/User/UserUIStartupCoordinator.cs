@@ -303,9 +303,10 @@ namespace Sydenor.UI.Sys.User
 
             // The tutorial workout starts instead of the welcome screen for cyclists, for entities
             // that are not workouts, or when EntityId does not parse as an int.
+            int workoutId = 0;
             bool shouldStartTutorialWorkout = tutorialData.RiderType == RideTutorialRiderType.Cyclist
                                               || tutorialData.EntityType != RideTutorialEntityType.Workout
-                                              || !int.TryParse(tutorialData.EntityId, out int workoutId);
+                                              || !int.TryParse(tutorialData.EntityId, out workoutId);
 
             if (shouldStartTutorialWorkout)
             {

@@ -21,7 +21,7 @@ namespace Sydenor.UI.Update.New
             
             // Without an external browser the link is shown as a QR code for another device; the
             // dialog's data is set in the callback passed with the show command.
-            if (!AppConfig.CanUseExternalBrowser) {
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser) {
                 var dialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(dialog, () => {
                          dialog.SetData(QRDialogViewModelFactory.CreateFromStringUrl(url,

@@ -24,6 +24,20 @@ namespace Sydenor.Backend.Activity.Model
         /// Tutorial serializes as "route", the same string Route uses. The string alone cannot tell
         /// the two apart.
         /// </summary>
-        [EnumMember(Value = "route")] Tutorial = 12
+        [EnumMember(Value = "route")] Tutorial = 12,
+
+        // The names the rider-status mapping uses for the same types.
+        ROUTE = Route,
+        WORKOUT = Workout,
+        EVENT = Race,
+        GROUP_RIDE = GroupRide,
+        FREE_RIDE = FreeRide,
+
+        // Multi-screen and activity-font variants the rider-status mapping knows; nothing in the
+        // backend starts them.
+        ROUTE_MULTISCREEN = 13,
+        WORKOUT_MULTISCREEN = 14,
+        ACTIVITY_FONT = 15,
+        ACTIVITY_FONT_MULTISCREEN = 16
     }
 }

@@ -41,5 +41,27 @@ namespace Sydenor.Backend.Device.RemoteControl
         ShiftLeftLower,
         ShiftRightUpper,
         ShiftRightLower,
+
+        // The names the UI's remote-control bindings use for the same commands.
+        Unknown = None,
+        Plus = Increase,
+        Minus = Decrease,
+        Left = NavigateLeft,
+        Right = NavigateRight,
+        Up = NavigateUp,
+        Down = NavigateDown,
+        Y = ButtonY,
+        X = ButtonX,
+        Z = ButtonZ,
+        A = ButtonA,
+        B = ButtonB,
+        Square = ButtonSquare,
+        Circle = ButtonCircle,
+        LTF = LeftTiltForward,
+        LTB = LeftTiltBackward,
+        RTRD = RightMinus,
+        RTIU = RightPlus,
+        LFn = LeftFunction,
+        RFn = RightFunction,
     }
 }

@@ -10,5 +10,10 @@ namespace Sydenor.Backend.Device.RemoteControl
         Released,
         Clicked,
         Repeated,
+
+        // The names the UI's action resolver uses for the same phases.
+        Press = Pressed,
+        Release = Released,
+        Hold = Repeated,
     }
 }

@@ -10,6 +10,9 @@ namespace Sydenor.Backend.Tutorial.Model
         Adventure,
         Training,
         Social,
-        Triathlon
+        Triathlon,
+
+        // The name the startup coordinator uses for the default (plain cyclist) rider type.
+        Cyclist = Default
     }
 }

@@ -21,5 +21,14 @@ namespace Sydenor.Backend.UserStatus.Model
         Race,
         [EnumMember(Value = "WORKOUT")]
         Workout,
+
+        // A guest on another rider's route; nothing reports it yet.
+        RouteGuest,
+
+        // The names the rider-status mapping uses for the same statuses.
+        OffRide = Online,
+        FreeRide = Ride,
+        FreeRideOnRoute = Ride,
+        Event = Race,
     }
 }

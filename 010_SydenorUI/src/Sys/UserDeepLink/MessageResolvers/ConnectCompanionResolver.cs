@@ -15,7 +15,7 @@ namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
     {
         protected override void Resolve(ConnectCompanionDeepLinkMessage message)
         {
-            if (!AppConfig.TvOsOrEditorTvOs)
+            if (!AppConfig.TargetPlatform.TvOsOrEditorTvOs)
             {
                 UIUtils.OpenUrl($"https://companion-app.example/download");
                 return;

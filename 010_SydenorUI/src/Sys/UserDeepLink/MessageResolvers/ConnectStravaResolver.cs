@@ -27,7 +27,7 @@ namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
         {
             // Without an external browser, a QR dialog lets the user continue on another device
             // instead of opening a URL.
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var confirmation = UIRect.Create<QRDialog>();
                 confirmation.SetData(QRDialogViewModelFactory.CreateConnectedApps(this.urlProvider));

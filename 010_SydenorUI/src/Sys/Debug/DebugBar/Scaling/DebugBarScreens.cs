@@ -494,38 +494,38 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Scaling
 
             if (screenType == "RouteDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/route/{parameters["route-id"]}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/route/{parameters["route-id"]}");
             }
 
             if (screenType == "ChallengeDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/challenges/{parameters["challenge-id"]}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/challenges/{parameters["challenge-id"]}");
             }
 
             if (screenType == "TrainingPlanDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/training-plans/{parameters["training-plan-id"]}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/training-plans/{parameters["training-plan-id"]}");
             }
 
             if (screenType == "EventInvitationDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/events");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/events");
             }
 
             if (screenType == "EventDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/events/{parameters["event-id"]}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/events/{parameters["event-id"]}");
             }
 
             if (screenType == "WorkoutDetailScreen")
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/workouts/{parameters["workout-id"]}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/workouts/{parameters["workout-id"]}");
             }
 
             // Club addresses are matched by their type rather than by the first component name.
             if (address is Sydenor.Backend.Social.Content.ClubDetailScreenAddress club)
             {
-                return new RemoteAppAction($"{AppConfig.RidersPortalUrl}/clubs/{club.ClubId}");
+                return new RemoteAppAction($"{AppConfig.Services.RidersPortalUrl}/clubs/{club.ClubId}");
             }
 
             return null;
