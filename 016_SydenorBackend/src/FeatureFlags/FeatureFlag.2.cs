@@ -124,11 +124,18 @@ namespace Sydenor.Backend.FeatureFlags
         /// </summary>
         DisableVirtualLeaderWkgCap = 28,
 
+        // Switches of the orchestrated training screens; no backend key maps them (ToFlag gives
+        // "unknown"), so they read as off.
+        WorkoutOrchestratedChanges = 29,
+        WorkoutBffOrchestration = 30,
+        OrchestratedTrainingScreen = 31,
+        NewSpectatorUITemporaryViaOrchestrator = 32,
+
         /// <summary>
         /// Shows the training recommendation screen after the ride tutorial; it has no remote key,
         /// so it reads as off.
         /// </summary>
-        RideTutorialTrainingRecommendationScreen = 29,
+        RideTutorialTrainingRecommendationScreen = 33,
 
         // The names the UI uses for the same flags.
         TargetFrameRate = AppleTV60Fps,
