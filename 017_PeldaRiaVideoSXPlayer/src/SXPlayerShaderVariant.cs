@@ -14,6 +14,9 @@ namespace PeldaRia.Video.SXPlayer
         /// <summary>
         /// Frame interpolation shader variant for 2nd generation devices onwards.
         /// </summary>
-        FrameInterpolationGen2 = 1
+        FrameInterpolationGen2 = 1,
+
+        // The short name the debug view uses.
+        Gen2 = FrameInterpolationGen2
     }
 }

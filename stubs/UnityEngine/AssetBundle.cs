@@ -65,5 +65,14 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object => null;
 
         public Object[] LoadAllAssets() => new Object[0];
+
+        // A bundle made from downloaded data, listed as loaded.
+        internal static AssetBundle CreateLoaded(string name)
+        {
+            var bundle = new AssetBundle { name = name };
+            lock (loaded)
+                loaded.Add(bundle);
+            return bundle;
+        }
     }
 }

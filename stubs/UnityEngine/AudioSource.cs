@@ -6,5 +6,11 @@ namespace UnityEngine
         public void Play()
         {
         }
+
+        public float volume { get; set; } = 1f;
+
+        public bool playOnAwake { get; set; } = true;
+
+        public AudioClip clip { get; set; }
     }
 }

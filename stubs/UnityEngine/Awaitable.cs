@@ -55,5 +55,9 @@ namespace UnityEngine
 
             public void GetResult() => awaitable.cancellationToken.ThrowIfCancellationRequested();
         }
+
+        // Continues when the operation is done, on the thread that completes it (the main thread).
+        internal static Awaitable FromAsyncOperation(AsyncOperation operation) =>
+            new Awaitable(() => operation.isDone, continuation => operation.completed += _ => continuation());
     }
 }

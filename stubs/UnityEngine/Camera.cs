@@ -59,5 +59,14 @@ namespace UnityEngine
             }
             set => projectionMatrixField = value;
         }
+
+        public RenderTexture targetTexture { get; set; }
+
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        // Nothing is drawn: the target texture keeps what it holds.
+        public void Render()
+        {
+        }
     }
 }

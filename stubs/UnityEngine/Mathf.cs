@@ -132,5 +132,27 @@ namespace UnityEngine
             t = Repeat(t, length * 2f);
             return length - Abs(t - length);
         }
+
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
+
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
     }
 }

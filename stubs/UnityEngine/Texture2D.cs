@@ -199,5 +199,33 @@ namespace UnityEngine
             }
             return builder.Save();
         }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            CheckReadable();
+            return pixels[Index(y, height) * width + Index(x, width)];
+        }
+
+        // Copies a block of RenderTexture.active (cleared pixels when it holds none) to (destX, destY).
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            CheckReadable();
+            var active = RenderTexture.active;
+            for (var y = 0; y < (int)source.height; y++)
+            {
+                for (var x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, tx = destX + x, ty = destY + y;
+                    if (tx < 0 || ty < 0 || tx >= width || ty >= height)
+                        continue;
+                    var inSource = active != null && active.pixels != null && active.pixels.Length == active.width * active.height && sx >= 0 && sy >= 0 && sx < active.width && sy < active.height;
+                    pixels[ty * width + tx] = inSource ? active.pixels[sy * active.width + sx] : Color.clear;
+                }
+            }
+        }
     }
 }

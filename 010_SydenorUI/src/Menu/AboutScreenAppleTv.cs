@@ -1,13 +1,8 @@
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Menu.Settings;
 using Sydenor.UI.Common.Title;
-using Sydenor.UI.ModelView.ContextMenu;
 using Sydenor.UI.Common.Consts;
-using Sydenor.Backend.Profile;
-using Sydenor.Backend.Settings.Repositories;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.ModelView.Settings.Model;
 using PeldaRia.UI;
 using PeldaRia.Utils;
 using UnityEngine;

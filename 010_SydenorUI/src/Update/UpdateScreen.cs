@@ -10,7 +10,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.UDN;
 using Sydenor.UI.Update.New;
 
 namespace Sydenor.UI.Update

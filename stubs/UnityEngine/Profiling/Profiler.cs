@@ -26,5 +26,8 @@ namespace UnityEngine.Profiling
 
         // Bytes of native engine memory the object holds; the stand-in's objects live on the managed heap alone.
         public static long GetRuntimeMemorySizeLong(Object o) => 0;
+
+        // A headless player has no graphics driver, so it holds no memory.
+        public static long GetAllocatedMemoryForGraphicsDriver() => 0;
     }
 }

@@ -4,7 +4,6 @@ namespace Sydenor.UI.Sys.Video
     using global::PeldaRia.GeoMaths;
     using NLog;
     using global::PeldaRia.AR;
-    using global::PeldaRia.Logging.Extensions;
     using global::PeldaRia.Maths;
     using global::PeldaRia.Video;
     using UnityEngine;

@@ -4,7 +4,6 @@ namespace Sydenor.UI.Sys.Video
     using Sydenor.Backend.FeatureFlags;
     using UnityEngine;
     using NLog;
-    using global::PeldaRia.Logging.Extensions;
 
     using System;
     using global::PeldaRia.Video;

@@ -2,7 +2,6 @@ using System;
 using PeldaRia.UI;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Sound;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Sys.RemoteAnalytics;

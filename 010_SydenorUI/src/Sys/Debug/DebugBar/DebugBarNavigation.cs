@@ -1,14 +1,10 @@
 using System;
 using System.Linq;
-using Sydenor.UI.Sys.Render;
 using Sydenor.UI.UIToolkit.Common.Navigation;
-using Sydenor.UI.UIToolkit.Common.Navigation.Elements;
-using Sydenor.UI.UIToolkit.Extensions;
 using UnityEngine.UIElements;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Sys.GraphicQuality;
 using Sydenor.UI.UIToolkit;
-using Sydenor.UI.UIToolkit.Common.Navigation.Interfaces;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; no camera
+// renders here, so it holds only what Graphics.Blit copied into it (else cleared pixels).
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+        }
+
+        public int depth { get; set; }
+
+        // What was copied into it (Graphics.Blit); null while it holds nothing.
+        internal Color[] pixels;
+
+        // The texture that ReadPixels reads from and Blit writes to when given null.
+        public static RenderTexture active { get; set; }
+
+        public bool Create() => true;
+
+        public void Release()
+        {
+            pixels = null;
+        }
+    }
+}
