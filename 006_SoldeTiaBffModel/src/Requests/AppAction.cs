@@ -17,5 +17,6 @@ namespace SoldeTia.Bff.Model.Requests
         OpenRidersPortal = RidersPortalOpened,
         FinishAppTour = AppTourFinished,
         FinishTutorial = TutorialFinished,
+        BFFExternalBrowserLoad = RidersPortalOpened,
     }
 }

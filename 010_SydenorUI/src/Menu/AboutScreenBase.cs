@@ -12,6 +12,7 @@ using PeldaRia.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using ButtonStyle = Sydenor.UI.Common.Factories.ButtonStyle;
 
 namespace Sydenor.UI.Menu
 {
@@ -870,8 +871,7 @@ namespace Sydenor.UI.Menu
                 ButtonStyles.Accent.Small,
                 I18n.Get("RateUsTitle"),
                 icon: Resources.Load<Sprite>("Images/Design3/icon-sydenor"),
-                singleLineText: true,
-                onClick: controller.OpenRateUs);
+                action: controller.OpenRateUs);
             // A centred pivot lets the icon rotate and scale around its middle rather than a
             // corner.
             rateUsButton.Image.RectTransform.pivot = new Vector2(0.5f, 0.5f);

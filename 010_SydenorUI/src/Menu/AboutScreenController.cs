@@ -58,7 +58,7 @@ namespace Sydenor.UI.Menu
             // to the URL from the update info.
             if (updater.UpdateInfo.CdnInstallation)
             {
-                ScreenSystem.Screens.Push(UIRect.Create<Update.UpdateScreen>());
+                Common.ScreenSystem.Screens.Push(UIRect.Create<Update.UpdateScreen>());
             }
             else
             {

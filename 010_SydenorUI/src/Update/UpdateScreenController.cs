@@ -32,7 +32,7 @@ namespace Sydenor.UI.Update
             base.Start();
 
             // UpdateInfo is dereferenced here without the null check UpdateAction performs.
-            screen.Set(updater.UpdateInfo.Description, updater.UpdateInfo.LatestVersion);
+            screen.Set(updater.GetReleaseNotesForCurrentLang(), updater.UpdateInfo.LatestVersion);
         }
 
         private void Update()

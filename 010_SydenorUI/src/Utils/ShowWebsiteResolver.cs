@@ -5,6 +5,7 @@ using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Sys.UserDeepLink;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 namespace Sydenor.UI.Utils
 {

@@ -24,7 +24,7 @@ public static class UIMpClientStateHelper
         if (state.ConnectionState != ConnectionStateType.Lost)
         {
             new Toast(state.ConnectionState.ToString(),ToastStyle.Warning)
-                .Show(showOnlyIfNotDuplicated: true);
+                .Show(hideDuplicates: true);
         }
         else
         {
@@ -44,7 +44,7 @@ public static class UIMpClientStateHelper
                 _ => $"{state.ConnectionState} - {state.DisconnectedReason}"
             };
             
-            new Toast(notificationText, ToastStyle.Warning).Show(showOnlyIfNotDuplicated: true);
+            new Toast(notificationText, ToastStyle.Warning).Show(hideDuplicates: true);
         }
 
     }
@@ -68,7 +68,7 @@ public static class UIMpClientStateHelper
                 I18n.General.Get("help"),
                 () => action.Process().AsyncCall(),
                 true));
-            toast.Show(showOnlyIfNotDuplicated: true);
+            toast.Show(hideDuplicates: true);
             return;
         }
 

@@ -12,6 +12,7 @@ namespace Sydenor.Backend.AnalyticsNew
         /// </summary>
         public const string PanoramaUsedEvent                   = "panorama_used_event"; 
         public const string VideoPlayerUsedEvent                = "videoplayer_used";
+        public const string AppStartEvent                       = "app_start";
 
         /// <summary>
         /// Parameters for PanoramaUsedEvent. The mode takes one of the Panorama*Value strings

@@ -75,5 +75,13 @@ namespace Sydenor.Backend.AnalyticsNew
             // Every login type other than EmailPass maps to an empty string.
             return loginType == AuthType.EmailPass ? "email" : "";
         }
+
+        /// <summary>
+        /// The event sent once when the app starts; the registered contexts go with it.
+        /// </summary>
+        public static IAnalyticEventDataCollector CreateAppStartEvent(this IAnalyticEventManager analyticEventManager)
+        {
+            return analyticEventManager.CreateEventDataCollector(AnalyticConstants.AppStartEvent);
+        }
     }
 }

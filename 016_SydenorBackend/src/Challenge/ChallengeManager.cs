@@ -27,6 +27,14 @@ namespace Sydenor.Backend.Challenge
         /// The provider's success flag is thrown away, so callers cannot tell whether registration
         /// took effect.
         /// </summary>
+        /// <summary>
+        /// The manager keeps no data of its own; a provider that caches is cleared.
+        /// </summary>
+        public void ClearCachedData()
+        {
+            (challengeDataProvider as Sydenor.Backend.Utils.ICachedData)?.ClearCachedData();
+        }
+
         public async Task RegisterToChallengeAsync(string challengeId)
         {
             await challengeDataProvider.RegisterToChallengeAsync(challengeId);

@@ -86,6 +86,8 @@ namespace PeldaRia.Utils.Units
         KCal = Calorie,
         kmh = KilometersPerHour,
         mph = MilesPerHour,
+        B = Byte,
+        MB = Megabyte,
     }
 
     /// <summary>

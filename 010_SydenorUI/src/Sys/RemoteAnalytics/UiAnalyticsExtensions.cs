@@ -3,7 +3,6 @@ using System.Linq;
 using Sydenor.Backend.Social.Club;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Training.Analytics;
-using Sydenor.UI.UIToolkit.Detail.EventButtonsController;
 using PeldaRia.Analytics;
 using PeldaRia.UI;
 using PeldaRia.UI.ListView;

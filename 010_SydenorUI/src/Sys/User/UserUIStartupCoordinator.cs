@@ -12,6 +12,7 @@ using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Tos;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.TrainingCalendar;
+using Sydenor.Backend.TrainingCalendar.Model;
 using Sydenor.Backend.Tutorial;
 using Sydenor.Backend.Tutorial.Model;
 using Sydenor.Backend.Updater;

@@ -11,6 +11,11 @@ namespace Sydenor.UI.Sys.UserDeepLink
     {
         public Type MessageType => typeof(T);
 
-        protected abstract void Resolve(T message);
+        // A resolver that overrides nothing (ShowVideoResolver) leaves the message unhandled.
+        protected virtual void Resolve(T message)
+        {
+        }
+
+        void IDeeplinkMessageResolver.Resolve(BaseSydenorDeepLinkMessage baseMessage) => Resolve((T)baseMessage);
     }
 }

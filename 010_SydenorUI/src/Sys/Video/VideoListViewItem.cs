@@ -10,6 +10,7 @@ namespace Sydenor.UI.Sys.Video
     using Sydenor.UI.Common.Consts;
     using Sydenor.UI.Common.Factories;
     using Sydenor.UI.Common.Styles;
+    using ButtonStyle = Sydenor.UI.Common.Factories.ButtonStyle;
 
     /// <summary>
     /// List row for one route video: name, size, quality and status labels, two action buttons and

@@ -14,7 +14,7 @@ namespace Sydenor.UI.Sys.Video
         /// </summary>
         public static bool CheckFreeSpaceForVideoDownload(this RouteVideoManager videoManager, long videoSize, long replacedVideoSize = 0)
         {
-            long space = videoManager.GetFreeSpaceForVideoDownload();
+            long space = videoManager.GetFreeSpaceForVideoDownload() ?? -1;
             // The replaced video's size is subtracted because it is freed; e.g. 500 free, 800 new,
             // 400 replaced needs only 400.
             if (space <= -1 || space >= videoSize - replacedVideoSize)

@@ -27,7 +27,12 @@ namespace Sydenor.Backend.AR.Avatar
         {
             None,
             Immediate,
-            OlderThan
+            OlderThan,
+
+            // The names the debug bar's strategy list uses for the same strategies.
+            Manual = None,
+            LinearTime = Immediate,
+            UsageCount = OlderThan
         }
 
         private static readonly ILogger Log = SydenorLogger.GetLogger();

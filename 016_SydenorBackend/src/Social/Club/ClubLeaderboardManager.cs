@@ -25,7 +25,12 @@ namespace Sydenor.Backend.Social.Club
             Indoor,
             Outdoor,
             ActiveTime,
-            MemberSince
+            MemberSince,
+
+            // The names the analytics mapping uses for the same parameters.
+            Elevation = ElevationGain,
+            IndoorCyclingExperience = Indoor,
+            OutdoorCyclingExperience = Outdoor
         }
 
         private static readonly NLog.ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();

@@ -56,7 +56,7 @@ namespace Sydenor.UI.Sys.Debug.AdminDebugView
 				return;
 
 			// Only Auto mode shows a number; any other mode shows "-".
-			if (c.QualityMode == GraphicsQualityController.EGraphicsQualityMode.Auto)
+			if (c.QualityMode == GraphicsQualityController.QualityModeEnum.NewQuality)
 			{
 				// Level 5 is shown as the auto-picked level with an "A" suffix, e.g.
 				// AutoQualityLevel 3 shows "3A".

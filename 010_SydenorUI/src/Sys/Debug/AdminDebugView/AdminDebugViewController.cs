@@ -6,6 +6,7 @@ using PeldaRia.Configurations;
 using PeldaRia.Logging;
 using PeldaRia.UI;
 using PeldaRia.UI.Controller;
+using Sydenor.Backend.Route.PerformanceTest;
 using UnityEngine;
 
 namespace Sydenor.UI.Sys.Debug.AdminDebugView

@@ -3,6 +3,7 @@ using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
 using PeldaRia.UI.Controller;
 using PeldaRia.Utils.Performance;
+using Sydenor.Backend.Route.PerformanceTest;
 using UnityEngine;
 
 namespace Sydenor.UI.Sys.Debug.AdminDebugView

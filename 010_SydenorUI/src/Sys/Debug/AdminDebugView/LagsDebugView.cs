@@ -2,7 +2,7 @@ using Sydenor.UI.Common.Consts;
 using PeldaRia.UI;
 using PeldaRia.UI.Controller;
 using PeldaRia.Utils.Units;
-using Sydenor.Backend.Utils.Units;
+using static Sydenor.Backend.Utils.Units;
 using TMPro;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
 {
     using System;
     using System.Threading.Tasks;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
     using global::PeldaRia.Analytics;
 

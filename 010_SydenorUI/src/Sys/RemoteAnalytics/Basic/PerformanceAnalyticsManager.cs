@@ -5,7 +5,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
     using Backend.Training.Analytics;
     using Caliburn.Micro;
     using JetBrains.Annotations;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
     using global::PeldaRia.Analytics;
     using global::PeldaRia.Analytics.Common;

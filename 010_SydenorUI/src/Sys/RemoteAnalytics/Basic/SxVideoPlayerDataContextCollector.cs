@@ -1,9 +1,8 @@
 namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
 {
-    using Analytics.Common;
     using Caliburn.Micro;
     using JetBrains.Annotations;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
     using global::PeldaRia.Analytics;
     using global::PeldaRia.Analytics.Common;

@@ -11,6 +11,7 @@ using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
 {

@@ -61,7 +61,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.CrashTest
         /// </summary>
         public static void ForceCrash()
         {
-            Utils.ForceCrash(ForcedCrashCategory.FatalError);
+            UnityEngine.Diagnostics.Utils.ForceCrash(ForcedCrashCategory.FatalError);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.CrashTest
         /// </summary>
         public static void ForceCrashAccessViolation()
         {
-            Utils.ForceCrash(ForcedCrashCategory.AccessViolation);
+            UnityEngine.Diagnostics.Utils.ForceCrash(ForcedCrashCategory.AccessViolation);
         }
 
         /// <summary>
