@@ -29,7 +29,7 @@ namespace Sydenor.UI.Utils
             {
                 // The dialog title is localized. The URL is encoded as given, without validation.
                 QRDialogViewModel model = QRDialogViewModelFactory.CreateFromStringUrl(url, Sydenor.Backend.Translation.I18n.Get("RedirectDialogTitle"));
-                QRDialog qrDialog = new QRDialog(model);
+                QRDialog qrDialog = QRDialog.Create(model);
                 Screens.ShowUitkDialog(qrDialog, true);
             }
             else

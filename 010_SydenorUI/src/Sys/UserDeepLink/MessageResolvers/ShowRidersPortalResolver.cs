@@ -39,7 +39,7 @@ namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
             // opening a URL.
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateRidersPortal(urlProvider)));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateRidersPortal(urlProvider)));
             }
             else
             try
