@@ -227,5 +227,7 @@ namespace UnityEngine
                 }
             }
         }
+
+        public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
     }
 }

@@ -128,8 +128,8 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
 
             for (int i = 0; i < ListItemsLimit; i++)
             {
-                DetailedRidersItem item = new(riderItemTemplate.CloneTree(), onRiderClick);
-                item.SetDisplay(show: false);
+                DetailedRidersItem item = new(riderItemTemplate.CloneTree(), onRiderClick, null);
+                item.SetDisplay(false);
                 riderItems.Add(item);
                 riderItemList.Add(item.Root);
             }
@@ -176,7 +176,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             this.riderItems.ForEach(item => item.CareerManager = careerManager);
             // The button stays hidden until UpdateFriendsButtons finds at least one friend on the
             // route.
-            this.friendsButton.SetDisplay(show: false);
+            this.friendsButton.SetDisplay(false);
 
             RegisterUpdateFunc(SparseUpdate, TimeSpan.FromMilliseconds(250));
         }
@@ -271,13 +271,13 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             if ((this.filter & DetailedRidersWidgetFilter.Women) != 0)
             {
                 ridersToOrderBy = ridersToOrderBy
-                    .Where(x => x.Gender == Backend.User.UserGender.Woman || x.IsOneOf(followedRider, grLeader))
+                    .Where(x => x.Gender == Backend.User.UserGender.Female || x.IsOneOf(followedRider, grLeader))
                     .ToList();
             }
             else if ((this.filter & DetailedRidersWidgetFilter.Men) != 0)
             {
                 ridersToOrderBy = ridersToOrderBy
-                    .Where(x => x.Gender == Backend.User.UserGender.Man || x.IsOneOf(followedRider, grLeader))
+                    .Where(x => x.Gender == Backend.User.UserGender.Male || x.IsOneOf(followedRider, grLeader))
                     .ToList();
             }
 
@@ -343,11 +343,11 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
                     return;
                 }
 
-                this.friendsButton.SetDisplay(show: false);
+                this.friendsButton.SetDisplay(false);
                 return;
             }
 
-            this.friendsButton.SetDisplay(show: true);
+            this.friendsButton.SetDisplay(true);
             this.friendsButtonLabel.text = I18n.Get("RideScreenNumberOfFriends", friendCount).ToUpper();
             this.friendsButton.EnableInClassList("toggled", isFiltered);
         }
@@ -449,7 +449,7 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
                 selectedOption = 2;
             }
 
-            var dropdown = new DropdownList(button, this.categoryDropdownOptions.Values, selectedOption, itemHeight: 240, uss: "gender-category");
+            var dropdown = new DropdownList(button, this.categoryDropdownOptions.Values, selectedOption, 240, "gender-category");
             dropdown.OnSelect += (i) =>
             {
                 // This maps the chosen index back to a filter through the dictionary's key order,
