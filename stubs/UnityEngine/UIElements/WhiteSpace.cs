@@ -4,6 +4,7 @@ namespace UnityEngine.UIElements
     public enum WhiteSpace
     {
         Normal,
-        NoWrap
+        NoWrap,
+        PreWrap
     }
 }

@@ -156,7 +156,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Quality
             }
 
             var dropdown =
-                new DropdownList(button, options, preSelectedIndex);
+                new DropdownList(button, options, preSelectedIndex, 0f);
             dropdown.OnSelect += i =>
             {
                 DropDownChanged(button, i);

@@ -402,7 +402,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Scaling
 
                             style =
                             {
-                                backgroundColor = new Color32(17, 7, 40, (byte)(255 * 0.25f)),
+                                backgroundColor = (Color)new Color32(17, 7, 40, (byte)(255 * 0.25f)),
                                 position = Position.Absolute,
                                 right = 0,
                                 top = 0,
@@ -455,7 +455,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Scaling
 
                             style =
                             {
-                                backgroundColor = new Color32(17, 7, 40, (byte)(255 * 0.79f)),
+                                backgroundColor = (Color)new Color32(17, 7, 40, (byte)(255 * 0.79f)),
                                 position = Position.Absolute,
                                 right = 0,
                                 top = 0,

@@ -174,10 +174,12 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Settings
 				// A flag absent at load counts as edited whenever it is set, whatever its value.
 				editMark.visible = !oneTimeFlags.ContainsKey(flag) 
 				                   || oneTimeFlagsModified[flag] != oneTimeFlags[flag];
-				remove.visible = remove.enabledSelf = true;
+				remove.SetEnabled(true);
+				remove.visible = true;
 			});
 			
-			remove.visible = remove.enabledSelf = oneTimeFlags.ContainsKey(flag);
+			remove.SetEnabled(oneTimeFlags.ContainsKey(flag));
+			remove.visible = oneTimeFlags.ContainsKey(flag);
 			remove.clicked += () =>
 			{
 				oneTimeFlagsModified.Remove(flag);
@@ -188,7 +190,8 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Settings
 				// Removing a flag that was loaded is an edit; removing one added only in the panel
 				// is not.
 				editMark.visible = oneTimeFlags.ContainsKey(flag);
-				remove.visible = remove.enabledSelf = false;
+				remove.SetEnabled(false);
+				remove.visible = false;
 			};
 			
 			oneTimeFlagItems.Add(container);
