@@ -38,5 +38,45 @@ namespace PeldaRia.Utils
 
             return -1;
         }
+
+        /// <summary>
+        /// The first element with the largest key; an empty sequence throws.
+        /// </summary>
+        public static TSource MaxBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return PickBy(source, keySelector, 1);
+        }
+
+        /// <summary>
+        /// The first element with the smallest key; an empty sequence throws.
+        /// </summary>
+        public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return PickBy(source, keySelector, -1);
+        }
+
+        private static TSource PickBy<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector, int sign)
+        {
+            var comparer = Comparer<TKey>.Default;
+            using var e = source.GetEnumerator();
+            if (!e.MoveNext())
+            {
+                throw new InvalidOperationException("Sequence contains no elements");
+            }
+
+            var best = e.Current;
+            var bestKey = keySelector(best);
+            while (e.MoveNext())
+            {
+                var key = keySelector(e.Current);
+                if (comparer.Compare(key, bestKey) * sign > 0)
+                {
+                    best = e.Current;
+                    bestKey = key;
+                }
+            }
+
+            return best;
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace PeldaRia.Logging
 
         public static ILogger GetLogger(MethodBase method) => GetLogger(method.DeclaringType);
 
-        public static ILogger GetLogger(object obj) => GetLogger(obj.GetType());
+        public static ILogger GetLogger(this object obj) => GetLogger(obj.GetType());
 
         /// <summary>
         /// NoInlining keeps frame 1 pointing at the real caller.

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.UI.Common.Content.SwimLane;
+using Sydenor.UI.UIToolkit;
 using PeldaRia.Analytics;
 using PeldaRia.UI.Analytics.Basic;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
 
         //Send analytics event from UIToolkit
         Task Fire(string uiId, string interactionId);
+        Task FireAnalytics(string uiId, string interactionId, UitkScreen screen);
         /// <summary>
         /// Overloads for UI Toolkit controls; the toggle overload also sends its new value.
         /// </summary>

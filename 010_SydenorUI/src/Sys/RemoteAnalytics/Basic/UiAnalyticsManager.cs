@@ -268,6 +268,30 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
             }
         }
 
+        /// <summary>
+        /// An interaction with ids of its own, sent with the screen it happened on (when there is one).
+        /// </summary>
+        public async Task FireAnalytics(string uiId, string interactionId, UitkScreen screen)
+        {
+            try
+            {
+                var interactionCollector = CreateInteractionDataCollector();
+                if (screen != null)
+                {
+                    interactionCollector.WithAddressable(screen.ScreenAnalytics, screen.AnalyticName);
+                }
+
+                await interactionCollector
+                    .WithUid(uiId)
+                    .WithInteractionId(interactionId)
+                    .SendAsync();
+            }
+            catch (Exception e)
+            {
+                Log.Warn(e, "Cannot send interaction event, cause: {Cause}", e.Message);
+            }
+        }
+
         public async Task FireAnalytics(Button button, string? analyticsName = null)
         {
             try

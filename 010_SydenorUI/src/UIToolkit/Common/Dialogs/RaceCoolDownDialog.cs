@@ -142,7 +142,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             
             picture.Url = result.UserAvatarUrl;
             nameLabel.text = result.NameLong;
-            timeLabel.text = TimeFormatter.Format(result.Time.TotalSeconds, TimeFormat.UpToTenthSeconds);
+            timeLabel.text = TimeFormatter.Format(result.Time.TotalSeconds, TimeFormat.Style13);
 
             // Any racer whose time equals the winner's counts as first and shows no gap.
             var firstPlace = result.Time == winnerTime;
@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
                 // For a time of 65.3 s against a winner's 60.0 s, the gap is 5.3 s and shows with
                 // a leading "+".
                 var gap = result.Time - winnerTime;
-                gapLabel.text = "+" + TimeFormatter.Format(gap.TotalSeconds, TimeFormat.UpToTenthSeconds);
+                gapLabel.text = "+" + TimeFormatter.Format(gap.TotalSeconds, TimeFormat.Style13);
             }
         }
     }

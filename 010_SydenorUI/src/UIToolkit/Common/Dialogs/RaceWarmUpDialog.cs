@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Sydenor.Backend.Training;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Device.Cycling;
@@ -58,9 +59,9 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             warmupTimeLabel.text = TimeFormatter.Format(0);
 
             leaveButton.Clicked(() => CloseAnd(leave));
-            pairDevicesButton.Clicked(() => Screens.Push(CyclingPairedDevicesScreenBase.CreateScreen(isInSession: true)));
+            pairDevicesButton.Clicked(() => Screens.Push(CyclingPairedDevicesScreenBase.CreateScreen(true)));
             settingsButton.Clicked(openSettings);
-            customizationButton.Clicked(() => RouteTrainingScreen.OpenCustomizeScreen(Backend.Training.Customization.RideScreenVariant.WarmUpScreen, trainingScreen));
+            customizationButton.Clicked(() => RouteTrainingScreen.OpenCustomizeScreen(Backend.Training.Customization.RideScreenVariant.Route, trainingScreen));
 
             // These fields are read by Update and OnEscape, which only run after construction, so
             // assigning them last is enough.

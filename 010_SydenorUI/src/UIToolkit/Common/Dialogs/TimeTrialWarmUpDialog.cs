@@ -71,7 +71,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
 
             settingsButton.Clicked(openSettings);
 
-            customizationButton.Clicked(() => RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Default, trainingScreen));
+            customizationButton.Clicked(() => RouteTrainingScreen.OpenCustomizeScreen(RideScreenVariant.Route, trainingScreen));
 
             leaveAction = leave;
             warmupTraining = warmup;
@@ -100,7 +100,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             var ridersCount = routeTraining.AllRiders.OfType<NetRider>().Count() + 1;
             ridersCountLabel.text = ridersCount.ToString();
 
-            warmupTimeLabel.text = warmupTraining.Time.Format(TimeFormat.HoursMinutesSeconds);
+            warmupTimeLabel.text = TimeFormatter.Format(warmupTraining.Time, TimeFormat.Style1);
             
             // Visibility follows the ShiftingButtonsEnabled property, which is applied on the next
             // tick, not at once.
