@@ -23,10 +23,13 @@ namespace Sydenor.Tests.Backend.Auth
         private readonly Backend backend = new Backend();
         private readonly List<JsonElement> posted = new List<JsonElement>();
         private readonly List<object> published = new List<object>();
+        // The aggregator holds its subscribers weakly.
+        private readonly Recorder recorder;
 
         public OAuthTests()
         {
-            backend.Messenger.Subscribe(new Recorder(published));
+            recorder = new Recorder(published);
+            backend.Messenger.Subscribe(recorder);
         }
 
         public void Dispose() => backend.Dispose();
