@@ -131,6 +131,17 @@ namespace Sydenor.Backend.FeatureFlags
         OrchestratedTrainingScreen = 31,
         NewSpectatorUITemporaryViaOrchestrator = 32,
 
+        /// <summary>
+        /// Shows the training recommendation screen after the ride tutorial; it has no remote key,
+        /// so it reads as off.
+        /// </summary>
+        RideTutorialTrainingRecommendationScreen = 33,
+
+        // The names the UI uses for the same flags.
+        TargetFrameRate = AppleTV60Fps,
+        DisableReverseTrial = HideReverseTrialScreen,
+        AnalyticTilePath = TileViewAnalytics,
+
         // Switches of the first-ride tutorial and of the athlete category in the FTP settings; no
         // backend key maps them either, so they read as off.
         TutorialsOff = 34,
