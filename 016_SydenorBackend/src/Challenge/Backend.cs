@@ -390,6 +390,8 @@ namespace Sydenor.Backend.ContentProvider
         GroupMemberDetailScreen,
         SearchRoutesScreen,
         Achievements,
+        // A campaign address that opens the club challenge named by its club-challenge-id parameter.
+        MakeMeFit,
 
         // The names deep links use for the same screens.
         Dashboard = DashboardScreen,

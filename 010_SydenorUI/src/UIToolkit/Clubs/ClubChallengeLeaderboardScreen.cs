@@ -100,7 +100,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             {
                 challengeId = leaderboardScreenAddress.ChallengeId;
             }
-            else if (address.ScreenType == ScreenType.ClubChallengeLeaderboard &&
+            else if (address.ScreenType == ScreenType.ClubChallengeLeaderboardScreen &&
                      address.Parameters.TryGetValue("challenge-id", out var challengeId))
             {
                 this.challengeId = challengeId;

@@ -80,7 +80,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else
             {
-                if (address.ScreenType == ScreenType.CLUB_CHALLENGE_MEMBERS &&
+                if (address.ScreenType == ScreenType.ClubChallengeMembersScreen &&
                     address.Parameters.TryGetValue("challenge-id", out var
                         idValue))
                 {

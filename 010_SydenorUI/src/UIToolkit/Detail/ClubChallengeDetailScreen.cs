@@ -798,7 +798,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         private void OpenSortingScreen()
         {
             var sortingScreen =
-                (Screens.Push(new SortingScreenAddress(ScreenType.ClubChallengeRoutesSorting)) as SortingScreen);
+                (Screens.Push(new SortingScreenAddress(ScreenType.CollectionSortingScreen)) as SortingScreen);
             sortingScreen.OnSortApply = SortSet;
             sortingScreen.SetSort(routeSortingController.CurrentSortSettings());
         }

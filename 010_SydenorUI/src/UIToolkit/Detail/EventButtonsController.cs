@@ -206,7 +206,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // Accepting closes the current detail screen and reopens the event's detail by session
             // id, so the page is rebuilt as a normal event, not an invitation.
-            var screen = Screens.GetScreen(x => x is DetailContentScreen { Address.ScreenType: Backend.ContentProvider.ScreenType.Detail });
+            var screen = Screens.GetScreen(x => x is DetailContentScreen { Address.ScreenType: Backend.ContentProvider.ScreenType.EventDetailScreen });
             Screens.Remove(screen, true);
             AddressRedirectionDeeplinkResolver.GoToEventDetail(invitationData.SessionId).AsyncCall();
         }
@@ -223,7 +223,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // open.
             await eventManager.RejectInvitationAsync(invitationData.InvitationId, default);
 
-            var screen = Screens.GetScreen(x => x is DetailContentScreen { Address.ScreenType: Backend.ContentProvider.ScreenType.Detail });
+            var screen = Screens.GetScreen(x => x is DetailContentScreen { Address.ScreenType: Backend.ContentProvider.ScreenType.EventDetailScreen });
             Screens.Remove(screen, true);
         }
 

@@ -170,7 +170,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         {
             Close();
 
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresetsScreen));
         }
 
         private async Task InitScrollView()

@@ -171,7 +171,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         private void ShowPresetsScreen()
         {
             Close();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.GaragePresets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresetsScreen));
         }
 
         private void SetCoinsAmount(int amount)

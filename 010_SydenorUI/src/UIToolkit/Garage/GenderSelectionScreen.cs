@@ -125,7 +125,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			
 			await Save();
 			base.Close();
-			Screens.NavigateTo(new BasicScreenAddress(ScreenType.GarageMain));
+			Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
 		}
 
 		private async Task Save()

@@ -117,7 +117,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         private void ShowCustomPresetsScreen()
         {
             this.Close();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Presets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.AvatarPresets));
         }
 
         private void ShowGarageScreen()
@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 await this.SaveUserAvatarPresetAsync(garagePreset);
                 
                 this.Close();
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Presets));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.AvatarPresets));
             }
             catch (Exception e)
             {

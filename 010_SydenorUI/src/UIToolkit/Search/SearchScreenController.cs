@@ -423,7 +423,7 @@ namespace Sydenor.UI.UIToolkit.Search
         public override void ShowFilterPanel(Action<ISearchFilterData> filterApplied)
         {
             var overlayScreen = 
-                Screens.Push(new BasicScreenAddress(ScreenType.WorkoutSearchFilters)) as WorkoutFilterOverlayScreen;
+                Screens.Push(new BasicScreenAddress(ScreenType.SearchWorkoutsFilterScreen)) as WorkoutFilterOverlayScreen;
             
             // The filter panel receives the current filter together with the loaded tags and a
             // duration range of 1 to 180.

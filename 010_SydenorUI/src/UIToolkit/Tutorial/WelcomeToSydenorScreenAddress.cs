@@ -7,7 +7,7 @@ namespace Sydenor.UI.UIToolkit.Tutorial
     /// </summary>
     public class WelcomeToSydenorScreenAddress : BaseScreenAddress
     {
-        public WelcomeToSydenorScreenAddress() : base(ScreenType.WelcomeToSydenorScreen, AddressParameters.Empty)
+        public WelcomeToSydenorScreenAddress() : base(ScreenType.WelcomeToSydenor, AddressParameters.Empty)
         {
         }
     }

@@ -130,7 +130,7 @@ namespace Sydenor.UI.UIToolkit.UserMenu
             menuItems = root.AssertQ("MenuItems");
             menuItems.AssertQ<Button>("Profile").Clicked(() =>
             {
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Profile));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.UserProfile));
             });
             menuItems.AssertQ<Button>("RidersPortal").AsyncClicked(OpenRidersPortal);
             menuItems.AssertQ<Button>("Subscription").Clicked(() =>
@@ -143,7 +143,7 @@ namespace Sydenor.UI.UIToolkit.UserMenu
             });
             menuItems.AssertQ<Button>("Customization").Clicked(() =>
             {
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.CustomizationMenu));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
             });
             
             menuItems.AssertQ<Button>("Achievements").Clicked(() =>

@@ -712,9 +712,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
             var searchScreen = Screens.GetScreen(s =>
                 s is IAddressableScreen
                 {
-                    Address.ScreenType: ScreenType.workout_search
-                    or ScreenType.workout_search_search
-                    or ScreenType.workout_custom_search
+                    Address.ScreenType: ScreenType.SearchScreen
                 }
             );
 

@@ -191,7 +191,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             
             if (screen == null) return;
             var vm =
-                ScreenSystem.Screens.Push(new BasicScreenAddress(ScreenType.TrainingsFiltersPanel)) as
+                ScreenSystem.Screens.Push(new BasicScreenAddress(ScreenType.SearchWorkoutsFilterScreen)) as
                     WorkoutFilterOverlayScreen;
             
             vm.SetFilterData(CurrentFilter, new WorkoutFilterSetup
