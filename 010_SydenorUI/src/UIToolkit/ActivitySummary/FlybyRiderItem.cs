@@ -13,6 +13,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     /// <summary>
     /// A single flyby rider item, shows information about the flyby rider (e.g. name, gender, team, career level, etc.)
     /// It will also contain the Add Friend button for riders that are not already friends.
@@ -61,7 +62,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             flag.Add(countryFlag);
             genderLabel.text = I18n.Get(riderInfo.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             teamLabel.text = riderInfo.Team;
-            timeLabel.text = riderInfo.FlyByTimeInSeconds.Format();
+            timeLabel.text = TimeFormatter.Format(riderInfo.FlyByTimeInSeconds);
         }
 
         private async Task AddFriendButtonClicked(Func<string, Task> addFriendAction, string firebaseUid)

@@ -6,6 +6,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     public class MainValues : UitkTemplateScript
     {
         public MainValues(VisualElement root)
@@ -22,16 +23,16 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             var distance = Root.AssertQ("Distance");
             // The formatter returns the number and the unit as separate strings, in that order,
             // for the current unit system.
-            var distanceParts = data.Distance.FormatDistanceParts(UnitSystem);
+            var distanceParts = Units.FormatDistanceParts(UnitSystem, data.Distance);
             distance.AssertQ<Label>("Value").text = distanceParts[0];
             distance.AssertQ<Label>("Unit").text = distanceParts[1];
 
             var elevation = Root.AssertQ("Elevation");
-            var elevationParts = data.Elevation.FormatClimbParts(UnitSystem);
+            var elevationParts = Units.FormatClimbParts(UnitSystem, data.Elevation);
             elevation.AssertQ<Label>("Value").text = elevationParts[0];
             elevation.AssertQ<Label>("Unit").text = elevationParts[1];
 
-            Root.AssertQ("Time").AssertQ<Label>("Value").text = data.MovingTime.Format();
+            Root.AssertQ("Time").AssertQ<Label>("Value").text = TimeFormatter.Format(data.MovingTime);
             Root.AssertQ("Experience").AssertQ<Label>("Value").text = $"+{experience:n0}";
             Root.AssertQ("Coins").AssertQ<Label>("Value").text = $"+{coins:n0}";
         }

@@ -33,18 +33,18 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             // NaN marks a missing statistic: the field gets the disabled class and shows "-" while
             // still showing its unit.
             cadence.EnableInClassList(DisabledClassName, !IsValid(data.AvgCadence));
-            cadence.AssertQ<Label>("Value").text = IsValid(data.AvgCadence) ? cadenceValues[0] : InvalidValue;
-            cadence.AssertQ("AvgCadence").AssertQ<Label>("Unit").text = cadenceValues[1];
+            cadence.AssertQ<Label>("Value").text = IsValid(data.AvgCadence) ? cadenceValues.Item1 : InvalidValue;
+            cadence.AssertQ("AvgCadence").AssertQ<Label>("Unit").text = cadenceValues.Item2;
             var speedValues = UnitsUtils.FormatSpeedParts(data.AvgSpeed, UnitSystem);
             var speed = Root.AssertQ("AvgSpeed");
             speed.EnableInClassList(DisabledClassName, !IsValid(data.AvgSpeed));
-            speed.AssertQ<Label>("Value").text = IsValid(data.AvgSpeed) ? speedValues[0] : InvalidValue;
-            speed.AssertQ<Label>("Unit").text = speedValues[1];
+            speed.AssertQ<Label>("Value").text = IsValid(data.AvgSpeed) ? speedValues.Item1 : InvalidValue;
+            speed.AssertQ<Label>("Unit").text = speedValues.Item2;
             var caloriesValues = UnitsUtils.FormatCaloriesParts(data.BurnedKCal);
             var energy = Root.AssertQ("Energy");
             energy.EnableInClassList(DisabledClassName, !IsValid(data.BurnedKCal));
-            energy.AssertQ<Label>("Value").text = IsValid(data.BurnedKCal) ? caloriesValues[0] : InvalidValue;
-            energy.AssertQ<Label>("Unit").text = caloriesValues[1];
+            energy.AssertQ<Label>("Value").text = IsValid(data.BurnedKCal) ? caloriesValues.Item1 : InvalidValue;
+            energy.AssertQ<Label>("Unit").text = caloriesValues.Item2;
             Root.AssertQ("TotalTime").AssertQ<Label>("Value").text = TimeFormatter.Format(data.TotalTime);
             // With an effort rating the compact TSS and IF variants are filled; the full-size ones
             // are left untouched.

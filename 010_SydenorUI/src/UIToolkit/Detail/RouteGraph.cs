@@ -281,9 +281,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             element.AssertQ<Label>("SegmentName").text = segment.Name;
             element.AssertQ<Label>("ClimbCategory").SetTextOrHide(segment.ClimbCategory);
             
-            element.AssertQ("Distance").AssertQ<Label>("Value").text = segment.DistanceMeters.FormatDistance(UnitSystem);
-            element.AssertQ("Climb").AssertQ<Label>("Value").text = segment.ElevationMeters.FormatClimb(UnitSystem);
-            element.AssertQ("Grade").AssertQ<Label>("Value").text = segment.AverageGrade.FormatSlope();
+            element.AssertQ("Distance").AssertQ<Label>("Value").text = Units.FormatDistance(segment.DistanceMeters, UnitSystem);
+            element.AssertQ("Climb").AssertQ<Label>("Value").text = Units.FormatClimb(segment.ElevationMeters, UnitSystem);
+            element.AssertQ("Grade").AssertQ<Label>("Value").text = Units.FormatSlope(segment.AverageGrade);
             
             element.AssertQ("Grade").SetDisplay(segment.Type == RouteSegmentType.Climb);
             
@@ -299,9 +299,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             element.AssertQ<Label>("SegmentName").text = climb.Name;
             element.AssertQ<Label>("ClimbCategory").SetDisplay(false);
             
-            element.AssertQ("Distance").AssertQ<Label>("Value").text = climb.DistanceMeters.FormatDistance(UnitSystem);
-            element.AssertQ("Climb").AssertQ<Label>("Value").text = climb.ElevationMeters.FormatClimb(UnitSystem);
-            element.AssertQ("Grade").AssertQ<Label>("Value").text = climb.AverageGrade.FormatSlope();
+            element.AssertQ("Distance").AssertQ<Label>("Value").text = Units.FormatDistance(climb.DistanceMeters, UnitSystem);
+            element.AssertQ("Climb").AssertQ<Label>("Value").text = Units.FormatClimb(climb.ElevationMeters, UnitSystem);
+            element.AssertQ("Grade").AssertQ<Label>("Value").text = Units.FormatSlope(climb.AverageGrade);
             
             return element;
         }

@@ -274,11 +274,11 @@ namespace Sydenor.UI.UIToolkit.Detail
 				}
 				// Only the number part of the start wattage is used, so the unit appears once,
 				// after the end value.
-				hoverInfoTarget.text = $"{Units.FormatPowerParts(w1)[0]} - {Units.FormatPower(w2)}";
+				hoverInfoTarget.text = $"{Units.FormatPowerParts(w1).Item1} - {Units.FormatPower(w2)}";
 				if (segment.SecondaryType == SegmentType.Cadence && segment.GetSecondaryValue() > 0)
 				{
 					hoverInfo.AddToClassList("shows-cadence");
-					hoverInfoCadence.text = $"{Units.FormatCadenceParts(segment.SecondaryMin)[0]} - {Units.FormatCadence(segment.SecondaryMax)}";
+					hoverInfoCadence.text = $"{Units.FormatCadenceParts(segment.SecondaryMin).Item1} - {Units.FormatCadence(segment.SecondaryMax)}";
 				}
 				else
 				{

@@ -24,6 +24,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.UserProfile
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class TrophiesScreen : UitkScreen, IScaling<DashboardScaling>
@@ -210,7 +211,7 @@ namespace Sydenor.UI.UIToolkit.UserProfile
 
             var resultBox = trophyElement.AssertQ("ResultBox");
             var time = resultBox.AssertQ<Label>("Time");
-            time.text = trophy.TimeSeconds.Format();
+            time.text = TimeFormatter.Format(trophy.TimeSeconds);
 
             var result = resultBox.AssertQ<Button>();
             result.AsyncClicked(trophy.LeaderboardUrl.Process);

@@ -117,9 +117,15 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
       switch (type)
       {
         case GoalType.Distance:
-          return Units.FormatDistanceParts(value, UnitSystem, floor:floor);
+        {
+          var (distance, unit) = Units.FormatDistanceParts(value, UnitSystem, floor:floor);
+          return new[] { distance, unit };
+        }
         case GoalType.Elevation:
-          return Units.FormatClimbParts(value, UnitSystem, floor);
+        {
+          var (climb, unit) = Units.FormatClimbParts(value, UnitSystem, floor);
+          return new[] { climb, unit };
+        }
         default:
           // Unknown goal types get one optional decimal and no unit, e.g. 3.25 shows as "3.2" or
           // "3.3" depending on rounding.

@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
             // report a change.
             originalWkg = wkg;
             
-            weightedPowerField.value = Units.FormatWkgParts(wkg)[0];
+            weightedPowerField.value = Units.FormatWkgParts(wkg).Item1;
             powerValue.text = Units.FormatPower(Mathf.RoundToInt(wkg * weight));
             
             var (imagePath, displayName) = PacePartnerRidersFactory.GetProfileData(ppId);
@@ -121,7 +121,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
             // picks the power zone.
             var power = adjustedWkg * riderWeight;
 
-            weightedPowerField.value = Units.FormatWkgParts(adjustedWkg)[0];
+            weightedPowerField.value = Units.FormatWkgParts(adjustedWkg).Item1;
             powerValue.text = Units.FormatPower(power);
 
             // An out-of-range zone index yields null, and the zone label is then hidden.

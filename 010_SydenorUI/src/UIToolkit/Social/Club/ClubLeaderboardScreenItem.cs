@@ -74,13 +74,13 @@ namespace Sydenor.UI.UIToolkit.Social.Club
 			positionLabel.text = $"{data.Position}.";
 			profileImage.Url = data.ProfileImageUrl;
 			userNameLabel.text = data.UserName;
-			var distance = UnitFormatter.Format(data.DistanceMeters.FormatDistanceParts(UnitSystem));
+			var distance = UnitFormatter.Format(Units.FormatDistanceParts(UnitSystem, data.DistanceMeters));
 			distanceLabel.text = distance;
-			var climb = data.AscendedMeters.FormatClimb(UnitSystem);
+			var climb = Units.FormatClimb(data.AscendedMeters, UnitSystem);
 			elevationGainLabel.text = climb;
-			var indoor = UnitFormatter.Format(data.IndoorDistanceMeters.FormatDistanceParts(UnitSystem));
+			var indoor = UnitFormatter.Format(Units.FormatDistanceParts(UnitSystem, data.IndoorDistanceMeters));
 			indoorLabel.text = indoor;
-			var outdoor = UnitFormatter.Format(data.OutdoorDistanceMeters.FormatDistanceParts(UnitSystem));
+			var outdoor = UnitFormatter.Format(Units.FormatDistanceParts(UnitSystem, data.OutdoorDistanceMeters));
 			outdoorLabel.text = outdoor;
 			// Shortens the formatter's "min" unit to "m" to fit the column, for example "1 h 5
 			// min" becomes "1 h 5 m".

@@ -23,7 +23,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
 			userNameLabel = root.AssertQ<Label>("UserName");
 			distanceLabel = root.AssertQ<Label>("Distance");
 			
-			var distance = UnitFormatter.Format(data.DistanceMeters.FormatDistanceParts(UnitSystem));
+			var distance = UnitFormatter.Format(Units.FormatDistanceParts(UnitSystem, data.DistanceMeters));
 			positionLabel.text = $"{data.Position}.";
 			userNameLabel.text = data.UserName;
 			distanceLabel.text = distance;
