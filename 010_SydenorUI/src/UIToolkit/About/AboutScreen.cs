@@ -143,7 +143,7 @@ namespace Sydenor.UI.UIToolkit.About
         protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             var backgroundImage = root.AssertQ("BackgroundImage");
-            contentMenu.NestedNavigation(navigationToSet, backgroundImage: backgroundImage);
+            contentMenu.NestedNavigation(navigationToSet, right: backgroundImage);
             
             // Every focusable element inside the background image gets all four directions
             // pointing to root, so focus moves out to the screen's navigation instead of between

@@ -71,8 +71,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 Colors.WithAlpha(color, 0.0f)
             };
             backgroundGradient.style.backgroundImage =
-                global::PeldaRia.Utils.Drawing.Graphics2DUtils.CreateRadialGradientTexture(635, gradientColors, radius: 0.5f,
-                    aspectRatio: 1f);
+                global::PeldaRia.Utils.Drawing.Graphics2DUtils.CreateRadialGradientTexture(635, gradientColors);
 
             title.text = insight.Title;
             // The icon is loaded by resource path from the insight data; a missing resource leaves

@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             effortGraph.generateVisualContent += DrawEffortGraph;
 
             // by default, the route profile graph is hidden.
-            routeProfileBox.SetDisplay(isOn: false);
+            routeProfileBox.SetDisplay(value: false);
         }
 
         private void OnGraphHover(Vector2 localPosition)

@@ -235,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else if (error.GetDisplay())
             {
-                statusBar.NestedNavigation(navigation, defaultNavigation: tryAgainButton, left: contentMenu);
+                statusBar.NestedNavigation(navigation, down: tryAgainButton, left: contentMenu);
                 contentMenu.NestedNavigation(navigation, right: statusBar.Or(tryAgainButton));
                 tryAgainButton.Navigation(navigation).Up(statusBar).Left(contentMenu);
                 
@@ -243,7 +243,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else
             {
-                statusBar.NestedNavigation(navigation, defaultNavigation: leaderboardTableWidget, left: contentMenu);
+                statusBar.NestedNavigation(navigation, down: leaderboardTableWidget, left: contentMenu);
                 contentMenu.NestedNavigation(navigation, right: statusBar.Or(content));
                 leaderboardTableWidget.AutoNestedNavigation(navigation, up: statusBar, left: contentMenu);
             }

@@ -165,7 +165,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     clubMembers = userClub == null
                         ? (List<Sydenor.Backend.Social.Model.GroupUserData>)null
                         : await socialManager.GetGroupMembersAsync(userClub.Id, userClub.MembersCount, 0,
-                            cancellationToken: localCts);
+                            ct: localCts);
 
                     // Participants are removed from the club list by FirebaseUid, leaving only
                     // club members who have not joined; this list is passed only to the left

@@ -404,7 +404,7 @@ namespace Sydenor.UI.UIToolkit.CompletionScreen
                 .Title(title)
                 .Message(message)
                 .Button("continue", I18n.Get("CompletionScreenContinueLabel"), style: "primary",
-                    onAcknowledged: onAcknowledged)
+                    onPressed: onAcknowledged)
                 .DismissAs("continue");
         }
 

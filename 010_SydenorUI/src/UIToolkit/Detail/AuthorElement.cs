@@ -107,7 +107,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 Screens.Pop(searchScreen);
             }
 
-            Screens.Push(new SearchScreenAddress(SearchScreenType.Route, createdBy: firebaseUid));
+            Screens.Push(new SearchScreenAddress(SearchScreenType.Route, filterAuthor: firebaseUid));
         }
     }
 }

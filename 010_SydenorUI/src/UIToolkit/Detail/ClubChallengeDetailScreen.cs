@@ -315,7 +315,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // starting at offset 0.
                 clubMembers = clubDetailData == null
                     ? null
-                    : await socialManager.GetGroupMembersAsync(clubDetailData.Id, clubDetailData.MembersCount, 0, cancellationToken: ct);
+                    : await socialManager.GetGroupMembersAsync(clubDetailData.Id, clubDetailData.MembersCount, 0, ct: ct);
 
                 routesData = new List<ClubChallengeRouteViewModel>();
                 if (challengeDetailData?.Goals != null)
@@ -438,8 +438,8 @@ namespace Sydenor.UI.UIToolkit.Detail
                 or ClubChallengePhase.Results)
             {
                 resultWidget.SetData(challengeDetailData, leaderboardData?.ClubResult, userProfileManager.GetUser().FirebaseUid);
-                resultLeaderboardWidget.SetData(challengeDetailData.Id, leaderboardData, challengeDetailData.GoalsCount, isFullRanking: true,
-                    clubDetailData: challengeDetailData.HasQualifiedForRidingPhase ? clubDetailData : null);
+                resultLeaderboardWidget.SetData(challengeDetailData.Id, leaderboardData, challengeDetailData.GoalsCount, showAllColumns: true,
+                    userClub: challengeDetailData.HasQualifiedForRidingPhase ? clubDetailData : null);
                 // For clubs that did not qualify, the alert replaces the result widget, and the
                 // club is not passed to the leaderboard for highlighting.
                 messageAlertContainer.SetDisplay(!challengeDetailData.HasQualifiedForRidingPhase);
@@ -545,7 +545,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         private async Task OpenStartedScreenAsync(CancellationToken ct)
         {
             var lockedRoutes =
-                await clubChallengeManager.GetUserLockedGoalsAsync(challengeDetailData, cancellationToken: ct);
+                await clubChallengeManager.GetUserLockedGoalsAsync(challengeDetailData, ct: ct);
             await Awaitable.MainThreadAsync();
             // If the user has no locked routes, the started screen is not opened.
             if (ct.IsCancellationRequested || lockedRoutes.Count == 0) return;

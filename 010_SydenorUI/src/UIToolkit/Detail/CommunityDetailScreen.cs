@@ -292,7 +292,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
             groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Community);
 
-            joinButton.AsyncClicked(OnJoinButtonClickedAsync, elementName:"join-button");
+            joinButton.AsyncClicked(OnJoinButtonClickedAsync, analyticsName:"join-button");
 
             shareButton.Clicked(ShowShareCommunityDialog, "share-button");
             CreateMultiActionMenu(isMember);
@@ -388,7 +388,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             try
             {
                 // Leaves only this community, not its sub-groups.
-                await socialManager.LeaveGroupAsync(communityId, shouldLeaveForAllSubGroups: false, cancellationToken: cts.Token);
+                await socialManager.LeaveGroupAsync(communityId, isClub: false, ct: cts.Token);
                 ShowLoading();
             }
             catch (SocialException)
@@ -483,7 +483,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             var multiActionDropdown = new DropdownList(multiActionButton, DropdownWidth, "community-multi-action");
             multiActionDropdown.OptionHeight = DropdownHeight;
-            multiActionDropdown.SetTextIconOptions(options, icons, textColors: textColors);
+            multiActionDropdown.SetTextIconOptions(options, icons, -1, textColors);
             multiActionButton.Clicked(() =>
             {
                 // Moves the dropdown by half its own size minus half the button's resolved size,
@@ -528,7 +528,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             feedPostToScroll = null;
             feedCommentToScroll = null;
             ShowContent();
-            await scrollView.ScrollToItemAndHighlight(scrollTarget, cancellationToken: cts.Token);
+            await scrollView.ScrollToItemAndHighlight(scrollTarget, cts: cts.Token);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)

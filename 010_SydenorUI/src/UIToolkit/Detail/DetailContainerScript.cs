@@ -156,7 +156,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
         IContentContainer result = null;
         try
         {
-            result = await contentProvider.GetContentContainerAsync(containerAddress, refreshCache: true, cancellationToken: token);
+            result = await contentProvider.GetContentContainerAsync(containerAddress, forceLoad: true, ct: token);
             if (result == null)
             {
                 throw new Exception("Content provider returned null container");

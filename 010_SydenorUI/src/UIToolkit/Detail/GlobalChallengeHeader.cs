@@ -51,7 +51,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             logo = root.AssertQ<RemoteImage>("Logo");
 
             // Tapping the description opens the full description screen through ShowDescription.
-            description = new DescriptionElement(root.AssertQ("Description"), ShowDescription, isForRidersCorner: true);
+            description = new DescriptionElement(root.AssertQ("Description"), ShowDescription, alwaysAllowClick: true);
 
             var joinedRidersContainer = root.AssertQ("JoinedRiders");
             ridersLabel = joinedRidersContainer.AssertQ<Label>("Value");

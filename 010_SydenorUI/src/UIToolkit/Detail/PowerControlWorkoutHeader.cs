@@ -26,7 +26,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             RegisterContainerLoaded<DetailPageHeaderContainer<PowerControlWorkoutHeaderViewModel>>(Set);
 
             title = root.AssertQ<Label>("Title");
-            description = new DescriptionElement(root.AssertQ("Description"), onlyAbstract: false);
+            description = new DescriptionElement(root.AssertQ("Description"), alwaysAllowClick: false);
             VisualElement attrContainer = root.AssertQ("Attributes");
             coins = attrContainer.AssertQ("Coins").AssertQ<Label>();
         }

@@ -117,7 +117,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             rideLaterButton = root.AssertQ<Button>("RideLater");
             watchButton = root.AssertQ<Button>("Watch");
 
-            downloadButton = new DownloadRouteButton(root.AssertQ<Button>("Download"), minimalDownloadState: false);
+            downloadButton = new DownloadRouteButton(root.AssertQ<Button>("Download"), compact: false);
             downloadedInfo = root.AssertQ("DownloadedInfo");
 
             startButton.AsyncClicked(StartTraining, "starttrainingbutton");
@@ -228,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         private async Task StartWatch()
         {
             // Watching skips the downloaded check, since watching does not need a local copy.
-            if (!await checkVideoComponent.CheckVideoCompatibility(ignoreIDownloaded: true))
+            if (!await checkVideoComponent.CheckVideoCompatibility(onlyShowIncompatibleDialog: true))
             {
                 return;
             }
@@ -248,7 +248,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 
                 new Toast(
                     text: I18n.Get("RemovedFromFavoritesToast"),
-                    style: ToastStyle.Warning.With(sprite: "Images/Vector/icon-trash")
+                    style: ToastStyle.Warning.With(iconPath: "Images/Vector/icon-trash")
                 ).Show();
             }
             else
@@ -272,7 +272,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
                 new Toast(
                     text: I18n.Get("RemovedFromRideLaterToast"),
-                    style: ToastStyle.Warning.With(sprite: "Images/Vector/icon-trash")
+                    style: ToastStyle.Warning.With(iconPath: "Images/Vector/icon-trash")
                 ).Show();
             }
             else

@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("OfficialTag"),
                     backgroundColor:Colors.Design3.Background.Canvas,
-                    iconBackgroundColor:Colors.Design3.NonContextual.JonquilYellow.Default,
+                    textColor:Colors.Design3.NonContextual.JonquilYellow.Default,
                     iconPath:"Images/Vector/icon-sydenor").Root);
             }
             // The video-only tag applies only to video routes that are not AR routes.
@@ -104,9 +104,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("EnhancedTag"),
                     backgroundColor:Colors.Design3.NonContextual.JonquilYellow.Default,
-                    iconBackgroundColor:Colors.Design3.Text.OnColor,
+                    textColor:Colors.Design3.Text.OnColor,
                     iconPath:"Images/Vector/icon-play-rectangle",
-                    iconFillColor:Colors.Design3.Icon.OnColor).Root);
+                    iconColor:Colors.Design3.Icon.OnColor).Root);
             }
 
             if (data.Accessibility == RouteAccessibility.Private)

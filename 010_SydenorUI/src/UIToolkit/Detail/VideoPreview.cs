@@ -32,7 +32,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             videoButton = root.AssertQ<Button>("VideoButton");
             videoImage = videoButton.AssertQ<RemoteImage>();
             // OpenFullscreenVideo is declared in another part of this partial class.
-            videoButton.Clicked(OpenFullscreenVideo, analyticsKey: "videopreviewbutton");
+            videoButton.Clicked(OpenFullscreenVideo, analyticsName: "videopreviewbutton");
         }
 
         public void Set(DetailPageDataVideoContainer<VideoViewModel> container)

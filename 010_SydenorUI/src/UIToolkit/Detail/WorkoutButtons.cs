@@ -76,7 +76,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             targetFtpWidget =
                 new StartingValueWidget(root.AssertQ<VisualElement>("TargetFtpWidget"));
 
-            startButton.AsyncClicked(StartWorkout, analyticsKey: "startworkoutbutton");
+            startButton.AsyncClicked(StartWorkout, analyticsName: "startworkoutbutton");
             favoriteButton.AsyncClicked(ToggleFavoritesButton, () => "favoritebutton_" + (isFavourite ? "off" : "on"));
             ftpWidgetButton.Clicked(controller.ShowWorkoutOptionsPanel);
             targetFtpWidget.ValueChanged = controller.UpdateTargetFtp;

@@ -117,11 +117,11 @@ namespace Sydenor.UI.UIToolkit.Detail
                 new SimpleUitkDialog.ButtonDefinition(
                     SimpleUitkDialog.ButtonStyle.Alternative,
                     I18n.Get("TrainingPlanNotJoinedDialogCancelButton"),
-                    dismissDialog: true),
+                    closeDialog: true),
                 new SimpleUitkDialog.ButtonDefinition(
                     SimpleUitkDialog.ButtonStyle.Default,
                     I18n.Get("StartWorkoutButton"),
-                    dismissDialog: true,
+                    closeDialog: true,
                     result: true));
             Screens.ShowUitkDialog(dialog);
             var result = await dialog.Lifetime.Task;

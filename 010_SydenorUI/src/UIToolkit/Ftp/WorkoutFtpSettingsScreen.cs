@@ -282,7 +282,7 @@ namespace Sydenor.UI.UIToolkit.Ftp
                 {
                     var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(url.ToString(), I18n.Get("WorkoutSettingsPowerZoneSettings")));
                     // blockStack keeps the QR dialog on top until it is dismissed.
-                    ShowDialog(qrDialog, blockStack: true);
+                    ShowDialog(qrDialog);
                 }
             });
         }

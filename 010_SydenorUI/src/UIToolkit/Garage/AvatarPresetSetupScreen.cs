@@ -102,7 +102,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             loadingSpinner = root.AssertQ("LoadingSpinner");
             
             backButton = root.AssertQ<MenuButton>("BackButton");
-            backButton.Set(image: "Images/Vector/icon-arrow-left");
+            backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             backButton.RegisterCallback<ClickEvent>(_ => Close());
             backButton.RegisterCallback<NavigationSubmitEvent>(_ => Close());
             
@@ -330,7 +330,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 .Build();
             
             // preload ui assets
-            var result = await assetInstanceManager.LoadPrefabsAsync(setupToBeLoaded, withShoes: true);
+            var result = await assetInstanceManager.LoadPrefabsAsync(setupToBeLoaded);
 
             // A failed prefab load throws before the semaphore is taken, so the permit is never
             // held on this path.

@@ -63,7 +63,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			base.LoadViews();
 
 			backButton = root.AssertQ<MenuButton>("BackButton");
-			backButton.Set(customIconPath: "Images/Vector/icon-arrow-left");
+			backButton.Set(null, "Images/Vector/icon-arrow-left", default);
 			backButton.RegisterCallback<ClickEvent>(_ => Close());
 			backButton.RegisterCallback<NavigationSubmitEvent>(_ => Close());
 				

@@ -223,7 +223,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
                     {
                         if (Screens.GetScreen<ProgressReportAnimatedScreen>(s => s == animatedScreen) != null)
                         {
-                            Screens.Remove(animatedScreen, forced: true);
+                            Screens.Remove(animatedScreen, closeScreen: true);
                         }
                         else
                         {
@@ -448,7 +448,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             }
             else
             {
-                ShowDialog(new ProgressReportCompAppDialog(), modal: true);
+                ShowDialog(new ProgressReportCompAppDialog());
             }
         }
 

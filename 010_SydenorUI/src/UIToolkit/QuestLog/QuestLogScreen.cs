@@ -89,12 +89,12 @@ namespace Sydenor.UI.UIToolkit.QuestLog
             statusBar = new StatusBar(root.AssertQ<VisualElement>("StatusBar"));
 
             // Views
-            error = root.AssertQ(dynamic: "dynamic-error-view");
+            error = root.AssertQ(className: "dynamic-error-view");
             {
                 tryAgainButton = error.AssertQ<Button>();
             }
-            loading = root.AssertQ(dynamic: "dynamic-loading");
-            content = root.AssertQ(dynamic: "dynamic-content");
+            loading = root.AssertQ(className: "dynamic-loading");
+            content = root.AssertQ(className: "dynamic-content");
 
             var contentScrollView = root.AssertQ<ScrollView>("ContentScrollView");
             {

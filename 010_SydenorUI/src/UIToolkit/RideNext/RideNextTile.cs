@@ -104,8 +104,8 @@ namespace Sydenor.UI.UIToolkit.RideNext {
             attributes.Clear();
 
             tags = tile.AssertQ("Tags");
-            doneTag = tags.AssertQ(tag: "done-tag");
-            tagAsset = tags.AssertQ(tag: "sample-tag").GetTemplate();
+            doneTag = tags.AssertQ(className: "done-tag");
+            tagAsset = tags.AssertQ(className: "sample-tag").GetTemplate();
             // Every child except the done tag is removed, including the sample tag, whose template
             // was saved just above.
             tags.Children().ToList().Where(tag => tag != doneTag).ToList()

@@ -366,7 +366,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             statusBar.NestedNavigation(
                 navigationToSet,
                 left: contentMenu,
-                firstRight: searchField);
+                right: searchField);
             searchField.Root.Navigation(navigationToSet)
                 .Up(statusBar)
                 .Right(clearButton)
@@ -384,7 +384,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             filterBar?.NestedNavigation(navigationToSet, 
                 up: searchField,
                 down: resultsHeader.Or(results).Or(includeNonOfficialButton),
-                first: filterPanelButton);
+                left: filterPanelButton);
             sortButton.Navigation(navigationToSet)
                 .Left(contentMenu)
                 .Up(filterPanelButton.Or(filterBar?.Root), searchField)

@@ -393,7 +393,7 @@ namespace Sydenor.UI.UIToolkit.Search
         public override async Task<SearchScreenController.Results> RunSearchAsync(CancellationToken ct)
         {
             var result = await workoutManager.SearchAsync(
-                new SearchQuery(WorkoutFilter, offset: 0, count: SearchScreenController.LoadLimit), ct);
+                new SearchQuery(WorkoutFilter, offset: 0, limit: SearchScreenController.LoadLimit), ct);
 
             // Cancellation is checked before the null check, so a cancelled request is not
             // reported as a failed search.
@@ -412,7 +412,7 @@ namespace Sydenor.UI.UIToolkit.Search
         
         public override async Task<IEnumerable<BaseTileViewModel>> RunSearchMoreAsync(CancellationToken ct, int offset)
         {
-            var result = await workoutManager.SearchAsync(new SearchQuery(WorkoutFilter, offset: offset, count: SearchScreenController.LoadLimit), ct);
+            var result = await workoutManager.SearchAsync(new SearchQuery(WorkoutFilter, offset: offset, limit: SearchScreenController.LoadLimit), ct);
 
             if (result?.Items == null)
                 throw new Exception("Search more workouts result is null or contains no items");

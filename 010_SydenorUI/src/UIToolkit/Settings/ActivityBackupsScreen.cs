@@ -54,7 +54,7 @@ namespace Sydenor.UI.UIToolkit.Settings
 			itemsList.Clear();
 			
 			// Loading runs in the background; errors are reported under this method's name.
-			Set().AsyncCall(methodName: nameof(LoadViews));
+			Set().AsyncCall(memberName: nameof(LoadViews));
 		}
 
 		private async Task Set()

@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                 controller.GetGraphicsQualityItems,
                 controller.AppSettingsData.GraphicsQualityNew,
                 i => controller.UpdateGraphicsQuality(i),
-                analyticContext: "graphics-quality");
+                analyticsName: "graphics-quality");
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                 i => controller.AppSettingsData.VideoAutoQuality
                     ? I18n.Settings.Get("settingsGraphicsQualityItemAuto", true).ToUpper()
                     : controller.GetVideoQualityItem().ToUpper(),
-                analyticContext: "video-quality");
+                analyticsName: "video-quality");
         }
     }
 }

@@ -234,7 +234,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                 controller.GetRiderCameraDistanceItems,
                 (int)controller.UserSettingsDataRemote.RiderCameraDistance,
                 i => controller.UpdateRiderCameraDistance(i),
-                analyticContext: "camera-distance");
+                analyticsName: "camera-distance");
         }
 
         void UpdateHideNetRiders(bool hideNetRiders)

@@ -75,7 +75,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                                   SoundsController soundsController,
                                   TrainingARController arController,
                                   IBffMiscClient bffMiscClient,
-                                  UitkScreen screen) : base(autoSubscribe: true)
+                                  UitkScreen screen) : base(subscribeBeginOnUIThread: true)
         {
             this.appSettingsManager = appSettingsManager;
             this.userSettingsManager = userSettingsManager;
@@ -142,7 +142,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                 //If device does not support or block opening external browser, then open a dialog and display QR here
                 var dialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(
                                                  title: I18n.Get("RidersPortalButton").ToUpper(), 
-                                                 stringUrl: publicUrl.ToString()));
+                                                 url: publicUrl.ToString()));
                 screen.ShowDialog(dialog, true); //Show dialog on currently visible screen
             }
         }

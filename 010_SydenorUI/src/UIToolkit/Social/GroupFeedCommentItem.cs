@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Social {
           ) {
             OptionHeight = DropdownHeight,
           };
-      dropdown.SetTextIconOptions(actionOptions, actionIcons, colors: actionIconColors);
+      dropdown.SetTextIconOptions(actionOptions, actionIcons, -1, actionIconColors);
       // Option index maps to handler index because every option added above also adds exactly one
       // handler, icon and color in the same order.
       dropdown.OnSelect = (i) => { multiActionsHandlers[i](); };
@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Social {
                 () => {
                   DeleteComment(groupFeedCommentData, socialManager, reloadAction, groupId).AsyncCall();
                 }),
-          }), now: true);
+          }));
     }
 
     private async Task DeleteComment(GroupFeedCommentItemData groupFeedCommentData,

@@ -277,7 +277,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 // With no data yet, the pinned post and first page are fetched. Otherwise the next
                 // page is fetched from the stored cursor.
                 var data = groupFeedData != null
-                    ? await socialManager.GetGroupFeedAsync(groupId, cursor: groupFeedData.Cursors?.Next,
+                    ? await socialManager.GetGroupFeedAsync(groupId, after: groupFeedData.Cursors?.Next,
                         limit: loadMoreLimit, ct: ct)
                     : await GetPinnedPostAndFirstItemsAsync(ct);
                 // UI elements are only touched after returning to the main thread.

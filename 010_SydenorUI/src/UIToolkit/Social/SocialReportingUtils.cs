@@ -17,10 +17,10 @@ namespace Sydenor.UI.UIToolkit.Social
             System.Action<string> buttonAction)
         {
             var dialog = new InputFieldDialog(
-                title: title,
-                description: description,
-                actionButtonText: actionButtonText,
-                buttonAction: buttonAction)
+                titleText: title,
+                descriptionText: description,
+                confirmButtonText: actionButtonText,
+                confirmAction: buttonAction)
             {
                 FilterCharacters = false,
                 InputFieldContainer =
@@ -37,7 +37,7 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             var dialog = new SimpleUitkDialog(
                 title: I18n.Get("SocialReportSuccessfulTitle"),
-                description: I18n.Get("SocialReportSuccessfulDescription"),
+                text: I18n.Get("SocialReportSuccessfulDescription"),
                 new SimpleUitkDialog.ButtonDefinition(SimpleUitkDialog.ButtonStyle.Alternative,
                     I18n.Get("SocialCloseButton").ToUpper(), null, true));
             // The sprite path is relative to a Resources folder; Resources.Load returns null if no

@@ -53,10 +53,10 @@ namespace Sydenor.UI.UIToolkit.UserProfile
             this.routeManager=IoC.Get<IRouteManager>();
             contentMenu = new(root.AssertQ("ContentMenu"), Close);
             statusBar = new(root.AssertQ("StatusBar"));
-            content = root.AssertQ(classList: "dynamic-content");
-            error = root.AssertQ(classList: "dynamic-error-view");
+            content = root.AssertQ(className: "dynamic-content");
+            error = root.AssertQ(className: "dynamic-error-view");
             tryAgainButton = error.AssertQ<Button>();
-            loading = root.AssertQ(classList: "dynamic-loading");
+            loading = root.AssertQ(className: "dynamic-loading");
             new BackToBeginningButton(root.AssertQ<Button>("BackToTop"), root.AssertQ<ScrollView>("ScrollView"));
 
             trophyList = content.AssertQ<VerticalListView>();
@@ -261,13 +261,13 @@ namespace Sydenor.UI.UIToolkit.UserProfile
             // whenever the state changes.
             if (loading.GetDisplay())
             {
-                statusBar.NestedNavigation(navigation, toLeft: contentMenu);
+                statusBar.NestedNavigation(navigation, left: contentMenu);
                 contentMenu.NestedNavigation(navigation, up: statusBar);
                 navigation.Default = contentMenu;
             }
             else if (error.GetDisplay())
             {
-                statusBar.NestedNavigation(navigation, down: tryAgainButton, toLeft: contentMenu);
+                statusBar.NestedNavigation(navigation, down: tryAgainButton, left: contentMenu);
                 // Up from the menu goes to the status bar, or to the retry button when the status
                 // bar has no target.
                 contentMenu.NestedNavigation(navigation, up: statusBar.Or(tryAgainButton));
@@ -288,7 +288,7 @@ namespace Sydenor.UI.UIToolkit.UserProfile
                         .Up(trophyList, statusBar)
                         .Down(trophyList);
                 }
-                statusBar.NestedNavigation(navigation, toLeft: contentMenu, down: trophyList);
+                statusBar.NestedNavigation(navigation, left: contentMenu, down: trophyList);
                 contentMenu.NestedNavigation(navigation, up: statusBar.Or(content), down: trophyList);
             }
         }

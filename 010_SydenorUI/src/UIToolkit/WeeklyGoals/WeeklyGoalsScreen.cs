@@ -224,7 +224,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                 }
                 else
                 {
-                    new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show(immediate: true);
+                    new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show();
                 }
             }
             catch (Exception e)
@@ -245,7 +245,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
             }
             else
             {
-                new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show(immediate: true);
+                new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show();
             }
         }
 
@@ -294,7 +294,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu);
 
                 contentMenu.NestedNavigation(navigation,
-                    bottom: statusBar);
+                    down: statusBar);
                 navigation.Default = contentMenu;
                 return;
             }
@@ -305,7 +305,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu,
                     left: tryAgainButton);
                 contentMenu.NestedNavigation(navigation,
-                    bottom: statusBar.Or(tryAgainButton));
+                    down: statusBar.Or(tryAgainButton));
                 tryAgainButton.Navigation(navigation)
                     .Up(statusBar)
                     .Left(contentMenu);
@@ -316,7 +316,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                 down: contentMenu,
                 left: content);
             contentMenu.NestedNavigation(navigation,
-                bottom: statusBar.Or(content),
+                down: statusBar.Or(content),
                 down: content);
 
             // Goal buttons link up and down among themselves; the topmost falls back to the

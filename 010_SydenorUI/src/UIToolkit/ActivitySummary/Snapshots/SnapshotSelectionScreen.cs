@@ -189,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Snapshots
             }
             else
             {
-                new Toast(I18n.Get("SumScreenMaxSnapshotsReached"), ToastStyle.Info.With(iconKey: "Images/Vector/icon-snapshot")).Show();
+                new Toast(I18n.Get("SumScreenMaxSnapshotsReached"), ToastStyle.Info.With(iconPath: "Images/Vector/icon-snapshot")).Show();
                 return;
             }
 

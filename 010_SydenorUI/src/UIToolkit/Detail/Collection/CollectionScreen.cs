@@ -98,18 +98,18 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
 
             contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close);
             statusBar = new StatusBar(root.AssertQ("StatusBar"));
-            error = root.AssertQ(children: "dynamic-error-view");
+            error = root.AssertQ(className: "dynamic-error-view");
             tryAgainButton = error.AssertQ<Button>();
-            loading = root.AssertQ(children: "dynamic-loading");
+            loading = root.AssertQ(className: "dynamic-loading");
 
             backgroundImage = root.AssertQ<RemoteImage>("RemoteImage");
 
-            content = root.AssertQ(children: "dynamic-content");
+            content = root.AssertQ(className: "dynamic-content");
             var scrollView = root.AssertQ<ScrollView>("ContentScrollView");
 
             var header = root.AssertQ("Header");
             title = header.AssertQ<Label>("Title");
-            description = new DescriptionElement(header.AssertQ("Description"), onOpen: null, secondScreenDescription: false);
+            description = new DescriptionElement(header.AssertQ("Description"), customShowMoreAction: null, alwaysAllowClick: false);
             actionButtons = header.AssertQ("Buttons");
             startPlaylistButton = actionButtons.AssertQ<Button>("StartPlaylist");
             editButtons = actionButtons.AssertQ("EditButtons");
@@ -252,14 +252,14 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
             if (background.Type == BackgroundImageViewModel.BackgroundType.Dynamic)
             {
                 backgroundImage.Blurred = background.Blurred;
-                backgroundImage.SetImageSource(imageUrl: background.ResourcePath);
+                backgroundImage.SetImageSource(url: background.ResourcePath);
                 return;
             }
 
             // Resource paths that are not remote URLs are loaded from the bundled Resources
             // folder; if none is found the background is hidden and a warning is logged.
             var texture = Resources.Load<Texture2D>(background.ResourcePath);
-            backgroundImage.SetImageSource(texture: texture);
+            backgroundImage.SetImageSource(localImage: texture);
 
             if (texture == null)
             {

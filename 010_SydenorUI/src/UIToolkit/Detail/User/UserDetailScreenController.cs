@@ -168,7 +168,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
                 challenge.Id,
                 lockedRoutes,
                 challenge.Rules?.MaxCountOfItemsLockedByUser ?? 0,
-                canPoke: true,
+                isInChallenge: true,
                 isPoked,
                 allRoutesLocked
             );

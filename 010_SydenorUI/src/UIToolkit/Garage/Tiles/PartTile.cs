@@ -50,7 +50,7 @@ namespace Sydenor.UI.UIToolkit.Garage.Tiles
             this.tags = this.tile.AssertQ("Tags");
             // The tag is built once; Set shows or hides the whole tags container when the part is
             // equipped.
-            var selectedTag = new Tag(this.tags.AssertQ("TagTemplate"), I18n.Get("SelectedTag"), Colors.Design3.Background.Inset, icon: "Images/Vector/icon-yes");
+            var selectedTag = new Tag(this.tags.AssertQ("TagTemplate"), I18n.Get("SelectedTag"), Colors.Design3.Background.Inset, iconPath: "Images/Vector/icon-yes");
             
             var iconHolder = root.AssertQ("TileIconTemplate");
             this.blurredIcon = iconHolder.AssertQ<RemoteImage>("BlurredIcon");

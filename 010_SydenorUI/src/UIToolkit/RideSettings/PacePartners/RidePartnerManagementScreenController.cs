@@ -189,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
                 calculatingPpIds.Remove(ppId);
                 // Settings are not written here, so a later explicit edit through UpdateRiderPower
                 // stays the one that persists the value.
-                pacePartnerManager.UpdateRiderPower(ppId, suggestedWkg, updateSettings: false);
+                pacePartnerManager.UpdateRiderPower(ppId, suggestedWkg, logAnalytics: false);
             }
             finally
             {
@@ -238,7 +238,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
             // Returns a factor applied to the sweet-spot w/kg, simulated with a one-minute offset;
             // it is not cancellable.
             return await simulation.SimulateDraftingSavings(
-                sweetSpotWkg, minutesOffset: 1, CancellationToken.None);
+                sweetSpotWkg, pacePartnerCount: 1, CancellationToken.None);
         }
 
         public void AddAdaptivePacePartner() => pacePartnerManager.AddPacePartner(true);

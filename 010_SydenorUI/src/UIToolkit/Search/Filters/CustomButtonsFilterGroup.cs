@@ -25,7 +25,7 @@ namespace Sydenor.UI.UIToolkit.Search.Filters
             // depends on this alignment.
             conditions = buttons.Select(b => b.isActiveCondition).ToArray();
             showWhenInactive = buttons.Select(b => b.showWhenInactive).ToArray();
-            this.buttons = buttons.Select(b => AddButton(b.slug, b.name, b.slug, iconPath: null)).ToArray();
+            this.buttons = buttons.Select(b => AddButton(b.slug, b.name, b.slug, icon: null)).ToArray();
             PossibleButtons = this.buttons.ToList();
         }
 

@@ -242,12 +242,12 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             
             if (slug == VirtualAuthorFriendsSlug)
             {
-                return sss.With(includeFriendsRoutes: buttonSelected);
+                return sss.With(createdByFriends: buttonSelected);
             }
         
             if (slug == VirtualAuthorMeSlug)
             {
-                return sss.With(includeMyRoutes: buttonSelected);
+                return sss.With(createdByMe: buttonSelected);
             }
         
             if (slug.StartsWith(VirtualAuthorSlug))
@@ -263,12 +263,12 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             if (buttonSelected)
             {
                 var newTags = sss.SelectedTags.Append(slug).ToList();
-                return sss.With(selectedTags: newTags);
+                return sss.With(tags: newTags);
             }
             else
             {
                 var newTags = sss.SelectedTags.Where(x => x != slug).ToList();
-                return sss.With(selectedTags: newTags);
+                return sss.With(tags: newTags);
             }
 
         }

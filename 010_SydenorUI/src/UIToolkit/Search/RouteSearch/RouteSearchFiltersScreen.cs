@@ -790,7 +790,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 selectedTags.Remove(button.Slug);
             }
 
-            controller.Filter = controller.Filter.With(selectedTags: selectedTags);
+            controller.Filter = controller.Filter.With(tags: selectedTags);
         }
 
         private void ToggleCountry(CountryIso3166 country)

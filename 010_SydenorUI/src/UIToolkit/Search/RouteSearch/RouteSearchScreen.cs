@@ -373,7 +373,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             navigationToSet.Default = contentMenu;
             
-            statusBar.NestedNavigation(navigationToSet, defaultLeft: contentMenu, defaultRight: searchField);
+            statusBar.NestedNavigation(navigationToSet, left: contentMenu, right: searchField);
             searchField.Root.Navigation(navigationToSet)
                 .Up(statusBar)
                 .Right(clearButton)
@@ -398,7 +398,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 .Up(UitkNavigation.NavTarget.OneOf(filters.Root, filterPanelButton))
                 .Down(results, includeNonOfficialButton);
             
-            contentMenu.NestedNavigation(navigationToSet, defaultDown: statusBar);
+            contentMenu.NestedNavigation(navigationToSet, down: statusBar);
             
             // Every tile may move to any other tile; the list is taken once so all tiles share the
             // same targets.

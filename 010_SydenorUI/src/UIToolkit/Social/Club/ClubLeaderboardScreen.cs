@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
                 await Awaitable.BackgroundThreadAsync();
                 // The fetch is capped at ClubMaxMembers, so a club larger than 30 members shows
                 // only the first 30 returned.
-                clubMembers = await socialManager.GetGroupMembersAsync(clubId, ClubMaxMembers, roles: null, ct: ct);
+                clubMembers = await socialManager.GetGroupMembersAsync(clubId, ClubMaxMembers, role: null, ct: ct);
                 // Only the first successful load fetches leaderboard data from the manager; after
                 // that the cached list is re-sorted locally, so a reload or retry refreshes
                 // clubMembers but not the item stats.
@@ -371,7 +371,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
                 // duplicate: true lets repeated failures each show a toast instead of being
                 // suppressed.
                 new Toast(I18n.Get("SocialClubLeaderboardErrorFriendRequest"), Sydenor.UI.Common.Styles.ToastStyle.Error)
-                    .Show(duplicate: true);
+                    .Show(hideDuplicates: false);
                 Log.Warn(e, "Failed to send friend request to user {UserId}", userId);
             }
             finally
