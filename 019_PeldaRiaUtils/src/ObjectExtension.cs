@@ -12,5 +12,16 @@ namespace PeldaRia.Utils
         {
             return function(value);
         }
+
+        /// <summary>
+        /// Destroys a Unity object: at once when immediate, otherwise at the end of the frame.
+        /// </summary>
+        public static void Destroy(this UnityEngine.Object obj, bool immediate)
+        {
+            if (immediate)
+                UnityEngine.Object.DestroyImmediate(obj);
+            else
+                UnityEngine.Object.Destroy(obj);
+        }
     }
 }

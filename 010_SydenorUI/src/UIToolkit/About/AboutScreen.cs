@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.About
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var dialogViewModel = QRDialogViewModelFactory.CreateDeactivateAccount(urlProvider);
-                var qrDialog = new QRDialog(dialogViewModel);
+                var qrDialog = QRDialog.Create(dialogViewModel);
                 ShowDialog(qrDialog);
                 return;
             }

@@ -185,7 +185,7 @@ namespace Sydenor.UI.UIToolkit.Calendar
                 var qrDialogTitle = I18n.Get("RidersPortalQRDialogTitle");
                 var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(ridersPortalUrl, qrDialogTitle);
                     
-                ShowDialog(new QRDialog(qrModel), true);
+                ShowDialog(QRDialog.Create(qrModel), true);
                 return;
             }
             

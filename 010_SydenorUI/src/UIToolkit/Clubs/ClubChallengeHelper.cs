@@ -264,9 +264,9 @@ namespace Sydenor.UI.UIToolkit.Clubs
             return new ClubChallengeFormatedResults
             {
                 CompletedAndTotalRoutes = successfullyCompletedGoals,
-                TotalDistance = UnitsFormatter.Format(totalDistanceInMeters.Item1, totalDistanceInMeters.Item2),
+                TotalDistance = UnitsFormatter.Format(totalDistanceInMeters.Item1, totalDistanceInMeters.Item2, UnitsFormatter.SpacingFormat.Space),
                 TotalDistanceParts = totalDistanceInMeters,
-                TotalElevation = UnitsFormatter.Format(totalElevationInMeters.Item1, totalElevationInMeters.Item2),
+                TotalElevation = UnitsFormatter.Format(totalElevationInMeters.Item1, totalElevationInMeters.Item2, UnitsFormatter.SpacingFormat.Space),
                 TotalElevationParts = totalElevationInMeters,
                 TotalRidingTime = totalRidingTime,
                 Coins = coins > 0 ? new Coins(coins).GetFormattedValue() : null,

@@ -197,7 +197,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
         public void ShowError()
         {
             content.SetDisplay(false);
-            error.SetDisplay();
+            error.SetDisplay(true);
             loading.SetDisplay(false);
             
             // Visible elements changed, so navigation is rebuilt to match the view now shown.
@@ -208,14 +208,14 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             content.SetDisplay(false);
             error.SetDisplay(false);
-            loading.SetDisplay();
+            loading.SetDisplay(true);
             
             ReScan();
         }
 
         private void ShowContent()
         {
-            content.SetDisplay();
+            content.SetDisplay(true);
             error.SetDisplay(false);
             loading.SetDisplay(false);
             

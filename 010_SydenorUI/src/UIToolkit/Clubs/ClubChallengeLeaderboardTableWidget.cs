@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             if (!Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 Screens.ShowUitkDialog(
-                    new QRDialog(Sydenor.UI.Common.Dialog.QR.QRDialogViewModelFactory.CreateClubChallengeExploreMore(urlProvider, challengeId)));
+                    QRDialog.Create(Sydenor.UI.Common.Dialog.QR.QRDialogViewModelFactory.CreateClubChallengeExploreMore(urlProvider, challengeId)));
                 return;
             }
                 

@@ -574,7 +574,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             const int width = 434;
 
             DropdownList list = new(anchor, width, "report-dropdown");
-            list.AddIconLabelOption(I18n.Get("SocialReportMessageTitle"), "Images/Design3/icon-feedback");
+            list.AddIconLabelOption(I18n.Get("SocialReportMessageTitle"), "Images/Design3/icon-feedback", false);
             list.PlacementOffset = new Vector2(width / 2, -anchor.resolvedStyle.height);
 
             list.OnSelect = _ =>
@@ -589,7 +589,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     });
             };
 
-            ShowDropdown(list);
+            ShowDropdown(list, null);
         }
 
         private void ScrollToBottom()

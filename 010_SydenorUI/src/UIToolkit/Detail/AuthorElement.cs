@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // avatar.
                 SetPlain(data.UserName);
             }
-            else if (data.FirebaseUid.IsOfficialSydenorAccount() || !allowSearchLink)
+            else if (SydenorConstants.IsOfficialSydenorAccount(data.FirebaseUid) || !allowSearchLink)
             {
                 info.SetDisplay(true);
                 button.SetDisplay(false);
@@ -103,7 +103,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             var searchScreen = Screens.GetScreen<SearchScreen>();
             if (searchScreen != null)
             {
-                Screens.PopAbove(searchScreen);
+                Screens.PopAbove(searchScreen, null);
                 Screens.Pop(searchScreen);
             }
 

@@ -897,7 +897,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
                 // 32. The button's resolved size is read at click time, after layout.
                 multiActionDropdown.PlacementOffset = new Vector2(DropdownHalfWidth - multiActionButton.resolvedStyle.width / 2f,
                     DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2f + DropdownHeightOffset);
-                ShowDropdown(multiActionDropdown);
+                ShowDropdown(multiActionDropdown, null);
             }, "club-action-button");
             multiActionDropdown.OnSelect = i => {
                 multiActionsHandlers[i]();

@@ -287,7 +287,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // Missing permissions count as not allowed to post.
             var canPost = communityPermissions != null && communityPermissions.CanPost.Allowed;
-            feedWidget.SetData(isMember, communityId, isOwner, GroupType.Community, canPost).AsyncCall();
+            feedWidget.SetData(isMember, communityId, isOwner, GroupType.Community, canPost, false).AsyncCall();
             feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.Approved);
             LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
             groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Community);
@@ -490,7 +490,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // plus a fixed extra offset on the vertical axis. For example, a 120×60 button
                 // gives x = 248.5 − 60 = 188.5 and y = 52 − 30 + 10 = 32.
                 multiActionDropdown.PlacementOffset = new Vector2(DropdownHalfWidth - multiActionButton.resolvedStyle.width / 2, DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2 + DropdownHeightOffset);
-                ShowDropdown(multiActionDropdown);
+                ShowDropdown(multiActionDropdown, null);
             }, "community-action-button");
 
             // The index works only because options, icons, colours and handlers are always

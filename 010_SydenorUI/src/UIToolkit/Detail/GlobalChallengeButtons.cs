@@ -98,7 +98,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // another device.
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.WebUrl)));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.WebUrl)));
                 return;
             }
 

@@ -117,7 +117,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             var urlProvider = IoC.Get<SydenorUrlProvider>();
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(urlProvider)));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(urlProvider)));
                 return;
             }
 

@@ -132,7 +132,7 @@ public class GlobalChallengeSpecialReward : DetailContainerScript
         // another device.
         if (!Sydenor.Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
         {
-            Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.Data.WebUrl)), true);
+            Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.Data.WebUrl)), true);
             return;
         }
 

@@ -71,7 +71,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             SetPartner();
             SetTags(data);
             
-            author.Set();          
+            author.Set(null);          
             SetAttributes(data);
             SetProgress(data);
         }

@@ -434,7 +434,7 @@ namespace Sydenor.UI.UIToolkit.Device
 				return;
 			}
 
-			Screens.ShowUitkDialog(new QRDialog(
+			Screens.ShowUitkDialog(QRDialog.Create(
 				QRDialogViewModelFactory.CreateFromStringUrl("https://help.example/get-started", I18n.Get("SocialGetStartedContainerButton"))),
 				true);
 		}

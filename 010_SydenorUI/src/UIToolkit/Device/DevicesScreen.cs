@@ -440,7 +440,7 @@ namespace Sydenor.UI.UIToolkit.Device
             if (AppConfig.TargetPlatform.CanUseExternalBrowser)
                 UIUtils.OpenUrl("https://help.example/get-started");
             else
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateFromStringUrl("https://help.example/get-started", I18n.Get("SocialGetStartedContainerButton"))));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl("https://help.example/get-started", I18n.Get("SocialGetStartedContainerButton"))));
         }
 
         // Controller navigation can only reach these targets.

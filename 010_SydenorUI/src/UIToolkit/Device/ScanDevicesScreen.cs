@@ -597,7 +597,7 @@ namespace Sydenor.UI.UIToolkit.Device
             else
             {
                 Screens.ShowUitkDialog(
-                    new QRDialog(
+                    QRDialog.Create(
                         QRDialogViewModelFactory.CreateFromStringUrl("https://get-started.example/", I18n.Get("SocialGetStartedContainerButton"))), true);
             }
         }

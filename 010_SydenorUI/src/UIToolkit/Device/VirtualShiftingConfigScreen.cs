@@ -406,7 +406,7 @@ namespace Sydenor.UI.UIToolkit.Device
             }
             else
             {
-                var qr = new QRDialog(QRDialogViewModelFactory.CreateFromStringUrl("https://links.example/virtual-shifting", I18n.Get("MoreInformationOnLabel")));
+                var qr = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl("https://links.example/virtual-shifting", I18n.Get("MoreInformationOnLabel")));
                 Screens.ShowUitkDialog(qr, true);
             }
         }

@@ -248,7 +248,7 @@ namespace Sydenor.UI.UIToolkit.Friends
             activityTitle.text = eventDetail?.Title ?? routeOverview.Name;
             activitySubtitle.SetTextOrHide(eventDetail?.GetEventTimeStatusText());
             activityImage.Url = routeOverview.Thumbnail;
-            activityRouteProfile.SetData(routeOverview.SimplifiedGeometryPoints, routeOverview.AscendedMeters);
+            activityRouteProfile.SetData(routeOverview.SimplifiedGeometryPoints, routeOverview.AscendedMeters, 0f);
 
             activityTags.Clear();
 

@@ -97,7 +97,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             base.LoadViews();
             root.RegisterCallback<GeometryChangedEvent>(GeometryChanged);
             backButton = root.AssertQ<MenuButton>("BackButton");
-            backButton.Set(null, "Images/Vector/icon-arrow-left");
+            backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             backButton.RegisterCallback<ClickEvent>(_ => { BackButtonClicked(); });
             backButton.RegisterCallback<NavigationSubmitEvent>(_ => { BackButtonClicked(); });
             contentContainer = root.AssertQ("ContentContainer");
@@ -761,7 +761,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             var newSetup = builder.Build();
 
             // parts are changed, but user setup is not updated yet - sending message to update avatar
-            var avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup);
+            var avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Started);
             messenger.PublishOnUIThread(avatarChangedMessage);
 
             try

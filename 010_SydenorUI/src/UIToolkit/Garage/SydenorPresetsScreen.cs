@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             base.LoadViews();
 
             this.backButton = this.root.AssertQ<MenuButton>("BackButton");
-            this.backButton.Set(null, "Images/Vector/icon-arrow-left");
+            this.backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             this.backButton.RegisterCallback<ClickEvent>(_ => this.Close());
             this.backButton.RegisterCallback<NavigationSubmitEvent>(_ => this.Close());
             

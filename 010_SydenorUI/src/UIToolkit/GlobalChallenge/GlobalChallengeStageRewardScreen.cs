@@ -244,7 +244,7 @@ namespace Sydenor.UI.UIToolkit.GlobalChallenge
             // on another device.
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(webUrl)), true);
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(webUrl)), true);
             }
             else
             {

@@ -42,7 +42,7 @@ namespace Sydenor.UI.UIToolkit.Login
 
             var dropdown = new DropdownList(button, supportedLanguages, currentIndex, "language");
             dropdown.OnSelect += ChangeLanguage;
-            ParentScreen.ShowDropdown(dropdown);
+            ParentScreen.ShowDropdown(dropdown, null);
         }
 
         /// <summary>

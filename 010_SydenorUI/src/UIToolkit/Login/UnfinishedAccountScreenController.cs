@@ -49,7 +49,7 @@ public class UnfinishedAccountScreenController : UitkScreenController
         // no external browser available, so show QR code
         if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
         {
-            var qrDialog = new QRDialog(QRDialogViewModelFactory.CreateFromStringUrl(profileCompletionPublicUrl.ToString(), string.Empty));
+            var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(profileCompletionPublicUrl.ToString(), string.Empty));
             screen.ShowDialog(qrDialog, true);
             // Waits for the QR dialog to close before logging out, so the user has time to scan
             // it.

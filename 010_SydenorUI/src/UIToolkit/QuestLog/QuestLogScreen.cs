@@ -327,7 +327,7 @@ namespace Sydenor.UI.UIToolkit.QuestLog
         public void ShowError()
         {
             content.SetDisplay(false);
-            error.SetDisplay();
+            error.SetDisplay(true);
             loading.SetDisplay(false);
             ReScan();
         }
@@ -336,13 +336,13 @@ namespace Sydenor.UI.UIToolkit.QuestLog
         {
             content.SetDisplay(false);
             error.SetDisplay(false);
-            loading.SetDisplay();
+            loading.SetDisplay(true);
             ReScan();
         }
 
         private void ShowContent()
         {
-            content.SetDisplay();
+            content.SetDisplay(true);
             error.SetDisplay(false);
             loading.SetDisplay(false);
             ReScan();

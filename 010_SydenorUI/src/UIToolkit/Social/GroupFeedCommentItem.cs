@@ -203,7 +203,7 @@ namespace Sydenor.UI.UIToolkit.Social {
         dropdown.PlacementOffset = new Vector2(
             -(DropdownHalfWidth - anchorButton.resolvedStyle.width / 2.0f),
             -(anchorButton.resolvedStyle.height / 2.0f));
-        ParentScreen.ShowDropdown(dropdown);
+        ParentScreen.ShowDropdown(dropdown, null);
       };
     }
 

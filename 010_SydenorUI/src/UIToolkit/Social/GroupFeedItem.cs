@@ -251,7 +251,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 multiActionDropdown.PlacementOffset = new Vector2(-(DropdownHalfWidth
                                                                     - multiActionButton.resolvedStyle.width / 2.0f), 
                                                                     DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2.0f + DropdownHeightOffset);
-                ParentScreen.ShowDropdown(multiActionDropdown);
+                ParentScreen.ShowDropdown(multiActionDropdown, null);
             }, "post-action-button");
             // The dropdown reports the index of the chosen option, so the handler list must stay
             // in step with the options list. Every branch above adds one entry to each of the four

@@ -414,7 +414,7 @@ namespace Sydenor.UI.UIToolkit.Social
             }
 
             postInputContainer.Text = string.Empty;
-            feedListContainer.SetDisplay();
+            feedListContainer.SetDisplay(true);
 
             var feedItem = new GroupFeedItem(feedListAsset.CloneTree(), feedItemData, Refresh, isGroupOwner);
 

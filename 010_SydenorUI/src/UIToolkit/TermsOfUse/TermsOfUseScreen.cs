@@ -98,7 +98,7 @@ namespace Sydenor.UI.UIToolkit.TermsOfUse
                 dialogContent.SetVisible(false);
                 
                 //show modal qr window
-                var dialog = new QRDialog(QRDialogViewModelFactory.CreateTermsOfUse());
+                var dialog = QRDialog.Create(QRDialogViewModelFactory.CreateTermsOfUse());
                 ShowDialog(dialog);
                 // The dialog content stays hidden until the QR dialog's lifetime ends, so the two
                 // never show at once.

@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.Video
                 LoadingError?.Invoke();
             };
             
-            videoContainer.Destroy();
+            Destroy(videoContainer);
         }
 
         void Update()

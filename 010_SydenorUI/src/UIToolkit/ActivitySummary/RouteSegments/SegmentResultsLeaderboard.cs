@@ -127,7 +127,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 				if (leaderboard.Count > 1)
 				{
 					var mySecond = leaderboard[1];
-					leaderboard[1] = new RouteSegmentLeaderboardEntry(mySecond.FirebaseUid, mySecond.TimeInSeconds, mySecond.Name, mySecond.ProfileImageUrl);
+					leaderboard[1] = new RouteSegmentLeaderboardEntry(mySecond.FirebaseUid, mySecond.TimeInSeconds, mySecond.Name, mySecond.ProfileImageUrl, default);
 				}
 			}
 

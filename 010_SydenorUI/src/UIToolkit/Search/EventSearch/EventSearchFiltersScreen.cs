@@ -354,7 +354,7 @@ namespace Sydenor.UI.UIToolkit.Search.EventSearch
             // The scroll is delayed by 100 ms, presumably so the newly added buttons have been
             // laid out before the view scrolls to them.
             authorResults.schedule.Execute(() =>
-                scrollView.ScrollToWithMargin(authorResults, Vector2.one * 100)).ExecuteLater(100);
+                scrollView.ScrollToWithMargin(authorResults, Vector2.one * 100, Vector2.zero)).ExecuteLater(100);
 
             // The author buttons were just rebuilt, so navigation has to be scanned again. Without
             // this, controller navigation would still point at the removed elements.

@@ -18,7 +18,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 
         public static SearchTagGroup AsGroup()
         {
-            return new SearchTagGroup(Name, Slug, new List<SearchTag>{new SearchTag(Slug, Name)});
+            return new SearchTagGroup(Name, Slug, new List<SearchTag>{new SearchTag(Slug, Name, null)});
         }
 
         public static IReadOnlyList<SearchTagGroup> AddToGroups(IReadOnlyList<SearchTagGroup> groups)
@@ -45,7 +45,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             // Rebuilds the group with the enhanced tag prepended, leaving the original group's tag
             // list unchanged.
-            return new SearchTagGroup(group.Name, group.Slug, group.Tags.Prepend(new SearchTag(Slug, Name)).ToList());
+            return new SearchTagGroup(group.Name, group.Slug, group.Tags.Prepend(new SearchTag(Slug, Name, null)).ToList());
         }
         
         private static bool IsFavourites(SearchTag tag)

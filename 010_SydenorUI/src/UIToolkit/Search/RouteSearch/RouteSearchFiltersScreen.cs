@@ -607,7 +607,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 
             // The view scrolls so that newly populated results are visible. ReScan then registers
             // the new buttons for navigation before focus is restored.
-            scrollView.ScrollToWithMargin(countryResults);
+            scrollView.ScrollToWithMargin(countryResults, Vector2.zero, Vector2.zero);
 
             ReScan(); // called because button list was added.
 
@@ -709,7 +709,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             }
 
             // Should generally be after a layout event, but not guaranteed.
-            authorResults.schedule.Execute(() => scrollView.ScrollToWithMargin(authorResults)).ExecuteLater(100);
+            authorResults.schedule.Execute(() => scrollView.ScrollToWithMargin(authorResults, Vector2.zero, Vector2.zero)).ExecuteLater(100);
 
             ReScan(); // called because button list was added.
 

@@ -99,7 +99,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         /// </summary>
         public void SetInitialUserFilter(string userFirebaseUid)
         {
-            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes();
+            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes(true);
 
             initialFilter.Authors = new List<string> { userFirebaseUid };
             controller.CurrentFilter = initialFilter;

@@ -318,7 +318,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch {
                 countryResults.Add(expandButton.ButtonElement);
             }
 
-            scrollView.ScrollToWithMargin(countryResults, Vector2.one * 100);
+            scrollView.ScrollToWithMargin(countryResults, Vector2.one * 100, Vector2.zero);
             // Buttons are created fresh on every update, so navigation has to be rescanned before
             // Focus. Otherwise the new buttons have no links and focusing them leaves the user
             // stranded.
