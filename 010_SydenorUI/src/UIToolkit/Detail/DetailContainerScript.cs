@@ -70,7 +70,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
             return;
         }
 
-        ReloadContainerAsync().AsyncCall(nameof(Reload));
+        ReloadContainerAsync().AsyncCall(memberName: nameof(Reload));
     }
 
     public void InitContainer(IContentContainer contentContainer)
@@ -250,7 +250,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
 
         // Starting to be visible soon
         deferredLoad = false;
-        ReloadContainerAsync().AsyncCall(nameof(CheckVisibilityForDeferredLoad));
+        ReloadContainerAsync().AsyncCall(memberName: nameof(CheckVisibilityForDeferredLoad));
     }
 
     public virtual void NestedNavigation(

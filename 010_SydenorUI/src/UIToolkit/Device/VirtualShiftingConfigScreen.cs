@@ -192,7 +192,7 @@ namespace Sydenor.UI.UIToolkit.Device
             // the single shifter list is offered.
             var currentIndex = Array.IndexOf(options, shiftInputResolver.PreferredStyle);
 
-            var list = new DropdownList(styleButton, options.Select(GetStyleLabel).ToList(), currentIndex, "shifting-style-dropdown")
+            var list = new DropdownList(styleButton, options.Select(GetStyleLabel).ToList(), currentIndex, styleButton.resolvedStyle.width, "shifting-style-dropdown")
             {
                 OnSelect = index => SetStyle(options[index]),
                 OnHighlight = index => ShowHintStyle(options[index])
@@ -228,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Device
             // sets which entry starts selected.
             var currentIndex = Array.IndexOf(RangeOptions, userSettingsManager.GetLocalSettings().GearRangePreset);
 
-            var list = new DropdownList(rangeButton, RangeOptions.Select(GetRangeLabel).ToList(), currentIndex, "shifting-range-dropdown")
+            var list = new DropdownList(rangeButton, RangeOptions.Select(GetRangeLabel).ToList(), currentIndex, rangeButton.resolvedStyle.width, "shifting-range-dropdown")
             {
                 OnSelect = index => SetRange(RangeOptions[index]),
                 OnHighlight = index => ShowHintRange(RangeOptions[index])

@@ -40,7 +40,7 @@ namespace Sydenor.UI.UIToolkit.Login
             // as the selected index unchanged.
             var currentIndex = Array.IndexOf(supportedLanguages, I18n.Instance.LangLong);
 
-            var dropdown = new DropdownList(button, supportedLanguages, currentIndex, "language");
+            var dropdown = new DropdownList(button, supportedLanguages, currentIndex, button.resolvedStyle.width, "language");
             dropdown.OnSelect += ChangeLanguage;
             ParentScreen.ShowDropdown(dropdown, null);
         }

@@ -58,5 +58,26 @@ namespace Sydenor.Backend.TrainingPlan.Model
             // With no address, analytics falls back to the "training-plan" type and the plan id.
             Analytics = address != null ? new AddressableTileAnalyticsData(address) : new TileAnalyticsData("training-plan", Id.ToString());
         }
+
+        /// <summary>
+        /// The tile of a plan from the plan list, which carries no progress.
+        /// </summary>
+        public TrainingPlanTileViewModel(TrainingPlanViewModel plan) : base(null, null)
+        {
+            if (plan == null) throw new ArgumentNullException(nameof(plan));
+
+            Id = plan.Id;
+            Name = plan.Name;
+            Description = plan.Description;
+            BackgroundImageUrl = plan.BackgroundImageUrl;
+            TotalTrainingUnitsDuration = plan.TotalTrainingUnitsDuration;
+            CoinsForCompletion = plan.CoinsForCompletion;
+            ExpectedPlanDuration = plan.ExpectedPlanDuration;
+            AverageWorkloadPerWeek = plan.AverageWorkloadPerWeek;
+            TrainingUnitsCount = plan.TrainingUnitsCount;
+            Tags = plan.Tags;
+            State = plan.State;
+            Analytics = plan.Analytics;
+        }
     }
 }

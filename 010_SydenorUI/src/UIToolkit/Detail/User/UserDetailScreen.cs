@@ -327,7 +327,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
         {
             activityTitle.text = route.Name?.ToUpper();
             ShowRouteImage(route.Thumbnail);
-            activityRouteProfile.SetData(route.SimplifiedGeometryPoints, 0f, false);
+            activityRouteProfile.SetData(route.SimplifiedGeometryPoints, 0f, 0f);
 
             // Only the highest resolution tag is shown (4K over 2K over HD); AR is independent and
             // may be added alongside it.
@@ -368,7 +368,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
             activityTitle.text = eventTile.Title?.ToUpper();
             activitySubtitle.SetTextOrHide(EventTimeHelper.GetEventTimeStatusText(EventTimeHelper.SyncStartTime(eventTile.StartDateTime), eventTile.Status, eventTile.Type));
             ShowRouteImage(eventTile.Thumbnail);
-            activityRouteProfile.SetData(eventTile.SimplifiedGeometryPoints, 0f, false);
+            activityRouteProfile.SetData(eventTile.SimplifiedGeometryPoints, 0f, 0f);
 
             var typeTag = EventTypeTag(eventTile.Type);
             if (typeTag != null)

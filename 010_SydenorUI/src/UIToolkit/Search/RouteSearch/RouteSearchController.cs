@@ -146,7 +146,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 await Awaitable.BackgroundThreadAsync();
 
                 // The flag tells the search whether it runs on behalf of a workout selection.
-                RouteSearchResult result = await routeManager.SearchAsync(query, WorkoutSelectionId != null, ct);
+                RouteSearchResult result = await routeManager.SearchAsync(query, WorkoutSelectionId, ct);
 
                 await Awaitable.MainThreadAsync();
 
@@ -206,7 +206,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                     Limit = LoadLimit,
                 });
 
-                RouteSearchResult result = await routeManager.SearchAsync(query, false, ct);
+                RouteSearchResult result = await routeManager.SearchAsync(query, null, ct);
 
                 await Awaitable.MainThreadAsync();
 
@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             }
 
             var filtersScreen = UitkScreensManager.Instance.InstantiateScreen<RouteSearchFiltersScreen>();
-            filtersScreen.Init(CurrentFilter, tags);
+            filtersScreen.Init(CurrentFilter, tags.Select(SearchTagGroup.FromRouteTagGroup).ToList());
             // The filter panel reports back through OnPanelApply. The screen is updated first,
             // then the search is rerun.
             filtersScreen.FilterApplied += OnPanelApply;

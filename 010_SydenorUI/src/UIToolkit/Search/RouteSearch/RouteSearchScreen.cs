@@ -187,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         public void SetTags(IReadOnlyList<RouteTagGroupData> tags)
         {
             // Tags arrive after load, so navigation is rebuilt to take in the new filter chips.
-            filters.Init( tags.Select(x => new FilterTagGroup(x)).ToList(), controller.CurrentFilter, false);
+            filters.Init( tags.Select(SearchTagGroup.FromRouteTagGroup).ToList(), controller.CurrentFilter, false);
             ReScan();
         }
         
@@ -369,7 +369,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         }
 
         
-        protected override void SetUpNavigation(UitkNavigation navigationToSet)
+        protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             navigationToSet.Default = contentMenu;
             

@@ -213,7 +213,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             error.SetDisplay(state == ContentState.Error);
         }
 
-        protected override void SetUpNavigation(UitkNavigation navigationToSet)
+        protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             navigationToSet.Default = contentMenu;
 

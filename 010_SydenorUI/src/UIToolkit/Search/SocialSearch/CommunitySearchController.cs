@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using SearchQuery = Sydenor.Backend.Social.Search.Model.SearchQuery;
     /// <summary>
     /// Searches communities as the text changes and pages the results in blocks of LoadLimit.
     /// </summary>

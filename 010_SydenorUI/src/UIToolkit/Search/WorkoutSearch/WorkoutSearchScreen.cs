@@ -18,6 +18,7 @@ using UnityEngine;
 using UnityEngine.UIElements;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.Backend.Workout.Search.Model;
+using Sydenor.Backend.Search;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
@@ -135,7 +136,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 
 		// Filters
 		public void SetTags(IReadOnlyList<WorkoutTagGroup> tags) {
-			this.filters.Init(tags.Select(x => new FilterTagGroup(x)).ToList(), controller.CurrentFilter);
+			this.filters.Init(tags.Select(x => new SearchTagGroup(x.Name, x.Slug, x.Tags.Select(t => new SearchTag(t.Slug, t.Name, null)).ToList())).ToList(), controller.CurrentFilter);
 
 			ReScan();
 		}
@@ -230,7 +231,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 			promoHeader.SetDisplay(false);
 		}
 		
-		protected override void SetUpNavigation(UitkNavigation navigationToSet) {
+		protected override void SetUpNavigation(INavigationSetup navigationToSet) {
 			navigationToSet.Default = contentMenu;
 
 			statusBar.NestedNavigation(navigationToSet, down: searchField, left: contentMenu);
