@@ -230,15 +230,30 @@ namespace Sydenor.UI.UIToolkit {
             ScrollViewHookup();
         }
 
-        public void Focus(VisualElement target) {
+        public void Focus(VisualElement target, bool forceActivate = false) {
             if (modalDialog != null) {
-                modalDialog.Navigation.Focus(target);
+                modalDialog.Navigation.Focus(target, forceActivate);
             }
             else if (dropDown != null) {
-                dropDown.Navigation.Focus(target);
+                dropDown.Navigation.Focus(target, forceActivate);
             }
             else {
-                navigation.Focus(target);
+                navigation.Focus(target, forceActivate);
+            }
+        }
+
+        /// <summary>
+        /// Focuses the first of the targets that can take the focus, in their priority order.
+        /// </summary>
+        public void Focus(UitkNavigation.NavTarget target, bool forceActivate = false) {
+            if (modalDialog != null) {
+                modalDialog.Navigation.Focus(target, forceActivate);
+            }
+            else if (dropDown != null) {
+                dropDown.Navigation.Focus(target, forceActivate);
+            }
+            else {
+                navigation.Focus(target, forceActivate);
             }
         }
 

@@ -27,5 +27,7 @@ namespace UnityEngine.EventSystems
                 functor(handler, eventData);
             return handlers.Count > 0;
         }
+
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (handler, eventData) => handler.OnPointerClick((PointerEventData)eventData);
     }
 }

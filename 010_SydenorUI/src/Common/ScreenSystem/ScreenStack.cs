@@ -112,6 +112,13 @@ namespace Sydenor.UI.Common.ScreenSystem
                 Stack.Remove(screen);
             }
             
+            // Screens that close when covered go as the new screen is pushed over them.
+            foreach (var covered in Stack.Where(s => s.CloseWhenCovered).ToArray())
+            {
+                Stack.Remove(covered);
+                CloseScreen(covered);
+            }
+
             Stack.Add(screen);
             screen.transform.SetParent(root.transform);
             
@@ -224,9 +231,9 @@ namespace Sydenor.UI.Common.ScreenSystem
             }
 
             var screenIndex = Stack.IndexOf(screen);
-            // Everything above the target goes; the target itself stays and becomes the top.
-            var removedScreens = Stack.Skip(screenIndex + 1).ToArray();
-            Stack.RemoveRange(screenIndex + 1, removedScreens.Length);
+            // Everything above the target goes but screens that never pop; the target itself stays.
+            var removedScreens = Stack.Skip(screenIndex + 1).Where(x => !x.NeverPop).ToArray();
+            Stack.RemoveAll(s => removedScreens.Contains(s));
 
             // Screens close from the top down, the reverse of the order they were pushed.
             foreach (var s in removedScreens.Reverse())
@@ -257,7 +264,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             // Screens kept by the exception predicate stay on the stack above the target; a null
             // predicate removes everything above it.
             var removedScreens = Stack.Skip(screenIndex + 1).Where(x =>
-                doNotPopException == null || !doNotPopException(x)).ToArray();
+                !x.NeverPop && (doNotPopException == null || !doNotPopException(x))).ToArray();
             Stack.RemoveAll(s => removedScreens.Contains(s));
 
             foreach (var s in removedScreens.Reverse())

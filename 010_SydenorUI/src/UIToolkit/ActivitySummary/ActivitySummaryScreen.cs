@@ -472,7 +472,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             var routeOverview = viewModel switch
             {
                 RouteActivitySummaryViewModel route => route.Route.RouteOverview,
-                WorkoutActivitySummaryViewModel workout => workout.Workout.RecommendedRouteDetail.RouteOverview,
+                WorkoutActivitySummaryViewModel workout => workout.Route.RouteOverview,
                 _ => null
             };
             controller!.TryTriggerPersonalRecordsSnapshot(viewModel.AchievedRecords, routeOverview).AsyncCall();

@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             profilePicture.Url = riderInfo.AvatarUrl;
             levelImage.Url = riderInfo.CareerLevelBadgeUrl;
             nameLabel.text = riderInfo.Username;
-            var countryFlag = new Image { sprite = riderInfo.CountryCode.CreateSprite() };
+            var countryFlag = new Image { sprite = CountryFlagImage.CreateSprite(riderInfo.CountryCode) };
             flag.Add(countryFlag);
             genderLabel.text = I18n.Get(riderInfo.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             teamLabel.text = riderInfo.Team;

@@ -140,7 +140,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
 
             // The index counts only zone elements. They were added in model.Zones order, so it
             // matches the model's index.
-            var zoneIndex = zoneList.Children().Where(x => x.ClassListContains(ZoneElementClassName)).IndexOf(target);
+            var zoneIndex = zoneList.Children().Where(x => x.ClassListContains(ZoneElementClassName)).ToList().IndexOf(target);
             var zone = model.Zones[zoneIndex];
 
             var asset = locateAsset(key);

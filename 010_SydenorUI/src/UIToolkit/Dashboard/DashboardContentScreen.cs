@@ -92,7 +92,7 @@ namespace Sydenor.UI.UIToolkit.Dashboard
 
             // The tab can arrive as a typed enum value or as a string. The string form is parsed
             // case-insensitively below.
-            if (!Address.TryGetParameter("active-tab", ref tabName) &&
+            if (!Address.TryGetParameter("active-tab", out tabName) &&
                 !Address.TryGetParameter("active-tab", out strTabName))
             {
                 Log.Error("Dashboard is not valid [Address: {Address}]", $"{Address:A}");
@@ -385,8 +385,8 @@ namespace Sydenor.UI.UIToolkit.Dashboard
                     
                     // Up walks the earlier sections from nearest to farthest, and down walks the
                     // later ones. Both fall back to the status bar.
-                    var navUp = containerScripts.Take(i).Reverse().Append(statusBar).AsTargetPriorities();
-                    var navDown = containerScripts.Skip(i + 1).Append(statusBar).AsTargetPriorities();
+                    var navUp = containerScripts.Take(i).Reverse().Cast<UitkTemplateScript>().Append(statusBar).AsTargetPriorities();
+                    var navDown = containerScripts.Skip(i + 1).Cast<UitkTemplateScript>().Append(statusBar).AsTargetPriorities();
                     containerScript.NestedNavigation(navigation, navUp, navDown, contentMenu.Root);   
                 }
                 

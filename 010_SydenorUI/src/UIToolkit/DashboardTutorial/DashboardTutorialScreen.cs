@@ -155,7 +155,7 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
         {
             // Completion is reported when the outro appears, without awaiting the result. Saving
             // happens only in CompleteTutorial.
-            questLogActionReporter.ReportAsync(AppAction.DashboardTutorialFinish).AsyncCall();
+            questLogActionReporter.ReportAsync(AppAction.AppTourFinished).AsyncCall();
             HideHighlight();
             gradient.SetDisplay(false);
             messageRect.SetDisplay(false);

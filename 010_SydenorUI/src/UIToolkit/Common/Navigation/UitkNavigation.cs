@@ -272,6 +272,14 @@ namespace Sydenor.UI.UIToolkit.Common.Navigation
             }
         }
 
+        /// <summary>
+        /// Focuses the first of the targets that can take the focus, in their priority order.
+        /// </summary>
+        public void Focus(NavTarget target, bool forceActivate = false) {
+            var first = PickFirstTarget(target, null);
+            if (first != null) Focus(first, forceActivate);
+        }
+
         public void Clear() {
             root?.UnregisterCallback<NavigationMoveEvent>(OnNavigationMove);
             navMap.Clear();

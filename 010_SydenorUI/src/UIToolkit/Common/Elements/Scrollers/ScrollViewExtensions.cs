@@ -12,6 +12,18 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Scrollers
 public static class ScrollViewExtensions
 {
     private static readonly ILogger Log = SydenorLogger.GetLogger();
+
+    /// <summary>
+    /// A wheel turned over the view scrolls this view, not the views around it.
+    /// </summary>
+    public static void EnableHoverWheelScrolling(this ScrollView me)
+    {
+        me.RegisterCallback<WheelEvent>(evt =>
+        {
+            me.scrollOffset += new Vector2(0f, evt.delta.y * me.mouseWheelScrollSize);
+            evt.StopPropagation();
+        });
+    }
     
     public const string NavigateToTopClassName = "navigation-top";
     public const string NavigateToBottomClassName = "navigation-bottom";
