@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             socialManager = IoC.Get<SocialManager>();
             routeSortingController = new ClubChallengeRouteSortingController();
 
-            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close, null);
+            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close);
             statusBar = new StatusBar(root.AssertQ("StatusBar"));
             error = root.AssertQ(null, "dynamic-error-view");
             tryAgainButton = error.AssertQ<Button>();

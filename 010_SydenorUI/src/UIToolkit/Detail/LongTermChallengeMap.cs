@@ -200,8 +200,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 				RemoteImage remoteImage = val.AssertQ<RemoteImage>("Badge");
 				remoteImage.Url = (longTermChallengeUserStageData.HasCompleted ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
 				((VisualElement)remoteImage).style.opacity = (longTermChallengeStageData.IsUnlocked ? 1f : 0.5f);
-				_ = new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, isLocked: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, selectable: false);
-				new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, isLocked: true, !longTermChallengeStageData.IsUnlocked || !((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeStageData.Id, selectable: true);
+				_ = new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, showBackground: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, isYearlyReward: false);
+				new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, showBackground: true, !longTermChallengeStageData.IsUnlocked || !((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeStageData.Id, isYearlyReward: true);
 				rewardsList.Add((VisualElement)(object)val);
 			}
 			// A completed run fills the bar to the end; otherwise it stops half a slot short so
@@ -355,7 +355,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			}
 			// Badge positions depend on the final content rect, so they are realigned on the next
 			// scheduler tick after each repaint rather than during mesh generation.
-			base.Root.schedule.Execute(delegate
+			base.Root.schedule.Execute(() =>
 			{
 				AlignMapStages();
 			});

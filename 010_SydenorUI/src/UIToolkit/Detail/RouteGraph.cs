@@ -319,7 +319,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // The tuple's relativeRouteDistance field holds the sample's altitude value, because
             // the Y mapping below subtracts routeGraphRect.yMin from it. Its x lives in
             // relativeXPosition.
-            drawData = data.Select((x, i) => (x.relativeRouteDistance, i / count, x.color, x.segmentColor, x.segmentIndex)).ToList();
+            drawData = data.Select((x, i) => (x.Alt, i / count, x.ColorTo, x.ColorFrom, x.SegmentIndex)).ToList();
 
             // Segment starts carry the segment colour and index forward to the samples that
             // follow, so the segment line below changes colour at the exact start point. Ends are

@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // An empty container hides the whole lane, but its contents are still reset below.
             SetDisplay(container.Containers.Count > 0);
             tileList.ClearData();
-            tileList.TileSize = container.PresentationStyle;
+            tileList.TileSize = container.MetaData.PresentationStyle;
             // SetTextOrHide hides the label when the value is null, so missing metadata leaves the
             // title and description hidden.
             title.SetTextOrHide(container.MetaData?.Title?.ToUpper());

@@ -54,10 +54,10 @@ namespace Sydenor.UI.UIToolkit.Detail
             controlComponent.SetTrainingPlan(data);
 
             // Any other state hides all four buttons.
-            joinButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.Initial);
-            rideNextButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.Active);
-            leaveButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.Active);
-            repeatButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.Finished);
+            joinButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.NotRegistered);
+            rideNextButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.InProgress);
+            leaveButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.InProgress);
+            repeatButton.SetDisplay(data.State == global::SoldeTia.Bff.Model.Content.Response.TrainingPlan.TrainingPlanState.Completed);
         }
 
         private void ShowLeaveDialog()

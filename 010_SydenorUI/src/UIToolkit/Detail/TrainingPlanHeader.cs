@@ -85,8 +85,8 @@ namespace Sydenor.UI.UIToolkit.Detail
         {
             // Progress is hidden until the plan is joined, and nothing inside it is rebuilt, so
             // labels from an earlier plan can remain while it is hidden.
-            progress.SetDisplay(data.State != TrainingPlanState.NOT_JOINED_YET);
-            if (data.State == TrainingPlanState.NOT_JOINED_YET) return;
+            progress.SetDisplay(data.State != TrainingPlanState.NotRegistered);
+            if (data.State == TrainingPlanState.NotRegistered) return;
             // Cleared first so that a repeated Set does not append a second bar or a second row of
             // segments.
             progressElements.Clear();
@@ -141,7 +141,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // DONE and JOINED are exclusive states, so at most one status tag is added, and it
             // always comes before the plan's own tags.
-            if (data.State == TrainingPlanState.DONE)
+            if (data.State == TrainingPlanState.Completed)
                 tags.Add(new Tag(
                     tagAsset.CloneTree(),
                     I18n.Get("DoneTag"),
@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                     Design3.Text.OnColor
                 ).Root);
 
-            else if (data.State == TrainingPlanState.JOINED)
+            else if (data.State == TrainingPlanState.InProgress)
                 tags.Add(new Tag(
                     tagAsset.CloneTree(),
                     I18n.Get("JoinedTag"),

@@ -253,12 +253,12 @@ namespace Sydenor.UI.UIToolkit.Detail
 				var w1 = WorkoutExtensions.ConvertWorkoutUnitsToWatts(segment.PrimaryType, segment.PrimaryStartValue, userWeight,
 					userFtp);
 				var zone1 = FtpZoneInfo.GetSegmentZone(segment.PrimaryStartValue, userWeight, userFtp, segment.PrimaryType);
-				var zone1HexColor = zone1.Color.ToHexRGB();
+				var zone1HexColor = ColorUtils.ToHexRGB(zone1.Color);
 
 				var w2 = WorkoutExtensions.ConvertWorkoutUnitsToWatts(segment.PrimaryType, segment.PrimaryEndValue, userWeight,
 					userFtp);
 				var zone2 = FtpZoneInfo.GetSegmentZone(segment.PrimaryEndValue, userWeight, userFtp, segment.PrimaryType);
-				var zone2HexColor = zone2.Color.ToHexRGB();
+				var zone2HexColor = ColorUtils.ToHexRGB(zone2.Color);
 
 				if (zone1.Name == zone2.Name)
 				{

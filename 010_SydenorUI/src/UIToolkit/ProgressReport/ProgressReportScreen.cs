@@ -153,7 +153,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             continueButton = root.AssertQ<Button>("ContinueButton");
             continueButton.Clicked(Close, "continue");
 
-            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close, "back");
+            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close);
 
             // Loads with a null argument; OnAvatarLoaded completes the rider's half of the reveal.
             avatarView.LoadAvatar(null);

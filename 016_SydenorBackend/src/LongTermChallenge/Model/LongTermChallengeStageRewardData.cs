@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Sydenor.Backend.LongTermChallenge.Model
 {
@@ -13,5 +14,7 @@ namespace Sydenor.Backend.LongTermChallenge.Model
         /// Starts as an empty list rather than null.
         /// </summary>
         public List<LongTermChallengeStageRewardAvatarPartData> Parts { get; set; } = new List<LongTermChallengeStageRewardAvatarPartData>();
+
+        public bool ContainsReward() => Coins > 0 || Experience > 0 || (Parts?.Any(part => part != null) ?? false);
     }
 }

@@ -214,7 +214,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
                 // The offset is the number of tiles already held, so each page continues where the
                 // last ended. Pages are 48 items.
                 containers = await contentProvider.LoadMoreAsync(address,
-                    new RangeLoadMoreContext(tileContainers.Count, 48), ct);
+                    new RangeLoadMoreContext(this.tileContainers.Count, 48), ct);
             }
             catch (FailedToLoadContentException ex)
             {

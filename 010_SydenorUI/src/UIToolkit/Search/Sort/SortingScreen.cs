@@ -141,6 +141,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
                 var button = new SortingScreenButton(
                     sortingButtonTemplate.CloneTree(),
                     sortingKey,
+                    sort.Options,
                     () => SelectedOrderType(sortingKey)
                 );
 
@@ -267,7 +268,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         private readonly string sortingKey;
         private bool selected; 
 
-        public SortingScreenButton(VisualElement root, string sortingKey, Action action) : base(root)
+        public SortingScreenButton(VisualElement root, string sortingKey, SortSettingsOptions options, Action action) : base(root)
         {
             this.sortingKey = sortingKey;
             sortingScreenButton = root.AssertQ<Button>("ButtonBackground");
@@ -278,7 +279,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
             });
 
             var label = root.AssertQ<Label>("Label");
-            label.text = SortSettingsOptions.GetSortKeyText(sortingKey);
+            label.text = options.GetSortKeyText(sortingKey);
             
             var icon = root.AssertQ<Image>("Icon");
             icon.vectorImage = Resources.Load<VectorImage>(GetIconPath(sortingKey));
