@@ -3,5 +3,7 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
+        // Whether raycasts hit this collider.
+        public bool enabled { get; set; } = true;
     }
 }

@@ -1,6 +1,4 @@
 using Sydenor.Backend.Common;
-using Sydenor.Backend.Settings.Theme;
-using Sydenor.UI.Common.ScreenOrientations;
 
 namespace Sydenor.UI.UIToolkit
 {

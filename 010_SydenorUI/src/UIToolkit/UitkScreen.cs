@@ -25,7 +25,6 @@ using PeldaRia.Common;
 using PeldaRia.Logging;
 using PeldaRia.Utils.Units;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit {

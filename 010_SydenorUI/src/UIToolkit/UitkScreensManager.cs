@@ -56,6 +56,16 @@ namespace Sydenor.UI.UIToolkit
 
         public PanelSettings PanelSettings => panelSettings;
 
+        /// <summary>
+        /// Panel settings and UXML assets of the world-space documents (rider labels, banners), which
+        /// are addressed by script class name.
+        /// </summary>
+        [SerializeField] private PanelSettings worldSpacePanelSettings;
+
+        [SerializeField] private VisualTreeAsset[] worldSpaceAssets;
+
+        public PanelSettings WorldSpacePanelSettings => worldSpacePanelSettings;
+
         private void Awake()
         {
             // A second manager throws instead of replacing Instance, so the static asset accessors
@@ -126,6 +136,18 @@ namespace Sydenor.UI.UIToolkit
             if (source == null)
             {
                 throw new ArgumentOutOfRangeException($"Dialog {typeof(T).Name} is not defined.");
+            }
+
+            return source;
+        }
+
+        public VisualTreeAsset GetWorldSpaceAsset(Type scriptType)
+        {
+            var source = worldSpaceAssets.FirstOrDefault(a => a.name == scriptType.Name);
+
+            if (source == null)
+            {
+                throw new ArgumentOutOfRangeException($"World space asset {scriptType.Name} is not defined.");
             }
 
             return source;

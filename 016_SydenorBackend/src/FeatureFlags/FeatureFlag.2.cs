@@ -130,5 +130,8 @@ namespace Sydenor.Backend.FeatureFlags
         WorkoutBffOrchestration = 30,
         OrchestratedTrainingScreen = 31,
         NewSpectatorUITemporaryViaOrchestrator = 32,
+
+        // Checks the analytics of tiles shown on a screen; no backend key maps it, so it reads as off.
+        UxCheckTooltips = 33,
     }
 }

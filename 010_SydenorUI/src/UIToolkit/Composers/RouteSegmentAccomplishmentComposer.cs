@@ -90,7 +90,7 @@ namespace Sydenor.UI.UIToolkit.Composers
             // previous segment type.
             segmentElement.EnableInClassList("type-climb", segmentType == RouteSegmentType.Climb);
             segmentElement.EnableInClassList("type-sprint", segmentType == RouteSegmentType.Sprint);
-            segmentElement.EnableInClassList("type-rolling", segmentType == RouteSegmentType.RollingRace);
+            segmentElement.EnableInClassList("type-rolling", segmentType == RouteSegmentType.Rolling);
         }
     }
 }

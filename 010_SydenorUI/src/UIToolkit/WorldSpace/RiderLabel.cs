@@ -4,7 +4,7 @@ using Sydenor.Backend;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
-using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.Training.Extensions;
 using PeldaRia.Utils;
@@ -184,7 +184,7 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
             if (IsPlaceholder || !enableName)
                 return;
 
-            var power = rider.GetCurrentValue(SydenorAttribute.PowerWithTrend);
+            var power = rider.GetCurrentValue(SydenorAttribute.Power);
 
             // A NaN power reading is shown as zero.
             if (double.IsNaN(power))
@@ -193,9 +193,9 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
             if (enablePowerText)
             {
                 if (indicatorUnit == OtherRidersPowerUnit.Ftp)
-                    SetPower(Units.FormatFtpValue(power / rider.Ftp * 100), Units.FormatUnit(Unit.Ftp));
-                else if (indicatorUnit == OtherRidersPowerUnit.W)
-                    SetPower(Units.FormatWkgValue(rider.Weight > 0 ? (power / rider.Weight) : 0), Units.FormatUnit(Unit.Wkg));
+                    SetPower(Units.FormatFtpValue(power / rider.Ftp * 100), Units.FormatUnit(Unit.PercentFtp));
+                else if (indicatorUnit == OtherRidersPowerUnit.PowerPerWeight)
+                    SetPower(Units.FormatWkgValue(rider.Weight > 0 ? (power / rider.Weight) : 0), Units.FormatUnit(Unit.WattPerKg));
             }
 
             if (!enablePowerBar)
@@ -381,8 +381,8 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
             var typeClass = type switch
             {
                 KudosType.FollowMe => "rider-label__kudos--follow-me",
-                KudosType.Nice => "rider-label__kudos--nice",
-                KudosType.GoAhead => "rider-label__kudos--go-ahead",
+                KudosType.Kudos => "rider-label__kudos--nice",
+                KudosType.TakePull => "rider-label__kudos--go-ahead",
                 _ => null
             };
 
@@ -423,14 +423,12 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
                 {
                     var rideModeClass = netRider.RideMode switch
                     {
-                        NetRiderRideMode.Free => "rider-label__ride-mode-icon--in-ride",
-                        NetRiderRideMode.FreeWorkout => "rider-label__ride-mode-icon--in-workout",
-                        NetRiderRideMode.Dangerous => null,
-                        NetRiderRideMode.DangerousWorkout => null,
+                        NetRiderRideMode.Ride => "rider-label__ride-mode-icon--in-ride",
+                        NetRiderRideMode.Workout => "rider-label__ride-mode-icon--in-workout",
                         _ => null,
                     };
 
-                    // The Dangerous modes show no icon and no tint.
+                    // The other modes show no icon and no tint.
                     return rideModeClass != null
                         ? (rideModeClass, netRider.GetNetRiderColor())
                         : ((string)null, (Color?)null);
@@ -446,10 +444,10 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
             // icon when their mode has one.
             return trainingType switch
             {
-                ActivityTrainingType.Ride or ActivityTrainingType.ErgRace or ActivityTrainingType.Race => rider.RideMode == NetRiderRideMode.Free,
-                ActivityTrainingType.Zwift or ActivityTrainingType.ZwiftRace or ActivityTrainingType.FreeWorkout or ActivityTrainingType.PlannedWorkout => rider.RideMode == NetRiderRideMode.FreeWorkout,
-                ActivityTrainingType.Gpx => rider.RideMode == NetRiderRideMode.Dangerous,
-                ActivityTrainingType.Fit => rider.RideMode == NetRiderRideMode.DangerousWorkout,
+                ActivityTrainingType.FreeRide or ActivityTrainingType.Route => rider.RideMode == NetRiderRideMode.Ride,
+                ActivityTrainingType.GroupRide => rider.RideMode == NetRiderRideMode.GroupRide,
+                ActivityTrainingType.Race => rider.RideMode == NetRiderRideMode.Race,
+                ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest or ActivityTrainingType.PowerControlWorkout or ActivityTrainingType.SlopeControlWorkout => rider.RideMode == NetRiderRideMode.Workout,
                 _ => false
             };
         }

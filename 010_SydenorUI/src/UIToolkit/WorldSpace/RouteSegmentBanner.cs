@@ -37,10 +37,10 @@ namespace Sydenor.UI.UIToolkit.WorldSpace
 
             var textureUrl = segmentRider.EffortType switch
             {
-                RouteSegmentEffortType.KOM => KomTexture,
-                RouteSegmentEffortType.QOM => QomTexture,
-                RouteSegmentEffortType.BEAT_ME => BeatMeTexture,
-                RouteSegmentEffortType.PR => PrTexture,
+                RouteSegmentEffortType.Kom => KomTexture,
+                RouteSegmentEffortType.Qom => QomTexture,
+                RouteSegmentEffortType.BeatMe => BeatMeTexture,
+                RouteSegmentEffortType.Pr => PrTexture,
                 _ => null
             };
 
