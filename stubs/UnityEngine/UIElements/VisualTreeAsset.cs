@@ -1,9 +1,30 @@
 // Stand-in for UnityEngine.UIElements.VisualTreeAsset (the engine's UI Toolkit): a UXML asset; cloning it gives a tree of
-// elements. No .uxml file is read, so an asset clones into an empty template container.
+// elements. No .uxml file is imported, so an asset clones into an empty template container, unless it was made with the
+// stand-in's own entry FromUxml (for the start and tests), which reads the elements of a UXML text: each tag names an element
+// type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
+// picking-mode and [UxmlAttribute] attributes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+
 namespace UnityEngine.UIElements
 {
     public class VisualTreeAsset : ScriptableObject
     {
+        private XElement uxmlRoot;
+
+        // The stand-in's entry: an asset whose clones hold the elements of the UXML text.
+        public static VisualTreeAsset FromUxml(string uxml, string name = null)
+        {
+            var asset = new VisualTreeAsset { uxmlRoot = XElement.Parse(uxml) };
+            if (name != null)
+                asset.name = name;
+            return asset;
+        }
+
         public TemplateContainer Instantiate() => CloneTree();
 
         public TemplateContainer CloneTree()
@@ -17,8 +38,124 @@ namespace UnityEngine.UIElements
         public void CloneTree(VisualElement target)
         {
             if (target == null)
-                throw new System.ArgumentNullException(nameof(target));
+                throw new ArgumentNullException(nameof(target));
             target.visualTreeAssetSource = this;
+            if (uxmlRoot == null)
+                return;
+            foreach (var child in uxmlRoot.Elements())
+            {
+                var element = Create(child);
+                if (element != null)
+                    target.Add(element);
+            }
+        }
+
+        private static VisualElement Create(XElement node)
+        {
+            var type = FindType(node.Name.LocalName);
+            if (type == null)
+                return null;
+            var element = (VisualElement)Activator.CreateInstance(type);
+            foreach (var attribute in node.Attributes())
+                Apply(element, attribute.Name.LocalName, attribute.Value);
+            foreach (var child in node.Elements())
+            {
+                var childElement = Create(child);
+                if (childElement != null)
+                    element.Add(childElement);
+            }
+            return element;
+        }
+
+        private static void Apply(VisualElement element, string attribute, string value)
+        {
+            switch (attribute)
+            {
+                case "name":
+                    element.name = value;
+                    return;
+                case "class":
+                    foreach (var c in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                        element.AddToClassList(c);
+                    return;
+                case "tooltip":
+                    element.tooltip = value;
+                    return;
+                case "focusable":
+                    element.focusable = bool.Parse(value);
+                    return;
+                case "picking-mode":
+                    element.pickingMode = (PickingMode)Enum.Parse(typeof(PickingMode), value, true);
+                    return;
+                case "binding-path" when element is BindableElement bindable:
+                    bindable.bindingPath = value;
+                    return;
+            }
+            var property = FindProperty(element.GetType(), attribute);
+            if (property != null && property.CanWrite)
+                property.SetValue(element, Convert(value, property.PropertyType));
+        }
+
+        // A property named by the attribute: its [UxmlAttribute] name, or the attribute in kebab case ("max-value" for
+        // maxValue or MaxValue).
+        private static PropertyInfo FindProperty(Type type, string attribute)
+        {
+            var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var marked = properties.FirstOrDefault(p => p.GetCustomAttribute<UxmlAttributeAttribute>()?.name == attribute);
+            if (marked != null)
+                return marked;
+            string plain = attribute.Replace("-", string.Empty);
+            return properties.FirstOrDefault(p => string.Equals(p.Name, plain, StringComparison.OrdinalIgnoreCase) && p.GetIndexParameters().Length == 0);
+        }
+
+        private static object Convert(string value, Type type)
+        {
+            if (type == typeof(string))
+                return value;
+            if (type.IsEnum)
+                return Enum.Parse(type, value.Replace("-", string.Empty), true);
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        private static Type FindType(string tag)
+        {
+            lock (types)
+            {
+                if (types.TryGetValue(tag, out var known))
+                    return known;
+                Type found = null;
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] candidates;
+                    try
+                    {
+                        candidates = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        candidates = e.Types.Where(t => t != null).ToArray();
+                    }
+                    foreach (var t in candidates)
+                    {
+                        if (!typeof(VisualElement).IsAssignableFrom(t) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null)
+                            continue;
+                        var uxmlName = t.GetCustomAttribute<UxmlElementAttribute>()?.name;
+                        bool engine = t.Namespace == typeof(VisualElement).Namespace && t.IsPublic;
+                        if (uxmlName == tag || ((engine || t.GetCustomAttribute<UxmlElementAttribute>() != null) && t.Name == tag))
+                        {
+                            found = t;
+                            if (engine)
+                                break;
+                        }
+                    }
+                    if (found != null && found.Namespace == typeof(VisualElement).Namespace)
+                        break;
+                }
+                types[tag] = found;
+                return found;
+            }
         }
     }
 }
