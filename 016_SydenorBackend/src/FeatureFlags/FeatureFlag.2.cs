@@ -131,7 +131,18 @@ namespace Sydenor.Backend.FeatureFlags
         OrchestratedTrainingScreen = 31,
         NewSpectatorUITemporaryViaOrchestrator = 32,
 
+        /// <summary>
+        /// Shows the training recommendation screen after the ride tutorial; it has no remote key,
+        /// so it reads as off.
+        /// </summary>
+        RideTutorialTrainingRecommendationScreen = 33,
+
         // Checks the analytics of tiles shown on a screen; no backend key maps it, so it reads as off.
-        UxCheckTooltips = 33,
+        UxCheckTooltips = 34,
+
+        // The names the UI uses for the same flags.
+        TargetFrameRate = AppleTV60Fps,
+        DisableReverseTrial = HideReverseTrialScreen,
+        AnalyticTilePath = TileViewAnalytics,
     }
 }

@@ -12,6 +12,7 @@ using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Tos;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.TrainingCalendar;
+using Sydenor.Backend.TrainingCalendar.Model;
 using Sydenor.Backend.Tutorial;
 using Sydenor.Backend.Tutorial.Model;
 using Sydenor.Backend.Updater;
@@ -303,9 +304,10 @@ namespace Sydenor.UI.Sys.User
 
             // The tutorial workout starts instead of the welcome screen for cyclists, for entities
             // that are not workouts, or when EntityId does not parse as an int.
+            int workoutId = 0;
             bool shouldStartTutorialWorkout = tutorialData.RiderType == RideTutorialRiderType.Cyclist
                                               || tutorialData.EntityType != RideTutorialEntityType.Workout
-                                              || !int.TryParse(tutorialData.EntityId, out int workoutId);
+                                              || !int.TryParse(tutorialData.EntityId, out workoutId);
 
             if (shouldStartTutorialWorkout)
             {
