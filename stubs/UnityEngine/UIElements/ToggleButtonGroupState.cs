@@ -36,6 +36,18 @@ namespace UnityEngine.UIElements
 
         public void ResetAllOptions() => m_Data = 0;
 
+        // Writes the indices of the options that are on into the span and returns that part of it.
+        public Span<int> GetActiveOptions(Span<int> activeOptionsIndices)
+        {
+            int count = 0;
+            for (int i = 0; i < length; i++)
+            {
+                if (this[i])
+                    activeOptionsIndices[count++] = i;
+            }
+            return activeOptionsIndices.Slice(0, count);
+        }
+
         public static bool operator ==(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => lhs.Equals(rhs);
 
         public static bool operator !=(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => !lhs.Equals(rhs);
