@@ -1,12 +1,17 @@
-// Stand-in for UnityEngine.UIElements.Clickable (the engine's UI Toolkit): calls its clicked actions when the target is pressed and released inside it (left button), or when a button takes a navigation submit.
+// Stand-in for UnityEngine.UIElements.Clickable (the engine's UI Toolkit): calls its clicked actions when the target is pressed
+// and released inside it (left button), or when a button takes a navigation submit; a repeating one clicks on the press and
+// then at its interval while held.
 using System;
 
 namespace UnityEngine.UIElements
 {
     public class Clickable : PointerManipulator
     {
+        private readonly long delay;
+        private readonly long interval;
         private bool active;
         private int activePointerId = PointerId.invalidPointerId;
+        private IVisualElementScheduledItem repeater;
 
         public Clickable(Action handler)
         {
@@ -16,13 +21,13 @@ namespace UnityEngine.UIElements
 
         public Clickable(Action handler, long delay, long interval) : this(handler)
         {
+            this.delay = delay;
+            this.interval = interval;
         }
 
         public event Action<EventBase> clickedWithEventInfo;
 
         public event Action clicked;
-
-        internal bool HasClickedHandlers => clicked != null || clickedWithEventInfo != null;
 
         protected override void RegisterCallbacksOnTarget()
         {
@@ -38,12 +43,13 @@ namespace UnityEngine.UIElements
             target.UnregisterCallback<PointerUpEvent>(OnPointerUp);
             target.UnregisterCallback<PointerCancelEvent>(OnPointerCancel);
             target.UnregisterCallback<PointerCaptureOutEvent>(OnPointerCaptureOut);
-            active = false;
+            Stop();
         }
 
         // Runs the clicked actions as a click would (a navigation submit on a button).
         internal void SimulateSingleClick(EventBase evt) => Invoke(evt);
 
+        // The actions of a click; a repeat tick passes no event.
         protected void Invoke(EventBase evt)
         {
             clicked?.Invoke();
@@ -57,6 +63,11 @@ namespace UnityEngine.UIElements
             active = true;
             activePointerId = evt.pointerId;
             target.CapturePointer(evt.pointerId);
+            if (interval > 0)
+            {
+                Invoke(evt);
+                repeater = target.schedule.Execute(() => Invoke(null)).Every(interval).StartingIn(delay);
+            }
             evt.StopPropagation();
         }
 
@@ -64,9 +75,10 @@ namespace UnityEngine.UIElements
         {
             if (!active || !CanStopManipulation(evt))
                 return;
-            active = false;
+            bool repeating = repeater != null;
+            Stop();
             target.ReleasePointer(activePointerId);
-            if (target.ContainsPoint(evt.localPosition))
+            if (!repeating && target.ContainsPoint(evt.localPosition))
                 Invoke(evt);
             evt.StopPropagation();
         }
@@ -75,10 +87,17 @@ namespace UnityEngine.UIElements
         {
             if (!active)
                 return;
-            active = false;
+            Stop();
             target.ReleasePointer(activePointerId);
         }
 
-        private void OnPointerCaptureOut(PointerCaptureOutEvent evt) => active = false;
+        private void OnPointerCaptureOut(PointerCaptureOutEvent evt) => Stop();
+
+        private void Stop()
+        {
+            active = false;
+            repeater?.Pause();
+            repeater = null;
+        }
     }
 }
