@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UIElements.KeyboardEventBase (the engine's UI Toolkit): a key event and the character it types.
 namespace UnityEngine.UIElements
 {
-    public abstract class KeyboardEventBase<T> : EventBase<T> where T : KeyboardEventBase<T>, new()
+    public abstract class KeyboardEventBase<T> : EventBase<T>, IInputEvent where T : KeyboardEventBase<T>, new()
     {
         public char character { get; protected set; }
 

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UIElements.MouseEventBase (the engine's UI Toolkit): the fields of a mouse event; the local position is taken in the target's space when the event is sent.
 namespace UnityEngine.UIElements
 {
-    public abstract class MouseEventBase<T> : EventBase<T>, IMouseEvent where T : MouseEventBase<T>, new()
+    public abstract class MouseEventBase<T> : EventBase<T>, IMouseEvent, IInputEvent where T : MouseEventBase<T>, new()
     {
         public Vector2 mousePosition { get; protected set; }
         public Vector2 localMousePosition { get; internal set; }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UIElements.NavigationEventBase (the engine's UI Toolkit): a navigation event (move, submit, cancel), sent to the focused element.
 namespace UnityEngine.UIElements
 {
-    public abstract class NavigationEventBase<T> : EventBase<T> where T : NavigationEventBase<T>, new()
+    public abstract class NavigationEventBase<T> : EventBase<T>, IInputEvent where T : NavigationEventBase<T>, new()
     {
         public NavigationDeviceType deviceType { get; protected set; }
 

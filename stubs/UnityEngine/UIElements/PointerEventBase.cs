@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UIElements.PointerEventBase (the engine's UI Toolkit): the fields of a pointer event; the local position is taken in the target's space when the event is sent.
 namespace UnityEngine.UIElements
 {
-    public abstract class PointerEventBase<T> : EventBase<T>, IPointerEvent where T : PointerEventBase<T>, new()
+    public abstract class PointerEventBase<T> : EventBase<T>, IPointerEvent, IInputEvent where T : PointerEventBase<T>, new()
     {
         public int pointerId { get; protected set; }
         public int button { get; protected set; }
