@@ -429,7 +429,11 @@ namespace Sydenor.Backend.ContentProvider.Container
         Small,
         Medium,
         Large,
-        Huge
+        Huge,
+        /// <summary>
+        /// The personal feed's own tile layout, apart from the regular sizes.
+        /// </summary>
+        PersonalFeed
     }
 }
 

@@ -34,6 +34,14 @@ namespace Sydenor.Backend.Challenge.Models
 
         public IReadOnlyList<ChallengeSegmentItem> ChallengeSegments { get; }
 
+        public int Coins { get; }
+
+        public bool IsSigned { get; }
+
+        public bool IsCompleted { get; }
+
+        public SoldeTia.Bff.Model.Response.RewardAvatarPartContractData PartRewardsPreview { get; }
+
         public ChallengeItem(SoldeTia.Bff.Model.Response.ChallengeContractData container)
         {
             // Fails before any property is read, so no half-filled item can exist.
@@ -49,12 +57,43 @@ namespace Sydenor.Backend.Challenge.Models
             this.LogoUrl = container.Logo;
             this.RacersCount = container.RegisteredCount;
             this.Experience = container.Experience;
+            this.Coins = container.Coins;
+            // Any status but NotRegistered means the user has joined; Unlocked means the challenge
+            // is done.
+            this.IsSigned = container.UserStatus != SoldeTia.Bff.Model.Response.ChallengeContractUserStatus.NotRegistered;
+            this.IsCompleted = container.UserStatus == SoldeTia.Bff.Model.Response.ChallengeContractUserStatus.Unlocked;
+            this.PartRewardsPreview = container.PartRewards?.FirstOrDefault();
             // A missing segment list becomes an empty read-only list, so callers never need a null
             // check. OrderBy on a bool puts unfinished segments (false) before finished ones. The
             // sort is stable, so server order is kept within each group.
             this.ChallengeSegments = container.ChallengeSegments == null
                 ? new List<ChallengeSegmentItem>().AsReadOnly()
                 : container.ChallengeSegments
+                    .Select(ch => new ChallengeSegmentItem(ch))
+                    .OrderBy(ch => ch.Finished)
+                    .ToList().AsReadOnly();
+        }
+
+        /// <summary>
+        /// The same snapshot from a challenge tile's contract, which carries the user's state as
+        /// flags.
+        /// </summary>
+        public ChallengeItem(SoldeTia.Bff.Model.Content.Response.Challenge.ChallengeTileViewModelContractData data)
+        {
+            this.Id = data.Id;
+            this.DateFrom = data.StartDateTime;
+            this.DateTo = data.EndDateTime;
+            this.Title = data.Title;
+            this.LogoUrl = data.LogoUrl;
+            this.RacersCount = data.RegisteredCount;
+            this.Experience = data.Experience;
+            this.Coins = data.Coins;
+            this.IsSigned = data.IsSigned;
+            this.IsCompleted = data.IsCompleted;
+            this.PartRewardsPreview = data.PartRewardsPreview;
+            this.ChallengeSegments = data.ChallengeSegments == null
+                ? new List<ChallengeSegmentItem>().AsReadOnly()
+                : data.ChallengeSegments
                     .Select(ch => new ChallengeSegmentItem(ch))
                     .OrderBy(ch => ch.Finished)
                     .ToList().AsReadOnly();
@@ -190,6 +229,11 @@ namespace Sydenor.Backend.Challenge.Models
         public SoldeTia.Bff.Model.Response.RewardAvatarPartContractData PartRewardsPreview { get; }
 
         public IReadOnlyList<ChallengeSegmentItem> ChallengeSegments { get; }
+
+        /// <summary>
+        /// The challenge itself, as the tiles read it.
+        /// </summary>
+        public ChallengeItem Data { get; }
         
         public override ITileAnalyticsData Analytics { get; }
 
@@ -215,6 +259,7 @@ namespace Sydenor.Backend.Challenge.Models
                     .Select(ch => new ChallengeSegmentItem(ch))
                     .OrderBy(ch => ch.Finished)
                     .ToList().AsReadOnly();
+            this.Data = new ChallengeItem(data);
             
             // Tiles placed through an address report that address. Stand-alone tiles report the
             // "challenge" type with their own id.

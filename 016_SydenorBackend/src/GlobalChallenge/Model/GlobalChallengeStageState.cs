@@ -7,6 +7,10 @@ namespace Sydenor.Backend.GlobalChallenge.Model
     {
         Locked,
         Active,
-        Completed
+        Completed,
+        /// <summary>
+        /// Not a stage state the server sends: the UI's state for a rider who has not joined.
+        /// </summary>
+        Unknown
     }
 }

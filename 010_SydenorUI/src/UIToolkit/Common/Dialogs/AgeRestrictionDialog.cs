@@ -51,7 +51,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         {
             Close();
             // Navigation runs after Close so the dashboard is not covered by this dialog.
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Overview));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
         }
     }
 }

@@ -34,14 +34,14 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             continueButton.text = I18n.Get("RideScreenContinueFromLastPositionDialogLastLocationButton").ToUpper();
             // Tells the app state that the position dialog is open; the null check leaves it out
             // when no provider exists.
-            appStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.Position);
+            appStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ResumeOrRestartJustRide);
         }
 
         protected override void CloseAnd(Action action)
         {
             // The app state is cleared before the base close, so it never reports this dialog as
             // open after closing.
-            appStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.Position);
+            appStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.ResumeOrRestartJustRide);
             base.CloseAnd(action);
         }
 
@@ -49,18 +49,18 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         {
             // Only dialog interactions with data are handled, and of those only ones aimed at the
             // position dialog.
-            if (message.Action != CompAppIncomingActionType.DialogInteraction || message.Data == null)
+            if (message.Action != CompAppIncomingActionType.DialogAction || message.Data == null)
                 return;
 
-            if (message.Data.Type != AppTrainingSessionDialogType.Position)
+            if (message.Data.Type != AppTrainingSessionDialogType.ResumeOrRestartJustRide)
                 return;
 
-            // Yes resumes from the last position; No starts the route over; any other action is
+            // Resume resumes from the last position; Restart starts the route over; any other action is
             // ignored.
-            if (message.Data.Action == CompAppDialogActionType.Yes)
+            if (message.Data.Action == CompAppDialogActionType.Resume)
                 ResumeAction();
             
-            if (message.Data.Action == CompAppDialogActionType.No)
+            if (message.Data.Action == CompAppDialogActionType.Restart)
                 StartOverAction();
         }
     }

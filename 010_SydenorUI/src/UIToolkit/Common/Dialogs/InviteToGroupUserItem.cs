@@ -7,6 +7,7 @@ using Sydenor.Backend.Career;
 using Sydenor.Backend.Career.Model;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
+using Sydenor.Backend.Social;
 using Sydenor.Backend.Social.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User.Model;
@@ -94,8 +95,8 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             {
                 // These four states count as online; any other state leaves the row styled
                 // offline.
-                var online = data.OnlineState is FriendOnlineState.CloudRacing or FriendOnlineState.PairableRacing
-                    or FriendOnlineState.Pairing or FriendOnlineState.RoomPairable;
+                var online = data.OnlineState is UserOnlineState.Online or UserOnlineState.InTraining
+                    or UserOnlineState.InEvent or UserOnlineState.InWorkout;
                 background.EnableInClassList("online", online);
                 statusText.text = data.OnlineState.GetOnlineStateText();
             }
@@ -152,7 +153,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         public string FirebaseUid { get; }
         public string UserName { get; }
         public string ProfileImageUrl { get; }
-        public FriendOnlineState OnlineState { get; }
+        public UserOnlineState OnlineState { get; }
         public CareerSubLevelData CareerLevel { get; }
         public bool IsFriend {get;}
         public bool IsGroupMember{get;}

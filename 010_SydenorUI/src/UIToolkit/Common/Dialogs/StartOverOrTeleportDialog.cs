@@ -45,7 +45,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
 
             // Reports the dialog type to the app state; subclasses may overwrite it with a more
             // specific type.
-            appStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.StartOverOrTeleport);
+            appStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ResumeOrRestartJustRide);
 
             // Expiry closes the dialog and starts over.
             timeoutElement.Set(timeoutDuration, () => CloseAnd(StartOverTimeOuted));

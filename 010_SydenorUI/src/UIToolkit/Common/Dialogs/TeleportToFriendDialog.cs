@@ -39,7 +39,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         /// </summary>
         void IHandle<CompAppActionMessage<CompAppDialogActionData>>.Handle(CompAppActionMessage<CompAppDialogActionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.CloseDialog || message.Data == null)
+            if (message.Action != CompAppIncomingActionType.DialogAction || message.Data == null)
             {
                 return;
             }
@@ -55,7 +55,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             {
                 ResumeAction();
             }
-            if (message.Data.Action == CompAppDialogActionType.StartOver)
+            if (message.Data.Action == CompAppDialogActionType.Restart)
             {
                 StartOverAction();
             }

@@ -48,14 +48,14 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
         /// </summary>
         public static ContentMenuButton ButtonFromTabType(DashboardScreenTab tab) => tab switch 
         {
-            DashboardScreenTab.Home         => ContentMenuButton.Home,
-            DashboardScreenTab.Challenge    => ContentMenuButton.Challenge,
-            DashboardScreenTab.Route        => ContentMenuButton.Routes,
-            DashboardScreenTab.Event        => ContentMenuButton.Events,
-            DashboardScreenTab.Workout      => ContentMenuButton.Workouts,
-            DashboardScreenTab.Social       => ContentMenuButton.Social,
-            DashboardScreenTab.News         => ContentMenuButton.News,
-            _                               => ContentMenuButton.Back
+            DashboardScreenTab.HomeTab        => ContentMenuButton.Home,
+            DashboardScreenTab.ChallengesTab  => ContentMenuButton.Challenge,
+            DashboardScreenTab.RouteTab       => ContentMenuButton.Routes,
+            DashboardScreenTab.EventTab       => ContentMenuButton.Events,
+            DashboardScreenTab.WorkoutTab     => ContentMenuButton.Workouts,
+            DashboardScreenTab.SocialTab      => ContentMenuButton.Social,
+            DashboardScreenTab.NewContentTab  => ContentMenuButton.News,
+            _                                 => ContentMenuButton.Back
         };
 
         public ContentMenu (VisualElement root) : base(root)
@@ -81,13 +81,13 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
             };
             
             menuButton.Clicked(MenuButtonClicked);
-            homeButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Home)));
-            challengeButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Challenge)));
-            routesButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Route)));
-            eventsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Event)));
-            workoutsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Workout)));
+            homeButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab)));
+            challengeButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.ChallengesTab)));
+            routesButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.RouteTab)));
+            eventsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.EventTab)));
+            workoutsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.WorkoutTab)));
             socialButton.Clicked(SocialButtonClicked);
-            newsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.News)));
+            newsButton.Clicked(() => NavigateTo(new DashboardScreenAddress(DashboardScreenTab.NewContentTab)));
             
             root.RegisterCallback<GeometryChangedEvent>(OnGeometryChanged, TrickleDown.NoTrickleDown);
         }
@@ -100,7 +100,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
                 ShowMinorRestrictionDialog();
                 return;
             }
-            NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Social));
+            NavigateTo(new DashboardScreenAddress(DashboardScreenTab.SocialTab));
         }
 
         private static void ShowMinorRestrictionDialog()

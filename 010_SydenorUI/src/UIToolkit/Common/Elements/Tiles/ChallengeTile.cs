@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             Analytics              = data.Analytics;
             titleLabel.text        = data.Data.Title.ToUpper();
             // SetTextOrHide hides the description when the time status text is empty.
-            descriptionLabel?.SetTextOrHide(data.Data.GetChallengeTimeStatusText(false));
+            descriptionLabel?.SetTextOrHide(ChallengeTimeHelper.GetChallengeTimeStatusText(data.Data, false));
             badge.Url              = data.Data.LogoUrl;
             badgeBackground.Url    = data.Data.LogoUrl;
             // Sunbeams appear only around completed challenges.

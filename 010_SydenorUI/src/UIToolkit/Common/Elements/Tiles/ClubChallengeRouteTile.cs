@@ -162,7 +162,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             image.Url = data.Thumbnail;
 
             // Completion drives both the attribute list and the profile colouring further down.
-            var completed = data.Completion == RouteCompletion.Complete;
+            var completed = data.Completion == RouteCompletion.Completed;
             // A completed route never counts as locked, even with a LockedByUserId set, so
             // finished routes show the "finished by" state instead of the "picked by" state.
             var isLocked = completed == false && string.IsNullOrEmpty(data.LockedByUserId) == false;
@@ -196,17 +196,17 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 
             availableLabel.text = I18n.Get(data.UserFinished ? "ClubChallengeRouteAvailableToOthers" : "ClubChallengeRouteAvailable");
 
-            // The pattern `is Registration or Registration` applies only to Phase. A free route
-            // can be picked in Registration or Active, unless every route is already taken.
+            // The pattern `is Preparation or Riding` applies only to Phase. A free route
+            // can be picked in Preparation or Riding, unless every route is already taken.
             var showLockButton = !ReadOnly && isLocked == false && completed == false && lockedAllRoutes == false
-                                 && data.Phase is ClubChallengePhase.Registration or ClubChallengePhase.Active;
+                                 && data.Phase is ClubChallengePhase.Preparation or ClubChallengePhase.Riding;
             
-            // A non-owner may release only their own pick, and only while the phase is Active. The
-            // club owner may release any pick during Registration or Active. In a read-only mode
+            // A non-owner may release only their own pick, and only while the phase is Riding. The
+            // club owner may release any pick during Preparation or Riding. In a read-only mode
             // the owner gets the button only when data.UserFinished is set.
             var showUnlockButton = userIsClubOwner == false ?
-                !ReadOnly && isLocked && data.Phase == ClubChallengePhase.Active && !completed && data.LockedByUserId == currentUserId
-                    : (!ReadOnly || data.UserFinished) && isLocked && !completed && data.Phase is ClubChallengePhase.Active or ClubChallengePhase.Registration;
+                !ReadOnly && isLocked && data.Phase == ClubChallengePhase.Riding && !completed && data.LockedByUserId == currentUserId
+                    : (!ReadOnly || data.UserFinished) && isLocked && !completed && data.Phase is ClubChallengePhase.Riding or ClubChallengePhase.Preparation;
             
             lockButton.SetDisplay(showLockButton);
             unlockButton.SetDisplay(showUnlockButton);
@@ -252,7 +252,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 
             // Distance is formatted with zero decimals in the user's unit system, for example 12
             // km rather than 12.4 km.
-            var (numberPart, unitPart) = data.DistanceMeters.FormatDistanceParts(UnitSystem, 0);
+            var (numberPart, unitPart) = Units.FormatDistanceParts(data.DistanceMeters, UnitSystem, 0);
 
             AddAttribute(UnitsFormatter.Format(numberPart, unitPart, UnitsFormatter.SpacingFormat.SingleSpace), "Images/Vector/icon-distance");
             AddAttribute(new Climb(data.AscendedMeters).GetFormattedValue(), "Images/Vector/icon-elevation");

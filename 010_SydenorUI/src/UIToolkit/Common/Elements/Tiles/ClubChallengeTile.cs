@@ -252,8 +252,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                         Design3.NonContextual.DarkInkBlue.Default);
                     break;
                 
-                case ClubChallengePhase.Ended:
-                case ClubChallengePhase.Cancelled:
+                case ClubChallengePhase.Finished:
+                case ClubChallengePhase.Results:
                     AddTag(I18n.Get("ClubChallengeEndedPhaseName"), Design3.NonContextual.JonquilYellow.Default,
                         Design3.Text.OnColor);
                     break;
@@ -285,8 +285,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     break;
                 
                 case ClubChallengePhase.Riding:
-                case ClubChallengePhase.Ended:
-                case ClubChallengePhase.Cancelled:
+                case ClubChallengePhase.Finished:
+                case ClubChallengePhase.Results:
                     extraInfoLabel.text = I18n.Get("ClubChallengeInviteMembersForNextOneDescriptionLabel");
                     
                     SetButtonText(I18n.Get("ClubChallengeInviteMembersButton").ToUpper());
@@ -362,8 +362,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     }
                     break;
                 
-                case ClubChallengePhase.Ended:
-                case ClubChallengePhase.Cancelled:
+                case ClubChallengePhase.Finished:
+                case ClubChallengePhase.Results:
                     if (data.EarnedClubPoints > 0)
                     {
                         // Ended and cancelled challenges show the exact earned points instead of
@@ -399,7 +399,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 progress.value = data.Phase switch
                 {
                     ClubChallengePhase.Preparation => data.GoalsLockedCount,
-                    ClubChallengePhase.Riding or ClubChallengePhase.Ended or ClubChallengePhase.Cancelled => data.GoalsCompletedCount,
+                    ClubChallengePhase.Riding or ClubChallengePhase.Finished or ClubChallengePhase.Results => data.GoalsCompletedCount,
                     _ => 0
                 };
             }

@@ -4,6 +4,7 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Translation;
+using Sydenor.Backend.User.Model;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Career.Levels;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;
@@ -60,9 +61,9 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 
             var friendData = data.Data;
             
-            // Online, Busy, Workout and Playing count as interactive; any other state shows the
-            // tile as not online and skips the activity section.
-            bool interactive = friendData.OnlineState.State is FriendOnlineState.Online or FriendOnlineState.Busy or FriendOnlineState.Workout or FriendOnlineState.Playing;
+            // Online, in an event, in a workout and in training count as interactive; any other
+            // state shows the tile as not online and skips the activity section.
+            bool interactive = friendData.OnlineState.State is UserOnlineState.Online or UserOnlineState.InEvent or UserOnlineState.InWorkout or UserOnlineState.InTraining;
 
             background.EnableInClassList("online", interactive);
 
@@ -71,7 +72,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // A null user name leaves the label text null instead of throwing.
             username.text = friendData.UserName?.ToUpper();
             
-            statusText.text = friendData.OnlineState.State.GetOnlineStateText();
+            statusText.text = friendData.OnlineState.GetOnlineStateText();
             
             levelBadge.SetLevel(friendData.CareerLevel.GetLevelModel(careerManager));
             
@@ -95,7 +96,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 return;
             }
 
-            if (friendData.OnlineState.State == FriendOnlineState.Online)
+            if (friendData.OnlineState.State == UserOnlineState.Online)
             {
                 // Plain Online has no activity to show, so the activity block is hidden.
                 activityInfo.AddToClassList("none");
@@ -103,7 +104,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             }
 
             // shows activity info
-            if (friendData.OnlineState.State == FriendOnlineState.Workout)
+            if (friendData.OnlineState.State == UserOnlineState.InWorkout)
             {
                 activityInfo.RemoveFromClassList("none");
 
@@ -114,7 +115,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 return;
             }
             
-            // Busy and Playing fall through here and show the entity title and image.
+            // Event and training fall through here and show the entity title and image.
             activityInfo.RemoveFromClassList("none");
 
             activityName.text = friendData.OnlineState.EntityTitle;

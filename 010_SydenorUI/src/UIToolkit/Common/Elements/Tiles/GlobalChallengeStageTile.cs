@@ -235,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     contributionState.SetVisible(false);
                     break;
 
-                case GlobalChallengeStageState.InProgress:
+                case GlobalChallengeStageState.Active:
                     SetContributionStyle(data.IsUserCompleted, true);
                     contributionState.SetVisible(true);
                     if (data.IsUserCompleted)

@@ -157,7 +157,7 @@ public class GlobalChallengeTile : Tile
         {
             var label = I18n.Get("JoinedTag");
             AddTag(
-                label: label,
+                text: label,
                 backgroundColor: Color.Design3.NonContextual.Eucalyptus.Default,
                 textColor: Color.Design3.NonContextual.DarkInkBlue.Default,
                 iconPath: "Images/Vector/icon-yes-bold",
@@ -167,7 +167,7 @@ public class GlobalChallengeTile : Tile
         {
             var label = I18n.Get("DoneTag");
             AddTag(
-                label: label,
+                text: label,
                 backgroundColor: Color.Design3.NonContextual.JonquilYellow.Default,
                 textColor: Color.Design3.NonContextual.DarkInkBlue.Default,
                 iconPath: "Images/Vector/icon-yes-bold",

@@ -86,7 +86,7 @@ public class GroupMemberTile : Tile
 
         if (data.IsOwner)
         {
-            AddTag(label: I18n.Get("SocialOwner"), backgroundColor: Color.Design3.NonContextual.ElectricIndigo.Default);
+            AddTag(text: I18n.Get("SocialOwner"), backgroundColor: Color.Design3.NonContextual.ElectricIndigo.Default);
         }
 
         // The same address is built for analytics in Set, so both stay in sync for user id, status

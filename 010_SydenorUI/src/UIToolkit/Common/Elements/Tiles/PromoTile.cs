@@ -96,7 +96,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // exist whenever the layout has a button.
             button.text = action.ActionTitle.ToUpper();
 
-            if (action.ActionType == RemoteAppActionType.WEBLINK)
+            if (action.ActionType == RemoteAppActionType.Button)
             {
                 button.AddToClassList("weblink");
 

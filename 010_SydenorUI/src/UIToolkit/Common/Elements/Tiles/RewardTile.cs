@@ -71,7 +71,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // owned.
             if (data.IsLocked && !userOwnsItem)
             {
-                AddTag(I18n.Get("LockedTag"), icon: "Images/Vector/icon-lock");
+                AddTag(I18n.Get("LockedTag"), iconPath: "Images/Vector/icon-lock");
                 descriptionLabel.text = I18n.Get("RewardDescription");
             }
             else

@@ -3,6 +3,7 @@ using System.Linq;
 using Sydenor.Backend.Avatar;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Content;
+using Sydenor.Backend.Content.Model;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.Model;
@@ -144,7 +145,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             if (data.OnlineRidersCount > 0)
             {
                 AddTag(roaming, Colors.Design3.Semantic.Positive800, Colors.Design3.Text.OnColor,
-                    icon: "Images/Vector/icon-user-bigger", iconTintColor: Colors.Design3.Icon.OnColor);
+                    iconPath: "Images/Vector/icon-user-bigger", iconColor: Colors.Design3.Icon.OnColor);
             }
 
             // The video-only tag applies only to video routes whose flags lack "ar".
@@ -156,30 +157,30 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             if (data.IsEnhanced)
             {
                 AddTag(I18n.Get("EnhancedTag"), Colors.Design3.NonContextual.JonquilYellow.Default,
-                    Colors.Design3.Text.OnColor, icon: "Images/Vector/icon-play-rectangle",
+                    Colors.Design3.Text.OnColor, iconPath: "Images/Vector/icon-play-rectangle",
                     Colors.Design3.Icon.OnColor);
             }
 
             if (data.IsOfficialContent)
             {
                 // These two tags are icon-only, with no text.
-                AddTag(tagColor: Colors.Design3.NonContextual.JonquilYellow.Default,
-                    icon: "Images/Vector/icon-sydenor",
-                    iconTintColor: Colors.Design3.Background.Canvas);
+                AddTag(backgroundColor: Colors.Design3.NonContextual.JonquilYellow.Default,
+                    iconPath: "Images/Vector/icon-sydenor",
+                    iconColor: Colors.Design3.Background.Canvas);
             }
 
             if (data.Accessibility == RouteAccessibility.Private)
             {
-                AddTag(tagColor: Colors.Design3.Background.Canvas,
-                    icon: "Images/Vector/icon-lock");
+                AddTag(backgroundColor: Colors.Design3.Background.Canvas,
+                    iconPath: "Images/Vector/icon-lock");
             }
 
             if (data.ChallengeTaskCompleted == true)
             {
                 AddTag(I18n.Get("DoneTag"),  Colors.Design3.NonContextual.JonquilYellow.Default,
                     Colors.Design3.NonContextual.DarkInkBlue.Default,
-                    icon: "Images/Vector/icon-yes-bold",
-                    iconTintColor: Colors.Design3.NonContextual.DarkInkBlue.Default);
+                    iconPath: "Images/Vector/icon-yes-bold",
+                    iconColor: Colors.Design3.NonContextual.DarkInkBlue.Default);
             }
         }
 
@@ -187,15 +188,15 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         {
             attributes.Clear();
 
-            AddAttribute(new Distance(data.DistanceMeters).GetFormattedValue(), icon: "Images/Vector/icon-distance");
-            AddAttribute(new Climb(data.AscendedMeters).GetFormattedValue(), icon: "Images/Vector/icon-elevation");
+            AddAttribute(new Distance(data.DistanceMeters).GetFormattedValue(), iconPath: "Images/Vector/icon-distance");
+            AddAttribute(new Climb(data.AscendedMeters).GetFormattedValue(), iconPath: "Images/Vector/icon-elevation");
             AddAttribute(new EstimatedTime(data.EstimatedTime.TotalSeconds).GetFormattedValue(),
-                icon: "Images/Vector/icon-eta");
+                iconPath: "Images/Vector/icon-eta");
             // The coin attribute is added only when completion pays more than zero coins.
             if (data.CoinsForCompletion > 0)
             {
-                AddAttribute(new Coins(data.CoinsForCompletion).GetFormattedValue(), iconTintColor: Colors.Design3.NonContextual.JonquilYellow.Default,
-                    icon: "Images/Vector/icon-coin");
+                AddAttribute(new Coins(data.CoinsForCompletion).GetFormattedValue(), iconColor: Colors.Design3.NonContextual.JonquilYellow.Default,
+                    iconPath: "Images/Vector/icon-coin");
             }
         }
 
@@ -249,7 +250,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             downloadTag.SetDisplay(true);
             var size = Units.FormatMemory(info.Size);
             // The progress row is shown for every status except Downloaded.
-            var showProgress = videoManager.GetVideoDownloadStatus(routeId) != RouteVideoDownloadStatus.Downloaded;
+            var showProgress = videoManager.GetVideoDownloadStatus(routeId) != RouteVideoDownloadStatus.Done;
             var qualityString = info.GetVideoQualityString();
             downloadTagLabel.text = size + " - " + qualityString;
             downloadProgress.SetDisplay(showProgress);
@@ -278,11 +279,11 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 var total = Units.FormatMemoryParts(progress.TotalBytes);
                 // The unit is written once when both sizes share it. 300 of 800 MB reads "300 /
                 // 800 MB", while 500 KB of 2 GB keeps both units.
-                var downloadedString = downloaded[1] == total[1]
-                    ? downloaded[0]
-                    : downloaded[0] + " " + downloaded[1];
+                var downloadedString = downloaded.Item2 == total.Item2
+                    ? downloaded.Item1
+                    : downloaded.Item1 + " " + downloaded.Item2;
 
-                downloadProgressValue.text = downloadedString + " / " + total[0] + " " + total[1];
+                downloadProgressValue.text = downloadedString + " / " + total.Item1 + " " + total.Item2;
             };
 
             //only register until downloaded

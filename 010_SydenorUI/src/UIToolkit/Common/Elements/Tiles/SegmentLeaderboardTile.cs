@@ -83,7 +83,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 // shows the top three. With the player last it shows the player and the two above.
                 // Otherwise it shows one above and one below.
                 var playerIndex =
-                    data.FriendsLeaderboard.FindIndex(e => e.Type == SoldeTia.Bff.Model.Response.RouteSegmentEffortType.Me);
+                    data.FriendsLeaderboard.FindIndex(e => e.Type == SoldeTia.Bff.Model.Response.RouteSegmentEffortType.User);
                 // Example: with 10 friends and the player at index 9, it adds indices 7 to 9. With
                 // the player at index 4, it adds 3 to 5.
                 if (playerIndex == -1 || playerIndex == 0)

@@ -167,7 +167,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             attributes.Add(new Attribute(attributeAsset.CloneTree(), value, iconPath, labelColor, iconColor).Root);
         }
 
-        protected void AddTag(string text, Color? backgroundColor = null, Color? textColor = null,
+        protected void AddTag(string text = null, Color? backgroundColor = null, Color? textColor = null,
             string iconPath = null, Color? iconColor = null)
         {
             tags.Add(new Tag(tagAsset.CloneTree(), text, backgroundColor, textColor, iconPath, iconColor).Root);

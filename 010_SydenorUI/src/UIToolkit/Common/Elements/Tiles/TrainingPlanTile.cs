@@ -82,7 +82,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             foreach (var tag in data.Tags.Where(x => !string.IsNullOrEmpty(x?.Name)))
                 AddTag(tag.Name, Colors.Design3.NonContextual.DarkInkBlue.Default, tag.Color);
 
-            if (data.State == TrainingPlanState.Joined)
+            if (data.State == TrainingPlanState.InProgress)
             {
                 const string textJoined = "JoinedTag";
 
@@ -90,7 +90,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     Colors.Design3.NonContextual.DarkInkBlue.Default, "Images/Vector/icon-yes-bold",
                     Colors.Design3.NonContextual.DarkInkBlue.Default);
             }
-            else if (data.State == TrainingPlanState.Done)
+            else if (data.State == TrainingPlanState.Completed)
             {
                 const string textDone = "DoneTag";
                 AddTag(Backend.Translation.I18n.Get(textDone), Colors.Design3.NonContextual.JonquilYellow.Default,
@@ -101,7 +101,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 
         private void AddAttributes(TrainingPlanTileViewModel data)
         {
-            AddAttribute(new Calendar(data.ExpectedPlanDuration).GetFormattedValue(), "Images/Vector/icon-calendar");
+            AddAttribute(new Sydenor.UI.Common.Formatting.ApiBaseFormatters.Calendar(data.ExpectedPlanDuration).GetFormattedValue(), "Images/Vector/icon-calendar");
             AddAttribute(new Workload(data.AverageWorkloadPerWeek.TotalHours).GetFormattedValue(),
                 "Images/Vector/icon-stopwatch");
 
@@ -116,7 +116,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         private void SetProgress(TrainingPlanTileViewModel plan)
         {
             // Available plans and plans without progress show zero of zero segments.
-            if (plan.State == TrainingPlanState.Available || plan.Progress == null)
+            if (plan.State == TrainingPlanState.NotRegistered || plan.Progress == null)
             {
                 progress.SetProgress(0, 0);
             }

@@ -65,7 +65,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 ref var boolCache = ref instance.tileAnalyticsEnabled;
                 return
                     (boolCache ?? (boolCache = IoC.Get<IFeatureFlagManager>()
-                        .GetBool(FeatureFlag.TileAnalytics))).Value;
+                        .GetBool(FeatureFlag.TileViewAnalytics))).Value;
             }
         }
 
@@ -140,6 +140,16 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         private VisualTreeAsset clubTileSmall;
         [SerializeField]
         private VisualTreeAsset communityTileLarge;
+        [SerializeField]
+        private VisualTreeAsset clubChallengeTile;
+        [SerializeField]
+        private VisualTreeAsset clubChallengeTileTiny;
+        [SerializeField]
+        private VisualTreeAsset clubSearchTile;
+        [SerializeField]
+        private VisualTreeAsset globalChallengeStageTile;
+        [SerializeField]
+        private VisualTreeAsset weeklyGoalsTile;
 
 
         /// <summary>
@@ -232,7 +242,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         /// <summary>
         /// The size is ignored; the Huge template is returned for every size.
         /// </summary>
-        public static VisualTreeAsset GetRewardTile(TileSizeType _)
+        public static VisualTreeAsset GetRewardTile(TileSizeType _ = default)
         {
             return instance.rewardTileHuge;
         }
@@ -333,7 +343,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             return instance.workoutCollectionTileSmall;
         }
 
-        public static VisualTreeAsset GetRouteCollectionTile(TileSizeType _)
+        public static VisualTreeAsset GetRouteCollectionTile(TileSizeType _ = default)
         {
             return instance.routeCollectionTileSmall;
         }
@@ -360,6 +370,35 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         public static VisualTreeAsset GetCommunityTile()
         {
             return instance.communityTileLarge;
+        }
+
+        /// <summary>
+        /// Tiny has a layout of its own; every other size shares one template.
+        /// </summary>
+        public static VisualTreeAsset GetClubChallengeTile(TileSizeType type)
+        {
+            return type == TileSizeType.Tiny ? instance.clubChallengeTileTiny : instance.clubChallengeTile;
+        }
+
+        public static VisualTreeAsset GetClubSearchTile()
+        {
+            return instance.clubSearchTile;
+        }
+
+        /// <summary>
+        /// The size is ignored; there is a single stage template.
+        /// </summary>
+        public static VisualTreeAsset GetGlobalChallengeStageTile(TileSizeType _)
+        {
+            return instance.globalChallengeStageTile;
+        }
+
+        /// <summary>
+        /// The size is ignored; there is a single weekly goals template.
+        /// </summary>
+        public static VisualTreeAsset GetWeeklyGoalsTile(TileSizeType _)
+        {
+            return instance.weeklyGoalsTile;
         }
 
         #endregion

@@ -91,7 +91,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
             }
         }
         
-        private TileSizeType tileSize = TileSizeType.LargeWithMargin;
+        private TileSizeType tileSize = TileSizeType.Large;
         private Vector2 spacing = new Vector2(16f, 16f);
         private int overdrawMargin = 3;
         private List<BaseTileViewModel> data = null;

@@ -50,7 +50,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status {
             NavigableElement = root.AssertQ<VisualElement>("DevicesBackground");
             NavigableElement.Clicked(
                     () => {
-                        Screens.NavigateTo(new BasicScreenAddress(ScreenType.DevicesConnection));
+                        Screens.NavigateTo(new BasicScreenAddress(ScreenType.PairedDevices));
                     },
                     "statusbar/devices"
             );

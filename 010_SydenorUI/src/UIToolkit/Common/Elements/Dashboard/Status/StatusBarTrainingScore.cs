@@ -105,7 +105,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status {
         private void ShowCompAppPromo() {
             // Where an external browser is allowed the link opens directly. Otherwise a QR dialog
             // carries the same link.
-            if (AppConfig.CanUseExternalBrowser) {
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser) {
                 UIUtils.OpenUrl("https://companion.example/app");
                 return;
             }

@@ -46,5 +46,39 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts
             // UI TOOLKIT BACKGROUND IMAGE
             style.backgroundImage = texture;
         }
+
+        public enum Completed
+        {
+            No,
+            Yes
+        }
+
+        /// <summary>
+        /// A club challenge route: a completed route is drawn wholly in the done colour, one picked
+        /// by another member in the muted colour. The climb that scales the profile is summed from
+        /// the geometry.
+        /// </summary>
+        public void SetData(IReadOnlyList<RouteGeometryPointData> geometry, Completed completed, bool lockedByOthers)
+        {
+            if (geometry == null || geometry.Count == 0) return;
+
+            double ascendedMeters = 0;
+            for (int i = 1; i < geometry.Count; i++)
+            {
+                ascendedMeters += System.Math.Max(0, geometry[i].Altitude - geometry[i - 1].Altitude);
+            }
+
+            var restColor = lockedByOthers
+                ? Colors.Design3.Icon.Inactive
+                : Colors.Design3.NonContextual.ElectricIndigo.Default;
+            var colorProvider = new TileRouteProfileGenerator.DefaultColorProvider(
+                Colors.Design3.NonContextual.JonquilYellow.Default,
+                restColor,
+                completed == Completed.Yes ? 1f : 0f);
+
+            Texture2D texture = new Texture2D(408, 48, TextureFormat.RGBA32, true);
+            TileRouteProfileGenerator.CreateProfileTexture(texture, 4, geometry, (int)ascendedMeters, colorProvider);
+            style.backgroundImage = texture;
+        }
     }
 }
