@@ -130,5 +130,16 @@ namespace Sydenor.Backend.FeatureFlags
         WorkoutBffOrchestration = 30,
         OrchestratedTrainingScreen = 31,
         NewSpectatorUITemporaryViaOrchestrator = 32,
+
+        /// <summary>
+        /// Shows the training recommendation screen after the ride tutorial; it has no remote key,
+        /// so it reads as off.
+        /// </summary>
+        RideTutorialTrainingRecommendationScreen = 33,
+
+        // The names the UI uses for the same flags.
+        TargetFrameRate = AppleTV60Fps,
+        DisableReverseTrial = HideReverseTrialScreen,
+        AnalyticTilePath = TileViewAnalytics,
     }
 }

@@ -11,6 +11,7 @@ using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
 {
@@ -38,7 +39,7 @@ namespace Sydenor.UI.Sys.UserDeepLink.MessageResolvers
             // opening a URL.
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateRidersPortal(urlProvider)));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateRidersPortal(urlProvider)));
             }
             else
             try
