@@ -34,7 +34,15 @@ namespace UnityEngine
 
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
-        public Vector2 position => new Vector2(x, y);
+        public Vector2 position
+        {
+            get => new Vector2(x, y);
+            set
+            {
+                x = value.x;
+                y = value.y;
+            }
+        }
 
         public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 

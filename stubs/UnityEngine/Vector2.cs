@@ -52,5 +52,22 @@ namespace UnityEngine
         public static Vector2 down => new Vector2(0f, -1f);
         public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
+
+        // t is clamped to [0, 1].
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+        }
+
+        // Zero for a vector too short to have a direction.
+        public Vector2 normalized
+        {
+            get
+            {
+                float length = magnitude;
+                return length > kEpsilon ? new Vector2(x / length, y / length) : zero;
+            }
+        }
     }
 }

@@ -9,5 +9,7 @@ namespace UnityEngine.InputSystem
         }
 
         public static new Mouse current { get; internal set; }
+
+        public Controls.ButtonControl leftButton { get; } = new Controls.ButtonControl("leftButton");
     }
 }

@@ -17,7 +17,7 @@ namespace Sydenor.UI.Common.Formatting
     /// resource path; the constructor arguments fix both, so callers pick a formatter by type
     /// rather than passing keys.
     /// </summary>
-    public static class ApiBaseFormatters
+    public static partial class ApiBaseFormatters
     {
         /// <summary>
         /// Renders an empty value, so only the label and icon show; useful where a row needs a slot

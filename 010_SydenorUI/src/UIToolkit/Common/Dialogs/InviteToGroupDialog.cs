@@ -202,7 +202,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         {
             try
             {
-                var groupJoinRequests = await socialManager.GetGroupJoinRequestsAsync(groupId, GroupJoinRequestStatus.Pending, GroupJoinRequestType.Invitation);
+                var groupJoinRequests = await socialManager.GetGroupJoinRequestsAsync(groupId, GroupJoinRequestStatus.Pending, GroupJoinRequestType.Invitation, null, null);
                 // A null reply becomes an empty list, so the lookup treats everyone as not
                 // invited.
                 pendingInvitationsUserIds = groupJoinRequests?.Select(invitation => invitation.UserId).ToList() ?? new();

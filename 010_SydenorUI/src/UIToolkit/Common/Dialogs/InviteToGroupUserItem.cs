@@ -13,6 +13,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.User.Model;
 using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Styles;
+using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;

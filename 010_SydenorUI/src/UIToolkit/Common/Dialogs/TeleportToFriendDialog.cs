@@ -2,6 +2,7 @@ using System;
 
 using Caliburn.Micro;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
 using Sydenor.Backend.Training;

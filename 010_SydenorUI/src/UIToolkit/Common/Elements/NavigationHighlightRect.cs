@@ -147,7 +147,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements {
 
             // The rectangle is converted into this element's parent space, because style left and
             // top are relative to that parent.
-            var l = VisualTarget.ChangeCoordinatesTo(VisualTarget.parent, parent, VisualTarget.layout);
+            var l = VisualTarget.parent.ChangeCoordinatesTo(parent, VisualTarget.layout);
             // The border is grown outward by its thickness on every side, so it surrounds the
             // target rather than covering it.
             style.left = l.x - thickness;

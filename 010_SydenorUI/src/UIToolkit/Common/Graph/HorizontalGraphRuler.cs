@@ -378,7 +378,7 @@ namespace Sydenor.UI.UIToolkit.Common.Graph
         /// </summary>
         static TimeSpan FindMinSpan(TimeSpan pixelDistance, int reservedSpace)
         {
-            foreach (var reference in markTimeSpans.Reverse())
+            foreach (var reference in Enumerable.Reverse(markTimeSpans))
             {
                 if ((float)(reference.TotalSeconds / pixelDistance.TotalSeconds) > reservedSpace)
                     return reference;

@@ -128,7 +128,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             var (waypointProgressString, progressString, unitString) = data.Type.GetAchievementProgressStrings(data.CurrentGoalsValuesSum, data.TotalGoalsValuesSum, UnitSystem);
             // A zero total gives NaN or infinity here, so Clamp01 only fixes overshoot. For
             // example 150 of 100 shows as a full bar and 30 of 120 as 0.25.
-            progress.value              = Mathf.Clamp01((float)data.CurrentGoalsValuesSum/data.TotalGoalsValuesSum);
+            progress.value              = Mathf.Clamp01((float)(data.CurrentGoalsValuesSum/data.TotalGoalsValuesSum));
             progress.title              = $"{waypointProgressString} / {progressString} {unitString}";
         }
     }

@@ -141,9 +141,9 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // coins
             if (data.Coins > 0)
             {
-                // Official events show coins in the default style; other events show just the
-                // number.
-                AddAttribute(new Coins(data.Coins).Style(data.IsSydenorOfficial ? Coins.FormatStyle.Default : Coins.FormatStyle.JustNumber).GetFormattedValue(), 
+                // The coin formatter has one exact style (a signed amount) for official and other
+                // events alike.
+                AddAttribute(new Coins(data.Coins).Style(Coins.FormatStyle.Exact).GetFormattedValue(), 
                     "Images/Vector/icon-coin", 
                     Design3.NonContextual.JonquilYellow.Default);
             }            

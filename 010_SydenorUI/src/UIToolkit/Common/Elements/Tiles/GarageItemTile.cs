@@ -116,6 +116,6 @@ public class GarageItemTile : Tile
         };
 
         // deactivate all children clicks to make the whole tile look clickable
-        Root.DeactivateChildrenPicking(force: false);
+        Root.DeactivateChildrenPicking(false);
     }
 }

@@ -132,8 +132,9 @@ public class GlobalChallengeTile : Tile
             userProgressAvatar.Url = IoC.Get<IUserProfileManager>().GetUser().ProfileImageUrl;
             // Only the first formatted part of the contributed distance is kept, so the done label
             // shows the number and the goal label carries the unit.
-            userProgressDoneLabel.text = Units.FormatDistanceParts(data.CurrentStageUserContributedMeters, UnitSystem).First();
-            userProgressGoalLabel.text = " / " + string.Join(" ", Units.FormatDistanceParts(data.MetersPerTierToQualify, UnitSystem));
+            userProgressDoneLabel.text = Units.FormatDistanceParts(data.CurrentStageUserContributedMeters, UnitSystem).Item1;
+            var goalParts = Units.FormatDistanceParts(data.MetersPerTierToQualify, UnitSystem);
+            userProgressGoalLabel.text = " / " + goalParts.Item1 + " " + goalParts.Item2;
         }
 
         SetProgress(data);
@@ -143,7 +144,7 @@ public class GlobalChallengeTile : Tile
 
         AddTags(data);
         SetProgress(data);
-        Root.DeactivateChildrenPicking(force: false);
+        Root.DeactivateChildrenPicking(false);
     }
 
 

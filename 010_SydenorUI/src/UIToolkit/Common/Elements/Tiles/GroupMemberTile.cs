@@ -48,7 +48,7 @@ public class GroupMemberTile : Tile
         background.RemoveFromClassList("online");
 
         // deactivate all children clicks to make the whole tile look clickable
-        Root.DeactivateChildrenPicking(force: false);
+        Root.DeactivateChildrenPicking(false);
 
         if (data != null)
         {
@@ -73,10 +73,10 @@ public class GroupMemberTile : Tile
         {
             // These four states count as online. Any other status shows as offline.
             var online = data.Status is
-                UserOnlineStateTypeData.Available or
-                UserOnlineStateTypeData.Almost or
-                UserOnlineStateTypeData.Away or
-                UserOnlineStateTypeData.Busy;
+                UserOnlineState.Online or
+                UserOnlineState.InTraining or
+                UserOnlineState.InEvent or
+                UserOnlineState.InWorkout;
             // The "online" class changes only when the status is shown. Otherwise the
             // constructor's reset leaves the tile offline.
             background.EnableInClassList("online", online);

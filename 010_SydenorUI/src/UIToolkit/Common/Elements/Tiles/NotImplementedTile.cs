@@ -4,7 +4,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Image = Sydenor.UI.UIToolkit.Common.Elements.Image.Image;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.AnalyticsNew.Common;

@@ -18,6 +18,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine.UIElements;
 using Client = Caliburn.Micro.IoC;
+using Rating = Sydenor.UI.UIToolkit.Common.Elements.Parts.Rating;
 
 namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 {
@@ -169,7 +170,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     iconColor: Colors.Design3.Background.Canvas);
             }
 
-            if (data.Accessibility == RouteAccessibility.Private)
+            if (data.Accessibility == SoldeTia.Bff.Model.Response.RouteAccessibility.Private)
             {
                 AddTag(backgroundColor: Colors.Design3.Background.Canvas,
                     iconPath: "Images/Vector/icon-lock");
@@ -273,7 +274,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 };
 
                 // Progress.Value is scaled by 100 for the bar, for example 0.42 becomes 42.
-                downloadProgressBar.value = progress.Value * 100;
+                downloadProgressBar.value = (float)(progress.Value * 100);
 
                 var downloaded = Units.FormatMemoryParts(progress.DownloadedBytes);
                 var total = Units.FormatMemoryParts(progress.TotalBytes);

@@ -25,7 +25,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
         ///     VisualElement.style.display
         /// </summary>
         /// <param name="value">true => Display.Flex, false => Display.None</param>
-        public static void SetDisplay(this VisualElement thiz, bool value) {
+        public static void SetDisplay(this VisualElement thiz, bool value = true) {
             thiz.style.display = value ? DisplayStyle.Flex : DisplayStyle.None;
         }
 
@@ -286,7 +286,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
             Vector2 globalPos = current.position.ReadValue();
             // Input System positions grow upward from the bottom, while the panel expects y
             // growing downward, hence the flip.
-            Vector2 screenPos = new(globalPos.x, Device.Screen.height - globalPos.y);
+            Vector2 screenPos = new(globalPos.x, UnityEngine.Device.Screen.height - globalPos.y);
             return RuntimePanelUtils.ScreenToPanel(panel, screenPos);
         }
 
@@ -341,6 +341,24 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
         public static T AssertQ<T>(this VisualElement me, string name = null, string className = null) where T : VisualElement {
             return me.Q<T>(name, className);
         }
+
+        /// <summary>
+        /// The engine keeps an element's pseudo states (:hover, :active, ...) internal; this sets or
+        /// clears :active through the non-public pseudoStates property, where Active is the first bit.
+        /// </summary>
+        public static void SetActivePseudoState(this VisualElement me, bool active) {
+            if (PseudoStatesProperty == null) {
+                return;
+            }
+
+            var states = Convert.ToInt32(PseudoStatesProperty.GetValue(me));
+            states = active ? states | 1 : states & ~1;
+            PseudoStatesProperty.SetValue(me, Enum.ToObject(PseudoStatesProperty.PropertyType, states));
+        }
+
+        private static readonly System.Reflection.PropertyInfo PseudoStatesProperty =
+            typeof(VisualElement).GetProperty("pseudoStates",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
         #endregion
     }

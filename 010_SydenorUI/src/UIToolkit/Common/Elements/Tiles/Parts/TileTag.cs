@@ -28,7 +28,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles.Parts
             iconColor       ??= Icon.Active;
 
             VisualElement tagBackground = root.AssertQ("TagBackground");
-            Image         icon          = root.AssertQ<Image>("Icon");
+            UnityEngine.UIElements.Image icon = root.AssertQ<UnityEngine.UIElements.Image>("Icon");
             Label         label         = root.AssertQ<Label>("Label");
             VisualElement spacer        = root.AssertQ("Spacer");
 

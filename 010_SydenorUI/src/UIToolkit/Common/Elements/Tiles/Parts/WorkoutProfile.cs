@@ -7,6 +7,7 @@ using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.UIToolkit.Common.Graph;
+using Sydenor.UI.Workout.Common;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Color = UnityEngine.Color;
