@@ -65,5 +65,11 @@ namespace PeldaRia.Video.SXPlayer
         public void SetVideoRendererEnabled(bool enabled)
         {
         }
+
+        // No video is ever opened, so playback is never prepared.
+        public bool IsPlaybackPrepared => Initialized;
+
+        // The frame rate of the opened video; 0 while none is open.
+        public double FrameRate => 0d;
     }
 }
