@@ -146,9 +146,9 @@ namespace Sydenor.Backend.Training.Sample.Power
 			{
 				return 0;
 			}
-			// Mean watts times valid one-second samples gives joules; e.g. 200 W over 3600 samples
-			// is 720000 J.
-			return Average * ValidCount;
+			// Mean watts times the one-second samples it is the mean of gives joules; e.g. 200 W
+			// over 3600 samples is 720000 J (a dropout, counted as 0 W, adds nothing).
+			return Average * AverageSamplesCount;
 		}
 
 		public double GetBurnedKCal(int gme)
