@@ -9,6 +9,7 @@ using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Exceptions;
+using Sydenor.Backend.ContentProvider.LoadMore;
 using Sydenor.Backend.ContentProvider.Model;
 using Sydenor.Backend.Logging.Metrics.Common;
 using Sydenor.Backend.Route.Content.Container;
@@ -19,7 +20,8 @@ using Xunit;
 namespace Sydenor.Tests.Backend.Content
 {
     /// <summary>
-    /// BffContentProvider loading a sorted route collection from the BFF on 127.0.0.1, through its cache.
+    /// BffContentProvider loading a sorted route collection, and more of it page by page, from the BFF
+    /// on 127.0.0.1, through its cache.
     /// </summary>
     [Collection("EngineLoop")]
     public class ContentProviderTests : IDisposable
@@ -97,6 +99,24 @@ namespace Sydenor.Tests.Backend.Content
             backend.Clock.Now += TimeSpan.FromMinutes(4);
             await provider.GetContentContainerAsync(address);
             Assert.Equal(2, requests.Count);
+        }
+
+        [Theory]
+        [InlineData(null, "20", null)]
+        [InlineData("next-2", null, "next-2")]
+        public async Task MoreTilesArePagedByOffsetOrByToken(string token, string offset, string expectedToken)
+        {
+            Answer(200, "[{\"entityType\":1,\"dataContainerType\":1,\"address\":{\"path\":\"route/11\"},\"data\":{\"routeId\":11,\"name\":\"Mortirolo\"}}]");
+            var address = new CollectionDetailScreenAddress("alps", "route");
+            ILoadMoreContext context = token == null ? new RangeLoadMoreContext(20, 10) : new TokenLoadMoreContext(token, 10);
+
+            var more = await provider.LoadMoreAsync(address, context);
+
+            var request = Assert.Single(requests);
+            Assert.Equal("/content/load-more", request.Path);
+            Assert.Equal(("10", offset, expectedToken), (request.Query["limit"], request.Query["offset"], request.Query["token"]));
+            Assert.Equal("alps", request.Query["parameters[collection-slug]"]);
+            Assert.Equal(11, ((Sydenor.Backend.Route.Model.RouteTileViewModel)Assert.IsType<RouteTileContainer>(Assert.Single(more)).ViewModel).RouteId);
         }
 
         [Theory]
