@@ -113,5 +113,61 @@ namespace UnityEngine
                 return target;
             return current + Math.Sign(target - current) * maxDelta;
         }
+
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
+
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Abs(t - length);
+        }
+
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+
+        public static float Log(float f) => (float)Math.Log(f);
+
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
+
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
+
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
     }
 }

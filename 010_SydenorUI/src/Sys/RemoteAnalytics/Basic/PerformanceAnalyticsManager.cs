@@ -5,11 +5,11 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
     using Backend.Training.Analytics;
     using Caliburn.Micro;
     using JetBrains.Annotations;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
-    using PeldaRia.Analytics;
-    using PeldaRia.Analytics.Common;
-    using PeldaRia.Video.SXPlayer;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.Analytics.Common;
+    using global::PeldaRia.Video.SXPlayer;
     using Training.Monitoring;
 
     [UsedImplicitly]

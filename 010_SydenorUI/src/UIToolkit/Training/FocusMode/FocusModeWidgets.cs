@@ -4,7 +4,6 @@ using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.Units;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.Main;
@@ -87,7 +86,7 @@ namespace Sydenor.UI.UIToolkit.Training.FocusMode
         public void Init(RouteDetail routeToSet, IRideScreenCustomizationManager customizationManager)
         {
             // Focus mode always reads and writes the Pure variant's customization.
-            const RideScreenVariant rideScreenVariant = RideScreenVariant.Pure;
+            const RideScreenVariant rideScreenVariant = RideScreenVariant.Route;
             this.rideScreenVariant = rideScreenVariant;
             rideCustomizationManager = customizationManager;
             routeDetail = routeToSet;

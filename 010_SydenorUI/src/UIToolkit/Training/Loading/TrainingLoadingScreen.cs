@@ -1,5 +1,4 @@
 using System;
-using Sydenor.Backend.Training.Training.Loading;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
@@ -113,7 +112,7 @@ namespace Sydenor.UI.UIToolkit.Training.Loading
             // Progress only moves forward; a lower target leaves the bar where it is.
             if (targetProgress <= currentProgress) return;
 
-            var delta = progressSpeed * Time.deltaTime;
+            var delta = progressSpeed * UnityEngine.Time.deltaTime;
             // At completion the bar moves linearly so it actually reaches 1. Before that, it eases
             // toward the target and approaches it asymptotically without arriving.
             if (targetProgress == 1f)
