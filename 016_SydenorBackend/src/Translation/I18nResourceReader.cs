@@ -32,7 +32,7 @@ namespace Sydenor.Backend.Translation {
         public static Dictionary<string, string> Parse(string str, string name) {
             try {
                 var ret = new Dictionary<string, string>();
-                foreach (var item in JsonUtils.ToObject<Dictionary<string, JsonNode>>(str)) {
+                foreach (var item in JsonUtils.ToObject<Dictionary<string, Object>>(str)) {
                     if (item.Value is JsonNode node) {
                         if (node.GetValueKind() == JsonValueKind.String) {
                             ret.Add(item.Key, node.ToString());

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace Sydenor.PeldaRia.ThirdParty.SystemTextJson
 {
@@ -16,7 +17,9 @@ namespace Sydenor.PeldaRia.ThirdParty.SystemTextJson
         {
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
             PropertyNameCaseInsensitive = true,
-            IncludeFields = true
+            IncludeFields = true,
+            // Values read into object come back as JsonNode, which readers of loose JSON (translations) test for.
+            UnknownTypeHandling = JsonUnknownTypeHandling.JsonNode
         };
 
         public static JsonSerializerOptions GetMutableCopy()
