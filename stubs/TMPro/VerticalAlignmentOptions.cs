@@ -9,5 +9,8 @@ namespace TMPro
         Baseline = 2048,
         Geometry = 4096,
         Capline = 8192
+        ,
+        // Top, aligned by the glyphs' geometry rather than the font's line metrics.
+        TopGeoAligned = Top | Geometry
     }
 }

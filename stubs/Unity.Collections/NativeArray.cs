@@ -34,5 +34,35 @@ namespace Unity.Collections
         {
             buffer = null;
         }
+
+        // A new array of length elements, all zero (the options only say whether to clear).
+        public NativeArray(int length, Allocator allocator, NativeArrayOptions options = NativeArrayOptions.ClearMemory)
+        {
+            if (length < 0)
+                throw new ArgumentOutOfRangeException(nameof(length), "Length must be >= 0");
+            buffer = new T[length];
+            Allocator = allocator;
+        }
+
+        public int Length => Buffer.Length;
+
+        public T this[int index]
+        {
+            get => Buffer[index];
+            set => Buffer[index] = value;
+        }
+
+        public bool IsCreated => buffer != null;
+
+        // Two arrays are equal when they share the same storage.
+        public bool Equals(NativeArray<T> other) => ReferenceEquals(buffer, other.buffer);
+
+        public override bool Equals(object obj) => obj is NativeArray<T> other && Equals(other);
+
+        public override int GetHashCode() => buffer != null ? buffer.GetHashCode() : 0;
+
+        public static bool operator ==(NativeArray<T> left, NativeArray<T> right) => left.Equals(right);
+
+        public static bool operator !=(NativeArray<T> left, NativeArray<T> right) => !left.Equals(right);
     }
 }

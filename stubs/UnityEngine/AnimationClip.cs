@@ -6,5 +6,8 @@ namespace UnityEngine
         internal AnimationClip()
         {
         }
+
+        // Length in seconds; the blank clips here last one second, as the animator counts a state.
+        public float length => 1f;
     }
 }

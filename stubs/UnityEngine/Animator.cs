@@ -123,5 +123,15 @@ namespace UnityEngine
             }
             return table;
         }
+
+        // Keeps the parameters and layer states when the object is disabled; kept as set.
+        public bool keepAnimatorStateOnDisable { get; set; }
+
+        // Ready once it has a controller and is active.
+        public bool isInitialized => controller != null && isActiveAndEnabled;
+
+        // The blank controllers here have only each layer's default state.
+        public bool HasState(int layerIndex, int stateID) =>
+            controller != null && layerIndex >= 0 && layerIndex < layerCount && controller.GetDefaultState(layerIndex) == stateID;
     }
 }

@@ -59,5 +59,19 @@ namespace UnityEngine
             }
             set => projectionMatrixField = value;
         }
+
+        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+
+        // Where the camera would draw: a render texture, or the screen when null.
+        public RenderTexture targetTexture { get; set; }
+
+        // Width over height of what it draws into.
+        public float aspect
+        {
+            get => aspectField ?? (targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height);
+            set => aspectField = value;
+        }
+
+        private float? aspectField;
     }
 }

@@ -46,5 +46,11 @@ namespace UnityEngine
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
         public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
+
+        public static Color red => new Color(1f, 0f, 0f, 1f);
+
+        public static Color green => new Color(0f, 1f, 0f, 1f);
+
+        public static Color blue => new Color(0f, 0f, 1f, 1f);
     }
 }

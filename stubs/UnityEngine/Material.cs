@@ -42,7 +42,7 @@ namespace UnityEngine
 
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
 
-        private void SetTexture(int nameID, Texture value) => textures[nameID] = value;
+        public void SetTexture(int nameID, Texture value) => textures[nameID] = value;
 
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 

@@ -113,5 +113,12 @@ namespace UnityEngine
                 return target;
             return current + Math.Sign(target - current) * maxDelta;
         }
+
+        public static float Tan(float f) => (float)Math.Tan(f);
+
+        // 1 for zero and positive values, -1 for negative ones, as the engine gives.
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
     }
 }

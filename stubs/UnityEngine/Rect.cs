@@ -31,5 +31,16 @@ namespace UnityEngine
         public float xMax => x + width;
 
         public float yMax => y + height;
+
+        public Vector2 position => new Vector2(x, y);
+
+        public static bool operator ==(Rect lhs, Rect rhs) =>
+            lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
+
+        public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
+
+        public override bool Equals(object other) => other is Rect r && this == r;
+
+        public override int GetHashCode() => (x, y, width, height).GetHashCode();
     }
 }

@@ -9,5 +9,16 @@ namespace UnityEngine
         public static float dpi { get; internal set; } = 96f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static DisplayInfo mainWindowDisplayInfo => new DisplayInfo { width = width, height = height };
+
+        // The desktop player's window is landscape; a set orientation is kept.
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+
+        public static bool autorotateToPortrait { get; set; } = true;
+
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
     }
 }

@@ -199,5 +199,44 @@ namespace UnityEngine
             }
             return builder.Save();
         }
+
+        // RGBA32 with a mip chain, as the engine's default.
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public bool isReadable => readable;
+
+        public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
+
+        // Bottom row first, as in the engine.
+        public Color32[] GetPixels32()
+        {
+            CheckReadable();
+            var result = new Color32[pixels.Length];
+            for (int i = 0; i < pixels.Length; i++)
+                result[i] = pixels[i];
+            return result;
+        }
+
+        public void SetPixels32(Color32[] colors)
+        {
+            CheckReadable();
+            if (colors == null || colors.Length < pixels.Length)
+                throw new ArgumentException("Texture2D.SetPixels32: too few colours for the texture");
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = colors[i];
+        }
+
+        // Copies a block of the active render target (RenderTexture.active) into the texture at
+        // (destX, destY). Nothing draws into render targets here, so the block read is clear.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            CheckReadable();
+            int w = (int)source.width, h = (int)source.height;
+            for (int row = 0; row < h && destY + row < height; row++)
+                for (int col = 0; col < w && destX + col < width; col++)
+                    pixels[(destY + row) * width + destX + col] = Color.clear;
+        }
     }
 }

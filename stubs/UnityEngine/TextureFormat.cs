@@ -5,5 +5,8 @@ namespace UnityEngine
     {
         RGBA32 = 4,
         RGB24 = 3
+        ,
+        ARGB32 = 5,
+        BGRA32 = 14
     }
 }

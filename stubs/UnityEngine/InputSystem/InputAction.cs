@@ -42,5 +42,13 @@ namespace UnityEngine.InputSystem
 
             public InputAction action { get; }
         }
+
+        // No device drives actions here, so an action is never triggered, pressed or released in a
+        // frame.
+        public bool triggered => false;
+
+        public bool WasPressedThisFrame() => false;
+
+        public bool WasReleasedThisFrame() => false;
     }
 }

@@ -10,5 +10,17 @@ namespace UnityEngine.UI
         {
             disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f)
         };
+
+        public Color normalColor { get; set; }
+
+        public Color highlightedColor { get; set; }
+
+        public Color pressedColor { get; set; }
+
+        public Color selectedColor { get; set; }
+
+        public float colorMultiplier { get; set; }
+
+        public float fadeDuration { get; set; }
     }
 }

@@ -23,5 +23,8 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize()
         {
         }
+
+        // The material it would be drawn with; null is the default UI material.
+        public virtual Material material { get; set; }
     }
 }

@@ -10,7 +10,6 @@ using Sydenor.Backend.ContentProvider.Messages;
 using Sydenor.Backend.Settings;
 using Sydenor.UI.Common.Screens;
 using PeldaRia.Utils.Threading;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 
 namespace Sydenor.UI.Common.Content.Screens

@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.EventSystems.EventTrigger (the engine's UI module): a component that
+// hands the pointer events it receives on to the callbacks of its entries for that event type.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData>
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers { get; set; } = new List<Entry>();
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in triggers.ToArray())
+            {
+                if (entry.eventID == id)
+                    entry.callback?.Invoke(eventData);
+            }
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
+
+        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
+
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+
+        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+    }
+}
