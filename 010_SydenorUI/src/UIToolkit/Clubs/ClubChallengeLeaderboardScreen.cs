@@ -10,7 +10,7 @@ using Sydenor.Backend.ClubChallenge.Models;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Social;
 using Sydenor.Backend.Social.Club.Model;
-using Sydenor.UI.Common.AddressableScreens;
+using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;

@@ -12,7 +12,7 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Social;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User.Client;
-using Sydenor.UI.Common.AddressableScreens;
+using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;

@@ -34,7 +34,7 @@ namespace Sydenor.UI.UIToolkit.Detail
     using Sydenor.Backend.Translation;
     using Sydenor.Backend.User;
     using Sydenor.Backend.Utils;
-    using Sydenor.UI.Common.AddressableScreens;
+    using Sydenor.UI.Common.Content.Screens;
     using Sydenor.UI.Common.Consts.Colors.Design3;
     using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
     using Sydenor.UI.Common.Formatting.ApiBaseFormatters;

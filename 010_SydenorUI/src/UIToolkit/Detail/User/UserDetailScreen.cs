@@ -22,7 +22,7 @@ using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout.ControlWorkout.Model;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.UI.Common.AddressableScreens;
+using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Formatting;
 using Sydenor.UI.Common.ScreenSystem;
