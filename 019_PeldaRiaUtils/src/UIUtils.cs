@@ -108,5 +108,71 @@ namespace PeldaRia.Utils
 
             return Mathf.Min(outer, inner);
         }
+
+        /// <summary>
+        /// Decodes image data (as Texture2D.LoadImage reads it); null when it is no image. A texture that
+        /// need not stay readable gives up its CPU copy.
+        /// </summary>
+        public static Texture2D CreateTexture(byte[] data, bool readable)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return null;
+            }
+
+            var texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+            if (!texture.LoadImage(data))
+            {
+                UnityEngine.Object.Destroy(texture);
+                return null;
+            }
+
+            texture.wrapMode = TextureWrapMode.Clamp;
+            texture.Apply(false, !readable);
+            return texture;
+        }
+
+        /// <summary>
+        /// A sprite of the whole decoded image; null when the data is no image.
+        /// </summary>
+        public static Sprite CreateSprite(byte[] data)
+        {
+            var texture = CreateTexture(data, false);
+            return texture != null ? CreateSprite(texture) : null;
+        }
+
+        /// <summary>
+        /// A sprite of the decoded image with its corners rounded by radius (transparent outside);
+        /// null when the data is no image.
+        /// </summary>
+        public static Sprite CreateSprite(byte[] data, Vector4 radius)
+        {
+            if (radius == Vector4.zero)
+            {
+                return CreateSprite(data);
+            }
+
+            var texture = CreateTexture(data, true);
+            if (texture == null)
+            {
+                return null;
+            }
+
+            var pixels = texture.GetPixels();
+            int width = texture.width, height = texture.height;
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    var pixel = pixels[y * width + x];
+                    pixel.a *= GetIntensity(x, y, width, height, radius, Mathf.Max(width, height));
+                    pixels[y * width + x] = pixel;
+                }
+            }
+
+            texture.SetPixels(pixels);
+            texture.Apply(false, true);
+            return CreateSprite(texture);
+        }
     }
 }

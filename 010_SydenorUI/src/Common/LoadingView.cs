@@ -10,7 +10,7 @@ namespace Sydenor.UI.Common
         /// </summary>
         private const float RotationsPerSecond = 0.5f;
 
-        private PeldaRia.UI.UIImage icon;
+        private global::PeldaRia.UI.UIImage icon;
 
         public Sprite Sprite
         {
@@ -22,7 +22,7 @@ namespace Sydenor.UI.Common
         {
             base.Initialize();
 
-            icon = Create<PeldaRia.UI.UIImage>(transform);
+            icon = Create<global::PeldaRia.UI.UIImage>(transform);
             icon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-spinner");
             icon.Size = new Vector2(56, 56);
             // Centre pivot makes the rotation spin in place and lets Position at Size/2 centre the

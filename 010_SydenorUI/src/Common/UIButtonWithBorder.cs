@@ -59,7 +59,7 @@ namespace Sydenor.UI.Common
             // stroke follows the button's curve. For example, a radius of 8 with a width of 2
             // becomes 9.
             var correctedCornerRadius = CornerRadius + (cornerRadiusSign * BorderSize / 2.0f);
-            Border.Sprite = UIUtils.CreateSprite(correctedCornerRadius, BorderSize);
+            Border.Sprite = global::PeldaRia.Utils.UIUtils.CreateSprite(correctedCornerRadius, BorderSize);
         }
 
         protected override void LayoutChildren()

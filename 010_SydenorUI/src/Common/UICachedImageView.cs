@@ -135,7 +135,7 @@ namespace Sydenor.UI.Common
 
         private void LoadUrlData(byte[] data)
         {
-            Sprite urlSprite = UIUtils.CreateSprite(data);
+            Sprite urlSprite = global::PeldaRia.Utils.UIUtils.CreateSprite(data);
             if (urlSprite == null)
             {
                 return;

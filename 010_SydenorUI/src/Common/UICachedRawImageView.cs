@@ -244,7 +244,7 @@ namespace Sydenor.UI.Common
         {
             // Raw images to be blurred locally must be readable; service images come blurred
             // already.
-            Texture2D urlTexture = UIUtils.CreateTexture(data, blurred && loadRawImage);
+            Texture2D urlTexture = global::PeldaRia.Utils.UIUtils.CreateTexture(data, blurred && loadRawImage);
             if (urlTexture == null)
             {
                 return;

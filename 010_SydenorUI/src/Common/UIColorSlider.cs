@@ -207,7 +207,7 @@ namespace Sydenor.UI.Common
             }
 
             float backgroundRadius = BackgroundThickness * 0.5f;
-            Texture2D backgroundTex = UIUtils.CreateTexture2D(
+            Texture2D backgroundTex = global::PeldaRia.Utils.UIUtils.CreateTexture2D(
                 (int)Mathf.Ceil(Background.Width),
                 (int)Mathf.Ceil(Background.Height),
                 backgroundRadius * Vector4.one);
@@ -247,7 +247,7 @@ namespace Sydenor.UI.Common
                 Destroy(oldBackgroundSprite.texture);
             }
 
-            Background.BackgroundSprite = UIUtils.CreateSprite(backgroundTex);
+            Background.BackgroundSprite = global::PeldaRia.Utils.UIUtils.CreateSprite(backgroundTex);
         }
     }
 }

@@ -11,5 +11,10 @@ namespace Sydenor.Backend.Utils
             return global::PeldaRia.Utils.Formatters.TimeFormatter.Format(seconds,
                 (global::PeldaRia.Utils.Formatters.TimeFormat)(int)format);
         }
+
+        /// <summary>
+        /// As hours, minutes and seconds (hh:mm:ss).
+        /// </summary>
+        public static string Format(double seconds) => Format(seconds, TimeFormat.HoursMinutesSeconds);
     }
 }

@@ -78,7 +78,7 @@ namespace Sydenor.UI.Common.Buttons
         public void DisableNavigation()
         {
             var navigation = ButtonComponent.navigation;
-            navigation.mode = Navigation.Mode.None;
+            navigation.mode = UnityEngine.UI.Navigation.Mode.None;
             ButtonComponent.navigation = navigation;
         }
 

@@ -24,7 +24,7 @@ namespace Sydenor.UI.Common.Buttons
             {
                 if(!Cache.TryGetValue((cornerRadius, borderThickness), out var sprite))
                 {
-                    Cache.Add((cornerRadius, borderThickness), sprite = UIUtils.CreateSprite(cornerRadius, borderThickness));
+                    Cache.Add((cornerRadius, borderThickness), sprite = global::PeldaRia.Utils.UIUtils.CreateSprite(cornerRadius, borderThickness));
                 }
 
                 return sprite;

@@ -47,7 +47,7 @@ namespace Sydenor.UI.Common.Consts
                 /// Top and bottom insets follow the container padding, so changing Page.Paddings
                 /// moves the chart too.
                 /// </summary>
-                public static readonly PeldaRia.UI.Insets Insets = new(
+                public static readonly global::PeldaRia.UI.Insets Insets = new(
                     ContainerView.Padding.Top,
                     62,
                     ContainerView.Padding.Bottom,

@@ -83,9 +83,9 @@ namespace Sydenor.UI.Common.Factories
 			};
 			// With navigation off, keyboard or gamepad input never moves selection onto this
 			// button, so the selected (blue) tint only appears after a click.
-			var navigation = new Navigation()
+			var navigation = new UnityEngine.UI.Navigation()
 			{
-				mode = Navigation.Mode.None
+				mode = UnityEngine.UI.Navigation.Mode.None
 			};
 			button.ButtonComponent.navigation = navigation;
 			button.ButtonComponent.colors = colors;

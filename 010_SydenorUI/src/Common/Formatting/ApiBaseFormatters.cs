@@ -152,14 +152,14 @@ namespace Sydenor.UI.Common.Formatting
                 return formattedValue;
             }
 
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = ApiBaseFormatterBase.IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 // Ignores the textColor argument and always uses the coin colour given in the
                 // constructor; a negative iconHeight falls back to 32.
@@ -178,14 +178,14 @@ namespace Sydenor.UI.Common.Formatting
             public override string GetFormattedValue()
                 => "+" + GetInt(Value).ToString("N0");
 
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 // Text is always drawn muted, whatever color the caller passes.
                 return base.CreateValueView(
@@ -203,18 +203,18 @@ namespace Sydenor.UI.Common.Formatting
             public override string GetFormattedValue()
                 => $"+{GetInt(Value):N0}/min";
 
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 // Builds an image label directly instead of the base value view, so showIcon,
                 // iconHeight, iconColor and iconPosition have no effect here.
-                return CreateImageLabel(transform, style, TextColor, iconSize: -1f, spacing: 8);
+                return CreateImageLabel(transform, style, TextColor, iconHeight: -1f, space: 8);
             }
 
             public CoinsPerMinute(int value)
@@ -249,14 +249,14 @@ namespace Sydenor.UI.Common.Formatting
             public override Sprite CreateSprite()
                 => CountryFlagImage.CreateSprite((string)Value);
 
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = ApiBaseFormatterBase.IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 return base.CreateValueView(
                     transform, style, textColor, showIcon, iconHeight >= 0 ? iconHeight : 32, iconColor, iconPosition);
@@ -271,18 +271,18 @@ namespace Sydenor.UI.Common.Formatting
 
         public class Rating : ApiValueFormatter
         {
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 // The view is created before the value is checked, so a value that is neither
                 // shape still returns an empty rating view.
-                var view = PeldaRia.UI.UIRect.Create<RatingView>(transform, GetType().ToString());
+                var view = global::PeldaRia.UI.UIRect.Create<RatingView>(transform, GetType().ToString());
 
                 // The two-argument constructor stores a tuple of score and count; this check must
                 // come before the float check because each constructor stores only one of the two
@@ -315,18 +315,18 @@ namespace Sydenor.UI.Common.Formatting
 
         public class OnlineUsers : ApiValueFormatter
         {
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 // Caller colours and icon size are ignored; text and icon always use the positive
                 // colour at 32 units with 16 spacing.
-                return CreateImageLabel(transform, style, Common.Consts.Colors.Design3.Semantic.Positive800, iconSize: 32f, iconColor: Common.Consts.Colors.Design3.Semantic.Positive800, spacing: 16f);
+                return CreateImageLabel(transform, style, Common.Consts.Colors.Design3.Semantic.Positive800, iconHeight: 32f, iconColor: Common.Consts.Colors.Design3.Semantic.Positive800, space: 16f);
             }
 
             public OnlineUsers(int value)
@@ -423,7 +423,7 @@ namespace Sydenor.UI.Common.Formatting
         public abstract class Time : ApiValueFormatter
         {
             public override string GetFormattedValue()
-                => TimeFormatter.Format(GetDouble(Value));
+                => global::Sydenor.Backend.Utils.TimeFormatter.Format(GetDouble(Value));
 
             public Time(double value, string localazyKey, string icon)
                 : base(value, localazyKey, icon)
@@ -472,14 +472,14 @@ namespace Sydenor.UI.Common.Formatting
 
         public class Locked : ApiValueFormatter
         {
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
             {
                 return base.CreateValueView(
                     transform, style, Common.Consts.Colors.Design3.Text.Muted, showIcon, iconHeight >= 0 ? iconHeight : 32, Common.Consts.Colors.Design3.Text.Muted, iconPosition);
@@ -534,14 +534,14 @@ namespace Sydenor.UI.Common.Formatting
             public override string GetFormattedValue()
                 => $"+{Value}";
 
-            public override PeldaRia.UI.UIRect CreateValueView(
+            public override global::PeldaRia.UI.UIRect CreateValueView(
                 Transform transform,
                 LabelStyle style,
                 Color textColor,
                 bool showIcon = true,
                 float iconHeight = -1,
                 Color iconColor = default,
-                ApiBaseFormatterBase.IconPosition iconPosition = IconPosition.Left)
+                IconPosition iconPosition = IconPosition.Left)
                 => base.CreateValueView(transform, style, TextColor, showIcon, iconHeight >= 0 ? iconHeight : 32, iconColor, iconPosition);
 
             public Experience(int value)

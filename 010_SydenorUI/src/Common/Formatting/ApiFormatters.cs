@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.WeeklyGoal.Model;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
 namespace Sydenor.UI.Common.Formatting
 {

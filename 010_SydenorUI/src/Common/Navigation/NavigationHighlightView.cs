@@ -65,7 +65,7 @@ namespace Sydenor.UI.Common.Navigation
                 Mathf.Sign(cornerRadius.y),
                 Mathf.Sign(cornerRadius.z),
                 Mathf.Sign(cornerRadius.w));
-            return UIUtils.CreateSprite(cornerRadius + coefs * borderWidth / 2, CreateTexture2D, borderWidth);
+            return global::PeldaRia.Utils.UIUtils.CreateSprite(cornerRadius + coefs * borderWidth / 2, CreateTexture2D, borderWidth);
         }
 
         private Texture2D CreateTexture2D(int width, int height, Vector4 radius, float borderWidth = 0f,
@@ -92,9 +92,9 @@ namespace Sydenor.UI.Common.Navigation
                     // The outline is the inner band, the border width minus Expansion; the second
                     // intensity uses the full border width, giving a half-strength glow over the
                     // Expansion margin.
-                    float intensity1 = UIUtils.GetIntensity(j, i, width, height, radius,
+                    float intensity1 = global::PeldaRia.Utils.UIUtils.GetIntensity(j, i, width, height, radius,
                         borderWidth - Expansion);
-                    float intensity2 = UIUtils.GetIntensity(j, i, width, height, radius, borderWidth);
+                    float intensity2 = global::PeldaRia.Utils.UIUtils.GetIntensity(j, i, width, height, radius, borderWidth);
 
                     // Full alpha needs both at 1: (1 + 0.5) * 0.5 = 0.75, so a pixel covered by
                     // both bands is drawn at 75% opacity.

@@ -77,10 +77,10 @@ namespace Sydenor.UI.Common.Navigation
             {
                 switch (Platform.Type())
                 {
-                    case PlatformType.Windows:
+                    case PlatformType.Desktop:
                         return NavigationMode.Never;
 
-                    case PlatformType.Android:
+                    case PlatformType.Mobile:
                         return NavigationMode.Always;
 
                     default:

@@ -18,14 +18,14 @@ namespace Sydenor.UI.Common.ScreenSystem
         /// </summary>
         public static float GetRelativeLeftOffset()
         {
-            if (!PeldaRia.Common.Platform.IsMobile)
+            if (!global::PeldaRia.Common.Platform.IsMobile)
                 return 0f;
             
             var safeArea = Screen.safeArea;
             var screenWidth = Screen.width;
 
             // On iOS, a left inset counts only in LandscapeLeft orientation.
-            if (PeldaRia.Common.Platform.IsIos && 
+            if (global::PeldaRia.Common.Platform.IsIos && 
                 Screen.orientation is not ScreenOrientation.LandscapeLeft)
             {
                 return 0f;
@@ -36,13 +36,13 @@ namespace Sydenor.UI.Common.ScreenSystem
 
         public static float GetRelativeRightOffset()
         {
-            if (!PeldaRia.Common.Platform.IsMobile)
+            if (!global::PeldaRia.Common.Platform.IsMobile)
                 return 0f;
             
             var safeArea = Screen.safeArea;
             var screenWidth = Screen.width;
             
-            if (PeldaRia.Common.Platform.IsIos && 
+            if (global::PeldaRia.Common.Platform.IsIos && 
                 Screen.orientation is not ScreenOrientation.LandscapeRight)
             {
                 return 0f;

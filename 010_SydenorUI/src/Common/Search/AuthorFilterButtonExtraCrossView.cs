@@ -88,7 +88,7 @@ namespace Sydenor.UI.Common.Search
 
         private void DisplayImage(byte[] data)
         {
-            var texture = UIUtils.CreateTexture(data, false);
+            var texture = global::PeldaRia.Utils.UIUtils.CreateTexture(data, false);
             if (texture == null)
             {
                 return;

@@ -16,8 +16,8 @@ namespace Sydenor.UI.Common.Tiles
     /// </summary>
     public class MoreTileView : BaseTileView, ISettableTile<ShowMoreTileContainer>
     {
-        protected PeldaRia.UI.UIImage icon;
-        protected PeldaRia.UI.UILabel label;
+        protected global::PeldaRia.UI.UIImage icon;
+        protected global::PeldaRia.UI.UILabel label;
 
         protected override bool ShowBackground => false;
 
@@ -38,7 +38,7 @@ namespace Sydenor.UI.Common.Tiles
             // layout.
             DefaultBackgroundColor = Colors.Design3.Background.Subtle;
 
-            icon = Create<PeldaRia.UI.UIImage>(transform, "icon");
+            icon = Create<global::PeldaRia.UI.UIImage>(transform, "icon");
             icon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-show_more");
             icon.Size = new Vector2(IconSize, IconSize);
 

@@ -11,7 +11,7 @@ namespace Sydenor.UI.Common.Tiles
     /// </summary>
     public class PlaceholderTileView : BaseTileView
     {
-        protected PeldaRia.UI.UIRawImageView loadingOverlay;
+        protected global::PeldaRia.UI.UIRawImageView loadingOverlay;
         private static Texture2D loadingGradient;
         protected override bool ShowBackground => false;
 

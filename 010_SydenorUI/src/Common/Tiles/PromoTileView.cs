@@ -20,9 +20,9 @@ namespace Sydenor.UI.Common.Tiles
     public class PromoTileView : AdvancedTileView, ISettableTile<PromoTileContainer>
     {
         private UICachedRawImageView background;
-        private PeldaRia.UI.UILabel description;
-        protected PeldaRia.UI.UILabel linkText;
-        private PeldaRia.UI.UIImage linkIcon;
+        private global::PeldaRia.UI.UILabel description;
+        protected global::PeldaRia.UI.UILabel linkText;
+        private global::PeldaRia.UI.UIImage linkIcon;
 
         public new PromoTileContainer Data
         {

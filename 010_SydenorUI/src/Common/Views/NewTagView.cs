@@ -1,6 +1,6 @@
 using System;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
 using UnityEngine;
@@ -11,12 +11,12 @@ namespace Sydenor.UI.Common.Views
     /// <summary>
     /// A fixed-height crimson pill that sizes itself to its upper-cased "new" label.
     /// </summary>
-    public class NewTagView : PeldaRia.UI.UIView
+    public class NewTagView : global::PeldaRia.UI.UIView
     {
         private const int TagHeight = 24;
         private const int HorizontalPadding = 8;
 
-        private PeldaRia.UI.UILabel label;
+        private global::PeldaRia.UI.UILabel label;
 
         protected override void Initialize()
         {

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Search.FilterPanel;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NLog;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.Views.ProgressSegmentView;
 using PeldaRia.Logging;
 using PeldaRia.UI;

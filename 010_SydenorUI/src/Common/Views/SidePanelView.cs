@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.UI.Common.Buttons;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.SidePanelScreen;

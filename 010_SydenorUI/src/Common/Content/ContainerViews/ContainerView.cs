@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using Sydenor.UI.Common.Content.Layouts;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Navigation.Node;
+using static Sydenor.UI.Common.Navigation.Node;
 using PeldaRia.UI;
 using UnityEngine;
 using IEventAggregator = Caliburn.Micro.IEventAggregator;

@@ -21,6 +21,6 @@ namespace Sydenor.UI.Common.Content.Layouts
         /// </summary>
         Action RetryLoadCallback { get; set; }
         
-        (float min, float max) GetVerticalPosition(ContainerView item);
+        (float Top, float Bottom) GetVerticalPosition(ContainerView item);
     }
 }

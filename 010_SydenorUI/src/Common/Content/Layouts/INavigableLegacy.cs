@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Navigation.Node;
+using static Sydenor.UI.Common.Navigation.Node;
 using UnityEngine;
 
 namespace Sydenor.UI.Common.Content.Layouts
@@ -12,7 +12,7 @@ namespace Sydenor.UI.Common.Content.Layouts
     /// </summary>
     public interface INavigableLegacy
     {
-        (Node leftTop, Node leftMiddle, List<Node> leftBottom) GetBorderNodes(UINavigation navigation);
+        (Node FirstNode, Node LastNode, List<Node> Nodes) GetBorderNodes(UINavigation navigation);
         /// <summary>
         /// The left neighbour rectangle is passed so focus moving left can be placed by position.
         /// </summary>

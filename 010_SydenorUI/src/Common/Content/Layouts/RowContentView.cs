@@ -420,7 +420,7 @@ namespace Sydenor.UI.Common.Content.Layouts
           // Each row's top neighbours are the previous row's bottom nodes and its bottom
           // neighbours are the next row's top nodes. The bottom rect is taken from the next row's
           // TopRect.
-          item.Navigation(navigation, new Node.NavBox(prevNeighbours?.Bottom, topLeftNeighbour: leftNeighbour, bottomNeighbour : nextNeighbours?.Top,
+          item.Navigation(navigation, new Node.NavBox(prevNeighbours?.Bottom, left: leftNeighbour, bottom: nextNeighbours?.Top,
             topRect: prevNeighbours?.TopRect, bottomRect: nextNeighbours?.TopRect, leftRect: leftRect, topList: prevNeighbours?.BottomList,
             bottomList: nextNeighbours?.TopList));
         }

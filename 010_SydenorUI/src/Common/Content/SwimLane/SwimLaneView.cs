@@ -192,11 +192,11 @@ namespace Sydenor.UI.Common.Content.SwimLane
 			if (errorView != null && errorView.Active)
 			{
 				var errorNode = navigation.Add(errorView.ButtonComponent);
-				return new Node.NavBox(errorNode, errorNode, errorNode, errorNode, null, innerBox: coreBox);
+				return new Node.NavBox(errorNode, errorNode, errorNode, errorNode, null, box: coreBox);
 			}
 			
 			var nodes = GetNodes(navigation);
-			return nodes.Count == 0 ? coreBox : new Node.NavBox(nodes[0], nodes[0], nodes[0], nodes[0], null, innerBox: coreBox);
+			return nodes.Count == 0 ? coreBox : new Node.NavBox(nodes[0], nodes[0], nodes[0], nodes[0], null, box: coreBox);
 		}
 		
 		/// <summary>

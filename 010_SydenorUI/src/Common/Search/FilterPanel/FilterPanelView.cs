@@ -16,7 +16,7 @@ namespace Sydenor.UI.Common.Search.FilterPanel
     /// </summary>
     public abstract class FilterPanelView : SidePanelView
     {
-        private readonly List<PeldaRia.UI.UIRect> sections = new();
+        private readonly List<global::PeldaRia.UI.UIRect> sections = new();
 
         protected readonly List<TagListView> tagLists = new();
 
@@ -60,7 +60,7 @@ namespace Sydenor.UI.Common.Search.FilterPanel
             });
         }
 
-        protected SectionView AddSection(string goName, string titleText, PeldaRia.UI.UIRect nextToTitleItem = null)
+        protected SectionView AddSection(string goName, string titleText, global::PeldaRia.UI.UIRect nextToTitleItem = null)
         {
             var section = Create<SectionView>(ContentTransform, goName);
             section.SetTitle(titleText, nextToTitleItem);

@@ -1,6 +1,6 @@
 using System;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Navigation.Node;
+using static Sydenor.UI.Common.Navigation.Node;
 using UnityEngine;
 
 namespace Sydenor.UI.Common.Search.FilterPanel

@@ -148,7 +148,7 @@ namespace Sydenor.UI.Common.Tiles.Widgets
             // all instances.
             if (placeholderGradientTexture is null)
             {
-                placeholderGradientTexture = PeldaRia.Utils.Drawing.Graphics2DUtils.CreateLinearGradientTexture(
+                placeholderGradientTexture = global::PeldaRia.Utils.Drawing.Graphics2DUtils.CreateLinearGradientTexture(
                     840, 556,
                     new Vector2(84, 556),
                     new Vector2(932.4f, 161.24f),

@@ -144,7 +144,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
             {
                 // All four entry directions lead to the first button, so coming from any side
                 // focus lands at the left end of the row.
-                navBox = new Node.NavBox(left: nodes[0], right: nodes[0], up: nodes[0], down: nodes[0], zero: navBox);
+                navBox = new Node.NavBox(left: nodes[0], right: nodes[0], top: nodes[0], bottom: nodes[0], box: navBox);
             }
 
             return navBox;

@@ -408,8 +408,8 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
             var right = item1 ?? item2;
 
             // Left and right are swapped from the base box, as the code passes them.
-            return new Node.NavBox(up: left, left: navBox.Right, down: right, right: navBox.Left,
-                zero: navBox);
+            return new Node.NavBox(top: left, left: navBox.Right, bottom: right, right: navBox.Left,
+                box: navBox);
         }
 
         public override void Navigation(UINavigation navigation, Node.NavBox surroundings)
