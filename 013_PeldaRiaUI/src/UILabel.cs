@@ -198,5 +198,10 @@ namespace PeldaRia.UI
                 default: return TextAnchor.LowerRight;
             }
         }
+
+        /// <summary>
+        /// The size the text needs on unbounded lines.
+        /// </summary>
+        public Vector2 GetTrimmedSize() => GetTrimmedSize(float.PositiveInfinity);
     }
 }

@@ -19,6 +19,7 @@ namespace PeldaRia.UI
         /// Plain hides the screens beneath it, and Overlay lets them stay active.
         /// </summary>
         Plain,
-        Overlay
+        Overlay,
+        Normal = Plain
     }
 }

@@ -133,5 +133,8 @@ namespace UnityEngine
         // The blank controllers here have only each layer's default state.
         public bool HasState(int layerIndex, int stateID) =>
             controller != null && layerIndex >= 0 && layerIndex < layerCount && controller.GetDefaultState(layerIndex) == stateID;
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
+            Play(StringToHash(stateName), layer, normalizedTime);
     }
 }

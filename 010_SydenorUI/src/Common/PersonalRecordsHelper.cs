@@ -18,15 +18,19 @@ namespace Sydenor.UI.Common
                 }
 
                 case PersonalRecordType.MaxAveragePower:
+                case PersonalRecordType.NewFtp:
+                case PersonalRecordType.PeakPower1Min:
+                case PersonalRecordType.PeakPower5Min:
+                case PersonalRecordType.PeakPower20Min:
                 {
-                    return Units.FormatPower(value, UnitFormat.Value);
+                    return Units.FormatPower(value);
                 }
 
                 case PersonalRecordType.Energy:
                 {
                     // The record holds joules and the formatter takes kilojoules. For example,
                     // 250000 J becomes 250 kJ.
-                    double valueInKilojoules = UnitConverter.ConvertEnergy(value, Unit.KiloJoule, Unit.Joule);
+                    double valueInKilojoules = UnitConverter.ConvertEnergy(value, Unit.Kilojoule, Unit.Joule);
                     return Units.FormatEnergy(valueInKilojoules);
                 }
 
@@ -38,17 +42,17 @@ namespace Sydenor.UI.Common
                 // Per-kilogram records use the same power formatter as watt records.
                 case PersonalRecordType.MaxAveragePowerWkg:
                 {
-                    return Units.FormatPower(value, UnitFormat.Value);
+                    return Units.FormatPower(value);
                 }
 
                 case PersonalRecordType.MaxNormalizedPowerWkg:
                 {
-                    return Units.FormatPower(value, UnitFormat.Value);
+                    return Units.FormatPower(value);
                 }
 
                 case PersonalRecordType.MaxNormalizedPower:
                 {
-                    return Units.FormatPower(value, UnitFormat.Value);
+                    return Units.FormatPower(value);
                 }
 
                 default:
@@ -80,6 +84,24 @@ namespace Sydenor.UI.Common
                     // throws.
                     throw new ArgumentOutOfRangeException();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The Resources path of the record type's vector icon.
+        /// </summary>
+        public static string GetIconPath(PersonalRecordType type)
+        {
+            switch (type)
+            {
+                case PersonalRecordType.Distance:
+                    return "Images/Vector/icon-distance";
+                case PersonalRecordType.ElevationGain:
+                    return "Images/Vector/icon-elevation";
+                case PersonalRecordType.Energy:
+                    return "Images/Vector/icon-fire";
+                default:
+                    return "Images/Vector/icon-power";
             }
         }
     }

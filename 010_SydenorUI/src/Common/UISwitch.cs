@@ -1,4 +1,3 @@
-using Sydenor.Protocol.Model;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using PeldaRia.Logging;

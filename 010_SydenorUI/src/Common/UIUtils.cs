@@ -1,5 +1,3 @@
-using Sydenor.Protocol.Model;
-using Sydenor.UI.Common.Community;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using PeldaRia.Logging;
@@ -29,7 +27,7 @@ namespace Sydenor.UI.Common {
             if (Platform.IsMobile)
             {
                 // Returns the safe-area left offset as a fraction of screen width; zero elsewhere.
-                return Device.Screen.safeArea.position.x / Platform.ScreenResolution.x;
+                return UnityEngine.Device.Screen.safeArea.position.x / Platform.ScreenResolution.x;
             }
             return 0;
         }

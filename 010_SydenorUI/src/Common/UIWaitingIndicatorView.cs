@@ -1,6 +1,5 @@
 using System;
 using Sydenor.Backend.Translation;
-using Sydenor.Protocol.Model;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;

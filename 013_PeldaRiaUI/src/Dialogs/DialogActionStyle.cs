@@ -12,7 +12,12 @@ namespace PeldaRia.UI.Dialogs
         Default,
         Cancel,
         Destructive,
-        Tertiary
+        Tertiary,
+        // Other names of the styles above.
+        Accent = Default,
+        Primary = Default,
+        Cancellation = Cancel,
+        Secondary = Cancel
     }
 
 }

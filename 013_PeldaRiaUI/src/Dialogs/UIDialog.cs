@@ -14,7 +14,7 @@ namespace PeldaRia.UI.Dialogs {
 
         public Action Action { get; }
 
-        public DialogAction(string title, DialogActionStyle style, Action action, string name)
+        public DialogAction(string title, DialogActionStyle style, Action action, string name = null)
         {
             Title = title;
             Style = style;

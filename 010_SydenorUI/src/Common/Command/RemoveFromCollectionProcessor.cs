@@ -134,7 +134,7 @@ namespace Sydenor.UI.Common.Command
             {
                 // A running download is cancelled before deletion so it does not keep writing the
                 // file being deleted.
-                if (videoManager.GetVideoDownloadStatus(routeId) == RouteVideoDownloadStatus.InProgress)
+                if (videoManager.GetVideoDownloadStatus(routeId) == RouteVideoDownloadStatus.Running)
                 {
                     videoManager.CancelVideoDownload(routeId);
                 }

@@ -85,7 +85,7 @@ namespace Sydenor.UI.Common.Command
             // Fire-and-forget. The caller does not wait for the backend, and any failure surfaces
             // only through AsyncCall.
             workoutManager.RemoveWorkoutsFromCollection(slug, workoutsToRemove.ToArray())
-                .AsyncCall(name: nameof(ProcessWorkoutsCollection));
+                .AsyncCall(memberName: nameof(ProcessWorkoutsCollection));
         }
 
         private void ProcessRoutesCollection(
@@ -119,7 +119,7 @@ namespace Sydenor.UI.Common.Command
                     null,
                     !idsToRemove.IsNullOrEmpty() ? idsToRemove : null,
                     !newIds.IsNullOrEmpty() ? newIds : null)
-                .AsyncCall(name: nameof(ProcessRoutesCollection));
+                .AsyncCall(memberName: nameof(ProcessRoutesCollection));
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Sydenor.UI.Common.Command
             foreach (var routeId in idsToDelete)
             {
                 // The cancel is needed before deleting a video that is still downloading.
-                if (videoManager.GetVideoDownloadStatus(routeId) == RouteVideoDownloadStatus.VideoDownloading)
+                if (videoManager.GetVideoDownloadStatus(routeId) == RouteVideoDownloadStatus.Running)
                 {
                     videoManager.CancelVideoDownload(routeId);
                 }
@@ -148,7 +148,7 @@ namespace Sydenor.UI.Common.Command
                     slug,
                     null,
                     idsToDelete)
-                .AsyncCall(name: nameof(RemoveRouteFromDownloaded));
+                .AsyncCall(memberName: nameof(RemoveRouteFromDownloaded));
         }
     }
 }

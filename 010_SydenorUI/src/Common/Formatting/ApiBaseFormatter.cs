@@ -1,5 +1,6 @@
 using Caliburn.Micro;
 using Sydenor.Backend.Translation;
+using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Content.ContainerViews.DetailPage.Widgets;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;

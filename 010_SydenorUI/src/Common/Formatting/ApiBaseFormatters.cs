@@ -5,6 +5,7 @@ using Sydenor.Backend.Challenge.Models;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
+using Sydenor.Backend.WeeklyGoal.Model;
 using Sydenor.UI.Common.Formatting.Views;
 using Sydenor.UI.Common.Styles;
 using PeldaRia.Utils.Formatters;
@@ -610,6 +611,23 @@ namespace Sydenor.UI.Common.Formatting
             /// </summary>
             public override string GetFormattedValue()
                 => LocalizedText;
+        }
+
+        /// <summary>
+        /// Completed weekly goals over all of them, such as "1/3".
+        /// </summary>
+        public class WeeklyGoalsProgress : ApiValueFormatter
+        {
+            public override string GetFormattedValue()
+            {
+                var (completed, total) = ((System.Collections.Generic.IList<WeeklyGoalData>)Value).GetWeeklyGoalsProgress();
+                return $"{completed}/{total}";
+            }
+
+            public WeeklyGoalsProgress(System.Collections.Generic.IList<WeeklyGoalData> value)
+                : base(value, "ProgressLabel", "Images/Design3/icon-yes-circle")
+            {
+            }
         }
 
     }

@@ -36,7 +36,7 @@ namespace Sydenor.UI.Common.Models
             if (ct.IsCancellationRequested || IsDestroyed())
                 return;
 
-            setup.GetWheels(ref wheelFront, ref wheelRear);
+            avatarSetup.GetWheels(ref wheelFront, ref wheelRear);
 
             if (animator != null)
                 CopyAnimatorValues(animator);

@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Sydenor.UI.Common.ZoomView;
 using PeldaRia.UI;
 using PeldaRia.Utils;
 using System.Collections.Generic;
-using Sydenor.UI.Screens.RideScreen;
 
 namespace Sydenor.UI.Common.Navigation
 {

@@ -16,7 +16,7 @@ namespace Sydenor.UI.Common.ScreenSystem
         public static void Pop(IScreen screen, bool closeScreen = true) => Instance.Pop(screen, closeScreen);
         public static bool TryPopTo(IScreen screen) => Instance.TryPopTo(screen);
         public static void PopTo(IScreen screen) => Instance.PopTo(screen);
-        public static void PopAbove(IScreen screen, Predicate<IScreen> doNotPopException) => 
+        public static void PopAbove(IScreen screen, Predicate<IScreen> doNotPopException = null) => 
             Instance.PopAbove(screen, doNotPopException);
 
         public static void NavigateTo(IScreen screen) => Instance.NavigateTo(screen);

@@ -12,6 +12,14 @@ namespace Sydenor.UI.Common.Screens
 
         private string crashHandlerScreenName;
 
+        /// <summary>
+        /// Sealed here, so every screen controller derives from ScreenControllerBase through this
+        /// class.
+        /// </summary>
+        protected sealed override void SingleInheritanceCertainty()
+        {
+        }
+
         protected override void Awake()
         {
             base.Awake();

@@ -39,7 +39,7 @@ namespace Sydenor.UI.Common.Screens
             set => Style = value ? ScreenStyle.Overlay : ScreenStyle.Normal;
         }
 
-        public bool IsOnTop => Screens.TopScreen == this;
+        public bool IsOnTop => ScreenSystem.Screens.TopScreen == this;
 
         protected float SafeAreaLeftOffset { get; private set; }
 
@@ -135,7 +135,7 @@ namespace Sydenor.UI.Common.Screens
         public override void Close()
         {
             // If the screen system does not own this screen, it is destroyed directly.
-            if (!Screens.Remove(this))
+            if (!ScreenSystem.Screens.Remove(this))
                 Destroy(gameObject);
             
             Closed?.Invoke();

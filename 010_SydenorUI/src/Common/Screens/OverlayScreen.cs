@@ -1,4 +1,5 @@
 using Sydenor.UI.Common.Consts;
+using PeldaRia.UI;
 using UnityEngine.UI;
 
 namespace Sydenor.UI.Common.Screens

@@ -1,6 +1,5 @@
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.ExperimentalAssertions;
 
 namespace Sydenor.UI.Common.Styles
 {

@@ -1,10 +1,8 @@
 using System;
-using Sydenor.Backend.Analytics.Sirv;
 using Sydenor.Backend.Content.Container;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.LottieLib;
-using Sydenor.LottieLib.Schema;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.ScreenSystem;
 using PeldaRia.Utils.Drawing;
@@ -87,7 +85,7 @@ namespace Sydenor.UI.Common.Tiles
         protected void SetDetailPageAddress(IScreenAddress address)
         {
             // Replaces any earlier click action; the address is captured when this is called.
-            OnButtonClick = () => { Screens.Push(address); };
+            OnButtonClick = () => { ScreenSystem.Screens.Push(address); };
         }
 
         protected override void Initialize()

@@ -3,7 +3,6 @@ using NLog;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using PeldaRia.Utils;
-using PeldaRia.Utils.ThreadHelpers;
 using System;
 using System.Collections.Generic;
 using System.IO;

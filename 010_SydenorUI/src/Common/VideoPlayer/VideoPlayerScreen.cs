@@ -116,7 +116,7 @@ namespace Sydenor.UI.Common.VideoPlayer
 
             // Prepare play/resume button
             playButton = ButtonFactory.Design3.Create(transform, nameof(playButton),
-                ButtonStyles.VideoButton, text: null, icon: playSprite, enabled: true, TogglePlay);
+                ButtonStyles.VideoButton, text: null, icon: playSprite, analytics: true, TogglePlay);
             playButton.Size = new Vector2(72.0f, 72.0f);
             playButton.Image.Size = new Vector2(40.0f, 40.0f);
             playButton.SetCornerRadius(36.0f);

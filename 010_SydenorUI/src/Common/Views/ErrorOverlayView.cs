@@ -32,7 +32,7 @@ namespace Sydenor.UI.Common.Views
 			Label.HorizontalAlignment = HorizontalAlignmentOptions.Center;
 
 			// Retry is read at click time, so it may be assigned or replaced after creation.
-			Button = ButtonFactory.Design3.Create(transform, "Button", ButtonStyles.Tertiary.Large, I18n.Get("errorViewRetryButton"), onClickAction: () => Retry?.Invoke());
+			Button = ButtonFactory.Design3.Create(transform, "Button", ButtonStyles.Tertiary.Large, I18n.Get("errorViewRetryButton"), action: () => Retry?.Invoke());
 		}
 
 		protected override void LayoutChildren()

@@ -83,5 +83,10 @@ namespace Sydenor.Backend.ContentProvider.Container
         {
             CanLoadMore = false;
         }
+
+        /// <summary>
+        /// The tile size the container's metadata asks for.
+        /// </summary>
+        public TileSizeType PresentationStyle => MetaData.PresentationStyle;
     }
 }

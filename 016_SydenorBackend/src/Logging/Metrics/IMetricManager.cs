@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 using NLog;
-using PeldaRia.UI.Performance;
+using PeldaRia.Utils.Performance;
 using Sydenor.Backend.Multiplayer.Metrics;
 
 namespace Sydenor.Backend.Logging.Metrics

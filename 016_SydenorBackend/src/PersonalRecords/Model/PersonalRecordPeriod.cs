@@ -6,6 +6,10 @@ namespace Sydenor.Backend.PersonalRecords.Model
     public enum PersonalRecordPeriod
     {
         AllTime,
-        Days30
+        Days30,
+        // Other names of the periods above.
+        Perpetually = AllTime,
+        LastMonth = Days30,
+        Last30Days = Days30
     }
 }

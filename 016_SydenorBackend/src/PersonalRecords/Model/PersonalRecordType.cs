@@ -8,6 +8,14 @@ namespace Sydenor.Backend.PersonalRecords.Model
         NewFtp,
         PeakPower1Min,
         PeakPower5Min,
-        PeakPower20Min
+        PeakPower20Min,
+        MaxAveragePower,
+        MaxAveragePowerWkg,
+        MaxNormalizedPower,
+        MaxNormalizedPowerWkg,
+        // Other names of the records above.
+        Distance = LongestRide,
+        ElevationGain = BiggestClimb,
+        Energy = MostEnergy
     }
 }

@@ -53,7 +53,7 @@ namespace Sydenor.UI.Common.Content.SwimLane
 
             BackgroundColor = Consts.Colors.Clear;
             
-            removeButton = ButtonFactory.Design3.Create(transform, nameof(removeButton), ButtonStyles.Secondary.LargeRoundIcon, icon: Resources.Load<Sprite>("Images/Design3/icon-trash"), pressAction: RemovePressed);
+            removeButton = ButtonFactory.Design3.Create(transform, nameof(removeButton), ButtonStyles.Secondary.LargeRoundIcon, icon: Resources.Load<Sprite>("Images/Design3/icon-trash"), action: RemovePressed);
             
 
             removedIcon = UIRect.Create<UIImage>(transform, nameof(removedIcon));
@@ -62,7 +62,7 @@ namespace Sydenor.UI.Common.Content.SwimLane
             
             removedLabel = LabelFactory.Design3.Create(transform, nameof(removedLabel), LabelStyles.Text24Bold, Consts.Colors.Design3.Text.Subtle, Backend.Translation.I18n.Get("EditCollectionItemRemovedLabel"));
             
-            undoButton = ButtonFactory.Design3.Create(transform, nameof(undoButton), ButtonStyles.Secondary.Large, Backend.Translation.I18n.Get("UndoButton"), pressAction: UndoPressed);
+            undoButton = ButtonFactory.Design3.Create(transform, nameof(undoButton), ButtonStyles.Secondary.Large, Backend.Translation.I18n.Get("UndoButton"), action: UndoPressed);
             
             // Applies the initial unselected state so only the remove button shows until InitState
             // is called.

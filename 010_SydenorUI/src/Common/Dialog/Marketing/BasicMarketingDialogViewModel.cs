@@ -30,7 +30,7 @@ namespace Sydenor.UI.Common.Dialog.Marketing
             return new BasicMarketingDialogViewModel.Builder()
                 .WithTitle(I18n.Dashboard.Get("subscriptionLimitedAccessDialogSubscriptionExpired"))
                 .WithMessage(message)
-                .WithImageUrl(AppConfig.CdnUrl + "/AppDialogImages/limited_access_dialog_picture.jpg")
+                .WithImageUrl(AppConfig.Services.CdnUrl + "/AppDialogImages/limited_access_dialog_picture.jpg")
                 .WithPrimaryButton(new MarketingButtonViewModel(subscribeButtonText, DialogActionStyle.Accent, null,
                     new AnalyticsComponentButtonId(
                         "LimitedAccessDialog_BuyButton", "MarketingDialog_LimitedAccessDialog_BuyButton")))

@@ -155,7 +155,7 @@ namespace Sydenor.UI.Common.Dialog.Marketing
             }));
         }
 
-        private void SetButton(PopUpButtonViewModel buttonViewModel, string notificationId, ButtonStyle style)
+        private void SetButton(PopUpButtonViewModel buttonViewModel, string notificationId, Styles.ButtonStyle style)
         {
             var impression = $"notificationPopUp/{notificationId}/{buttonViewModel.Impression}";
             var button = AddButton(buttonViewModel.Text, async () =>
@@ -203,7 +203,7 @@ namespace Sydenor.UI.Common.Dialog.Marketing
             var style = action.Style == DialogActionStyle.Accent ? 
                 ButtonStyles.Accent.Large : ButtonStyles.Tertiary.Large;
             var result = ButtonFactory.Design3.Create(this.transform, action.Name + "Button", 
-                style, action.Title, onClick: action.Action.Invoke);
+                style, action.Title, action: action.Action.Invoke);
             if (action is DialogActionWithAnalytics dialogActionWithAnalytics)
             {
                 result.GetAnalytics().Init(dialogActionWithAnalytics.AnalyticsButtonId);

@@ -26,7 +26,7 @@ namespace Sydenor.UI.Common.Dialog.Marketing
             
             float width = Width - Insets.leftRight;
             // Example: a content width of 900 fits the image into a box of 900 by 675.
-            imageView.TrimSize(width, width * 3f / 4f);
+            imageView.TrimSize(width, width * 3f / 4f, true);
             Height += imageView.Height + VerticalSpacing;
         }
         

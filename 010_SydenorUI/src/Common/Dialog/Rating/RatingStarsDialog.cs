@@ -10,7 +10,6 @@ using Sydenor.UI.Common.Styles;
 using PeldaRia.Analytics;
 using PeldaRia.UI;
 using PeldaRia.UI.Dialogs;
-using PeldaRia.UI.Views;
 using UnityEngine;
 
 namespace Sydenor.UI.Common.Dialog.Rating

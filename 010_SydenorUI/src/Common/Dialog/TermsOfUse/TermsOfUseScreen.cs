@@ -4,7 +4,6 @@ using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using PeldaRia.UI;
-using PeldaRia.UI.Views;
 using UnityEngine;
 
 

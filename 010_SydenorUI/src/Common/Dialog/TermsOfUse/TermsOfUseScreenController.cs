@@ -72,7 +72,7 @@ namespace Sydenor.UI.Common.Dialog.TermsOfUse
         /// </summary>
         public void VisitLinkAction()
         {
-            if (AppConfig.TvOsOrEditorTvOs)
+            if (AppConfig.TargetPlatform.TvOsOrEditorTvOs)
             {
                 var dialog = UIRect.Create<QRDialog>();
                 // The terms dialog is hidden while the QR dialog is up and rebuilt on cancel, with

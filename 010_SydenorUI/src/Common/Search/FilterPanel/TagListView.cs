@@ -204,8 +204,8 @@ namespace Sydenor.UI.Common.Search.FilterPanel
                 moreButton = ButtonFactory.Design3.Create(
                     parent: transform,
                     name: "moreButton",
-                    styles: ButtonStyles.Selectable.Off,
-                    enableAnalytics: true,
+                    style: ButtonStyles.Selectable.Off,
+                    analytics: true,
                     action: () =>
                     {
                         // Once expanded, the section stays expanded until the object is recreated.

@@ -62,7 +62,7 @@ namespace Sydenor.UI.Common.Tiles.Widgets
 
             // A link is never shown when the URL is empty or when running on tvOS; the URL itself
             // is not stored here.
-            if (string.IsNullOrEmpty(url) || AppConfig.TvOsOrEditorTvOs)
+            if (string.IsNullOrEmpty(url) || AppConfig.TargetPlatform.TvOsOrEditorTvOs)
                 linkText.Active = linkIcon.Active = false;
             else
                 linkText.Active = linkIcon.Active = true;

@@ -1,5 +1,4 @@
 using Sydenor.LottieLib;
-using Sydenor.LottieLib.Schema;
 using PeldaRia.UI;
 using UnityEngine;
 

@@ -1,11 +1,8 @@
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.Integration;
 using Sydenor.UI.Common.Content.SwimLane;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Views;
-using Sydenor.UI.Experiences;
-using Sydenor.UI.Integration.AppleHealth;
 using PeldaRia.UI;
 using PeldaRia.Utils;
 using System;
@@ -16,7 +13,6 @@ using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
 using static Sydenor.UI.Common.Content.SwimLane.SwimLaneView;
-using Cell = Sydenor.UI.Common.Content.Layouts.LayoutGrid.Cell;
 
 namespace Sydenor.UI.Common.Views.GridView
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using PeldaRia.UI;
-using Sydenor.UI.Common.Analytics;
 using Sydenor.UI.Common.Content.SwimLane;
 using UnityEngine;
 

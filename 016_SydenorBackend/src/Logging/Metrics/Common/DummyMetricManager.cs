@@ -1,7 +1,7 @@
 using NLog;
 using Sydenor.Backend.Multiplayer.Metrics;
 using Sydenor.Backend.Multiplayer.Metrics.Dummy;
-using PeldaRia.UI.Performance;
+using PeldaRia.Utils.Performance;
 using System.Runtime.CompilerServices;
 
 namespace Sydenor.Backend.Logging.Metrics.Common

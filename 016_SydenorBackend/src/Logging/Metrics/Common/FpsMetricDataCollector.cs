@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using Sydenor.Backend.Logging.Datadog.V2.Model;
-using PeldaRia.UI.Performance;
+using PeldaRia.Utils.Performance;
 using System;
 
 namespace Sydenor.Backend.Logging.Metrics.Common

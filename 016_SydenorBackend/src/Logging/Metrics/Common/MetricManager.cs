@@ -5,7 +5,7 @@ using Sydenor.Backend.Multiplayer.Metrics;
 using Sydenor.Backend.Multiplayer.Metrics.Basic;
 using Sydenor.Backend.Multiplayer.Metrics.Dummy;
 using PeldaRia.Logging;
-using PeldaRia.UI.Performance;
+using PeldaRia.Utils.Performance;
 using PeldaRia.Utils.Clocks;
 using System;
 using System.Runtime.CompilerServices;

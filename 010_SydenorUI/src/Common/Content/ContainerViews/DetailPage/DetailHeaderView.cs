@@ -141,17 +141,17 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
             {
                 authorView.SetClickAction(() =>
                 {
-                    var searchScreen = Screens.GetScreen<SearchScreen>();
+                    var searchScreen = ScreenSystem.Screens.GetScreen<SearchScreen>();
                     if (searchScreen != null)
                     {
                         // An open search screen and everything above it are closed first, so only
                         // one search screen remains on the stack.
-                        Screens.PopAbove(searchScreen);
-                        Screens.Pop(searchScreen);
+                        ScreenSystem.Screens.PopAbove(searchScreen);
+                        ScreenSystem.Screens.Pop(searchScreen);
                     }
                     // The author's uid is passed as the search filter with the default screen
                     // type.
-                    Screens.Push(new SearchScreenAddress(default(SearchScreenType), null, createdByInfo.FirebaseUid));
+                    ScreenSystem.Screens.Push(new SearchScreenAddress(default(SearchScreenType), null, createdByInfo.FirebaseUid));
                 });
             }
                 

@@ -52,7 +52,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
                 return;
             }
 
-            if (background.Type == BackgroundImageViewModel.BackgroundType.Streamed)
+            if (background.Type == BackgroundImageViewModel.BackgroundType.Dynamic)
             {
                 // Clearing the Url first makes a later assignment of the same path register as a
                 // change, and the placeholder and blur are set before the new load starts.

@@ -23,7 +23,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage.TableCells
             base.Initialize();
 
             label = LabelFactory.Design3.Create(transform, "infoLabel", LabelStyles.Text24, Colors.Design3.Text.Muted, I18n.Get("MoreInformationOnLabel"));
-            button = ButtonFactory.Design3.Create(transform, "infoLabel", ButtonStyles.TextLinkButton, " homepage.example", onTap: () => {
+            button = ButtonFactory.Design3.Create(transform, "infoLabel", ButtonStyles.TextLinkButton, " homepage.example", action: () => {
                 UIUtils.OpenUrl("https://homepage.example/");
             });
             // The link sits right after the caption, so the caption's width must already be known

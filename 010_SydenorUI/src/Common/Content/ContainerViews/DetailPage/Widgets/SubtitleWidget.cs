@@ -11,7 +11,6 @@ using TMPro;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
-using Button = Sydenor.UI.Common.Buttons.Button;
 
 namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage.Widgets
 {
