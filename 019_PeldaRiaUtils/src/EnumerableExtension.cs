@@ -38,5 +38,45 @@ namespace PeldaRia.Utils
 
             return -1;
         }
+
+        /// <summary>
+        /// The first element with the smallest key; throws on an empty sequence.
+        /// </summary>
+        public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return ExtremeBy(source, keySelector, c => c < 0);
+        }
+
+        /// <summary>
+        /// The first element with the largest key; throws on an empty sequence.
+        /// </summary>
+        public static TSource MaxBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return ExtremeBy(source, keySelector, c => c > 0);
+        }
+
+        private static TSource ExtremeBy<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<int, bool> better)
+        {
+            var comparer = Comparer<TKey>.Default;
+            using var e = source.GetEnumerator();
+            if (!e.MoveNext())
+            {
+                throw new InvalidOperationException("Sequence contains no elements");
+            }
+
+            var best = e.Current;
+            var bestKey = keySelector(best);
+            while (e.MoveNext())
+            {
+                var key = keySelector(e.Current);
+                if (better(comparer.Compare(key, bestKey)))
+                {
+                    best = e.Current;
+                    bestKey = key;
+                }
+            }
+
+            return best;
+        }
     }
 }

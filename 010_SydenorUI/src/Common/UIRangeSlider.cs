@@ -31,7 +31,7 @@ namespace Sydenor.UI.Common {
         /// Read from the lower slider only; the setter writes both so the two stay on the same
         /// scale.
         /// </summary>
-        public (float, float) ValueRange {
+        public (float min, float max) ValueRange {
             get => (sliderLower.MinValue, sliderLower.MaxValue);
             set {
                 sliderLower.MinValue = sliderUpper.MinValue = value.Item1;

@@ -181,7 +181,13 @@ namespace Sydenor.Backend.Common.ScreenSystem
         S,
         M,
         L,
-        XL
+        XL,
+        // The names the scaler (010) uses.
+        Smaller = XS,
+        Small = S,
+        Standard = M,
+        Large = L,
+        Larger = XL
     }
 }
 

@@ -8,5 +8,11 @@ namespace UnityEngine.Device
         public static float dpi => UnityEngine.Screen.dpi;
         public static Rect safeArea => UnityEngine.Screen.safeArea;
         public static DisplayInfo mainWindowDisplayInfo => UnityEngine.Screen.mainWindowDisplayInfo;
+
+        public static ScreenOrientation orientation
+        {
+            get => UnityEngine.Screen.orientation;
+            set => UnityEngine.Screen.orientation = value;
+        }
     }
 }

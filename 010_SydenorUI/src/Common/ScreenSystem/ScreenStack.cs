@@ -229,7 +229,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             Stack.RemoveRange(screenIndex + 1, removedScreens.Length);
 
             // Screens close from the top down, the reverse of the order they were pushed.
-            foreach (var s in removedScreens.Reverse())
+            foreach (var s in Enumerable.Reverse(removedScreens))
             {
                 CloseScreen(s);
             }
@@ -260,7 +260,7 @@ namespace Sydenor.UI.Common.ScreenSystem
                 doNotPopException == null || !doNotPopException(x)).ToArray();
             Stack.RemoveAll(s => removedScreens.Contains(s));
 
-            foreach (var s in removedScreens.Reverse())
+            foreach (var s in Enumerable.Reverse(removedScreens))
             {
                 CloseScreen(s);
             }
@@ -298,7 +298,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             // Copied before clearing so the list is already empty while controllers run OnClose.
             var stackToRemove = Stack.ToArray();
             Stack.Clear();
-            foreach (var screen in stackToRemove.Reverse())
+            foreach (var screen in Enumerable.Reverse(stackToRemove))
             {
                 CloseScreen(screen);
             }

@@ -41,7 +41,7 @@ namespace Sydenor.UI.Common.Search
             }
         }
 
-        private void AddButtons(List<string> firebaseUIds)
+        private void AddButtons(IReadOnlyList<string> firebaseUIds)
         {
             // A fresh token for each update; cached profiles are added at once, missing ones are
             // fetched in the background.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.Route.Search.Model;
 using Sydenor.Backend.Search;
+using PeldaRia.Utils;
 
 namespace Sydenor.UI.Common.Search
 {

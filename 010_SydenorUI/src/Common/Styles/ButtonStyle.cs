@@ -23,8 +23,8 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors, 
             SimpleButtonLayout.LayoutType layout,
             float height,
-            float inset,
-            float space,
+            float inset = 0,
+            float space = 0,
             float iconSize = 0,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
@@ -38,8 +38,8 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors, 
             SimpleButtonLayout layout,
             float height,
-            float inset,
-            float space,
+            float inset = 0,
+            float space = 0,
             float iconSize = 0,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
@@ -63,7 +63,7 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors,
             float height,
             float iconSize,
-            float inset,
+            float inset = 0,
             float space = 0,
             SimpleButtonLayout.LayoutType layout = SimpleButtonLayout.LayoutType.IconOnly,
             int borderSize = 0,
@@ -76,9 +76,9 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors,
             float height,
             float iconSize,
-            float inset,
-            float space,
-            SimpleButtonLayout layout,
+            float inset = 0,
+            float space = 0,
+            SimpleButtonLayout layout = null,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
         )

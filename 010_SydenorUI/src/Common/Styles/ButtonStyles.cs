@@ -19,8 +19,8 @@ namespace Sydenor.UI.Common.Styles
         public static SimpleButtonLayout RoundIconLayout(float size)
         {
             return new SimpleButtonLayout(
-                layoutIcon: (b, i, _) => i.Center = b.Size / 2,
-                calculateSize: (_, _, _) => new UnityEngine.Vector2(size, size)
+                layoutFunc: (b, i, _) => i.Center = b.Size / 2,
+                sizeFunc: (_, _, _) => new UnityEngine.Vector2(size, size)
             );
         }
 
@@ -29,50 +29,50 @@ namespace Sydenor.UI.Common.Styles
         /// room for text to the icon's left.
         /// </summary>
         public static ButtonStyle IconButton => new(
-            style: LabelStyles.Buttons.Text,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.Text,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Clear),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Clear),
                 icon: new StateColors(Colors.Design3.Icon.OnColor)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 40,
-            iconTextGap: 32
+            height: 40,
+            iconSize: 32
         );
 
         /// <summary>
-        /// The height is written as a sum, 64 + 52 = 116; changing either part changes the button
-        /// height.
+        /// The inset is written as a sum, 64 + 52 = 116; changing either part changes the button's
+        /// side insets.
         /// </summary>
         public static ButtonStyle VideoButton => new(
-            style: LabelStyles.Buttons.Text,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.Text,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Design3.Background.Overlay),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Clear),
                 icon: new StateColors(Colors.White)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 40,
-            height: 64 + 52,
-            iconTextGap: 64
+            height: 40,
+            inset: 64 + 52,
+            iconSize: 64
         );
         
         /// <summary>
-        /// Both width and height follow iconSize, and the round layout gets the same value, so the
-        /// button stays square: the default of 40 gives a 40 by 40 button. The icon has a second
+        /// Both the height and the icon size follow iconSize, and the round layout gets the same
+        /// value, so the button stays square: the default of 40 gives a 40 by 40 button. The icon has a second
         /// state colour where the other icon-only styles have one.
         /// </summary>
         public static ButtonStyle IconOnly(float iconSize = 40) => new(
-            colors: new ButtonColors(
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Clear),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Clear),
                 icon: new StateColors(Colors.Design3.Icon.Active, Colors.Design3.NonContextual.PlatinumGray.Default)
             ),
-            width: iconSize,
             height: iconSize,
+            iconSize: iconSize,
             layout: RoundIconLayout(iconSize)
         );
 
@@ -87,22 +87,22 @@ namespace Sydenor.UI.Common.Styles
             private static readonly StateColors Text = new StateColors(Colors.Design3.Button.Accent.Text.Default);
             private static readonly StateColors Icon = new StateColors(Colors.Design3.Button.Accent.Icon.Default);
             /// <summary>
-            /// Only this family passes iconColorWhenMouseDown, so its icon takes a separate colour
-            /// while pressed.
+            /// Only this family passes a spinner colour, so its busy spinner takes the on-colour icon
+            /// colour instead of white.
             /// </summary>
-            private static readonly ButtonColors ButtonColors = new(Background, Border, Text, Icon, iconColorWhenMouseDown: Colors.Design3.Icon.OnColor);
+            private static readonly ButtonColors ButtonColors = new(Background, Border, Text, Icon, spinner: Colors.Design3.Icon.OnColor);
             private static readonly SimpleButtonLayout.LayoutType LayoutType = SimpleButtonLayout.LayoutType.IconLeftOfText;
             
             /// <summary>
-            /// Small is the only Accent size with a height of 20; the icon gap of 18 is the
+            /// Small is the only Accent size with an inset of 20; the icon size of 18 is the
             /// smallest in the family.
             /// </summary>
-            public static ButtonStyle Small => new(LabelStyles.Buttons.Small, ButtonColors, LayoutType, width: 50, height: 20, paddingHorizontal: 20, iconTextGap: 18);
-            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, width: 64, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, width: 72, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, width: 96, height: 64, paddingHorizontal: 24, iconTextGap: 40);
-            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, width: 112, height: 64, paddingHorizontal: 32, iconTextGap: 48);
+            public static ButtonStyle Small => new(LabelStyles.Buttons.Small, ButtonColors, LayoutType, height: 50, inset: 20, space: 20, iconSize: 18);
+            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, height: 64, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, height: 72, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, height: 88, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, height: 96, inset: 64, space: 24, iconSize: 40);
+            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, height: 112, inset: 64, space: 32, iconSize: 48);
         }
         
         /// <summary>
@@ -118,28 +118,28 @@ namespace Sydenor.UI.Common.Styles
             private static readonly ButtonColors ButtonColors = new(Background, Border, Text, Icon);
             private static readonly SimpleButtonLayout.LayoutType LayoutType = SimpleButtonLayout.LayoutType.IconLeftOfText;
             
-            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, width: 64, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, width: 72, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, width: 96, height: 64, paddingHorizontal: 24, iconTextGap: 40);
-            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, width: 112, height: 64, paddingHorizontal: 32, iconTextGap: 48);
+            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, height: 64, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, height: 72, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, height: 88, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, height: 96, inset: 64, space: 24, iconSize: 40);
+            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, height: 112, inset: 64, space: 32, iconSize: 48);
 
             /// <summary>
             /// The round layout is built with 72, which sets the button's calculated size to 72 by
-            /// 72. The height of 40 given here does not match that size.
+            /// 72, the height given here.
             /// </summary>
-            public static ButtonStyle LargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(72), width: 72, height: 40, paddingHorizontal: 20, iconTextGap: 32);
+            public static ButtonStyle LargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(72), height: 72, inset: 40, space: 20, iconSize: 32);
             /// <summary>
             /// This style uses the Large label style even though its size is XLarge, and its icon
-            /// gap is 48 rather than the 32 of XLarge.
+            /// size is 48 rather than the 32 of XLarge.
             /// </summary>
-            public static ButtonStyle XLargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(88), width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 48);
+            public static ButtonStyle XLargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(88), height: 88, inset: 40, space: 20, iconSize: 48);
             
         }
         
         /// <summary>
         /// Tertiary buttons are the only family here with a visible border. Every size sets
-        /// borderWidth 2 so the Rest and Hover border colours show.
+        /// borderSize 2 so the Rest and Hover border colours show.
         /// </summary>
         public static class Tertiary
         {
@@ -150,44 +150,44 @@ namespace Sydenor.UI.Common.Styles
             private static readonly ButtonColors ButtonColors = new(Background, Border, Text, Icon);
             private static readonly SimpleButtonLayout.LayoutType LayoutType = SimpleButtonLayout.LayoutType.IconLeftOfText;
 
-            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, width: 72, height: 40, paddingHorizontal: 20, iconTextGap: 32, borderWidth: 2);
-            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 32, borderWidth: 2);
-            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, width: 96, height: 64, paddingHorizontal: 24, iconTextGap: 40, borderWidth: 2);
-            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, width: 112, height: 64, paddingHorizontal: 32, iconTextGap: 48, borderWidth: 2);
+            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, height: 72, inset: 40, space: 20, iconSize: 32, borderSize: 2);
+            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, height: 88, inset: 40, space: 20, iconSize: 32, borderSize: 2);
+            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, height: 96, inset: 64, space: 24, iconSize: 40, borderSize: 2);
+            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, height: 112, inset: 64, space: 32, iconSize: 48, borderSize: 2);
             
             /// <summary>
-            /// Medium is 64 high with an icon gap of 12 and horizontal padding of 32, which differs
-            /// from the Medium sizes of the other families.
+            /// Medium is 64 high with an icon size of 12 and side insets of 64, which differs from
+            /// the Medium sizes of the other families.
             /// </summary>
-            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, width: 64, height: 64, paddingHorizontal: 32, iconTextGap: 12, borderWidth: 2);
+            public static ButtonStyle Medium => new(LabelStyles.Buttons.Medium, ButtonColors, LayoutType, height: 64, inset: 64, space: 32, iconSize: 12, borderSize: 2);
 
             /// <summary>
-            /// The round layout is 72 square, while the height passed here is 32.
+            /// The round layout is 72 square, the height passed here.
             /// </summary>
-            public static ButtonStyle LargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(72), width: 72, height: 32, paddingHorizontal: 16, iconTextGap: 40, borderWidth: 2);
-            public static ButtonStyle XLargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(88), width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 48, borderWidth: 2);
+            public static ButtonStyle LargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(72), height: 72, inset: 32, space: 16, iconSize: 40, borderSize: 2);
+            public static ButtonStyle XLargeRoundIcon => new(LabelStyles.Buttons.Large, ButtonColors, layout: ButtonStyles.RoundIconLayout(88), height: 88, inset: 40, space: 20, iconSize: 48, borderSize: 2);
 
             /// <summary>
             /// Starts from XLarge, then swaps the icon colour to the inactive one and moves the
             /// icon to the right of the text. Every other XLarge value is kept.
             /// </summary>
             public static ButtonStyle XLargeHyperlink => XLarge.With(
-                colors: ButtonColors.With(icon: new StateColors(Colors.Design3.Button.Tertiary.Icon.Inactive)),
+                buttonColors: ButtonColors.With(icon: new StateColors(Colors.Design3.Button.Tertiary.Icon.Inactive)),
                 layout: new SimpleButtonLayout(SimpleButtonLayout.LayoutType.IconRightOfText));
             
             public static ButtonStyle LargeHyperlink => Large.With(
-                colors: ButtonColors.With(icon: new StateColors(Colors.Design3.Button.Tertiary.Icon.Inactive)),
+                buttonColors: ButtonColors.With(icon: new StateColors(Colors.Design3.Button.Tertiary.Icon.Inactive)),
                 layout: new SimpleButtonLayout(SimpleButtonLayout.LayoutType.IconRightOfText));
             
             /// <summary>
             /// This style takes the Tertiary colours with a Canvas background but passes no
-            /// borderWidth, so it does not get the width of 2 used by the rest of the family.
+            /// borderSize, so it does not get the border of 2 used by the rest of the family.
             /// </summary>
             public static ButtonStyle DevicesTitleBar => new ButtonStyle(
                 LabelStyles.Buttons.Medium, 
                 ButtonColors.With(background: new StateColors(Colors.Design3.Background.Canvas)), 
                 LayoutType, 
-                width: 72, height: 28, paddingHorizontal: 16, iconTextGap: 48);
+                height: 72, inset: 28, space: 16, iconSize: 48);
         }
         
         public static class Destructive
@@ -199,10 +199,10 @@ namespace Sydenor.UI.Common.Styles
             private static readonly ButtonColors ButtonColors = new(Background, Border, Text, Icon);
             private static readonly SimpleButtonLayout.LayoutType LayoutType = SimpleButtonLayout.LayoutType.IconLeftOfText;
 
-            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, width: 72, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, width: 88, height: 40, paddingHorizontal: 20, iconTextGap: 32);
-            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, width: 96, height: 64, paddingHorizontal: 24, iconTextGap: 40);
-            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, width: 112, height: 64, paddingHorizontal: 32, iconTextGap: 48);
+            public static ButtonStyle Large => new(LabelStyles.Buttons.Large, ButtonColors, LayoutType, height: 72, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XLarge => new(LabelStyles.Buttons.XLarge, ButtonColors, LayoutType, height: 88, inset: 40, space: 20, iconSize: 32);
+            public static ButtonStyle XXLarge => new(LabelStyles.Buttons.XxLarge, ButtonColors, LayoutType, height: 96, inset: 64, space: 24, iconSize: 40);
+            public static ButtonStyle Jumbo => new(LabelStyles.Buttons.Jumbo, ButtonColors, LayoutType, height: 112, inset: 64, space: 32, iconSize: 48);
         }
         
         /// <summary>
@@ -224,12 +224,12 @@ namespace Sydenor.UI.Common.Styles
                 new StateColors(Colors.Design3.Button.Tertiary.Icon.Default)
             );
 
-            public static ButtonStyle On => new(LabelStyles.Buttons.Filter, OnColors, SimpleButtonLayout.LayoutType.IconLeftOfText, width: 72, height: 48, paddingHorizontal: 16, iconTextGap: 32);
+            public static ButtonStyle On => new(LabelStyles.Buttons.Filter, OnColors, SimpleButtonLayout.LayoutType.IconLeftOfText, height: 72, inset: 48, space: 16, iconSize: 32);
             /// <summary>
-            /// Only Off sets borderWidth 2, because only the Tertiary colours have a visible
+            /// Only Off sets borderSize 2, because only the Tertiary colours have a visible
             /// border.
             /// </summary>
-            public static ButtonStyle Off => new(LabelStyles.Buttons.Filter, OffColors, SimpleButtonLayout.LayoutType.IconLeftOfText, width: 72, height: 48, paddingHorizontal: 16, iconTextGap: 32, borderWidth: 2);
+            public static ButtonStyle Off => new(LabelStyles.Buttons.Filter, OffColors, SimpleButtonLayout.LayoutType.IconLeftOfText, height: 72, inset: 48, space: 16, iconSize: 32, borderSize: 2);
         }
 
         /// <summary>
@@ -250,8 +250,8 @@ namespace Sydenor.UI.Common.Styles
                 new StateColors(Colors.Design3.Icon.Active)
             );
 
-            public static ButtonStyle LargeDark => new(ButtonColorsDark, width: 72, height: 40, layout: RoundIconLayout(72));
-            public static ButtonStyle LargeLight => new(ButtonColorsLight, width: 72, height: 40, layout: RoundIconLayout(72));
+            public static ButtonStyle LargeDark => new(ButtonColorsDark, height: 72, iconSize: 40, layout: RoundIconLayout(72));
+            public static ButtonStyle LargeLight => new(ButtonColorsLight, height: 72, iconSize: 40, layout: RoundIconLayout(72));
         }
         
         /// <summary>
@@ -259,62 +259,62 @@ namespace Sydenor.UI.Common.Styles
         /// against the button.
         /// </summary>
         public static ButtonStyle PageViewButton => new(
-            style: LabelStyles.Buttons.Text,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.Text,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Design3.Background.Inset),
                 border:     new StateColors(Colors.Design3.Background.Inset),
                 text:       new StateColors(Colors.Design3.Background.Inset),
                 icon:       new StateColors(UnityEngine.Color.white)
             ),
             layout:  SimpleButtonLayout.LayoutType.IconOnly,
-            width: 40,
-            iconTextGap: 32
+            height: 40,
+            iconSize: 32
         );
 
         public static ButtonStyle TextButton => new(
-            style: LabelStyles.Buttons.Text,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.Text,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Clear),
                 border:     new StateColors(Colors.Clear),
                 text:       new StateColors(Colors.Design3.Text.Default),
                 icon:       new StateColors(Colors.Design3.Icon.Active)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 40,
-            paddingHorizontal: 8,
-            iconTextGap: 40
+            height: 40,
+            space: 8,
+            iconSize: 40
         );
 
         public static ButtonStyle TextLinkButton => new(
-            style: LabelStyles.Buttons.TextLink,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.TextLink,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Clear),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Design3.Link.Rest),
                 icon: new StateColors(Colors.Design3.Icon.Active)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 40,
-            paddingHorizontal: 8,
-            iconTextGap: 40
+            height: 40,
+            space: 8,
+            iconSize: 40
         );
         public static ButtonStyle TextLinkButtonBold => new(
-            style: LabelStyles.Buttons.TextLinkBold,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.TextLinkBold,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Clear),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Design3.Link.Rest),
                 icon: new StateColors(Colors.Design3.Link.Rest)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 40,
-            paddingHorizontal: 8,
-            iconTextGap: 40
+            height: 40,
+            space: 8,
+            iconSize: 40
         );
         
         /// <summary>
-        /// The width is the sum 24 + 40 + 8 = 72, and the same value goes to the round layout, so
-        /// the button's calculated size is 72 by 72 even though the height given is 48.
+        /// The height is the sum 24 + 40 + 8 = 72, and the same value goes to the round layout, so
+        /// the button's calculated size is 72 by 72, with an icon of 48.
         /// </summary>
         public static ButtonStyle SearchBarClearIcon => new(
             new ButtonColors(
@@ -323,13 +323,13 @@ namespace Sydenor.UI.Common.Styles
                 text:       new StateColors(Colors.Clear),
                 icon:       new StateColors(Colors.Design3.Icon.Inactive)
             ),
-            width: 24+40+8,
-            height: 24+24,
+            height: 24+40+8,
+            iconSize: 24+24,
             layout: RoundIconLayout(24+40+8)
         );
         
         /// <summary>
-        /// The width is 72 (24 + 40 + 8), but the round layout gets 40, so the calculated size is
+        /// The height is 72 (24 + 40 + 8), but the round layout gets 40, so the calculated size is
         /// 40 by 40.
         /// </summary>
         public static ButtonStyle ToastCloseIcon => new(
@@ -339,29 +339,29 @@ namespace Sydenor.UI.Common.Styles
                 text: new StateColors(Colors.Clear),
                 icon: new StateColors(Colors.Design3.Icon.Inactive)
             ),
-            width: 24 + 40 + 8,
-            height: 40,
+            height: 24 + 40 + 8,
+            iconSize: 40,
             layout: RoundIconLayout(40)
         );
         
         public static ButtonStyle SortDropdown => new(
-            style: LabelStyles.Text24Bold,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Text24Bold,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Design3.Background.Canvas),
                 border:     new StateColors(Colors.Clear),
                 text:       new StateColors(Colors.Design3.Text.Default),
                 icon:       new StateColors(Colors.Design3.Icon.Active)
             ),
             layout: SimpleButtonLayout.LayoutType.IconRightOfText,
-            width: 72,
-            height: 24,
-            paddingHorizontal: 16,
-            iconTextGap: 40
+            height: 72,
+            inset: 24,
+            space: 16,
+            iconSize: 40
         );
 
         /// <summary>
-        /// These styles pass their sizes by position. The order is width 104 (24 + 80), height 40,
-        /// padding 24 and gap 48, followed by two zeros. Inactive differs from Active only by a
+        /// These styles pass their sizes by position. The order is height 104 (24 + 80), inset 40,
+        /// space 24 and icon size 48, followed by two zeros (border size and corner radius). Inactive differs from Active only by a
         /// clear background that takes a colour on hover.
         /// </summary>
         public static class SortSettings
@@ -387,33 +387,33 @@ namespace Sydenor.UI.Common.Styles
         }
 
         public static ButtonStyle NewsButton => new(
-            style: LabelStyles.Buttons.News,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.News,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Design3.Background.Canvas),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Design3.Text.Muted, Colors.Design3.Text.Subtle),
                 icon: new StateColors(Colors.Design3.Text.Muted, Colors.Design3.Icon.Inactive)
             ),
             layout: SimpleButtonLayout.LayoutType.IconLeftOfText,
-            width: 72,
-            height: 24,
-            paddingHorizontal: 24,
-            iconTextGap: 32
+            height: 72,
+            inset: 24,
+            space: 24,
+            iconSize: 32
         );
         
         public static ButtonStyle CompAppDownloadButton => new(
-            style: LabelStyles.Buttons.News,
-            colors: new ButtonColors(
+            labelStyle: LabelStyles.Buttons.News,
+            buttonColors: new ButtonColors(
                 background: new StateColors(Colors.Design3.Background.Subtle),
                 border: new StateColors(Colors.Clear),
                 text: new StateColors(Colors.Design3.Text.Default),
                 icon: new StateColors(Colors.Design3.Icon.Active)
             ),
             layout: SimpleButtonLayout.LayoutType.IconLeftOfText,
-            width: 72,
-            height: 24,
-            paddingHorizontal: 24,
-            iconTextGap: 32
+            height: 72,
+            inset: 24,
+            space: 24,
+            iconSize: 32
         );
 
 
@@ -429,10 +429,10 @@ namespace Sydenor.UI.Common.Styles
                 new StateColors(Colors.Design3.Text.Informative, Colors.Design3.Semantic.Informative900),
                 new StateColors(Colors.Design3.Icon.Informative, Colors.Design3.Semantic.Informative900)), 
                 SimpleButtonLayout.LayoutType.IconRightOfText, 
-                width: 32, 
-                height: 0, 
-                paddingHorizontal: 16, 
-                iconTextGap: 32);
+                height: 32, 
+                inset: 0, 
+                space: 16, 
+                iconSize: 32);
             
             public static ButtonStyle ActionsExtraLinkButton => new(LabelStyles.Buttons.Text, new ButtonColors(
                     new StateColors(Colors.Clear),
@@ -440,10 +440,10 @@ namespace Sydenor.UI.Common.Styles
                     new StateColors(Colors.Design3.Text.Informative, Colors.Design3.Semantic.Informative900),
                     new StateColors(Colors.Design3.Icon.Informative, Colors.Design3.Semantic.Informative900)), 
                 SimpleButtonLayout.LayoutType.IconRightOfText, 
-                width: 32, 
-                height: 0, 
-                paddingHorizontal: 4, 
-                iconTextGap: 32);
+                height: 32, 
+                inset: 0, 
+                space: 4, 
+                iconSize: 32);
         }
     }
 }

@@ -58,8 +58,8 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage.Widgets
             // The layout is a no-op that reports the current Size. LayoutChildren places the
             // children itself.
             ButtonLayout = new SimpleButtonLayout(
-                setChildren: (_, __, ___) => { },
-                getChildSize: (_, __, ___) => Size
+                layoutFunc: (_, __, ___) => { },
+                sizeFunc: (_, __, ___) => Size
             );
             
             var hoverColors = this.HoverColors(true);
