@@ -35,6 +35,12 @@ namespace PeldaRia.UI
 
         public Insets Insets { get; set; }
 
+        public Sprite Sprite
+        {
+            get => Image.Sprite;
+            set => Image.Sprite = value;
+        }
+
         protected override void Initialize()
         {
             base.Initialize();

@@ -26,7 +26,7 @@ namespace Sydenor.UI.Common
                     // The border is created on first access and sliced so that its corners keep
                     // their size when stretched.
                     border = Create<UIImage>(transform, "border");
-                    border.ImageComponent.type = Image.Type.Sliced;
+                    border.ImageComponent.type = UnityEngine.UI.Image.Type.Sliced;
                     return border;
                 }
             }

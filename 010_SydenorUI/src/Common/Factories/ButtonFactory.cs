@@ -178,7 +178,7 @@ namespace Sydenor.UI.Common.Factories
 		/// Order matters: the label font is set by SetStyle before the text is trimmed, so TrimSize
 		/// measures with the final font.
 		/// </summary>
-		public static UIButton Create(Transform parent, string text, Sprite icon, ButtonSize size, ButtonStyle style)
+		public static UIButton Create(Transform parent, string text = null, Sprite icon = null, ButtonSize size = ButtonSize.Plain, ButtonStyle style = ButtonStyle.Plain)
 		{
 			var button = UIRect.Create<UIButton>(parent);
 			button.MinWidth = MinWidth;

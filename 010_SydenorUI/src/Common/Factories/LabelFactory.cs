@@ -83,7 +83,7 @@ namespace Sydenor.UI.Common.Factories
             }
 
             public static UIImageLabel CreateImageLabel(Transform parent, string name, LabelStyle style, 
-                Color color, string text=null, string iconUrl=null)
+                Color color, string text, string iconUrl)
             {
                 // iconUrl is a Resources path; a null path gives no icon.
                 return CreateImageLabel(parent, name, style, color, text,

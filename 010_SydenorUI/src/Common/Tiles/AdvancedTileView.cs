@@ -192,7 +192,7 @@ namespace Sydenor.UI.Common.Tiles
 
         protected void ClearAttributes()
         {
-            this.attributes.ForEach(x => x.gameObject.Destroy());
+            this.attributes.ForEach(x => Destroy(x.gameObject));
             this.attributes.Clear();
         }
 

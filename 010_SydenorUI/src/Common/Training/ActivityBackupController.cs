@@ -87,7 +87,7 @@ namespace Sydenor.UI.Common.Training
                 // retried only 30 seconds later rather than on every frame.
                 this.nextBackupTimeInSeconds = targetTraining.Time + ActivityBackUpTimeStepInSeconds;
 
-                ITrainingActivity activity = this.trainingActivityFactory.CreateActivity(targetTraining, isBackUp: true);
+                ITrainingActivity activity = this.trainingActivityFactory.CreateActivity(targetTraining, asBackup: true);
                 this.backupCancellationToken = new CancellationTokenSource();
                 // The continuation runs on the captured synchronization context, the Unity main
                 // thread when called from Update, so the token is cleared on the same thread that
@@ -110,7 +110,7 @@ namespace Sydenor.UI.Common.Training
                 {
                     this.log.Error(exception, "Failed to create activity backup for training: {Message}", exception.Message);
                 }
-                else if (exception.Severity == Severity.Warning)
+                else if (exception.Severity == Severity.Warn)
                 {
                     this.log.Warn(exception, "Failed to create activity backup for training: {Message}", exception.Message);
                 }

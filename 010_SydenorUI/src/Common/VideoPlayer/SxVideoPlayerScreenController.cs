@@ -89,7 +89,7 @@ namespace Sydenor.UI.Common.VideoPlayer
             avrPlayer.VideoReopenNeeded -= openHandler.OnVideoReopenNeeded;
 
             // Destroying the video container object
-            videoContainer.Destroy();
+            Destroy(videoContainer);
         }
 
         #region Player controller interface

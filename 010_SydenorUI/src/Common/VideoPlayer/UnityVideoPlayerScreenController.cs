@@ -116,7 +116,7 @@ namespace Sydenor.UI.Common.VideoPlayer
 
             videoPlayer.prepareCompleted -= VideoPrepared;
             videoPlayer.errorReceived -= (_, _) => LoadingError?.Invoke();
-            videoContainer.Destroy();
+            Destroy(videoContainer);
         }
 
         #region Update

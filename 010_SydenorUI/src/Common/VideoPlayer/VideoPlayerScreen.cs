@@ -409,8 +409,8 @@ namespace Sydenor.UI.Common.VideoPlayer
             var position = FrameRate > 0 ? CurrentFrame / FrameRate : 0;
             var duration = FrameRate > 0 ? FrameCount / FrameRate : 0;
 
-            var posText = TimeFormatter.Format(position, TimeFormat.HMMSS);
-            var durText = TimeFormatter.Format(duration, TimeFormat.HMMSS);
+            var posText = TimeFormatter.Format(position, TimeFormat.Style2);
+            var durText = TimeFormatter.Format(duration, TimeFormat.Style2);
 
             var fullText = posText + " / " + durText; // NOTE: madeup format, shouldn't be used elsewhere
 

@@ -237,7 +237,7 @@ namespace Sydenor.UI.Common.Views
                 // Rows with zero height or empty content don't move the running offset, so they
                 // take no vertical space.
                 bool itemRendered = item.Height > 0;
-                if (item is DataContainerView && ((DataContainerView) item).EmptyContent)
+                if (item is DataContainerView && (item as DataContainerView).EmptyContent)
                     itemRendered = false;
                 
                 if (itemRendered)

@@ -225,18 +225,18 @@ namespace Sydenor.UI.Common.Content.ContainerViews
                 return;
             }
 
-            if (tagLabel == null)
+            if (ckt == null)
             {
                 infoButton.Position = Vector2.zero;
                 return;
             }
 
-            // Trimming first makes tagLabel.Right the end of the text, so the button sits 16 units
+            // Trimming first makes ckt.Right the end of the text, so the button sits 16 units
             // after it.
-            tagLabel.TrimWidth();
+            ckt.TrimWidth();
 
-            infoButton.Left = tagLabel.Right + 16;
-            infoButton.CenterY = tagLabel.CenterY;
+            infoButton.Left = ckt.Right + 16;
+            infoButton.CenterY = ckt.CenterY;
         }
 
         private TileContainerView CreateTile()

@@ -16,7 +16,7 @@ namespace Sydenor.UI.Common.Views.GridView
     {
         public List<ITileContainer> Data;
         public Action<TileContainerView> OnTileCreate { get; set; }
-        public TileSizeType TileStyle { get; set; } = TileSizeType.large3_4;
+        public TileSizeType TileStyle { get; set; } = TileSizeType.Large;
         private readonly List<ITileContainer> editedTiles = new List<ITileContainer>();
 
         private bool editMode;

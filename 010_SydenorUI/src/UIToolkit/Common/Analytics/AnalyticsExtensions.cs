@@ -14,7 +14,7 @@ namespace Sydenor.UI.UIToolkit.Common.Analytics
     /// </summary>
     public static class AnalyticsExtensions
     {
-        public static void Fire(string uiId, string interactionId)
+        public static void Fire(this string uiId, string interactionId)
         {
             IoC.Get<IUiAnalyticsManager>().Fire(uiId, interactionId).AsyncCall();
         }
