@@ -3,8 +3,8 @@ using UnityEngine;
 namespace PeldaRia.UI
 {
     /// <summary>
-    /// A bar whose FillView covers the fraction Value (0 to 1) of its width from the left; the
-    /// bar's own background shows the rest.
+    /// A bar whose fill view covers the given fraction of its width from the left; Value is
+    /// clamped to 0..1.
     /// </summary>
     public class UIProgressBar : UIView
     {
@@ -17,7 +17,13 @@ namespace PeldaRia.UI
             get => value;
             set
             {
-                this.value = Mathf.Clamp01(value);
+                var clamped = Mathf.Clamp01(value);
+                if (Mathf.Approximately(this.value, clamped))
+                {
+                    return;
+                }
+
+                this.value = clamped;
                 NeedsLayoutChildren = true;
             }
         }
@@ -25,15 +31,18 @@ namespace PeldaRia.UI
         protected override void Initialize()
         {
             base.Initialize();
-            FillView = Create<UIView>(transform, "FillView");
-            FillView.BackgroundColor = Color.white;
+
+            FillView = Create<UIView>(transform, "Fill");
         }
 
         protected override void LayoutChildren()
         {
             base.LayoutChildren();
-            FillView.Position = Vector2.zero;
-            FillView.Size = new Vector2(Width * value, Height);
+
+            FillView.Left = 0f;
+            FillView.Top = 0f;
+            FillView.Height = Height;
+            FillView.Width = Width * value;
         }
     }
 }

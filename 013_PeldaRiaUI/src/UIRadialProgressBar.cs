@@ -4,8 +4,8 @@ using UnityEngine.UI;
 namespace PeldaRia.UI
 {
     /// <summary>
-    /// A ring that fills clockwise from the top by the fraction Value (0 to 1): a radially filled
-    /// image over an optional full background image, both the size of the view.
+    /// A round progress indicator: a background image under a fill image that is drawn clockwise
+    /// around its centre for the given fraction; Value is clamped to 0..1.
     /// </summary>
     public class UIRadialProgressBar : UIRect
     {
@@ -18,24 +18,8 @@ namespace PeldaRia.UI
             set => fill.FillAmount = Mathf.Clamp01(value);
         }
 
-        protected override void Initialize()
-        {
-            base.Initialize();
-
-            background = Create<UIImage>(transform, "Background");
-            background.ImageComponent.raycastTarget = false;
-            fill = Create<UIImage>(transform, "Fill");
-            fill.ImageComponent.raycastTarget = false;
-            fill.ImageType = Image.Type.Filled;
-            fill.FillMethod = Image.FillMethod.Radial360;
-            fill.ImageComponent.fillOrigin = (int)Image.Origin360.Top;
-            fill.ImageComponent.fillClockwise = true;
-            fill.FillAmount = 0f;
-        }
-
         /// <summary>
-        /// The fill sprite and colour, and the background sprite and colour; a null background
-        /// sprite hides the background.
+        /// A null sprite leaves that image without a sprite.
         /// </summary>
         public void SetGraphics(Sprite fillSprite, Sprite backgroundSprite, Color fillColor, Color backgroundColor)
         {
@@ -46,11 +30,25 @@ namespace PeldaRia.UI
             background.Active = backgroundSprite != null;
         }
 
+        protected override void Initialize()
+        {
+            base.Initialize();
+
+            background = Create<UIImage>(transform, "Background");
+            fill = Create<UIImage>(transform, "Fill");
+            fill.ImageType = Image.Type.Filled;
+            fill.FillMethod = Image.FillMethod.Radial360;
+            fill.FillAmount = 0f;
+        }
+
         protected override void LayoutChildren()
         {
             base.LayoutChildren();
-            background.Position = fill.Position = Vector2.zero;
-            background.Size = fill.Size = Size;
+
+            background.Size = Size;
+            background.Position = Vector2.zero;
+            fill.Size = Size;
+            fill.Position = Vector2.zero;
         }
     }
 }

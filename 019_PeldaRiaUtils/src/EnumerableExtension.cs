@@ -40,22 +40,22 @@ namespace PeldaRia.Utils
         }
 
         /// <summary>
-        /// The first element with the smallest key; throws on an empty sequence.
-        /// </summary>
-        public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
-        {
-            return ExtremeBy(source, keySelector, c => c < 0);
-        }
-
-        /// <summary>
-        /// The first element with the largest key; throws on an empty sequence.
+        /// The first element with the largest key; an empty sequence throws.
         /// </summary>
         public static TSource MaxBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
-            return ExtremeBy(source, keySelector, c => c > 0);
+            return PickBy(source, keySelector, 1);
         }
 
-        private static TSource ExtremeBy<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<int, bool> better)
+        /// <summary>
+        /// The first element with the smallest key; an empty sequence throws.
+        /// </summary>
+        public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return PickBy(source, keySelector, -1);
+        }
+
+        private static TSource PickBy<TSource, TKey>(IEnumerable<TSource> source, Func<TSource, TKey> keySelector, int sign)
         {
             var comparer = Comparer<TKey>.Default;
             using var e = source.GetEnumerator();
@@ -69,7 +69,7 @@ namespace PeldaRia.Utils
             while (e.MoveNext())
             {
                 var key = keySelector(e.Current);
-                if (better(comparer.Compare(key, bestKey)))
+                if (comparer.Compare(key, bestKey) * sign > 0)
                 {
                     best = e.Current;
                     bestKey = key;

@@ -110,24 +110,17 @@ namespace PeldaRia.Utils
         }
 
         /// <summary>
-        /// Decodes image data (as Texture2D.LoadImage reads it); null when it is no image. A texture that
-        /// need not stay readable gives up its CPU copy.
+        /// A texture decoded from downloaded image data, or null when the data is no image. It stays
+        /// readable only when asked (e.g. to be blurred afterwards).
         /// </summary>
         public static Texture2D CreateTexture(byte[] data, bool readable)
         {
-            if (data == null || data.Length == 0)
-            {
-                return null;
-            }
-
             var texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
             if (!texture.LoadImage(data))
             {
-                UnityEngine.Object.Destroy(texture);
                 return null;
             }
 
-            texture.wrapMode = TextureWrapMode.Clamp;
             texture.Apply(false, !readable);
             return texture;
         }

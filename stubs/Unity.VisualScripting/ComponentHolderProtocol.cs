@@ -1,19 +1,23 @@
-// Stand-in for Unity.VisualScripting.ComponentHolderProtocol (the engine's visual scripting
-// package): component helpers on a GameObject or on any component of it.
+// Stand-in for the component helpers of Unity.VisualScripting (the engine's visual scripting
+// package) that the code calls: adding a component to the object that holds a component.
 using UnityEngine;
 
 namespace Unity.VisualScripting
 {
     public static class ComponentHolderProtocol
     {
-        // Adds the component to the GameObject, or to the GameObject of the component.
+        // Adds T to the game object itself, or to the game object of a component.
         public static T AddComponent<T>(this Object uo) where T : Component
         {
-            if (uo is GameObject go)
-                return go.AddComponent<T>();
-            if (uo is Component component)
-                return component.gameObject.AddComponent<T>();
-            throw new System.NotSupportedException($"{uo} is neither a GameObject nor a component");
+            switch (uo)
+            {
+                case GameObject gameObject:
+                    return gameObject.AddComponent<T>();
+                case Component component:
+                    return component.gameObject.AddComponent<T>();
+                default:
+                    throw new System.NotSupportedException($"{uo?.GetType().Name} holds no components");
+            }
         }
     }
 }

@@ -60,10 +60,14 @@ namespace UnityEngine
             set => projectionMatrixField = value;
         }
 
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-
-        // Where the camera would draw: a render texture, or the screen when null.
         public RenderTexture targetTexture { get; set; }
+
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        // Nothing is drawn: the target texture keeps what it holds.
+        public void Render()
+        {
+        }
 
         // Width over height of what it draws into.
         public float aspect

@@ -1,9 +1,10 @@
-// Stand-in for UnityEngine.HeaderAttribute (the engine): a heading above fields in the editor.
+// Stand-in for UnityEngine.HeaderAttribute (the engine): a heading shown above a field in the editor's
+// inspector; the player draws no inspector, so it only carries its text.
 using System;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
         public readonly string header;

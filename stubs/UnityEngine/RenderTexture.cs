@@ -1,21 +1,35 @@
-// Stand-in for UnityEngine.RenderTexture (the engine): a texture that a camera or video player would
-// draw into; its settings are kept and Create/Release track whether it exists; nothing is drawn.
+// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; no camera
+// renders here, so it holds only what Graphics.Blit copied into it (else cleared pixels).
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, int mipCount)
+        public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
             this.depth = depth;
-            this.format = format;
         }
 
-        // The render target now drawn into or read from; null is the screen.
+        public int depth { get; set; }
+
+        // What was copied into it (Graphics.Blit); null while it holds nothing.
+        internal Color[] pixels;
+
+        // The texture that ReadPixels reads from and Blit writes to when given null.
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
+        public bool Create() => true;
+
+        public void Release()
+        {
+            pixels = null;
+        }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, int mipCount) : this(width, height, depth)
+        {
+            this.format = format;
+        }
 
         public RenderTextureFormat format { get; set; }
 
@@ -24,18 +38,5 @@ namespace UnityEngine
         public bool useMipMap { get; set; }
 
         public bool autoGenerateMips { get; set; } = true;
-
-        public bool IsCreated() => created;
-
-        // True when the size is valid and the texture now exists.
-        public bool Create()
-        {
-            created = width > 0 && height > 0;
-            return created;
-        }
-
-        public void Release() => created = false;
-
-        private bool created;
     }
 }

@@ -200,14 +200,37 @@ namespace UnityEngine
             return builder.Save();
         }
 
-        // RGBA32 with a mip chain, as the engine's default.
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
         }
 
-        public bool isReadable => readable;
+        public Color GetPixel(int x, int y)
+        {
+            CheckReadable();
+            return pixels[Index(y, height) * width + Index(x, width)];
+        }
+
+        // Copies a block of RenderTexture.active (cleared pixels when it holds none) to (destX, destY).
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            CheckReadable();
+            var active = RenderTexture.active;
+            for (var y = 0; y < (int)source.height; y++)
+            {
+                for (var x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, tx = destX + x, ty = destY + y;
+                    if (tx < 0 || ty < 0 || tx >= width || ty >= height)
+                        continue;
+                    var inSource = active != null && active.pixels != null && active.pixels.Length == active.width * active.height && sx >= 0 && sy >= 0 && sx < active.width && sy < active.height;
+                    pixels[ty * width + tx] = inSource ? active.pixels[sy * active.width + sx] : Color.clear;
+                }
+            }
+        }
 
         public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
+
+        public bool isReadable => readable;
 
         // Bottom row first, as in the engine.
         public Color32[] GetPixels32()
@@ -226,17 +249,6 @@ namespace UnityEngine
                 throw new ArgumentException("Texture2D.SetPixels32: too few colours for the texture");
             for (int i = 0; i < pixels.Length; i++)
                 pixels[i] = colors[i];
-        }
-
-        // Copies a block of the active render target (RenderTexture.active) into the texture at
-        // (destX, destY). Nothing draws into render targets here, so the block read is clear.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            CheckReadable();
-            int w = (int)source.width, h = (int)source.height;
-            for (int row = 0; row < h && destY + row < height; row++)
-                for (int col = 0; col < w && destX + col < width; col++)
-                    pixels[(destY + row) * width + destX + col] = Color.clear;
         }
     }
 }

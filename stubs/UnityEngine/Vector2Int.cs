@@ -16,6 +16,7 @@ namespace UnityEngine
 
         public override string ToString() => $"({x}, {y})";
 
+        public int sqrMagnitude => x * x + y * y;
         public static bool operator ==(Vector2Int lhs, Vector2Int rhs) => lhs.x == rhs.x && lhs.y == rhs.y;
 
         public static bool operator !=(Vector2Int lhs, Vector2Int rhs) => !(lhs == rhs);

@@ -182,6 +182,7 @@ namespace Sydenor.Backend.Common.ScreenSystem
         M,
         L,
         XL,
+        Xl = XL,
         // The names the scaler (010) uses.
         Smaller = XS,
         Small = S,
@@ -281,7 +282,11 @@ namespace Sydenor.Backend.ContentProvider
         SearchTab,
         ChallengesTab,
         SocialTab,
-        NewContentTab
+        NewContentTab,
+
+        // The names deep links and the UI controller use for the same tabs.
+        Dashboard = HomeTab,
+        Adventure = ChallengesTab
     }
 
     /// <summary>
@@ -432,7 +437,8 @@ namespace Sydenor.Backend.ContentProvider
         QuestLog = QuestLogDetailScreen,
         ClubMemberDetail = GroupMemberDetailScreen,
         Profile = UserProfile,
-        CareerDetail = Career
+        CareerDetail = Career,
+        MyGarage = Garage
     }
 }
 
@@ -525,7 +531,10 @@ namespace Sydenor.Backend.Device
         BLE,
         ANT,
         WFTNP,
-        UnityInputDevice
+        UnityInputDevice,
+
+        // A HID remote read through the engine's input system.
+        HID = UnityInputDevice
     }
 
     public enum DeviceAdapterState
@@ -591,7 +600,8 @@ namespace Sydenor.Backend.Device
         RunningCadence = 1 << 7,
         [ObsoleteRunningMode]
         RunningControllable = 1 << 8,
-        RemoteControl = 1 << 9
+        RemoteControl = 1 << 9,
+        Mobile = 1 << 10
     }
 
     /// <summary>

@@ -1,13 +1,17 @@
-// Stand-in for UnityEngine.InputSystem.Mouse (the engine's input system package): the mouse last
-// used, a pointer with a scroll wheel. No mouse is attached here until the start or a test sets one.
+// Stand-in for UnityEngine.InputSystem.Mouse (the engine's input system package): current is the
+// last Mouse added to InputSystem (none unless one is added).
 using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
 {
     public class Mouse : Pointer
     {
-        public new static Mouse current { get; set; }
+        public Mouse() : base("Mouse")
+        {
+        }
 
-        public Vector2Control scroll { get; } = new Vector2Control();
+        public static new Mouse current { get; internal set; }
+
+        public Vector2Control scroll { get; } = new Vector2Control("scroll");
     }
 }

@@ -1,16 +1,23 @@
-// Stand-in for UnityEngine.InputSystem.Pointer (the engine's input system package): the pointer
-// device last used, with its press button and position. No input devices are attached here, so
-// there is no current pointer until the start or a test sets one.
+// Stand-in for UnityEngine.InputSystem.Pointer (the engine's input system package): the base of
+// mice, pens and touchscreens; current is the last one added.
 using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
 {
-    public class Pointer
+    public class Pointer : InputDevice
     {
-        public static Pointer current { get; set; }
+        public Pointer()
+        {
+        }
 
-        public ButtonControl press { get; } = new ButtonControl();
+        protected Pointer(string name) : base(name)
+        {
+        }
 
-        public Vector2Control position { get; } = new Vector2Control();
+        public static Pointer current { get; internal set; }
+
+        public ButtonControl press { get; } = new ButtonControl("press");
+
+        public Vector2Control position { get; } = new Vector2Control("position");
     }
 }

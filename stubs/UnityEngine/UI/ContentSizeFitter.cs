@@ -1,21 +1,18 @@
-// Stand-in for UnityEngine.UI.ContentSizeFitter (the engine's UI module): sizes a RectTransform to
-// its content; settings kept, nothing is resized.
-using UnityEngine.EventSystems;
-
+// Stand-in for UnityEngine.UI.ContentSizeFitter (the engine's UI module): how a layout element
+// sizes itself to its content; the stand-in keeps the setting and lays nothing out.
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
-    public class ContentSizeFitter : UIBehaviour
+    public class ContentSizeFitter : UnityEngine.EventSystems.UIBehaviour
     {
         public enum FitMode
         {
-            Unconstrained = 0,
-            MinSize = 1,
-            PreferredSize = 2
+            Unconstrained,
+            MinSize,
+            PreferredSize
         }
 
-        public FitMode horizontalFit { get; set; } = FitMode.Unconstrained;
+        public FitMode horizontalFit { get; set; }
 
-        public FitMode verticalFit { get; set; } = FitMode.Unconstrained;
+        public FitMode verticalFit { get; set; }
     }
 }

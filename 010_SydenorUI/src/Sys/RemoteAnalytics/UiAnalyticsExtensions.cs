@@ -3,7 +3,6 @@ using System.Linq;
 using Sydenor.Backend.Social.Club;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Training.Analytics;
-using Sydenor.UI.UIToolkit.Detail.EventButtonsController;
 using PeldaRia.Analytics;
 using PeldaRia.UI;
 using PeldaRia.UI.ListView;
@@ -283,7 +282,7 @@ namespace Sydenor.UI.Sys.RemoteAnalytics
             return uiView.GetAnalytics<AnalyticsInteractionComponentList>();
         }
 
-        public static PeldaRia.Analytics.IAddressableAnalyticView GetParentAddressableAnalyticsView(this MonoBehaviour uiView)
+        public static global::PeldaRia.Analytics.IAddressableAnalyticView GetParentAddressableAnalyticsView(this MonoBehaviour uiView)
         {
             if (uiView == null)
             {

@@ -1,7 +1,7 @@
 namespace Sydenor.UI.Sys.Video
 {
-    using PeldaRia.UI;
-    using PeldaRia.UI.ListView;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.UI.ListView;
     using UIToolkit.Toasts;
     using Sydenor.Backend.Route.Video;
     using Sydenor.Backend.Translation;
@@ -10,6 +10,7 @@ namespace Sydenor.UI.Sys.Video
     using Sydenor.UI.Common.Consts;
     using Sydenor.UI.Common.Factories;
     using Sydenor.UI.Common.Styles;
+    using ButtonStyle = Sydenor.UI.Common.Factories.ButtonStyle;
 
     /// <summary>
     /// List row for one route video: name, size, quality and status labels, two action buttons and

@@ -1,13 +1,25 @@
 // Stand-in for UnityEngine.InputSystem.Controls.ButtonControl (the engine's input system package):
-// a button's state this frame, as whoever feeds the device sets it.
+// a button; it knows whether it went down in the current frame.
 namespace UnityEngine.InputSystem.Controls
 {
-    public class ButtonControl
+    public class ButtonControl : InputControl
     {
-        public bool isPressed { get; set; }
+        private int pressedFrame = -1;
 
-        public bool wasPressedThisFrame { get; set; }
+        public ButtonControl(string name) : base(name)
+        {
+        }
 
-        public bool wasReleasedThisFrame { get; set; }
+        public bool isPressed => IsPressed();
+
+        public bool wasPressedThisFrame => pressedFrame == Time.frameCount && isPressed;
+
+        // Sets the button's state as a device report would.
+        internal void SetPressed(bool pressed)
+        {
+            if (pressed && !isPressed)
+                pressedFrame = Time.frameCount;
+            actuation = pressed ? 1f : 0f;
+        }
     }
 }

@@ -2,9 +2,9 @@ namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
 {
     using System;
     using System.Threading.Tasks;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
-    using PeldaRia.Analytics;
+    using global::PeldaRia.Analytics;
 
     /// <summary>
     /// Wraps one "videoplayer_used" event at version "2-0-0". Each setter writes to the analytics

@@ -1,13 +1,12 @@
 namespace Sydenor.UI.Sys.RemoteAnalytics.Basic
 {
-    using Analytics.Common;
     using Caliburn.Micro;
     using JetBrains.Annotations;
-    using Logging;
+    using global::PeldaRia.Logging;
     using NLog;
-    using PeldaRia.Analytics;
-    using PeldaRia.Analytics.Common;
-    using PeldaRia.Analytics.Model;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.Analytics.Common;
+    using global::PeldaRia.Analytics.Model;
 
     /// <summary>
     /// The manager builds this context for SXPlayer, and only when frame-rate monitoring is

@@ -179,7 +179,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                 return;
             }
 
-            if (interval.IntervalType == IntervalType.Steady)
+            if (interval.IntervalType == IntervalType.Constant)
             {
                 var currentPowerTarget = interval.PrimaryType.ConvertWorkoutUnitsToWatts(interval.PrimaryValue, weight, ftp);
                 UpdateValues(interval, currentPowerTarget);
@@ -192,9 +192,9 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             // Indicator types other than power, W/kg or percent of FTP fall back to watts.
             value.text = mainIndicatorType switch
             {
-                TrainingStatsMainIndicatorType.P1 or TrainingStatsMainIndicatorType.P3Avg => Units.FormatPower(currentPowerTarget),
-                TrainingStatsMainIndicatorType.W1 or TrainingStatsMainIndicatorType.W3Avg => Units.FormatWkg(currentPowerTarget / weight),
-                TrainingStatsMainIndicatorType.Ftp1 or TrainingStatsMainIndicatorType.Ftp3Avg => (Units.FormatFtpValue(currentPowerTarget / ftp * 100) + " %"),
+                TrainingStatsMainIndicatorType.Power or TrainingStatsMainIndicatorType.Power3SecAvg => Units.FormatPower(currentPowerTarget),
+                TrainingStatsMainIndicatorType.PowerPerWeight or TrainingStatsMainIndicatorType.PowerPerWeight3SecAvg => Units.FormatWkg(currentPowerTarget / weight),
+                TrainingStatsMainIndicatorType.Ftp or TrainingStatsMainIndicatorType.Ftp3SecAvg => (Units.FormatFtpValue(currentPowerTarget / ftp * 100) + " %"),
                 _ => Units.FormatPower(currentPowerTarget),
             };
 
@@ -207,7 +207,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
             targetLine.visible = true;
             targetLine.style.backgroundColor = intervalZoneInfo.Color;
 
-            var currentPower = mainIndicatorType.Is3SecAvg()? training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.Last3S) : training.MainRider.GetCurrentValue(SydenorAttribute.Power);
+            var currentPower = mainIndicatorType.Is3SecAvg()? training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) : training.MainRider.GetCurrentValue(Sydenor.Backend.SydenorAttribute.Power);
             
             // No reading or zero power hides the pointer and both highlights rather than pinning
             // the pointer to the left edge.

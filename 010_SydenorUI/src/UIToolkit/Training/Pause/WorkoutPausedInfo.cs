@@ -3,8 +3,11 @@ using Sydenor.Backend.Utils;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
+using Sydenor.UI.Workout.Common;
 using PeldaRia.Utils.Formatters;
 using UnityEngine.UIElements;
+using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 
 namespace Sydenor.UI.UIToolkit.Training.Pause
 {
@@ -102,11 +105,11 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
             // The formatter returns value and unit as separate strings, index 0 and 1, so they can
             // sit in separate labels.
-            var energy = Units.FormatCaloriesParts(data.RiderBurnedKCal);
+            var energy = Units.FormatCaloriesParts(data.RiderBurnedKCal).ToArray();
             energyDoneValue.text = energy[0];
             energyDoneUnit.text = energy[1];
-            movingTime.text = TimeFormatter.Format(data.MovingTimeInSeconds, TimeFormat.HMS);
-            var power = Units.FormatPowerParts(viewModel.RiderAvgPower);
+            movingTime.text = TimeFormatter.Format(data.MovingTimeInSeconds, TimeFormat.HoursMinutesSeconds);
+            var power = Units.FormatPowerParts(viewModel.RiderAvgPower).ToArray();
             avgPowerValue.text = power[0];
             avgPowerUnit.text = power[1];
             careerBox.Set(data.EarnedExperience, data.CareerSnapshot);
@@ -145,7 +148,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
 
             // The returned function maps a workout position to a point in the graph's content
             // space, used to place the marker.
-            var transFn = mgc.DrawWorkoutProfile(viewModel.Workout, weight, ftp);
+            var transFn = WorkoutGraphPainter.DrawWorkoutProfile(mgc, viewModel.Workout, weight, ftp);
             var riderPos = transFn((float) viewModel.RiderCurrentPosition);
             // Style changes are deferred to the scheduler because changing layout styles from
             // inside mesh generation is not applied in that pass.

@@ -46,16 +46,16 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
         public void SetActions(Action shiftPlusAction, Action shiftMinusAction)
         {
             this.shiftPlusButton.Clicked(
-                action: () => shiftPlusAction?.Invoke(),
-                repeatedAction: () => shiftPlusAction?.Invoke(),
-                repeatedActionDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
-                repeatedActionInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
+                callback: () => shiftPlusAction?.Invoke(),
+                repeatedCallback: () => shiftPlusAction?.Invoke(),
+                repeatDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
+                repeatInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
 
             this.shiftMinusButton.Clicked(
-                action: () => shiftMinusAction?.Invoke(),
-                repeatedAction: () => shiftMinusAction?.Invoke(),
-                repeatedActionDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
-                repeatedActionInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
+                callback: () => shiftMinusAction?.Invoke(),
+                repeatedCallback: () => shiftMinusAction?.Invoke(),
+                repeatDelay: TimeSpan.FromMilliseconds(RepeatedActionDelay),
+                repeatInterval: TimeSpan.FromMilliseconds(RepeatedActionInterval));
         }
 
         private void UpdateButtonsSoftDisabled()
@@ -69,8 +69,8 @@ namespace Sydenor.UI.UIToolkit.Training.Shifting
             }
 
             // When the current gear is unknown (null), both buttons stay enabled.
-            this.shiftPlusButton.SetSoftEnabled(ctrl.CurrentGear?.IsLast != true);
-            this.shiftMinusButton.SetSoftEnabled(ctrl.CurrentGear?.IsFirst != true);
+            this.shiftPlusButton.SetSoftEnabled(ctrl.CurrentGear == null || ctrl.SequentialIndex < ctrl.GearsCount - 1);
+            this.shiftMinusButton.SetSoftEnabled(ctrl.CurrentGear == null || ctrl.SequentialIndex > 0);
         }
 
         void ICustomizableMock.MockInit(Backend.Training.Customization.RideScreenVariant variant)

@@ -14,7 +14,6 @@ using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Training;
 using Sydenor.UI.Training.TutorialRiders;
 using Sydenor.UI.UIToolkit.Common.Analytics;
-using Sydenor.UI.UIToolkit.Common.AssetManagement;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
@@ -155,7 +154,7 @@ namespace Sydenor.UI.UIToolkit.Training.Tutorial
             }
 
             // Uses frame delta time, so time spent paused is not counted toward step timings.
-            currentTime += Time.deltaTime;
+            currentTime += UnityEngine.Time.deltaTime;
             TryTriggerSteps();
 
             var other = Screens.GetScreen(x => x != this);
@@ -508,12 +507,11 @@ namespace Sydenor.UI.UIToolkit.Training.Tutorial
 
         private void ShowEndDialog()
         {
-            var confirmation = new SimpleUitkDialog(I18n.Get("TutorialEndDialogTitle"),
+            var confirmation = new SimpleUitkDialog(I18n.Get("TutorialEndDialogTitle"), null,
                 buttons: new[]
                 {
                     new SimpleUitkDialog.ButtonDefinition(SimpleUitkDialog.ButtonStyle.Default,
-                        I18n.Get("TutorialEndDialogNo"),
-                        isCancel: true),
+                        I18n.Get("TutorialEndDialogNo")),
                     new SimpleUitkDialog.ButtonDefinition(SimpleUitkDialog.ButtonStyle.Danger,
                         I18n.Get("TutorialEndDialogYes"),
                         ForceQuitTutorial)

@@ -2,7 +2,6 @@ using System;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
-using Sydenor.Backend.Organisation.Model.Branding;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Translation;
@@ -10,8 +9,6 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Sydenor.UI.UIToolkit.Common.Elements.BrandingUtils;
-using Sydenor.UI.UIToolkit.Common.Elements.ListView;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.Customization;
 using Sydenor.UI.UIToolkit.Training.WorkoutAdjustment.Customization;
@@ -112,12 +109,12 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
 			SetDisplay(true);
 			UpdatePauseButtonVisibility();
 
-			pauseButton.SetSoftEnabled(training.State == TrainingState.Playing);
+			pauseButton.SetSoftEnabled(training.State == TrainingState.Running);
 			// In FTP tests the test controller decides skip availability; otherwise skipping needs
 			// the training to be playing.
-			SkipButton.SetSoftEnabled(training.Workout.IsFtpTest ? ftpTestController.SegmentControlButtonsEnabled : training.State == TrainingState.Playing);
+			SkipButton.SetSoftEnabled(training.Workout.IsFtpTest ? ftpTestController.SegmentControlButtonsEnabled : training.State == TrainingState.Running);
 
-			bool resistanceButtonsEnabled = training.Workout.IsFtpTest ? ftpTestController.ResistanceButtonsEnabled : training.State == TrainingState.Playing;
+			bool resistanceButtonsEnabled = training.Workout.IsFtpTest ? ftpTestController.ResistanceButtonsEnabled : training.State == TrainingState.Running;
 			// The min/max limits are checked in addition to the state gate, so at 0.5 at the
 			// minimum only Increase stays enabled.
 			adjustDecreaseButton.SetSoftEnabled(!effortController.MultiplicatorAtMinimum && resistanceButtonsEnabled);
@@ -175,13 +172,13 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
 		{
 			switch (message.Action)
 			{
-				case CompAppIncomingActionType.AdjustIncrease:
+				case CompAppIncomingActionType.IncreasePower:
 					AdjustIncrease();
 					break;
-				case CompAppIncomingActionType.AdjustDecrease:
+				case CompAppIncomingActionType.DecreasePower:
 					AdjustDecrease();
 					break;
-				case CompAppIncomingActionType.AdjustReset:
+				case CompAppIncomingActionType.ResetPower:
 					AdjustReset();
 					break;
 			}

@@ -13,6 +13,7 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Graph;
 using Sydenor.UI.UIToolkit.Training.Customization;
+using Sydenor.UI.Workout.Common;
 using Sydenor.UI.Workout.Training;
 using UnityEngine;
 using UnityEngine.UIElements;
@@ -47,12 +48,12 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutProgress
         private int lastSampleCount;
 
         bool ICustomizableHeartRate.GetVisibility() =>
-            customizationManager.GetWorkoutProgressWidget(RideScreenVariant.WorkoutProgressWidget).HeartRateVisibility;
+            customizationManager.GetWorkoutProgressWidget(RideScreenVariant.Workout).HeartRateVisibility;
 
         void ICustomizableHeartRate.SetVisibility(bool value)
         {
             // This toggle only affects the effort layer, so only that layer is repainted.
-            customizationManager.SetWorkoutProgressWidget(RideScreenVariant.WorkoutProgressWidget, x => { x.HeartRateVisibility = value; });
+            customizationManager.SetWorkoutProgressWidget(RideScreenVariant.Workout, x => { x.HeartRateVisibility = value; });
             effort.MarkDirtyRepaint();
         }
 

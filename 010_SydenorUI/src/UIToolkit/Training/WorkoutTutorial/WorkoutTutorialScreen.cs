@@ -4,12 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using NLog;
 using PeldaRia.Analytics;
-using PeldaRia.Settings;
 using PeldaRia.UI;
 using PeldaRia.Utils.Threading;
 using Caliburn.Micro;
 using Sydenor.Backend.DeviceSet;
-using Sydenor.Backend.Settings.Settings;
 using Sydenor.Backend.Tutorial.Model;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Translation;
@@ -177,7 +175,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutTutorial
                 return;
             }
 
-            currentTime += Time.deltaTime;
+            currentTime += UnityEngine.Time.deltaTime;
             
             TryTriggerSteps();
 
