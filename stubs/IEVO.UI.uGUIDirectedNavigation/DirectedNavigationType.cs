@@ -16,6 +16,8 @@ namespace IEVO.UI.uGUIDirectedNavigation
             OnlyRectTransform,
             // Only the selectables inside the configured sector.
             OnlySector,
+            // No navigation in this direction.
+            Disabled,
             SelectableList = OnlyList,
             RectTransform = OnlyRectTransform
         }

@@ -196,7 +196,7 @@ namespace Sydenor.UI.Common.Tiles
             this.attributes.Clear();
         }
 
-        protected UIRect AddAttribute(ApiBaseFormatter formatter, bool showIcon = true, IconPosition iconPosition = IconPosition.Top)
+        protected UIRect AddAttribute(ApiBaseFormatter formatter, bool showIcon = true, Formatting.IconPosition iconPosition = Formatting.IconPosition.Top)
         {
             if (!formatter.ShouldShow)
             {
@@ -204,7 +204,7 @@ namespace Sydenor.UI.Common.Tiles
             }
 
             var attributeView = formatter.CreateValueView(this.transform, this.LargeTile ? LabelStyles.Text24Bold : LabelStyles.Text20Bold, Colors.Design3.Text.Default,
-                showIcon: showIcon, iconSize: this.LargeTile ? 40 : 32, iconPosition: iconPosition);
+                showIcon: showIcon, iconHeight: this.LargeTile ? 40 : 32, iconPosition: iconPosition);
             this.attributes.Add(attributeView);
             return attributeView;
         }
