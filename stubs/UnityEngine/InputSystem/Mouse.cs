@@ -13,5 +13,7 @@ namespace UnityEngine.InputSystem
         public static new Mouse current { get; internal set; }
 
         public Vector2Control scroll { get; } = new Vector2Control("scroll");
+
+        public Controls.ButtonControl leftButton { get; } = new Controls.ButtonControl("leftButton");
     }
 }
