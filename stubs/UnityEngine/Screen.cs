@@ -23,5 +23,15 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
+        // The desktop player's window is landscape; a set orientation is kept.
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+
+        public static bool autorotateToPortrait { get; set; } = true;
+
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
     }
 }

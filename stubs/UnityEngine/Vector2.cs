@@ -69,5 +69,8 @@ namespace UnityEngine
                 return length > kEpsilon ? new Vector2(x / length, y / length) : zero;
             }
         }
+        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+
+        public static Vector2 negativeInfinity => new Vector2(float.NegativeInfinity, float.NegativeInfinity);
     }
 }

@@ -83,9 +83,9 @@ namespace Sydenor.UI.Common.Factories
 			};
 			// With navigation off, keyboard or gamepad input never moves selection onto this
 			// button, so the selected (blue) tint only appears after a click.
-			var navigation = new Navigation()
+			var navigation = new UnityEngine.UI.Navigation()
 			{
-				mode = Navigation.Mode.None
+				mode = UnityEngine.UI.Navigation.Mode.None
 			};
 			button.ButtonComponent.navigation = navigation;
 			button.ButtonComponent.colors = colors;
@@ -178,7 +178,7 @@ namespace Sydenor.UI.Common.Factories
 		/// Order matters: the label font is set by SetStyle before the text is trimmed, so TrimSize
 		/// measures with the final font.
 		/// </summary>
-		public static UIButton Create(Transform parent, string text, Sprite icon, ButtonSize size, ButtonStyle style)
+		public static UIButton Create(Transform parent, string text = null, Sprite icon = null, ButtonSize size = ButtonSize.Plain, ButtonStyle style = ButtonStyle.Plain)
 		{
 			var button = UIRect.Create<UIButton>(parent);
 			button.MinWidth = MinWidth;

@@ -11,7 +11,7 @@ using Sydenor.Backend.ClubChallenge.Models;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Social;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.AddressableScreens;
+using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Dashboard;

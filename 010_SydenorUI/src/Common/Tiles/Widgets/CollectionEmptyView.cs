@@ -62,7 +62,7 @@ namespace Sydenor.UI.Common.Tiles.Widgets
 
             // A link is never shown when the URL is empty or when running on tvOS; the URL itself
             // is not stored here.
-            if (string.IsNullOrEmpty(url) || AppConfig.TvOsOrEditorTvOs)
+            if (string.IsNullOrEmpty(url) || AppConfig.TargetPlatform.TvOsOrEditorTvOs)
                 linkText.Active = linkIcon.Active = false;
             else
                 linkText.Active = linkIcon.Active = true;
@@ -148,7 +148,7 @@ namespace Sydenor.UI.Common.Tiles.Widgets
             // all instances.
             if (placeholderGradientTexture is null)
             {
-                placeholderGradientTexture = PeldaRia.Utils.Drawing.Graphics2DUtils.CreateLinearGradientTexture(
+                placeholderGradientTexture = global::PeldaRia.Utils.Drawing.Graphics2DUtils.CreateLinearGradientTexture(
                     840, 556,
                     new Vector2(84, 556),
                     new Vector2(932.4f, 161.24f),
