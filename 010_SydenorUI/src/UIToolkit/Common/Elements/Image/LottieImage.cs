@@ -90,6 +90,15 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
 
         public Action OnAnimationStop { get; set; }
 
+        /// <summary>
+        /// The colour the rendered frames (or the fallback picture) are tinted with.
+        /// </summary>
+        public Color Tint
+        {
+            get => style.unityBackgroundImageTintColor.value;
+            set => style.unityBackgroundImageTintColor = value;
+        }
+
         private LottieRenderingCore animationRenderer;
 
         public LottieImage()

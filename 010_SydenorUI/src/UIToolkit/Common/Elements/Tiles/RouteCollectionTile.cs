@@ -1,9 +1,11 @@
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Route.RouteCollection.Model;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.ScreenSystem;
 using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Parts;
@@ -93,6 +95,15 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // The click does nothing when OnTileClickAction is null.
             ClickAction = () => { data.OnTileClickAction?.Process().AsyncCall(); };
             Root.DeactivateChildrenPicking();
+        }
+
+        /// <summary>
+        /// For picking a route for a workout: the collection opens with the selection id, so the
+        /// route picked in it goes to that workout.
+        /// </summary>
+        public void SetClickAction(RouteCollectionTileViewModel data, string workoutSelectionId)
+        {
+            ClickAction = () => Screens.Push(new CollectionDetailScreenAddress(data.Slug, "Route", null, workoutSelectionId));
         }
     }
 }

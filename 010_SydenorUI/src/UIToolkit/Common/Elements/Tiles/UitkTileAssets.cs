@@ -44,6 +44,11 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         public const string TileNotImplementedKey = "uitk_tile_not_implemented";
 
         /// <summary>
+        /// The size of tiles in result grids that set none of their own.
+        /// </summary>
+        public const TileSizeType DefaultSizeType = TileSizeType.Large;
+
+        /// <summary>
         /// Null means not read yet. It is filled on first access to TileAnalyticsEnabled.
         /// </summary>
         private bool? tileAnalyticsEnabled;

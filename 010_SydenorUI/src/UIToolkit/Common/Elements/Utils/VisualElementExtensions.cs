@@ -356,6 +356,30 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
             PseudoStatesProperty.SetValue(me, Enum.ToObject(PseudoStatesProperty.PropertyType, states));
         }
 
+        /// <summary>
+        /// The script an element carries in its userData (tiles and chat messages put themselves
+        /// there), or null when it carries none of that type.
+        /// </summary>
+        public static T AttachedScript<T>(this VisualElement me) where T : class {
+            return me.userData as T;
+        }
+
+        /// <summary>
+        /// Fits the background image as the scale mode says: stretched, cropped to cover, or
+        /// contained.
+        /// </summary>
+        public static void SetBackgroundScaleMode(this VisualElement me, ScaleMode scaleMode) {
+            me.style.backgroundSize = BackgroundPropertyHelper.ConvertScaleModeToBackgroundSize(scaleMode);
+        }
+
+        public static ScaleMode GetBackgroundScaleMode(this VisualElement me) {
+            return me.resolvedStyle.backgroundSize.sizeType switch {
+                BackgroundSizeType.Cover => ScaleMode.ScaleAndCrop,
+                BackgroundSizeType.Contain => ScaleMode.ScaleToFit,
+                _ => ScaleMode.StretchToFill
+            };
+        }
+
         private static readonly System.Reflection.PropertyInfo PseudoStatesProperty =
             typeof(VisualElement).GetProperty("pseudoStates",
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
