@@ -68,5 +68,14 @@ namespace UnityEngine
         public void Render()
         {
         }
+
+        // Width over height of what it draws into.
+        public float aspect
+        {
+            get => aspectField ?? (targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height);
+            set => aspectField = value;
+        }
+
+        private float? aspectField;
     }
 }

@@ -169,5 +169,10 @@ namespace UnityEngine
                     max = values[i];
             return max;
         }
+        public static float Tan(float f) => (float)Math.Tan(f);
+
+        // 1 for zero and positive values, -1 for negative ones, as the engine gives.
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+
     }
 }

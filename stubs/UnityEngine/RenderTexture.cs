@@ -26,7 +26,17 @@ namespace UnityEngine
             pixels = null;
         }
 
-        // Whether the texture would keep mipmaps; nothing is rendered.
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, int mipCount) : this(width, height, depth)
+        {
+            this.format = format;
+        }
+
+        public RenderTextureFormat format { get; set; }
+
+        public int antiAliasing { get; set; } = 1;
+
         public bool useMipMap { get; set; }
+
+        public bool autoGenerateMips { get; set; } = true;
     }
 }

@@ -17,5 +17,12 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y})";
 
         public int sqrMagnitude => x * x + y * y;
+        public static bool operator ==(Vector2Int lhs, Vector2Int rhs) => lhs.x == rhs.x && lhs.y == rhs.y;
+
+        public static bool operator !=(Vector2Int lhs, Vector2Int rhs) => !(lhs == rhs);
+
+        public override bool Equals(object other) => other is Vector2Int v && this == v;
+
+        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
     }
 }

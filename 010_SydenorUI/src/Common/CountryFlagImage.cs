@@ -1,14 +1,21 @@
+using System.Linq;
+using MPCommon.Messages;
 using PeldaRia.UI;
 using UnityEngine;
 
 namespace Sydenor.UI.Common
 {
     /// <summary>
-    /// The flag of a country, by its two-letter code; the flag sprites sit in Resources under FlagsPath.
+    /// Image of a country's flag, looked up by the country's ISO 3166 two-letter code.
     /// </summary>
     public class CountryFlagImage : UIImage
     {
         private const string FlagsPath = "Images/Flags/";
+
+        /// <summary>
+        /// The two-letter codes of every known country.
+        /// </summary>
+        public static readonly string[] CountryCodes = CountryIso3166.Countries.Select(c => c.TwoLetterCode).ToArray();
 
         private string countryCode;
 
@@ -23,11 +30,16 @@ namespace Sydenor.UI.Common
         }
 
         /// <summary>
-        /// The flag sprite of a two-letter country code; null for an empty code.
+        /// The flag sprite of the code, or null for no code.
         /// </summary>
         public static Sprite CreateSprite(string countryCode)
         {
-            return string.IsNullOrEmpty(countryCode) ? null : Resources.Load<Sprite>(FlagsPath + countryCode.ToLowerInvariant());
+            if (string.IsNullOrEmpty(countryCode))
+            {
+                return null;
+            }
+
+            return Resources.Load<Sprite>(FlagsPath + countryCode.ToLowerInvariant());
         }
     }
 }

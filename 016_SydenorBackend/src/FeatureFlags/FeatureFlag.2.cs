@@ -137,6 +137,9 @@ namespace Sydenor.Backend.FeatureFlags
         /// </summary>
         RideTutorialTrainingRecommendationScreen = 33,
 
+        // Checks the analytics of tiles shown on a screen; no backend key maps it, so it reads as off.
+        UxCheckTooltips = 34,
+
         // The names the UI uses for the same flags.
         TargetFrameRate = AppleTV60Fps,
         DisableReverseTrial = HideReverseTrialScreen,

@@ -110,5 +110,13 @@ namespace UnityEngine.InputSystem
             binding.overridePath = path;
             list[bindingIndex] = binding;
         }
+
+        // No device drives actions here, so an action is never triggered, pressed or released in a
+        // frame.
+        public bool triggered => false;
+
+        public bool WasPressedThisFrame() => false;
+
+        public bool WasReleasedThisFrame() => false;
     }
 }

@@ -1,13 +1,16 @@
-// Stand-in for UnityEngine.UIElements.ToggleButtonGroup (the engine's UI Toolkit): a row of buttons of which one is on
-// (or several, with isMultipleSelection); clicking a button turns it on, the value says which are on, and the buttons
-// that are on carry the checked class.
+// Stand-in for UnityEngine.UIElements.ToggleButtonGroup (the engine's UI Toolkit): a row of buttons used as toggles; a click or a
+// navigation submit on one of its buttons turns that option on (and, without multiple selection, the others off), sending a
+// ChangeEvent<ToggleButtonGroupState>. The buttons carry the checked class of the options that are on.
 namespace UnityEngine.UIElements
 {
     public class ToggleButtonGroup : BaseField<ToggleButtonGroupState>
     {
         public new static readonly string ussClassName = "unity-toggle-button-group";
         public static readonly string containerUssClassName = ussClassName + "__container";
-        public static readonly string buttonCheckedClassName = "unity-button--checked";
+        public static readonly string buttonClassName = ussClassName + "__button";
+        public static readonly string buttonCheckedClassName = buttonClassName + "--checked";
+
+        private readonly VisualElement m_ButtonGroupContainer;
 
         public ToggleButtonGroup() : this(null)
         {
@@ -16,11 +19,14 @@ namespace UnityEngine.UIElements
         public ToggleButtonGroup(string label) : base(label, null)
         {
             AddToClassList(ussClassName);
-            visualInput.AddToClassList(containerUssClassName);
-            RegisterCallback<ClickEvent>(OnClick);
+            m_ButtonGroupContainer = new VisualElement { name = "unity-toggle-button-group__container" };
+            m_ButtonGroupContainer.AddToClassList(containerUssClassName);
+            visualInput.Add(m_ButtonGroupContainer);
+            m_ButtonGroupContainer.RegisterCallback<ClickEvent>(OnButtonEvent);
+            m_ButtonGroupContainer.RegisterCallback<NavigationSubmitEvent>(OnButtonEvent);
         }
 
-        public override VisualElement contentContainer => visualInput;
+        public override VisualElement contentContainer => m_ButtonGroupContainer ?? this;
 
         public bool isMultipleSelection { get; set; }
 
@@ -29,38 +35,58 @@ namespace UnityEngine.UIElements
         public override void SetValueWithoutNotify(ToggleButtonGroupState newValue)
         {
             base.SetValueWithoutNotify(newValue);
-            var buttons = visualInput.Query<Button>().ToList();
-            for (int i = 0; i < buttons.Count; i++)
-                buttons[i].EnableInClassList(buttonCheckedClassName, i < newValue.length && newValue[i]);
-        }
-
-        private void OnClick(ClickEvent evt)
-        {
-            var buttons = visualInput.Query<Button>().ToList();
-            var index = -1;
-            for (var element = evt.target as VisualElement; element != null && element != this; element = element.parent)
+            if (m_ButtonGroupContainer == null)
+                return;
+            int index = 0;
+            foreach (var child in m_ButtonGroupContainer.Children())
             {
-                if (element is Button button)
+                if (child is Button button)
                 {
-                    index = buttons.IndexOf(button);
-                    break;
+                    button.EnableInClassList(buttonCheckedClassName, index < newValue.length && newValue[index]);
+                    index++;
                 }
             }
-            if (index < 0)
-                return;
+        }
 
-            var state = value.length == buttons.Count ? value : new ToggleButtonGroupState(0, buttons.Count);
-            if (isMultipleSelection)
+        private void OnButtonEvent(EventBase evt)
+        {
+            var element = evt.target as VisualElement;
+            while (element != null && element.hierarchy.parent != m_ButtonGroupContainer)
+                element = element.hierarchy.parent;
+            if (!(element is Button clicked))
+                return;
+            int index = 0, count = 0, clickedIndex = -1;
+            foreach (var child in m_ButtonGroupContainer.Children())
             {
-                state[index] = !state[index] || (!allowEmptySelection && state.GetActiveOptions(new int[buttons.Count]).Length == 1);
+                if (child is Button button)
+                {
+                    if (button == clicked)
+                        clickedIndex = index;
+                    index++;
+                    count++;
+                }
             }
-            else
-            {
-                var on = !state[index] || !allowEmptySelection;
-                state = new ToggleButtonGroupState(0, buttons.Count);
-                state[index] = on;
-            }
+            if (clickedIndex < 0)
+                return;
+            var state = value.length == count ? value : new ToggleButtonGroupState(0, count);
+            bool on = !state[clickedIndex];
+            if (!on && !allowEmptySelection && CountOn(state) == 1)
+                return;
+            if (!isMultipleSelection)
+                state.ResetAllOptions();
+            state[clickedIndex] = on;
             value = state;
+        }
+
+        private static int CountOn(ToggleButtonGroupState state)
+        {
+            int n = 0;
+            for (int i = 0; i < state.length; i++)
+            {
+                if (state[i])
+                    n++;
+            }
+            return n;
         }
     }
 }

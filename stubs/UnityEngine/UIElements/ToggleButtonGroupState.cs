@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UIElements.ToggleButtonGroupState (the engine's UI Toolkit): which of a toggle button
-// group's buttons are on, one bit per button (up to 64), with the number of buttons.
+// Stand-in for UnityEngine.UIElements.ToggleButtonGroupState (the engine's UI Toolkit): which of a toggle button group's options
+// are on, as bits of a mask over a number of options.
 using System;
 
 namespace UnityEngine.UIElements
@@ -34,11 +34,13 @@ namespace UnityEngine.UIElements
             }
         }
 
-        // The indexes of the buttons that are on, in order, written into the given span.
+        public void ResetAllOptions() => m_Data = 0;
+
+        // Writes the indices of the options that are on into the span and returns that part of it.
         public Span<int> GetActiveOptions(Span<int> activeOptionsIndices)
         {
             int count = 0;
-            for (int i = 0; i < length && count < activeOptionsIndices.Length; i++)
+            for (int i = 0; i < length; i++)
             {
                 if (this[i])
                     activeOptionsIndices[count++] = i;
@@ -46,14 +48,14 @@ namespace UnityEngine.UIElements
             return activeOptionsIndices.Slice(0, count);
         }
 
+        public static bool operator ==(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => lhs.Equals(rhs);
+
+        public static bool operator !=(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => !lhs.Equals(rhs);
+
         public bool Equals(ToggleButtonGroupState other) => m_Data == other.m_Data && length == other.length;
 
         public override bool Equals(object obj) => obj is ToggleButtonGroupState other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(m_Data, length);
-
-        public static bool operator ==(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => lhs.Equals(rhs);
-
-        public static bool operator !=(ToggleButtonGroupState lhs, ToggleButtonGroupState rhs) => !lhs.Equals(rhs);
     }
 }

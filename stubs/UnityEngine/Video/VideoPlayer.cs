@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Video.VideoPlayer (the engine's video module): keeps the source and the
-// settings the code sets; it has no decoder, so preparing or playing a source reports an error
-// through errorReceived and the player never plays.
+// Stand-in for UnityEngine.Video.VideoPlayer (the engine's video module): its settings and play
+// state are kept; there is no video decoder here, so a video is never prepared: playing or
+// preparing one with a URL reports an error to errorReceived, and nothing is drawn.
 namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
@@ -9,46 +9,35 @@ namespace UnityEngine.Video
 
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
-        // Raised when a source is prepared, which never happens here.
-        public event EventHandler prepareCompleted { add { } remove { } }
+        // Raised when a video is ready to play; without a decoder, never.
+#pragma warning disable 67
+        public event EventHandler prepareCompleted;
+#pragma warning restore 67
 
         public event ErrorEventHandler errorReceived;
 
-        private string urlField;
+        public string url { get; set; }
 
-        // With playOnAwake (the default), an enabled player starts on the source it is given.
-        public string url
-        {
-            get => urlField;
-            set
-            {
-                urlField = value;
-                if (playOnAwake && isActiveAndEnabled)
-                    Play();
-            }
-        }
-
-        public bool playOnAwake { get; set; } = true;
-
-        public VideoRenderMode renderMode { get; set; }
-
-        public bool skipOnDrop { get; set; } = true;
+        public VideoRenderMode renderMode { get; set; } = VideoRenderMode.MaterialOverride;
 
         public RenderTexture targetTexture { get; set; }
 
-        // Never: nothing is ever prepared.
-        public bool isPlaying => false;
+        public bool skipOnDrop { get; set; } = true;
 
-        // Known once the source is prepared: zero here.
-        public double frameRate => 0d;
+        public bool isPrepared { get; private set; }
 
-        public ulong frameCount => 0;
+        public bool isPlaying { get; private set; }
 
+        // Frame size, rate and count of the prepared video; none is ever prepared here.
         public uint width => 0;
 
         public uint height => 0;
 
-        public double length => 0d;
+        public float frameRate => 0f;
+
+        public ulong frameCount => 0;
+
+        public double length => 0;
 
         public long frame { get; set; } = -1;
 
@@ -58,13 +47,24 @@ namespace UnityEngine.Video
         {
             if (string.IsNullOrEmpty(url))
                 return;
-            errorReceived?.Invoke(this, $"Cannot play {url}: this build has no video decoder.");
+            isPrepared = false;
+            errorReceived?.Invoke(this, $"Cannot play {url}: there is no video decoder in this build");
         }
 
-        public void Play() => Prepare();
-
-        public void Pause()
+        public void Play()
         {
+            if (!isPrepared)
+                Prepare();
+            isPlaying = isPrepared;
+        }
+
+        public void Pause() => isPlaying = false;
+
+        public void Stop()
+        {
+            isPlaying = false;
+            frame = -1;
+            time = 0;
         }
     }
 }

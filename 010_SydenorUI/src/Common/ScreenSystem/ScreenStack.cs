@@ -236,7 +236,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             Stack.RemoveAll(s => removedScreens.Contains(s));
 
             // Screens close from the top down, the reverse of the order they were pushed.
-            foreach (var s in removedScreens.Reverse())
+            foreach (var s in Enumerable.Reverse(removedScreens))
             {
                 CloseScreen(s);
             }
@@ -267,7 +267,7 @@ namespace Sydenor.UI.Common.ScreenSystem
                 !x.NeverPop && (doNotPopException == null || !doNotPopException(x))).ToArray();
             Stack.RemoveAll(s => removedScreens.Contains(s));
 
-            foreach (var s in removedScreens.Reverse())
+            foreach (var s in Enumerable.Reverse(removedScreens))
             {
                 CloseScreen(s);
             }
@@ -305,7 +305,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             // Copied before clearing so the list is already empty while controllers run OnClose.
             var stackToRemove = Stack.ToArray();
             Stack.Clear();
-            foreach (var screen in stackToRemove.Reverse())
+            foreach (var screen in Enumerable.Reverse(stackToRemove))
             {
                 CloseScreen(screen);
             }

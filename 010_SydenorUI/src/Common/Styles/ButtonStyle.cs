@@ -1,6 +1,5 @@
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.ExperimentalAssertions;
 
 namespace Sydenor.UI.Common.Styles
 {
@@ -24,8 +23,8 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors, 
             SimpleButtonLayout.LayoutType layout,
             float height,
-            float inset,
-            float space,
+            float inset = 0,
+            float space = 0,
             float iconSize = 0,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
@@ -39,8 +38,8 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors, 
             SimpleButtonLayout layout,
             float height,
-            float inset,
-            float space,
+            float inset = 0,
+            float space = 0,
             float iconSize = 0,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
@@ -64,7 +63,7 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors,
             float height,
             float iconSize,
-            float inset,
+            float inset = 0,
             float space = 0,
             SimpleButtonLayout.LayoutType layout = SimpleButtonLayout.LayoutType.IconOnly,
             int borderSize = 0,
@@ -77,9 +76,9 @@ namespace Sydenor.UI.Common.Styles
             ButtonColors buttonColors,
             float height,
             float iconSize,
-            float inset,
-            float space,
-            SimpleButtonLayout layout,
+            float inset = 0,
+            float space = 0,
+            SimpleButtonLayout layout = null,
             int borderSize = 0,
             float cornerRadius = float.MaxValue
         )

@@ -3,7 +3,6 @@ using NLog;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using PeldaRia.Utils;
-using PeldaRia.Utils.ThreadHelpers;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,7 +116,7 @@ namespace Sydenor.UI.Common.VideoPlayer
 
             videoPlayer.prepareCompleted -= VideoPrepared;
             videoPlayer.errorReceived -= (_, _) => LoadingError?.Invoke();
-            videoContainer.Destroy();
+            Destroy(videoContainer);
         }
 
         #region Update

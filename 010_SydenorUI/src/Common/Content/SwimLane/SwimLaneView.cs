@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.ContentProvider.Grid;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Content.ContainerViews;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Colors;
 using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Sydenor.Backend.ContentProvider.Common;
 using PeldaRia.UI;
 using PeldaRia.UI.ListView;
 using PeldaRia.Utils;
@@ -192,11 +189,11 @@ namespace Sydenor.UI.Common.Content.SwimLane
 			if (errorView != null && errorView.Active)
 			{
 				var errorNode = navigation.Add(errorView.ButtonComponent);
-				return new Node.NavBox(errorNode, errorNode, errorNode, errorNode, null, innerBox: coreBox);
+				return new Node.NavBox(errorNode, errorNode, errorNode, errorNode, null, box: coreBox);
 			}
 			
 			var nodes = GetNodes(navigation);
-			return nodes.Count == 0 ? coreBox : new Node.NavBox(nodes[0], nodes[0], nodes[0], nodes[0], null, innerBox: coreBox);
+			return nodes.Count == 0 ? coreBox : new Node.NavBox(nodes[0], nodes[0], nodes[0], nodes[0], null, box: coreBox);
 		}
 		
 		/// <summary>

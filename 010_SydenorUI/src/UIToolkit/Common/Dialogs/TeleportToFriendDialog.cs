@@ -2,6 +2,7 @@ using System;
 
 using Caliburn.Micro;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
 using Sydenor.Backend.Training;
@@ -39,7 +40,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         /// </summary>
         void IHandle<CompAppActionMessage<CompAppDialogActionData>>.Handle(CompAppActionMessage<CompAppDialogActionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.CloseDialog || message.Data == null)
+            if (message.Action != CompAppIncomingActionType.DialogAction || message.Data == null)
             {
                 return;
             }
@@ -55,7 +56,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             {
                 ResumeAction();
             }
-            if (message.Data.Action == CompAppDialogActionType.StartOver)
+            if (message.Data.Action == CompAppDialogActionType.Restart)
             {
                 StartOverAction();
             }
