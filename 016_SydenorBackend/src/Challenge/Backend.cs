@@ -22,6 +22,10 @@ namespace Sydenor.Backend.Challenge
         /// decided by the implementation.
         /// </summary>
         Task<IReadOnlyList<Models.ChallengeItem>> GetChallengesAsync(ChallengesQueryFilter filter = null);
+        /// <summary>
+        /// The challenges that have the workout as one of their segments.
+        /// </summary>
+        Task<IReadOnlyList<Models.ChallengeItem>> GetWorkoutChallengesAsync(int workoutId);
         Task RegisterToChallengeAsync(string id);
         Task UnregisterFromChallengeAsync(string id);
     }

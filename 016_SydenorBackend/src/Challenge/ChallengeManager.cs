@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using Sydenor.Backend.Challenge.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Sydenor.Backend.Challenge
@@ -21,6 +22,14 @@ namespace Sydenor.Backend.Challenge
         public Task<IReadOnlyList<ChallengeItem>> GetChallengesAsync(ChallengesQueryFilter? filter = null)
         {
             return challengeDataProvider.GetChallengesAsync(filter);
+        }
+
+        public async Task<IReadOnlyList<ChallengeItem>> GetWorkoutChallengesAsync(int workoutId)
+        {
+            var challenges = await challengeDataProvider.GetChallengesAsync();
+            return challenges
+                .Where(c => c.ChallengeSegments.Any(s => s.SegmentType == ChallengeSegmentType.Workout && s.WorkoutId == workoutId))
+                .ToList();
         }
 
         /// <summary>
