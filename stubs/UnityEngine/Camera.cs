@@ -77,5 +77,16 @@ namespace UnityEngine
         }
 
         private float? aspectField;
+
+        // Where a world point falls in the view: x and y from 0 to 1 across it, z the distance in
+        // front of the camera (negative behind it), by the field of view and aspect.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            var local = transform.InverseTransformPoint(position);
+            float f = 1f / (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+            float x = local.x * f / aspect / local.z;
+            float y = local.y * f / local.z;
+            return new Vector3(x * 0.5f + 0.5f, y * 0.5f + 0.5f, local.z);
+        }
     }
 }

@@ -174,5 +174,7 @@ namespace UnityEngine
         // 1 for zero and positive values, -1 for negative ones, as the engine gives.
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
+
+        public static float Exp(float power) => (float)Math.Exp(power);
     }
 }

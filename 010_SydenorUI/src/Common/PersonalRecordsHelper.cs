@@ -64,21 +64,6 @@ namespace Sydenor.UI.Common
             }
         }
 
-        /// <summary>
-        /// The vector icon (under Resources) that stands for a record type.
-        /// </summary>
-        public static string GetIconPath(PersonalRecordType type)
-        {
-            return type switch
-            {
-                PersonalRecordType.LongestRide => "Images/Vector/icon-distance",
-                PersonalRecordType.BiggestClimb => "Images/Vector/icon-elevation",
-                PersonalRecordType.MostEnergy => "Images/Vector/icon-fire",
-                PersonalRecordType.NewFtp => "Images/Vector/icon-cp",
-                _ => "Images/Vector/icon-power"
-            };
-        }
-
         public static string FormatPeriodType(PersonalRecordPeriod type)
         {
             switch (type)

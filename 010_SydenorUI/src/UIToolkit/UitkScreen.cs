@@ -113,6 +113,11 @@ namespace Sydenor.UI.UIToolkit {
         protected virtual bool ApplySafeLeftOffset => false;
         protected virtual bool ApplySafeRightOffset => false;
 
+        /// <summary>
+        /// Whether leaving this screen goes to the home screen (as BaseScreen has it).
+        /// </summary>
+        public virtual bool NavigateToHome => false;
+
         public static UitkScreen GetScreen(IPanel panel) {
             return Panels.FirstOrDefault(x => x.Value == panel).Key;
         }
@@ -166,7 +171,7 @@ namespace Sydenor.UI.UIToolkit {
 
         protected virtual void Update() { }
 
-        protected void OnDestroy() {
+        protected virtual void OnDestroy() {
             messenger?.Unsubscribe(this);
             Panels.Remove(this);
             navigation.TearDown();

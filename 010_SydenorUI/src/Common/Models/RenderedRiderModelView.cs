@@ -682,6 +682,24 @@ namespace Sydenor.UI.Common.Models
             this.hasStoredCameraState = true;
         }
 
+        /// <summary>
+        /// Where a point the given height above the rider's head falls in the rendered image, 0 to 1
+        /// across it; null while no rider is set up or the point is behind the camera.
+        /// </summary>
+        public Vector3? GetHeadViewportPoint(float heightAboveHead)
+        {
+            if (renderCamera == null || renderRiderToTextureContainer == null)
+                return null;
+            if (skeleton == null)
+                skeleton = renderRiderToTextureContainer.GetComponentInChildren<CharacterMainSkeleton>();
+            if (skeleton == null)
+                return null;
+
+            var head = skeleton.BonesCharacter[skeleton.headIndex];
+            var point = renderCamera.WorldToViewportPoint(head.position + Vector3.up * heightAboveHead);
+            return point.z > 0 ? point : null;
+        }
+
         public void ResetCamera()
         {
             if (!this.hasStoredCameraState)

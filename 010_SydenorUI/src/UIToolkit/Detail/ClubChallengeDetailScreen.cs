@@ -551,7 +551,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             if (ct.IsCancellationRequested || lockedRoutes.Count == 0) return;
 
             var screen = Screens.Create<ClubChallengeStartedScreen>();
-            screen.Init(challengeDetailData.Id, clubChallengeManager, lockedRoutes, hasJustLockedRoutes: false);
+            screen.Init(challengeDetailData.Id, clubChallengeManager, lockedRoutes, showContinueButton: false);
             Screens.Push(screen);
         }
 

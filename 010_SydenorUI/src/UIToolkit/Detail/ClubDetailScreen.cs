@@ -932,7 +932,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
             // Content is revealed before scrolling, so the scroll view has a laid-out target.
             ShowContent();
 
-            await scrollView.ScrollToItemAndHighlight(itemToScroll, cts: cts.Token);
+            await scrollView.ScrollToItemAndHighlight(itemToScroll, 30f, 2f, cts: cts.Token);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation) {

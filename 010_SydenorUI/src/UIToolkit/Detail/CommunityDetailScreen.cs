@@ -528,7 +528,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             feedPostToScroll = null;
             feedCommentToScroll = null;
             ShowContent();
-            await scrollView.ScrollToItemAndHighlight(scrollTarget, cts: cts.Token);
+            await scrollView.ScrollToItemAndHighlight(scrollTarget, 30f, 2f, cts: cts.Token);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)

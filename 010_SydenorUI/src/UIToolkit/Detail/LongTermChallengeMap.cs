@@ -124,13 +124,13 @@ namespace Sydenor.UI.UIToolkit.Detail
 			{
 				SwitchStage(1);
 			});
-			stagePreview.SetDisplay(visible: false);
+			stagePreview.SetDisplay(value: false);
 			// The route tile uses visibility rather than display, so it keeps its layout space
 			// while loading.
 			routeTile.Root.visible = false;
-			routeStageIcon.SetDisplay(visible: false);
-			routeOpenInfo.SetDisplay(visible: false);
-			routeSpinner.SetDisplay(visible: true);
+			routeStageIcon.SetDisplay(value: false);
+			routeOpenInfo.SetDisplay(value: false);
+			routeSpinner.SetDisplay(value: true);
 			// Layout changes move the letterbox area, so badge positions must be recalculated.
 			mapImage.RegisterCallback<GeometryChangedEvent>(delegate
 			{
@@ -142,8 +142,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 			// A repaint is needed when the image arrives, because lines and badge positions depend
 			// on the texture size.
 			mapImage.ImageLoaded += mapImage.MarkDirtyRepaint;
-			leftIndicator.SetDisplay(visible: false);
-			rightIndicator.SetDisplay(visible: false);
+			leftIndicator.SetDisplay(value: false);
+			rightIndicator.SetDisplay(value: false);
 			leftIndicator.Clicked(delegate
 			{
 				// Each click scrolls by one reward column.
@@ -287,8 +287,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 		private async Task LoadRouteTile(LongTermChallengeStageData stage, CancellationToken ct)
 		{
 			routeTile.Root.visible = false;
-			routeStageIcon.SetDisplay(visible: false);
-			routeSpinner.SetDisplay(visible: true);
+			routeStageIcon.SetDisplay(value: false);
+			routeSpinner.SetDisplay(value: true);
 			await Awaitable.BackgroundThreadAsync();
 			// Delay cancellation throws OperationCanceledException, so fast stage switching ends
 			// superseded loads before they reach the route fetch.
@@ -303,8 +303,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 				return;
 			}
 			routeTile.Root.visible = true;
-			routeStageIcon.SetDisplay(visible: true);
-			routeSpinner.SetDisplay(visible: false);
+			routeStageIcon.SetDisplay(value: true);
+			routeSpinner.SetDisplay(value: false);
 			routeTile.Set(new RouteTileViewModel(route), delegate
 			{
 				RemoteAppAction taskOnClickAction = stage.TaskOnClickAction;

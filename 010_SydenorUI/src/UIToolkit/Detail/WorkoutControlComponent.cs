@@ -122,7 +122,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                     SimpleUitkDialog.ButtonStyle.Default,
                     I18n.Get("StartWorkoutButton"),
                     closeDialog: true,
-                    result: true));
+                    setResult: true));
             Screens.ShowUitkDialog(dialog);
             var result = await dialog.Lifetime.Task;
             return result is true;

@@ -80,14 +80,14 @@ namespace Sydenor.UI.UIToolkit.Device
 
 			trainerManager = IoC.Get<TrainerManager>();
 
-			helpButton = root.AssertQ<Button>("HelpButton")
-				.Clicked(ShowHelp, "help");
+			helpButton = root.AssertQ<Button>("HelpButton");
+			helpButton.Clicked(ShowHelp, "help");
 
-			closeButton = root.AssertQ<Button>("CloseButton")
-				.Clicked(Close, "close");
+			closeButton = root.AssertQ<Button>("CloseButton");
+			closeButton.Clicked(Close, "close");
 
-			continueButton = root.AssertQ<Button>("ContinueButton")
-				.Clicked(Continue, "continue");
+			continueButton = root.AssertQ<Button>("ContinueButton");
+			continueButton.Clicked(Continue, "continue");
 
 			table = root.AssertQ("Table");
 			loadingSpinner = root.AssertQ("LoadingSpinner");
@@ -146,8 +146,8 @@ namespace Sydenor.UI.UIToolkit.Device
 				this.trainerData = items
 					.Where(x => x.IsClassicTrainer)
 					.OrderBy(x => !x.IsFeatured).ThenBy(x => x.Brand)
-					.GroupBy(x => x.Brand, (g) => (g.Key, g
-						.OrderBy(t => t.Name).GroupBy(t => t.Name, (tt) => (tt.Key, tt.ToList()))
+					.GroupBy(x => x.Brand, (brand, g) => (brand, g
+						.OrderBy(t => t.Name).GroupBy(t => t.Name, (name, tt) => (name, tt.ToList()))
 						.ToList()))
 					.ToList();
 

@@ -326,9 +326,9 @@ namespace Sydenor.UI.UIToolkit.Device
                 // box.
                 ConnectionInterface? connectionInterface = (device is SingleDeviceWrapper wrapper ? wrapper.Device : device) switch
                 {
+                    WftnpDevice => ConnectionInterface.WFTNP,
                     BleDevice => ConnectionInterface.BLE,
                     AntDevice => ConnectionInterface.ANT,
-                    WftnpDevice => ConnectionInterface.WFTNP,
                     SimulatorDevice => ConnectionInterface.Simulator,
                     _ => null
                 };
@@ -426,7 +426,8 @@ namespace Sydenor.UI.UIToolkit.Device
             {
                 // Formatting follows the current UnitSystem, and the unit is upper-cased to match
                 // the invalid-sample branch.
-                var (formattedValue, fUnit) = attribute.ToUiAttribute().FormatAttributeParts(sample.Value, UnitSystem);
+                var formattedParts = attribute.ToUiAttribute().FormatAttributeParts(sample.Value, UnitSystem);
+                var (formattedValue, fUnit) = (formattedParts[0], formattedParts[1]);
 
                 label.text = formattedValue;
                 unit.text = fUnit?.ToUpper();

@@ -413,7 +413,8 @@ namespace Sydenor.UI.UIToolkit.Device
             }
             else
             {
-                var (valueText, unitText) = attribute.ToUiAttribute().FormatAttributeParts(sample.Value, UnitSystem);
+                var valueParts = attribute.ToUiAttribute().FormatAttributeParts(sample.Value, UnitSystem);
+                var (valueText, unitText) = (valueParts[0], valueParts[1]);
                 selectedDeviceValue.text = valueText;
                 selectedDeviceUnit.text = unitText?.ToUpper();
             }

@@ -220,7 +220,7 @@ namespace Sydenor.UI.UIToolkit.Device
             => !ConfiguredShiftInputs.IsEmpty;
 
         private bool HasLowerShifters
-            => ConfiguredShiftInputs.HasLowerShifters();
+            => ShiftInputs.HasLowerShifters(ConfiguredShiftInputs);
 
         private void ShowRangeDropDown()
         {

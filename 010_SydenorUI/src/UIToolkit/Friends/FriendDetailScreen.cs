@@ -246,7 +246,7 @@ namespace Sydenor.UI.UIToolkit.Friends
             // The event title takes precedence and the route name is the fallback when the friend
             // is not in an event.
             activityTitle.text = eventDetail?.Title ?? routeOverview.Name;
-            activitySubtitle.SetTextOrHide(eventDetail?.GetEventTimeStatusText());
+            activitySubtitle.SetTextOrHide(eventDetail == null ? null : EventTimeHelper.GetEventTimeStatusText(eventDetail.StartTimeUtc, eventDetail.Status, eventDetail.Type));
             activityImage.Url = routeOverview.Thumbnail;
             activityRouteProfile.SetData(routeOverview.SimplifiedGeometryPoints, routeOverview.AscendedMeters, 0f);
 

@@ -160,7 +160,7 @@ namespace Sydenor.UI.UIToolkit.Ftp
             // The estimated value is fetched whatever the toggle state, so the label is already
             // filled if the rider switches auto mode on later.
             autoEstimateFtpToggle.value = userProfile.HasAutoEstimatedFtpSet;
-            _ = SetAutoEstimateFtp().AsyncCall();
+            SetAutoEstimateFtp().AsyncCall();
             
             // The handler is set before Value is assigned, so the starting FTP goes through the
             // same check. Invalid input only marks the field; ftpValue keeps the last valid

@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Login
             I18n.Instance.SetLang(language);
 
             appSettingsManager.Save(s => s.LocalFallbackLanguage = language);
-            messenger.PublishOnBackgroundThread(new BasicSelectedLanguageChangedMessage(language));
+            IoC.Get<IEventAggregator>().PublishOnBackgroundThread(new BasicSelectedLanguageChangedMessage(language));
             UIController.Instance.AppCommandDispatcher.Dispatch(new NavigateToStartUpScreenCommand());
         }
     }

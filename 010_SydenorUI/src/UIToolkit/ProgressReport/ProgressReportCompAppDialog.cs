@@ -21,7 +21,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             // sync.
             const string url = "https://companion-app.example/get";
             Root.AssertQ<Label>("Url").text = url;
-            Root.AssertQ<Image>("QRCode").image = QRCodeUtils.GetQRTexture(url, false);
+            Root.AssertQ<Image>("QRCode").image = QRCodeUtils.GetQRTexture(url);
         }
 
         public override void OnEscape()

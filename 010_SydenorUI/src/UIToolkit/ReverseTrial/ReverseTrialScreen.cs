@@ -146,7 +146,7 @@ namespace Sydenor.UI.UIToolkit.ReverseTrial
 			titleLabel.EnableInClassList("negative", messageIsNegative);
 			titleLabel.EnableInClassList("default", !messageIsNegative);
 			descriptionLabel.SetTextOrHide(description);
-            qrCodeImage.image = QRCodeUtils.GetQRTexture(qrCodeUrl, false);
+            qrCodeImage.image = QRCodeUtils.GetQRTexture(qrCodeUrl);
             infoTitleLabel.text = infoTitle;
             infoDescriptionLabel.text = infoDescription;
             

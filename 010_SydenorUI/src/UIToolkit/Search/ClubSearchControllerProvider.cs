@@ -82,7 +82,7 @@ public class ClubSearchControllerProvider : SearchControllerProvider {
 
     public override void ShowFilterPanel( Action<ISearchFilterData> filterApplied ) { }
 
-    public override ( string text, string cssClass, Action onClick, Func<Task>? onClickAsync ) TitleLinkButton() {
+    public override ( string, string, Action, Func<Task> ) TitleLinkButton() {
         return (
             text: I18n.Get( "SocialCreateClubLabel" ),
             cssClass: "create-club-button",
@@ -92,7 +92,7 @@ public class ClubSearchControllerProvider : SearchControllerProvider {
     }
 
     private async Task OpenCreateClubAsync() {
-        const RidersPortalAuthUrl authUrl = RidersPortalAuthUrl.SocialCreateClub;
+        var authUrl = RidersPortalAuthUrl.SocialCreateClub;
         // Without an external browser the public page is shown as a QR code to open on another
         // device, with no sign-in URL requested.
         if ( !AppConfig.CanUseExternalBrowser ) {

@@ -279,7 +279,7 @@ namespace Sydenor.UI.UIToolkit.Social
             // An event title takes priority over the route name. The subtitle with the event time
             // is hidden when there is no event.
             activityTitle.text = (eventDetail?.Title ?? routeOverview.Name)?.ToUpper();
-            activitySubtitle.SetTextOrHide(eventDetail?.StartTimeUtc.GetEventTimeStatusText(eventDetail.Status, eventDetail.Type));
+            activitySubtitle.SetTextOrHide(eventDetail == null ? null : EventTimeHelper.GetEventTimeStatusText(eventDetail.StartTimeUtc, eventDetail.Status, eventDetail.Type));
             activityImage.Url = routeOverview.Thumbnail;
             // The last argument is passed as zero.
             activityRouteProfile.SetData(routeOverview.SimplifiedGeometryPoints, routeOverview.AscendedMeters, 0);

@@ -50,7 +50,7 @@ namespace Sydenor.UI.UIToolkit.Video
 
             // Background must be the first frame rendered, to be visible behind the scene.
             videoContainerCamera.depth = -1;
-            videoContainerCamera.clearFlags = CameraClearFlags.Color;
+            videoContainerCamera.clearFlags = CameraClearFlags.SolidColor;
             videoContainerCamera.cullingMask = 1 << 9; // Only render image on target texture
 
             var videoPlayerObject = new GameObject("AvrPlayer");

@@ -294,7 +294,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu);
 
                 contentMenu.NestedNavigation(navigation,
-                    down: statusBar);
+                    up: statusBar);
                 navigation.Default = contentMenu;
                 return;
             }
@@ -305,7 +305,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu,
                     left: tryAgainButton);
                 contentMenu.NestedNavigation(navigation,
-                    down: statusBar.Or(tryAgainButton));
+                    up: statusBar.Or(tryAgainButton));
                 tryAgainButton.Navigation(navigation)
                     .Up(statusBar)
                     .Left(contentMenu);
@@ -316,7 +316,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                 down: contentMenu,
                 left: content);
             contentMenu.NestedNavigation(navigation,
-                down: statusBar.Or(content),
+                up: statusBar.Or(content),
                 down: content);
 
             // Goal buttons link up and down among themselves; the topmost falls back to the

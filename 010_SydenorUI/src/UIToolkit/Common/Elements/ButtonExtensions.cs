@@ -228,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements
             me.AddManipulator(new MouseClickable(clickAction));
         }
 
-        public static void SetSoftEnabled(this Button me, bool enabled)
+        public static void SetSoftEnabled(this VisualElement me, bool enabled)
         {
             // This is a no-op when the button is already in the requested state, so the warning is
             // logged at most once per actual change.

@@ -189,6 +189,21 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             partDetails?.SetDisplay(show);
         }
 
+        /// <summary>
+        /// The panel position of a point the given height above the rider's head in the avatar
+        /// image; null while the head has no place in it.
+        /// </summary>
+        public Vector2? GetPointAboveHead(float heightAboveHead)
+        {
+            var viewport = renderedRiderModelView.GetHeadViewportPoint(heightAboveHead);
+            if (viewport == null)
+                return null;
+
+            var bounds = avatarContainer.worldBound;
+            // The image's y grows upwards and the panel's downwards.
+            return new Vector2(bounds.xMin + viewport.Value.x * bounds.width, bounds.yMax - viewport.Value.y * bounds.height);
+        }
+
         public void ResetAvatarCamera()
         {
             renderedRiderModelView.ResetCamera();

@@ -50,7 +50,7 @@ namespace Sydenor.UI.UIToolkit.Search.Filters
 
             button.SetDisplay(true);
             button.Selected = true;
-            button.Text = CreateText(filterState.AvgSlope.min, filterState.AvgSlope.max);
+            button.Text = CreateText(filterState.AvgSlope.Min, filterState.AvgSlope.Max);
         }
 
         private string CreateText(int? min, int? max)

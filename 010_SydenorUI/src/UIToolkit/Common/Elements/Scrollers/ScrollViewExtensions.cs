@@ -21,18 +21,6 @@ public static class ScrollViewExtensions
     }
 
     private static readonly ILogger Log = SydenorLogger.GetLogger();
-
-    /// <summary>
-    /// A wheel turned over the view scrolls this view, not the views around it.
-    /// </summary>
-    public static void EnableHoverWheelScrolling(this ScrollView me)
-    {
-        me.RegisterCallback<WheelEvent>(evt =>
-        {
-            me.scrollOffset += new Vector2(0f, evt.delta.y * me.mouseWheelScrollSize);
-            evt.StopPropagation();
-        });
-    }
     
     public const string NavigateToTopClassName = "navigation-top";
     public const string NavigateToBottomClassName = "navigation-bottom";

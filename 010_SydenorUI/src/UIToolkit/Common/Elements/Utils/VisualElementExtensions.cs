@@ -204,12 +204,6 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
             }
         }
 
-        /// <summary>
-        /// The script an element carries in its userData (templates that store themselves there),
-        /// or null.
-        /// </summary>
-        public static T AttachedScript<T>(this VisualElement me) where T : class => me?.userData as T;
-
         public static List<VisualElement> ChildrenList(this VisualElement me) {
             if (me == null) {
                 return new List<VisualElement>();
