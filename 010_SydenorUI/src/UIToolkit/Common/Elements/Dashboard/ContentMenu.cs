@@ -130,9 +130,12 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
             OnNavigateTo?.Invoke();
         }
         
-        public ContentMenu (VisualElement root, Action backButtonAction) : this(root)
+        /// <summary>
+        /// The back button's clicks are reported under backButtonAnalyticsName when one is given.
+        /// </summary>
+        public ContentMenu (VisualElement root, Action backButtonAction, string backButtonAnalyticsName = null) : this(root)
         {
-            SetCompactMode(backButtonAction);
+            SetCompactMode(backButtonAction, backButtonAnalyticsName);
         }
         
         public ContentMenu (VisualElement root, ContentMenuButton currentTab) : this(root)
@@ -140,7 +143,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
             SetDashboardMode(currentTab);
         }
 
-        public void SetCompactMode(Action backButtonAction)
+        public void SetCompactMode(Action backButtonAction, string backButtonAnalyticsName = null)
         {
             backButton.SetDisplay(true);
             foreach (var t in dashboardButtons)
@@ -148,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
 
             // Each call registers the action again via Clicked, so repeated calls may leave more
             // than one handler attached.
-            backButton.Clicked(backButtonAction);
+            backButton.Clicked(backButtonAction, backButtonAnalyticsName);
         }
 
         public void SetDashboardMode(ContentMenuButton currentTab)
