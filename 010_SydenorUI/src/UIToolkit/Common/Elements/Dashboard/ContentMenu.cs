@@ -130,12 +130,9 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
             OnNavigateTo?.Invoke();
         }
         
-        /// <summary>
-        /// The back button's clicks are reported under backButtonAnalyticsName when one is given.
-        /// </summary>
-        public ContentMenu (VisualElement root, Action backButtonAction, string backButtonAnalyticsName = null) : this(root)
+        public ContentMenu (VisualElement root, Action backButtonAction) : this(root)
         {
-            SetCompactMode(backButtonAction, backButtonAnalyticsName);
+            SetCompactMode(backButtonAction);
         }
         
         public ContentMenu (VisualElement root, ContentMenuButton currentTab) : this(root)
@@ -143,7 +140,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
             SetDashboardMode(currentTab);
         }
 
-        public void SetCompactMode(Action backButtonAction, string backButtonAnalyticsName = null)
+        public void SetCompactMode(Action backButtonAction)
         {
             backButton.SetDisplay(true);
             foreach (var t in dashboardButtons)
@@ -151,7 +148,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard
 
             // Each call registers the action again via Clicked, so repeated calls may leave more
             // than one handler attached.
-            backButton.Clicked(backButtonAction, backButtonAnalyticsName);
+            backButton.Clicked(backButtonAction);
         }
 
         public void SetDashboardMode(ContentMenuButton currentTab)
