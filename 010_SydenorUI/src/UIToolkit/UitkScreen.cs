@@ -96,7 +96,7 @@ namespace Sydenor.UI.UIToolkit {
         private UitkDialog modalDialog;
         private IDropdown dropDown;
 
-        protected IAnalyticEventManager bhh;
+        protected IAnalyticEventManager analyticsService;
         protected IEventAggregator messenger;
         public UnitSystem UnitSystem { get; private set; }
 
@@ -119,7 +119,7 @@ namespace Sydenor.UI.UIToolkit {
 
         protected virtual void Awake() {
             BaseController = CreateController();
-            bhh = IoC.Get<IAnalyticEventManager>();
+            analyticsService = IoC.Get<IAnalyticEventManager>();
             messenger = IoC.Get<IEventAggregator>();
             if (this != null) {
                 // listen when any part of UI changes language using Caliburn.Micro
@@ -229,15 +229,30 @@ namespace Sydenor.UI.UIToolkit {
             ScrollViewHookup();
         }
 
-        public void Focus(VisualElement target) {
+        public void Focus(VisualElement target, bool forceActivate = false) {
             if (modalDialog != null) {
-                modalDialog.Navigation.Focus(target);
+                modalDialog.Navigation.Focus(target, forceActivate);
             }
             else if (dropDown != null) {
-                dropDown.Navigation.Focus(target);
+                dropDown.Navigation.Focus(target, forceActivate);
             }
             else {
-                navigation.Focus(target);
+                navigation.Focus(target, forceActivate);
+            }
+        }
+
+        /// <summary>
+        /// Focuses the first of the targets that can take the focus, in their priority order.
+        /// </summary>
+        public void Focus(UitkNavigation.NavTarget target, bool forceActivate = false) {
+            if (modalDialog != null) {
+                modalDialog.Navigation.Focus(target, forceActivate);
+            }
+            else if (dropDown != null) {
+                dropDown.Navigation.Focus(target, forceActivate);
+            }
+            else {
+                navigation.Focus(target, forceActivate);
             }
         }
 
@@ -247,6 +262,12 @@ namespace Sydenor.UI.UIToolkit {
 
         /// Usually means user tried to close a dialog/screen pressing key
         public virtual void OnEscape() { }
+
+        /// <summary>
+        /// Called each time this screen becomes the top of the screen stack; pushed is false when it
+        /// shows again after a screen above it closed.
+        /// </summary>
+        public virtual void OnScreenAppeared(bool pushed) { }
 
         public void ShowDialog(UitkDialog dialog, bool showCloseButton = true) {
             if (modalDialog != null) {

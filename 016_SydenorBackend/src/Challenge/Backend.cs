@@ -22,6 +22,10 @@ namespace Sydenor.Backend.Challenge
         /// decided by the implementation.
         /// </summary>
         Task<IReadOnlyList<Models.ChallengeItem>> GetChallengesAsync(ChallengesQueryFilter filter = null);
+        /// <summary>
+        /// The challenges that have the workout as one of their segments.
+        /// </summary>
+        Task<IReadOnlyList<Models.ChallengeItem>> GetWorkoutChallengesAsync(int workoutId);
         Task RegisterToChallengeAsync(string id);
         Task UnregisterFromChallengeAsync(string id);
     }
@@ -396,6 +400,8 @@ namespace Sydenor.Backend.ContentProvider
         GroupMemberDetailScreen,
         SearchRoutesScreen,
         Achievements,
+        // A campaign address that opens the club challenge named by its club-challenge-id parameter.
+        MakeMeFit,
         // Content screens that the screen address resolver (010) opens.
         Race,
         Tour,

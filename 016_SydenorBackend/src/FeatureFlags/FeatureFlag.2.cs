@@ -144,5 +144,10 @@ namespace Sydenor.Backend.FeatureFlags
         TargetFrameRate = AppleTV60Fps,
         DisableReverseTrial = HideReverseTrialScreen,
         AnalyticTilePath = TileViewAnalytics,
+
+        // Switches of the first-ride tutorial and of the athlete category in the FTP settings; no
+        // backend key maps them either, so they read as off.
+        TutorialsOff = 34,
+        ValvoLiaFeaturesInAppController = 35,
     }
 }

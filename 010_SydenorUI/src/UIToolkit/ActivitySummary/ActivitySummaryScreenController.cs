@@ -37,6 +37,8 @@ using UnityEngine;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Drives the post-ride summary screen. It tracks the activity's upload state from bus messages
     /// and from a timeout polled every frame. It opens rider-portal pages in a browser or as a QR
@@ -183,7 +185,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 {
                     // After a failed upload the server id may point to nothing useful, so the
                     // authenticated link goes to the list instead.
-                    var authUrl = string.IsNullOrEmpty(activityServerId) || activityUploadState == ActivityUploadState.UploadFailed
+                    var authUrl = string.IsNullOrEmpty(activityServerId) || activityUploadState == ActivityUploadState.Failed
                         ? await this.urlProvider.GetAuthUrl(RidersPortalAuthUrl.MyActivities)
                         : await this.urlProvider.GetAuthUrl(RidersPortalAuthUrl.ActivityDetail, this.activityServerId);
 
@@ -387,12 +389,12 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         }
 
         /// <summary>
-        /// Only a stuck Processing state times out. Uploading, Uploaded and other states are never
+        /// Only a stuck Pending state times out. Uploading, Uploaded and other states are never
         /// changed here.
         /// </summary>
         private void DoActivityProcessCheck()
         {
-            if (activityUploadState != ActivityUploadState.Processing)
+            if (activityUploadState != ActivityUploadState.Pending)
             {
                 return;
             }
@@ -403,7 +405,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
                 return;
             }
 
-            activityUploadState = ActivityUploadState.UploadFailed;
+            activityUploadState = ActivityUploadState.Failed;
             screen.UpdateUploadInfo(activityUploadState);
         }
 
@@ -437,7 +439,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
 
         private async Task UploadPersonalRecords(Texture2D screenshot)
         {
-            var snapshotInfo = SnapshotImageInfo.CreatePersonalRecordImage(screenshot, trainingSessionId);
+            var snapshotInfo = await SnapshotImageInfo.CreatePersonalRecordImageAsync(screenshot, trainingSessionId);
             await this.snapshotManager.UploadAccomplishmentImage(snapshotInfo);
             // Refreshes the screen's snapshot list so it includes the new accomplishment image.
             screen.SetSnapshots(false);
@@ -499,10 +501,10 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.EndTrainingSession:
+                case CompAppIncomingActionType.CloseSummary:
                     this.screen.Close();
                     break;
-                case CompAppIncomingActionType.ToggleFtp:
+                case CompAppIncomingActionType.ToggleSaveFtp:
                     this.screen.ToggleFtp();
                     break;
             }

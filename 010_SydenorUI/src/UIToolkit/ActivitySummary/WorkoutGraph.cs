@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.Workout.Common;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
@@ -134,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             effortGraph.generateVisualContent += DrawEffortGraph;
 
             // by default, the route profile graph is hidden.
-            routeProfileBox.SetDisplay(isOn: false);
+            routeProfileBox.SetDisplay(value: false);
         }
 
         private void OnGraphHover(Vector2 localPosition)
@@ -173,7 +174,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             {
                 hoverInfoTargetIcon.SetDisplay(true);
                 hoverInfoTargetLabel.SetDisplay(true);
-                if (targetedSegment.IntervalType == IntervalType.RampUp)
+                if (targetedSegment.IntervalType == IntervalType.Ramp)
                 {
                     var startWatt = targetedSegment.PrimaryType.ConvertWorkoutUnitsToWatts(
                         targetedSegment.PrimaryStartValue,

@@ -45,7 +45,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     endPhaseDate.HasValue ? TimeTextHelper.Abbreviate(endPhaseDate.Value.ToUniversalTime() - DateTime.UtcNow) : null),
                 ClubChallengePhase.Riding => I18n.Get("ClubChallengeEndsInLabel",
                     endPhaseDate.HasValue ? TimeTextHelper.Abbreviate(endPhaseDate.Value.ToUniversalTime() - DateTime.UtcNow) : null),
-                ClubChallengePhase.Cancelled or ClubChallengePhase.Completed =>
+                ClubChallengePhase.Finished or ClubChallengePhase.Results =>
                     I18n.Get("ClubChallengeCompletedLabel"),
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                 ClubChallengePhase.Upcoming => LockedIcon,
                 ClubChallengePhase.Preparation => LockedIcon,
                 ClubChallengePhase.Riding => CompletedIcon,
-                ClubChallengePhase.Cancelled or ClubChallengePhase.Completed => CompletedIcon,
+                ClubChallengePhase.Finished or ClubChallengePhase.Results => CompletedIcon,
                 _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null)
             };
             return result;
@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
         public static ClubChallengeExtraInfoState GetExtraInfoState(ClubChallengePhase phase, bool hasClubEnoughMembers,
             bool hasQualifiedForRidingPhase, int userGoalsLockedCount, int goalsLockedCount, int goalsCount)
         {
-            if (phase == ClubChallengePhase.Cancelled || phase == ClubChallengePhase.Completed) return ClubChallengeExtraInfoState.None;
+            if (phase == ClubChallengePhase.Finished || phase == ClubChallengePhase.Results) return ClubChallengeExtraInfoState.None;
 
             if (!hasClubEnoughMembers) return ClubChallengeExtraInfoState.NotEnoughMembers;
 
@@ -162,19 +162,19 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             var message = ex.ErrorType switch
             {
-                (ClubChallengeExceptionReason.GoalWasAlreadyLocked) =>
+                (ClubChallengeExceptionReason.AlreadyLocked) =>
                     I18n.Get("ClubChallengeLockRouteAlreadyLockedErrorMessage"),
 
-                (ClubChallengeExceptionReason.MaxGoalsLocksReached) =>
+                (ClubChallengeExceptionReason.MaxLocksReached) =>
                     I18n.Get("ClubChallengeLockRouteMaxLocksReachedErrorMessage"),
 
-                (ClubChallengeExceptionReason.GoalIsNotFromChallenge) =>
+                (ClubChallengeExceptionReason.NotInChallenge) =>
                     I18n.Get("ClubChallengeLockRouteNotInChallengeErrorMessage"),
 
-                (ClubChallengeExceptionReason.LockNotFoundOrNotOwnByUser) =>
+                (ClubChallengeExceptionReason.NotLockedByUser) =>
                     I18n.Get("ClubChallengeLockRouteNotLockedByUserErrorMessage"),
 
-                (ClubChallengeExceptionReason.PhaseIsNotValidToBlockGoal) =>
+                (ClubChallengeExceptionReason.WrongPhase) =>
                     I18n.Get("ClubChallengeLockRouteWrongPhaseErrorMessage"),
 
                 _ => I18n.Get("ClubChallengeLockRouteUnknownErrorMessage")
@@ -190,10 +190,10 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             var message = ex.ErrorType switch
             {
-                (ClubChallengeExceptionReason.GoalIsNotFromChallenge) =>
+                (ClubChallengeExceptionReason.NotInChallenge) =>
                     I18n.Get("ClubChallengeLockRouteNotInChallengeErrorMessage"),
 
-                (ClubChallengeExceptionReason.PhaseIsNotValidToBlockGoal) =>
+                (ClubChallengeExceptionReason.WrongPhase) =>
                     I18n.Get("ClubChallengeUnlockRouteWrongPhaseErrorMessage"),
 
                 _ => I18n.Get("ClubChallengeUnlockRouteUnknownErrorMessage")
@@ -264,9 +264,9 @@ namespace Sydenor.UI.UIToolkit.Clubs
             return new ClubChallengeFormatedResults
             {
                 CompletedAndTotalRoutes = successfullyCompletedGoals,
-                TotalDistance = UnitsFormatter.Format(totalDistanceInMeters.Value, totalDistanceInMeters.Units),
+                TotalDistance = UnitsFormatter.Format(totalDistanceInMeters.Item1, totalDistanceInMeters.Item2, UnitsFormatter.SpacingFormat.Space),
                 TotalDistanceParts = totalDistanceInMeters,
-                TotalElevation = UnitsFormatter.Format(totalElevationInMeters.Value, totalElevationInMeters.Units),
+                TotalElevation = UnitsFormatter.Format(totalElevationInMeters.Item1, totalElevationInMeters.Item2, UnitsFormatter.SpacingFormat.Space),
                 TotalElevationParts = totalElevationInMeters,
                 TotalRidingTime = totalRidingTime,
                 Coins = coins > 0 ? new Coins(coins).GetFormattedValue() : null,

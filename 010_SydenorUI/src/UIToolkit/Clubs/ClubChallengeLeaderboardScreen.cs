@@ -24,6 +24,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Screen that loads one club challenge, its top-club leaderboard and the user's club together,
     /// and switches between loading, error and content views.
@@ -98,7 +100,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             {
                 challengeId = leaderboardScreenAddress.ChallengeId;
             }
-            else if (address.ScreenType == ScreenType.ClubChallengeLeaderboard &&
+            else if (address.ScreenType == ScreenType.ClubChallengeLeaderboardScreen &&
                      address.Parameters.TryGetValue("challenge-id", out var challengeId))
             {
                 this.challengeId = challengeId;
@@ -195,7 +197,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
         public void ShowError()
         {
             content.SetDisplay(false);
-            error.SetDisplay();
+            error.SetDisplay(true);
             loading.SetDisplay(false);
             
             // Visible elements changed, so navigation is rebuilt to match the view now shown.
@@ -206,14 +208,14 @@ namespace Sydenor.UI.UIToolkit.Clubs
         {
             content.SetDisplay(false);
             error.SetDisplay(false);
-            loading.SetDisplay();
+            loading.SetDisplay(true);
             
             ReScan();
         }
 
         private void ShowContent()
         {
-            content.SetDisplay();
+            content.SetDisplay(true);
             error.SetDisplay(false);
             loading.SetDisplay(false);
             
@@ -233,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else if (error.GetDisplay())
             {
-                statusBar.NestedNavigation(navigation, defaultNavigation: tryAgainButton, left: contentMenu);
+                statusBar.NestedNavigation(navigation, down: tryAgainButton, left: contentMenu);
                 contentMenu.NestedNavigation(navigation, right: statusBar.Or(tryAgainButton));
                 tryAgainButton.Navigation(navigation).Up(statusBar).Left(contentMenu);
                 
@@ -241,7 +243,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else
             {
-                statusBar.NestedNavigation(navigation, defaultNavigation: leaderboardTableWidget, left: contentMenu);
+                statusBar.NestedNavigation(navigation, down: leaderboardTableWidget, left: contentMenu);
                 contentMenu.NestedNavigation(navigation, right: statusBar.Or(content));
                 leaderboardTableWidget.AutoNestedNavigation(navigation, up: statusBar, left: contentMenu);
             }

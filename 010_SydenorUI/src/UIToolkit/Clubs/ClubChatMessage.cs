@@ -7,6 +7,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Career;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {
@@ -69,7 +70,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             {
                 // On mobile, a 500 ms long press with 10 px of movement tolerance replaces the
                 // visible report button.
-                if (PeldaRia.Common.Platform.IsMobile)
+                if (global::PeldaRia.Common.Platform.IsMobile)
                 {
                     reportButton.SetDisplay(false);
                     root.AddManipulator(new LongPressManipulator(ReportPressAction(root, messageData, reportAction),

@@ -32,6 +32,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
             CareerManager careerManager)
             : base(root)
         {
+            // Stored on the element, as ClubChatMessage does, so the chat finds the group from it.
+            root.userData = this;
             messageData.Add(data);
 
             var usernameLabel = root.AssertQ<Label>("Username");
@@ -82,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     // and delete is unreachable from this bubble.
                     if (reportAction != null)
                     {
-                        if (PeldaRia.Common.Platform.IsMobile)
+                        if (global::PeldaRia.Common.Platform.IsMobile)
                         {
                             multiActionButton.SetDisplay(false);
                             // On mobile the button is hidden and a long press on the whole bubble
@@ -103,7 +105,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     }
                     else if (deleteMessageAction != null)
                     {
-                        if (PeldaRia.Common.Platform.IsMobile)
+                        if (global::PeldaRia.Common.Platform.IsMobile)
                         {
                             multiActionButton.SetDisplay(false);
                             root.AddManipulator(new LongPressManipulator(DeleteMessageAction(root, messageData,

@@ -17,6 +17,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UIElements;
 using SoldeTia.Bff.Model.Requests;
+using Caliburn.Micro;
 
 namespace Sydenor.UI.UIToolkit.DashboardTutorial
 {
@@ -154,13 +155,13 @@ namespace Sydenor.UI.UIToolkit.DashboardTutorial
         {
             // Completion is reported when the outro appears, without awaiting the result. Saving
             // happens only in CompleteTutorial.
-            questLogActionReporter.ReportAsync(AppAction.DashboardTutorialFinish).AsyncCall();
+            questLogActionReporter.ReportAsync(AppAction.AppTourFinished).AsyncCall();
             HideHighlight();
             gradient.SetDisplay(false);
             messageRect.SetDisplay(false);
             initialPanel.SetDisplay(false);
             // The dashboard underneath switches to the Routes tab while the outro plays.
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Routes));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.RouteTab));
             outroPanel.SetDisplay(true);
             outroAnimation.Play();
             Focus(outroButton, false);

@@ -8,7 +8,6 @@ using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Search;
 using UnityEngine.UIElements;
-using UnityEngine.Video;
 using UnityEngine;
 using Sydenor.Backend.ContentProvider.Container;
 
@@ -59,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // avatar.
                 SetPlain(data.UserName);
             }
-            else if (data.FirebaseUid.IsOfficialSydenorAccount() || !allowSearchLink)
+            else if (SydenorConstants.IsOfficialSydenorAccount(data.FirebaseUid) || !allowSearchLink)
             {
                 info.SetDisplay(true);
                 button.SetDisplay(false);
@@ -104,11 +103,11 @@ namespace Sydenor.UI.UIToolkit.Detail
             var searchScreen = Screens.GetScreen<SearchScreen>();
             if (searchScreen != null)
             {
-                Screens.PopAbove(searchScreen);
+                Screens.PopAbove(searchScreen, null);
                 Screens.Pop(searchScreen);
             }
 
-            Screens.Push(new SearchScreenAddress(SearchScreenType.Regular, createdBy: firebaseUid));
+            Screens.Push(new SearchScreenAddress(SearchScreenType.Route, filterAuthor: firebaseUid));
         }
     }
 }

@@ -42,8 +42,15 @@ using Sydenor.UI.UIToolkit.Social;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Social.Club;
+using Consts = Sydenor.UI.Common.Consts;
+using Styles = Sydenor.UI.Common.Styles;
 
 namespace Sydenor.UI.UIToolkit.Detail {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Detail screen for one club. Content loads once an address arrives through SetAddress and is
     /// reloaded through RequestContainerUpdate. Only one load is live at a time: each new load
@@ -221,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
                 () => Screens.Push(new ClubLeaderboardScreenAddress(clubId)));
             membersWidget = new GroupMembersWidget(
                 root.AssertQ("ClubMembers"),
-                () => Screens.Push(new GroupMembersScreenAddress(clubId, GroupType.ClubGroup)));
+                () => Screens.Push(new GroupMembersScreenAddress(clubId, GroupType.Club)));
 
             // Starts a fresh token so that any load still running is cancelled. It loads as a
             // first load, with reload false, so the loading view shows and a failure shows the
@@ -354,7 +361,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
             wKg.text = "";
             focus.text = "";
             
-            joinButton.text = data.RestrictionType == GroupRestrictionType.Approval 
+            joinButton.text = data.RestrictionType == GroupRestrictionType.ApprovalOnly 
                 ? I18n.Get("SocialRequestToJoinButton").ToUpper() 
                 : I18n.Get("SocialJoinButton").ToUpper();
 
@@ -415,11 +422,11 @@ namespace Sydenor.UI.UIToolkit.Detail {
 
             // The last argument tells the feed that joining is currently blocked, either because
             // the club is full or because the request limit is reached.
-            feedWidget.SetData(isMember, clubId, isOwner, GroupType.ClubGroup, true, ClubIsFull() || MaxRequestsReached()).AsyncCall();
+            feedWidget.SetData(isMember, clubId, isOwner, GroupType.Club, true, ClubIsFull() || MaxRequestsReached()).AsyncCall();
             feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.Approved);
             LoadLeaderboard(data.ApprovalStatus == GroupApprovalStatus.Approved);
             LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
-            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.ClubGroup);
+            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Club);
 
             // Action buttons
             joinButton.AsyncClicked(HandleJoinClubAsync, "join-button");
@@ -502,12 +509,12 @@ namespace Sydenor.UI.UIToolkit.Detail {
             }
             else {
                 switch (data.RestrictionType) {
-                    case GroupRestrictionType.Open:
+                    case GroupRestrictionType.None:
                         tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("SocialClubOpen"),
                             Consts.Colors.Design3.Background.Canvas, null,
                             "Images/Vector/icon-unlock").Root);
                         break;
-                    case GroupRestrictionType.Approval:
+                    case GroupRestrictionType.ApprovalOnly:
                         tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("SocialClubApprovalRequired"),
                             Consts.Colors.Design3.Background.Canvas, null,
                             "Images/Vector/icon-eye").Root);
@@ -523,11 +530,11 @@ namespace Sydenor.UI.UIToolkit.Detail {
         private async Task HandleJoinClubAsync() {
             try {
                 switch (clubData.RestrictionType) {
-                    case GroupRestrictionType.Open: {
+                    case GroupRestrictionType.None: {
                         await socialManager.JoinClubAsync(clubData.Id, cts.Token);
                         break;
                     }
-                    case GroupRestrictionType.Approval: {
+                    case GroupRestrictionType.ApprovalOnly: {
                         await socialManager.JoinGroupRequestAsync(clubData.Id, cts.Token);
                         break;
                     }
@@ -736,7 +743,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
 
             // Ownership is read from clubData at click time rather than from the isOwner field.
             var isOwner = clubData.ClubUserData is {UserRole: GroupUserRole.Owner};
-            Screens.ShowUitkDialog(new InviteToGroupDialog(clubId, GroupType.ClubGroup, isOwner), false);
+            Screens.ShowUitkDialog(new InviteToGroupDialog(clubId, GroupType.Club, isOwner), false);
         }
 
         private async Task CancelRequestButton_Clicked(string clubDataId) {
@@ -890,7 +897,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
                 // 32. The button's resolved size is read at click time, after layout.
                 multiActionDropdown.PlacementOffset = new Vector2(DropdownHalfWidth - multiActionButton.resolvedStyle.width / 2f,
                     DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2f + DropdownHeightOffset);
-                ShowDropdown(multiActionDropdown);
+                ShowDropdown(multiActionDropdown, null);
             }, "club-action-button");
             multiActionDropdown.OnSelect = i => {
                 multiActionsHandlers[i]();
@@ -925,7 +932,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
             // Content is revealed before scrolling, so the scroll view has a laid-out target.
             ShowContent();
 
-            await scrollView.ScrollToItemAndHighlight(itemToScroll, cancellationToken: cts.Token);
+            await scrollView.ScrollToItemAndHighlight(itemToScroll, cts: cts.Token);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation) {

@@ -21,6 +21,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Leaderboard with a friends-only filter; the current user is highlighted in the list or, when
     /// outside it, shown below a separator line.
@@ -116,7 +117,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             var urlProvider = IoC.Get<SydenorUrlProvider>();
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(urlProvider)));
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(urlProvider)));
                 return;
             }
 

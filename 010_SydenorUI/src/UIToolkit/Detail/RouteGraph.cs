@@ -281,11 +281,11 @@ namespace Sydenor.UI.UIToolkit.Detail
             element.AssertQ<Label>("SegmentName").text = segment.Name;
             element.AssertQ<Label>("ClimbCategory").SetTextOrHide(segment.ClimbCategory);
             
-            element.AssertQ("Distance").AssertQ<Label>("Value").text = segment.DistanceMeters.FormatDistance(UnitSystem);
-            element.AssertQ("Climb").AssertQ<Label>("Value").text = segment.ElevationMeters.FormatClimb(UnitSystem);
-            element.AssertQ("Grade").AssertQ<Label>("Value").text = segment.AverageGrade.FormatSlope();
+            element.AssertQ("Distance").AssertQ<Label>("Value").text = Units.FormatDistance(segment.DistanceMeters, UnitSystem);
+            element.AssertQ("Climb").AssertQ<Label>("Value").text = Units.FormatClimb(segment.ElevationMeters, UnitSystem);
+            element.AssertQ("Grade").AssertQ<Label>("Value").text = Units.FormatSlope(segment.AverageGrade);
             
-            element.AssertQ("Grade").SetDisplay(segment.Type == RouteSegmentType.CLIMB);
+            element.AssertQ("Grade").SetDisplay(segment.Type == RouteSegmentType.Climb);
             
             return element;
         }
@@ -299,9 +299,9 @@ namespace Sydenor.UI.UIToolkit.Detail
             element.AssertQ<Label>("SegmentName").text = climb.Name;
             element.AssertQ<Label>("ClimbCategory").SetDisplay(false);
             
-            element.AssertQ("Distance").AssertQ<Label>("Value").text = climb.DistanceMeters.FormatDistance(UnitSystem);
-            element.AssertQ("Climb").AssertQ<Label>("Value").text = climb.ElevationMeters.FormatClimb(UnitSystem);
-            element.AssertQ("Grade").AssertQ<Label>("Value").text = climb.AverageGrade.FormatSlope();
+            element.AssertQ("Distance").AssertQ<Label>("Value").text = Units.FormatDistance(climb.DistanceMeters, UnitSystem);
+            element.AssertQ("Climb").AssertQ<Label>("Value").text = Units.FormatClimb(climb.ElevationMeters, UnitSystem);
+            element.AssertQ("Grade").AssertQ<Label>("Value").text = Units.FormatSlope(climb.AverageGrade);
             
             return element;
         }
@@ -319,7 +319,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // The tuple's relativeRouteDistance field holds the sample's altitude value, because
             // the Y mapping below subtracts routeGraphRect.yMin from it. Its x lives in
             // relativeXPosition.
-            drawData = data.Select((x, i) => (x.relativeRouteDistance, i / count, x.color, x.segmentColor, x.segmentIndex)).ToList();
+            drawData = data.Select((x, i) => (x.Alt, i / count, x.ColorTo, x.ColorFrom, x.SegmentIndex)).ToList();
 
             // Segment starts carry the segment colour and index forward to the samples that
             // follow, so the segment line below changes colour at the exact start point. Ends are

@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // For an FTP test the target is either the user-edited FTP or cleared, leaving the
             // manager default.
-            if (data != null && data.WorkoutType == WorkoutType.FtpTest)
+            if (data != null && data.WorkoutType == WorkoutType.FtpTest20Minutes)
             {
                 if (userManuallyChangedFtp)
                 {
@@ -117,11 +117,11 @@ namespace Sydenor.UI.UIToolkit.Detail
                 new SimpleUitkDialog.ButtonDefinition(
                     SimpleUitkDialog.ButtonStyle.Alternative,
                     I18n.Get("TrainingPlanNotJoinedDialogCancelButton"),
-                    dismissDialog: true),
+                    closeDialog: true),
                 new SimpleUitkDialog.ButtonDefinition(
                     SimpleUitkDialog.ButtonStyle.Default,
                     I18n.Get("StartWorkoutButton"),
-                    dismissDialog: true,
+                    closeDialog: true,
                     result: true));
             Screens.ShowUitkDialog(dialog);
             var result = await dialog.Lifetime.Task;
@@ -152,7 +152,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
                 // Any answer other than Join still starts the workout, just without registration.
                 if (result is OngoingChallengeDialog.Result ongoingChallengeDialogResult &&
-                    ongoingChallengeDialogResult == OngoingChallengeDialog.Result.Join)
+                    ongoingChallengeDialogResult == OngoingChallengeDialog.Result.JoinChallenge)
                 {
                     await challengeManager.RegisterToChallengeAsync(challenge.Id);
                 }

@@ -18,9 +18,12 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using PeldaRia.Utils.Formatters;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.Workout.Common;
+using Consts = Sydenor.UI.Common.Consts;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+	using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 	public class WorkoutGraph: DetailContainerScript, IHandle<TestTargetFtpChangedMessage>
 	{
 		private readonly HorizontalGraphRuler horizontalRuler;
@@ -107,7 +110,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 				// user FTP and any override picked above.
 				userFtp = workoutManager.GetTargetFtp();
 
-				if (workout.WorkoutType == WorkoutType.TestWorkout)
+				if (workout.WorkoutType == WorkoutType.FtpTest20Minutes)
 				{
 					foreach (var segment in segments)
 					{
@@ -245,17 +248,17 @@ namespace Sydenor.UI.UIToolkit.Detail
 		{
 			if (segment == null) return;
 
-			if (segment.IntervalType == IntervalType.Interval)
+			if (segment.IntervalType == IntervalType.Ramp)
 			{
 				var w1 = WorkoutExtensions.ConvertWorkoutUnitsToWatts(segment.PrimaryType, segment.PrimaryStartValue, userWeight,
 					userFtp);
 				var zone1 = FtpZoneInfo.GetSegmentZone(segment.PrimaryStartValue, userWeight, userFtp, segment.PrimaryType);
-				var zone1HexColor = zone1.Color.ToHexRGB();
+				var zone1HexColor = ColorUtils.ToHexRGB(zone1.Color);
 
 				var w2 = WorkoutExtensions.ConvertWorkoutUnitsToWatts(segment.PrimaryType, segment.PrimaryEndValue, userWeight,
 					userFtp);
 				var zone2 = FtpZoneInfo.GetSegmentZone(segment.PrimaryEndValue, userWeight, userFtp, segment.PrimaryType);
-				var zone2HexColor = zone2.Color.ToHexRGB();
+				var zone2HexColor = ColorUtils.ToHexRGB(zone2.Color);
 
 				if (zone1.Name == zone2.Name)
 				{
@@ -271,11 +274,11 @@ namespace Sydenor.UI.UIToolkit.Detail
 				}
 				// Only the number part of the start wattage is used, so the unit appears once,
 				// after the end value.
-				hoverInfoTarget.text = $"{Units.FormatPowerParts(w1)[0]} - {Units.FormatPower(w2)}";
-				if (segment.SecondaryType == SegmentType.SecondaryCadence && segment.GetSecondaryValue() > 0)
+				hoverInfoTarget.text = $"{Units.FormatPowerParts(w1).Item1} - {Units.FormatPower(w2)}";
+				if (segment.SecondaryType == SegmentType.Cadence && segment.GetSecondaryValue() > 0)
 				{
 					hoverInfo.AddToClassList("shows-cadence");
-					hoverInfoCadence.text = $"{Units.FormatCadenceParts(segment.SecondaryMin)[0]} - {Units.FormatCadence(segment.SecondaryMax)}";
+					hoverInfoCadence.text = $"{Units.FormatCadenceParts(segment.SecondaryMin).Item1} - {Units.FormatCadence(segment.SecondaryMax)}";
 				}
 				else
 				{
@@ -298,7 +301,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 				hoverInfoZone.text = z1.Name;
 				hoverInfoZone.style.color = z1.Color;
 				hoverInfoTarget.text = Units.FormatPower(w1);
-				if (segment.SecondaryType == SegmentType.SecondaryCadence && segment.GetSecondaryValue() > 0)
+				if (segment.SecondaryType == SegmentType.Cadence && segment.GetSecondaryValue() > 0)
 				{
 					hoverInfo.AddToClassList("shows-cadence");
 					hoverInfoCadence.text = $"{Units.FormatCadence(segment.GetSecondaryValue())}";
@@ -369,7 +372,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			if (workout == null) return;
 			// Only test workouts set their targets from the test FTP, so other workouts have
 			// nothing to redraw.
-			if (workout.Data.WorkoutType != WorkoutType.TestWorkout) return;
+			if (workout.Data.WorkoutType != WorkoutType.FtpTest20Minutes) return;
 
 			Set(workout);
 		}

@@ -21,9 +21,11 @@ using UnityEngine.InputSystem.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 using Sydenor.UI.UIToolkit.Common.Elements;
+using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+	using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 	public class ClassicTrainerSetupScreen : UitkScreen, IScaling<DashboardScaling>
 	{
 		public override string AnalyticName => "classic-trainer-setup-screen";
@@ -432,7 +434,7 @@ namespace Sydenor.UI.UIToolkit.Device
 				return;
 			}
 
-			Screens.ShowUitkDialog(new QRDialog(
+			Screens.ShowUitkDialog(QRDialog.Create(
 				QRDialogViewModelFactory.CreateFromStringUrl("https://help.example/get-started", I18n.Get("SocialGetStartedContainerButton"))),
 				true);
 		}

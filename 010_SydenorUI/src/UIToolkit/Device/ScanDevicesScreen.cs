@@ -29,6 +29,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Device
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class ScanDevicesScreen : UitkScreen, IScaling<DashboardScaling>
     {
         /// <summary>
@@ -94,6 +95,11 @@ namespace Sydenor.UI.UIToolkit.Device
         private Backend.Device.BaseDevice pendingConnectionDevice;
         private DeviceConnectingScreen connectingScreen;
 
+        /// <summary>
+        /// Set once the user has moved the navigation focus on this screen.
+        /// </summary>
+        private bool NavigationPerformed { get; set; }
+
         public override string AnalyticName => analyticsName;
 
         protected override bool ApplySafeRightOffset => true;
@@ -117,6 +123,7 @@ namespace Sydenor.UI.UIToolkit.Device
         protected override void LoadViews()
         {
             base.LoadViews();
+            root.RegisterCallback<NavigationMoveEvent>(_ => NavigationPerformed = true);
             title = root.AssertQ("Header").AssertQ<Label>("Title");
             debugButton = root.AssertQ<Button>("DebugButton");
             debugButton.Clicked(() => Screens.Push(Screens.Create<DebugDeviceScreen>()));
@@ -204,16 +211,16 @@ namespace Sydenor.UI.UIToolkit.Device
             devicesList.OnConnectingDeviceChanged += OnConnectingDeviceChanged;
             devicesList.DeviceDiscovered += DeviceDiscovered;
 
-            selectedDevice.EnableInClassList("smart-trainer", type == DeviceSourceType.SmartTrainer);
-            selectedDevice.EnableInClassList("classic-trainer", type == DeviceSourceType.ClassicTrainer);
-            selectedDevice.EnableInClassList("power", type == DeviceSourceType.Power);
-            selectedDevice.EnableInClassList("cadence", type == DeviceSourceType.Cadence);
+            selectedDevice.EnableInClassList("smart-trainer", type == DeviceSourceType.CyclingControllable);
+            selectedDevice.EnableInClassList("classic-trainer", type == DeviceSourceType.CyclingSpeedToPower);
+            selectedDevice.EnableInClassList("power", type == DeviceSourceType.CyclingPower);
+            selectedDevice.EnableInClassList("cadence", type == DeviceSourceType.CyclingCadence);
             selectedDevice.EnableInClassList("heart-rate", type == DeviceSourceType.HeartRate);
             selectedDevice.EnableInClassList("remote-control", type == DeviceSourceType.RemoteControl);
             
             selectedDeviceCurrentValue.SetDisplay(type.RequiredAttribute() != SydenorAttribute.None);
-            selectedDeviceClassicOptions.SetDisplay(type == DeviceSourceType.ClassicTrainer);
-            debugButton.SetDisplay(AppConfig.Development.ShowDebugBar && type == DeviceSourceType.SmartTrainer);
+            selectedDeviceClassicOptions.SetDisplay(type == DeviceSourceType.CyclingSpeedToPower);
+            debugButton.SetDisplay(AppConfig.Development.ShowDebugBar && type == DeviceSourceType.CyclingControllable);
 
             UpdateDeviceState();
             // Polling every 500 ms keeps scanning, the selected device panel and the wireless
@@ -314,9 +321,9 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateWirelessIndicators()
         {
-            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Bluetooth) == DeviceAdapterState.Enabled);
-            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ant) == DeviceAdapterState.Enabled);
-            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Wifi) == DeviceAdapterState.Enabled);
+            wirelessIndicatorBluetooth.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE) == DeviceAdapterState.On);
+            wirelessIndicatorAnt.EnableInClassList("on", AntDeviceAdapterFactory.AntPlusSupported && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT) == DeviceAdapterState.On);
+            wirelessIndicatorWifi.EnableInClassList("on", deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WFTNP) == DeviceAdapterState.On);
         }
 
         /// <summary>
@@ -375,9 +382,9 @@ namespace Sydenor.UI.UIToolkit.Device
             // A wrapper exposes its inner device, and a bare BaseDevice is used as it is. Any
             // other kind gives a null interface, which clears all four interface classes.
             var deviceInterface = ((device as SingleDeviceWrapper)?.Device ?? device as Backend.Device.BaseDevice)?.DeviceInfo.Interface;
-            selectedDevice.EnableInClassList("bluetooth", deviceInterface == ConnectionInterface.Bluetooth);
-            selectedDevice.EnableInClassList("wifi", deviceInterface == ConnectionInterface.Wifi);
-            selectedDevice.EnableInClassList("ant", deviceInterface == ConnectionInterface.Ant);
+            selectedDevice.EnableInClassList("bluetooth", deviceInterface == ConnectionInterface.BLE);
+            selectedDevice.EnableInClassList("wifi", deviceInterface == ConnectionInterface.WFTNP);
+            selectedDevice.EnableInClassList("ant", deviceInterface == ConnectionInterface.ANT);
             selectedDevice.EnableInClassList("simulator", deviceInterface == ConnectionInterface.Simulator);
         }
 
@@ -414,7 +421,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateSelectedDeviceClassicTrainerOptions(AbstractDevice device)
         {
-            if (deviceType != DeviceSourceType.ClassicTrainer || device is not Backend.Device.ClassicTrainers.SpeedToPowerDevice sourceDevice)
+            if (deviceType != DeviceSourceType.CyclingSpeedToPower || device is not Backend.Device.ClassicTrainers.SpeedToPowerDevice sourceDevice)
             {
                 return;
             }
@@ -437,7 +444,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
         private void UpdateSelectedDeviceVirtualShifting()
         {
-            if (deviceType != DeviceSourceType.SmartTrainer)
+            if (deviceType != DeviceSourceType.CyclingControllable)
             {
                 virtualShiftingLine.SetDisplay(false);
                 return;
@@ -526,7 +533,7 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             // A smart trainer cannot be removed while an online race that allows only smart
             // trainers is in progress. The rider gets a warning and the screen stays open.
-            if (deviceType == DeviceSourceType.SmartTrainer)
+            if (deviceType == DeviceSourceType.CyclingControllable)
             {
                 var onlineRace = trainingManager.GetTraining<RaceTraining>(t => t.OnlineRace.IsOnlySmartTrainers);
                 if (onlineRace != null)
@@ -590,7 +597,7 @@ namespace Sydenor.UI.UIToolkit.Device
             else
             {
                 Screens.ShowUitkDialog(
-                    new QRDialog(
+                    QRDialog.Create(
                         QRDialogViewModelFactory.CreateFromStringUrl("https://get-started.example/", I18n.Get("SocialGetStartedContainerButton"))), true);
             }
         }

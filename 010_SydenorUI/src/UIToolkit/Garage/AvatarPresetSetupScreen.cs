@@ -22,7 +22,6 @@ using Sydenor.UI.UIToolkit.Garage.Common;
 using Sydenor.UI.UIToolkit.Garage.Menu;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
-using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
 using IEnumerable = System.Collections.IEnumerable;
@@ -103,7 +102,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             loadingSpinner = root.AssertQ("LoadingSpinner");
             
             backButton = root.AssertQ<MenuButton>("BackButton");
-            backButton.Set(image: "Images/Vector/icon-arrow-left");
+            backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             backButton.RegisterCallback<ClickEvent>(_ => Close());
             backButton.RegisterCallback<NavigationSubmitEvent>(_ => Close());
             
@@ -171,7 +170,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         {
             Close();
 
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresetsScreen));
         }
 
         private async Task InitScrollView()
@@ -270,9 +269,9 @@ namespace Sydenor.UI.UIToolkit.Garage
             currentUserSetup = workingSetup;
             
             // to gain performance and reactivity, always publish changes from working setup
-            UserAvatarSetupChangedMessage statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Submitting);
+            UserAvatarSetupChangedMessage statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Started);
             
-            // The Submitting message goes out before the backend call so listeners can update at
+            // The Started message goes out before the backend call so listeners can update at
             // once. Saved or Failed follows, carrying the same initialSetup for comparison.
             messenger.PublishOnUIThread(statusMessage);
 
@@ -283,7 +282,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 workingSetup = await avatarInfoManager.SetCurrentAvatarSetupAsync(workingSetup);
                 
                 // SetCurrentAvatarSetupAsync() can differentiate for gender avatar asset, if that's the case, we only need to send out updated setup
-                statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Saved);
+                statusMessage = new UserAvatarSetupChangedMessage(workingSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Done);
                 
                 messenger.PublishOnUIThread(statusMessage);
             }
@@ -331,7 +330,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 .Build();
             
             // preload ui assets
-            var result = await assetInstanceManager.LoadPrefabsAsync(setupToBeLoaded, withShoes: true);
+            var result = await assetInstanceManager.LoadPrefabsAsync(setupToBeLoaded);
 
             // A failed prefab load throws before the semaphore is taken, so the permit is never
             // held on this path.

@@ -25,7 +25,6 @@ using Sydenor.UI.UIToolkit.Garage.Content;
 using Sydenor.UI.UIToolkit.Garage.Menu;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils.Threading;
-using UI.UIToolkit.Common.Dialogs;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Color = UnityEngine.Color;
@@ -98,7 +97,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             base.LoadViews();
             root.RegisterCallback<GeometryChangedEvent>(GeometryChanged);
             backButton = root.AssertQ<MenuButton>("BackButton");
-            backButton.Set(null, "Images/Vector/icon-arrow-left");
+            backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             backButton.RegisterCallback<ClickEvent>(_ => { BackButtonClicked(); });
             backButton.RegisterCallback<NavigationSubmitEvent>(_ => { BackButtonClicked(); });
             contentContainer = root.AssertQ("ContentContainer");
@@ -172,7 +171,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         private void ShowPresetsScreen()
         {
             Close();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.GaragePresets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.SydenorPresetsScreen));
         }
 
         private void SetCoinsAmount(int amount)
@@ -740,7 +739,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             }
 
             var presetSetup = new UserAvatarSetupBuilder().WithChangedParts(currentPreset.Parts).Build();
-            var presetChangedMessage = new UserAvatarSetupChangedMessage(presetSetup, null, UserAvatarSetupChangedMessage.Status.ModelSaved);
+            var presetChangedMessage = new UserAvatarSetupChangedMessage(presetSetup, null, UserAvatarSetupChangedMessage.Status.Done);
             messenger.PublishOnUIThread(presetChangedMessage);
             contentScrollView.SetCurrentPreset(currentPreset, isCurrentPresetSelected);
         }
@@ -762,20 +761,20 @@ namespace Sydenor.UI.UIToolkit.Garage
             var newSetup = builder.Build();
 
             // parts are changed, but user setup is not updated yet - sending message to update avatar
-            var avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup);
+            var avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Started);
             messenger.PublishOnUIThread(avatarChangedMessage);
 
             try
             {
                 newSetup = await avatarInfoManager.SetCurrentAvatarSetupAsync(newSetup);
                 // current user avatar setup successfully updated
-                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.ModelSaved);
+                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Done);
                 messenger.PublishOnUIThread(avatarChangedMessage);
             }
             catch
             {
                 // saving new user avatar setup failed, notify that saving failed and revert back to the initial avatar
-                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.ModelSaveError);
+                avatarChangedMessage = new UserAvatarSetupChangedMessage(newSetup, initialSetup, UserAvatarSetupChangedMessage.Status.Failed);
                 messenger.PublishOnUIThread(avatarChangedMessage);
             }
         }

@@ -63,7 +63,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			base.LoadViews();
 
 			backButton = root.AssertQ<MenuButton>("BackButton");
-			backButton.Set(customIconPath: "Images/Vector/icon-arrow-left");
+			backButton.Set(null, "Images/Vector/icon-arrow-left", default);
 			backButton.RegisterCallback<ClickEvent>(_ => Close());
 			backButton.RegisterCallback<NavigationSubmitEvent>(_ => Close());
 				
@@ -125,7 +125,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			
 			await Save();
 			base.Close();
-			Screens.NavigateTo(new BasicScreenAddress(ScreenType.GarageMain));
+			Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
 		}
 
 		private async Task Save()
@@ -193,7 +193,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 
 				var message = new UserAvatarSetupChangedMessage(setup,
 					originalAvatarSetup,
-					UserAvatarSetupChangedMessage.Status.ChangesStarted);
+					UserAvatarSetupChangedMessage.Status.Started);
 				
 				messenger.PublishOnUIThread(message);
 			
@@ -205,14 +205,14 @@ namespace Sydenor.UI.UIToolkit.Garage
 					
 					message = new UserAvatarSetupChangedMessage(setup, 
 						originalAvatarSetup,
-						UserAvatarSetupChangedMessage.Status.ChangesFinished);
+						UserAvatarSetupChangedMessage.Status.Done);
 					messenger.PublishOnUIThread(message);
 				}
 				catch
 				{
 					message = new UserAvatarSetupChangedMessage(setup, 
 						originalAvatarSetup,
-						UserAvatarSetupChangedMessage.Status.ChangesError);
+						UserAvatarSetupChangedMessage.Status.Failed);
 					messenger.PublishOnUIThread(message);
 				}
 			}

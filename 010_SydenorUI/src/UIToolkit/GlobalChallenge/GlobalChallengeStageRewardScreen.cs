@@ -25,6 +25,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.GlobalChallenge
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     /// <summary>
     /// Overlay screen listing a stage's coin and XP rewards, avatar part rewards and real-world
     /// rewards, plus a more info link.
@@ -243,7 +244,7 @@ namespace Sydenor.UI.UIToolkit.GlobalChallenge
             // on another device.
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(webUrl)), true);
+                Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(webUrl)), true);
             }
             else
             {

@@ -12,6 +12,7 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 
 namespace Sydenor.UI.UIToolkit.Login;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 /// <summary>
 /// Actions for the unfinished-account screen: open the account portal, or show a QR code when no
@@ -48,7 +49,7 @@ public class UnfinishedAccountScreenController : UitkScreenController
         // no external browser available, so show QR code
         if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
         {
-            var qrDialog = new QRDialog(QRDialogViewModelFactory.CreateFromStringUrl(profileCompletionPublicUrl.ToString(), string.Empty));
+            var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(profileCompletionPublicUrl.ToString(), string.Empty));
             screen.ShowDialog(qrDialog, true);
             // Waits for the QR dialog to close before logging out, so the user has time to scan
             // it.

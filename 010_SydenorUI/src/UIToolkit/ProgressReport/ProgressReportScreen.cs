@@ -19,6 +19,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.ProgressReport
 {
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Progress report screen: the avatar, headline and achievements reveal on fixed delays, while
     /// the two widget columns also wait for Refresh. After a ride an animated screen may be pushed
@@ -152,7 +153,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             continueButton = root.AssertQ<Button>("ContinueButton");
             continueButton.Clicked(Close, "continue");
 
-            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close, "back");
+            contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close);
 
             // Loads with a null argument; OnAvatarLoaded completes the rider's half of the reveal.
             avatarView.LoadAvatar(null);
@@ -222,7 +223,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
                     {
                         if (Screens.GetScreen<ProgressReportAnimatedScreen>(s => s == animatedScreen) != null)
                         {
-                            Screens.Remove(animatedScreen, forced: true);
+                            Screens.Remove(animatedScreen, closeScreen: true);
                         }
                         else
                         {
@@ -447,7 +448,7 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             }
             else
             {
-                ShowDialog(new ProgressReportCompAppDialog(), modal: true);
+                ShowDialog(new ProgressReportCompAppDialog());
             }
         }
 

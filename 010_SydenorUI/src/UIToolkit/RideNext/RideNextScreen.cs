@@ -95,7 +95,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
         {
             // Tells the companion app that the ride-next dialog is open. Close clears it again.
             signalRAppStateProvider?.SetTrainingSessionDialog(
-                AppTrainingSessionDialogType.RideNext,
+                AppTrainingSessionDialogType.RideNextDialog,
                 DialogDataFactory.CreateRideNextDialogData(data));
 
             title.text = data.Title.ToUpperInvariant();
@@ -151,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
             // route before, the choices appear at once without the done-tag animation. Otherwise
             // they appear only after the animation's callback.
             if (
-                data.RideNextMode == RideNextMode.UserSelection && 
+                data.RideNextMode == RideNextMode.RideLater && 
                 data.WasTrainingModified && 
                 !data.CurrentRouteCompletedBefore)
             {
@@ -175,11 +175,11 @@ namespace Sydenor.UI.UIToolkit.RideNext
             // add the recommended items
             foreach (BaseTileViewModel recommendedItem in data.RecommendedItems)
             {
-                // Only the first recommendation is offered as RideNow; every later one becomes
-                // RideLater.
+                // Only the first recommendation is offered as Recommended; every later one becomes
+                // Normal.
                 RideNextButtonType type = data.RecommendedItems.First() == recommendedItem
-                        ? RideNextButtonType.RideNow
-                        : RideNextButtonType.RideLater;
+                        ? RideNextButtonType.Recommended
+                        : RideNextButtonType.Normal;
 
                 switch (recommendedItem)
                 {
@@ -304,7 +304,7 @@ namespace Sydenor.UI.UIToolkit.RideNext
 
         public override void Close()
         {
-            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.RideNext);
+            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.RideNextDialog);
             
             base.Close();
         }
@@ -359,19 +359,19 @@ namespace Sydenor.UI.UIToolkit.RideNext
         void IHandle<CompAppActionMessage<CompAppDialogActionData>>.Handle(CompAppActionMessage<CompAppDialogActionData> message)
         {
             var data = message?.Data;
-            if (data == null || data.Type != AppTrainingSessionDialogType.RideNext)
+            if (data == null || data.Type != AppTrainingSessionDialogType.RideNextDialog)
             {
                 return;
             }
 
             switch (message.Data.Action)
             {
-                case CompAppDialogActionType.Close:
+                case CompAppDialogActionType.Cancel:
                     // A close from the companion app ends the ride without sending any analytics
                     // event, unlike EndRide.
                     OnEnd?.Invoke();
                     break;
-                case CompAppDialogActionType.AcceptTileSelect:
+                case CompAppDialogActionType.Primary:
                     if (message.Data.Data is RideNextDialogActionData rideNextDialogActionData)
                     {
                         // The index counts the tiles list, where index 0 is the current route's
@@ -390,9 +390,9 @@ namespace Sydenor.UI.UIToolkit.RideNext
         }
         
         /// <summary>
-        /// This stays Default until Init copies the mode from the data. It is included in every
+        /// This stays Ride until Init copies the mode from the data. It is included in every
         /// analytics event.
         /// </summary>
-        private RideNextMode rideNextMode = RideNextMode.Default;
+        private RideNextMode rideNextMode = RideNextMode.Ride;
     }
 }

@@ -28,6 +28,8 @@ using UnityEngine;
 using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Search {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class SearchScreen: UitkScreen, IAddressableScreen, IScaling<DashboardScaling> {
         private SearchScreenController controller;
         private ContentMenu contentMenu;
@@ -287,7 +289,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             // One tile that fails to build is logged and skipped so the rest of the page still
             // loads.
             try {
-                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Normal);
+                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Medium);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
                 
@@ -331,7 +333,7 @@ namespace Sydenor.UI.UIToolkit.Search {
         }
 
         private void OpenSortingDropdown() {
-            var dropdown = Screens.Push(new SortingScreenAddress(ScreenType.Sorting)) as SortingScreen;
+            var dropdown = Screens.Push(new SortingScreenAddress(ScreenType.CollectionSortingScreen)) as SortingScreen;
             // The callback is attached before SetSort seeds the dropdown with the current sort.
             dropdown.OnSortApply = SortSet;
             dropdown.SetSort(CurrentSortSettings());
@@ -349,7 +351,7 @@ namespace Sydenor.UI.UIToolkit.Search {
         private void UpdateSortButton(SortSettings sort) => sortButton.text =
             sort.IsNotDefined ?
                 I18n.Get("SortButton") :
-                I18n.Get("SortButton") + ": " + SortSettingsOptions.GetSortKeyText(sort.SortKey);
+                I18n.Get("SortButton") + ": " + sort.Options.GetSortKeyText(sort.SortKey);
 
         /// <summary>
         /// The route defaults are used even though this reads the current filter. Sorting is only
@@ -364,7 +366,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             statusBar.NestedNavigation(
                 navigationToSet,
                 left: contentMenu,
-                firstRight: searchField);
+                right: searchField);
             searchField.Root.Navigation(navigationToSet)
                 .Up(statusBar)
                 .Right(clearButton)
@@ -382,7 +384,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             filterBar?.NestedNavigation(navigationToSet, 
                 up: searchField,
                 down: resultsHeader.Or(results).Or(includeNonOfficialButton),
-                first: filterPanelButton);
+                left: filterPanelButton);
             sortButton.Navigation(navigationToSet)
                 .Left(contentMenu)
                 .Up(filterPanelButton.Or(filterBar?.Root), searchField)
@@ -390,9 +392,9 @@ namespace Sydenor.UI.UIToolkit.Search {
             
             contentMenu.NestedNavigation(navigationToSet, 
                 right: statusBar,
-                up: null, 
-                down: null, 
-                left: null);
+                up: default, 
+                down: default, 
+                left: default);
 
             // content
             var tiles = results.Children().ToList();

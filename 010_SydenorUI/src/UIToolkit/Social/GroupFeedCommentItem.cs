@@ -11,7 +11,9 @@ using Sydenor.Backend.Social;
 using Sydenor.Backend.Social.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Career.Levels;
+using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Formatting;
+using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Analytics;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements.Career;
@@ -22,6 +24,7 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.Social {
   public class GroupFeedCommentItem : UitkTemplateScript, IScrollTargetElement {
@@ -61,7 +64,7 @@ namespace Sydenor.UI.UIToolkit.Social {
 
       VisualElement commentSelectContainer = root.AssertQ("CommentSelectContainer");
       
-      bool isCurrentUser = socialManager.IsCurrentUser(groupFeedCommentData.AuthorId);
+      bool isCurrentUser = socialManager.IsCurrentUser(groupFeedCommentData.Author?.FirebaseUid);
       
       var multiActionButton = root.AssertQ<Button>("CommentActionButton");
       // Hidden by default; on mobile it stays hidden and the long press replaces it.
@@ -133,7 +136,7 @@ namespace Sydenor.UI.UIToolkit.Social {
       messageLabel.text = groupFeedCommentData.Content;
 
       // Fire-and-forget: name, avatar and level fill in after the rest of the item is shown.
-      LoadAuthorData(socialManager, careerManager, groupFeedCommentData.AuthorId, authorLabel, authorAvatar,
+      LoadAuthorData(socialManager, careerManager, groupFeedCommentData.Author?.FirebaseUid, authorLabel, authorAvatar,
           authorLevelBadge)
           .AsyncCall();
     }
@@ -184,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Social {
           ) {
             OptionHeight = DropdownHeight,
           };
-      dropdown.SetTextIconOptions(actionOptions, actionIcons, colors: actionIconColors);
+      dropdown.SetTextIconOptions(actionOptions, actionIcons, -1, actionIconColors);
       // Option index maps to handler index because every option added above also adds exactly one
       // handler, icon and color in the same order.
       dropdown.OnSelect = (i) => { multiActionsHandlers[i](); };
@@ -200,7 +203,7 @@ namespace Sydenor.UI.UIToolkit.Social {
         dropdown.PlacementOffset = new Vector2(
             -(DropdownHalfWidth - anchorButton.resolvedStyle.width / 2.0f),
             -(anchorButton.resolvedStyle.height / 2.0f));
-        ParentScreen.ShowDropdown(dropdown);
+        ParentScreen.ShowDropdown(dropdown, null);
       };
     }
 
@@ -244,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Social {
                 () => {
                   DeleteComment(groupFeedCommentData, socialManager, reloadAction, groupId).AsyncCall();
                 }),
-          }), now: true);
+          }));
     }
 
     private async Task DeleteComment(GroupFeedCommentItemData groupFeedCommentData,
@@ -293,7 +296,7 @@ namespace Sydenor.UI.UIToolkit.Social {
         // A null result from the report call counts as failure and shows the same error toast as
         // an exception.
         if (await socialManager.CreateReportAsync(
-                ReportSubjectType.GROUP_COMMENT,
+                ReportSubjectType.Message,
                 groupFeedCommentData.Id,
                 reportText) == null) {
           SocialReportingUtils.ShowReportErrorToastMessage();

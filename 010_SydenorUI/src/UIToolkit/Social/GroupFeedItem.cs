@@ -163,7 +163,7 @@ namespace Sydenor.UI.UIToolkit.Social
             pinnedBadgeContainer.SetDisplay(groupFeedItemData.IsPinned);
             CreateDropDownActionMenu();
             
-            var (displayName, avatarUrl, careerLevel) = await socialManager.GetAuthorDataAsync(groupFeedItemData.AuthorId);
+            var (displayName, avatarUrl, careerLevel) = await socialManager.GetAuthorDataAsync(groupFeedItemData.Author?.FirebaseUid);
             feedAuthorLabel.text = displayName;
             avatarImage.Url = avatarUrl;
             
@@ -186,7 +186,7 @@ namespace Sydenor.UI.UIToolkit.Social
         {
             // Which options appear depends on two checks: group owners may pin, anyone but the
             // author may report, and the group owner or the author may delete.
-            var isCurrentUser = socialManager.IsCurrentUser(groupFeedItemData.AuthorId);
+            var isCurrentUser = socialManager.IsCurrentUser(groupFeedItemData.Author?.FirebaseUid);
             
             multiActionButton.SetDisplay(true);
             var options = new List<string>();
@@ -251,7 +251,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 multiActionDropdown.PlacementOffset = new Vector2(-(DropdownHalfWidth
                                                                     - multiActionButton.resolvedStyle.width / 2.0f), 
                                                                     DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2.0f + DropdownHeightOffset);
-                ParentScreen.ShowDropdown(multiActionDropdown);
+                ParentScreen.ShowDropdown(multiActionDropdown, null);
             }, "post-action-button");
             // The dropdown reports the index of the chosen option, so the handler list must stay
             // in step with the options list. Every branch above adds one entry to each of the four
@@ -687,7 +687,7 @@ namespace Sydenor.UI.UIToolkit.Social
             try
             {
                 var result =
-                    await socialManager.CreateReportAsync(ReportSubjectType.Post, groupFeedItemData.Id, reportText);
+                    await socialManager.CreateReportAsync(ReportSubjectType.Message, groupFeedItemData.Id, reportText);
 
                 // A null result counts as a failed report and shows the same error toast as an
                 // exception.

@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
     {
       VisualElement floatP = Root.AssertQ("FloatProgress");
       VisualElement segmented = Root.AssertQ("SegmentedProgress");
-      if (data.ProgressType == ProgressType.Whole)
+      if (data.ProgressType == ProgressType.Segments)
       {
         floatP.SetDisplay(false);
         segmented.SetDisplay(true);
@@ -116,10 +116,16 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
     {
       switch (type)
       {
-        case GoalType.DistanceKm:
-          return Units.FormatDistanceParts(value, UnitSystem, floor:floor);
-        case GoalType.ElevationGainM:
-          return Units.FormatClimbParts(value, UnitSystem, floor);
+        case GoalType.Distance:
+        {
+          var (distance, unit) = Units.FormatDistanceParts(value, UnitSystem, floor:floor);
+          return new[] { distance, unit };
+        }
+        case GoalType.Elevation:
+        {
+          var (climb, unit) = Units.FormatClimbParts(value, UnitSystem, floor);
+          return new[] { climb, unit };
+        }
         default:
           // Unknown goal types get one optional decimal and no unit, e.g. 3.25 shows as "3.2" or
           // "3.3" depending on rounding.

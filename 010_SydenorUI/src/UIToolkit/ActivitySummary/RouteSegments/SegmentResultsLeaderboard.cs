@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using Sydenor.Backend.User;
 using Sydenor.Backend.Route.RouteSegments.Model;
 using Sydenor.Backend.Training.Route.RouteSegments;
 using Sydenor.Backend.Utils;
@@ -18,6 +19,8 @@ using System.Collections.Generic;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 {
+	using TimeFormat = Sydenor.Backend.Utils.TimeFormat;
+	using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
 	/// <summary>
 	/// Card for one completed route segment: segment stats, the rider's own result, and two result
 	/// columns built from the expected leaderboards.
@@ -81,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 		{
 			// The rider's entry is a fresh object, so later lookups find it by reference (==), not
 			// by name or time.
-			var myResult = new RouteSegmentLeaderboardEntry(null, resultData.Time, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.MyEffort);
+			var myResult = new RouteSegmentLeaderboardEntry(null, resultData.Time, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.User);
 			var expectedResult = resultData.ExpectedResult;
 
 			var leaderboardTitle = Root.AssertQ<Label>("LeaderboardTitle");
@@ -118,13 +121,13 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			if (index == 0 || expectedResult.Leaderboard.Count == 0)
 			{
 				var trackRecord = leaderboard[0];
-				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == BeRiderGender.Male ? RouteSegmentEffortType.TrackRecordStarMale : RouteSegmentEffortType.TrackRecordStarFemale);
+				leaderboard[0] = new RouteSegmentLeaderboardEntry(trackRecord.FirebaseUid, trackRecord.TimeInSeconds, trackRecord.Name, trackRecord.ProfileImageUrl, resultData.RiderGender == UserGender.Male ? RouteSegmentEffortType.Kom : RouteSegmentEffortType.Qom);
 				// The entry pushed down to second place is rebuilt with the default effort type,
 				// which clears any record marker it carried.
 				if (leaderboard.Count > 1)
 				{
 					var mySecond = leaderboard[1];
-					leaderboard[1] = new RouteSegmentLeaderboardEntry(mySecond.FirebaseUid, mySecond.TimeInSeconds, mySecond.Name, mySecond.ProfileImageUrl);
+					leaderboard[1] = new RouteSegmentLeaderboardEntry(mySecond.FirebaseUid, mySecond.TimeInSeconds, mySecond.Name, mySecond.ProfileImageUrl, default);
 				}
 			}
 
@@ -146,7 +149,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			// strictly-slower rule.
 			if (resultData.TimePr > 0.0)
 			{
-				var timePrEffort = new RouteSegmentLeaderboardEntry(null, resultData.TimePr, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.MyPersonalResult);
+				var timePrEffort = new RouteSegmentLeaderboardEntry(null, resultData.TimePr, resultData.Username, resultData.ProfileImageUrl, RouteSegmentEffortType.Pr);
 				index = friendsLeaderboard.FindIndex(e => resultData.TimePr < e.TimeInSeconds);
 
 				if (index < 0)

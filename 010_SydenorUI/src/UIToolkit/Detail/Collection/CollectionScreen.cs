@@ -29,6 +29,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail.Collection
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class CollectionScreen : UitkScreen, IAddressableScreen, IScaling<DashboardScaling>, IScaling
     {
         private CollectionScreenController controller;
@@ -96,18 +98,18 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
 
             contentMenu = new ContentMenu(root.AssertQ("ContentMenu"), Close);
             statusBar = new StatusBar(root.AssertQ("StatusBar"));
-            error = root.AssertQ(children: "dynamic-error-view");
+            error = root.AssertQ(className: "dynamic-error-view");
             tryAgainButton = error.AssertQ<Button>();
-            loading = root.AssertQ(children: "dynamic-loading");
+            loading = root.AssertQ(className: "dynamic-loading");
 
             backgroundImage = root.AssertQ<RemoteImage>("RemoteImage");
 
-            content = root.AssertQ(children: "dynamic-content");
+            content = root.AssertQ(className: "dynamic-content");
             var scrollView = root.AssertQ<ScrollView>("ContentScrollView");
 
             var header = root.AssertQ("Header");
             title = header.AssertQ<Label>("Title");
-            description = new DescriptionElement(header.AssertQ("Description"), onOpen: null, secondScreenDescription: false);
+            description = new DescriptionElement(header.AssertQ("Description"), customShowMoreAction: null, alwaysAllowClick: false);
             actionButtons = header.AssertQ("Buttons");
             startPlaylistButton = actionButtons.AssertQ<Button>("StartPlaylist");
             editButtons = actionButtons.AssertQ("EditButtons");
@@ -233,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
         {
             sortButton.text = newSortSettings.IsNotDefined
                 ? I18n.Get("SortButton")
-                : $"{I18n.Get("SortButton")}: {SortSettingsOptions.GetSortKeyText(newSortSettings.SortKey)}";
+                : $"{I18n.Get("SortButton")}: {newSortSettings.Options.GetSortKeyText(newSortSettings.SortKey)}";
         }
 
         private void SetBackground(BackgroundImageViewModel background)
@@ -247,17 +249,17 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
 
             backgroundImage.SetDisplay(true);
 
-            if (background.Type == BackgroundImageViewModel.BackgroundType.RemoteUrl)
+            if (background.Type == BackgroundImageViewModel.BackgroundType.Dynamic)
             {
                 backgroundImage.Blurred = background.Blurred;
-                backgroundImage.SetImageSource(imageUrl: background.ResourcePath);
+                backgroundImage.SetImageSource(url: background.ResourcePath);
                 return;
             }
 
             // Resource paths that are not remote URLs are loaded from the bundled Resources
             // folder; if none is found the background is hidden and a warning is logged.
             var texture = Resources.Load<Texture2D>(background.ResourcePath);
-            backgroundImage.SetImageSource(texture: texture);
+            backgroundImage.SetImageSource(localImage: texture);
 
             if (texture == null)
             {
@@ -282,7 +284,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
             collectionControlButtons.Clear();
 
             var remoteAppActions =
-                controller.CollectionMetaData?.RemoteControls?.Where(x => x.ActionType == RemoteAppActionType.RemoteApp)
+                controller.CollectionMetaData?.RemoteControls?.Where(x => x.ActionType == RemoteAppActionType.Button)
                 ?? new List<RemoteAppAction>();
 
             foreach (var remoteAppAction in remoteAppActions)
@@ -710,9 +712,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
             var searchScreen = Screens.GetScreen(s =>
                 s is IAddressableScreen
                 {
-                    Address.ScreenType: ScreenType.workout_search
-                    or ScreenType.workout_search_search
-                    or ScreenType.workout_custom_search
+                    Address.ScreenType: ScreenType.SearchScreen
                 }
             );
 

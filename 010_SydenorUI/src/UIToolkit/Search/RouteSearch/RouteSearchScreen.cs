@@ -23,9 +23,12 @@ using Sydenor.UI.UIToolkit.Search.Sort;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 
 namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class RouteSearchScreen : UitkScreen, IScaling<DashboardScaling>
     {
         private enum ContentState
@@ -96,7 +99,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         /// </summary>
         public void SetInitialUserFilter(string userFirebaseUid)
         {
-            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes();
+            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes(true);
 
             initialFilter.Authors = new List<string> { userFirebaseUid };
             controller.CurrentFilter = initialFilter;
@@ -184,7 +187,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         public void SetTags(IReadOnlyList<RouteTagGroupData> tags)
         {
             // Tags arrive after load, so navigation is rebuilt to take in the new filter chips.
-            filters.Init( tags.Select(x => new FilterTagGroup(x)).ToList(), controller.CurrentFilter, false);
+            filters.Init( tags.Select(SearchTagGroup.FromRouteTagGroup).ToList(), controller.CurrentFilter, false);
             ReScan();
         }
         
@@ -261,7 +264,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             try
             {
-                Tile tile = UitkTileAssets.CreateFromViewModel(tileModel, UitkTileAssets.DefaultSizeType);
+                Tile tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Medium);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
 
@@ -332,7 +335,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         private void OpenSortingDropdown()
         {
             // The sorting screen is pushed over this one and reports back through OnSortApply.
-            SortingScreen sortingScreen = Screens.Push(new SortingScreenAddress(ScreenType.RouteSearchSort)) as SortingScreen;
+            SortingScreen sortingScreen = Screens.Push(new SortingScreenAddress(ScreenType.CollectionSortingScreen)) as SortingScreen;
             sortingScreen.OnSortApply = SortSet;
             sortingScreen.SetSort(CurrentSortSettings());
         }
@@ -353,7 +356,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             // The default sort shows only the plain label; any other shows the key's name after
             // it.
-            sortButton.text = sort.IsDefault ? I18n.Get("SortButton") : I18n.Get("SortButton") + ": " + SortSettingsOptions.GetSortKeyText(sort.SortKey);
+            sortButton.text = sort.IsDefault ? I18n.Get("SortButton") : I18n.Get("SortButton") + ": " + sort.Options.GetSortKeyText(sort.SortKey);
         }
 
         /// <summary>
@@ -366,11 +369,11 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         }
 
         
-        protected override void SetUpNavigation(UitkNavigation navigationToSet)
+        protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             navigationToSet.Default = contentMenu;
             
-            statusBar.NestedNavigation(navigationToSet, defaultLeft: contentMenu, defaultRight: searchField);
+            statusBar.NestedNavigation(navigationToSet, left: contentMenu, right: searchField);
             searchField.Root.Navigation(navigationToSet)
                 .Up(statusBar)
                 .Right(clearButton)
@@ -388,14 +391,14 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 .Up(searchField)
                 .Down(resultsHeader, results, includeNonOfficialButton);
             
-            filters.NestedNavigation(navigationToSet, searchField, UitkNavigationExtensions.OneOf(resultsHeader, results, includeNonOfficialButton), filterPanelButton);
+            filters.NestedNavigation(navigationToSet, searchField, UitkNavigation.NavTarget.OneOf(resultsHeader, results, includeNonOfficialButton), filterPanelButton);
             
             sortButton.Navigation(navigationToSet)
                 .Left(contentMenu)
-                .Up(UitkNavigationExtensions.OneOf(filters.Root, filterPanelButton))
+                .Up(UitkNavigation.NavTarget.OneOf(filters.Root, filterPanelButton))
                 .Down(results, includeNonOfficialButton);
             
-            contentMenu.NestedNavigation(navigationToSet, defaultDown: statusBar);
+            contentMenu.NestedNavigation(navigationToSet, down: statusBar);
             
             // Every tile may move to any other tile; the list is taken once so all tiles share the
             // same targets.
@@ -405,7 +408,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 x.Navigation(navigationToSet)
                     .Left(tiles, contentMenu)
                     .Right(tiles)
-                    .Up(tiles, UitkNavigationExtensions.OneOf(resultsHeader, filterPanelButton))
+                    .Up(tiles, UitkNavigation.NavTarget.OneOf(resultsHeader, filterPanelButton))
                     .Down(tiles);
                 // Tiles are made focusable here, so tiles added since the last navigation build
                 // cannot take focus until it runs again.

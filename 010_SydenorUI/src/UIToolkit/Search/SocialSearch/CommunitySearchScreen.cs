@@ -24,9 +24,13 @@ using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Community search screen. It shows exactly one of five content states and appends result
     /// tiles as the controller pages in more communities.
@@ -186,7 +190,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
         {
             try
             {
-                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Wide);
+                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Large);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
             }
@@ -209,14 +213,14 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             error.SetDisplay(state == ContentState.Error);
         }
 
-        protected override void SetUpNavigation(UitkNavigation navigationToSet)
+        protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             navigationToSet.Default = contentMenu;
 
             statusBar.NestedNavigation(
                 navigationToSet,
                 default,
-                UitkNavigationExtensions.OneOf(linkButton, searchField),
+                UitkNavigation.NavTarget.OneOf(linkButton, searchField),
                 contentMenu);
 
             linkButton.Navigation(navigationToSet)

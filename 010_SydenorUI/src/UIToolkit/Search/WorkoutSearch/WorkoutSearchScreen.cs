@@ -16,8 +16,13 @@ using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
+using Sydenor.Backend.Workout.Search.Model;
+using Sydenor.Backend.Search;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
+	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+	using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
 	/// <summary>
 	/// Workout search screen. It shows exactly one content state at a time and appends tiles page
 	/// by page as the rider scrolls near the bottom.
@@ -131,7 +136,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 
 		// Filters
 		public void SetTags(IReadOnlyList<WorkoutTagGroup> tags) {
-			this.filters.Init(tags.Select(x => new FilterTagGroup(x)).ToList(), controller.CurrentFilter);
+			this.filters.Init(tags.Select(x => new SearchTagGroup(x.Name, x.Slug, x.Tags.Select(t => new SearchTag(t.Slug, t.Name, null)).ToList())).ToList(), controller.CurrentFilter);
 
 			ReScan();
 		}
@@ -226,7 +231,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 			promoHeader.SetDisplay(false);
 		}
 		
-		protected override void SetUpNavigation(UitkNavigation navigationToSet) {
+		protected override void SetUpNavigation(INavigationSetup navigationToSet) {
 			navigationToSet.Default = contentMenu;
 
 			statusBar.NestedNavigation(navigationToSet, down: searchField, left: contentMenu);
@@ -250,7 +255,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 
 			// Down from the filters goes to whichever of the results or the include button is
 			// currently showing.
-			filters.NestedNavigation(navigationToSet, up: searchField, down: UitkNavigationExtensions.OneOf(new VisualElement[] { results, includeNonOfficialButton }), left: filterPanelButton);
+			filters.NestedNavigation(navigationToSet, up: searchField, down: UitkNavigation.NavTarget.OneOf(new VisualElement[] { results, includeNonOfficialButton }), left: filterPanelButton);
 
 			contentMenu.NestedNavigation(navigationToSet, right: statusBar);
 

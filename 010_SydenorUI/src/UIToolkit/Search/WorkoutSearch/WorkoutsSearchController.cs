@@ -18,6 +18,7 @@ using PeldaRia.Utils.Threading;
 
 namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
 {
+    using ScreenSystem = Sydenor.UI.Common.ScreenSystem;
     /// <summary>
     /// Pages through workout search results LoadLimit at a time, rebuilding the list whenever
     /// CurrentFilter changes to a different value.
@@ -190,7 +191,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             
             if (screen == null) return;
             var vm =
-                ScreenSystem.Screens.Push(new BasicScreenAddress(ScreenType.TrainingsFiltersPanel)) as
+                ScreenSystem.Screens.Push(new BasicScreenAddress(ScreenType.SearchWorkoutsFilterScreen)) as
                     WorkoutFilterOverlayScreen;
             
             vm.SetFilterData(CurrentFilter, new WorkoutFilterSetup
