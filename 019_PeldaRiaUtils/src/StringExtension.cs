@@ -97,5 +97,13 @@ namespace PeldaRia.Utils
 
             return builder.ToString();
         }
+
+        /// <summary>
+        /// The path with both kinds of directory separator turned into this platform's separator.
+        /// </summary>
+        public static string ReplaceDirSeparator(this string path)
+        {
+            return path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
+        }
     }
 }

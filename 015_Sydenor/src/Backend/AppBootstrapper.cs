@@ -42,7 +42,7 @@ namespace Sydenor.Backend
 			{
 				try
 				{
-					LoggerConfigurator.Configure( PeldaRia.Configurations.SystemConfig.ApplicationDataPath );
+					LoggerConfigurator.Configure( global::PeldaRia.Configurations.SystemConfig.ApplicationDataPath );
 					UtilsLog.Logger = new UtilsLogger();
 					log = SydenorLogger.GetLogger( typeof(AppBootstrapper) );
 
@@ -84,7 +84,7 @@ namespace Sydenor.Backend
 			if( initialized || initializing || IsSecondaryInstance ) return;
 			initializing = true;
 
-			LoggerConfigurator.Configure( PeldaRia.Configurations.SystemConfig.ApplicationDataPath );
+			LoggerConfigurator.Configure( global::PeldaRia.Configurations.SystemConfig.ApplicationDataPath );
 			UtilsLog.Logger = new UtilsLogger();
 			AppConfig.Load();
 			log = SydenorLogger.GetLogger( typeof(AppBootstrapper) );
@@ -130,9 +130,9 @@ namespace Sydenor.Backend
 		static NameChangeStatus UpdateToSydenorDesktop()
 		{
 			string productName;
-			if( PeldaRia.Configurations.SystemConfig.IsDevBuildMacro )
+			if( global::PeldaRia.Configurations.SystemConfig.IsDevBuildMacro )
 				productName = "Sydenor AR Dev";
-			else if( PeldaRia.Configurations.SystemConfig.IsDebugBuildMacro )
+			else if( global::PeldaRia.Configurations.SystemConfig.IsDebugBuildMacro )
 				productName = "Sydenor AR Debug";
 			else
 				productName = "Sydenor AR";
