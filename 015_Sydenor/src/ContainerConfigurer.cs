@@ -145,6 +145,7 @@ namespace Sydenor
 
                 container.Singleton<ARManager>();
                 container.Singleton<IRouteVideoManager, RouteVideoManager>();
+                container.Handler<RouteVideoManager>(c => c.GetInstance<IRouteVideoManager>());
                 container.Singleton<IRouteVideoSelector, RouteVideoSelector>();
                 container.Singleton<TrainerManager>();
                 container.Singleton<Sydenor.Backend.Refreshing.RefreshManager>();

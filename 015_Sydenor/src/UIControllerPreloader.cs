@@ -195,7 +195,7 @@ namespace Sydenor
                     if (user is not null)
                     {
                         // Analytics is fire-and-forget, so sending the event never delays startup.
-                        loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.Regular, user).AsyncCall();
+                        loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.UserId, user).AsyncCall();
                     }
                     return user;
                 }
@@ -205,7 +205,7 @@ namespace Sydenor
                     // A rejected refresh token is an expected outcome, so it is logged as a
                     // warning rather than an error. The user then goes through a normal login.
                     log.Warn("{Name} refresh token rejected, user has to log in again [Code: {Code}]", nameof(TryLoginLastLoggedUser), e.Code);
-                    loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.Regular, e.ToAnalyticReasonMessage()).AsyncCall();
+                    loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.UserId, e.ToAnalyticReasonMessage()).AsyncCall();
                     return null;
                 }
                 catch (Exception e)
@@ -213,7 +213,7 @@ namespace Sydenor
                     // Any other failure also returns null, so a login error never stops startup.
                     StartupTelemetry.SetContext("auto_login", false);
                     log.Error(e, "{Name} failed: {Message}", nameof(TryLoginLastLoggedUser), e.Message);
-                    loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.Regular, e.ToAnalyticReasonMessage()).AsyncCall();
+                    loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.UserId, e.ToAnalyticReasonMessage()).AsyncCall();
                     return null;
                 }
             }
@@ -223,7 +223,7 @@ namespace Sydenor
         {
             try
             {
-                await IoC.Get<UserContainer>().MandatoryDataInit();
+                await IoC.Get<UserContainer>().MandatoryDataInit(default);
             }
             catch (Exception e)
             {
@@ -253,7 +253,7 @@ namespace Sydenor
                     }
                     // Nothing fresh is cached, so block on the version check round trip.
                     StartupTelemetry.SetContext("update_source", "network");
-                    if (await appVersionManager.CheckForUpdateAsync())
+                    if (await appVersionManager.CheckForUpdateAsync(default))
                     {
                         return appVersionManager.IsRequiredUpdate;
                     }

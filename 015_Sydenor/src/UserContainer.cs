@@ -494,12 +494,12 @@ namespace Sydenor
 
             var virtualGearManager = new VirtualGearManager(
                 gearSetProvider: IoC.Get<IGearSetProvider>(),
-                rangePreset: userSettingsManager.GetLocalSettings().GearRangePreset);
+                preset: userSettingsManager.GetLocalSettings().GearRangePreset);
             Set<IVirtualGearManager>(virtualGearManager);
 
             var sampleSourceFactory = new SampleSourceFactory(
                 virtualGearManager: virtualGearManager,
-                remoteControlProtocolController: IoC.Get<IRemoteControlControllerFactory>(),
+                controllerFactory: IoC.Get<IRemoteControlControllerFactory>(),
                 messenger: this.messenger);
             Set<ISampleSourceFactory>(sampleSourceFactory);
 
@@ -522,7 +522,7 @@ namespace Sydenor
             Set(deviceSetManager);
 
             var shiftInputResolver = new ShiftInputResolver(
-                shiftTargetProvider: new BikeDeviceSetShiftTarget(deviceSetManager, userSettingsManager));
+                target: new BikeDeviceSetShiftTarget(deviceSetManager, userSettingsManager));
             Set<IShiftInputResolver>(shiftInputResolver);
             Set<IDisplayGearResolver>(new DisplayGearResolver(virtualGearManager, shiftInputResolver));
 
@@ -621,7 +621,7 @@ namespace Sydenor
 
             // The same route video manager as routeVideoManager above. The download folder is
             // taken from local settings once, at configure time.
-            var routeVideoManager2 = IoC.Get<IRouteVideoManager>();
+            var routeVideoManager2 = IoC.Get<RouteVideoManager>();
             routeVideoManager2.DownloadFolder = userSettingsManager.GetLocalSettings().DownloadsFolder;
 
             var socialManager = new SocialManager(IoC.Get<IBffSocialClient>(), userProfileManager, careerManager,
@@ -694,7 +694,7 @@ namespace Sydenor
             TryCheckPreInitChanges();
 
             if (IoC.Get<INetworkCheckingManager>().CurrentStatus.Status ==
-                NetworkCheckingStatusType.INTERNET_AVAILABLE)
+                NetworkCheckingStatusType.Connected)
             {
                 // Connects are fire-and-forget. Failures are handled by AsyncCall and do not stop
                 // the other hubs or data init.

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application (the engine): the Windows desktop player; its folders lie
-// under the folder given to EngineLoop.SetDataFolder; Quit ends EngineLoop.Run; OpenURL only logs.
+// under the folder given to EngineLoop.SetDataFolder (persistent data under company and product, as
+// the player keeps it); Quit ends EngineLoop.Run; OpenURL only logs.
 using System;
 using System.IO;
 using System.Net.NetworkInformation;
@@ -24,7 +25,7 @@ namespace UnityEngine
 
         public static string dataPath => Path.Combine(EngineLoop.DataFolder, "Data");
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath => Path.Combine(EngineLoop.DataFolder, "Persistent");
+        public static string persistentDataPath => Path.Combine(EngineLoop.DataFolder, companyName, productName);
         public static string temporaryCachePath => Path.Combine(EngineLoop.DataFolder, "Cache");
 
         public static string companyName => EngineLoop.CompanyName;
