@@ -72,7 +72,7 @@ public class GroupMembersScreen : UitkScreen, IScaling<DashboardScaling>, IAddre
     public void SetAddress(ContentProvider_IScreenAddress address)
     {
         Address = address;
-        ScreenAnalytics = new(address);
+        ScreenAnalytics = new Sydenor.Backend.AnalyticsNew.Common.AddressableScreenAnalyticsData(address);
         if (address is not GroupMembersScreenAddress)
         {
             Log.Error($"Invalid address {address} for {nameof(GroupMembersScreen)}");

@@ -9,6 +9,7 @@ using Sydenor.Backend.WeeklyGoal.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Elements;
 
 namespace Sydenor.UI.UIToolkit.WeeklyGoals
 {
@@ -47,7 +48,8 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
         collected.SetDisplay(false);
         cta.SetDisplay(false);
         // The id-based key gives each goal its own claim action.
-        collect.SetDisplay(true).AsyncClicked(async () => await collectCallback?.Invoke(data),$"{data.Id}/claim");
+        collect.SetDisplay(true);
+        collect.AsyncClicked(async () => await collectCallback?.Invoke(data),$"{data.Id}/claim");
       }
       else
       {
@@ -56,7 +58,8 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
         cta.text = data.GetCtaButtonText().ToUpper(); 
         // The button is hidden without a link; the handler still checks, since it is wired either
         // way.
-        cta.SetDisplay(!string.IsNullOrEmpty(data.DeepLinkUrl)).Clicked(()=>CtaClicked(data.DeepLinkUrl),$"{data.Id}/invoke");
+        cta.SetDisplay(!string.IsNullOrEmpty(data.DeepLinkUrl));
+        cta.Clicked(()=>CtaClicked(data.DeepLinkUrl),$"{data.Id}/invoke");
       }
     }
     

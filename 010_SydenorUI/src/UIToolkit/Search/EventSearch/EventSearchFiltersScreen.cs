@@ -338,7 +338,7 @@ namespace Sydenor.UI.UIToolkit.Search.EventSearch
 
                 // The count equals the number of hidden buttons, because one visible slot went to
                 // this button.
-                var expandButton = new SearchFilterButton("expand", $"+{authorsSearchResultsToShow.Count - MaxAuthorsToShow + 1}");
+                var expandButton = new SearchFilterButton("expand", $"+{authorsSearchResultsToShow.Count - MaxAuthorsToShow + 1}", string.Empty);
                 expandButton.SelectionChanged = (_, _) =>
                 {
                     buttonsToHide.ForEach(x => x.SetDisplay(true));

@@ -146,7 +146,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                 await Awaitable.BackgroundThreadAsync();
 
                 // The flag tells the search whether it runs on behalf of a workout selection.
-                RouteSearchResult result = await routeManager.SearchAsync(query, WorkoutSelectionId, ct);
+                SearchResult result = await routeManager.SearchAsync(query, WorkoutSelectionId, ct);
 
                 await Awaitable.MainThreadAsync();
 
@@ -206,7 +206,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
                     Limit = LoadLimit,
                 });
 
-                RouteSearchResult result = await routeManager.SearchAsync(query, null, ct);
+                SearchResult result = await routeManager.SearchAsync(query, null, ct);
 
                 await Awaitable.MainThreadAsync();
 

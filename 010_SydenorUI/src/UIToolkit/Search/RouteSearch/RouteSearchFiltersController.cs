@@ -90,7 +90,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             screen.AuthorSearchResults(new AuthorSearchResults(AuthorSearchResults.State.SearchInProgress));
             
             authorSearchCts = new CancellationTokenSource();
-            _               = DebounceAuthorSearch(searchString, authorSearchCts.Token).AsyncCall();
+            DebounceAuthorSearch(searchString, authorSearchCts.Token).AsyncCall();
         }
 
         private async Task DebounceAuthorSearch(string         searchString,
@@ -105,7 +105,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             if (ct.IsCancellationRequested)
                 return;
             
-            _ = ProcessAuthorSearch(searchString, ct).AsyncCall();
+            ProcessAuthorSearch(searchString, ct).AsyncCall();
         }
         
         private async Task ProcessAuthorSearch(string searchStr, CancellationToken ct)

@@ -99,9 +99,9 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         /// </summary>
         public void SetInitialUserFilter(string userFirebaseUid)
         {
-            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes(true);
+            RouteFilterData initialFilter = RouteFilterData.DefaultState.WithCommunityRoutes(true)
+                .With(authors: new List<string> { userFirebaseUid });
 
-            initialFilter.Authors = new List<string> { userFirebaseUid };
             controller.CurrentFilter = initialFilter;
         }
 
@@ -170,7 +170,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
 
                     // The filter is replaced with a copy, not changed in place, and the filter bar
                     // is then synced without raising its change event.
-                    controller.CurrentFilter = controller.CurrentFilter.CopyWith( f => f.SearchedText = search );
+                    controller.CurrentFilter = controller.CurrentFilter.WithSearchedText(search);
                     filters.UpdateFilter(controller.CurrentFilter, false);
                 }
             );
@@ -306,11 +306,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         /// </summary>
         private void IncludeNonPublic()
         {
-            controller.CurrentFilter = controller.CurrentFilter.CopyWith(f =>
-            {
-                f.IncludeCommunityRoutes = true;
-                f.IncludeNonArRoutes = true;
-            });
+            controller.CurrentFilter = controller.CurrentFilter.With(includeCommunityRoutes: true, includeNonArRoutes: true);
             
             filters.UpdateFilter(controller.CurrentFilter, false);
         }
@@ -343,11 +339,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         private void SortSet(SortSettings sort)
         {
             UpdateSortButton(sort);
-            controller.CurrentFilter = controller.CurrentFilter.CopyWith(f =>
-            {
-                f.SortBy = sort.SortKey;
-                f.SortOrder = sort.SortOrder;
-            });
+            controller.CurrentFilter = controller.CurrentFilter.WithSort(sort.SortKey, sort.SortOrder);
             
             filters.UpdateFilter(controller.CurrentFilter, false);
         }

@@ -101,89 +101,89 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
         {
             // Each tuple holds the tag, its label, a test for whether the filter has the chip
             // checked, and a test that here always returns true.
-            filterButtonGroups.Add(new CustomButtonsFilterGroup(new []
+            filterButtonGroups.Add(new CustomButtonsFilterGroup(new (string, string, Func<ISearchFilterData, bool>, Func<ISearchFilterData, bool>)[]
             {
                 (RecruitingTag, 
                     I18n.Get("SocialSearchRecruiting"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { IsRecruiting: true },
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (OpenToJoinTag, 
                     I18n.Get("SocialClubOpen"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AccessLevel: GroupAccessLevel.Open },
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (ApprovalRequiredTag, 
                     I18n.Get("SocialClubApprovalRequired"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AccessLevel: GroupAccessLevel.Restricted },
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
             }));
             
-            filterButtonGroups.Add(new CustomButtonsFilterGroup(new []
+            filterButtonGroups.Add(new CustomButtonsFilterGroup(new (string, string, Func<ISearchFilterData, bool>, Func<ISearchFilterData, bool>)[]
             {
                 (CasualTag, 
                     I18n.Get("SocialGroupFocusCasual"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { FocusTypes: { } v } && v.Contains(GroupFocusType.Casual),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (RacingTag, 
                     I18n.Get("SocialGroupFocusRacing"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { FocusTypes: { } v } && v.Contains(GroupFocusType.Racing),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (SocialTag, 
                     I18n.Get("SocialGroupFocusSocial"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { FocusTypes: { } v } && v.Contains(GroupFocusType.Social),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
             }));
             
-            filterButtonGroups.Add(new CustomButtonsFilterGroup(new []
+            filterButtonGroups.Add(new CustomButtonsFilterGroup(new (string, string, Func<ISearchFilterData, bool>, Func<ISearchFilterData, bool>)[]
             {
                 (RidingTimeShortTag, 
                     I18n.Get("SocialSearchAvgRidingTimeLessThan1h"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgRidingTimeTypes: { } v } && v.Contains(GroupAvgRidingTimeType.LessThan1Hour),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (RidingTimeMediumTag, 
                     I18n.Get("SocialSearchAvgRidingTimeBetween1And2h"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgRidingTimeTypes: { } v } && v.Contains(GroupAvgRidingTimeType.Between1And2Hours),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (RidingTimeLongTag, 
                     I18n.Get("SocialSearchAvgRidingTimeMoreThan2h"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgRidingTimeTypes: { } v } && v.Contains(GroupAvgRidingTimeType.MoreThan2Hours),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
             }));
             
-            filterButtonGroups.Add(new CustomButtonsFilterGroup(new []
+            filterButtonGroups.Add(new CustomButtonsFilterGroup(new (string, string, Func<ISearchFilterData, bool>, Func<ISearchFilterData, bool>)[]
             {
                 (WKgAllTag, 
                     I18n.Get("SocialSearchAvgWKgAllLevels"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgWattsPerKgTypes: { } v } && v.Contains(GroupAvgWattsPerKgType.AllLevels),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (WKgLessThan2Tag, 
                     I18n.Get("SocialSearchAvgWKgLessThan2"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgWattsPerKgTypes: { } v } && v.Contains(GroupAvgWattsPerKgType.LessThan2),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (WKgBetween2And2_5Tag, 
                     I18n.Get("SocialSearchAvgWKgBetween2And2_5"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgWattsPerKgTypes: { } v } && v.Contains(GroupAvgWattsPerKgType.Between2And2_5),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (WKgBetween2_5And3_25Tag, 
                     I18n.Get("SocialSearchAvgWKgBetween2_5And3_25"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgWattsPerKgTypes: { } v } && v.Contains(GroupAvgWattsPerKgType.Between2_5And3_25),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
                 (WKgMoreThan3_25Tag, 
                     I18n.Get("SocialSearchAvgWKgMoreThan3_25"), 
                     (ISearchFilterData f) => f is SocialSearchFilter { AvgWattsPerKgTypes: { } v } && v.Contains(GroupAvgWattsPerKgType.MoreThan3_25),
-                    (_) => true
+                    (ISearchFilterData _) => true
                 ),
             }));
             

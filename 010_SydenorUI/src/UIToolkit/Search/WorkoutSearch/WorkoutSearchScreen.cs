@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 		}
 
 		// Filters
-		public void SetTags(IReadOnlyList<WorkoutTagGroup> tags) {
+		public void SetTags(IReadOnlyList<SearchTagGroup> tags) {
 			this.filters.Init(tags.Select(x => new SearchTagGroup(x.Name, x.Slug, x.Tags.Select(t => new SearchTag(t.Slug, t.Name, null)).ToList())).ToList(), controller.CurrentFilter);
 
 			ReScan();

@@ -102,7 +102,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             // The request is made off the main thread; the screen is touched only after switching
             // back.
             await Awaitable.BackgroundThreadAsync();
-            IReadOnlyList<WorkoutTagGroup> tags = await workoutManager.GetTagsAsync(default);
+            IReadOnlyList<SearchTagGroup> tags = await workoutManager.GetTagsAsync(default);
             await Awaitable.MainThreadAsync();
             // The component may have been destroyed while the request was pending.
             if (screen == null) return;
@@ -186,7 +186,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
         private async Task ShowFilterPanelAsync()
         {
             await Awaitable.BackgroundThreadAsync();
-            IReadOnlyList<WorkoutTagGroup> tags = await workoutManager.GetTagsAsync(default);
+            IReadOnlyList<SearchTagGroup> tags = await workoutManager.GetTagsAsync(default);
             await Awaitable.MainThreadAsync();
             
             if (screen == null) return;

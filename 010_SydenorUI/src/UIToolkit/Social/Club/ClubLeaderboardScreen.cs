@@ -139,7 +139,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
             tryAgainButton.Clicked(() =>
             {
                 ResetCts();
-                _ = LoadContent(cts.Token, false).AsyncCall();
+                LoadContent(cts.Token, false).AsyncCall();
             });
 
             // Start with loading view
@@ -165,7 +165,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
             clubId = clubLeaderboardScreenAddress.ClubId;
 
             ResetCts();
-            _ = LoadContent(cts.Token, false).AsyncCall();
+            LoadContent(cts.Token, false).AsyncCall();
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
 
                 leaderboardItems.Add(
                     new ClubLeaderboardScreenItem(leaderboardItemAsset.CloneTree(), itemData, currentSortingParameter,
-                            () => { _ = SendFriendRequest(userId, cts.Token).AsyncCall(); }
+                            () => { SendFriendRequest(userId, cts.Token).AsyncCall(); }
                         )
                         .Root
                 );
@@ -317,7 +317,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
                     // UI.
                     cts?.Cancel();
                     cts = new CancellationTokenSource();
-                    _ = LoadContent(cts.Token, true).AsyncCall();
+                    LoadContent(cts.Token, true).AsyncCall();
 
                     sortingButton.FireAnalytics("sorting-button/" + currentSortingParameter.ToAnalyticValue());
                 }
@@ -497,7 +497,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
             // content visible while it runs.
             Address.WithCacheOmit(true);
             ResetCts();
-            _ = LoadContent(cts.Token, true).AsyncCall();
+            LoadContent(cts.Token, true).AsyncCall();
         }
     }
 }

@@ -3,6 +3,11 @@ namespace Sydenor.Backend.Route.Search.Model
     public readonly partial struct RouteFilterData
     {
         /// <summary>
+        /// A distance bound (lower or upper) is set.
+        /// </summary>
+        public bool AffectsDistance => Distance.Min.HasValue || Distance.Max.HasValue;
+
+        /// <summary>
         /// A maximum-slope bound (lower or upper) is set.
         /// </summary>
         public bool AffectsSlopeMax => MaxSlope.Min.HasValue || MaxSlope.Max.HasValue;

@@ -44,6 +44,35 @@ namespace Sydenor.Backend.Route.Search.Model
         public SortOrder SortOrder { get; }
 
         /// <summary>
+        /// Builds the query from the search screen's filters and a page. Countries are sent by
+        /// their two-letter codes, the form a route's CountryCodeIso holds.
+        /// </summary>
+        public SearchQuery(RouteFilterData filter, RequestPagination pagination)
+            : this(
+                filter.SearchedText,
+                filter.SelectedTags,
+                filter.Countries?.Select(c => c.TwoLetterCode).ToList(),
+                filter.Distance.Min,
+                filter.Distance.Max,
+                filter.Ascended.Min,
+                filter.Ascended.Max,
+                filter.MaxSlope.Min,
+                filter.MaxSlope.Max,
+                filter.AvgSlope.Min,
+                filter.AvgSlope.Max,
+                filter.IncludeCommunityRoutes,
+                filter.IncludeNonArRoutes,
+                filter.ExcludeRiddenRoutes,
+                filter.SortBy,
+                filter.SortOrder,
+                filter.Authors,
+                filter.CreatedByFriends,
+                filter.CreatedByMe,
+                pagination ?? new RequestPagination())
+        {
+        }
+
+        /// <summary>
         /// Eta, latitude and longitude bounds, multi-lap and collection slug are always left unset
         /// here, so this constructor can never set them.
         /// </summary>
