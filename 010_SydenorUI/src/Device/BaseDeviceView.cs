@@ -2,7 +2,6 @@ using System;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Device.Trainers;
 using Sydenor.Backend.Device.Tire;
-using Sydenor.Backend.Timer;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;

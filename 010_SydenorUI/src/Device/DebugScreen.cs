@@ -1,10 +1,7 @@
-using Sydenor.Backend.Device.Sensors;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Screens;
-using Sydenor.UI.Device.Sensors;
-using Sydenor.UI.Views;
 using PeldaRia.UI;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using System;
-using Sydenor.Backend.Analytics.Services;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Notifications;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using PeldaRia.Common;

@@ -1,5 +1,4 @@
 using System;
-using Sydenor.Backend.Analytics.Services;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;

@@ -1,6 +1,5 @@
 using System;
 using Sydenor.Backend.Device;
-using Sydenor.Backend.Sentry;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils.Units;
 using PeldaRia.Utils.Formatters;

@@ -6,7 +6,6 @@ using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Buttons;
 using PeldaRia.UI;
-using PeldaRia.UI.Sys.Factories;
 using PeldaRia.Utils;
 using UnityEngine;
 

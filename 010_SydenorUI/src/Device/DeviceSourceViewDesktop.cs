@@ -1,6 +1,3 @@
-using Sydenor.UI.Common.Utils;
-using Sydenor.UI.Device.Tapis.Components;
-using Sydenor.UI.GlobalConstants;
 using PeldaRia.UI;
 
 namespace Sydenor.UI.Device

@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.Buttons;
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Device;
@@ -35,7 +36,7 @@ namespace Sydenor.UI.Device
         public override int GetHeight()
         {
             // The title bar is 100 high on mobile and 152 elsewhere.
-            return PeldaRia.Common.Platform.IsMobile ? 100 : 152;
+            return global::PeldaRia.Common.Platform.IsMobile ? 100 : 152;
         }
 
         protected override void Awake()

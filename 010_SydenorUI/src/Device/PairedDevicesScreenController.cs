@@ -20,7 +20,6 @@ using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Device.Cycling;
 using Sydenor.UI.Device.ClassicTrainers;
 using Sydenor.UI.Device.Extensions;
-using Sydenor.UI.Device.Features.Cycling;
 using Sydenor.UI.Training.Command;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils.Clocks;

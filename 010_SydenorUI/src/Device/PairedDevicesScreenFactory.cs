@@ -1,8 +1,6 @@
 using System;
-using Sydenor.Backend.Features.Cycling;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Device.Cycling;
-using Sydenor.UI.Device.Tapis;
 
 namespace Sydenor.UI.Device
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using Sydenor.UI.Common;
-using Sydenor.UI.Common.Analytics;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;

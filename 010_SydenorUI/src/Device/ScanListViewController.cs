@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sydenor.Backend;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Device.Messages;
-using Sydenor.Backend.SydenorApplication.Controller;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Device;

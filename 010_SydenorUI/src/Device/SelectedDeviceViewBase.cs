@@ -167,7 +167,7 @@ namespace Sydenor.UI.Device {
 
             batteryValueLabel.Hidden = true;
             
-            valuesView = PeldaRia.UI.UIRect.Create<DeviceValuesView>(transform, nameof(valuesView));
+            valuesView = global::PeldaRia.UI.UIRect.Create<DeviceValuesView>(transform, nameof(valuesView));
 
             crankLabel = LabelFactory.Create(transform, 16, FontTypeFace.Proportional);
             crankLabel.name = nameof(crankLabel);
@@ -185,7 +185,7 @@ namespace Sydenor.UI.Device {
             // SetCrankLength there.
             crankButton.OnClick.AddListener(() => Controller.SetCrankLength(crankInputField.Text));
 
-            crankIndicator = PeldaRia.UI.UIRect.Create<UIWaitingIndicatorView>(transform, null);
+            crankIndicator = global::PeldaRia.UI.UIRect.Create<UIWaitingIndicatorView>(transform, null);
             
             // Creation starts collapsed or expanded from the current flags, because ShowCrank and
             // ShowCalibration ignore assignments in this base class.
@@ -229,11 +229,11 @@ namespace Sydenor.UI.Device {
             DebugButton.Hidden = true;
             DebugButton.OnClick.AddListener(Controller.NavigateToDebugScreen);
 
-            InfoView = PeldaRia.UI.UIRect.Create<HWInfoView>(transform, "HWInfoView");
+            InfoView = global::PeldaRia.UI.UIRect.Create<HWInfoView>(transform, "HWInfoView");
             InfoView.RaycastTarget = false;
             
             // Virtual shifting
-            virtualShiftingContainer = PeldaRia.UI.UIRect.Create<UIView>(transform, nameof(virtualShiftingContainer));
+            virtualShiftingContainer = global::PeldaRia.UI.UIRect.Create<UIView>(transform, nameof(virtualShiftingContainer));
             virtualShiftingContainer.BackgroundColor = Colors.Design3.Background.Canvas;
             virtualShiftingContainer.Height = 64;
             virtualShiftingContainer.SetCornerRadius(32f);

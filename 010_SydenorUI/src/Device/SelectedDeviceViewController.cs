@@ -17,7 +17,6 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Consts;
 using PeldaRia.Logging;
 using PeldaRia.UI.Controller;
-using PeldaRia.UI.Drawables;
 using PeldaRia.Utils.Clocks;
 
 namespace Sydenor.UI.Device
@@ -38,7 +37,7 @@ namespace Sydenor.UI.Device
         private DeviceSetManager deviceSetManager;
         private SelectedDeviceViewBase view;
         private DeviceSourceType type;
-        private PeldaRia.Utils.Units.UnitSystem userUnitSystem;
+        private global::PeldaRia.Utils.Units.UnitSystem userUnitSystem;
 
         private DeviceInfoFormatter infoFormatter;
 
@@ -122,7 +121,7 @@ namespace Sydenor.UI.Device
             if (updateValuesTimestamp.SecondsSince() > 0.5)
             {
                 this.UpdateValues(this.device as ISampleSource);
-                updateValuesTimestamp = PeldaRia.Utils.Clocks.Clock.Now;
+                updateValuesTimestamp = global::PeldaRia.Utils.Clocks.Clock.Now;
             }
         }
 

@@ -35,7 +35,7 @@ namespace Sydenor.UI.Device
         /// Returns the value and unit parts; None gives two nulls, Distance and unlisted values
         /// throw.
         /// </summary>
-        public static string[] FormatAttributeParts(this UiSydenorAttribute attribute, double value, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string[] FormatAttributeParts(this UiSydenorAttribute attribute, double value, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
@@ -69,7 +69,7 @@ namespace Sydenor.UI.Device
         /// Returns only the value text; None gives null and Distance takes the first part of the
         /// distance parts.
         /// </summary>
-        public static string FormatAttributeValue(this UiSydenorAttribute attribute, double value, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string FormatAttributeValue(this UiSydenorAttribute attribute, double value, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
@@ -102,28 +102,28 @@ namespace Sydenor.UI.Device
         /// <summary>
         /// Returns only the unit; None gives null, Distance and unlisted values throw.
         /// </summary>
-        public static string FormatAttributeUnit(this UiSydenorAttribute attribute, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string FormatAttributeUnit(this UiSydenorAttribute attribute, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
                 case UiSydenorAttribute.None:
                     return null;
                 case UiSydenorAttribute.HeartRate:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.HeartRate);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.HeartRate);
                 case UiSydenorAttribute.Cadence:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Cadence);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Cadence);
                 case UiSydenorAttribute.Speed:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == PeldaRia.Utils.Units.UnitSystem.Metric ? PeldaRia.Utils.Units.Unit.Kph : PeldaRia.Utils.Units.Unit.Mph);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? global::PeldaRia.Utils.Units.Unit.Kph : global::PeldaRia.Utils.Units.Unit.Mph);
                 case UiSydenorAttribute.Power:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Power);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Power);
                 case UiSydenorAttribute.PowerZone:
                 case UiSydenorAttribute.HeartRateZone:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Zone);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Zone);
                 case UiSydenorAttribute.Ftp:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Watt);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 // Slope returns the Watt unit here.
                 case UiSydenorAttribute.Slope:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Watt);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 case UiSydenorAttribute.Distance:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);

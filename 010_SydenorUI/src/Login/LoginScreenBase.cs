@@ -72,7 +72,7 @@ namespace Sydenor.UI.Login
                 LabelStyles.Text32Bold, Colors.Design3.Text.Muted, I18n.Get("LoginToSydenorSubtitleLabel"));
             urlButton = ButtonFactory.Design3.Create(transform, "urlButton", ButtonStyles.TextLinkButton, I18n.Get("LoginUrlButtonTitle"));
             LabelFactory.Design3.Style(urlButton.Label, LabelStyles.Text32Bold);
-            urlButton.Active = PeldaRia.Common.Platform.IsDesktop;
+            urlButton.Active = global::PeldaRia.Common.Platform.IsDesktop;
             urlButton.OnClick.AddListener(ScreenController.OpenSydenorUrl);
 
             // Both start and failure refresh the login box against the same validator, so field
@@ -117,7 +117,7 @@ namespace Sydenor.UI.Login
             closeButton = CreateCloseButton(transform, "closeButton");
             // The close button is only shown on desktop while in the email step; SetState turns it
             // on for the password step on every platform.
-            closeButton.Active = PeldaRia.Common.Platform.IsDesktop;
+            closeButton.Active = global::PeldaRia.Common.Platform.IsDesktop;
         }
 
         private void InitLoginBox()
@@ -296,7 +296,7 @@ namespace Sydenor.UI.Login
                 case LoginViewState.Login:
                     LogInToSydenorTitle.Text = I18n.Get("LoginToSydenorTitleLabel");
                     LogInToSydenorSubTitle.Text = Platform.IsDesktop ? I18n.Get("LoginToSydenorSubtitleLabel") : I18n.Get("LoginToSydenorSubtitleLabelMobile");
-                    urlButton.Active = PeldaRia.Common.Platform.IsDesktop;
+                    urlButton.Active = global::PeldaRia.Common.Platform.IsDesktop;
                     break;
                 case LoginViewState.Password:
                     LogInToSydenorTitle.Text = I18n.Get("LoginProfileNotSetTitle");

@@ -1,3 +1,6 @@
+using Sydenor.Http.Auth.Exceptions;
+using Sydenor.Http.Exceptions;
+using Sydenor.UI.Common.Styles;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -6,7 +9,6 @@ using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.Analytics;
 using Sydenor.Backend.Http.RequestManager.Exceptions;
-using PeldaRia.Utils.Data;
 using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Auth.Model;

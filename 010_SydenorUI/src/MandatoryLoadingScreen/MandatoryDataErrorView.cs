@@ -3,7 +3,6 @@ using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.SystemSpecificExtensions;
 using Sydenor.Backend.Translation;
 using PeldaRia.Common;
 using PeldaRia.UI;

@@ -2,7 +2,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Content.ContainerViews;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.SystemSpecificExtensions;
 using Sydenor.Backend.Translation;
 using PeldaRia.Common;
 using PeldaRia.UI;

@@ -130,7 +130,7 @@ namespace Sydenor.UI.ReverseTrial
         public async void OnMyAccountButtonClick()
         {
             // This function should only be called from desktop
-            if (PeldaRia.Common.Platform.IsDesktop)
+            if (global::PeldaRia.Common.Platform.IsDesktop)
             {
                 // Open account portal
                 Uri portalUrl;

@@ -1,7 +1,6 @@
 using SoldeTia.Bff.Model.Response;
 using SoldeTia.Bff.Model.Response.RouteSegments;
 using Sydenor.Backend.Route.RouteSegments.Model;
-using Sydenor.LottieLib;
 using System;
 using UnityEngine;
 

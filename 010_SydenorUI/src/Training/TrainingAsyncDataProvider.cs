@@ -1,3 +1,4 @@
+using Sydenor.Http.Auth.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,3 +1,4 @@
+using Sydenor.Http.Auth.Exceptions;
 using System;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Styles;

@@ -7,7 +7,6 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.Backend.Translation;
     using Sydenor.UI.Achievement;
     using Sydenor.UI.Common.Buttons;
-    using Sydenor.UI.Common.ComponentModel;
     using Sydenor.UI.Common.Consts;
     using Sydenor.UI.Common.Content.Screens;
     using Sydenor.UI.Common.Factories;
@@ -20,8 +19,8 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.UI.UserProfile.Settings;
     using Sydenor.UI.UserProfile.Statistics;
     using Sydenor.UI.Workout.Common;
-    using PeldaRia.Analytics;
-    using PeldaRia.UI;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.UI;
     using System;
     using System.Threading.Tasks;
     using UnityEngine;

@@ -22,8 +22,8 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.UI.Common.Styles;
     using Sydenor.UI.UIToolkit.Toasts;
     using Sydenor.UI.UserProfile.Statistics;
-    using PeldaRia.UI;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.Utils.Threading;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
@@ -34,7 +34,7 @@ namespace Sydenor.UI.UserProfile
     /// </summary>
     public class ProfileScreenController : AppScreenController, IHandle<CareerInfoRefreshedMessage>, IHandle<CareerLevelsRefreshedMessage>, IHandle<UserAvatarSetupChangedMessage>
     {
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         private ProfileScreenBase screen;
         private IUserProfileManager userProfileManager;

@@ -11,7 +11,6 @@ using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Views;
 using PeldaRia.UI;
 using PeldaRia.Utils;
-using PeldaRia.Utils.Extension;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

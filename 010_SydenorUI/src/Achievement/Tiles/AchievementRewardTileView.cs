@@ -3,7 +3,6 @@ using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Http.DeepLink;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Avatar.Utils;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;

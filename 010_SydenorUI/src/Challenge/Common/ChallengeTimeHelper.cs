@@ -4,7 +4,6 @@ using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.Http.UrlProvider;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
-using Sydenor.Backend.Utils.Extensions;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Formatting;
 using PeldaRia.Utils.Units;

@@ -15,9 +15,9 @@ namespace Sydenor.UI.Device.ClassicTrainers
         /// </summary>
         public const int ViewHeight = 45;
 
-        public PeldaRia.UI.UILabel BrandNameLabel;
+        public global::PeldaRia.UI.UILabel BrandNameLabel;
 
-        private PeldaRia.UI.UIImage arrow;
+        private global::PeldaRia.UI.UIImage arrow;
 
         #region Protected/internal methods
 
@@ -28,7 +28,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
             BrandNameLabel = Common.Factories.LabelFactory.Create(transform, 19, Common.Consts.Fonts.WorkSansBold);
             BrandNameLabel.Color = Common.Consts.Colors.White;
 
-            arrow = PeldaRia.UI.UIRect.Create<PeldaRia.UI.UIImage>(transform);
+            arrow = global::PeldaRia.UI.UIRect.Create<global::PeldaRia.UI.UIImage>(transform);
             arrow.Sprite = Resources.Load<Sprite>("Images/Design3/arrow-right");
             arrow.Size = new Vector2(11, 22);
         }
@@ -77,7 +77,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
         #region Public methods
 
-        public PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
+        public global::PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
         {
             autoDestroy = true;
 
@@ -100,7 +100,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
             var item = (BrandView)listView.GetRecycledItem(RecycleId);
             if (item == null)
             {
-                item = PeldaRia.UI.UIRect.Create<BrandView>(listView.transform);
+                item = global::PeldaRia.UI.UIRect.Create<BrandView>(listView.transform);
                 item.RecycleId = RecycleId;
             }
 

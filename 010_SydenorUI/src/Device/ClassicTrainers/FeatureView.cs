@@ -12,11 +12,11 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
         public TrainerFeature Feature { get; private set; }
 
-        private PeldaRia.UI.UILabel featureNameLabel;
+        private global::PeldaRia.UI.UILabel featureNameLabel;
 
-        private PeldaRia.UI.UILabel featureSelectedValueLabel;
+        private global::PeldaRia.UI.UILabel featureSelectedValueLabel;
 
-        private PeldaRia.UI.UIImage arrow;
+        private global::PeldaRia.UI.UIImage arrow;
 
         #region Protected/internal methods
 
@@ -30,7 +30,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
             featureSelectedValueLabel = Common.Factories.LabelFactory.Create(transform, 19, Common.Consts.Fonts.WorkSansBold);
             featureSelectedValueLabel.Color = Common.Consts.Colors.White;
 
-            arrow = PeldaRia.UI.UIRect.Create<PeldaRia.UI.UIImage>(transform);
+            arrow = global::PeldaRia.UI.UIRect.Create<global::PeldaRia.UI.UIImage>(transform);
             arrow.Sprite = UnityEngine.Resources.Load<UnityEngine.Sprite>("Images/Icons/arrow-right");
             arrow.Size = new UnityEngine.Vector2(11, 22);
         }
@@ -86,7 +86,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
         #region Public methods
 
-        public PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
+        public global::PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
         {
             autoDestroy = true;
 
@@ -106,7 +106,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
             var item = (FeatureView)listView.GetRecycledItem(RecycleId);
             if (item == null)
             {
-                item = PeldaRia.UI.UIRect.Create<FeatureView>(listView.transform);
+                item = global::PeldaRia.UI.UIRect.Create<FeatureView>(listView.transform);
                 item.RecycleId = RecycleId;
             }
 

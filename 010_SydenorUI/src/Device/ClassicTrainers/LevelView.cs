@@ -11,10 +11,10 @@ namespace Sydenor.UI.Device.ClassicTrainers
     {
         public const int ViewHeight = 45;
 
-        public PeldaRia.UI.UILabel LevelNameLabel;
+        public global::PeldaRia.UI.UILabel LevelNameLabel;
 
-        private PeldaRia.UI.UIButton selectButton;
-        private PeldaRia.UI.UILabel selectedLabel;
+        private global::PeldaRia.UI.UIButton selectButton;
+        private global::PeldaRia.UI.UILabel selectedLabel;
 
         #region Protected/internal methods
 
@@ -106,7 +106,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
         #region Public methods
 
-        public PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
+        public global::PeldaRia.UI.UIRect GetHeader(UIListView listView, int section, out bool autoDestroy)
         {
             autoDestroy = true;
 
@@ -125,7 +125,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
             var item = (LevelView)listView.GetRecycledItem(RecycleId);
             if (item == null)
             {
-                item = PeldaRia.UI.UIRect.Create<LevelView>(listView.transform);
+                item = global::PeldaRia.UI.UIRect.Create<LevelView>(listView.transform);
                 item.RecycleId = RecycleId;
             }
 

@@ -47,7 +47,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
         /// <summary>
         /// The list height is 393 px on mobile and 543 px on other platforms.
         /// </summary>
-        private static readonly int listViewHeight = PeldaRia.Common.Platform.IsMobile ? 393 : 543;
+        private static readonly int listViewHeight = global::PeldaRia.Common.Platform.IsMobile ? 393 : 543;
 
         #endregion
 

@@ -153,7 +153,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
 			// -1 means nothing is preselected, or the stored value is not in the list, so any
 			// stale highlight is cleared.
 			if (selectedIndex >= 0)
-				screen.LevelsListView.SelectItem(new PeldaRia.UI.ListView.ListViewPath(0, selectedIndex));
+				screen.LevelsListView.SelectItem(new global::PeldaRia.UI.ListView.ListViewPath(0, selectedIndex));
 			else
 				screen.LevelsListView.DeselectAllItems();
 

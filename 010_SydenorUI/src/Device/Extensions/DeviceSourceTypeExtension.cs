@@ -1,6 +1,5 @@
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Libs;
 using PeldaRia.Common;
 
 namespace Sydenor.UI.Device.Extensions

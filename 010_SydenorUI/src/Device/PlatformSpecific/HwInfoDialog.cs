@@ -5,7 +5,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
 using PeldaRia.UI;
-using PeldaRia.UI.Drawables;
 using UnityEngine;
 
 namespace Sydenor.UI.Device.PlatformSpecific

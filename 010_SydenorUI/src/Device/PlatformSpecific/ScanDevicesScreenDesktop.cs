@@ -1,5 +1,4 @@
 using PeldaRia.UI;
-using PeldaRia.UI.Loading;
 
 namespace Sydenor.UI.Device.PlatformSpecific
 {

@@ -4,9 +4,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Icons;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.Libs;
 using PeldaRia.UI;
 
 namespace Sydenor.UI.Device.PlatformSpecific

@@ -1,10 +1,11 @@
+using Sydenor.UI.Common;
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.Factories;
 namespace Sydenor.UI.Event.StartList
 {
     using System;
-    using PeldaRia.UI;
-    using PeldaRia.Common;
-    using Common.Consts;
-    using Common.Factories;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.Common;
     using UnityEngine;
     using UnityEngine.UI;
     using Common;

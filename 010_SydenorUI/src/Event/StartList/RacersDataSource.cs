@@ -1,11 +1,11 @@
+using Sydenor.UI.Common.Consts;
 namespace Sydenor.UI.Event.StartList
 {
     using System.Collections.Generic;
-    using PeldaRia.UI;
-    using PeldaRia.UI.ListView;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.UI.ListView;
     using Backend.Event.Model;
     using Backend.Training;
-    using Common.Consts;
 
     /// <summary>
     /// Single-section list of event riders with no header and fixed 80 high rows.

@@ -1,11 +1,12 @@
+using Sydenor.UI.Common;
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.Factories;
 namespace Sydenor.UI.Event.StartList
 {
     using System;
-    using PeldaRia.UI;
+    using global::PeldaRia.UI;
     using UnityEngine;
     using Common;
-    using Common.Consts;
-    using Common.Factories;
     using Backend.Translation;
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Event.Model;
-using Sydenor.Backend.Profile.Rider.Model;
-using Sydenor.Backend.Profile.Rider.Model.DTO;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common;

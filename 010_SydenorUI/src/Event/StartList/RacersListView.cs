@@ -2,7 +2,6 @@ using Sydenor.Backend.Event.Model;
 using PeldaRia.Logging;
 using PeldaRia.UI;
 using PeldaRia.UI.ListView;
-using PeldaRia.UI.UITable;
 using UnityEngine;
 
 namespace Sydenor.UI.Event.StartList

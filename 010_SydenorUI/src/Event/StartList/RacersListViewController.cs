@@ -3,7 +3,6 @@ using Sydenor.Backend.Event.Model;
 using PeldaRia.Logging;
 using PeldaRia.UI.Controller;
 using PeldaRia.UI.ListView;
-using PeldaRia.UI.UITable;
 
 namespace Sydenor.UI.Event.StartList
 {

@@ -1,13 +1,10 @@
 using Sydenor.Backend.Event;
 using Sydenor.Backend.Event.Model;
-using Sydenor.Backend.Scheduling;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Screen;
 using Sydenor.UI.Common.Title;
 using PeldaRia.UI;
-using PeldaRia.UI.InputHandling;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;

@@ -6,8 +6,6 @@ using Caliburn.Micro;
 using Sydenor.Backend.Avatar;
 using Sydenor.Backend.Event;
 using Sydenor.Backend.Event.Model;
-using Sydenor.Backend.Profile.Rider.Model;
-using Sydenor.Backend.Profile.Rider.Model.DTO;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Screens;
 using PeldaRia.Logging;

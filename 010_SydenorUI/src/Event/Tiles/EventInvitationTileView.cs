@@ -2,7 +2,6 @@ using Sydenor.Backend.Event.Invitation.Content;
 using Sydenor.Backend.Event.Invitation.Content.Container;
 using Sydenor.Backend.Event.Invitation.Model;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Static;
 using Sydenor.UI.Common.Consts;
 using PeldaRia.Utils.Units;
 

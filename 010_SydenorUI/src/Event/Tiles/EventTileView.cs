@@ -1,7 +1,6 @@
 using Sydenor.Backend.Event.Content;
 using Sydenor.Backend.Event.Content.Container;
 using Sydenor.Backend.Event.Model;
-using Sydenor.UI.Common.Static;
 using PeldaRia.Utils.Units;
 
 namespace Sydenor.UI.Event.Tiles

@@ -1,11 +1,11 @@
 namespace Sydenor.UI.Friend.Tiles
 {
-    using PeldaRia.Assetbundles;
-    using PeldaRia.UI;
-    using PeldaRia.Utils.Units;
+    using global::PeldaRia.Assetbundles;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.Utils.Units;
     using Sydenor.Backend.Friend.Content.Container;
     using Sydenor.Backend.Friend.Model;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
     using TMPro;
     using UnityEngine;
     using Common.Consts;

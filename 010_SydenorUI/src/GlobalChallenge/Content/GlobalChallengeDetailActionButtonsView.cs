@@ -1,3 +1,4 @@
+using Sydenor.UI.Common;
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.Backend.ContentProvider.Container;

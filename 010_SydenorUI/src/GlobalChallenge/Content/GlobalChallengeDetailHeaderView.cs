@@ -1,3 +1,6 @@
+using Sydenor.UI.Common;
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.Formatting;
 using Caliburn.Micro;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;

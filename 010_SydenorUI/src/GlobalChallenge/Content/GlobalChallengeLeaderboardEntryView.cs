@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.Formatting;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;

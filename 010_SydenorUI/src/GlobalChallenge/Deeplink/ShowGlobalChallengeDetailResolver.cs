@@ -4,7 +4,6 @@ using Sydenor.Backend.GlobalChallenge.Content;
 using Sydenor.Backend.GlobalChallenge.DeepLink;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Screens;
-using Sydenor.UI.Common.UI;
 using Sydenor.UI.Sys.UserDeepLink;
 using UnityEngine;
 

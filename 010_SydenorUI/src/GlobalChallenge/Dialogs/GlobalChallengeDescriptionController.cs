@@ -11,7 +11,6 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.Dialog;
-using Sydenor.UI.Common.Report;
 using Sydenor.UI.GlobalChallenge.Tiles;
 using PeldaRia.Logging;
 using UnityEngine;

@@ -1,10 +1,10 @@
+using Sydenor.Backend.ContentProvider;
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.ContentProvider.AddressRegistry;
 using Sydenor.Backend.GlobalChallenge;
 using Sydenor.Backend.GlobalChallenge.Content.Container;
 using Sydenor.Backend.GlobalChallenge.Model;
-using Sydenor.Backend.Rider.Avatar;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common;

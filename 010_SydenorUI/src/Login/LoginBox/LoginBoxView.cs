@@ -6,7 +6,7 @@ namespace Sydenor.UI.Login.LoginBox
     using Common.Consts;
     using Common.Styles;
     using Sydenor.Backend.Translation;
-    using PeldaRia.Common;
+    using global::PeldaRia.Common;
     using UnityEngine;
 
     /// <summary>

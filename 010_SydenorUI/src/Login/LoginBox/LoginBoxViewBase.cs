@@ -9,8 +9,7 @@ namespace Sydenor.UI.Login.LoginBox
     using Common.Styles;
     using Consts;
     using Localization;
-    using Sydenor.Localization;
-    using PeldaRia.UI;
+    using global::PeldaRia.UI;
     using TMPro;
     using UnityEngine;
     using UnitySwitch;

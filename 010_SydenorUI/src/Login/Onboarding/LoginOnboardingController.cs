@@ -3,7 +3,6 @@ namespace Sydenor.UI.Login.Onboarding
     using System.Collections.Generic;
     using Caliburn.Micro;
     using Common.Command;
-    using Common.Components;
     using Common.Screens;
     using JetBrains.Annotations;
     using Sydenor.Backend.Settings;
@@ -11,7 +10,7 @@ namespace Sydenor.UI.Login.Onboarding
     using Sydenor.Backend.Sys.AppCommand;
     using Sydenor.Backend.Translation;
     using Login;
-    using PeldaRia.UI;
+    using global::PeldaRia.UI;
     using UnityEngine;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace Sydenor.UI.Login.Onboarding
     using Common.Factories;
     using Common.Styles;
     using Consts;
-    using PeldaRia.UI;
+    using global::PeldaRia.UI;
     using UnityEngine;
 
     /// <summary>

@@ -8,10 +8,10 @@ namespace Sydenor.UI.Login.Onboarding
     using Common.ScreenSystem;
     using Common.Styles;
     using Sydenor.Backend.Translation;
-    using PeldaRia.UI;
-    using PeldaRia.UI.Dropdown;
-    using PeldaRia.UI.PageView;
-    using PeldaRia.Utils;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.UI.Dropdown;
+    using global::PeldaRia.UI.PageView;
+    using global::PeldaRia.Utils;
     using SignUp;
     using UnityEngine;
 

@@ -35,7 +35,7 @@ namespace Sydenor.UI.Login.Segmentation
             BackgroundColor = Colors.LightGray;
 
             // Icon
-            answerIcon = PeldaRia.UI.UIRect.Create<UIImage>(transform);
+            answerIcon = global::PeldaRia.UI.UIRect.Create<UIImage>(transform);
             answerIcon.name = "answerIcon";
             answerIcon.Color = Colors.Black40;
             answerIcon.Size = new Vector2(GetIconSize(), GetIconSize());
@@ -46,7 +46,7 @@ namespace Sydenor.UI.Login.Segmentation
             answerLabel.Color = Colors.Black;
 
             // ChevronIcon
-            chevronIcon = PeldaRia.UI.UIRect.Create<UIImage>(transform);
+            chevronIcon = global::PeldaRia.UI.UIRect.Create<UIImage>(transform);
             chevronIcon.name = "chevronIcon";
             chevronIcon.Sprite = Resources.Load<Sprite>(ChevronIconPath);
             // Drawn at half its texture size, for example a 48-pixel texture becomes 24 pixels.

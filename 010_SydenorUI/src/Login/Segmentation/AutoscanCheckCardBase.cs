@@ -31,7 +31,7 @@ namespace Sydenor.UI.Login.Segmentation
 
             CreateLeftIcon();
 
-            CardImage = PeldaRia.UI.UIRect.Create<UIRawImage>(transform);
+            CardImage = global::PeldaRia.UI.UIRect.Create<UIRawImage>(transform);
             CardImage.Size = CardImageSize;
 
             answerLabel = LabelFactory.Design3.Create(transform, "answerLabel", LabelStyles.Text28ExtraBold, Colors.Design3.Text.Default);
@@ -41,7 +41,7 @@ namespace Sydenor.UI.Login.Segmentation
 
         private void CreateLeftIcon()
         {
-            IconLeft = PeldaRia.UI.UIRect.Create<UIImageLabel>(transform, nameof(IconLeft));
+            IconLeft = global::PeldaRia.UI.UIRect.Create<UIImageLabel>(transform, nameof(IconLeft));
             LabelFactory.Design3.Style(IconLeft.Label, LabelStyles.Text28ExtraBold, Colors.Design3.Text.Default);
 
             IconLeft.BackgroundColor = Colors.Design3.Background.Subtle;

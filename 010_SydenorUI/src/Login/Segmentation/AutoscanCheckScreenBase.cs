@@ -63,7 +63,7 @@ namespace Sydenor.UI.Login.Segmentation
 
             ceu.Size = logoSize;
 
-            line = PeldaRia.UI.UIRect.Create<UIView>(transform, "line");
+            line = global::PeldaRia.UI.UIRect.Create<UIView>(transform, "line");
             line.BackgroundColor = Colors.Design3.Background.Inset;
 
             CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, icon: Resources.Load<Sprite>("Images/Design3/icon-no"), onClick: Close);
@@ -80,7 +80,7 @@ namespace Sydenor.UI.Login.Segmentation
             RequirementCard3 = CreateCheckCard("RequirementCard3");
             RequirementCard3.Set(3.ToString(), null, I18n.Get("AutoscanCheckPedalTrainerLabel"), card3ImagePath);
 
-            bottomWrapper = PeldaRia.UI.UIRect.Create<UIView>(transform, "bottomWrapper");
+            bottomWrapper = global::PeldaRia.UI.UIRect.Create<UIView>(transform, "bottomWrapper");
             bottomWrapper.BackgroundColor = Colors.Design3.Background.Canvas;
             
             StartScanButton = ButtonFactory.Design3.Create(transform, "StartScanButton", ButtonStyles.Accent.Large, text: I18n.Get("AutoscanCheckStartScanButton"), onClick: controller.StartAutoscan);

@@ -57,7 +57,7 @@ namespace Sydenor.UI.Login.Segmentation
             // here.
             screen.Close();
             Sydenor.UI.Common.ScreenSystem.Screens.Push(
-                PeldaRia.UI.UIScreen.CreateScreen<DeviceAutomaticConnectionScreenBase, DeviceAutomaticConnectionScreenDesktop, DeviceAutomaticConnectionScreenMobile, DeviceAutomaticConnectionScreenDesktop>()
+                global::PeldaRia.UI.UIScreen.CreateScreen<DeviceAutomaticConnectionScreenBase, DeviceAutomaticConnectionScreenDesktop, DeviceAutomaticConnectionScreenMobile, DeviceAutomaticConnectionScreenDesktop>()
             );
         }
 

@@ -46,7 +46,7 @@ namespace Sydenor.UI.Login.Segmentation
             ConnectTrainerHeader.CenterX = Width / 2f;
         }
 
-        protected override AutoscanCheckCardBase CreateCheckCard(string name) => PeldaRia.UI.UIRect.Create<AutoscanCheckCardDesktop>(transform, name);
+        protected override AutoscanCheckCardBase CreateCheckCard(string name) => global::PeldaRia.UI.UIRect.Create<AutoscanCheckCardDesktop>(transform, name);
 
         public override void SetState(bool isAdapterOn)
         {

@@ -28,7 +28,7 @@ namespace Sydenor.UI.Login.Segmentation
             ConnectTrainerHeader.Left = (Width - (ConnectTrainerHeader.Width + CardWidth * 3 + 48f)) / 2f;
         }
 
-        protected override AutoscanCheckCardBase CreateCheckCard(string name) => PeldaRia.UI.UIRect.Create<AutoscanCheckCardMobile>(transform, name);
+        protected override AutoscanCheckCardBase CreateCheckCard(string name) => global::PeldaRia.UI.UIRect.Create<AutoscanCheckCardMobile>(transform, name);
 
         protected override int CardWidth => 344;
 

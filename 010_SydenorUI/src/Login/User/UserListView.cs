@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Storage;
-using PeldaRia.UI.PageView;
 
 namespace Sydenor.UI.Login.User
 {

@@ -3,7 +3,6 @@ using PeldaRia.UI.Animations;
 using Sydenor.UI.Common.Avatar;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Panels.SydenorButton;
 using Sydenor.UI.Common.Styles;
 using UnityEngine;
 using PeldaRia.Common;

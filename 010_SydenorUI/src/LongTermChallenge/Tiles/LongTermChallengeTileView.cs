@@ -1,3 +1,4 @@
+using Sydenor.Backend.ContentProvider;
 using System;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common;
@@ -11,7 +12,6 @@ using Sydenor.UI.Common.Tiles.Widgets;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.LongTermChallenge;
 using Sydenor.Backend.LongTermChallenge.Model;
-using Sydenor.Backend.LongTermChallenge.Model.Avatar;
 using Sydenor.Backend.LongTermChallenge.Content.Container;
 using Sydenor.Backend.ContentProvider.AddressRegistry;
 using PeldaRia.UI;

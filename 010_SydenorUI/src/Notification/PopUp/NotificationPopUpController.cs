@@ -1,3 +1,4 @@
+using Sydenor.Backend;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +22,6 @@ using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.UserProfile.AvatarSetup;
-using Sydenor.UI.ModelView.Content;
 using PeldaRia.Logging;
 using PeldaRia.UI;
 using PeldaRia.Utils;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Notification.Model;
-using Sydenor.UI.ModelView.Content;
 using PeldaRia.Utils;
 using UnityEngine;
 

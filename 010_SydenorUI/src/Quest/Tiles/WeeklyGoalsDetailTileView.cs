@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.Formatting;
 using System;
 using System.Linq;
 using Sydenor.Backend.Translation;

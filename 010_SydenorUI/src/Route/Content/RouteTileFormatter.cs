@@ -1,4 +1,3 @@
-using Sydenor.Backend.Localization;
 using Sydenor.Backend.Route.Model;
 using Sydenor.UI.Common.Formatting;
 using Sydenor.UI.Common.Formatting.ApiBaseFormatters;

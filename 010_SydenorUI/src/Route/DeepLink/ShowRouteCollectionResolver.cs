@@ -1,4 +1,3 @@
-using Sydenor.Backend.Route.Collection;
 using Sydenor.Backend.Route.DeepLink;
 using Sydenor.UI.Sys.UserDeepLink.MessageResolvers;
 

@@ -3,7 +3,6 @@ using Sydenor.Backend.Route.DeepLink;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Training.Command;
-using Sydenor.Backend.Training.VideoCube.Config;
 using Sydenor.UI.Sys.UserDeepLink;
 
 namespace Sydenor.UI.Route.DeepLink

@@ -8,7 +8,6 @@ using Sydenor.Backend.Training.Riders.VirtualPartner;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.Common.Utils;
 using Sydenor.UI.Route.Content.ControlComponents;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.RideSettings;

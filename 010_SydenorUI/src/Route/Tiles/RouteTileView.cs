@@ -10,14 +10,12 @@ using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Widgets;
-using Sydenor.UI.Common.Utils;
 using Sydenor.UI.Route.Content;
 using Sydenor.UI.Route.Tiles.Widgets;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Route.Content.Container;
 using Sydenor.Backend.Route.Video;
 using Sydenor.UI.Common.Consts.Colors;
-using PeldaRia.UI.Lerping;
 using UnityEngine;
 
 namespace Sydenor.UI.Route.Tiles
@@ -120,7 +118,7 @@ namespace Sydenor.UI.Route.Tiles
         /// Set always stops the old polling first, so a reused tile never keeps polling the route
         /// it showed before.
         /// </summary>
-        public void Set(RouteTileContainer dataContainer, PeldaRia.Utils.Units.UnitSystem unitSystem)
+        public void Set(RouteTileContainer dataContainer, global::PeldaRia.Utils.Units.UnitSystem unitSystem)
         {
             CancelInvoke(nameof(UpdateVideoDownloadStatus));
             

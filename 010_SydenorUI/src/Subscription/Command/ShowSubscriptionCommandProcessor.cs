@@ -10,7 +10,6 @@ using Sydenor.Backend.User.Subscription;
 using PeldaRia.Analytics;
 using PeldaRia.Common;
 using PeldaRia.UI;
-using PeldaRia.Utils.Error.Crash;
 using PeldaRia.Utils.Threading;
 
 namespace Sydenor.UI.Subscription.Command

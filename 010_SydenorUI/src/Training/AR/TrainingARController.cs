@@ -1,3 +1,5 @@
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.ScreenSystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +28,6 @@ using Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.ScreenSystem.Scaler;
 using Sydenor.UI.Sys.Video;
 using Sydenor.UI.Training.AR.RiderTitle;
-using Sydenor.UI.Training.AR.RouteSegments;
 using Sydenor.UI.Training.RouteSegments;
 using Sydenor.UI.Utils;
 using PeldaRia.AR;
@@ -212,7 +213,7 @@ namespace Sydenor.UI.Training.AR
             // player. Version 2 and later use no offset.
             if (Route.Version <= 1) 
             {
-                if (videoPlayer is PeldaRia.Video.SXPlayer.AvrPlayerApp)
+                if (videoPlayer is global::PeldaRia.Video.SXPlayer.AvrPlayerApp)
                     VideoFrameOffset = 2;
 
                 RouteVideo.VideoPlayerControl.VideoFrameOffset = Route.VideoFrameOffset;
@@ -247,7 +248,7 @@ namespace Sydenor.UI.Training.AR
 
             // iOS and tvOS use hard shadows at half strength. Other platforms use soft shadows at
             // full strength.
-            if (PeldaRia.Common.Platform.IsIos || PeldaRia.Common.Platform.IsTvOs)
+            if (global::PeldaRia.Common.Platform.IsIos || global::PeldaRia.Common.Platform.IsTvOs)
             {
                 arLight.shadows = LightShadows.Hard;
                 arLight.shadowStrength = 0.5f;

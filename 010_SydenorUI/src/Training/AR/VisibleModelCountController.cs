@@ -1,5 +1,4 @@
 using System;
-using Sydenor.UI.Common.Extensions;
 using Sydenor.UI.Sys.GraphicQuality;
 using NLog;
 using PeldaRia.Common;

@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.UI.Training.AR.RiderTitle;
 using Sydenor.Backend.Route.Model;

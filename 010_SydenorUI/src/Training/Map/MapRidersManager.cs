@@ -1,9 +1,7 @@
 using Caliburn.Micro;
 using BelsadexForUnity;
 using Sydenor.Backend.Friend.Model;
-using Sydenor.Backend.Route.Commands.Download;
 using Sydenor.Backend.Route.Model;
-using Sydenor.Backend.Route.Services;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Sys.Video;
-using PeldaRia.UI.Performance.FpsMeasurer;
 
 namespace Sydenor.UI.Training.Monitoring
 {

@@ -15,7 +15,6 @@ using Sydenor.Backend.Utils.IO;
 using PeldaRia.Common;
 using PeldaRia.Configurations;
 using PeldaRia.Logging;
-using PeldaRia.UI.Performance.FpsMeasurer;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Units;
 using UnityEngine;

@@ -8,7 +8,6 @@ using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Sys.Video;
 using PeldaRia.Configurations;
 using PeldaRia.Logging;
-using PeldaRia.UI.Performance.FpsMeasurer;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Clocks;
 using PeldaRia.Video;

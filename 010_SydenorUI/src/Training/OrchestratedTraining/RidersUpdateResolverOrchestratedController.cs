@@ -4,7 +4,6 @@ using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.UI.Training.RouteSegments;
 using PeldaRia.AR;
-using PeldaRia.Common.Extension;
 using PeldaRia.Utils.Threading;
 using Sydenor.Backend.FeatureFlags;
 using Sydenor.Backend.Training.Riders;

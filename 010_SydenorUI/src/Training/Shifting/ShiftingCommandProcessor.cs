@@ -6,10 +6,7 @@ using Sydenor.Backend.Device.Shifting;
 using Sydenor.Backend.Device.Shifting.Message;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using Sydenor.Backend.DeviceSet;
-using Sydenor.Backend.Exceptions;
-using Sydenor.UI.Elements.Decorations;
 using Sydenor.UI.Sys.AppCommand;
-using Sydenor.UI.Training.Device;
 
 namespace Sydenor.UI.Training.Shifting
 {

@@ -502,8 +502,8 @@ namespace Sydenor.UI.Training.TestRiders
 
         private double ConvertSpeedToMetersPerSecond(double kmh)
         {
-            return PeldaRia.Utils.Units.UnitConverter.ConvertSpeed(kmh, PeldaRia.Utils.Units.Unit.KilometersPerHour,
-                PeldaRia.Utils.Units.Unit.MetersPerSecond);
+            return global::PeldaRia.Utils.Units.UnitConverter.ConvertSpeed(kmh, global::PeldaRia.Utils.Units.Unit.KilometersPerHour,
+                global::PeldaRia.Utils.Units.Unit.MetersPerSecond);
         }
 
         /// <summary>

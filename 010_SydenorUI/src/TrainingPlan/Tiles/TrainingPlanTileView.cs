@@ -1,10 +1,10 @@
+using Sydenor.UI.Common.Consts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
 
-using SoldeTia.Bff.Model.Common;
 using SoldeTia.Bff.Model.Content.Response;
 using SoldeTia.Bff.Model.Content.Response.TrainingPlan;
 
@@ -105,7 +105,7 @@ namespace Sydenor.UI.TrainingPlan.Tiles
                                   DarkInkBlue.Default);
 
             // Its visibility and value are set in SetProgress; its position in LayoutProgressView.
-            progressBarView = PeldaRia.UI.UIRect.Create<ProgressBarView>(transform, "progressBarView");
+            progressBarView = global::PeldaRia.UI.UIRect.Create<ProgressBarView>(transform, "progressBarView");
         }
 
         public void Set(TrainingPlanTileContainer dataContainer, UnitSystem unitSystem)

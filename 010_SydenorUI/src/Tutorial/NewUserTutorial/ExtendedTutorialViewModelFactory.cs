@@ -474,7 +474,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// Returns the first Target-screen menu button whose dashboard address has the given tab,
 		/// throwing when none matches.
 		/// </summary>
-		private static PeldaRia.UI.UIView GetActionButton(ContentMenuButton[] buttons,
+		private static global::PeldaRia.UI.UIView GetActionButton(ContentMenuButton[] buttons,
 			DashboardScreenTab dashboardScreenTab)
 		{
 			// Only addresses of type DashboardScreenAddress can match; other addresses are passed

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Network.Zeroconf.Providers.Windows;
 using System;
 using PeldaRia.Analytics;
 using Sydenor.Backend.AnalyticsNew.Common;
@@ -544,7 +545,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
             {
                 // When the UIView has no screen position, its local Position is used instead.
                 Vector2 highlightedViewPosition = default;
-                PeldaRia.UI.UIScreen uiscreen = default;
+                global::PeldaRia.UI.UIScreen uiscreen = default;
                 var highlightedViewTuple = CurrentStep.GetHighlightedView();
                 var highlightedView = highlightedViewTuple.Uiview;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sydenor.UI.UIToolkit.Common;
 using PeldaRia.UI;
-using PeldaRia.UI.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
 

@@ -1,5 +1,4 @@
 using PeldaRia.UI;
-using PeldaRia.UI.Utils;
 using Consts = Sydenor.UI.Common.Consts;
 
 using UnityEngine;

@@ -3,7 +3,6 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Logging;
 using Sydenor.UI.Common.Navigation;
 
 namespace Sydenor.UI.UserProfile.AvatarSetup

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Sydenor;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Logging;
-using Sydenor.UI.User.AvatarSetup;
 using PeldaRia.UI;
 using UnityEngine;
 using System.Linq;
@@ -77,7 +75,7 @@ namespace Sydenor.UI.UserProfile.AvatarSetup
 
         private void CreateDot(bool filled)
         {
-            var dot = PeldaRia.UI.UIRect.Create<UIView>(transform);
+            var dot = global::PeldaRia.UI.UIRect.Create<UIView>(transform);
             dot.SetCornerRadius(DotSize.x / 2f);
             dot.BackgroundColor = filled
                 ? Colors.Design3.NonContextual.ElectricIndigo.Default

@@ -6,7 +6,6 @@ using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.UIToolkitWeb.Alerts;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UserProfile.Career.Timeline;
 using Sydenor.UI.Workout.Common;
@@ -17,7 +16,6 @@ using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Consts;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Http.UrlProvider.RidersPortal;
-using Sydenor.UI.Common.System.Branding;
 
 namespace Sydenor.UI.UserProfile.Career
 {

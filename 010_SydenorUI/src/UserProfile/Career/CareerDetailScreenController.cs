@@ -7,13 +7,9 @@ using Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Settings;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Screens;
-using Sydenor.UI.Common.UIToolkitWeb.Alerts;
 using System.Threading.Tasks;
 using System.Linq;
 using Sydenor.Backend.Career.CareerInfo;
-using Sydenor.UI.Common.System.Branding;
-using Sydenor.UI.Sys.Notifications;
-using Sydenor.UI.Web;
 using UnityEngine;
 
 namespace Sydenor.UI.UserProfile.Career

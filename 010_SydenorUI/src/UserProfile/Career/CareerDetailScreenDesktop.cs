@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Sys.Input;
 using Sydenor.UI.UserProfile.Career.Timeline;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Sydenor.UI.Sys.Input;
 using Sydenor.UI.UserProfile.Career.Timeline;
 
 namespace Sydenor.UI.UserProfile.Career

@@ -4,7 +4,6 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Interfaces;
 using Sydenor.UI.Common.Styles;
 using System;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Interfaces;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Styles;
 using PeldaRia.UI;

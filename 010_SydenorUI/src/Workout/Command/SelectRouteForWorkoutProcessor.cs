@@ -4,7 +4,7 @@ namespace Sydenor.UI.Workout.Command
     using System.Threading.Tasks;
     using Sydenor.Backend.Workout;
     using Sydenor.UI.Sys.AppCommand;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.Utils.Threading;
     using SoldeTia.Bff.Client.Model.Exceptions;
     using Sydenor.Backend.Translation;
     using Sydenor.UI.UIToolkit.Toasts;

@@ -5,8 +5,8 @@ namespace Sydenor.UI.Workout.Common
     using Sydenor.UI.Common.Screens;
     using Sydenor.UI.Workout.Common.LoadingIndicator;
     using Sydenor.UI.Workout.Common.TopBar;
-    using PeldaRia.UI;
-    using PeldaRia.UI.Dialogs;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.UI.Dialogs;
     using UnityEngine;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace Sydenor.UI.Workout.Common
     using Sydenor.Backend.Translation;
     using Sydenor.UI.Common.Consts;
     using Sydenor.UI.Common.Factories;
-    using PeldaRia.UI;
+    using global::PeldaRia.UI;
     using UnityEngine;
 
     /// <summary>

@@ -7,8 +7,6 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.Workout.Chart;
 using Sydenor.UI.Workout.Common;
-using Sydenor.UI.Workout.Logic;
-using Sydenor.UI.Workout.Model;
 using UnityEngine;
 using UnityEngine.UIElements;
 using WorkoutProgress = Sydenor.UI.UIToolkit.Training.WorkoutProgress;

@@ -1,6 +1,6 @@
 namespace Sydenor.UI.Workout.Deeplink
 {
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.Utils.Threading;
     using Sydenor.Backend.Workout;
     using Sydenor.Backend.Workout.Deeplink;
     using Sydenor.UI.Sys.UserDeepLink;

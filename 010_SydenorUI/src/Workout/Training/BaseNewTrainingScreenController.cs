@@ -21,7 +21,6 @@ using Sydenor.Backend.Training.Monitoring;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Training.Settings;
-using Sydenor.Backend.Training.TrainingLog;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;

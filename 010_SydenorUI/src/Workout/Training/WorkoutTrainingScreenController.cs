@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Sydenor.Backend.Customization.Ui.Observer;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
@@ -16,7 +15,6 @@ using Sydenor.Backend.User.Settings;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.WorkoutTutorial;
 using Sydenor.UI.Training;
-using Sydenor.UI.Training.ModeSwitching;
 using Sydenor.UI.Workout.Training.FtpTest;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Training;

@@ -9,7 +9,6 @@ using Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils;
-using Sydenor.Backend.Utils.Extensions;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.UI.Challenge.Command;
 using Sydenor.UI.Common;

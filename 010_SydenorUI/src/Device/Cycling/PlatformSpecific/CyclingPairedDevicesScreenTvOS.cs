@@ -1,7 +1,6 @@
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.CommonComponents.UI;
 using PeldaRia.UI;
 
 namespace Sydenor.UI.Device.Cycling.PlatformSpecific

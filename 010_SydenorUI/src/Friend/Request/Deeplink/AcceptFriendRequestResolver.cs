@@ -6,8 +6,8 @@ namespace Sydenor.UI.Friend.Request.Deeplink
     using Backend.Friend.Request.Deeplink;
     using UI.Sys.UserDeepLink;
     using NLog;
-    using PeldaRia.Logging;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.Logging;
+    using global::PeldaRia.Utils.Threading;
 
     /// <summary>
     /// Handles a deep link that accepts a friend request by its id.

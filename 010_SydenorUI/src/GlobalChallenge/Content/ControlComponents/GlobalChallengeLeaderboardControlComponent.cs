@@ -1,3 +1,4 @@
+using Sydenor.UI.UIToolkit.Detail;
 using System;
 using System.Threading.Tasks;
 using Caliburn.Micro;
@@ -5,7 +6,6 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Messages;
 using Sydenor.Backend.GlobalChallenge.Content;
 using Sydenor.Backend.Http.UrlProvider;
-using Sydenor.Backend.Http.UrlProvider.Extensions;
 using Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Settings;
 using Sydenor.UI.Common;

@@ -77,7 +77,7 @@ namespace Sydenor.UI.Login.SignUp.UnfinishedAccount
                 // cancelling the dialog logs out.
                 var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(url.ToString());
 
-                QRDialog dialog = PeldaRia.UI.UIRect.Create<QRDialog>();
+                QRDialog dialog = global::PeldaRia.UI.UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
                     dialog,
                     () =>

@@ -5,7 +5,6 @@ using Sydenor.UI.Common.Progress;
 using Sydenor.UI.Common;
 using Sydenor.Backend.LongTermChallenge;
 using Sydenor.Backend.LongTermChallenge.Model;
-using Sydenor.UI.Common.Helpers;
 using PeldaRia.UI;
 using UnityEngine;
 using PeldaRia.Utils;

@@ -1,5 +1,4 @@
 using Sydenor.Backend.Route.Model;
-using Sydenor.UI.Common.Tiles.Widgets.WorkoutGraph;
 using Sydenor.UI.Route.Tiles.Utils;
 using Sydenor.UI.Utils;
 using PeldaRia.UI;

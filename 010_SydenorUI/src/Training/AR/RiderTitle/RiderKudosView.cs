@@ -2,7 +2,6 @@ using MPCommon.Messages;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 

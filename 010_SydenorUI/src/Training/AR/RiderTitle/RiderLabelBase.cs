@@ -1,7 +1,6 @@
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.UI.Training.Customization;
 using Sydenor.UI.Training.Extensions;
-using PeldaRia.UI.Helpers;
 using PeldaRia.Utils.Formatters;
 using PeldaRia.Utils.Units;
 using UnityEngine;

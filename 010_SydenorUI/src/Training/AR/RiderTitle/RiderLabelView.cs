@@ -1,18 +1,11 @@
 using Sydenor.Backend;
 using Sydenor.Backend.Activity.Model;
-using Sydenor.Backend.Stats;
-using Sydenor.Backend.Stats.Attributes;
 using Sydenor.Backend.Training.Riders;
-using Sydenor.Backend.Training.State;
 using MPCommon.Messages;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Extensions;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Training.Controls.RiderModal;
 using Sydenor.UI.Training.Extensions;
 using PeldaRia.UI;
-using PeldaRia.UI.Factories;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Training.Extensions;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Sydenor.UI.Common.Consts;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using UnityEngine;
 
 namespace Sydenor.UI.Training.AR.RiderTitle

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Training;
 using System;
 using PeldaRia.AR;
 using PeldaRia.Logging;

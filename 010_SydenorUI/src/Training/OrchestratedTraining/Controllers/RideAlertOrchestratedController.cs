@@ -12,7 +12,6 @@ using Sydenor.UI.UIToolkit.Composers;
 using Sydenor.UI.UIToolkit.Training.RideAlert;
 using UnityEngine;
 using PeldaRia.AR;
-using PeldaRia.UI.UIToolkit;
 using PeldaRia.Utils;
 using Sydenor.UI.UIToolkit;
 

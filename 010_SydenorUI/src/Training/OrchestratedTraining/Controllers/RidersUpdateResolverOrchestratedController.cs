@@ -17,14 +17,14 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         /// <summary>
         /// Null until AddArRiders is called; subclasses must allow for that.
         /// </summary>
-        protected IReadOnlyDictionary<int, PeldaRia.AR.ARLaneObject> arRiders;
+        protected IReadOnlyDictionary<int, global::PeldaRia.AR.ARLaneObject> arRiders;
 
         public RidersUpdateResolverOrchestratedController(TrainingScreenSettings settings, IFeatureFlagManager featureFlagManager)
         {
             UpdateResolver = new RidersUpdateResolver(settings, featureFlagManager);
         }
 
-        public void AddArRiders(IReadOnlyDictionary<int, PeldaRia.AR.ARLaneObject> arRiders)
+        public void AddArRiders(IReadOnlyDictionary<int, global::PeldaRia.AR.ARLaneObject> arRiders)
         {
             // Keeps the caller's dictionary reference, so later changes to it are visible here.
             this.arRiders = arRiders;

@@ -1,3 +1,6 @@
+using Sydenor.Http;
+using Sydenor.Http.Core;
+using Sydenor.Http.Operation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using NLog;
-using Sydenor.Backend.Analytics;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Route.Video;

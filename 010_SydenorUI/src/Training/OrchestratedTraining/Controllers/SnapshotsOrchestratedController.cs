@@ -1,3 +1,4 @@
+using Sydenor.Backend.Activity.Upload;
 using System.Linq;
 using System.Threading.Tasks;
 using Sydenor.Backend.Snapshots;

@@ -10,7 +10,6 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.Validation;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using PeldaRia.UI;
 using PeldaRia.Utils;

@@ -1,12 +1,9 @@
 using System;
 using System.Threading;
-using PeldaRia.Common.Async;
-using PeldaRia.UI.Primitives.UITree;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using PeldaRia.AR;
 using Sydenor.UI.UIToolkit.Training;
-using Sydenor.Backend.Activity.Config.Model;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Training;

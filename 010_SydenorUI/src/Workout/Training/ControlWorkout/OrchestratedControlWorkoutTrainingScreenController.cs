@@ -7,7 +7,6 @@ using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Career.Session;
-using Sydenor.Backend.Context;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.PersonalRecords.Model;
@@ -82,7 +81,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             personalRecordsManager = Caliburn.Micro.IoC.Get<Backend.PersonalRecords.IPersonalRecordsManager>();
             signalRAppStateProvider = Caliburn.Micro.IoC.Get<Backend.Network.SignalR.AppState.ISignalRAppStateProvider>();
             userSettingsManager = Caliburn.Micro.IoC.Get<Backend.User.IUserSettingsManager>();
-            analyticEventManager = Caliburn.Micro.IoC.Get<PeldaRia.Analytics.IAnalyticEventManager>();
+            analyticEventManager = Caliburn.Micro.IoC.Get<global::PeldaRia.Analytics.IAnalyticEventManager>();
             weeklyGoalManager = Caliburn.Micro.IoC.Get<Backend.WeeklyGoal.WeeklyGoalManager>();
             customizationManager = Caliburn.Micro.IoC.Get<IRideScreenCustomizationManager>();
             deviceSetManager = Caliburn.Micro.IoC.Get<DeviceSetManager>();
