@@ -6,5 +6,12 @@ namespace UnityEngine
         internal AnimationClip()
         {
         }
+
+        private readonly System.Collections.Generic.List<AnimationEvent> eventList = new System.Collections.Generic.List<AnimationEvent>();
+
+        // The events the clip calls, in the order they were added.
+        public AnimationEvent[] events => eventList.ToArray();
+
+        public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Translation;
-using Sydenor.Backend.Utils.Units;
+using static Sydenor.Backend.Utils.Units;
 using PeldaRia.Utils.Formatters;
 
 namespace Sydenor.UI.Device

@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using NLog;
 using PolyglotConfigurationUtils;
 using Sydenor.Backend;
-using Sydenor.Backend.Career.CareerManager;
+using static Sydenor.Backend.Career.CareerManager;
 using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.Common;
 using Sydenor.Backend.Event;

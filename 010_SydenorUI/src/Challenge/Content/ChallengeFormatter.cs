@@ -1,6 +1,6 @@
 using Sydenor.Backend.Challenge.Models;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
 namespace Sydenor.UI.Challenge.Content
 {

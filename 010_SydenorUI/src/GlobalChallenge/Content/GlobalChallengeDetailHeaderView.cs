@@ -7,7 +7,7 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.UI.Challenge.Common;
 using Sydenor.UI.Common.Content.ContainerViews.DetailPage;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Sys.RemoteAnalytics;

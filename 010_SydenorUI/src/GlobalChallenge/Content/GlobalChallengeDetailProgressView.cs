@@ -8,7 +8,7 @@ using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Content.ContainerViews;
 using Sydenor.UI.Common.Content.ContainerViews.DetailPage;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Navigation.Node;
+using static Sydenor.UI.Common.Navigation.Node;
 using Sydenor.UI.GlobalChallenge.Tiles.Widgets;
 using PeldaRia.UI;
 using PeldaRia.UI.Controller;

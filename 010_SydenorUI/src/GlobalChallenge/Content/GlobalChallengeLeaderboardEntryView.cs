@@ -4,7 +4,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Avatar;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.Styles;
 using PeldaRia.UI;
 using PeldaRia.Utils.Units;

@@ -1,7 +1,7 @@
 using Sydenor.Backend.ContentProvider;
 using System;
 using Caliburn.Micro;
-using Sydenor.Backend.ContentProvider.AddressRegistry;
+using static Sydenor.Backend.ContentProvider.AddressRegistry;
 using Sydenor.Backend.GlobalChallenge;
 using Sydenor.Backend.GlobalChallenge.Content.Container;
 using Sydenor.Backend.GlobalChallenge.Model;

@@ -13,7 +13,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.LongTermChallenge;
 using Sydenor.Backend.LongTermChallenge.Model;
 using Sydenor.Backend.LongTermChallenge.Content.Container;
-using Sydenor.Backend.ContentProvider.AddressRegistry;
+using static Sydenor.Backend.ContentProvider.AddressRegistry;
 using PeldaRia.UI;
 using UnityEngine;
 using PeldaRia.Utils.Units;

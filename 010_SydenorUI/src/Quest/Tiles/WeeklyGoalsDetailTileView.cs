@@ -5,7 +5,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.WeeklyGoal.Content;
 using Sydenor.Backend.WeeklyGoal.Model;
 using static Sydenor.UI.Common.Consts.Colors;
-using Sydenor.UI.Common.Formatting.ApiFormatters;
+using static Sydenor.UI.Common.Formatting.ApiFormatters;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Widgets;
 using Sydenor.UI.Common.Views;

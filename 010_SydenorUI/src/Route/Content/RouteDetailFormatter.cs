@@ -1,7 +1,7 @@
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using PeldaRia.Maths;
 using PeldaRia.Utils.Units;
 

@@ -15,7 +15,7 @@ using Sydenor.UI.Route.Tiles.Widgets;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Route.Content.Container;
 using Sydenor.Backend.Route.Video;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using UnityEngine;
 
 namespace Sydenor.UI.Route.Tiles

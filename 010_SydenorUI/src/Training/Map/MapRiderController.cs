@@ -12,7 +12,7 @@ using UnityEngine;
 using Sydenor.Backend;
 using Sydenor.Backend.Route;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.ScreenSystem.Scaler;
+using static Sydenor.UI.Common.ScreenSystem.Scaler;
 using System;
 using System.Collections;
 using System.Collections.Generic;

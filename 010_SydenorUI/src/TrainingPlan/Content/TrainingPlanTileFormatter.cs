@@ -1,7 +1,7 @@
 using SoldeTia.Bff.Model.Content.Response;
 using Sydenor.Backend.TrainingPlan.Model;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
 
 namespace Sydenor.UI.TrainingPlan.Content

@@ -14,11 +14,11 @@ using Sydenor.Backend.TrainingPlan.Content;
 using Sydenor.Backend.TrainingPlan.Content.Container;
 using Sydenor.Backend.TrainingPlan.Model;
 
-using Sydenor.UI.Common.Consts.Colors.Design3;
-using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+using static Sydenor.UI.Common.Consts.Colors.Design3;
+using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Widgets;

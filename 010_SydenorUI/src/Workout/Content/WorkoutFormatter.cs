@@ -2,7 +2,7 @@ namespace Sydenor.UI.Workout.Content
 {
     using Sydenor.Backend.Workout.Model;
     using Sydenor.UI.Common.Formatting;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
     /// <summary>
     /// Exposes tile figures as formatters; each property builds a new formatter on every read.

@@ -3,7 +3,7 @@ namespace Sydenor.UI.Workout.Content
     using Sydenor.Backend.Workout;
     using Sydenor.Backend.Workout.Model;
     using Sydenor.UI.Common.Formatting;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
     /// <summary>
     /// Formats one workout segment; ftp and weight are fixed at construction and feed every watt

@@ -2,7 +2,7 @@ namespace Sydenor.UI.Workout.Content
 {
     using Sydenor.Backend.Workout.Model;
     using Sydenor.UI.Common.Formatting;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
     /// <summary>
     /// Detail table figures; each formatter carries its own localisation key for the row label.

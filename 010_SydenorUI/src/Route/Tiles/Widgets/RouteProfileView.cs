@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Workout.Model;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Route.Tiles.Utils;
 using PeldaRia.UI;
 using UnityEngine;

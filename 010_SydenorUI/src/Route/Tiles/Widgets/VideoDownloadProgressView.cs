@@ -1,5 +1,5 @@
 using Sydenor.Backend.Route.Video;
-using Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.Consts.Colors;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Views;

@@ -1,5 +1,5 @@
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
 namespace Sydenor.UI.Workout.Content.ControlWorkout
 {

@@ -1,7 +1,7 @@
 namespace Sydenor.UI.Workout.Content.ControlWorkout
 {
     using Sydenor.UI.Common.Formatting;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
     public abstract class SlopeControlWorkoutFormatter
     {
