@@ -297,22 +297,22 @@ namespace Sydenor.UI.ContentMenu
         {
             menu.AddUserProfileButton();
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.Home), I18n.Get("ContentMenuViewHomeButton"),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.HomeTab), I18n.Get("ContentMenuViewHomeButton"),
                 "Images/Design3/icon-home", ContentMenuOrder.Middle, HomeButtonName);
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.Challenges),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.ChallengesTab),
                 I18n.Get("ContentMenuViewChallengesButton"), "Images/Design3/icon-challenges", ContentMenuOrder.Middle, ChallengesButtonName);
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.Routes), I18n.Get("ContentMenuViewRoutesButton"),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.RouteTab), I18n.Get("ContentMenuViewRoutesButton"),
                 "Images/Design3/icon-route", ContentMenuOrder.Middle, RoutesButtonName);
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.Events), I18n.Get("ContentMenuViewEventsButton"),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.EventTab), I18n.Get("ContentMenuViewEventsButton"),
                 "Images/Design3/icon-event", ContentMenuOrder.Middle, EventsButtonName);
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.Workouts),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.WorkoutTab),
                 I18n.Get("ContentMenuViewWorkoutsButton"), "Images/Design3/icon-workout", ContentMenuOrder.Middle, WorkoutsButtonName);
 
-            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.CreatorHub), I18n.Get("ContentMenuViewNewContent"),
+            menu.AddButton(new DashboardScreenAddress(DashboardScreenTab.NewContentTab), I18n.Get("ContentMenuViewNewContent"),
                 "Images/Design3/icon-new-content", ContentMenuOrder.Bottom, NewContentButtonName);
         }
     }

@@ -169,15 +169,15 @@ namespace Sydenor.UI.Device
 					SetVirtualShiftingState(VirtualShiftingDisplayState.Hidden);
 					break;
 
-				// Null or unknown status: heart rate, power and Ant sources are labelled optional,
+				// Null or unknown status: heart rate, power, cadence and remote control sources are labelled optional,
 				// while other types show blank text.
 				default:
 					switch (Type)
 					{
-						case DeviceSourceType.HeartRateMonitor:
-						case DeviceSourceType.Power:
-						case DeviceSourceType.Power2ndScreen:
-						case DeviceSourceType.Ant:
+						case DeviceSourceType.HeartRate:
+						case DeviceSourceType.CyclingPower:
+						case DeviceSourceType.CyclingCadence:
+						case DeviceSourceType.RemoteControl:
 							connectionStatusLabel.Text = I18n.Settings.Get("optional");
 							connectionStatusLabel.Color = Colors.Design3.Text.Subtle;
 							break;
@@ -221,7 +221,7 @@ namespace Sydenor.UI.Device
 
 			// Controller type names get two wrapped lines in a 78-high label; the height and
 			// wrapping are not undone for other types.
-			if (Type == DeviceSourceType.Controller)
+			if (Type == DeviceSourceType.RemoteControl)
 			{
 				typeLabel.Height = 78;
 				typeLabel.EnableWordWrapping = true;

@@ -71,7 +71,7 @@ namespace Sydenor.UI.Device
                 resistanceSetAttemptTimestamp = Time.time;
             }
 
-            var priorities = Backend.Settings.AppConfig.BleBikeControllablePriorities;
+            var priorities = Backend.Settings.AppConfig.Devices.BleBikeControllablePriorities;
             // Shows only whether the priorities come from config or from defaults; the list itself
             // is read from BleApiPriorities.
             priorities = string.IsNullOrEmpty(priorities) ? "default" : "custom";

@@ -96,7 +96,7 @@ namespace Sydenor.UI.Device
 		private void AutoscanCompleted()
 		{
 			// A found source means success; null is treated as failure.
-			AbstractDevice source = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.DwfiDevice);
+			AbstractDevice source = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.CyclingControllable);
 			if (source != null)
 			{
 				screen.ShowConnectedView(source.Name);
@@ -110,7 +110,7 @@ namespace Sydenor.UI.Device
 
 		private void RemoveDevice()
 		{
-			deviceSetManager.SetSource(DeviceSourceType.DwfiDevice, null);
+			deviceSetManager.SetSource(DeviceSourceType.CyclingControllable, null);
 			// The source is set to null first so that the release step can free the device that
 			// was removed.
 			deviceSetManager.ReleaseRemovedDevices();

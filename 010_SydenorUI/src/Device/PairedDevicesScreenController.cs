@@ -74,12 +74,12 @@ namespace Sydenor.UI.Device
             // Views refresh at most every half second, not every frame.
             if (Clock.SecondsSince(updateTimestamp) > 0.5)
             {
-                Update(DeviceSourceType.Cadence);
-                Update(DeviceSourceType.Power);
-                Update(DeviceSourceType.Speed);
+                Update(DeviceSourceType.CyclingCadence);
+                Update(DeviceSourceType.CyclingPower);
+                Update(DeviceSourceType.CyclingSpeedToPower);
                 Update(DeviceSourceType.HeartRate);
-                Update(DeviceSourceType.Shifting);
-                Update(DeviceSourceType.SmartDevice);
+                Update(DeviceSourceType.RemoteControl);
+                Update(DeviceSourceType.CyclingControllable);
                 updateTimestamp = Clock.Now;
             }
         }
@@ -112,19 +112,19 @@ namespace Sydenor.UI.Device
                         ShowScanScreen(type);
                         break;
                     }
-                case DeviceSourceType.Speed:
+                case DeviceSourceType.CyclingSpeedToPower:
                     {
                         ShowClassicTrainerSelectionScreen();
                         break;
                     }
-                case DeviceSourceType.Cadence:
-                case DeviceSourceType.Power:
-                case DeviceSourceType.SmartDevice:
+                case DeviceSourceType.CyclingCadence:
+                case DeviceSourceType.CyclingPower:
+                case DeviceSourceType.CyclingControllable:
                     {
                         ShowScanScreen(type);
                         break;
                     }
-                case DeviceSourceType.Shifting:
+                case DeviceSourceType.RemoteControl:
                     {
                         ShowScanScreen(type);
                         break;
@@ -167,7 +167,7 @@ namespace Sydenor.UI.Device
             {
                 // When no power device is present the speed-change warning no longer applies, so
                 // it is dismissed.
-                if (type == DeviceSourceType.Power)
+                if (type == DeviceSourceType.CyclingPower)
                 {
                     DismissFlashMessage();
                 }
@@ -204,7 +204,7 @@ namespace Sydenor.UI.Device
 
         private VirtualShiftingDisplayState GetVirtualShiftingDisplayState(DeviceSourceType type)
         {
-            if (type != DeviceSourceType.Shifting)
+            if (type != DeviceSourceType.RemoteControl)
             {
                 return VirtualShiftingDisplayState.Hidden;
             }
@@ -242,17 +242,17 @@ namespace Sydenor.UI.Device
             // A connected power device blocks changing the speed source, so only a warning is
             // shown. Trainer selection is offered only when no speed device exists yet; otherwise
             // the scan screen opens straight away.
-            if (deviceSetManager.GetDevice(DeviceSourceType.Power) != null)
+            if (deviceSetManager.GetDevice(DeviceSourceType.CyclingPower) != null)
             {
                 ShowFlashMessage();
             }
-            else if (deviceSetManager.GetDevice(DeviceSourceType.Speed) == null)
+            else if (deviceSetManager.GetDevice(DeviceSourceType.CyclingSpeedToPower) == null)
             {
-                ScreensHelper.ShowClassicTrainerSelectionScreen(deviceSetManager, () => ShowScanScreen(DeviceSourceType.Speed));
+                ScreensHelper.ShowClassicTrainerSelectionScreen(deviceSetManager, () => ShowScanScreen(DeviceSourceType.CyclingSpeedToPower));
             }
             else
             {
-                ShowScanScreen(DeviceSourceType.Speed);
+                ShowScanScreen(DeviceSourceType.CyclingSpeedToPower);
             }
         }
 
@@ -266,14 +266,14 @@ namespace Sydenor.UI.Device
 
         private void UpdateTrainer()
         {
-            if (!deviceSourceViews.ContainsKey(DeviceSourceType.Speed))
+            if (!deviceSourceViews.ContainsKey(DeviceSourceType.CyclingSpeedToPower))
             {
                 return;
             }
 
             // The trainer is null unless the speed device is a SpeedToPowerDevice.
-            deviceSourceViews[DeviceSourceType.Speed].SetTrainerData(
-                (deviceSetManager.GetDevice(DeviceSourceType.Speed) as SpeedToPowerDevice)?.ClassicTrainer, deviceSetManager.BikeDeviceSet?.TireSize);
+            deviceSourceViews[DeviceSourceType.CyclingSpeedToPower].SetTrainerData(
+                (deviceSetManager.GetDevice(DeviceSourceType.CyclingSpeedToPower) as SpeedToPowerDevice)?.ClassicTrainer, deviceSetManager.BikeDeviceSet?.TireSize);
         }
 
         private void ShowFlashMessage()

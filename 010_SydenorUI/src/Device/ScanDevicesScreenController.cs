@@ -140,7 +140,7 @@ namespace Sydenor.UI.Device
             // A trainer in an online race with only smart trainers must stay connected, so the
             // attempt shows a warning instead.
             var raceTraining = trainingManager.GetTraining<RaceTraining>(t => t.OnlineRace.IsOnlySmartTrainers);
-            if (raceTraining != null && type == DeviceSourceType.Trainer)
+            if (raceTraining != null && type == DeviceSourceType.CyclingControllable)
             {
                 new Toast(Backend.Translation.I18n.Training.Get("onlineRaceTrainerCanNotBeDisconnectedWarn"), ToastStyle.Warning).Show(null, true);
             }

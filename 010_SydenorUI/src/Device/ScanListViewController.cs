@@ -167,7 +167,7 @@ namespace Sydenor.UI.Device
                 return;
             }
 
-            if (type == DeviceSourceType.Trainer && info.SupportedAttributes.Contains(SydenorAttribute.RemoteControl))
+            if (type == DeviceSourceType.CyclingControllable && info.SupportedAttributes.Contains(SydenorAttribute.RemoteControl))
             {
                 // Do not show remote control option for simulation
                 return;
@@ -233,9 +233,9 @@ namespace Sydenor.UI.Device
                 // A PowerSource assignment clears the Trainer source. An ArgumentException means
                 // the device was rejected for this type.
                 deviceSetManager.SetSource(type, device);
-                if (type == DeviceSourceType.PowerSource)
+                if (type == DeviceSourceType.CyclingPower)
                 {
-                    deviceSetManager.SetSource(DeviceSourceType.Trainer, null);
+                    deviceSetManager.SetSource(DeviceSourceType.CyclingControllable, null);
                 }
 
                 return true;

@@ -17,7 +17,7 @@ namespace Sydenor.UI.Device {
         /// Read on every use, so changes in AppConfig take effect at the next ShowEmpty or
         /// ShowDebugButton.
         /// </summary>
-        private static bool Debug => AppConfig.DebugAnyDeviceAdapter;
+        private static bool Debug => AppConfig.Devices.DebugAnyDeviceAdapter;
         
         public SelectedDeviceViewController Controller { get; set;}
         

@@ -55,7 +55,7 @@ namespace Sydenor.UI.Device
         /// </summary>
         private bool Debug
         {
-            get { return this.log.IsDebugEnabled && AppConfig.DebugAnyDeviceAdapter; }
+            get { return this.log.IsDebugEnabled && AppConfig.Devices.DebugAnyDeviceAdapter; }
         }
 
         protected override void Awake()
@@ -101,15 +101,15 @@ namespace Sydenor.UI.Device
 
             {
                 this.view.ShowCalibration =
-                    (this.type == DeviceSourceType.Power || this.type == DeviceSourceType.Resistance) && this.device.IsConnected;
+                    (this.type == DeviceSourceType.CyclingPower || this.type == DeviceSourceType.CyclingControllable) && this.device.IsConnected;
             }
 
-            this.view.ShowCrank = this.type == DeviceSourceType.Power && this.device.IsConnected && this.device.SupportsCommands(CommandType.CrankLength);
+            this.view.ShowCrank = this.type == DeviceSourceType.CyclingPower && this.device.IsConnected && this.device.SupportsCommands(CommandType.CrankLength);
 
             // The gearing debug flag is always off here.
             this.view.ShowDebugSupportsGearing = false;
 
-            this.view.ShowDebugButton(this.type == DeviceSourceType.Resistance && this.ShowDebugButton(this.device));
+            this.view.ShowDebugButton(this.type == DeviceSourceType.CyclingControllable && this.ShowDebugButton(this.device));
 
             this.view.ShowEmpty(false);
 
@@ -250,7 +250,7 @@ namespace Sydenor.UI.Device
             // the real hardware.
             debugDevice = (this.device as ResistanceController)?.Device ?? this.device as BaseDevice;
 
-            if (debugDevice != null && debugDevice.DeviceInfo.SupportedSourceTypes.HasFlag(DeviceSourceType.Resistance))
+            if (debugDevice != null && debugDevice.DeviceInfo.SupportedSourceTypes.HasFlag(DeviceSourceType.CyclingControllable))
             {
                 this.ShowDebugScreenAction?.Invoke(debugDevice);
             }
@@ -352,7 +352,7 @@ namespace Sydenor.UI.Device
            /// </summary>
            private void UpdateVirtualShiftingSwitchVisibility()
         {
-            if (this.type != DeviceSourceType.Resistance)
+            if (this.type != DeviceSourceType.CyclingControllable)
             {
                 return;
             }
@@ -418,7 +418,7 @@ namespace Sydenor.UI.Device
                 var sampleSource = this.device as ISampleSource;
                 this.log.Debug("Device source type: {Type} (supports show calibration: {CalibrationSupport}, connection status: {ConnectionStatus}, supported attributes: [{SupportedAttributes}])",
                     this.type,
-                    this.type == DeviceSourceType.Power || this.type == DeviceSourceType.Resistance,
+                    this.type == DeviceSourceType.CyclingPower || this.type == DeviceSourceType.CyclingControllable,
                     this.device?.ConnectionStatus,
                     sampleSource?.SupportedAttributes);
             }
@@ -444,7 +444,7 @@ namespace Sydenor.UI.Device
                 return false;
             }
 
-            if (absDevice == null || !absDevice.IsConnected || !absDevice.SupportedSourceTypes.HasFlag(DeviceSourceType.Resistance))
+            if (absDevice == null || !absDevice.IsConnected || !absDevice.SupportedSourceTypes.HasFlag(DeviceSourceType.CyclingControllable))
             {
                 return false;
             }
@@ -454,9 +454,9 @@ namespace Sydenor.UI.Device
                 absDevice = resistanceController.Device;
             }
 
-            var isAntAdapter = absDevice is Backend.Device.Ant.AntDevice && AppConfig.DebugAntAdapter;
-            var isBleAdapter = absDevice is Backend.Device.Ble.BleDevice && AppConfig.DebugBleAdapter;
-            var isSimAdapter = absDevice is Backend.Device.Simulator.SimulatorDevice && AppConfig.DebugDeviceAdapter;
+            var isAntAdapter = absDevice is Backend.Device.Ant.AntDevice && AppConfig.Devices.DebugAntAdapter;
+            var isBleAdapter = absDevice is Backend.Device.Ble.BleDevice && AppConfig.Devices.DebugBleAdapter;
+            var isSimAdapter = absDevice is Backend.Device.Simulator.SimulatorDevice && AppConfig.Devices.DebugDeviceAdapter;
             return isAntAdapter || isBleAdapter || isSimAdapter;
         }
     }

@@ -37,21 +37,21 @@ namespace Sydenor.UI.Device
         /// <summary>
         /// Steering and the measuring types have icons; any other type throws.
         /// </summary>
-        public static string GetIconPath(DeviceSourceType type)
+        public static string GetIconPath(this DeviceSourceType type)
         {
             switch (type)
             {
-                case DeviceSourceType.Power:
+                case DeviceSourceType.CyclingPower:
                     return "Images/Design3/icon-power";
-                case DeviceSourceType.Speed:
+                case DeviceSourceType.CyclingSpeedToPower:
                     return "Images/Design3/icon-speed";
                 case DeviceSourceType.HeartRate:
                     return "Images/Design3/icon-heart-rate";
-                case DeviceSourceType.Cadence:
+                case DeviceSourceType.CyclingCadence:
                     return "Images/Design3/icon-cadence";
-                case DeviceSourceType.Resistance:
+                case DeviceSourceType.CyclingControllable:
                     return "Images/Design3/icon-controllable-device";
-                case DeviceSourceType.Steering:
+                case DeviceSourceType.RemoteControl:
                     return "Images/Design3/icon-handlebars";
                 default:
                     throw new System.ArgumentOutOfRangeException(nameof(type), type, null);

@@ -56,7 +56,7 @@ namespace Sydenor.UI.Snapshots
         /// </summary>
         public void SetNewSession(Guid sessionId, ITraining training, ScreenshotMaker screenshotMaker, TrainingARController arController, ActivityTrainingType activityTrainingType)
         {
-            canTakeAutomaticSnapshot = activityTrainingType != ActivityTrainingType.Ergometer && userSettingsManager.GetLocalSettings().AutomaticSnapshotsEnabled;
+            canTakeAutomaticSnapshot = activityTrainingType != ActivityTrainingType.PowerControlWorkout && userSettingsManager.GetLocalSettings().AutomaticSnapshotsEnabled;
             currentSessionId = sessionId;
             currentTraining = training;
             currentScreenshotMaker = screenshotMaker;

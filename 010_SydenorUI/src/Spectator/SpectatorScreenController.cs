@@ -142,7 +142,7 @@ namespace Sydenor.UI.Spectator
                     tr => { ShowTeleportToast(tr); }));
             }
 
-            signalRAppStateProvider?.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Spectating);
+            signalRAppStateProvider?.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Active);
             JoinRideChatAsync(RideChatMode.Spectator).AsyncCall(nameof(Initialize));
         }
 
@@ -276,7 +276,7 @@ namespace Sydenor.UI.Spectator
 
         void IHandle<CompAppActionMessage>.Handle(CompAppActionMessage message)
         {
-            if (message.Action == CompAppIncomingActionType.Quit)
+            if (message.Action == CompAppIncomingActionType.Stop)
             {
                 Close();
             }

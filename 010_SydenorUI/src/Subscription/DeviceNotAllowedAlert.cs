@@ -25,7 +25,7 @@ namespace Sydenor.UI.Subscription
             // Where a browser can be opened, an error toast with a Help button is enough.
             // Otherwise the signed-in devices page is offered as a QR code to scan on another
             // device.
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 Toast toast = new Toast(I18n.Dashboard.Get("subscriptionLimitedAccessDeviceNotAllowedMessage"), ToastStyle.Error);
                 toast.AddButton(new SimpleUitkDialog.ButtonDefinition(

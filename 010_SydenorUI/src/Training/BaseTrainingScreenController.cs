@@ -135,7 +135,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     /// Upper bound in seconds, compared with training.Time each frame; a config value of 4 hours
     /// gives 14400.
     /// </summary>
-    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.MaxTrainingDurationInHours).TotalSeconds;
+    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.Training.MaxTrainingDurationInHours(24)).TotalSeconds;
     private bool performanceTestMetadataSet;
     /// <summary>
     /// Set from the dashboard's end timestamp so the logged ride screen init duration starts where
@@ -505,7 +505,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         // In exhibition mode, navigation to the activities tab is skipped and the summary is
         // pushed on the current stack.
         if (!appSettingsManager.Load().ExhibitionMode)
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Activities));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
         Screens.Push(screen);
 
         shouldEndCompAppTrainingSession = false;
@@ -1055,7 +1055,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         
         var enableAutoPause = userSettingsRemote.RouteAutoPause;
         var isFreeRideOrWorkout = training is FreeRideTraining or WorkoutTraining;
-        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.HillIntervals;
+        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.Tutorial;
         
         if ((enableAutoPause || isFreeRideOrWorkout || isHillIntervals) == false)
             return;
@@ -1589,7 +1589,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
             return false;
 
         // This handles the case when CompApp sends a request to switch gears
-        if (message.Action == CompAppIncomingActionType.SendGearNumber)
+        if (message.Action == CompAppIncomingActionType.SetGearIndex)
         {
             var shiftingController = training?.DeviceSet?.ShiftingController;
 

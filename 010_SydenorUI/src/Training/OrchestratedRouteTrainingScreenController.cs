@@ -107,7 +107,7 @@ namespace Sydenor.UI.Training
         public TrainingViewMode ViewMode => settings.IsVideoRoute ? TrainingViewMode.Video :
             settings.FocusMode ? TrainingViewMode.None : TrainingViewMode.Map;
 
-        public bool IsWarmUpOrCoolDownActive => trainingController.State is OrchestratedTrainingState.ActiveWarmUp or OrchestratedTrainingState.ActiveCoolDown;
+        public bool IsWarmUpOrCoolDownActive => trainingController.State is OrchestratedTrainingState.WarmUp or OrchestratedTrainingState.Cooldown;
 
         public bool TutorialMode => settings.IsTutorial();
 
@@ -272,7 +272,7 @@ namespace Sydenor.UI.Training
         /// </summary>
         private void OnStateChanged(OrchestratedTrainingState newState)
         {
-            if (newState == OrchestratedTrainingState.ActiveWarmUp)
+            if (newState == OrchestratedTrainingState.WarmUp)
             {
                 var warmupTraining = trainingController.WarmUpTraining;
                 Screen.ShowWarmUp(trainingController.RouteTraining, warmupTraining, settings.IsCompetitiveMode());
@@ -284,13 +284,13 @@ namespace Sydenor.UI.Training
                 StartCoroutine(TryCheckRealityLevelWarning(WarmupRealityLevelWarningDelaySeconds));
             }
 
-            if (newState == OrchestratedTrainingState.ActiveTraining)
+            if (newState == OrchestratedTrainingState.Training)
             {
                 Screen.HideWarmUp();
                 Screen.SetNewTraining(null);
             }
 
-            if (newState == OrchestratedTrainingState.Paused)
+            if (newState == OrchestratedTrainingState.WarmUpFinished)
             {
                 Screen.SetNewTraining(trainingController.RouteTraining);
                 StartCoroutine(TryCheckRealityLevelWarning());
@@ -298,12 +298,12 @@ namespace Sydenor.UI.Training
 
             // The finished pop-up only appears when the main rider actually reached the finish.
             // Finishing without that flag shows nothing here.
-            if (newState == OrchestratedTrainingState.Finishing && Training.MainRider.IsAtFinish)
+            if (newState == OrchestratedTrainingState.TrainingFinished && Training.MainRider.IsAtFinish)
             {
                 screen.ShowFinishedPopUp(() => trainingEndController.FinishTraining());
             }
 
-            if (newState == OrchestratedTrainingState.ActiveCoolDown)
+            if (newState == OrchestratedTrainingState.Cooldown)
             {
                 Screen.BringToFront();
                 var cooldownTraining = trainingController.CooldownTraining;
@@ -313,7 +313,7 @@ namespace Sydenor.UI.Training
                 Screen.SetNewTraining(cooldownTraining);
             }
 
-            if (newState == OrchestratedTrainingState.Stopped)
+            if (newState == OrchestratedTrainingState.CooldownFinished)
             {
                 Screen.HideCooldown();
                 Screen.SetNewTraining(null);
@@ -321,7 +321,7 @@ namespace Sydenor.UI.Training
             
             // Ended goes through Close, so the pre-close dialogs still get their chance before the
             // screen closes.
-            if (newState == OrchestratedTrainingState.Ended)
+            if (newState == OrchestratedTrainingState.Finished)
             {
                 Close();
             }
@@ -453,7 +453,7 @@ namespace Sydenor.UI.Training
             // When a next ride was started, the FTP dialog is skipped so that the ride-next flow
             // can close straight away. Record activities never offer it either.
             if (rideNextStarted) return false;
-            if (settings.ActivityTrainingType == ActivityTrainingType.Record) return false;
+            if (settings.ActivityTrainingType == ActivityTrainingType.Tutorial) return false;
             // The base FTP check reads the training field, so it is set here before the check. If
             // the dialog is shown, ForceClose is the callback that finishes closing.
             training = trainingController.Training;
@@ -552,7 +552,7 @@ namespace Sydenor.UI.Training
             // top of the current stack.
             if (!appSettingsManager.Load().ExhibitionMode)
             {
-                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Rides));
+                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             }
             
             Screens.Push(activitySummaryScreen);
@@ -797,7 +797,7 @@ namespace Sydenor.UI.Training
 
         public void OpenUserBannedLink()
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 UIUtils.OpenUrl("https://kb.example/anticheat");
             }
@@ -898,7 +898,7 @@ namespace Sydenor.UI.Training
                 return null;
             }
             
-            if (activity.ActivityType == ActivityTrainingType.PhoneCall)
+            if (activity.ActivityType == ActivityTrainingType.CreatorPreview)
             {
                 return null;
             }
@@ -921,7 +921,7 @@ namespace Sydenor.UI.Training
             var eventData = settings.IsGroupRide() ? settings.GroupRide : settings.EventData;
             ActivitySummaryViewModel summary = activity.ActivityType switch
             {
-                 ActivityTrainingType.Record 
+                 ActivityTrainingType.Tutorial 
                  or ActivityTrainingType.Route =>
                     new RouteActivitySummaryViewModel(
                         activity,
@@ -931,8 +931,8 @@ namespace Sydenor.UI.Training
                         personalRecords,
                         levels),
 
-                ActivityTrainingType.Event 
-                or ActivityTrainingType.EventRace => new EventActivitySummaryViewModel(
+                ActivityTrainingType.Race 
+                or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel(
                     activity, 
                     trainingCareerSessionController.Sessions, 
                     RouteData, 

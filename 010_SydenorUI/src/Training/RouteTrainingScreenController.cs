@@ -299,7 +299,7 @@ namespace Sydenor.UI.Training
                 // because this branch returns early.
                 if (this.TryTriggerTeleportToFriendDialog())
                 {
-                    this.JoinRideChatAsync(RideChatMode.Generic).AsyncCall(); // connect to general ride chat when user rides solo
+                    this.JoinRideChatAsync(RideChatMode.RouteRider).AsyncCall(); // connect to general ride chat when user rides solo
                     return;
                 }
                 
@@ -317,7 +317,7 @@ namespace Sydenor.UI.Training
             // as banned.
             if (!this.CheckIfMainRiderIsBanned())
             {
-                this.JoinRideChatAsync(RideChatMode.Generic).AsyncCall(); // connect to general ride chat when user rides solo
+                this.JoinRideChatAsync(RideChatMode.RouteRider).AsyncCall(); // connect to general ride chat when user rides solo
             }
         }
 
@@ -816,7 +816,7 @@ namespace Sydenor.UI.Training
         {
             // Tutorial and exhibition rides never connect to multiplayer, so networkController
             // stays null for them.
-            if (TutorialMode || training.TrainingType == ActivityTrainingType.Exhibition)
+            if (TutorialMode || training.TrainingType == ActivityTrainingType.CreatorPreview)
             {
                 return;
             }
@@ -974,12 +974,12 @@ namespace Sydenor.UI.Training
             
             this.pendingTeleportDistance = distance;
             this.Screen.ShowTeleportConfirmationDialog(acceptAction: () => this.OnCloseTeleportDialog(true), cancelAction: () => this.OnCloseTeleportDialog(false));
-            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.TeleportConfirmDialog);
+            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
         }
 
         public void OnCloseTeleportDialog(bool accepted)
         {
-            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.TeleportConfirmDialog);
+            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
             if (accepted && this.pendingTeleportDistance != null)
             {
                 this.SetMainRiderRouteDistance(this.pendingTeleportDistance.Value);
@@ -1364,7 +1364,7 @@ namespace Sydenor.UI.Training
 
         protected override ActivitySummaryViewModel CreateSummary(ITrainingActivity activity)
         {
-            if (activity.ActivityType == ActivityTrainingType.Exhibition)
+            if (activity.ActivityType == ActivityTrainingType.CreatorPreview)
             {
                 return null;
             }
@@ -1388,7 +1388,7 @@ namespace Sydenor.UI.Training
             return activity.ActivityType switch
             {
                 ActivityTrainingType.Route => new RouteActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, routeSegmentData, personalRecordItems, careerLevelData),
-                ActivityTrainingType.EventRace or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel
+                ActivityTrainingType.Race or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel
                     (activity, trainingCareerSessions, RouteData, EventData, routeSegmentData, personalRecordItems, careerLevelData, eventFinishController?.EventFinishResults),
                 ActivityTrainingType.Tutorial => new RouteActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, routeSegmentData, personalRecordItems, careerLevelData),
                 _ => throw new ArgumentOutOfRangeException("ActivityType", $"The controller does not support this type of training activity [Type: {activity.ActivityType}]"),
@@ -1747,7 +1747,7 @@ namespace Sydenor.UI.Training
 
         public void OpenUserBannedLink()
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 UIUtils.OpenUrl(@"https://bit.ly/KB-anticheat");
             }
@@ -2009,20 +2009,20 @@ namespace Sydenor.UI.Training
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.PauseRide:
+                case CompAppIncomingActionType.Pause:
                     PauseTraining();
                     break;
-                case CompAppIncomingActionType.ResumeRide:
+                case CompAppIncomingActionType.Resume:
                     ResumeTraining();
                     break;
-                case CompAppIncomingActionType.CooldownFinished:
+                case CompAppIncomingActionType.EndCooldown:
                     if (isCooldownEnabled)
                     {
                         Screen.BringToFront();
                     }
                     EndRide(true);
                     break;
-                case CompAppIncomingActionType.StartRide:
+                case CompAppIncomingActionType.Start:
                     // Events start from server time, not from the companion app.
                     if (IsCompetitiveMode)
                     {
@@ -2030,19 +2030,19 @@ namespace Sydenor.UI.Training
                     }
                     StartTraining();
                     break;
-                case CompAppIncomingActionType.EndRide:
+                case CompAppIncomingActionType.Stop:
                     EndRide();
                     break;
-                case CompAppIncomingActionType.ToggleHideUI:
+                case CompAppIncomingActionType.ToggleGui:
                     Screen.CompAppToggleHideUI();
                     break;
-                case CompAppIncomingActionType.DoScreenshot:
+                case CompAppIncomingActionType.TakeSnapshot:
                     takeSnapshotManager.TakeManualSnapshotAsync().AsyncCall();
                     break;
-                case CompAppIncomingActionType.GroupAdjustPace:
+                case CompAppIncomingActionType.PacePartnerGroupIncrease:
                     pacePartnerManager?.GroupAdjustRiderPower(adjustUp: true, fromBike: true);
                     break;
-                case CompAppIncomingActionType.GroupAdjustCadence:
+                case CompAppIncomingActionType.PacePartnerGroupDecrease:
                     pacePartnerManager?.GroupAdjustRiderPower(adjustUp: false, fromBike: true);
                     break;
             }
@@ -2058,7 +2058,7 @@ namespace Sydenor.UI.Training
             switch (message.Action)
             {
                 // This action is accepted but not acted on here.
-                case CompAppIncomingActionType.SetPacePartnersCount:
+                case CompAppIncomingActionType.PacePartnerRemove:
                     return true;
             }
 
@@ -2067,7 +2067,7 @@ namespace Sydenor.UI.Training
 
         void IHandle<CompAppActionMessage<CompAppPacePartnerAdjustAction>>.Handle(CompAppActionMessage<CompAppPacePartnerAdjustAction> message)
         {
-            if (message.Action != CompAppIncomingActionType.AdjustRiderPower || message.Data == null)
+            if (message.Action != CompAppIncomingActionType.PacePartnerAdjust || message.Data == null)
             {
                 return;
             }
@@ -2087,15 +2087,15 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (message.Data.Type == AppTrainingSessionDialogType.TeleportConfirmDialog)
+            if (message.Data.Type == AppTrainingSessionDialogType.ConfirmTeleport)
             {
-                this.OnCloseTeleportDialog(message.Data.Action == CompAppDialogActionType.Confirm);
+                this.OnCloseTeleportDialog(message.Data.Action == CompAppDialogActionType.Continue);
             }
         }
 
         void IHandle<CompAppActionMessage<CompAppChangePositionData>>.Handle(CompAppActionMessage<CompAppChangePositionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.ChangeRidersPosition)
+            if (message.Action != CompAppIncomingActionType.ChangePosition)
             {
                 return;
             }

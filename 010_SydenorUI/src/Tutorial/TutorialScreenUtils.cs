@@ -16,13 +16,13 @@ namespace Sydenor.UI.Tutorial
             {
                 currentScreenType = dashboardScreenAddress.ActiveTab switch
                 {
-                    DashboardScreenTab.Home => TutorialScreenType.Home,
-                    DashboardScreenTab.Routes => TutorialScreenType.Routes,
-                    DashboardScreenTab.Workouts => TutorialScreenType.Workouts,
-                    DashboardScreenTab.NewContent => TutorialScreenType.NewContent,
-                    DashboardScreenTab.Social => TutorialScreenType.Social,
-                    DashboardScreenTab.Events => TutorialScreenType.Events,
-                    DashboardScreenTab.Challenges => TutorialScreenType.Challenges,
+                    DashboardScreenTab.HomeTab => TutorialScreenType.Home,
+                    DashboardScreenTab.RouteTab => TutorialScreenType.Routes,
+                    DashboardScreenTab.WorkoutTab => TutorialScreenType.Workouts,
+                    DashboardScreenTab.NewContentTab => TutorialScreenType.NewContent,
+                    DashboardScreenTab.SocialTab => TutorialScreenType.Social,
+                    DashboardScreenTab.EventTab => TutorialScreenType.Events,
+                    DashboardScreenTab.ChallengesTab => TutorialScreenType.Challenges,
                     _ => TutorialScreenType.None
                 };
             }

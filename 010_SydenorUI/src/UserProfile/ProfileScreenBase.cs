@@ -111,7 +111,7 @@ namespace Sydenor.UI.UserProfile
             // The activities button opens a browser page, so it is only created where an external
             // browser can be used. Layout must therefore treat MyActivitiesButton as possibly
             // null.
-            if (Sydenor.Backend.Settings.AppConfig.CanUseExternalBrowser)
+            if (Sydenor.Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 MyActivitiesButton = ButtonFactory.Design3.Create(ContentScrollView.Content.transform, "MyActivitiesButton", ButtonStyles.Tertiary.XLargeHyperlink, I18n.Other.Get("profileMyActivities", true), Resources.Load<Sprite>("Images/Design3/icon-new-window"), underlined: true, onClickAction: OnMyActivitiesButtonClicked);
                 MyActivitiesButton.GetAnalytics().Init("Profile_MyActivitiesButton", "ProfileScreen_MyActivitiesButton");

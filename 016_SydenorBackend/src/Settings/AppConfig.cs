@@ -48,6 +48,11 @@ namespace Sydenor.Backend.Settings
 
         public static string SystemLang => ConfigParser.GetValue("SystemLang");
 
+        /// <summary>
+        /// The subscription check before a ride is always made; no setting turns it off.
+        /// </summary>
+        public static bool CheckSubscription => true;
+
         public static class Secret
         {
             public static string ClientId => ConfigParser.GetValue("ClientId");

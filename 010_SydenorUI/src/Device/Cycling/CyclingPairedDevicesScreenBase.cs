@@ -157,8 +157,8 @@ namespace Sydenor.UI.Device.Cycling
             powerSourceView = CreateDeviceSourceView();
             powerSourceView.name = "powerSourceView";
             powerSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            powerSourceView.SetSourceType(DeviceSourceType.Power);
-            Controller.AddView(DeviceSourceType.Power, powerSourceView);
+            powerSourceView.SetSourceType(DeviceSourceType.CyclingPower);
+            Controller.AddView(DeviceSourceType.CyclingPower, powerSourceView);
 
             orLabel = LabelFactory.Design3.Create(transform, "orLabel", LabelStyles.Uppercase24,
                 Colors.Design3.Text.Default, I18n.Settings.Get("devicesOrLabel"));
@@ -166,8 +166,8 @@ namespace Sydenor.UI.Device.Cycling
             speedSourceView = CreateDeviceSourceView();
             speedSourceView.name = "speedSourceView";
             speedSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            speedSourceView.SetSourceType(DeviceSourceType.ClassicTrainer);
-            Controller.AddView(DeviceSourceType.ClassicTrainer, speedSourceView);
+            speedSourceView.SetSourceType(DeviceSourceType.CyclingSpeedToPower);
+            Controller.AddView(DeviceSourceType.CyclingSpeedToPower, speedSourceView);
 
             heartRateSourceView = CreateDeviceSourceView();
             heartRateSourceView.name = "heartRateSourceView";
@@ -178,20 +178,20 @@ namespace Sydenor.UI.Device.Cycling
             cadenceSourceView = CreateDeviceSourceView();
             cadenceSourceView.name = "cadenceSourceView";
             cadenceSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            cadenceSourceView.SetSourceType(DeviceSourceType.Cadence);
-            Controller.AddView(DeviceSourceType.Cadence, cadenceSourceView);
+            cadenceSourceView.SetSourceType(DeviceSourceType.CyclingCadence);
+            Controller.AddView(DeviceSourceType.CyclingCadence, cadenceSourceView);
 
             controllableSourceView = CreateDeviceSourceView();
             controllableSourceView.name = "controllableSourceView";
             controllableSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            controllableSourceView.SetSourceType(DeviceSourceType.ControllableSource);
-            Controller.AddView(DeviceSourceType.ControllableSource, controllableSourceView);
+            controllableSourceView.SetSourceType(DeviceSourceType.CyclingControllable);
+            Controller.AddView(DeviceSourceType.CyclingControllable, controllableSourceView);
 
             shiftingSourceView = CreateDeviceSourceView();
             shiftingSourceView.name = "shiftingSourceView";
             shiftingSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            shiftingSourceView.SetSourceType(DeviceSourceType.VirtualShifting);
-            Controller.AddView(DeviceSourceType.VirtualShifting, shiftingSourceView);
+            shiftingSourceView.SetSourceType(DeviceSourceType.RemoteControl);
+            Controller.AddView(DeviceSourceType.RemoteControl, shiftingSourceView);
 
             shiftingSourceView.Active = true;
             

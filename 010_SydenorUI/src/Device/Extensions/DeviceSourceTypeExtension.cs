@@ -13,23 +13,23 @@ namespace Sydenor.UI.Device.Extensions
         {
             switch (type)
             {
-                case DeviceSourceType.Cadence:
+                case DeviceSourceType.CyclingCadence:
                     return I18n.Settings.Get("devicesCadenceSourceLabel");
 
                 case DeviceSourceType.HeartRate:
                     return I18n.Settings.Get("devicesHeartRateSourceLabel");
 
-                case DeviceSourceType.Power:
+                case DeviceSourceType.CyclingPower:
                     // The power label wording differs on mobile.
                     return Platform.IsMobile ? I18n.Settings.Get("smartTrainerPowerMeterOneLine") : I18n.Settings.Get("smartTrainerBikePowerMeterOneLine");
 
-                case DeviceSourceType.ClassicTrainer:
+                case DeviceSourceType.CyclingSpeedToPower:
                     return I18n.Settings.Get("classicTrainer");
 
-                case DeviceSourceType.ControllableSource:
+                case DeviceSourceType.CyclingControllable:
                     return I18n.Settings.Get("devicesControllableSourceLabel");
             
-                case DeviceSourceType.VirtualShifting:
+                case DeviceSourceType.RemoteControl:
                     // Unlike the others, this key is read from the general I18n table and not
                     // Settings.
                     return I18n.Get("RemoteControlLabel");

@@ -56,7 +56,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs
         {
             // Without an external browser the same URL is shown as a QR code instead; the data is
             // set in the command callback, after the dialog is shown.
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var qrDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(

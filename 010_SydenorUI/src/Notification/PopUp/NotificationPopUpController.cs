@@ -178,7 +178,7 @@ namespace Sydenor.UI.Notification.PopUp
         {
             // Without an external browser, the URL is shown as a QR code so it can be opened on
             // another device.
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 QRDialog dialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(dialog,

@@ -13,7 +13,7 @@ namespace Sydenor.UI.Route.DeepLink
         /// </summary>
         protected override void Resolve(ShowRoutesDeepLinkMessage message)
         {
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Routes));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.RouteTab));
         }
     }
 }

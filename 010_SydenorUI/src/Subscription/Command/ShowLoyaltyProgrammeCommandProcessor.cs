@@ -25,7 +25,7 @@ namespace Sydenor.UI.Subscription.Command
         /// </summary>
         public override void Process(ShowLoyaltyProgrammeCommand command)
         {
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 // The data is set before dispatch here, unlike the callback form used for the
                 // device alert.

@@ -410,7 +410,7 @@ namespace Sydenor.UI.Training.Command
             {
                 if (signalRAppStateProvider.AppState is AppTrainingSessionData { Phase: AppTrainingSessionPhaseType.Loading })
                 {
-                    signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Start);
+                    signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Countdown);
                 }
             }
         }

@@ -199,7 +199,7 @@ namespace Sydenor.UI.Training.Command
                     // the route screen.
                     trainingScreen = settings is
                         {
-                            ActivityTrainingType: ActivityTrainingType.TimeTrial,
+                            ActivityTrainingType: ActivityTrainingType.Route,
                             FocusMode: true
                         }
                         ? UitkScreensManager.Instance.InstantiateScreen<FocusTrainingScreen>()
@@ -311,7 +311,7 @@ namespace Sydenor.UI.Training.Command
         /// </summary>
         public static void ShowTimeSynchronizationIssuesToastMessage(string message)
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var remoteAction = new RemoteAppAction(TimeSynchronizationArticleUrl);
 

@@ -58,7 +58,7 @@ namespace Sydenor.UI.Training.EventFinish
 			
 			settings = settingsToSet;
 			signalRAppStateProvider = signalRStateProvider;
-			if (settings.ActivityTrainingType != ActivityTrainingType.Multiplayer)
+			if (settings.ActivityTrainingType != ActivityTrainingType.Race)
 				return;
 
 			if (settingsManager == null)

@@ -98,7 +98,7 @@ namespace Sydenor.UI.Training.Monitoring
             this.clock = clock ?? throw new ArgumentException("IClock is null in TrainingFrameRateMonitoring.");
             this.buildConfig = buildConfig ?? throw new ArgumentNullException(nameof(buildConfig));
 
-            var ignoreFrameGap = AppConfig.MonitoringVideoFramesIgnoreGap;
+            var ignoreFrameGap = AppConfig.Monitoring.MonitoringVideoFramesIgnoreGap;
             // A configured value of zero means "not set" and keeps the default.
             if (ignoreFrameGap != 0)
             {

@@ -6,16 +6,16 @@ namespace Sydenor.UI.Training.OrchestratedTraining
     public static class OrchestratedPreparationStatusExtensions
     {
         /// <summary>
-        /// Converts a finished preparation into a result; both AR route timeouts map to ARTimeout.
+        /// Converts a finished preparation into a result; an AR timeout and an AR error both map to ARTimeout.
         /// </summary>
         public static TrainingPreparedResult ToTrainingPreparedResult(this OrchestratedPreparationStatus status)
         {
             return status switch
             {
                 OrchestratedPreparationStatus.Success => TrainingPreparedResult.Success,
-                OrchestratedPreparationStatus.Cancel => TrainingPreparedResult.Cancel,
+                =>OrchestratedPreparationStatus.Cancelled =>=> TrainingPreparedResult.Cancel,
                 OrchestratedPreparationStatus.VideoTimeout => TrainingPreparedResult.VideoTimeout,
-                OrchestratedPreparationStatus.EvoRouteTimeout or OrchestratedPreparationStatus.GeoRouteTimeout => TrainingPreparedResult.ARTimeout,
+                OrchestratedPreparationStatus.ARTimeout or OrchestratedPreparationStatus.ARError => TrainingPreparedResult.ARTimeout,
                 OrchestratedPreparationStatus.MapTimeout => TrainingPreparedResult.MapTimeout,
                 OrchestratedPreparationStatus.MapError => TrainingPreparedResult.MapError,
                 OrchestratedPreparationStatus.Preparing => throw new ArgumentException("Cannot convert 'Preparing' status to TrainingPreparedResult.", nameof(status)),

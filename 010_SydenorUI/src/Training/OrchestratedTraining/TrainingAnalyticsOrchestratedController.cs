@@ -67,19 +67,19 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             {
                 // The timers restart at each phase start, so every ratio covers only the phase
                 // just ended.
-                case OrchestratedTrainingState.Preparing:
+                case OrchestratedTrainingState.Training:
                 case OrchestratedTrainingState.WarmUp:
                 case OrchestratedTrainingState.Cooldown:
                     startTime = UnityEngine.Time.time;
                     powerAvailableTime = 0;
                     break;
-                case OrchestratedTrainingState.WarmUpCompleted:
+                case OrchestratedTrainingState.WarmUpFinished:
                     trainingAnalyticsManager.SendActivityCompletedAsync(RouteTrainingController?.WarmUpTraining, VideoAvailable, ConnectionLimitation, GetPowerAvailableRatio()).AsyncCall();                    
                     break;
-                case OrchestratedTrainingState.CooldownCompleted:
+                case OrchestratedTrainingState.CooldownFinished:
                     trainingAnalyticsManager.SendActivityCompletedAsync(RouteTrainingController?.CooldownTraining, VideoAvailable, ConnectionLimitation, GetPowerAvailableRatio()).AsyncCall();
                     break;
-                case OrchestratedTrainingState.TrainingCompleted:
+                case OrchestratedTrainingState.TrainingFinished:
                     // Workout and free-ride trainings use their own overloads; other types send
                     // this object as the data source.
                     switch (trainingController.Training) 

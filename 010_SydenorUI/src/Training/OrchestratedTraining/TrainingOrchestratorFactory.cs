@@ -398,7 +398,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // Caps the ride at AppConfig.MaxTrainingDurationInHours and ends it through the
             // session end controller.
             var trainingMaxTimeController = new TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
-                AppConfig.MaxTrainingDurationInHours);
+                AppConfig.Training.MaxTrainingDurationInHours(24));
             var routeVideoController = TryCreateRouteVideoController(settings, routeTrainingController.RouteTraining.MainRider);
             var arController = TryCreateArController(settings, trajectory, updateResolverController, routeVideoController?.Video);
             var mapController = TryCreateMapController(settings, routeTrainingController.RouteTraining);
@@ -646,7 +646,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
                 switch (settings.ActivityTrainingType)
                 {
-                    case ActivityTrainingType.Ergometer:
+                    case ActivityTrainingType.PowerControlWorkout:
                         controlWorkoutTraining = trainingManager.CreatePowerControlWorkoutTraining(
                             settings.Route,
                             trajectory,
@@ -654,7 +654,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                             settings.SessionId);
                         break;
 
-                    case ActivityTrainingType.Simulator:
+                    case ActivityTrainingType.SlopeControlWorkout:
                         controlWorkoutTraining = trainingManager.CreateSlopeControlWorkoutTraining(
                             settings.Route,
                             trajectory,
@@ -718,7 +718,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // need a RealRider, otherwise this throws.
             if (settings.IsWorkout())
             {
-                if (settings.ActivityTrainingType == ActivityTrainingType.Simulator)
+                if (settings.ActivityTrainingType == ActivityTrainingType.SlopeControlWorkout)
                 {
                     motionChecker =
                         new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2));
@@ -1116,7 +1116,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Sector virtual roller sessions and tutorials never connect to multiplayer, and
             // neither does any session without server info.
-            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.SectorVirtualRollerSport)
+            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.CreatorPreview)
                 return null;
             
             if (settings.MultiplayerServerInfo == null)
@@ -1209,10 +1209,10 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             if (settings.ActivityTrainingType == ActivityTrainingType.Tutorial)
                 return null;
 
-            if (settings.ActivityTrainingType == ActivityTrainingType.SectorVirtualRollerSport)
+            if (settings.ActivityTrainingType == ActivityTrainingType.CreatorPreview)
                 return null;
             
-            if (settings.ActivityTrainingType == ActivityTrainingType.Spectator)
+            if (settings.ActivityTrainingType == ActivityTrainingType.Unspecified)
                 return null;
 
             // Offered only while the user is in the free meters state, and only for trainings with
@@ -1392,7 +1392,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             IOrchestratedTraining training)
         {
             // Only Standard and FTP activity types that run a WorkoutTraining get effort tracking.
-            if (settings.ActivityTrainingType is not (ActivityTrainingType.Standard or ActivityTrainingType.FTP))
+            if (settings.ActivityTrainingType is not (ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest))
                 return null;
 
             if (training is not WorkoutTraining workoutTraining)
@@ -1531,13 +1531,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 else
                     arController?.SetInWarmUp(false);
 
-                if (state == OrchestratedTrainingState.WarmUpCompleted &&
+                if (state == OrchestratedTrainingState.WarmUpFinished &&
                     userSettingsManager.GetRemoteSettings().SaveWarmupAndCooldownActivity)
                 {
                     activityUploadController.CreateActivity(trainingController.WarmUpTraining);
                 }
 
-                if (state == OrchestratedTrainingState.CooldownCompleted &&
+                if (state == OrchestratedTrainingState.CooldownFinished &&
                     userSettingsManager.GetRemoteSettings().SaveWarmupAndCooldownActivity)
                 {
                     activityUploadController.CreateActivity(trainingController.CooldownTraining);
@@ -1558,13 +1558,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // in TrainingCompleted. A second entry into InTraining starts monitoring again.
             trainingController.StateChanged += (state) =>
             {
-                if (state == OrchestratedTrainingState.InTraining)
+                if (state == OrchestratedTrainingState.Training)
                 {
                     arController?.Resume();
                     activityBackupController.StartMonitoring(trainingController.Training);
                 }
 
-                if (state == OrchestratedTrainingState.TrainingCompleted)
+                if (state == OrchestratedTrainingState.TrainingFinished)
                 {
                     activityUploadController.CreateActivity(trainingController.Training);
                     activityBackupController.StopMonitoring();

@@ -265,7 +265,7 @@ namespace Sydenor.UI.Training.Settings
 
             // If IgnoreNumberOfDevicesCheck is set, the device-limit part of validity is ignored
             // here and in the DeviceAllowed check below.
-            var subscriptionCheck = AppConfig.IgnoreNumberOfDevicesCheck ? subscription.IsValidWithoutDeviceCheck : subscription.IsValid;
+            var subscriptionCheck = AppConfig.Development.IgnoreNumberOfDevicesCheck ? subscription.IsValidWithoutDeviceCheck : subscription.IsValid;
             if (subscriptionCheck)
             {
                 return;   
@@ -273,7 +273,7 @@ namespace Sydenor.UI.Training.Settings
             
             // The device limit is checked before any reverse-trial fallback, so a trial cannot get
             // around it.
-            if (!subscription.DeviceAllowed && !AppConfig.IgnoreNumberOfDevicesCheck)
+            if (!subscription.DeviceAllowed && !AppConfig.Development.IgnoreNumberOfDevicesCheck)
             {
                 throw new TrainingStartException(TrainingStartFailureReason.SubscriptionDeviceNotAllowed);
             }

@@ -92,7 +92,7 @@ namespace Sydenor.UI.UserProfile.Career
             // When an external browser is allowed, the button opens the web career page. Otherwise
             // it is still created but disabled, so layout and desktop navigation can always use
             // MoreInfoButton without a null check.
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 MoreInfoButton = ButtonFactory.Workouts.CreateBlack(contentScrollView.Content.transform, I18n.Other.Get("moreInfoAtSydenor"),
                     Resources.Load<Sprite>("Images/Design3/icon-new-window"), 

@@ -12,7 +12,7 @@ namespace Sydenor.UI.Workout.Deeplink
 public class ShowWorkoutsResolver : DeepLinkMessageResolverBase<ShowWorkoutsDeepLinkMessage>
 {
     protected override void Resolve(ShowWorkoutsDeepLinkMessage message) =>
-        Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Workout));
+        Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.WorkoutTab));
 }
 
 }

@@ -166,10 +166,10 @@ namespace Sydenor.UI.Workout.Training
                     // motion.
                     screen.ResumeRideWithCountDown();
                     break;
-                case CompAppIncomingActionType.TakeSnapShot:
+                case CompAppIncomingActionType.TakeSnapshot:
                     takeSnapshotManager.TakeManualSnapshotAsync().AsyncCall();
                     break;
-                case CompAppIncomingActionType.End:
+                case CompAppIncomingActionType.Stop:
                     Close();
                     break;
                 default:

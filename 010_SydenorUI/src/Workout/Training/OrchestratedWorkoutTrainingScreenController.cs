@@ -262,13 +262,13 @@ namespace Sydenor.UI.Workout.Training
         {
             switch (state)
             {
-                case OrchestratedTrainingState.TrainingPreparing:
+                case OrchestratedTrainingState.Training:
                     screen.HideStartTrainingDialog();
                     break;
                 case OrchestratedTrainingState.TrainingFinished:
                     screen.ShowFinishedPopUp(Close);
                     break;
-                case OrchestratedTrainingState.Cancelling:
+                case OrchestratedTrainingState.Finished:
                     Close();
                     break;
             }
@@ -499,7 +499,7 @@ namespace Sydenor.UI.Workout.Training
 
             if (appSettingsManager.Load().ExhibitionMode == false)
             {
-                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Menu));
+                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             }
 
             Screens.Push(newScreen);
@@ -521,7 +521,7 @@ namespace Sydenor.UI.Workout.Training
             // Only Individual and Virtual activities are supported. Any other type throws.
             ActivitySummaryViewModel viewModel = activity.ActivityType switch
             {
-                ActivityTrainingType.Individual or ActivityTrainingType.Virtual =>
+                ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest =>
                     new WorkoutActivitySummaryViewModel(
                         activity: activity,
                         sessions: trainingCareerSessionController.Sessions,

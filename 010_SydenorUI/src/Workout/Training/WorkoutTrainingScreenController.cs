@@ -72,7 +72,7 @@ namespace Sydenor.UI.Workout.Training
 
 			// ftpTestController is null here for non-test workouts.
 			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, KudosController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, InPlaceCorrectionController);
-			_ = JoinRideChatAsync(RideChatMode.InRide).AsyncCall();
+			_ = JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
 		}
 
 		#region Workout Training
@@ -333,8 +333,8 @@ namespace Sydenor.UI.Workout.Training
 				TrySafeExecute(() => personalRecordsManager.AnalyzeActivityForRecords(activity, Training.MainRider), "Error while getting personal records widget data for activity summary");
 			switch (activity.ActivityType)
 			{
-				case ActivityTrainingType.SharedWorkout:
-				case ActivityTrainingType.OfflineWorkout:
+				case ActivityTrainingType.Workout:
+				case ActivityTrainingType.WorkoutFtpTest:
 					// The summary uses the effort-scaled workout, so it shows the targets actually
 					// ridden.
 					return new WorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, workoutEffortController.ModifiedWorkout, personalRecords, workoutEffortController.EffortData);

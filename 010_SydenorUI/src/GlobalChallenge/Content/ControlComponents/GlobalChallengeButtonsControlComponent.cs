@@ -31,7 +31,7 @@ namespace Sydenor.UI.GlobalChallenge.Content.ControlComponents
         {
             // Without an external browser, the URL is shown as a QR code so the rider can open it
             // on another device.
-            if(!AppConfig.CanUseExternalBrowser)
+            if(!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var detailDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(

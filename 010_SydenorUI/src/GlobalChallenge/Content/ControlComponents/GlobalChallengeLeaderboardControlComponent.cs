@@ -40,7 +40,7 @@ namespace Sydenor.UI.GlobalChallenge.Content.ControlComponents
 
         public async Task ExploreMoreRidersAsync()
         {
-            if(!AppConfig.CanUseExternalBrowser)
+            if(!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var detailDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(

@@ -50,7 +50,7 @@ namespace Sydenor.UI.Login.SignUp.UnfinishedAccount
             // when the auth URL fails and as the QR target.
             var url = urlProvider.GetPublicUrl(Sydenor.Backend.Http.UrlProvider.AccountPortal.AccountPortalAuthUrl.ProfileCompletion.ToPublic());
 
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 try
                 {

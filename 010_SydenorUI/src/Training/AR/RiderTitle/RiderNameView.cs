@@ -271,18 +271,18 @@ namespace Sydenor.UI.Training.AR.RiderTitle
         private bool SameRideModeAsMainRider(NetRider rider, ActivityTrainingType trainingType)
         {
             // A `when` guard applies to the whole `or` pattern. For example, Route only matches
-            // when the rider's mode is Trainer.
+            // when the rider's mode is Ride.
             return trainingType switch
             {
                 ActivityTrainingType.Route or
-                ActivityTrainingType.Simulated or
-                ActivityTrainingType.Pacer when rider.RideMode is NetRiderRideMode.Trainer => true,
+                ActivityTrainingType.FreeRide or
+                ActivityTrainingType.CreatorPreview when rider.RideMode is NetRiderRideMode.Ride => true,
                 ActivityTrainingType.Workout or
-                ActivityTrainingType.Intervals or
-                ActivityTrainingType.Structured or
-                ActivityTrainingType.WorkoutSimulated when rider.RideMode == NetRiderRideMode.Workout => true,
-                ActivityTrainingType.PowerBased when rider.RideMode is NetRiderRideMode.Erg => true,
-                ActivityTrainingType.CadenceBased when rider.RideMode is NetRiderRideMode.Plan => true,
+                ActivityTrainingType.WorkoutFtpTest or
+                ActivityTrainingType.PowerControlWorkout or
+                ActivityTrainingType.SlopeControlWorkout when rider.RideMode == NetRiderRideMode.Workout => true,
+                ActivityTrainingType.Race when rider.RideMode is NetRiderRideMode.Race => true,
+                ActivityTrainingType.GroupRide when rider.RideMode is NetRiderRideMode.GroupRide => true,
                 _ => false
             };
         }

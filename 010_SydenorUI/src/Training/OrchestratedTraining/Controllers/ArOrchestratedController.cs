@@ -65,15 +65,15 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
                 if (hasFailed)
                 {
-                    return OrchestratedPreparationStatus.Error;
+                    return OrchestratedPreparationStatus.ARError;
                 }
 
                 if (HasTimedOut)
                 {
-                    return OrchestratedPreparationStatus.Timeout;
+                    return OrchestratedPreparationStatus.ARTimeout;
                 }
 
-                return OrchestratedPreparationStatus.NotPrepared;
+                return OrchestratedPreparationStatus.Preparing;
             }
         }
 
@@ -81,7 +81,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         /// <summary>
         /// Stays false until InitAR has stamped the start time, so an AR that was never started
-        /// reads NotPrepared, not Timeout.
+        /// reads Preparing, not ARTimeout.
         /// </summary>
         private bool HasTimedOut => !IsPrepared && startInitARTimestamp.HasValue && PrepareTimeout < Clock.SecondsSince(startInitARTimestamp.Value);
 

@@ -90,7 +90,7 @@ public abstract class CompAppOrchestratedControllerBase :
     public virtual void OrchestratedUpdate()
     {
         // Ride data is pushed only while the training is activated, not before or after.
-        if (trainingController.State != OrchestratedTrainingState.Activated)
+        if (trainingController.State != OrchestratedTrainingState.Training)
         {
             return;
         }
@@ -114,7 +114,7 @@ public abstract class CompAppOrchestratedControllerBase :
     {
         switch (message.Action)
         {
-            case CompAppIncomingActionType.SaveSnapshot:
+            case CompAppIncomingActionType.TakeSnapshot:
                 // Fire-and-forget: the screenshot runs asynchronously and this handler does not
                 // wait for it.
                 snapshotsController.TakeManualScreenshotAsync().AsyncCall();
@@ -135,7 +135,7 @@ public abstract class CompAppOrchestratedControllerBase :
     {
         switch (message.Action)
         {
-            case CompAppIncomingActionType.SetVirtualGear:
+            case CompAppIncomingActionType.SetGearIndex:
                 var shiftingController = this.trainingController.Training?.DeviceSet?.ShiftingController;
                 if (shiftingController == null)
                 {

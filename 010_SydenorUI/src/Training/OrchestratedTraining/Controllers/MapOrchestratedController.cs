@@ -51,7 +51,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                     return OrchestratedPreparationStatus.MapTimeout;
                 }
                 
-                return OrchestratedPreparationStatus.NotPrepared;
+                return OrchestratedPreparationStatus.Preparing;
             }
         }
         

@@ -54,16 +54,16 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             Controller = new RideChatController();
 
-            // Maps the activity type to a chat mode; unlisted types get Undefined, which keeps
+            // Maps the activity type to a chat mode; unlisted types get Unknown, which keeps
             // chat disabled.
             rideChatMode = settings.ActivityTrainingType switch
             {
-                ActivityTrainingType.VirtualRide or ActivityTrainingType.Race or ActivityTrainingType.Workout =>
-                    RideChatMode.GroupRide,
-                ActivityTrainingType.GravelRace or ActivityTrainingType.OffpavementRace or
-                    ActivityTrainingType.Zwiftrace => RideChatMode.GroupWorkout,
-                ActivityTrainingType.Escapes => RideChatMode.EscapesChat,
-                _ => RideChatMode.Undefined
+                ActivityTrainingType.Route or ActivityTrainingType.Race or ActivityTrainingType.GroupRide =>
+                    RideChatMode.RouteRider,
+                ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest or
+                     RideChatMode.GroupWorkout=>ActivityTrainingType.PowerControlWorkout or ActivityTrainingType.SlopeControlWorkout => RideChatMode.WorkoutRider=> RideChatMode.GroupWorkout,
+                 RideChatMode.EscapesChat=>ActivityTrainingType.Unspecified => RideChatMode.Spectator=> RideChatMode.EscapesChat,
+                _ => RideChatMode.Unknown
             };
 
             remoteSettings = settingsManager.GetRemoteSettings();
@@ -213,12 +213,12 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         private bool IsChatEnabledInSettings()
         {
-            // Escapes chat is always on regardless of settings; Undefined mode is always off.
+            // Spectator chat is always on regardless of settings; Unknown mode is always off.
             return rideChatMode switch
             {
-                RideChatMode.GroupWorkout => remoteSettings.WorkoutChatEnabled,
-                RideChatMode.GroupRide => remoteSettings.RideChatEnabled,
-                RideChatMode.EscapesChat => true,
+                RideChatMode.WorkoutRider => remoteSettings.WorkoutChatEnabled,
+                RideChatMode.RouteRider => remoteSettings.RideChatEnabled,
+                RideChatMode.Spectator => true,
                 _ => false
             };
         }

@@ -99,12 +99,12 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             // Stored before the dialog opens so a fast reply never reads a stale distance.
             this.pendingTeleportDistance = distance;
 
-            this.signalRAppStateProvider.SetTrainingSessionDialog(AppTrainingSessionDialogType.TELEPORT);
+            this.signalRAppStateProvider.SetTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
         }
 
         public void CloseTeleportDialog()
         {
-            this.signalRAppStateProvider.CloseTrainingSessionDialog(AppTrainingSessionDialogType.TELEPORT);
+            this.signalRAppStateProvider.CloseTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
         }
 
         private void OnTrainingStateChanged(OrchestratedTrainingState state)
@@ -134,41 +134,41 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.PAUSE_TRAINING_SESSION:
+                case CompAppIncomingActionType.Pause:
                     this.trainingController.TryPauseTraining();
                     break;
 
-                case CompAppIncomingActionType.RESUME_TRAINING_SESSION:
+                case CompAppIncomingActionType.Resume:
                     this.trainingController.TryResumeTraining();
                     break;
 
-                case CompAppIncomingActionType.FINISH_TRAINING_SESSION:
+                case CompAppIncomingActionType.Stop:
                     this.trainingEndController.FinishTraining();
                     break;
                 
-                case CompAppIncomingActionType.FINISH_WARM_UP_SESSION:  
+                case CompAppIncomingActionType.EndWarmup:  
                     this.warmUpController?.FinishWarmUp();
                     break;
                 
-                case CompAppIncomingActionType.FINISH_COOLDOWN_SESSION:
+                case CompAppIncomingActionType.EndCooldown:
                     this.cooldownController?.FinishCooldown();
                     break;
 
-                case CompAppIncomingActionType.TOGGLE_GUI:
+                case CompAppIncomingActionType.ToggleGui:
                     ToggleGuiRequested?.SafeInvoke(h => h(), null);
                     break;
 
-                case CompAppIncomingActionType.MIN_RIDER_WKG:
-                    // True selects the minimum group power and false the maximum.
+                case CompAppIncomingActionType.PacePartnerGroupIncrease:
+                    // True raises the group's power and false lowers it.
                     this.pacePartnerController?.PacePartnerManager.GroupAdjustRiderPower(true);
                     break;
 
-                case CompAppIncomingActionType.MAX_RIDER_WKG:
+                case CompAppIncomingActionType.PacePartnerGroupDecrease:
                     this.pacePartnerController?.PacePartnerManager.GroupAdjustRiderPower(false);
                     break;
 
                 // Consumed here so it never falls through to the base handler.
-                case CompAppIncomingActionType.SET_RIDER_FTP:
+                case CompAppIncomingActionType.ToggleSaveFtp:
                     break;
 
                 default:
@@ -180,7 +180,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         protected override void HandleCompAppActionMessage(CompAppActionMessage<int> message)
         {
             // Swallowed on route sessions instead of reaching the base handler.
-            if (message.Action == CompAppIncomingActionType.ADJUST_RIDER_WATTS)
+            if (message.Action == CompAppIncomingActionType.PacePartnerRemove)
                 return;
 
             base.HandleCompAppActionMessage(message);
@@ -190,7 +190,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             // One aggregator channel carries several actions with the same payload type, so each
             // handler filters on its own action first.
-            if (message.Action != CompAppIncomingActionType.SET_RIDER_PERCENT_MAX_POWER)
+            if (message.Action != CompAppIncomingActionType.PacePartnerAdjust)
                 return;
 
             if (message.Data == null)
@@ -201,17 +201,17 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         void IHandle<CompAppActionMessage<CompAppDialogActionData>>.Handle(CompAppActionMessage<CompAppDialogActionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.TRAINING_SESSION_DIALOG_ACTION)
+            if (message.Action != CompAppIncomingActionType.DialogAction)
                 return;
 
             if (message.Data == null)
                 return;
 
-            if (message.Data.Type != AppTrainingSessionDialogType.TELEPORT)
+            if (message.Data.Type != AppTrainingSessionDialogType.ConfirmTeleport)
                 return;
 
             // Any other action on the teleport dialog just closes it without moving the rider.
-            if (message.Data.Action == CompAppDialogActionType.TELEPORT)
+            if (message.Data.Action == CompAppDialogActionType.Continue)
             {
                 this.teleportController.ChangeMainRiderPosition(this.pendingTeleportDistance);
             }
@@ -221,7 +221,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         void IHandle<CompAppActionMessage<CompAppChangePositionData>>.Handle(CompAppActionMessage<CompAppChangePositionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.CHANGE_TRAINING_SESSION_POSITION)
+            if (message.Action != CompAppIncomingActionType.ChangePosition)
                 return;
 
             if (message.Data == null)

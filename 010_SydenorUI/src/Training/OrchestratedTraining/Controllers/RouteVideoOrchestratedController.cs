@@ -76,8 +76,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         /// Prepared.
         /// </summary>
         public OrchestratedPreparationStatus PreparationStatus =>
-            IsPrepared ? OrchestratedPreparationStatus.Prepared :
-            HasTimedOut ? OrchestratedPreparationStatus.Timeout :
+            IsPrepared ? OrchestratedPreparationStatus.Success :
+            HasTimedOut ? OrchestratedPreparationStatus.VideoTimeout :
             OrchestratedPreparationStatus.Preparing;
 
         public event Action VideoSettingsChanged;

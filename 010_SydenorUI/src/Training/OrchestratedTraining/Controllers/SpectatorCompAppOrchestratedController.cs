@@ -32,7 +32,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             
             // The phase is set on construction, so the companion app sees Spectating before the
             // first update.
-            signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Spectating);
+            signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Active);
         }
 
         public void OrchestratedUpdate()
@@ -58,7 +58,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         public void Handle(CompAppActionMessage message)
         {
-            if (message.Action == CompAppIncomingActionType.Bye)
+            if (message.Action == CompAppIncomingActionType.Stop)
             {
                 spectatorController.FinishSpectatorSession();
             }

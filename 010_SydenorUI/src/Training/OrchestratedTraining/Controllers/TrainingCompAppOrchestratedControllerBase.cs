@@ -89,7 +89,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             // Ride data goes out only while the state is Started; paused or unstarted frames send
             // nothing.
-            if (trainingController.State != OrchestratedTrainingState.Started)
+            if (trainingController.State != OrchestratedTrainingState.Training)
             {
                 return;
             }
@@ -125,7 +125,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.SetVirtualGear:
+                case CompAppIncomingActionType.SetGearIndex:
                     var shiftingController = trainingController.Training?.DeviceSet?.ShiftingController;
                     if (shiftingController == null)
                     {

@@ -49,16 +49,16 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 case CompAppIncomingActionType.StartTraining:
                     trainingController.TryStartTraining();
                     break;
-                case CompAppIncomingActionType.PauseTraining:
+                case CompAppIncomingActionType.Pause:
                     trainingController.TryPauseTraining();
                     break;
-                case CompAppIncomingActionType.ResumeTraining:
+                case CompAppIncomingActionType.Resume:
                     trainingController.TryResumeTraining();
                     break;
-                case CompAppIncomingActionType.FinishTraining:
+                case CompAppIncomingActionType.Stop:
                     trainingController.FinishTrainingSession();
                     break;
-                case CompAppIncomingActionType.SkipIntervalStep:
+                case CompAppIncomingActionType.SkipInterval:
                     // Does nothing when no effort controller was supplied.
                     workoutEffortController?.Controller.SkipSegment();
                     break;

@@ -58,7 +58,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial.Command
             tutorialScreen.CompleteTutorialClicked += () =>
                                                       {
                                                           tutorialScreen.Close();
-                                                          Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Home));
+                                                          Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
                                                           showCommand?.TutorialCompleted?.Invoke();
                                                       };
 
@@ -82,13 +82,13 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial.Command
         {
             IScreenAddress screenAddress = navigateToScreenType switch
             {
-                TutorialScreenType.Home => new DashboardScreenAddress(DashboardScreenTab.Home),
-                TutorialScreenType.Routes => new DashboardScreenAddress(DashboardScreenTab.Routes),
-                TutorialScreenType.Events => new DashboardScreenAddress(DashboardScreenTab.Events),
-                TutorialScreenType.Workouts => new DashboardScreenAddress(DashboardScreenTab.Workouts),
-                TutorialScreenType.NewContent => new DashboardScreenAddress(DashboardScreenTab.AppUpdates),
-                TutorialScreenType.Challenges => new DashboardScreenAddress(DashboardScreenTab.Challenges),
-                TutorialScreenType.Social => new DashboardScreenAddress(DashboardScreenTab.Social),
+                TutorialScreenType.Home => new DashboardScreenAddress(DashboardScreenTab.HomeTab),
+                TutorialScreenType.Routes => new DashboardScreenAddress(DashboardScreenTab.RouteTab),
+                TutorialScreenType.Events => new DashboardScreenAddress(DashboardScreenTab.EventTab),
+                TutorialScreenType.Workouts => new DashboardScreenAddress(DashboardScreenTab.WorkoutTab),
+                TutorialScreenType.NewContent => new DashboardScreenAddress(DashboardScreenTab.NewContentTab),
+                TutorialScreenType.Challenges => new DashboardScreenAddress(DashboardScreenTab.ChallengesTab),
+                TutorialScreenType.Social => new DashboardScreenAddress(DashboardScreenTab.SocialTab),
                 TutorialScreenType.UserProfile => new BasicScreenAddress(ScreenType.CareerScreen),
                 TutorialScreenType.UserMenu => new UserMenuScreenAddress(),
                 _ => null

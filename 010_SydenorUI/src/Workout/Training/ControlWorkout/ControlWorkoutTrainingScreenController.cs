@@ -87,7 +87,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         {
             // Slope mode allows 60 s before it reports the rider as stopped, while power mode
             // allows only 2 s.
-            if (settings.ActivityTrainingType == ActivityTrainingType.VirtualTrainer) // SIM in control mode
+            if (settings.ActivityTrainingType == ActivityTrainingType.SlopeControlWorkout) // SIM in control mode
             {
                 this.movingChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
             }
@@ -168,7 +168,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // are hidden.
             if (!IsInSimControlMode) // during free ride the ride alerts are hidden, so don't join the chat anyway
             {
-                JoinRideChatAsync(RideChatMode.Private).AsyncCall();
+                JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
             }
         }
 
@@ -201,9 +201,9 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // training.
             return settings.ActivityTrainingType switch
             {
-                ActivityTrainingType.PowerERG => trainingManager.CreatePowerControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
+                ActivityTrainingType.PowerControlWorkout => trainingManager.CreatePowerControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
                     TrainingSessionId),
-                ActivityTrainingType.VirtualTrainer => trainingManager.CreateSlopeControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
+                ActivityTrainingType.SlopeControlWorkout => trainingManager.CreateSlopeControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
                     TrainingSessionId),
                 _ => throw new ArgumentOutOfRangeException("ActivityTrainingType",
                     $"The controller does not support this type of training activity [Type: {settings.ActivityTrainingType}]")
@@ -217,8 +217,8 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
             return activity.ActivityType switch
             {
-                ActivityTrainingType.PowerERG => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
-                ActivityTrainingType.VirtualTrainer => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
+                ActivityTrainingType.PowerControlWorkout => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
+                ActivityTrainingType.SlopeControlWorkout => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
                 _ => throw new ArgumentOutOfRangeException("ActivityType", $"The controller does not support this type of training activity [Type: {activity.ActivityType}]")
             };
         }

@@ -246,7 +246,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             screen.Set(summary, settings.FocusMode);
             
             if (!appSettingsManager.Load().ExhibitionMode)
-                ScreensNavigationController.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Dashboard));
+                ScreensNavigationController.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             
             ScreensNavigationController.Push(screen);
         }
@@ -256,20 +256,20 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         #region Events
 
         /// <summary>
-        /// Finished only shows a pop-up, and Close runs when the user confirms it. Canceled closes
+        /// TrainingFinished only shows a pop-up, and Close runs when the user confirms it. Finished closes
         /// at once without that pop-up.
         /// </summary>
         private void OnStateChanged(OrchestratedTrainingState state)
         {
             switch (state)
             {
-                case OrchestratedTrainingState.TrainingSummary:
+                case OrchestratedTrainingState.Training:
                     screen.HideStartTrainingDialog();
                     break;
-                case OrchestratedTrainingState.Finished:
+                case OrchestratedTrainingState.TrainingFinished:
                     screen.ShowFinishedPopUp(Close);
                     break;
-                case OrchestratedTrainingState.Canceled:
+                case OrchestratedTrainingState.Finished:
                     Close();
                     break;
             }
@@ -404,9 +404,9 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // Both supported activity types map to the same summary view model. Other types throw.
             return activity.ActivityType switch
             {
-                ActivityTrainingType.PowerControlledWorkout => new ControlWorkoutActivitySummaryViewModel(
+                ActivityTrainingType.PowerControlWorkout => new ControlWorkoutActivitySummaryViewModel(
                     activity, trainingCareerSessionController.Sessions, settings.Route, records),
-                ActivityTrainingType.SlopeControlledWorkout => new ControlWorkoutActivitySummaryViewModel(
+                ActivityTrainingType.SlopeControlWorkout => new ControlWorkoutActivitySummaryViewModel(
                     activity, trainingCareerSessionController.Sessions, settings.Route, records),
                 _ => throw new ArgumentOutOfRangeException(
                     nameof(activity.ActivityType),
