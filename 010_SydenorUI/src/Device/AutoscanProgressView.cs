@@ -83,7 +83,7 @@ namespace Sydenor.UI.Device
             {
                 // The input is 0–100 and the bar uses 0–1, e.g. 45 becomes 0.45.
                 bar.Value = value * 0.01f;
-                percentLabel.Text = Backend.Utils.Units.PercentFormatter.Format(value, UnitFormat.NoUnitsShort);
+                percentLabel.Text = Backend.Utils.Units.PercentFormatter.Format(value, UnitFormat.Style2);
                 // Moves the image on the next layout to match the new value.
                 NeedsLayoutChildren = true;
             }

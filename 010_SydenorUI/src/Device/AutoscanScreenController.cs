@@ -47,7 +47,7 @@ namespace Sydenor.UI.Device
 
 			// With the adapter off no scan is created and the screen moves on at once;
 			// scanController then stays null, hence the null checks below.
-			if (deviceSetManager.DeviceAdapter.State == DeviceAdapterState.PoweredOn)
+			if (deviceSetManager.DeviceAdapter.State == DeviceAdapterState.On)
 			{
 				scanController = new AutoscanController(AutoscanCompleted, CallerActionType);
 			}

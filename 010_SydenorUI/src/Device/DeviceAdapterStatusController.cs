@@ -44,10 +44,10 @@ namespace Sydenor.UI.Device
             updateTimestamp = Clocks.Clock.Now;
             
             // A missing adapter counts as not working, as null never equals ON.
-            var bleDoesNotWork = bleDeviceAdapter?.State != DeviceAdapterState.ON;
+            var bleDoesNotWork = bleDeviceAdapter?.State != DeviceAdapterState.On;
             // The ANT+ adapter only counts as failed when some known device uses the ANT
             // interface.
-            var antDoesNotWork = antDeviceAdapter?.State != DeviceAdapterState.ON && deviceAdapter.GetDevices().Any(d => d.DeviceInfo.Interface == ConnectionInterface.Ant);
+            var antDoesNotWork = antDeviceAdapter?.State != DeviceAdapterState.On && deviceAdapter.GetDevices().Any(d => d.DeviceInfo.Interface == ConnectionInterface.ANT);
 
             if (antDoesNotWork && bleDoesNotWork)
             {

@@ -62,7 +62,7 @@ namespace Sydenor.UI.Device
 		{
 			// With this flag on, starting just closes the screen; otherwise the tutorial command
 			// is dispatched and the screen stays open.
-			if (featureFlagManager.GetBool(FeatureFlag.DesignThreeFor2024))
+			if (featureFlagManager.GetBool(FeatureFlag.CustomTutorial))
 			{
 				Close();
 				return;

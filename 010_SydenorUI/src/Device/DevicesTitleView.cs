@@ -168,14 +168,14 @@ namespace Sydenor.UI.Device
         {
             switch (value)
             {
-                case DeviceAdapterState.Searching:
-                case DeviceAdapterState.AutoConnect:
+                case DeviceAdapterState.Unavailable:
+                case DeviceAdapterState.NotReady:
                     indicator.DeviceStatus = IndicatorViewStatus.Disconnected;
                     break;
-                case DeviceAdapterState.Turning:
+                case DeviceAdapterState.On:
                     indicator.DeviceStatus = IndicatorViewStatus.Connected;
                     break;
-                // Any adapter state other than Searching, AutoConnect or Turning throws, and this
+                // Any adapter state other than Unavailable, NotReady or On throws, and this
                 // runs every frame from Update.
                 default: throw new ArgumentOutOfRangeException("value", value, null);
             }

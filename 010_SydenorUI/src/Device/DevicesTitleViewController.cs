@@ -54,7 +54,7 @@ namespace Sydenor.UI.Device
             base.Start();
             view.SetBleState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE));
             view.SetAntState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT));
-            view.SetWifiState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WiFi));
+            view.SetWifiState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WFTNP));
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Sydenor.UI.Device
         {
             view.SetBleState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE));
             view.SetAntState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT));
-            view.SetWifiState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WiFi));
+            view.SetWifiState(deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.WFTNP));
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace Sydenor.UI.Device
         protected override void OnDestroy()
         {
             // An uninitialized adapter has nothing to stop or release.
-            if (deviceSetManager.DeviceAdapter.State != DeviceAdapterState.Uninitialized)
+            if (deviceSetManager.DeviceAdapter.State != DeviceAdapterState.Unknown)
             {
                 deviceSetManager.ReleaseRemovedDevices();
                 deviceSetManager.DeviceAdapter.StopScan();

@@ -167,7 +167,7 @@ namespace Sydenor.UI.Device
                 return;
             }
 
-            if (type == DeviceSourceType.CyclingControllable && info.SupportedAttributes.Contains(SydenorAttribute.RemoteControl))
+            if (type == DeviceSourceType.CyclingControllable && info.SupportedSourceTypes.HasFlag(DeviceSourceType.RemoteControl))
             {
                 // Do not show remote control option for simulation
                 return;

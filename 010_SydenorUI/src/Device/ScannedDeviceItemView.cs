@@ -128,29 +128,29 @@ namespace Sydenor.UI.Device
         {
             switch (info.Interface)
             {
-                // IndoorBike devices use the Bluetooth icon, the same as Ble.
-                case ConnectionInterface.IndoorBike:
+                // Unity input devices use the Bluetooth icon, the same as BLE.
+                case ConnectionInterface.UnityInputDevice:
                     interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-bluetooth");
                     interfaceImageView.Color  = Colors.Design3.Icon.Active;
                     interfaceImageView.Size = new Vector2(40,40);
                     break;
-                case ConnectionInterface.Ble:
+                case ConnectionInterface.BLE:
                     interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-bluetooth");
                     interfaceImageView.Color  = Colors.Design3.Icon.Active;
                     interfaceImageView.Size = new Vector2(40,40);
                     break;
-                case ConnectionInterface.Wifi:
+                case ConnectionInterface.WFTNP:
                     interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-wifi-3");
                     interfaceImageView.Color  = Colors.Design3.Icon.Active;
                     interfaceImageView.Size = new Vector2(40,40);
                     break;
-                case ConnectionInterface.Ant:
+                case ConnectionInterface.ANT:
                     // The ANT device type is read from the address string, which must parse as a
                     // channel id. The badge depends on that type.
                     var channelConfiguration = AntChannelId.FromString(info.Address);
                     switch (channelConfiguration.DeviceTypeId)
                     {
-                        case AntDeviceType.PowerMeter:
+                        case AntDeviceType.BikePower:
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/ANT_PWR");
                             interfaceImageView.Color  = Colors.White;
                             break;
@@ -166,11 +166,11 @@ namespace Sydenor.UI.Device
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/ANT_SC");
                             interfaceImageView.Color  = Colors.White;
                             break;
-                        case AntDeviceType.Cadence:
+                        case AntDeviceType.CadenceOnly:
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/ANT_CAD");
                             interfaceImageView.Color  = Colors.White;
                             break;
-                        case AntDeviceType.Speed:
+                        case AntDeviceType.SpeedOnly:
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/ANT_SPD");
                             interfaceImageView.Color  = Colors.White;
                             break;
@@ -178,9 +178,9 @@ namespace Sydenor.UI.Device
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/ANT_FSPD");
                             interfaceImageView.Color  = Colors.White;
                             break;
-                        case AntDeviceType.FitnessEquipment2:
-                        case AntDeviceType.FEDirtTrainer:
-                        case AntDeviceType.FEDirtTrainer2:
+                        case AntDeviceType.PowerBeam:
+                        case AntDeviceType.RemoteControl:
+                        case AntDeviceType.Hub:
                             interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-ant-plus");
                             interfaceImageView.Color  = Colors.Design3.Icon.Active;
                             break;

@@ -109,13 +109,13 @@ namespace Sydenor.UI.Device
                 case UiSydenorAttribute.None:
                     return null;
                 case UiSydenorAttribute.HeartRate:
-                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.HeartRate);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.BeatsPerMinute);
                 case UiSydenorAttribute.Cadence:
-                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Cadence);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.RevolutionsPerMinute);
                 case UiSydenorAttribute.Speed:
-                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? global::PeldaRia.Utils.Units.Unit.Kph : global::PeldaRia.Utils.Units.Unit.Mph);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? global::PeldaRia.Utils.Units.Unit.KilometersPerHour : global::PeldaRia.Utils.Units.Unit.MilesPerHour);
                 case UiSydenorAttribute.Power:
-                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Power);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 case UiSydenorAttribute.PowerZone:
                 case UiSydenorAttribute.HeartRateZone:
                     return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Zone);

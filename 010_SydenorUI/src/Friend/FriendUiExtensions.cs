@@ -8,15 +8,15 @@ namespace Sydenor.UI.Friend
     {
         public static Color GetOnlineStateColor(this FriendOnlineState onlineState)
         {
-            // Only the active states (Active, Recording, JoinFreeRide, JoinRace) show the positive
+            // Only the active states (Online, InTraining, InEvent, InWorkout) show the positive
             // colour. Unknown, Offline and any future state fall back to the warning colour.
             return onlineState switch
             {
                 FriendOnlineState.Unknown => Colors.Design3.Text.Warning,
-                FriendOnlineState.Active => Colors.Design3.Text.Positive,
-                FriendOnlineState.Recording => Colors.Design3.Text.Positive,
-                FriendOnlineState.JoinFreeRide => Colors.Design3.Text.Positive,
-                FriendOnlineState.JoinRace  => Colors.Design3.Text.Positive,
+                FriendOnlineState.Online => Colors.Design3.Text.Positive,
+                FriendOnlineState.InTraining => Colors.Design3.Text.Positive,
+                FriendOnlineState.InEvent => Colors.Design3.Text.Positive,
+                FriendOnlineState.InWorkout  => Colors.Design3.Text.Positive,
                 FriendOnlineState.Offline  => Colors.Design3.Text.Warning,
                 _  => Colors.Design3.Text.Warning,
             };

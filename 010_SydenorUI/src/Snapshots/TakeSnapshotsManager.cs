@@ -84,7 +84,7 @@ namespace Sydenor.UI.Snapshots
                 return false;
             }
 
-            var info = autoSnapshot ? SnapshotImageInfo.CreateAutoSnapshot(screenshot, currentSessionId) : SnapshotImageInfo.CreateManualSnapshot(screenshot, currentSessionId);
+            var info = autoSnapshot ? await SnapshotImageInfo.CreateAutoSnapshotAsync(screenshot, currentSessionId) : await SnapshotImageInfo.CreateManualSnapshotAsync(screenshot, currentSessionId);
             return await snapshotManager.UploadSnapshot(info);
         }
 

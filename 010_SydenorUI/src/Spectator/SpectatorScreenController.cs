@@ -581,7 +581,7 @@ namespace Sydenor.UI.Spectator
                 return;
             }
             
-            if (featureFlagProvider.GetBool(FeatureFlag.WithoutBanningRestrictions))
+            if (featureFlagProvider.GetBool(FeatureFlag.DisableAnticheatSupport))
             {
                 return;
             }

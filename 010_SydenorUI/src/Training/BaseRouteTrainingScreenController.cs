@@ -280,7 +280,7 @@ namespace Sydenor.UI.Training
 
             switch (state.DisconnectedReason)
             {
-                case DisconnectedReasonType.Disconnect:
+                case DisconnectedReasonType.ByNetwork:
                     // Plain disconnects are announced at most once every 30 seconds. The starting
                     // value MinValue lets the first one through.
                     var passedTime = DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime);
@@ -290,7 +290,7 @@ namespace Sydenor.UI.Training
                     UIMpClientStateHelper.ShowMpClientStateMessage(state);
                     lastNetworkDisconnectedTime = DateTime.UtcNow;
                     return;
-                case DisconnectedReasonType.ClientOutOfDate:
+                case DisconnectedReasonType.ServerRefusedOldClient:
 
                     // Competitive rides require the update dialog; other rides only show a
                     // message.
@@ -397,7 +397,7 @@ namespace Sydenor.UI.Training
             if (texture2d is null)
                 return;
 
-            SnapshotImageInfo snapshotInfo = SnapshotImageInfo.CreateLevelUpImage(texture2d, training.TrainingSessionId);
+            SnapshotImageInfo snapshotInfo = await SnapshotImageInfo.CreateLevelUpImageAsync(texture2d, training.TrainingSessionId);
             snapshotManager.UploadAccomplishmentImage(snapshotInfo).AsyncCall();
         }
     }

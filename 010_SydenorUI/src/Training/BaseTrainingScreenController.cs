@@ -537,7 +537,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     protected virtual void HandleKudos()
     {
         if (kudosManager?.CanSendKudos ?? false)
-            kudosManager.SendKudos(MPCommon.Messages.KudosType.Standard);
+            kudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
     }
 
     protected virtual void HandleScreenshot()
@@ -1435,15 +1435,15 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         {
             // Connection loss messages are shown at most once every 30 seconds. A repeat within
             // the window does not restart the window.
-            case MPCommon.Model.DisconnectedReasonType.ConnectionLost when (DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime).TotalSeconds <= 30):
+            case MPCommon.Model.DisconnectedReasonType.ByNetwork when (DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime).TotalSeconds <= 30):
                 break;
 
-            case MPCommon.Model.DisconnectedReasonType.ConnectionLost:
+            case MPCommon.Model.DisconnectedReasonType.ByNetwork:
                 UIMpClientStateHelper.ShowMpClientStateMessage(state);
                 lastNetworkDisconnectedTime = DateTime.UtcNow;
                 break;
 
-            case MPCommon.Model.DisconnectedReasonType.ClientVersionTooOld:
+            case MPCommon.Model.DisconnectedReasonType.ServerRefusedOldClient:
                 // In competitive mode an outdated client gets the blocking update dialog instead
                 // of a message.
                 if (settings.IsCompetitiveMode())

@@ -350,7 +350,7 @@ namespace Sydenor.UI.Training
         {
             // When the same account plays on another connection, the screen closes at once,
             // skipping the pre-close dialogs. The disconnect UI is still shown afterwards.
-            if (state.DisconnectedReason == MPCommon.Model.DisconnectedReasonType.PlayAnotherConnectedError)
+            if (state.DisconnectedReason == MPCommon.Model.DisconnectedReasonType.ServerRefusedRiderAlreadyConnected)
             {
                 ForceClose();
             }
@@ -867,7 +867,7 @@ namespace Sydenor.UI.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Alert);
+            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
         }
 
         public void SkipToRider(string firebaseUid, bool forceTeleport = false)

@@ -845,7 +845,7 @@ namespace Sydenor.UI.Training
                 // rides always receive riders.
                 if (userSettingsManager.GetLocalSettings().HideNetRiders && training is not GroupRideTraining)
                 {
-                    newSetting.ConnectionLimitation |= ConnectionLimitationStatus.NoRiders;
+                    newSetting.ConnectionLimitation |= ConnectionLimitationStatus.RidersInfo;
                 }
 
                 networkController = new NetworkControllerRide(Training, newSetting, this.messenger, this.mpLogger, metricManager);
@@ -864,7 +864,7 @@ namespace Sydenor.UI.Training
         {
             // A reconnect-type disconnect ends the session outright. Server time is resynchronised
             // first so the next session starts with fresh sync.
-            if (state.ConnectionState == ConnectionStateType.Disconnected && state.DisconnectedReason == DisconnectedReasonType.DisconnectedToReconnect)
+            if (state.ConnectionState == ConnectionStateType.Disconnected && state.DisconnectedReason == DisconnectedReasonType.Redirect)
             {
                 serverTimeSync.StartServerTimeSynchronization(ignoreRecentSync: true);
                 FinishTraining();
@@ -1316,7 +1316,7 @@ namespace Sydenor.UI.Training
         }
 
         public ConnectionLimitationStatus ConnectionLimitation => networkController?.MultiplayerClientDataManager.ConnectionLimitation
-            ?? ConnectionLimitationStatus.NoConnection;
+            ?? ConnectionLimitationStatus.BroadCast;
 
         public double GetPowerAvailableRatio()
         {
@@ -1713,7 +1713,7 @@ namespace Sydenor.UI.Training
         {
             base.UpdateTelemetry();
 
-            if (!double.IsNaN(Training.MainRider.GetCurrentValue(SydenorAttribute.PedalPower)))
+            if (!double.IsNaN(Training.MainRider.GetCurrentValue(SydenorAttribute.Power)))
             {
                 powerAvailableTime += Time.deltaTime;
             }
@@ -1933,7 +1933,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var rsImageInfo = SnapshotImageInfo.CreateRouteSegmentAccomplishmentImage(rrsImage, training.TrainingSessionId);
+            var rsImageInfo = await SnapshotImageInfo.CreateRouteSegmentAccomplishmentImageAsync(rrsImage, training.TrainingSessionId);
 
             snapshotManager.UploadAccomplishmentImage(rsImageInfo).AsyncCall();
         }
@@ -1958,8 +1958,8 @@ namespace Sydenor.UI.Training
                 return;
             }
             
-            // Admin mode ignores bans.
-            if (this.bhm.GetBool(FeatureFlag.AdminMode))
+            // With anticheat support disabled, bans are ignored.
+            if (this.bhm.GetBool(FeatureFlag.DisableAnticheatSupport))
             {
                 return;
             }

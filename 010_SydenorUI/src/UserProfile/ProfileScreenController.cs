@@ -107,7 +107,7 @@ namespace Sydenor.UI.UserProfile
 
         public void ShowCareerDetail()
         {
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.CareerDetail));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Career));
         }
 
         public void ShowAchievementsDetail()
@@ -126,7 +126,7 @@ namespace Sydenor.UI.UserProfile
             // The current screen is allowed to finish closing before navigating, so the
             // customization screen is not opened underneath it.
             await Task.Yield();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Customization));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
         }
 
         public void RetryLoad()

@@ -12,7 +12,7 @@ namespace Sydenor.UI.Friend.DeepLink
     {
         protected override void Resolve(ShowFriendsDeepLinkMessage message)
         {
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Friends));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.FriendsOverviewScreen));
         }
     }
 }

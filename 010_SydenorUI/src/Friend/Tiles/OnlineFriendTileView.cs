@@ -70,8 +70,8 @@ namespace Sydenor.UI.Friend.Tiles
 
             // Only riding and watching have an entity to preview; every other state shows the text
             // label instead.
-            if (friend.OnlineState.State == FriendOnlineState.Riding ||
-                friend.OnlineState.State == FriendOnlineState.Watching)
+            if (friend.OnlineState.State == FriendOnlineState.InTraining ||
+                friend.OnlineState.State == FriendOnlineState.InEvent)
             {
                 previewImage.Active      = true;
                 previewTitleLabel.Active = true;
@@ -88,7 +88,7 @@ namespace Sydenor.UI.Friend.Tiles
 
                 // The text is reassigned on each Set because tiles are reused, and a tile last
                 // shown for a workout would otherwise keep that text.
-                previewNotRidingLabel.Text = friend.OnlineState.State == FriendOnlineState.WorkingOut
+                previewNotRidingLabel.Text = friend.OnlineState.State == FriendOnlineState.InWorkout
                     ? I18n.Get("FriendInWorkout")
                     : I18n.Get("FriendNotRiding");
             }

@@ -19,8 +19,8 @@ namespace Sydenor.UI.Login.Segmentation
         /// </summary>
         private readonly ConnectionInterface[] interfaces = new ConnectionInterface[]
         {
-            ConnectionInterface.BTLE,
-            ConnectionInterface.Ant_Plus,
+            ConnectionInterface.BLE,
+            ConnectionInterface.ANT,
 
         };
 

@@ -513,7 +513,7 @@ namespace Sydenor.UI.Training.AR
                     riderObject.RouteDistance = (float)rider.RouteDistance;
                     riderObject.StartPosition = riderId;
 
-                    var speed = ((IRider)rider).GetCurrentValue(SydenorAttribute.SPEED_KPH);
+                    var speed = ((IRider)rider).GetCurrentValue(SydenorAttribute.Speed);
                     if (double.IsNaN(speed))
                         speed = 0;
 
@@ -521,11 +521,11 @@ namespace Sydenor.UI.Training.AR
 
                     if (riderRenderer != null)
                     {
-                        var power = ((IRider)rider).GetCurrentValue(SydenorAttribute.POWER);
+                        var power = ((IRider)rider).GetCurrentValue(SydenorAttribute.Power);
                         if (double.IsNaN(power))
                             power = 0;
 
-                        var cadence = ((IRider)rider).GetCurrentValue(SydenorAttribute.CADENCE);
+                        var cadence = ((IRider)rider).GetCurrentValue(SydenorAttribute.Cadence);
                         // Unknown cadence is treated as 80 while the rider is pedalling. Known
                         // cadence under load has a floor of 40. Otherwise cadence is 0.
                         if (double.IsNaN(cadence))

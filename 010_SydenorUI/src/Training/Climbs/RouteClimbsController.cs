@@ -226,7 +226,7 @@ namespace Sydenor.UI.Training.Climbs
             // Takes one power sample per elapsed second of the climb, assuming the buffer holds
             // one sample per second; zero readings are dropped so coasting does not lower the
             // average.
-            var climbPowerSamples = training.MainRider.GetSamplesBuffer(SydenorAttribute.power)
+            var climbPowerSamples = training.MainRider.GetSamplesBuffer(SydenorAttribute.Power)
                 .Samples.TakeLast(Mathf.CeilToInt(activeClimbMovingTime))
                 .Where(x => x > 0).ToArray();
             // Power per kilogram: 250 W over 80 kg gives 3.125.
@@ -268,7 +268,7 @@ namespace Sydenor.UI.Training.Climbs
             lastUpdateTime = Time.time;
 
             var remainingDistance = (float)(climb.StartPointDistanceMeters - training.MainRider.RouteDistance);
-            var recentSpeeds = training.MainRider.GetSamplesBuffer(SydenorAttribute.speed).Samples.TakeLast(10).Where(x => !double.IsNaN(x) && x > 0).ToList();
+            var recentSpeeds = training.MainRider.GetSamplesBuffer(SydenorAttribute.Speed).Samples.TakeLast(10).Where(x => !double.IsNaN(x) && x > 0).ToList();
             var averageSpeed = recentSpeeds.Count > 0 ? (float)recentSpeeds.Average() : 0f;
             // Average of the last 10 positive speed samples; with no movement the ETA is
             // float.MaxValue.

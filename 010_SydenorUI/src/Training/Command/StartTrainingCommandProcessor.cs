@@ -507,7 +507,7 @@ namespace Sydenor.UI.Training.Command
             }
 
             if (!SystemSupportHelper.IsFFmpegSupported ||
-                !featureFlagManager.GetBool(FeatureFlag.video_integrity_check, defValue: false) ||
+                !featureFlagManager.GetBool(FeatureFlag.CorruptedVideoCheck, defValue: false) ||
                 videoInfo.Checked)
             {
                 return;

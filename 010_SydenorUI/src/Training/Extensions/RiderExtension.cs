@@ -86,16 +86,16 @@ namespace Sydenor.UI.Training.Extensions
         }
 
         /// <summary>
-        /// Unknown ride modes use the same colour as Normal.
+        /// Unknown ride modes use the same colour as Ride.
         /// </summary>
         public static Color GetNetRiderColor(this NetRider rider)
         {
             return rider.RideMode switch
             {
-                NetRiderRideMode.Normal => Consts.Colors.Design3.NonContextual.Eucalyptus.Default,
+                NetRiderRideMode.Ride => Consts.Colors.Design3.NonContextual.Eucalyptus.Default,
                 NetRiderRideMode.Workout => new Color32(208, 76, 247, 255),
                 NetRiderRideMode.Race => new Color32(216, 58, 86, 255),
-                NetRiderRideMode.RaceRoomHost => Consts.Colors.Design3.NonContextual.JeansBlue.Default,
+                NetRiderRideMode.GroupRide => Consts.Colors.Design3.NonContextual.JeansBlue.Default,
                 _ => Consts.Colors.Design3.NonContextual.Eucalyptus.Default,
             };
         }

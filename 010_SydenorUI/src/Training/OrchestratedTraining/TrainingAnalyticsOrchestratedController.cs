@@ -35,7 +35,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         /// <summary>
         /// With no network controller, reports no connection limits.
         /// </summary>
-        public ConnectionLimitationStatus ConnectionLimitation => networkController?.NetworkController?.MultiplayerClientDataManager.ConnectionLimitation ?? ConnectionLimitationStatus.NoLimits;
+        public ConnectionLimitationStatus ConnectionLimitation => networkController?.NetworkController?.MultiplayerClientDataManager.ConnectionLimitation ?? ConnectionLimitationStatus.NoLimitation;
         public bool DraftingEnabled => settings.IsDraftingEnabled(userSettingsManager);
         public bool TutorialMode => settings.IsTutorial();
 

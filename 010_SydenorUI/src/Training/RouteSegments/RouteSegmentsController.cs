@@ -555,7 +555,7 @@ namespace Sydenor.UI.Training.RouteSegments
                 return;
 
             // When this flag is set, a ban of the main rider leaves segments enabled.
-            if (featureFlagManager.GetBool(FeatureFlag.InGameSegmentReportedBehaviorHidden))
+            if (featureFlagManager.GetBool(FeatureFlag.DisableAnticheatSupport))
                 return;
 
             areRouteSegmentsEnabled = false;

@@ -153,13 +153,13 @@ namespace Sydenor.UI.Training.Settings
                     return TrainingScreenSettings.CreateWorkout(workoutData, routeData, arData, arRoute, serverInfo, settings.SessionId);
             }
 
-            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.PowerControl)
+            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.Power)
             {
                 return TrainingScreenSettings.CreatePowerControlWorkout(routeData, arData, arRoute, serverInfo,
                     settings.ControlWorkoutTargetValue.GetValueOrDefault(), settings.SessionId);
             }
 
-            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.SlopeControl)
+            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.Slope)
             {
                 return TrainingScreenSettings.CreateSlopeControlWorkout(routeData, arData, arRoute, serverInfo,
                     settings.ControlWorkoutTargetValue.GetValueOrDefault(), settings.SessionId);
@@ -661,9 +661,9 @@ namespace Sydenor.UI.Training.Settings
             if (settings.FocusMode) return true; // Focus Mode requested via settings
 
             if (routeDetail.IsVideoRoute) return false; // video routes cannot be ranch routes 
-            // Focus mode opens unless the ranch_amazingty flag is on. A null manager or missing
+            // Focus mode opens unless the map view flag is on. A null manager or missing
             // flag counts as off, so focus mode opens.
-            return !(featureFlagManager?.GetBool(FeatureFlag.ranch_amazingty, false) ?? false); //remotely controlled RANCH user group
+            return !(featureFlagManager?.GetBool(FeatureFlag.MapView, false) ?? false); //remotely controlled RANCH user group
         }
 
         private async Task<MultiplayerServerInfo?> TryGetMultiplayerServerInfo(int routeId, TrainingPrepareSettingsData settings, EventDetail? eventData)

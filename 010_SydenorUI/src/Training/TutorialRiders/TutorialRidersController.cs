@@ -41,7 +41,7 @@ namespace Sydenor.UI.Training.TutorialRiders
                 return;
             }
 
-            double power = this.MainRider.GetCurrentValue(SydenorAttribute.POWER);
+            double power = this.MainRider.GetCurrentValue(SydenorAttribute.Power);
             // A NaN power reading is treated as zero so it never spreads into the riders' power.
             if (double.IsNaN(power))
             {

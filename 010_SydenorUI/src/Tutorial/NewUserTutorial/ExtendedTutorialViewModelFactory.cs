@@ -479,7 +479,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		{
 			// Only addresses of type DashboardScreenAddress can match; other addresses are passed
 			// over.
-			ContentMenuButton button = buttons.Where(b => b.Address.ScreenType == ScreenType.Target)
+			ContentMenuButton button = buttons.Where(b => b.Address.ScreenType == ScreenType.DashboardScreen)
 				.FirstOrDefault(b => b.Address is DashboardScreenAddress { ActiveTab: var tab } && tab == dashboardScreenTab);
 
 			if (button == null) throw new Exception($"Can't find button of type {dashboardScreenTab}");

@@ -12,7 +12,7 @@ namespace Sydenor.UI.UserProfile.Deeplink
         /// </summary>
         protected override void Resolve(ShowRouteSegmentsTrophiesDeeplinkMessage message)
         {
-            var screenAddress = new BasicScreenAddress(ScreenType.TrophyCabinet);
+            var screenAddress = new BasicScreenAddress(ScreenType.TrophiesScreen);
             Screens.NavigateTo(screenAddress);
         }
     }

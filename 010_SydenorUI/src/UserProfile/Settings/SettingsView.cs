@@ -120,7 +120,7 @@ namespace Sydenor.UI.UserProfile.Settings
         {
             // Height is stored in centimeters but formatted from meters, e.g. 180 cm becomes 1.8 m
             // before unit formatting.
-            var heightString = Units.FormatHeight(UnitConverter.ConvertLength(centimeters, Unit.CENTIMETER, Unit.METER), unitSystem);
+            var heightString = Units.FormatHeight(UnitConverter.ConvertLength(centimeters, Unit.Centimeter, Unit.Meter), unitSystem);
             heightItem.SetValue(heightString);
         }
 

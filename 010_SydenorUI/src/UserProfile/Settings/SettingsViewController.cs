@@ -72,9 +72,9 @@ namespace Sydenor.UI.UserProfile.Settings
         {
             // Input is in pounds for US units and is always stored in kilograms, e.g. 154 lb is
             // stored as about 69.85 kg.
-            if (user.UnitSystem == UnitSystem.Us)
+            if (user.UnitSystem == UnitSystem.English)
             {
-                newValue = UnitConverter.ConvertMass(newValue, Unit.POUND, Unit.KILOGRAM);
+                newValue = UnitConverter.ConvertMass(newValue, Unit.Pound, Unit.Kilogram);
             }
             view.SetWeight(newValue, user.UnitSystem);
 

@@ -430,7 +430,7 @@ namespace Sydenor.UI.Workout.Training
 
             // The uploaded info is built from the raw screenshot, while the composed image is used
             // only as a check that composition succeeded.
-            var snapshotImageInfo = SnapshotImageInfo.CreateLevelUpImage(screenshot, training.TrainingSessionId);
+            var snapshotImageInfo = await SnapshotImageInfo.CreateLevelUpImageAsync(screenshot, training.TrainingSessionId);
 
             snapshotManager.UploadAccomplishmentImage(snapshotImageInfo).AsyncCall();
         }
@@ -522,7 +522,7 @@ namespace Sydenor.UI.Workout.Training
             // them.
             if (userSettingsManager.GetLocalSettings().HideNetRiders)
             {
-                networkControllerSetting.ConnectionLimitation |= ConnectionLimitationStatus.NoAvatars;
+                networkControllerSetting.ConnectionLimitation |= ConnectionLimitationStatus.RidersInfo;
             }
 
             networkController = new NetworkControllerWorkout(Training, networkControllerSetting, messenger, mpLogger,
@@ -558,14 +558,14 @@ namespace Sydenor.UI.Workout.Training
                 Log.Warn("Network connection refused reason:{DisconnectedReason}", state.DisconnectedReason);
             }
 
-            if (state.ConnectionState != ConnectionStateType.DisconnectedFromServer)
+            if (state.ConnectionState != ConnectionStateType.Disconnected)
             {
                 return;
             }
 
             switch (state.DisconnectedReason)
             {
-                case DisconnectedReasonType.GeneralDisconnection:
+                case DisconnectedReasonType.ByNetwork:
                     // General disconnections are throttled: a message is shown at most once every
                     // 30 seconds. The stored time starts at MinValue, so the first disconnection
                     // always shows.
@@ -577,8 +577,8 @@ namespace Sydenor.UI.Workout.Training
                     }
 
                     break;
-                // Ping failures are shown every time, with no throttle.
-                case DisconnectedReasonType.PingFailure:
+                // Rejected connections are shown every time, with no throttle.
+                case DisconnectedReasonType.ConnectionRejected:
                     UIMpClientStateHelper.ShowMpClientStateMessage(state);
                     break;
                 default:

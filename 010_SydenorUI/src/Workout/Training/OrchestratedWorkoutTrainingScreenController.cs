@@ -389,7 +389,7 @@ namespace Sydenor.UI.Workout.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.Test);
+            kudosController?.KudosManager.SendKudos(KudosType.Kudos);
         }
 
         /// <summary>

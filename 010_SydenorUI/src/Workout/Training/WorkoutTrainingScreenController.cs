@@ -487,7 +487,7 @@ namespace Sydenor.UI.Workout.Training
 		}
 
 		/// <summary>
-		/// Tutorials are offered only for standard workouts; FTP tests and Erg or high-cadence zone
+		/// Tutorials are offered only for standard workouts; FTP tests and power or slope control
 		/// workouts are excluded.
 		/// </summary>
 		private void InitWorkoutTutorial()
@@ -500,12 +500,12 @@ namespace Sydenor.UI.Workout.Training
 				return;
 			}
 
-			if (settings.Workout.WorkoutType == WorkoutType.Erg)
+			if (settings.Workout.WorkoutType == WorkoutType.PowerControlWorkout)
 			{
 				return;
 			}
 
-			if (settings.Workout.WorkoutType == WorkoutType.ErgZoneHighCadence)
+			if (settings.Workout.WorkoutType == WorkoutType.SlopeControlWorkout)
 			{
 				return;
 			}

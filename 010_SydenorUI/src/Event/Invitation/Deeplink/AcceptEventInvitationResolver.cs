@@ -43,7 +43,7 @@ namespace Sydenor.UI.Event.Invitation.Deeplink
                 // open.
                 Screens.Remove(Screens.GetScreen(x =>
                     x is Sydenor.UI.UIToolkit.Detail.DetailContentScreen
-                        { Address: { ScreenType: Backend.ContentProvider.ScreenType.EventInvitation } }), true);
+                        { Address: { ScreenType: Backend.ContentProvider.ScreenType.EventInvitationDetailScreen } }), true);
             }
             catch (Exception e)
             {

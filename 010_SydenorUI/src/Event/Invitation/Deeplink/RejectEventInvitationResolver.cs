@@ -37,7 +37,7 @@ namespace Sydenor.UI.Event.Invitation.Deeplink
                 // Runs only if the reject call did not throw.
                 Screens.Remove(Screens.GetScreen(x =>
                     x is Sydenor.UI.UIToolkit.Detail.DetailContentScreen
-                        { Address: { ScreenType: Backend.ContentProvider.ScreenType.EventInvitation } }), true);
+                        { Address: { ScreenType: Backend.ContentProvider.ScreenType.EventInvitationDetailScreen } }), true);
             }
             catch (Exception e)
             {

@@ -86,8 +86,8 @@ namespace Sydenor.UI.Training.AR.RiderTitle
             // find icon for KudosType and show it
             kudosImage.Sprite = type switch
             {
-                KudosType.Nice => niceIcon,
-                KudosType.GoAhead => goAheadIcon,
+                KudosType.Kudos => niceIcon,
+                KudosType.TakePull => goAheadIcon,
                 KudosType.FollowMe => followMeIcon,
                 _ => null,
             };

@@ -40,20 +40,20 @@ namespace Sydenor.UI.Training.AR.RiderTitle
             if (labelView.EnablePowerText)
             {
                 // update power text
-                if (indicatorUnit == OtherRidersPowerUnit.FTP)
+                if (indicatorUnit == OtherRidersPowerUnit.Ftp)
                 {
                     // Power is divided by FTP without a guard, unlike the weight branch below. For
                     // example, 250 W at an FTP of 200 shows "125".
                     double ftpRatio = power / rider.Ftp * 100;
-                    labelView.NameView.SetPowerUnit(UnitFormatter.FormatUnit(Unit.UnitPercent));
+                    labelView.NameView.SetPowerUnit(UnitFormatter.FormatUnit(Unit.Percent));
                     labelView.NameView.SetPowerValue(ftpRatio.ToString("F0"));
                 }
-                else if (indicatorUnit == OtherRidersPowerUnit.WattsPerKg)
+                else if (indicatorUnit == OtherRidersPowerUnit.PowerPerWeight)
                 {
                     // Zero or negative weight shows 0.0 instead of dividing. For example, 210 W at
                     // 70 kg shows "3.0".
                     double wpkg = rider.Weight > 0 ? power / rider.Weight : 0.0f;
-                    labelView.NameView.SetPowerUnit(UnitFormatter.FormatUnit(Unit.UnitWPerKg));
+                    labelView.NameView.SetPowerUnit(UnitFormatter.FormatUnit(Unit.WattPerKg));
                     labelView.NameView.SetPowerValue(wpkg.ToString("F1"));
                 }
             }

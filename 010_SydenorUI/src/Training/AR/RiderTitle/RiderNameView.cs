@@ -241,17 +241,17 @@ namespace Sydenor.UI.Training.AR.RiderTitle
 
                 switch (netRider.RideMode)
                 {
-                    case NetRiderRideMode.Trainer:
+                    case NetRiderRideMode.Ride:
                         rideModeIcon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-ride-default-alt");
                         break;
                     case NetRiderRideMode.Workout:
                         rideModeIcon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-workout");
                         break;
-                    case NetRiderRideMode.Zwo:
-                    case NetRiderRideMode.Erg:
-                    case NetRiderRideMode.Plan:
+                    case NetRiderRideMode.GroupRide:
+                    case NetRiderRideMode.Race:
+                    case NetRiderRideMode.Unknown:
                     default:
-                        // Zwo, Erg, Plan and unknown modes have no icon and skip the relayout
+                        // Group ride, race and unknown modes have no icon and skip the relayout
                         // below.
                         rideModeIcon.Active = false;
                         return;

@@ -59,7 +59,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
         private void SendKudos()
         {
-            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Die_Ride);
+            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
         }
 
         /// <summary>

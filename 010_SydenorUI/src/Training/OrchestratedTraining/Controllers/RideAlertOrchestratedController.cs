@@ -115,7 +115,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 return;
             }
 
-            SnapshotImageInfo result = SnapshotImageInfo.CreateLevelUpImage(levelUpTexture2D, trainingSessionId);
+            SnapshotImageInfo result = await SnapshotImageInfo.CreateLevelUpImageAsync(levelUpTexture2D, trainingSessionId);
 
             // Upload is fire-and-forget; failures do not reach the handler.
             snapshotsController.UploadAccomplishmentImage(result).AsyncCall();

@@ -147,7 +147,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             }
 
             // While this flag is on, ban messages are ignored here.
-            if (featureFlagManager.GetBool(FeatureFlag.ChatBanAcceptOnlySelf, false))
+            if (featureFlagManager.GetBool(FeatureFlag.DisableAnticheatSupport, false))
             {
                 return;
             }

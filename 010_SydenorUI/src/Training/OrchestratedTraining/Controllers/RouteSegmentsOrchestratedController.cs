@@ -130,7 +130,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 return;
 
             // Tagged with the session id so the upload belongs to this ride.
-            var imageInfo = SnapshotImageInfo.CreateRouteSegmentAccomplishmentImage(composedImage, routeTraining.TrainingSessionId);
+            var imageInfo = await SnapshotImageInfo.CreateRouteSegmentAccomplishmentImageAsync(composedImage, routeTraining.TrainingSessionId);
             snapshotsController.UploadAccomplishmentImage(imageInfo)
                 .AsyncCall();
         }

@@ -94,7 +94,7 @@ namespace Sydenor.UI.Workout.Common.TopBar
             
             // The stack is cut back to its first screen so the profile opens directly above it.
             Screens.PopToFirst();
-            Screens.Push(new BasicScreenAddress(ScreenType.ProfileScreen));
+            Screens.Push(new BasicScreenAddress(ScreenType.UserProfile));
         }
 
         public void UpdateCareer()

@@ -37,7 +37,7 @@ public class WorkoutFilterPanelView : FilterPanelView
 
         durationSliderView.SetRange(setup.DurationRange);
         durationSliderView.Values = data.Duration;
-        durationSliderView.Unit = UnitFormatter.FormatUnit(Unit.Duration);
+        durationSliderView.Unit = UnitFormatter.FormatUnit(Unit.Minute);
         
         PopulateTagSections(setup.Tags);
         CreatePublicToggleSection(data.AllPublic);

@@ -370,7 +370,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.NiceJob);
+            kudosController?.KudosManager.SendKudos(KudosType.Kudos);
         }
         
         public void StartTraining()

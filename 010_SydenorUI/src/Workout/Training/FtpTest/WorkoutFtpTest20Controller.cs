@@ -14,7 +14,7 @@ namespace Sydenor.UI.Workout.Training.FtpTest
 		public override bool CanPause => CurrentState != FtpTestState.Running;
 		public override bool ResistanceButtonsEnabled => true;
 
-		public WorkoutFtpTest20Controller(WorkoutTraining workoutTraining) : base(WorkoutType.FtpTest20, workoutTraining)
+		public WorkoutFtpTest20Controller(WorkoutTraining workoutTraining) : base(WorkoutType.FtpTest20Minutes, workoutTraining)
 		{
 			// The first interval marked as a test segment is the timed test; a workout without one
 			// cannot be used.

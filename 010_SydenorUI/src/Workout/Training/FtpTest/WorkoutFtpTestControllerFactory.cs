@@ -16,11 +16,11 @@ namespace Sydenor.UI.Workout.Training.FtpTest
 			{
 				case WorkoutType.Unknown:
 					throw new ArgumentException("The controller can only be used with FTP tests.");
-				case WorkoutType.Standard:
+				case WorkoutType.Workout:
 					throw new ArgumentException("The controller can only be used with FTP tests.");
-				case WorkoutType.FtpTest:
+				case WorkoutType.RampTest:
 					return new WorkoutRampTestController(workoutTraining);
-				case WorkoutType.FtpTest20:
+				case WorkoutType.FtpTest20Minutes:
 					return new WorkoutFtpTest20Controller(workoutTraining);
 				default:
 					throw new ArgumentOutOfRangeException(nameof(testType), testType, "Unknown test type.");
