@@ -113,5 +113,9 @@ namespace UnityEngine
                 return target;
             return current + Math.Sign(target - current) * maxDelta;
         }
+
+        public const float Infinity = float.PositiveInfinity;
+
+        public static float Tan(float f) => (float)Math.Tan(f);
     }
 }

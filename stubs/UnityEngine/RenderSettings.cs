@@ -4,5 +4,7 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static Material skybox { get; set; }
+
+        public static float ambientIntensity { get; set; } = 1f;
     }
 }

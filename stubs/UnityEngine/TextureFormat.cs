@@ -4,6 +4,7 @@ namespace UnityEngine
     public enum TextureFormat
     {
         RGBA32 = 4,
-        RGB24 = 3
+        RGB24 = 3,
+        ARGB32 = 5
     }
 }

@@ -93,5 +93,35 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 
         public static Vector3 left => new Vector3(-1f, 0f, 0f);
+
+        public static Vector3 down => new Vector3(0f, -1f, 0f);
+
+        // Eases current towards target as a critically damped spring that settles in about
+        // smoothTime; the speed is capped at maxSpeed and the result never overshoots the target.
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+            => SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
+
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float x = omega * deltaTime;
+            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            var change = current - target;
+            var originalTarget = target;
+            float maxChange = maxSpeed * smoothTime;
+            if (change.sqrMagnitude > maxChange * maxChange)
+                change = change.normalized * maxChange;
+            target = current - change;
+            var temp = (currentVelocity + change * omega) * deltaTime;
+            currentVelocity = (currentVelocity - temp * omega) * decay;
+            var output = target + (change + temp) * decay;
+            if (Dot(originalTarget - current, output - originalTarget) > 0f)
+            {
+                output = originalTarget;
+                currentVelocity = deltaTime > 0f ? (output - originalTarget) / deltaTime : zero;
+            }
+            return output;
+        }
     }
 }

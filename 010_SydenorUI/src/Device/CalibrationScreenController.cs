@@ -52,7 +52,7 @@ namespace Sydenor.UI.Device
 					screen.SetStatus("Not calibrated yet");
 					break;
 
-				case RollDownCalibrationStatus.WarmingUp:
+				case RollDownCalibrationStatus.WarmUp:
 					// The range is inclusive at both ends; the countdown is shown only while the
 					// speed is inside it.
 					var inRange = controller.Parameters.RequiredSpeedMin <= controller.CalibrationSpeed && controller.CalibrationSpeed <= controller.Parameters.RequiredSpeedMax;
@@ -69,13 +69,13 @@ namespace Sydenor.UI.Device
 									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric)[0]} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n");
 					break;
 
-				case RollDownCalibrationStatus.InProcess:
+				case RollDownCalibrationStatus.InProgress:
 					screen.SetStatus(
 						"Stop pedalling, calibration in progress\n" +
 						$"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n");
 					break;
 
-				case RollDownCalibrationStatus.Completed:
+				case RollDownCalibrationStatus.Success:
 					screen.SetStatus("Calibration succeeded, exit the screen");
 					break;
 

@@ -297,7 +297,7 @@ namespace Sydenor.UI.Device
             }
 
             pendingConnectionDevice = device;
-            OnConnectingDeviceChanged?.Invoke(pendingConnectionDevice, DeviceConnectionChangeReason.Started);
+            OnConnectingDeviceChanged?.Invoke(pendingConnectionDevice, DeviceConnectionChangeReason.Connecting);
         }
         
         public void Handle(DeviceConnectionStatusChangedMessage message)
@@ -340,8 +340,8 @@ namespace Sydenor.UI.Device
                     }
                     break;
 
-                case DeviceConnectionStatus.Failed:
-                case DeviceConnectionStatus.Unavailable:
+                case DeviceConnectionStatus.ErrorOccurred:
+                case DeviceConnectionStatus.NotPaired:
                     deviceSetManager.ReleaseRemovedDevices();
 
                     new Toast(
@@ -366,8 +366,8 @@ namespace Sydenor.UI.Device
             
             OnConnectingDeviceChanged?.Invoke(null,
                 pendingConnectionDevice.ConnectionStatus == DeviceConnectionStatus.Connected
-                    ? DeviceConnectionChangeReason.Success
-                    : DeviceConnectionChangeReason.Fail);
+                    ? DeviceConnectionChangeReason.Connected
+                    : DeviceConnectionChangeReason.Failed);
 
             pendingConnectionDevice = null;
         }
@@ -385,7 +385,7 @@ namespace Sydenor.UI.Device
             view.DeselectItem(new ListViewPath(0, Data.IndexOf(info)));
             SelectSourceTypeDeviceItem();
             deviceSetManager.ReleaseRemovedDevices();
-            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Cancel);
+            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Canceled);
         }
 
         #region Analytics

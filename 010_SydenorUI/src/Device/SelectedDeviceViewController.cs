@@ -104,7 +104,7 @@ namespace Sydenor.UI.Device
                     (this.type == DeviceSourceType.CyclingPower || this.type == DeviceSourceType.CyclingControllable) && this.device.IsConnected;
             }
 
-            this.view.ShowCrank = this.type == DeviceSourceType.CyclingPower && this.device.IsConnected && this.device.SupportsCommands(CommandType.CrankLength);
+            this.view.ShowCrank = this.type == DeviceSourceType.CyclingPower && this.device.IsConnected && this.device.SupportsCommands(CommandType.RequestCrankLength);
 
             // The gearing debug flag is always off here.
             this.view.ShowDebugSupportsGearing = false;
@@ -176,7 +176,7 @@ namespace Sydenor.UI.Device
         /// </summary>
         public void SetCrankLength(string text)
         {
-            if (!this.device.IsConnected || !this.device.SupportsCommands(CommandType.CrankLength))
+            if (!this.device.IsConnected || !this.device.SupportsCommands(CommandType.RequestCrankLength))
             {
                 return;
             }

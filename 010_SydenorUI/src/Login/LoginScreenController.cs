@@ -103,14 +103,14 @@ namespace Sydenor.UI.Login
                 var userProfile = await loginManager.LoginUserByFirebaseUid(firebaseUid);
                 // Yields one more time before the success path continues.
                 await Task.Delay(1);
-                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.CRM, userProfile).AsyncCall();
+                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.EmailPass, userProfile).AsyncCall();
                 FinishLogin();
             }
             catch
             {
                 screen.ReloadUserList();
 
-                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.CRM).AsyncCall();
+                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.EmailPass).AsyncCall();
                 screen.ShowErrorToastMessage("LoginCheckEmailError");
             }
         }
@@ -181,13 +181,13 @@ namespace Sydenor.UI.Login
                 }
                 var userProfile = await loginManager.LoginByPassword(userEmail, password, rememberMe);
                 
-                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.OAuth, userProfile).AsyncCall();
+                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.UserId, userProfile).AsyncCall();
                 FinishLogin();
             }
             catch(Exception e)
             {
                 OAuthProviderExceptionHandling(e, LoginType.CredentialsLogin);
-                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.OAuth, e.ToAnalyticReasonMessage()).AsyncCall();
+                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.UserId, e.ToAnalyticReasonMessage()).AsyncCall();
                 LoginWithEmailFailed?.Invoke();
             }
         }

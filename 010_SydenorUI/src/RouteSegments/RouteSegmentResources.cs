@@ -14,7 +14,7 @@ namespace Sydenor.UI.RouteSegments
         public static string GetIconPath(RouteSegmentType type)
         {
             return type switch {
-                RouteSegmentType.Climbing => "Images/Vector/icon-segment-climb",
+                RouteSegmentType.Climb => "Images/Vector/icon-segment-climb",
                 RouteSegmentType.Sprint => "Images/Vector/icon-segment-sprint",
                 RouteSegmentType.Rolling => "Images/Vector/icon-segment-rolling",
                 _ => null
@@ -28,7 +28,7 @@ namespace Sydenor.UI.RouteSegments
             return trophy switch {
                 null => null,
                 {Type: RouteSegmentTrophyType.Pr} => GetPrTrophyImage(),
-                {Type: RouteSegmentTrophyType.Rank} => GetTrophyImage(trophy.Value),
+                {Type: RouteSegmentTrophyType.Top10} => GetTrophyImage(trophy.Value),
                 _ => throw new ArgumentOutOfRangeException(nameof(trophy), $"Unknown trophy type {trophy.Type}.")
             };
         }
@@ -38,7 +38,7 @@ namespace Sydenor.UI.RouteSegments
             return trophy switch {
                 null => null,
                 {Type: RouteSegmentTrophyType.Pr} => GetPrTrophyGlowImage(),
-                {Type: RouteSegmentTrophyType.Rank} => GetTrophyGlowImage(trophy.Value),
+                {Type: RouteSegmentTrophyType.Top10} => GetTrophyGlowImage(trophy.Value),
                 _ => throw new ArgumentOutOfRangeException(nameof(trophy), $"Unknown trophy type {trophy.Type}.")
             };
         }

@@ -483,7 +483,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         
         // Snapshots are persisted without user selection only when no summary screen will be shown
         // and the activity is in the Track phase.
-        var uploadSnapshotsWithoutSelection = skipSummaryScreen && activity.ActivityPhase == ActivityPhase.Track;
+        var uploadSnapshotsWithoutSelection = skipSummaryScreen && activity.ActivityPhase == ActivityPhase.Normal;
 
         RunActivityUpload(activity, uploadSnapshotsWithoutSelection).AsyncCall();
         
@@ -634,7 +634,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
                 var operation = new HttpRequestOperation(request, HttpCompletionOption.ResponseHeadersRead, ct);
                 // The requests are sent one after another, so the total wait is the sum of all the
                 // HEAD round trips.
-                var response = await httpRequestManager.AddOperation(operation, QueueId.NoQueue).ConfigureAwait(false);
+                var response = await httpRequestManager.AddOperation(operation, QueueId.Videos).ConfigureAwait(false);
                 responses.Add((url, response));
             }
 

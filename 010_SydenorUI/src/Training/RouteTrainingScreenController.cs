@@ -185,7 +185,7 @@ namespace Sydenor.UI.Training
         {
             get
             {
-                if (GroupRide?.Mode == GroupRideMode.Freline)
+                if (GroupRide?.Mode == GroupRideMode.Magnet)
                 {
                     return !GroupRide.LeaderId.Equals(Training?.MainRider?.FirebaseUid)
                         && GroupRideTraining != null;
@@ -1114,7 +1114,7 @@ namespace Sydenor.UI.Training
                 panoramaUsedEventDataCollector
                     .withRouteId(RouteData.Id)
                     .withAllowPanorama(userSettingsManager.GetRemoteSettings().AllowPanorama)
-                    .withMode(Backend.AnalyticsNew.Model.AnalyticPanoramaModeType.UseRandom)
+                    .withMode(Backend.AnalyticsNew.Model.AnalyticPanoramaModeType.Training)
                     .SendAsync().AsyncCall();
             }
             

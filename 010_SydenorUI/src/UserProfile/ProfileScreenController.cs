@@ -297,19 +297,19 @@ namespace Sydenor.UI.UserProfile
             }
             switch (message.SavingStatus)
             {
-                case UserAvatarSetupChangedMessage.Status.Saved:
+                case UserAvatarSetupChangedMessage.Status.Done:
                     // The returned task is not awaited, so avatar setup continues in the
                     // background.
                     screen.SetAvatar(message.NewAvatarSetup);
                     break;
 
-                case UserAvatarSetupChangedMessage.Status.NotModifiedByUser:
+                case UserAvatarSetupChangedMessage.Status.Skipped:
                     screen.SetAvatar(message.InitialAvatarSetup);
                     break;
 
                 // On a failed save, the avatar reverts to the setup from before editing, and the
                 // user is told the change did not persist.
-                case UserAvatarSetupChangedMessage.Status.SaveError:
+                case UserAvatarSetupChangedMessage.Status.Failed:
                     screen.SetAvatar(message.InitialAvatarSetup);
                     var errorToast = new Toast(I18n.Workout.Get("anErrorHasOccured"), ToastStyle.Error);
                     errorToast.Show();

@@ -1,5 +1,6 @@
 using System;
 using Sydenor.Backend.GlobalChallenge.Content;
+using Sydenor.Backend.LongTermChallenge.Content;
 
 namespace Sydenor.Backend.ContentProvider
 {
@@ -16,6 +17,11 @@ namespace Sydenor.Backend.ContentProvider
             public static class GlobalChallenge
             {
                 public static readonly IScreenAddress Page = new GlobalChalleneDetailScreenAddress();
+            }
+
+            public static class LongTermChallenge
+            {
+                public static readonly IScreenAddress Page = new LongTermChallengeDetailScreenAddress();
             }
         }
         #endregion

@@ -33,7 +33,7 @@ namespace Sydenor.UI.Event.Common
             return eventType switch
             {
                 EventType.Race => I18n.Get("EventTileViewAlreadyRacingLabel", TimeTextHelper.Abbreviate(now - startTime)),
-                EventType.Workout => I18n.Get("EventTileViewAlreadyRidingLabel", TimeTextHelper.Abbreviate(now - startTime)),
+                EventType.GroupRide => I18n.Get("EventTileViewAlreadyRidingLabel", TimeTextHelper.Abbreviate(now - startTime)),
                 _ => throw new ArgumentOutOfRangeException(nameof(eventType), $"Unsupported event type: {eventType}")
             };
         }

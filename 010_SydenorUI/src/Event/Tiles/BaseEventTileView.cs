@@ -71,7 +71,7 @@ namespace Sydenor.UI.Event.Tiles
 			AddAttribute(eventTileFormatter.UpClimb, true, IconPosition.Top);
 			AddAttribute(eventTileFormatter.RegisteredUsers, true, IconPosition.Top);
 			// Official events show the coin count without the coin symbol.
-			AddAttribute(eventTileFormatter.Coins.Style(eventData.IsSydenorOfficial ? ApiBaseFormatters.Coins.FormatStyle.NoCoinSymbol : ApiBaseFormatters.Coins.FormatStyle.Normal), true, IconPosition.Top);
+			AddAttribute(eventTileFormatter.Coins.Style(eventData.IsSydenorOfficial ? ApiBaseFormatters.Coins.FormatStyle.LessOrEqual : ApiBaseFormatters.Coins.FormatStyle.Exact), true, IconPosition.Top);
 			SetBackgroundImage(eventData.Thumbnail);
 			
 			var points = eventData.SimplifiedGeometryPoints?.ToList();

@@ -252,9 +252,9 @@ namespace Sydenor.UI.GlobalChallenge.Tiles
 
             // A rider who has not joined always sees the stage as upcoming, whatever its real
             // state.
-            switch (data.HasUserJoined ? data.State : GlobalChallengeStageState.Upcoming)
+            switch (data.HasUserJoined ? data.State : GlobalChallengeStageState.Locked)
             {
-                case GlobalChallengeStageState.Upcoming:
+                case GlobalChallengeStageState.Locked:
                     progressImage.Hidden = true;
                     progressLabel.Hidden = true;
                     break;

@@ -93,7 +93,7 @@ namespace Sydenor.UI.Login.SignUp
                 updateRequiredDialog.SetTitle(I18n.Get("ForceUpdateRequiredDialogTitle"));
                 
                 updateRequiredDialog.AddCancelButton(I18n.General.Get("laterButton"), HideUpdateRequiredDialog);
-                updateRequiredDialog.AddButton(I18n.General.Get("updateButton"), DialogActionStyle.Accent,
+                updateRequiredDialog.AddButton(I18n.General.Get("updateButton"), DialogActionStyle.Default,
                     () =>
                     {
                         HideUpdateRequiredDialog();

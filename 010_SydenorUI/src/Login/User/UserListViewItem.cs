@@ -40,7 +40,7 @@ namespace Sydenor.UI.Login.User
             RemoveButton = ButtonFactory.CreateTransparent(
                 transform, 
                 icon: Resources.Load<Sprite>("Images/Design3/icon-no"), 
-                buttonSize: Platform.IsMobile ? ButtonSize.Small : ButtonSize.XS,
+                buttonSize: Platform.IsMobile ? ButtonSize.Small : ButtonSize.Small,
                 style: ButtonStyle.Round);
             // The icon is fixed at 16x16 so it stays the same size whether the button is Small on
             // mobile or XS elsewhere.

@@ -158,7 +158,7 @@ namespace Sydenor.UI.Route.Tiles
                 size = info.Size.FormatMemory();
                 // The download widgets stay visible in every state except Completed, including
                 // before any download has started.
-                showVideoDownloadTags = videoManager.GetVideoDownloadStatus(data.RouteId) != RouteVideoDownloadStatus.Completed;
+                showVideoDownloadTags = videoManager.GetVideoDownloadStatus(data.RouteId) != RouteVideoDownloadStatus.Done;
                 videoSizeTag.Set(size);
                 videoQuality = info.GetVideoQualityString();
                 videoQualityTag.Set(videoQuality);
@@ -281,7 +281,7 @@ namespace Sydenor.UI.Route.Tiles
             
             // On completion the tile switches to the finished layout in place, without a new Set
             // call. The quality tag comes back only if it has text.
-            if (status == RouteVideoDownloadStatus.Completed)
+            if (status == RouteVideoDownloadStatus.Done)
             {
                 CancelInvoke(nameof(UpdateVideoDownloadStatus));
                 toggleDownloadButton.Active = false;

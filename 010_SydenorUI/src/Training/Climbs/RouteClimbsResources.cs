@@ -15,11 +15,11 @@ namespace Sydenor.UI.Training.Climbs
         {
             return type switch
             {
-                RouteClimb.ClimbType.Bronze => "Images/Vector/icon-summit-climb-1",
-                RouteClimb.ClimbType.Silver => "Images/Vector/icon-summit-climb-2",
-                RouteClimb.ClimbType.Gold => "Images/Vector/icon-summit-climb-3",
-                RouteClimb.ClimbType.Platinum => "Images/Vector/icon-summit-climb-4",
-                RouteClimb.ClimbType.Diamond => "Images/Vector/icon-summit-climb-5",
+                RouteClimb.ClimbType.Cat1 => "Images/Vector/icon-summit-climb-1",
+                RouteClimb.ClimbType.Cat2 => "Images/Vector/icon-summit-climb-2",
+                RouteClimb.ClimbType.Cat3 => "Images/Vector/icon-summit-climb-3",
+                RouteClimb.ClimbType.Cat4 => "Images/Vector/icon-summit-climb-4",
+                RouteClimb.ClimbType.Cat5 => "Images/Vector/icon-summit-climb-5",
                 RouteClimb.ClimbType.Hc => "Images/Vector/icon-summit-climb-hc",
                 _ => throw new ArgumentOutOfRangeException(nameof(type), $"Unknown climb type {type}.")
             };

@@ -144,7 +144,7 @@ namespace Sydenor.UI.Training.Command
             SetLoadingProgress(0.99f);
             var trainingScreen = CreateAndInitScreen(settings, ct, (result, trainingScreenController) =>
             {
-                if (result == TrainingPreparedResult.Prepared)
+                if (result == TrainingPreparedResult.Success)
                 {
                     SetLoadingProgress(1f);
                 }

@@ -20,7 +20,7 @@ namespace Sydenor.UI.Training.Customization
 					   TrainingStatsMainIndicatorType.Speed => "Images/Vector/icon-speed",
 					   TrainingStatsMainIndicatorType.HeartRate => "Images/Vector/icon-heart-rate",
 					   TrainingStatsMainIndicatorType.Cadence => "Images/Vector/icon-cadence",
-					   TrainingStatsMainIndicatorType.Wkg => "Images/Vector/icon-fire",
+					   TrainingStatsMainIndicatorType.PowerPerWeight => "Images/Vector/icon-fire",
 					   TrainingStatsMainIndicatorType.Calories => "Images/Vector/icon-fire",
 					   TrainingStatsMainIndicatorType.Distance => "Images/Vector/icon-distance",
 					   TrainingStatsMainIndicatorType.Elevation => "Images/Vector/icon-elevation",

@@ -43,7 +43,7 @@ namespace Sydenor.UI.Training.Map
                 return;
             }
 
-            if (riderType == MapRiderType.Avatar)
+            if (riderType == MapRiderType.MainRider)
             {
                 // Drawing the avatar one queue slot later puts it over other riders' markers where
                 // they overlap.
@@ -90,7 +90,7 @@ namespace Sydenor.UI.Training.Map
         {
             return type switch
             {
-                MapRiderType.Avatar => Colors.White,
+                MapRiderType.MainRider => Colors.White,
                 MapRiderType.FriendRider => Colors.WithAlpha(Colors.Design3.NonContextual.JonquilYellow.Surface, 0.72f),
                 _ => Colors.Design3.NonContextual.Eucalyptus.Default
             };

@@ -247,7 +247,7 @@ namespace Sydenor.UI.Training.Map
         {
             return type switch
             {
-                MapRiderType.Avatar => Colors.WithAlpha(Colors.Design3.Background.Inset, 0.72f),
+                MapRiderType.MainRider => Colors.WithAlpha(Colors.Design3.Background.Inset, 0.72f),
                 MapRiderType.FriendRider => Colors.WithAlpha(Colors.Design3.NonContextual.JonquilYellow.Surface, 0.72f),
                 _ => Colors.WithAlpha(Colors.Design3.Background.Canvas, 0.4f)
             };

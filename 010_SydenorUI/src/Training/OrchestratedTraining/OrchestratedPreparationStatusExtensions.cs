@@ -13,7 +13,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             return status switch
             {
                 OrchestratedPreparationStatus.Success => TrainingPreparedResult.Success,
-                =>OrchestratedPreparationStatus.Cancelled =>=> TrainingPreparedResult.Cancel,
+                OrchestratedPreparationStatus.Cancelled => TrainingPreparedResult.Cancel,
                 OrchestratedPreparationStatus.VideoTimeout => TrainingPreparedResult.VideoTimeout,
                 OrchestratedPreparationStatus.ARTimeout or OrchestratedPreparationStatus.ARError => TrainingPreparedResult.ARTimeout,
                 OrchestratedPreparationStatus.MapTimeout => TrainingPreparedResult.MapTimeout,

@@ -485,7 +485,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 routeTrainingController.RouteTraining.TrainingSessionId, arController);
             var analyticsController = CreateAnalyticsController(settings, routeVideoController?.Video, routeTrainingController.RouteTraining);
             var panoramaAnalyticsController = TryCreatePanoramaAnalyticsController(settings, arController,
-                AnalyticPanoramaModeType.RouteRide);
+                AnalyticPanoramaModeType.Training);
             var trainingAnalyticsController = TryCreateTrainingAnalyticsController(settings, routeTrainingController, routeNetworkController);
             var compAppRouteTrainingController = CreateCompAppRouteTrainingController(
                 routeTrainingController,
@@ -917,7 +917,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             if (routeVideoController == null)
                 return null;
 
-            if (userSettingsManager.GetLocalSettings().PerformanceTestMode == PerformanceTestMode.Disabled)
+            if (userSettingsManager.GetLocalSettings().PerformanceTestMode == PerformanceTestMode.None)
                 return null;
 
             var controller = new PerformanceTestOrchestratedController(buildConfig, trainingFrameRateMonitoring, routeId,
@@ -953,7 +953,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Also skipped when performance-test mode is on but its controller failed to
             // initialise and came back null.
-            if (userSettingsManager.GetLocalSettings().PerformanceTestMode != PerformanceTestMode.Disabled)
+            if (userSettingsManager.GetLocalSettings().PerformanceTestMode != PerformanceTestMode.None)
                 return null;
             
             var ghostRidersCount = userSettingsManager.GetLocalSettings().GhostRiderCount;
@@ -1571,17 +1571,17 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 }
             };
             
-            // On every Started state the motion checker is reset, so earlier idle time does not
-            // count. AR is paused on both Paused and Stopped.
+            // On every Running state the motion checker is reset, so earlier idle time does not
+            // count. AR is paused on both Paused and Finished.
             trainingController.TrainingStateChanged += (training) =>
             {
-                if (training.State == TrainingState.Started)
+                if (training.State == TrainingState.Running)
                 {
                     arController?.Resume();
                     motionCheckerController.MotionChecker.Reset();
                 }
 
-                if (training.State is TrainingState.Paused or TrainingState.Stopped)
+                if (training.State is TrainingState.Paused or TrainingState.Finished)
                     arController?.Pause();
             };
         }

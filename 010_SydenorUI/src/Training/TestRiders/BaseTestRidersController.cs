@@ -68,11 +68,11 @@ namespace Sydenor.UI.Training.TestRiders
             RiderCadence = userSettings.TestRiderCadence;
             RiderGender = userSettings.TestRiderGender;
 
-            // Performance tests force Follow mode and a fixed cadence of 70, ignoring the user's
+            // Performance tests force OnTheStart mode and a fixed cadence of 70, ignoring the user's
             // choices.
             if (IsPerformanceTestActive)
             {
-                RidersMode = TestRidersMode.Follow;
+                RidersMode = TestRidersMode.OnTheStart;
                 RiderCadence = 70;
             }
 
@@ -102,7 +102,7 @@ namespace Sydenor.UI.Training.TestRiders
 
         protected PerformanceTestMode PerformanceTestMode { get; }
 
-        protected bool IsPerformanceTestActive => PerformanceTestMode != PerformanceTestMode.Off;
+        protected bool IsPerformanceTestActive => PerformanceTestMode != PerformanceTestMode.None;
 
         protected abstract BaseRouteRider MainRider { get; }
 
@@ -154,7 +154,7 @@ namespace Sydenor.UI.Training.TestRiders
         private void RiderAdder()
         {
             // Queued riders exist only in Random mode; other modes add every rider right away.
-            if (RidersMode != TestRidersMode.Random || testRidersToAdd.Count <= 0)
+            if (RidersMode != TestRidersMode.RandomDistribution || testRidersToAdd.Count <= 0)
             {
                 return;
             }
@@ -200,13 +200,13 @@ namespace Sydenor.UI.Training.TestRiders
             {
 
                 SpeedSource = RiderSpeedSource,
-                RouteDistanceSource = TestRiderRouteDistanceSource.RouteProjection
+                RouteDistanceSource = TestRiderRouteDistanceSource.Speed
             };
 
             if (IsPerformanceTestActive)
             {
-                rider.SpeedSource = TestRiderSpeedSource.Func;
-                rider.RouteDistanceSource = TestRiderRouteDistanceSource.Func;
+                rider.SpeedSource = TestRiderSpeedSource.Custom;
+                rider.RouteDistanceSource = TestRiderRouteDistanceSource.Custom;
 
                 rider.SpeedFunc = () => MainRider.Speed;
                 // With groupSize 5, orders 0-3 give offset 0, orders 4-8 give 5 m, orders 9-13
@@ -226,8 +226,8 @@ namespace Sydenor.UI.Training.TestRiders
                 // the chosen speed source.
                 if (configData?.Offset != null)
                 {
-                    rider.SpeedSource = TestRiderSpeedSource.Func;
-                    rider.RouteDistanceSource = TestRiderRouteDistanceSource.Func;
+                    rider.SpeedSource = TestRiderSpeedSource.Custom;
+                    rider.RouteDistanceSource = TestRiderRouteDistanceSource.Custom;
 
                     rider.SpeedFunc = () => MainRider.Speed;
                     rider.RouteDistanceFunc = () => MainRider.RouteDistance + configData.Offset.Value;
@@ -238,8 +238,8 @@ namespace Sydenor.UI.Training.TestRiders
 
             UserAvatarSetup GetAvatarSetup()
             {
-                // CacheOff runs riders with no avatar setup.
-                if (PerformanceTestMode == PerformanceTestMode.CacheOff)
+                // DefaultPresets runs riders with no avatar setup.
+                if (PerformanceTestMode == PerformanceTestMode.DefaultPresets)
                 {
                     return null;
                 }
@@ -312,7 +312,7 @@ namespace Sydenor.UI.Training.TestRiders
             {
                 SanitizeConfigData(configDataCollection);
             }
-            else if (PerformanceTestMode == PerformanceTestMode.CacheOn)
+            else if (PerformanceTestMode == PerformanceTestMode.ConfigFile)
             {
                 Log.Warn("Test riders configuration file is required for selected performance test mode but couldn't be loaded.");
                 return;
@@ -327,7 +327,7 @@ namespace Sydenor.UI.Training.TestRiders
                 var newRider = CreateRider(i, configData);
                 testRiders.Add(newRider);
 
-                if (RidersMode == TestRidersMode.Random)
+                if (RidersMode == TestRidersMode.RandomDistribution)
                 {
                     testRidersToAdd.Enqueue(newRider);
                 }
@@ -374,7 +374,7 @@ namespace Sydenor.UI.Training.TestRiders
 
                     TestRiderDataHelper.PrepareTestRider(newRider, RidersMode, i, RidersCount);
 
-                    if (RidersMode == TestRidersMode.Random)
+                    if (RidersMode == TestRidersMode.RandomDistribution)
                     {
                         testRidersToAdd.Enqueue(newRider);
                     }

@@ -144,8 +144,8 @@ namespace Sydenor.UI.TrainingPlan.Tiles
             joinedTag.Set(I18n.Get("JoinedTag"));
             completedTag.Set(I18n.Get("DoneTag"));
 
-            joinedTag.Active    = plan.State == TrainingPlanState.Active;
-            completedTag.Active = plan.State == TrainingPlanState.Done;
+            joinedTag.Active    = plan.State == TrainingPlanState.InProgress;
+            completedTag.Active = plan.State == TrainingPlanState.Completed;
 
             SetDynamicTags(plan.Tags);
             SetProgress(plan);
@@ -197,7 +197,7 @@ namespace Sydenor.UI.TrainingPlan.Tiles
         {
             // The bar is hidden only in the Ready state; with no progress data it still shows, at
             // zero.
-            progressBarView.Active =  plan.State != TrainingPlanState.Ready;
+            progressBarView.Active =  plan.State != TrainingPlanState.NotRegistered;
 
             if (plan.Progress == null)
             {

@@ -287,7 +287,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 					{
 						Title = I18n.Get("tutorialRoutesSearchTitle"),
 						Description = I18n.Get("tutorialRoutesSearchDescription"),
-						GetHighlightedView = () => (null, mainScreenVE.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.Container).WithComponent(new[] { "RoutesMenu", "CustomTile", "route-search" }))),
+						GetHighlightedView = () => (null, mainScreenVE.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress).WithComponent(new[] { "RoutesMenu", "CustomTile", "route-search" }))),
 						SkipWhenHighlightedViewIsNotVisible = true,
 						ScrollToHighlightedView = true,
 						CornerRadiusOverride = 60,
@@ -391,7 +391,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 						Title = I18n.Get("tutorialSocialClubTitle"),
 						Description = I18n.Get("tutorialSocialClubDescription"),
 						GetHighlightedView = () => mainScreenVE
-							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Container)
+							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress)
 							.WithComponent(new[] { "Clubs" }))?
 							.Q("ScrollView") is { } vElement1 ? (null, vElement1) : (null, null),
 						ScrollToHighlightedView = true,
@@ -405,7 +405,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 						Title = I18n.Get("tutorialSocialCommunitiesTitle"),
 						Description = I18n.Get("tutorialSocialCommunitiesDescription"),
 						GetHighlightedView = () => mainScreenVE
-							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Container)
+							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress)
 							.WithComponent(new[] { "Communities" }))?
 							.Q("ScrollView") is { } vElement2 ? (null, vElement2) : (null, null),
 						ScrollToHighlightedView = true,

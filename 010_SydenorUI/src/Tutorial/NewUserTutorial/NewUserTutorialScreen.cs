@@ -68,7 +68,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
         protected override void Initialize()
         {
             base.Initialize();
-            Style = ScreenStyle.Transparent;
+            Style = ScreenStyle.Overlay;
             // This initial tag is replaced with a per-step name whenever a step is set.
             analyticsData = new ViewAddressableViewAnalyticsData(AnalyticsViewName);
 

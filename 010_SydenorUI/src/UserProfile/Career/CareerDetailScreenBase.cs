@@ -85,7 +85,7 @@ namespace Sydenor.UI.UserProfile.Career
             titleLabel.Alignment = TextAnchor.MiddleLeft;
             
             descriptionLabel = LabelFactory.Design3.Create(contentScrollView.Content.transform, "descriptionLabel",
-                LabelStyles.Text20Bold, Colors.Text.MutedLight,
+                LabelStyles.Text20Bold, Colors.Design3.Text.Muted,
                 I18n.Other.Get("careerDescription"));
             descriptionLabel.Alignment = TextAnchor.MiddleLeft;
             
@@ -106,8 +106,8 @@ namespace Sydenor.UI.UserProfile.Career
             {
                 MoreInfoButton = ButtonFactory.Workouts.CreateBlack(contentScrollView.Content.transform, I18n.Other.Get("moreInfoAtSydenor"),
                     buttonSize: ButtonSize.Plain, 
-                    style: ButtonFactory.Workouts.ButtonStyle.Disabled, 
-                    iconPosition: IconPosition.Center);
+                    style: ButtonFactory.Workouts.ButtonStyle.Plain, 
+                    iconPosition: IconPosition.Left);
                 MoreInfoButton.ButtonComponent.interactable = false;
             }
             

@@ -192,7 +192,7 @@ namespace Sydenor.UI.UserProfile.PersonalRecords
             // First throws if a type has no all-time record; a missing last-30-days record only
             // yields a null label.
             var allTimeValue = CreateValueLabel(items.First(item => item != null && item.Period == PersonalRecordPeriod.AllTime), unitSystem);
-            var lastMonthValue = CreateValueLabel(items.FirstOrDefault(item => item != null && item.Period == PersonalRecordPeriod.Last30Days), unitSystem);
+            var lastMonthValue = CreateValueLabel(items.FirstOrDefault(item => item != null && item.Period == PersonalRecordPeriod.Days30), unitSystem);
             
             // Each row adds its own delimiter to keep the delimiter count at lines.Count + 1.
             AddDelimiter();

@@ -61,8 +61,8 @@ namespace Sydenor.UI.UserProfile.Settings
 
         protected void Update()
         {
-            // The tvOS edit-exit check runs on both Apple and Android platform types.
-            if (platform == PlatformType.Apple || platform == PlatformType.Android)
+            // The tvOS edit-exit check runs on both tvOS and mobile platform types.
+            if (platform == PlatformType.TvOS || platform == PlatformType.Mobile)
             {
                 SettingsItem.UpdateNavigationForTvOS();
             }

@@ -191,7 +191,7 @@ namespace Sydenor.UI.Workout.Common {
                             endPower: interval.PrimaryType.ConvertWorkoutUnitsToWatts(subsegment.EndValue, weight, ftp),
                             color: subsegment.Color));
                     }
-                } else if (interval.IntervalType == IntervalType.FreeSlope) {
+                } else if (interval.IntervalType == IntervalType.FreeRide) {
                     data.Add((relTime: interval.Duration / duration,
                         startPower: interval.FreeSlopeAsWatts(ftp),
                         endPower: interval.FreeSlopeAsWatts(ftp),

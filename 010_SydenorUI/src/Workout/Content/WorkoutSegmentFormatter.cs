@@ -32,7 +32,7 @@ namespace Sydenor.UI.Workout.Content
             new WorkoutSegment(
                 new SoldeTia.Bff.Model.Response.WorkoutSegment()
                 {
-                    PrimaryType = SoldeTia.Bff.Model.Response.SegmentType.SegmentTypePower,
+                    PrimaryType = SoldeTia.Bff.Model.Response.SegmentType.Power,
                     PrimaryValue = 100,
                 }), 1, 1);
 
@@ -51,7 +51,7 @@ namespace Sydenor.UI.Workout.Content
             return segmentType switch
                    {
                        SegmentType.Power   => new Power(value),
-                       SegmentType.PowerWkg  => new PowerWkg(value),
+                       SegmentType.PowerWeight  => new PowerWkg(value),
                        SegmentType.Ftp     => new Ftp(value),
                        SegmentType.Slope   => new Slope(value),
                        SegmentType.Cadence => new Cadence(value),

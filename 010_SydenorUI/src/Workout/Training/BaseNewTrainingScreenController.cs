@@ -254,7 +254,7 @@ namespace Sydenor.UI.Workout.Training
             else
             {
                 // A ride that never started has nothing to keep, so it closes straight away.
-                if (training.State == TrainingState.NotStarted)
+                if (training.State == TrainingState.Prepared)
                 {
                     Close();
                 }

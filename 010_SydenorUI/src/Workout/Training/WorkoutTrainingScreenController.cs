@@ -190,7 +190,7 @@ namespace Sydenor.UI.Workout.Training
 		/// </summary>
 		public override void EndRide(bool forceEnd = false)
 		{
-			if (forceEnd || Training.State == TrainingState.Completed)
+			if (forceEnd || Training.State == TrainingState.Finished)
 			{
 				screen.HideCurrentDialog();
 				base.EndRide(forceEnd);
@@ -240,7 +240,7 @@ namespace Sydenor.UI.Workout.Training
 		/// </summary>
 		public void SwitchControlMode()
 		{
-			var mode = Training.ClassicWorkoutControlMode == ResistanceControlMode.Erg ? ResistanceControlMode.Sim : ResistanceControlMode.Erg;
+			var mode = Training.ClassicWorkoutControlMode == ResistanceControlMode.ErgMode ? ResistanceControlMode.SimMode : ResistanceControlMode.ErgMode;
 
 			signalRAppStateProvider.SwitchWorkoutControlMode(mode);
 			Training.ClassicWorkoutControlMode = mode;
@@ -379,9 +379,9 @@ namespace Sydenor.UI.Workout.Training
 		{
 			get
 			{
-				// Slope intervals and high-cadence zone intervals always use slope resistance; the
+				// Slope intervals and free-ride intervals always use slope resistance; the
 				// chosen Sim mode applies only outside FTP tests.
-				return Training.CurrentInterval.PrimaryType == SegmentType.Slope || Training.CurrentInterval.IntervalType == IntervalType.ErgzonehighCadence || (!WorkoutData.IsFtpTest && Training.ClassicWorkoutControlMode == ResistanceControlMode.Sim);
+				return Training.CurrentInterval.PrimaryType == SegmentType.Slope || Training.CurrentInterval.IntervalType == IntervalType.FreeRide || (!WorkoutData.IsFtpTest && Training.ClassicWorkoutControlMode == ResistanceControlMode.SimMode);
 			}
 		}
 

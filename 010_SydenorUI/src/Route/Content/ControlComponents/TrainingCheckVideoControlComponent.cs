@@ -65,7 +65,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
                 var result = await dialog.Lifetime.Task;
                 // The update screen or store opens only for GoToFlyTo; in every case the method
                 // then returns false.
-                if (result is IncompatibleVideoDialog.Result and IncompatibleVideoDialog.Result.GoToFlyTo)
+                if (result is IncompatibleVideoDialog.Result and IncompatibleVideoDialog.Result.Update)
                 {
                     UIController.Instance.OpenUpdateScreenOrStore();
                 }
@@ -134,7 +134,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
 
             var result = await dialog.Lifetime.Task;
             if (result is IncompatibleVideoDialog.Result
-                and IncompatibleVideoDialog.Result.GoToFlyTo)
+                and IncompatibleVideoDialog.Result.Update)
             {
                 UIController.Instance.OpenUpdateScreenOrStore();
             }
@@ -146,7 +146,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
             Screens.ShowUitkDialog(dialog);
 
             var result = await dialog.Lifetime.Task;
-            if (result is BetterVideoAvailableDialog.Result and BetterVideoAvailableDialog.Result.GoToFlyTo)
+            if (result is BetterVideoAvailableDialog.Result and BetterVideoAvailableDialog.Result.Update)
             {
                 UIController.Instance.OpenUpdateScreenOrStore();
             }

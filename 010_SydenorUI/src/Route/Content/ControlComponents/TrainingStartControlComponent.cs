@@ -100,7 +100,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
             // Monthly challenge flow
             var filter = ChallengesQueryFilter.CreateOnlyRunningChallengesFilter();
             filter.IsSigned = false;
-            filter.OrderByType = OrderType.PendingStatus;
+            filter.OrderByType = OrderType.EndDateTime;
             filter.OrderDirection = OrderDirection.Asc;
             var challenges = await challengeManager.GetChallengesAsync(filter);
             var shortestMonthlyChallenge = PickShortestMonthlyChallenge(challenges.Where(IsMonthlyChallenge));
@@ -162,7 +162,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
             var segments = challenge.ChallengeSegments;
             if (segments.Count != 2 || segments.Any(x => !x.IsProgressable())) return false;
             var hasDistance = segments.Any(x => x.SegmentType == ChallengeSegmentType.Distance && x.Unit == "km");
-            var hasElevation = segments.Any(x => x.SegmentType == ChallengeSegmentType.Elevation && x.Unit == "m");
+            var hasElevation = segments.Any(x => x.SegmentType == ChallengeSegmentType.Attribute && x.Unit == "m");
             return hasDistance && hasElevation;
         }
 

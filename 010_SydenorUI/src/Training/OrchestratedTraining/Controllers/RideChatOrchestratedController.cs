@@ -61,8 +61,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 ActivityTrainingType.Route or ActivityTrainingType.Race or ActivityTrainingType.GroupRide =>
                     RideChatMode.RouteRider,
                 ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest or
-                     RideChatMode.GroupWorkout=>ActivityTrainingType.PowerControlWorkout or ActivityTrainingType.SlopeControlWorkout => RideChatMode.WorkoutRider=> RideChatMode.GroupWorkout,
-                 RideChatMode.EscapesChat=>ActivityTrainingType.Unspecified => RideChatMode.Spectator=> RideChatMode.EscapesChat,
+                    ActivityTrainingType.PowerControlWorkout or ActivityTrainingType.SlopeControlWorkout => RideChatMode.WorkoutRider,
+                ActivityTrainingType.Unspecified => RideChatMode.Spectator,
                 _ => RideChatMode.Unknown
             };
 

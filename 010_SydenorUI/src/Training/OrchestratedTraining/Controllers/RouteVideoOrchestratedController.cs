@@ -245,7 +245,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 foreach (var url in urls)
                 {
                     var req = new HttpRequestOperation(new HttpRequestMessage(HttpMethod.Head, url), HttpCompletionOption.ResponseHeadersRead, ct);
-                    var res = await httpRequestManager.AddOperation(req, QueueId.LowPriority).ConfigureAwait(false);
+                    var res = await httpRequestManager.AddOperation(req, QueueId.Videos).ConfigureAwait(false);
                     responses.Add((url, res));
                 }
 

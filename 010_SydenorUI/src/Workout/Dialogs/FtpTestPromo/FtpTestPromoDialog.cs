@@ -39,9 +39,9 @@ public class FtpTestPromoDialog : Design3Dialog
 
         // The Proceed button opens the ftp-test workout collection, and the Skip button runs the
         // action set by SetSkipAction.
-        AddButton(I18n.Get("WorkoutFtpTestPromoDialogButtonAction"), DialogActionStyle.Primary, ProceedButtonAction);
+        AddButton(I18n.Get("WorkoutFtpTestPromoDialogButtonAction"), DialogActionStyle.Default, ProceedButtonAction);
         ButtonFactory.Design3.Style(
-            AddButton(I18n.Get("WorkoutFtpTestPromoDialogButtonSkip"), DialogActionStyle.Secondary, SkipButtonAction),
+            AddButton(I18n.Get("WorkoutFtpTestPromoDialogButtonSkip"), DialogActionStyle.Cancel, SkipButtonAction),
             ButtonStyles.Tertiary.XLarge);
 
         image = UIRect.Create<UIRawImage>(transform, nameof(image));

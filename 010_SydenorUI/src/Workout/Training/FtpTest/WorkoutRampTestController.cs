@@ -38,7 +38,7 @@ namespace Sydenor.UI.Workout.Training.FtpTest
         public override FtpTestState UpdateTest()
         {
 
-            if (CurrentState == FtpTestState.NoTest)
+            if (CurrentState == FtpTestState.NotStarted)
             {
                 var currentSegment = training.CurrentInterval;
                 if (currentSegment != null && currentSegment.IsTestSegment)
@@ -78,7 +78,7 @@ namespace Sydenor.UI.Workout.Training.FtpTest
 
             // Example: a target of 250 W gives a floor of 200 W.
             var minimalTargetPower = training.CurrentInterval.PrimaryValue * MinimalTargetPowerPercentage;
-            var averagePower = training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.Period1S);
+            var averagePower = training.MainRider.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds);
 
             // The first low reading only starts the countdown and returns, so the test never ends
             // in the same update as the drop is first seen.
