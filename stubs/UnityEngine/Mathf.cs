@@ -117,5 +117,24 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
 
         public static float Tan(float f) => (float)Math.Tan(f);
+
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
+
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Abs(t - length);
+        }
     }
 }
