@@ -22,6 +22,8 @@ namespace PeldaRia.AR
         public const int depthCameraLayer = Layer;
         public const float VisibilityHidingTime = .5f;
         public const float VisibilityHidingeRange = .5f;
+        // Distance up to which rider models are shown; labels reach further.
+        public const float MaxDistanceVisibilityModels = 100f;
 
         protected IVideoSync videoSync;
         public IVideoPlayer VideoPlayer { get; set; }

@@ -1,3 +1,4 @@
+using PeldaRia.Utils.Threading;
 #nullable enable
 
 using PeldaRia.Common;

@@ -41,9 +41,9 @@ namespace Sydenor.UI.Spectator
     /// </summary>
     public class OrchestratedSpectatorScreenController : BaseTrainingScreenController, ISpectatorScreenController
     {
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Desktop;
-        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.Mobile;
-        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.Mobile;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Watch;
+        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.Route;
+        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.Route;
         public bool IsOnlineRace => spectatorController.IsEvent;
         public double OnlineRaceTime => spectatorController.EventTime;
 

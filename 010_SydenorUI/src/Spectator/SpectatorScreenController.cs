@@ -1,4 +1,4 @@
-using Sydenor.Backend.Device.Ble.Zwift.Zp;
+using PeldaRia.Utils.Threading;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -107,9 +107,9 @@ namespace Sydenor.UI.Spectator
                 : double.NaN;
         private bool VirtualGroupRideLeaderExists => virtualGroupLeaderRiderId > -1;
 
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Spectator;
-        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.FollowingMainRider;
-        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.FollowingMainRider;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Watch;
+        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.Route;
+        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.Route;
 
         public override void Initialize(TrainingScreenSettings trainingScreenSettings, CancellationToken ct,
             Action<TrainingPreparedResult, TrainingScreen> prepareFinished)
@@ -150,14 +150,14 @@ namespace Sydenor.UI.Spectator
         {
             if (result != TeleportResult.Success)
             {
-                new Toast(I18n.Get("TeleportToFriendFailedErrorMessage"), ToastStyle.Warning).Show(throttle: true);
+                new Toast(I18n.Get("TeleportToFriendFailedErrorMessage"), ToastStyle.Warning).Show(hideDuplicates: true);
             }
         }
 
         public override void Close()
         {
             base.Close();
-            if (arController != null && arController.PassedPanorama)
+            if (trainingARController != null && trainingARController.PassedPanorama)
             {
                 panoramaUsedEventDataCollector
                     .withRouteId(RouteData.Id)
@@ -201,8 +201,8 @@ namespace Sydenor.UI.Spectator
 
         private void Start()
         {
-            Screen.Init(settings, ridersController, networkController, careerManager, eventFinish, customizationManager,
-                userSettingsManager, trainingContext);
+            Screen.Init(settings, ridersUpdateResolver, networkController, careerManager, eventFinish, customizationManager,
+                userSettingsManager, rideChatController);
             if (VirtualGroupRideLeaderExists)
             {
                 FollowVirtualGroupRideLeader();
@@ -218,17 +218,17 @@ namespace Sydenor.UI.Spectator
             base.Update();
             networkController?.Update();
             CheckRidersCount();
-            if (arController != null)
+            if (trainingARController != null)
             {
                 // The AR scene only runs in an online event whose start time has passed; before
                 // the start, and in free rides, it stays paused.
                 if (IsOnlineRace && OnlineRaceTime > 0)
                 {
-                    arController.Resume();
+                    trainingARController.Resume();
                 }
                 else
                 {
-                    arController.Pause();
+                    trainingARController.Pause();
                 }
             }
 
@@ -252,17 +252,17 @@ namespace Sydenor.UI.Spectator
 
             var leaderId = GroupRide?.LeaderId;
             // Leaves -1 when there is no group ride leader or the leader is not among the riders.
-            var leaderRiderId = ridersController.GetRiderWithFirebaseUid(leaderId)?.Id ?? -1;
-            ridersController.Update(followedRiderId, leaderRiderId, false, arController != null ? arController.ArRiders.Keys : null);
+            var leaderRiderId = ridersUpdateResolver.GetRiderWithFirebaseUid(leaderId)?.Id ?? -1;
+            ridersUpdateResolver.Update(followedRiderId, leaderRiderId, false, trainingARController != null ? trainingARController.ArRiders.Keys : null);
             CheckFirstRiderFollowing();
             // From 45 seconds before the start onward (OnlineRaceTime is negative before the
             // start), idle animations are locked. The lock is never released here.
-            if (EventData != null && arController != null && -OnlineRaceTime < 45)
+            if (EventData != null && trainingARController != null && -OnlineRaceTime < 45)
             {
-                arController.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
 
-            signalRAppStateProvider?.UpdateTrainingRideData(FollowedRider, ridersController.SortedRiders);
+            signalRAppStateProvider?.UpdateTrainingRideData(FollowedRider, ridersUpdateResolver.SortedRiders);
         }
 
         protected override void InitVideo()
@@ -324,7 +324,7 @@ namespace Sydenor.UI.Spectator
 
         public IList<IRouteRider> GetRidersList()
         {
-            return ridersController.SortedRiders.Where(r => !r.IsAtFinish).ToList();
+            return ridersUpdateResolver.SortedRiders.Where(r => !r.IsAtFinish).ToList();
         }
 
         private void RequestEventFinishResults()
@@ -373,7 +373,7 @@ namespace Sydenor.UI.Spectator
             // Removed from both the local map and the riders controller so the two lists stay in
             // step.
             riders.Remove(rider.Id);
-            ridersController.RemoveRider(rider.Id);
+            ridersUpdateResolver.RemoveRider(rider.Id);
             // If the followed rider leaves, the view moves to the rider closest on the route. With
             // no one left it follows -1.
             if (followedRiderId == rider.Id)
@@ -427,7 +427,7 @@ namespace Sydenor.UI.Spectator
 
             // A preset forced by the event takes precedence over the one from the group ride, and
             // it applies to both the saved and the fallback avatar.
-            var forcedPresetId = rider.Gender == Gender.Female
+            var forcedPresetId = rider.Gender == UserGender.Female
                 ? settings.EventData?.ForcePresetFemaleId ?? settings.GroupRide?.ForcePresetFemaleId
                 : settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId;
 
@@ -449,7 +449,7 @@ namespace Sydenor.UI.Spectator
             // Dictionary.Add throws on a duplicate id, which is why callers create ids through
             // GenerateRiderId.
             riders.Add(rider.Id, rider);
-            ridersController.AddRider(rider);
+            ridersUpdateResolver.AddRider(rider);
         }
 
         private void InitNetworkController(MultiplayerServerInfo serverInfo)
@@ -492,10 +492,10 @@ namespace Sydenor.UI.Spectator
 
         private float GetFrameForSkip(IRouteRider rider)
         {
-            if (arController != null)
+            if (trainingARController != null)
             {
                 var playerPos =
-                    TrainingARController.GetCameraFollowDistance(arController.RiderCameraDistance);
+                    TrainingARController.GetCameraFollowDistance(trainingARController.RiderCameraDistance);
                 // With AR the camera sits behind the rider. The video is sought to the rider's lap
                 // distance minus the camera follow distance, clamped at 0: a rider at 50 m with a
                 // 120 m follow distance gives frame 0.
@@ -581,7 +581,7 @@ namespace Sydenor.UI.Spectator
                 return;
             }
             
-            if (featureFlagProvider.GetBool(FeatureFlag.DisableAnticheatSupport))
+            if (featureFlagManager.GetBool(FeatureFlag.DisableAnticheatSupport))
             {
                 return;
             }
@@ -596,7 +596,7 @@ namespace Sydenor.UI.Spectator
             // replaced by the nearest rider.
             NetworkController_RiderRemoved(bannedUser);
             
-            Screen.HandleUserBanned(message.UserName);
+            Screen.HandleUserBanned(message.UserName, message.IsMainRider);
         }
         
         /// <summary>

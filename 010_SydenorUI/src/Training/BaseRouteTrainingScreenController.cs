@@ -181,23 +181,23 @@ namespace Sydenor.UI.Training
         {
             base.InitAR();
 
-            if (cbd != null)
+            if (trainingARController != null)
             {
-                cbd.ActivityTrainingType = settings.ActivityTrainingType;
+                trainingARController.ActivityTrainingType = settings.ActivityTrainingType;
                 
                 // Counts as an online race only when there is event data and no group ride.
-                cbd.OnlineRaceMode = settings.EventData is not null && settings.GroupRide is null;
-                cbd.GroupLeaderFirebaseUid = settings.GroupRide?.LeaderId ?? (settings.EventData as EventGroupRideDetail)?.LeaderId;
+                trainingARController.OnlineRaceMode = settings.EventData is not null && settings.GroupRide is null;
+                trainingARController.GroupLeaderFirebaseUid = settings.GroupRide?.LeaderId ?? (settings.EventData as EventGroupRideDetail)?.LeaderId;
 
                 // Idle animations are locked only on free rides without an event.
                 if (settings.EventData is null)
                 {
-                    cbd.LockIdleAnimations = true;
+                    trainingARController.LockIdleAnimations = true;
                 }
 
                 if (IsMultiLap)
                 {
-                    cbd.SetMultiLap(settings.EventData.Laps, settings.Route.RouteOverview.LapDistanceMeters);
+                    trainingARController.SetMultiLap(settings.EventData.Laps, settings.Route.RouteOverview.LapDistanceMeters);
                 }
             }
         }
@@ -248,12 +248,12 @@ namespace Sydenor.UI.Training
         /// </summary>
         private void CheckPanoramaViewMode()
         {
-            if (cbd == null)
+            if (trainingARController == null)
                 return;
 
             if (video != null)
             {
-                if (cbd.SelectedPanorama is not null)
+                if (trainingARController.SelectedPanorama is not null)
                 {
                     video.UnityCamera.cullingMask = 0; //disable rendering
                 }
@@ -376,7 +376,7 @@ namespace Sydenor.UI.Training
             }
 
             // Skipped in panorama view, where the camera does not show the ride.
-            if (cbd is null || cbd.SelectedPanorama is not null)
+            if (trainingARController is null || trainingARController.SelectedPanorama is not null)
                 return;
             
             if(IsWarmUpOrCoolDownActive)
@@ -384,7 +384,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var texture = screenshotMaker.TakeScreenshot(cbd);
+            var texture = screenshotMaker.TakeScreenshot(trainingARController);
             if (texture is null)
                 return;
 

@@ -247,7 +247,8 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     public TrainingARController ARController => trainingARController;
     public RidersUpdateResolver UpdateResolver => ridersUpdateResolver;
     public TrainingMapController MapController => trainingMapController;
-    protected RideChatController rideChatController; 
+    protected RideChatController rideChatController;
+    protected IFeatureFlagManager featureFlagManager;
 
     private bool IsARPrepared => trainingARController != null && trainingARController.IsPrepared;
     private bool IsMapPrepared => trainingMapController != null && trainingMapController.IsPrepared;
@@ -312,7 +313,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         userSettingsLocal = userSettingsManager.GetLocalSettings();
         userSettingsRemote = userSettingsManager.GetRemoteSettings();
         // The trajectory must be set before InitAR, which passes it to the AR controller.
-        trajectory = settings.Route.TrajectoryForRoute();
+        trajectory = RouteUtils.TrajectoryForRoute(settings.Route);
 
         ridersUpdateResolver = new RidersUpdateResolver(settings);
 
@@ -982,7 +983,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         autoPaused = false;
         // motionChecker must be set by InitMovingChecker, since it is dereferenced here without a
         // check.
-        motionChecker.Reset();
+        motionChecker.Reset(true);
 
         DoResumeTraining();
     }
@@ -1021,7 +1022,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
 
         if (performanceTestController != null)
         {
-            performanceTestController.Destroy(false);
+            Destroy(performanceTestController);
             performanceTestController = null;
         }
     }

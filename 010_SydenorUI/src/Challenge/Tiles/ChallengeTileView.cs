@@ -1,3 +1,4 @@
+using Sydenor.Backend.Achievement;
 using Sydenor.Backend.Challenge.Content;
 using Sydenor.Backend.Challenge.Content.Container;
 using Sydenor.Backend.Challenge.Models;

@@ -52,6 +52,7 @@ namespace Sydenor.UI.Training.AR
         public const float MaxValueViewVisibleDistance = 30f;
         public const float MaxKudosViewVisibleDistance = 30f;
         public const float MaxLeaderViewVisibleDistance = 70f;
+        public const float MaximumVisibilityDistance = 200f;
         public const float StandingPedalingPowerThreshold = 1f;
         public const float LockIdleAnimationsInterval = 45f;
 
@@ -840,9 +841,9 @@ namespace Sydenor.UI.Training.AR
         {
             return distance switch
             {
-                RiderCameraDistance.Free => 0.0f,
+                RiderCameraDistance.FirstPerson => 0.0f,
                 RiderCameraDistance.Near => 1.5f,
-                RiderCameraDistance.Medium => 5.0f,
+                RiderCameraDistance.Middle => 5.0f,
                 RiderCameraDistance.Far => 10.0f,
                 _ => throw new ArgumentException("Unknown rider's camera distance.")
             };

@@ -1578,7 +1578,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 if (training.State == TrainingState.Running)
                 {
                     arController?.Resume();
-                    motionCheckerController.MotionChecker.Reset();
+                    motionCheckerController.MotionChecker.Reset(true);
                 }
 
                 if (training.State is TrainingState.Paused or TrainingState.Finished)

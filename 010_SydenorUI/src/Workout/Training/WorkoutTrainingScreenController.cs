@@ -1,3 +1,4 @@
+using PeldaRia.Utils.Threading;
 using System;
 using System.Threading;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;

@@ -64,6 +64,16 @@ namespace Sydenor.Backend.Social.Training.RideChat
         private IUserProfile user;
         private string leaderFirebaseUid;
 
+        /// <summary>
+        /// Takes its services from the container; the friends are fetched in Init.
+        /// </summary>
+        public RideChatController()
+            : this(IoC.Get<IEventAggregator>(), IoC.Get<IFeatureFlagManager>(), IoC.Get<ChatHub>(),
+                IoC.Get<IUserProfileManager>(), IoC.Get<IFriendManager>(), IoC.Get<ISignalRAppStateProvider>(),
+                IoC.Get<CareerManager>(), null)
+        {
+        }
+
         public RideChatController(IEventAggregator messenger, IFeatureFlagManager featureFlagManager,
             ChatHub chatHub, IUserProfileManager userProfileManager, IFriendManager friendManager,
             ISignalRAppStateProvider signalRAppStateProvider, CareerManager careerManager,
