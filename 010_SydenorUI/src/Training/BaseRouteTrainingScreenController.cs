@@ -8,7 +8,6 @@ using Caliburn.Micro;
 using MPCommon.Model;
 using Newtonsoft.Json;
 using NLog;
-using PolyglotConfigurationUtils;
 using Sydenor.Backend;
 using static Sydenor.Backend.Career.CareerManager;
 using Sydenor.Backend.Career.Session;

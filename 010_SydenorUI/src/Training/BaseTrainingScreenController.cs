@@ -1597,7 +1597,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
             if (shiftingController == null)
                 return true;
 
-            shiftingController.SetGear(message.Data);
+            shiftingController.SetSequentialIndex(message.Data);
             return true;
         }
 
@@ -1612,7 +1612,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         if (controller != null && adapter is { ShiftingControlAvailable: true })
         {
             // Sends the current gear index and the highest index; with 24 gears that is 23.
-            signalRAppStateProvider?.SetCurrentVirtualGear(controller.CurrentGear.Index, controller.GearsCount - 1);
+            signalRAppStateProvider?.SetCurrentVirtualGear(controller.SequentialIndex, controller.GearsCount - 1);
             return;
         }
 

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,7 +102,7 @@ namespace Sydenor.UI.Training
 
 
         public override RideScreenVariant RideScreenVariant
-            => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Introduction;
+            => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Route;
 
         public IRouteTrainingScreen Screen => screen as IRouteTrainingScreen;
         public TrainingViewMode ViewMode => settings.IsVideoRoute ? TrainingViewMode.Video :
@@ -215,7 +216,7 @@ namespace Sydenor.UI.Training
             
             Screen.Init(screenSettings, updateResolver, trainingCareerSessionController.Sessions, careerManager, routeSegmentsController,
                 routeClimbsController, customizationManager, reverseTrialController?.Controller, 
-                eventFinishController?.EventFinishController, arController, kudosController?.KudosManager, userSettingsManager, 
+                eventFinishController?.EventFinishController, arController, kudosManager, userSettingsManager, 
                 routeManager, deviceSetManager);
             
             AddListeners();
@@ -804,7 +805,7 @@ namespace Sydenor.UI.Training
             else
             {
                 var data = QRDialogViewModelFactory.CreateFromStringUrl("https://kb.example/anticheat", I18n.Get("VisitOurKnowledgeBase"));
-                var dialog = QRDialog.Create(data);
+                var dialog = UIToolkit.Common.Dialogs.QRDialog.Create(data);
                 screen.ShowDialog(dialog, true);
             }
         }
@@ -852,12 +853,12 @@ namespace Sydenor.UI.Training
 
         public override void HandleDecrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
         }
 
         public override void HandleIncrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
         }
 
         protected override void HandleScreenshot()
@@ -867,7 +868,7 @@ namespace Sydenor.UI.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
+            kudosController?.SendKudos(MPCommon.Messages.KudosType.Kudos);
         }
 
         public void SkipToRider(string firebaseUid, bool forceTeleport = false)

@@ -1,3 +1,5 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using Sydenor.Backend.User;
 using Caliburn.Micro;
 using SoldeTia.Bff.Model;
 using MPCommon.Loggers;
@@ -232,7 +234,7 @@ namespace Sydenor.UI.Training
 
         public Func<bool> CurrentlyDraggingPlayerPositionFunc { get; set; }
         
-        public override RideScreenVariant RideScreenVariant => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Default;
+        public override RideScreenVariant RideScreenVariant => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Route;
         public RideChatController RideChatController => rideChatController;
 
         protected override void Awake()
@@ -357,7 +359,7 @@ namespace Sydenor.UI.Training
 
             // The segment and climb controllers are created first so the screen receives them.
             // Either may still be null when the route has none.
-            Screen.Init(settingsToSet, ridersUpdateResolver, trainingCareerSessions, careerManager, routeSegmentsController, routeClimbsController, customizationManager, cancellationTokenSource, eventFinishController, trainingMapController, kudosManager, userSettingsManager, routeManager, deviceSetManager);
+            Screen.Init(settingsToSet, ridersUpdateResolver, trainingCareerSessions, careerManager, routeSegmentsController, routeClimbsController, customizationManager, reverseTrialController, eventFinishController, trainingARController, kudosManager, userSettingsManager, routeManager, deviceSetManager);
 
             // Ghost, pace-partner and tutorial controllers, and the virtual riders, are created
             // after Screen.Init and before the network setup.
@@ -370,7 +372,7 @@ namespace Sydenor.UI.Training
 
             SetMultiplayer(settingsToSet.MultiplayerServerInfo);
 
-            playbackHelper = new TrainingPlaybackHelper(trainingMapController);
+            playbackHelper = new TrainingPlaybackHelper(trainingARController);
 
             kudosManager.SetNewSession(this.networkController);
         }
@@ -459,7 +461,7 @@ namespace Sydenor.UI.Training
 
         protected override void InitMovingChecker()
         {
-            movingChecker = new MovingChecker(Training.MainRider, this.deviceSetManager, TimeSpan.FromSeconds(2))
+            motionChecker = new MovingChecker(Training.MainRider, this.deviceSetManager, TimeSpan.FromSeconds(2))
             {
                 ActivityChangedAction = OnMovingChanged
             };
@@ -609,7 +611,7 @@ namespace Sydenor.UI.Training
             routeSegmentsController.OnSegmentFinished += (s, segmentResult) =>
             {
                 bool displayRRSCelebration = routeSegmentsController.CanShowRouteSegments && (segmentResult.OvercomeBest || segmentResult.OvercomePr);
-                trainingMapController?.TriggerRouteSegmentCelebration(displayRRSCelebration);
+                trainingARController?.TriggerRouteSegmentCelebration(displayRRSCelebration);
                 this.TriggerRouteSegmentAccomplishmentScreenshot(s.Id);
             };
 
@@ -627,9 +629,9 @@ namespace Sydenor.UI.Training
                 }
             };
 
-            // Reached only after the guard checks pass, but trainingMapController is not
+            // Reached only after the guard checks pass, but trainingARController is not
             // null-checked here.
-            trainingMapController.SetRouteSegments(routeSegmentsController);
+            trainingARController.SetRouteSegments(routeSegmentsController);
         }
 
         private void InitRouteClimbsController()
@@ -686,7 +688,7 @@ namespace Sydenor.UI.Training
             draftingController?.ExcludedRiderIds.Clear();
             foreach (var rider in Training.SegmentRiders.Values)
                 draftingController?.ExcludedRiderIds.Add(rider.Id);
-            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingMapController);
+            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingARController);
         }
 
         /// <summary>
@@ -700,7 +702,7 @@ namespace Sydenor.UI.Training
                 var vls = GroupRide?.VirtualLeaderSetting;
                 if (vls != null)
                 {
-                    AvatarSetup vlSetup = null;
+                    UserAvatarSetup vlSetup = null;
 
                     // Virtual leader configured as copy
                     if (!String.IsNullOrEmpty(vls.FirebaseUId))
@@ -719,12 +721,12 @@ namespace Sydenor.UI.Training
                         var color = Training?.MainRider?.AvatarSetup?.Parts
                             ?.FirstOrDefault(x => x.Category == "body")?.Color;
 
-                        vlSetup.OverrideColors(color);
+                        vlSetup.OverrideColors(color, null);
                     }
 
                     // A forced preset from the event takes precedence over one from the group ride
                     // and is applied last, over either source.
-                    var presetId = vls.Gender == Backend.Men1kg.Model.Gender.Male
+                    var presetId = vls.Gender == UserGender.Male
                         ? settings.EventData?.ForcePresetMaleId ?? GroupRide?.ForcePresetMaleId
                         : settings.EventData?.ForcePresetFemaleId ?? GroupRide?.ForcePresetFemaleId;
                     if (presetId.HasValue)
@@ -782,7 +784,7 @@ namespace Sydenor.UI.Training
                 return;
             }
             
-            this.Screen.ShowTeleportConfirmationDialog(acceptAction: () => this.SkipToRiderOptions(firebaseUid, forceTeleport), cancelAction: () => { });
+            this.Screen.ShowTeleportConfirmationDialog(confirmAction: () => this.SkipToRiderOptions(firebaseUid, forceTeleport), cancelAction: () => { });
         }
 
         private TeleportResult SkipToRiderOptions(string firebaseUid, bool forceTeleport = false)
@@ -843,7 +845,7 @@ namespace Sydenor.UI.Training
             {
                 // Hiding net riders limits the connection only for plain rides. Races and group
                 // rides always receive riders.
-                if (userSettingsManager.GetLocalSettings().HideNetRiders && training is not GroupRideTraining)
+                if (userSettingsManager.GetLocalSettings().HideNetRiders && training is not Sydenor.Backend.Training.GroupRideTraining)
                 {
                     newSetting.ConnectionLimitation |= ConnectionLimitationStatus.RidersInfo;
                 }
@@ -866,7 +868,7 @@ namespace Sydenor.UI.Training
             // first so the next session starts with fresh sync.
             if (state.ConnectionState == ConnectionStateType.Disconnected && state.DisconnectedReason == DisconnectedReasonType.Redirect)
             {
-                serverTimeSync.StartServerTimeSynchronization(ignoreRecentSync: true);
+                serverTimeSync.StartServerTimeSynchronization(forceSync: true);
                 FinishTraining();
                 ForceClose();
                 UIMpClientStateHelper.ShowMpClientStateMessage(state);
@@ -973,7 +975,7 @@ namespace Sydenor.UI.Training
             }
             
             this.pendingTeleportDistance = distance;
-            this.Screen.ShowTeleportConfirmationDialog(acceptAction: () => this.OnCloseTeleportDialog(true), cancelAction: () => this.OnCloseTeleportDialog(false));
+            this.Screen.ShowTeleportConfirmationDialog(confirmAction: () => this.OnCloseTeleportDialog(true), cancelAction: () => this.OnCloseTeleportDialog(false));
             signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
         }
 
@@ -1108,7 +1110,7 @@ namespace Sydenor.UI.Training
                 userAvatarManager.ToggleBike().AsyncCall();
             }
 
-            if (trainingMapController != null && trainingMapController.PassedPanorama)
+            if (trainingARController != null && trainingARController.PassedPanorama)
             {
                 // this should be the end of the ride after last segment
                 panoramaUsedEventDataCollector
@@ -1118,9 +1120,9 @@ namespace Sydenor.UI.Training
                     .SendAsync().AsyncCall();
             }
             
-            if (trainingMapController != null)
+            if (trainingARController != null)
             {
-                trainingMapController.Pause();
+                trainingARController.Pause();
             }
 
             // Unsubscribed here to match the subscriptions made in InitTraining and
@@ -1152,9 +1154,9 @@ namespace Sydenor.UI.Training
             warmUp.StateChanged += OnTrainingStateChanged;
             warmUp.Start();
 
-            if (trainingMapController)
+            if (trainingARController)
             {
-                trainingMapController.InWarmUp = true;
+                trainingARController.InWarmUp = true;
             }
 
             AddCareerSession(warmUp);
@@ -1180,9 +1182,9 @@ namespace Sydenor.UI.Training
                 .AsyncCall();
             warmUp = null;
 
-            if (trainingMapController)
+            if (trainingARController)
             {
-                trainingMapController.InWarmUp = false;
+                trainingARController.InWarmUp = false;
             }
 
             Screen.HideWarmUp();
@@ -1272,12 +1274,12 @@ namespace Sydenor.UI.Training
 
         public override void HandleDecrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
         }
 
         public override void HandleIncrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
         }
         public void MapZoomIn()
         {
@@ -1411,7 +1413,7 @@ namespace Sydenor.UI.Training
             }
 
             new Toast(I18n.Training.Get("trainingLapCreatedMessageText"), ToastStyle.Info
-                .With(icon: "Images/Vector/icon-lap")
+                .With(iconPath: "Images/Vector/icon-lap")
             ).Show();
 
             return newLap;
@@ -1612,14 +1614,14 @@ namespace Sydenor.UI.Training
             }
 
             Training.Update();
-            ridersUpdateResolver.Update(Training.MainRider.Id, GroupRideTraining?.Leader?.Id ?? -1, routeSegmentsController?.CanShowRouteSegmentRiders == false , this.trainingMapController?.ArRiders.Keys);
+            ridersUpdateResolver.Update(Training.MainRider.Id, GroupRideTraining?.Leader?.Id ?? -1, routeSegmentsController?.CanShowRouteSegmentRiders == false , this.trainingARController?.ArRiders.Keys);
             CheckAndPerformAutoPause();
             return false;
         }
 
         private bool CheckLongInactivityAndClose()
         {
-            if (!movingChecker.IsLongInactive)
+            if (!motionChecker.IsLongInactive)
             {
                 return false;
             }
@@ -1668,9 +1670,9 @@ namespace Sydenor.UI.Training
             warmUp.Update();
             // Idle animations lock within 45 s of the start. An event begins training 3 s early,
             // which matches the 3 s countdown window.
-            if (SecondsToStart < 45 && trainingMapController)
+            if (SecondsToStart < 45 && trainingARController)
             {
-                trainingMapController.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
 
             if (IsCompetitiveMode && SecondsToStart <= 3)
@@ -1679,7 +1681,7 @@ namespace Sydenor.UI.Training
             }
             else
             {
-                signalRAppStateProvider?.UpdateTrainingRideData(warmUp);
+                signalRAppStateProvider?.UpdateTrainingRideData(warmUp, null);
             }
         }
         private void UpdateCooldown()
@@ -1690,7 +1692,7 @@ namespace Sydenor.UI.Training
             }
 
             coolDown.Update();
-            signalRAppStateProvider?.UpdateTrainingRideData(coolDown);
+            signalRAppStateProvider?.UpdateTrainingRideData(coolDown, null);
         }
 
         private void UpdateVideoPlayerControl()
@@ -1749,11 +1751,11 @@ namespace Sydenor.UI.Training
         {
             if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                UIUtils.OpenUrl(@"https://bit.ly/KB-anticheat");
+                Sydenor.UI.Common.UIUtils.OpenUrl(@"https://bit.ly/KB-anticheat");
             }
             else
             {
-                var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(@"https://bit.ly/KB-anticheat", I18n.Get("VisitOurKnowledgeBase")));
+                var qrDialog = UIToolkit.Common.Dialogs.QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(@"https://bit.ly/KB-anticheat", I18n.Get("VisitOurKnowledgeBase")));
                 this.screen.ShowDialog(qrDialog);
             }
 
@@ -1786,11 +1788,11 @@ namespace Sydenor.UI.Training
             }
 
             var pedalingChecker = new PedalingChecker(deviceSetManager, TimeSpan.Zero);
-            pedalingChecker.Reset(movingChecker?.IsActive ?? true);
+            pedalingChecker.Reset(motionChecker?.IsActive ?? true);
 
             this.Screen.InitContinueFromLastPositionDialog(this.training, pedalingChecker,
-                onShow: () => { if (this.IsPaused) this.Screen.PauseRide(); },
-                onContinue: () =>
+                onStartOverAction: () => { if (this.IsPaused) this.Screen.PauseRide(); },
+                onContinueAction: () =>
                 {
                     this.ResumeFromSavedPosition();
                     new Toast(I18n.Get("ContinueRideWarningToast"), ToastStyle.Warning) { CloseButton = false }.Show();
@@ -1807,11 +1809,11 @@ namespace Sydenor.UI.Training
             }
 
             var pedalingChecker = new PedalingChecker(deviceSetManager, TimeSpan.Zero);
-            pedalingChecker.Reset(movingChecker?.IsActive ?? true);
+            pedalingChecker.Reset(motionChecker?.IsActive ?? true);
 
             this.Screen.ShowDialog(new TeleportToFriendDialog(training, pedalingChecker,
-                onShow: () => { if (this.IsPaused) this.Screen.PauseRide(); },
-                onTeleport: () => { this.StartCoroutine(
+                startOverAction: () => { if (this.IsPaused) this.Screen.PauseRide(); },
+                teleportAction: () => { this.StartCoroutine(
                     TryTeleportToUser(
                         settings.TeleportToUserFirebaseUid,
                         (id) => SkipToRiderOptions(id, true),
@@ -1894,7 +1896,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (trainingMapController == null || trainingMapController.SelectedPanorama != null)
+            if (trainingARController == null || trainingARController.SelectedPanorama != null)
             {
                 return;
             }
@@ -1904,7 +1906,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var screenshot = screenshotMaker.TakeScreenshot(trainingMapController);
+            var screenshot = screenshotMaker.TakeScreenshot(trainingARController);
             if (screenshot == null)
             {
                 return;
@@ -1920,7 +1922,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment.Segment != segmentResult.Segment.Id)
+            if (RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment.Item2 != segmentResult.Segment.Id)
             {
                 Log.Warn("No screenshot taken to compose RRS acomplishment snapshot");
                 return;
@@ -1941,8 +1943,8 @@ namespace Sydenor.UI.Training
         private void ClearRouteSegmentAccomplishmentScreenshot(string segmentId)
         {
             var composerData = RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment;
-            var screenshot = composerData.Screenshot;
-            if (composerData.Segment == segmentId)
+            var screenshot = composerData.Item1;
+            if (composerData.Item2 == segmentId)
             {
                 RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment = (null, null);
                 Destroy(screenshot);
@@ -2040,10 +2042,10 @@ namespace Sydenor.UI.Training
                     takeSnapshotManager.TakeManualSnapshotAsync().AsyncCall();
                     break;
                 case CompAppIncomingActionType.PacePartnerGroupIncrease:
-                    pacePartnerManager?.GroupAdjustRiderPower(adjustUp: true, fromBike: true);
+                    pacePartnerManager?.GroupAdjustRiderPower(increase: true, isExternalCommand: true);
                     break;
                 case CompAppIncomingActionType.PacePartnerGroupDecrease:
-                    pacePartnerManager?.GroupAdjustRiderPower(adjustUp: false, fromBike: true);
+                    pacePartnerManager?.GroupAdjustRiderPower(increase: false, isExternalCommand: true);
                     break;
             }
         }

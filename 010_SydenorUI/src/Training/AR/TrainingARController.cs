@@ -224,7 +224,7 @@ namespace Sydenor.UI.Training.AR
                 RouteVideo.VideoPlayerControl.VideoFrameOffset = 0;
             }
 
-            OvertakingThreshold = userSettingsManager.GetRemoteSettings().OvertakingDistance;
+            OvertakingThreshold = (float)userSettingsManager.GetRemoteSettings().OvertakingDistance;
 
             // A forced visibility value overrides the user's ride-screen setting.
             RiderLabelsEnabled = ForceRiderLabelsVisibility ?? rideScreenCustomizationManager.GetRiderLabels(rideScreenVariant).Visibility;
@@ -2017,7 +2017,7 @@ namespace Sydenor.UI.Training.AR
         public void Handle(UserSettingsRemoteChangedMessage message)
         {
             UserSettingsDataRemote data = message.Data;
-            OvertakingThreshold = data.OvertakingDistance;
+            OvertakingThreshold = (float)data.OvertakingDistance;
             if (AllowPanorama != data.AllowPanorama)
             {
                 AllowPanorama = data.AllowPanorama;

@@ -210,7 +210,7 @@ namespace Sydenor.UI.Training.Map
             // the same terrain-relative geometry as the line and the camera.
             ridersManager.Configure(rideScreenVariant, snappedToTerrainRouteGeometry);
             ridersManager.SetMainRiderPosition(startLongitude, startLatitude, startAltitude);
-            ridersManager.UpdateRiders(forcedInit: false);
+            ridersManager.UpdateRiders(smoothing: false);
 
             // Set overall subscene
             routeRendererSubScene.SetOriginLongitudeLatitudeHeight(startLongitude, startLatitude, startAltitude);
@@ -270,7 +270,7 @@ namespace Sydenor.UI.Training.Map
                 routeLineRenderer.UpdateProximityLine(ridersManager.MainRiderController.RiderDistance);
             }
 
-            ridersManager.UpdateRiders(forcedInit: true);
+            ridersManager.UpdateRiders(smoothing: true);
 
             var distanceRatio = ridersManager.MainRiderController.GetDistanceRatioToCamera(mapCameraController.CameraTransform.position, ridersManager.MainRiderController.RiderPosition);
 

@@ -1,3 +1,4 @@
+using Sydenor.Backend.ProgressReport;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -70,7 +71,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private readonly CareerManager careerManager;
         private readonly ITrainingActivityFactory trainingActivityFactory;
         private readonly IActivityManager activityManager;
-        private readonly RatePerceivedEffortActivityManager perceivedEffortActivityManager;
+        private readonly IActivityManager perceivedEffortActivityManager;
+        private readonly IProgressReportCollector progressReportCollector;
         private readonly IEventAggregator messenger;
         private readonly ISignalRAppStateProvider signalRAppStateProvider;
         private readonly IRouteManager routeManager;
@@ -106,7 +108,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             this.careerManager = factoryParams.CareerManager;
             this.trainingActivityFactory = factoryParams.TrainingActivityFactory;
             this.activityManager = factoryParams.ActivityManager;
-            this.perceivedEffortActivityManager = factoryParams.PerceivedEffortActivityManager;
+            this.perceivedEffortActivityManager = factoryParams.DelayedActivityManager;
+            this.progressReportCollector = factoryParams.ProgressReportCollector;
             this.messenger = factoryParams.Messenger;
             this.signalRAppStateProvider = factoryParams.SignalRAppStateProvider;
             this.routeManager = factoryParams.RouteManager;
@@ -254,7 +257,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // otherwise.
             var activityManager = GetActivityManager();
             var activityUploadController = new ActivityUploadOrchestratedController(trainingActivityFactory,
-                careerManager, activityManager);
+                careerManager, activityManager, progressReportCollector, settings.RideSessionId);
             var activityBackupController = CreateActivityBackupController();
 
             var workoutStartController = new TrainingStartOrchestratedController(workoutTrainingController);
@@ -392,12 +395,12 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             var activityManager = GetActivityManager();
 
             var activityUploadController = new ActivityUploadOrchestratedController(trainingActivityFactory,
-                careerManager, activityManager);
+                careerManager, activityManager, progressReportCollector, settings.RideSessionId);
             var activityBackupController = CreateActivityBackupController();
             var videoDownloadsPauseResumeController = new VideoDownloadsPauseResumeOrchestratedController(routeVideoManager);
             // Caps the ride at AppConfig.MaxTrainingDurationInHours and ends it through the
             // session end controller.
-            var trainingMaxTimeController = new TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
+            var trainingMaxTimeController = new Sydenor.Backend.Training.OrchestratedTraining.Controllers.TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
                 AppConfig.Training.MaxTrainingDurationInHours(24));
             var routeVideoController = TryCreateRouteVideoController(settings, routeTrainingController.RouteTraining.MainRider);
             var arController = TryCreateArController(settings, trajectory, updateResolverController, routeVideoController?.Video);
@@ -711,7 +714,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private MotionCheckerOrchestratedController CreateMotionCheckerController(TrainingScreenSettings settings,
             IRouteRider rider)
         {
-            IMotionChecker motionChecker;
+            PedalingChecker motionChecker;
 
             // Simulator workouts use a pedalling checker that also takes a 60 s span next to the 2
             // s one; other workouts use only the 2 s span. Route rides check movement instead and
@@ -1197,7 +1200,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private KudosOrchestratedController CreateKudosController(InputOrchestratedController inputController,
             NetworkOrchestratedControllerBase networkController = null)
         {
-            var controller = new KudosOrchestratedController(kudosManager, networkController?.NetworkController);
+            var controller = new KudosOrchestratedController(signalRAppStateProvider, messenger, userSettingsManager,
+                networkController?.NetworkController);
             inputController.AddSendKudosHandler(controller);
             return controller;
         }
@@ -1489,13 +1493,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                     // "body" part is missing, null is passed to OverrideColors.
                     var bodyPartId = routeTraining?.MainRider?.AvatarSetup?.Parts
                         ?.FirstOrDefault(x => x.Category == "body")?.Color;
-                    vlUserAvatarSetup.OverrideColors(bodyPartId);
+                    vlUserAvatarSetup.OverrideColors(bodyPartId, null);
                 }
 
                 // Any gender other than Male uses the female forced preset. For each gender the
                 // event setting wins over the group-ride setting, and the group-ride setting is
                 // used only when the event one is null.
-                var forcedPresetId = vlSettings.Gender != AvatarGender.Male
+                var forcedPresetId = vlSettings.Gender != UserGender.Male
                                          ? settings.EventData?.ForcePresetFemaleId ??
                                            settings.GroupRide?.ForcePresetFemaleId
                                          : settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId

@@ -1,3 +1,10 @@
+using Sydenor.Backend.Activity.Delayed;
+using Sydenor.Backend.CompApp;
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using Sydenor.Backend.Friend;
+using Sydenor.Backend.Network.SignalR.Hubs.Chat;
+using Sydenor.Backend.Recommendation;
+using Sydenor.Backend.ProgressReport;
 using Caliburn.Micro;
 using MPCommon.Loggers;
 using Sydenor.Backend.Activity;
@@ -72,5 +79,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         public IRideScreenCustomizationManager CustomizationManager { get; set; }
         public IRideWorkoutTutorialManager RideWorkoutTutorialManager { get; set; }
         public IUserProfileManager UserProfileManager { get; set; }
+        public DelayedActivityManager DelayedActivityManager { get; set; }
+        public ICompAppDialogService CompAppDialogService { get; set; }
+        public IShiftInputResolver ShiftInputResolver { get; set; }
+        public IFriendManager FriendManager { get; set; }
+        public ChatHub ChatHub { get; set; }
+        public RecommendationManager RecommendationManager { get; set; }
+        public IUserAvatarManager UserAvatarManager { get; set; }
+        public IProgressReportCollector ProgressReportCollector { get; set; }
     }
 }

@@ -299,7 +299,8 @@ namespace Sydenor.UI.Training.PacePartnerRiders
             if (Training.GetTrainingTime() < 5)
                 return;
 
-            rider.TryStop(shouldWait);
+            if (shouldWait)
+                rider.Stop();
         }
 
         protected override void DoDisposeManaged()

@@ -120,10 +120,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             
             // This call is fire and forget, so OrchestratedEnd returns before the events are sent.
             // The send still reads this object and the monitoring after Dispose may have run.
-            SendPerformanceAnalyticEventsAsync().AsyncCall(
-                onError: null,
-                onFinally: null,
-                additionalInfo: nameof(OrchestratedEnd));
+            SendPerformanceAnalyticEventsAsync().AsyncCall(memberName: nameof(OrchestratedEnd));
             
             if (GraphicsQualityController.SharedInstance)
             {

@@ -70,7 +70,7 @@ public abstract class CompAppOrchestratedControllerBase :
             // Sends the gear index and the highest index, for example 24 gears give a maximum of
             // 23.
             signalRAppStateProvider.SetCurrentVirtualGear(
-                shiftingController.CurrentGear.Index,
+                shiftingController.SequentialIndex,
                 shiftingController.GearsCount - 1
             );
             return;
@@ -143,7 +143,7 @@ public abstract class CompAppOrchestratedControllerBase :
                 }
 
                 // The requested gear index from the app is passed through unchanged.
-                shiftingController.SetGear(message.Data);
+                shiftingController.SetSequentialIndex(message.Data);
                 break;
         }
     }

@@ -54,12 +54,12 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             // snapshots controller, nothing happens.
             snapshotsController?
                 .TakeManualScreenshotAsync()
-                .AsyncCall(additionalInfo: nameof(TakeSnapshot));
+                .AsyncCall(memberName: nameof(TakeSnapshot));
         }
 
         private void SendKudos()
         {
-            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
+            kudosController?.SendKudos(MPCommon.Messages.KudosType.Kudos);
         }
 
         /// <summary>

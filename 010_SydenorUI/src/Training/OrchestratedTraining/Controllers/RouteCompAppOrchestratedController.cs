@@ -81,10 +81,10 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
             switch (this.trainingController.State)
             {
                 case OrchestratedTrainingState.WarmUp:
-                    this.signalRAppStateProvider.UpdateTrainingRideData(this.trainingController.WarmUpTraining);
+                    this.signalRAppStateProvider.UpdateTrainingRideData(this.trainingController.WarmUpTraining, null);
                     break;
                 case OrchestratedTrainingState.Cooldown:
-                    this.signalRAppStateProvider.UpdateTrainingRideData(this.trainingController.CooldownTraining);
+                    this.signalRAppStateProvider.UpdateTrainingRideData(this.trainingController.CooldownTraining, null);
                     break;
             }
         }

@@ -63,7 +63,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         
         public void OrchestratedUpdate()
         {
-            UpdateResolver.Update(followedRiderId, groupRideLeaderId, arRiders: arRiders?.Keys);
+            UpdateResolver.Update(followedRiderId, groupRideLeaderId, sceneRiderIds: arRiders?.Keys);
         }
         
         /// <summary>

@@ -67,7 +67,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 if (deviceSet.ShiftingAdapter?.ShiftingControlAvailable == true)
                 {
                     // The second value is the highest gear index: 12 gears send a maximum of 11.
-                    signalRAppStateProvider.SetCurrentVirtualGear(shiftingController.CurrentGear.Index,
+                    signalRAppStateProvider.SetCurrentVirtualGear(shiftingController.SequentialIndex,
                         shiftingController.GearsCount - 1);
                     return;
                 }
@@ -111,7 +111,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
                     // Fire-and-forget; the handler does not wait for the screenshot.
                     snapshotsController.TakeManualScreenshotAsync()
-                        .AsyncCall(methodName: "HandleCompAppActionMessage");
+                        .AsyncCall(memberName: "HandleCompAppActionMessage");
                     break;
             }
         }
@@ -133,7 +133,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                     }
 
                     // The app's integer is passed through as the gear with no range check here.
-                    shiftingController.SetGear(message.Data);
+                    shiftingController.SetSequentialIndex(message.Data);
                     break;
             }
         }
