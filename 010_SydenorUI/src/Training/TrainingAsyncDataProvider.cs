@@ -124,7 +124,7 @@ namespace Sydenor.UI.Training
             }
 
             string bikeType = this.userAvatarManager.HasRoadBike() ? "road" : "timetrial";
-            var profile = await this.userProfileManager.GetUserAsync(includeStats: false);
+            var profile = await this.userProfileManager.GetUserAsync();
             // Without a profile the request is skipped rather than sent, leaving routeSegments
             // null.
             if (profile == null)

@@ -820,7 +820,7 @@ namespace Sydenor.UI.Training.AR
                         panoRatationAnim.UpdateTargetValue(targetRotation);
                     }
 
-                    PanoramaCamera.transform.rotation = panoRatationAnim.GetValue();
+                    PanoramaCamera.transform.rotation = (Quaternion)panoRatationAnim.GetValue();
                 }
                 else
                 {

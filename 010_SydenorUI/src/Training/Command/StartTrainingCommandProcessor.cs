@@ -507,7 +507,7 @@ namespace Sydenor.UI.Training.Command
             }
 
             if (!SystemSupportHelper.IsFFmpegSupported ||
-                !featureFlagManager.GetBool(FeatureFlag.CorruptedVideoCheck, defValue: false) ||
+                !featureFlagManager.GetBool(FeatureFlag.CorruptedVideoCheck, defaultValue: false) ||
                 videoInfo.Checked)
             {
                 return;

@@ -164,7 +164,7 @@ namespace Sydenor.UI.Training.Command
                 // The warning toast appears after the push so it shows over the new training
                 // screen.
                 new Toast(I18n.Training.Get("timeTrialBikeNotAllowedForRace", true), ToastStyle.Warning)
-                    .Show(forceShow: true);
+                    .Show(hideDuplicates: false);
             }
 
             return trainingScreen;
@@ -320,7 +320,7 @@ namespace Sydenor.UI.Training.Command
                     SimpleUitkDialog.ButtonStyle.Highlight,
                     I18n.General.Get("help"),
                     () => { remoteAction.Process().AsyncCall(); }));
-                toast.Show(forceShow: true);
+                toast.Show(hideDuplicates: false);
                 
                 return;
             }

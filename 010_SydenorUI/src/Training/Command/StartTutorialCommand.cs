@@ -1,3 +1,5 @@
+using Sydenor.Backend.Route;
+using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Training.Command;
 
 namespace Sydenor.UI.Training.Command
@@ -7,5 +9,12 @@ namespace Sydenor.UI.Training.Command
     /// </summary>
     public class StartTutorialCommand : StartTrainingCommand
     {
+        /// <summary>
+        /// Without a route the tutorial rides the default tutorial route.
+        /// </summary>
+        public StartTutorialCommand(int? routeId = null)
+            : base(new TrainingPrepareSettingsData { RouteId = routeId ?? DefaultRoute.TutorialRouteId, Tutorial = true })
+        {
+        }
     }
 }

@@ -67,7 +67,7 @@ namespace Sydenor.UI.Training.EventFinish
 			}
 			training = trainingToSet;
 
-			EventFinish = route.InitEventFinishFromRoute(IsRace);
+			EventFinish = RouteUtils.InitEventFinishFromRoute(route, IsRace);
 			if (EventFinish == null)
 				return;
 

@@ -167,7 +167,8 @@ namespace Sydenor.UI.Training.Settings
 
             if (eventData == null && settings.Tutorial)
             {
-                var scenario = await rideTutorialManager.GetRideTutorialScenarioAsync(ct);
+                var (_, riderType, entityType) = await rideTutorialManager.ChooseTutorialRideAsync(ct);
+                var scenario = rideTutorialManager.GetRideTutorialScenario(riderType, entityType);
                 // Tutorials get no multiplayer server info and skip the permission checks.
                 return TrainingScreenSettings.CreateTutorial(routeData, arData, arRoute, settings.SessionId, scenario);
             }
@@ -555,8 +556,8 @@ namespace Sydenor.UI.Training.Settings
 
                     var user = await userProfileManager.GetUserAsync();
                     var list = ppSettings?
-                        .Select(x => new PacePartnerRiderDefinition(x.id, user.Ftp, user.Weight,
-                            x.customPower))
+                        .Select(x => new PacePartnerRiderDefinition(x.Id, user.Ftp, user.Weight,
+                            x.Wkg))
                         .ToList() ?? new List<PacePartnerRiderDefinition>();
 
                     // Adaptive partners get NaN as custom power, unlike fixed partners that carry

@@ -44,9 +44,12 @@ namespace Sydenor.UI.Training.Shifting
         /// </summary>
         internal static ShiftingStateMessage CreateStateMessage([CanBeNull] IShiftingAdapter shiftingAdapter)
         {
-            var indicator = shiftingAdapter?.Indicator;
+            // The indicator reports a virtual gear: a gear without a front index is sequential.
+            var gear = shiftingAdapter?.Indicator?.CurrentGear;
+            var sequential = gear?.FrontIndex == VirtualGear.InvalidFrontIndex;
             return new ShiftingStateMessage(shiftingAdapter?.ShiftingIndicationActive ?? false,
-                indicator?.ShiftingType ?? default, indicator?.CurrentGearIndicator);
+                gear == null ? default : sequential ? ShiftingType.Sequential : ShiftingType.FronAndRear,
+                gear == null || gear.RearIndex < 0 ? null : sequential ? new GearIndicator(gear.RearIndex) : new GearIndicator(gear.FrontIndex, gear.RearIndex));
         }
     }
 }

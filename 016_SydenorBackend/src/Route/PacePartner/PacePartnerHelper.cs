@@ -46,7 +46,7 @@ namespace Sydenor.Backend.Route.PacePartner
         /// Each entry holds the id, display name, gender and two colors. Index order matters
         /// because partners are chosen by index, and MaxCount is the length of this list.
         /// </summary>
-        public static readonly List<(string, string, UserGender, Color, Color)> AvailableAvatars =
+        public static readonly List<(string avatarUrl, string userName, UserGender gender, Color color, Color bgColor)> AvailableAvatars =
             new List<(string, string, UserGender, Color, Color)>
             {
                 ("pp-1", "Emma", UserGender.Female, new Color32(147, 130, 123, 255), new Color32(200, 044, 245, 255)),

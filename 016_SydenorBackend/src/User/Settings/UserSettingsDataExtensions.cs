@@ -237,7 +237,7 @@ namespace Sydenor.Backend.User.Settings
         /// <summary>
         /// Tuple from int to float, int ==riderId, float==Distance in meters
         /// </summary>
-        public (int, float)[] PacePartners { get; set; } = Array.Empty<(int, float)>();
+        public (int Id, float Wkg)[] PacePartners { get; set; } = Array.Empty<(int Id, float Wkg)>();
         /// <summary>
         /// Null by default, unlike the other pace-partner arrays, so readers must handle null.
         /// </summary>

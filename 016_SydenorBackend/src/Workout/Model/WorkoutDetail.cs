@@ -25,6 +25,8 @@ namespace Sydenor.Backend.Workout.Model
         public bool IsFavourite { get; }
 
         public bool RouteCanBeChanged { get; }
+
+        public RouteDetailContractData RecommendedRouteDetail { get; }
         
         public WorkoutDetail(WorkoutDetailContractData container, bool isFavourite)
             : base(container)
@@ -45,6 +47,7 @@ namespace Sydenor.Backend.Workout.Model
             Collections = container.Collections;
             IsFavourite = isFavourite;
             RouteCanBeChanged = container.RouteCanBeChanged;
+            RecommendedRouteDetail = container.RecommendedRouteDetail;
         }
 
         /// <summary>
@@ -61,6 +64,7 @@ namespace Sydenor.Backend.Workout.Model
                 ? new List<WorkoutInstruction>(source.Instructions.Select(i => i.DeepCopy()))
                 : null;
             RouteCanBeChanged = source.RouteCanBeChanged;
+            RecommendedRouteDetail = source.RecommendedRouteDetail;
             Description = source.Description;
             Collections = source.Collections;
             IsFavourite = source.IsFavourite;
