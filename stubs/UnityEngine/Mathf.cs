@@ -136,5 +136,42 @@ namespace UnityEngine
             t = Repeat(t, length * 2f);
             return length - Abs(t - length);
         }
+
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+
+        public static float Log(float f) => (float)Math.Log(f);
+
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
+
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var min = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] < min)
+                    min = values[i];
+            return min;
+        }
+
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            var max = values[0];
+            for (var i = 1; i < values.Length; i++)
+                if (values[i] > max)
+                    max = values[i];
+            return max;
+        }
     }
 }

@@ -1,45 +1,39 @@
-// Stand-in for UnityEngine.RenderTexture (the engine): a texture that cameras would render into; it
-// keeps its size and settings, and nothing is rendered.
+// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; no camera
+// renders here, so it holds only what Graphics.Blit copied into it (else cleared pixels).
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth)
-            : this(width, height, depth, RenderTextureFormat.Default)
-        {
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
             this.depth = depth;
-            this.format = format;
         }
 
-        // The render texture that reads of pixels come from.
+        public int depth { get; set; }
+
+        // What was copied into it (Graphics.Blit); null while it holds nothing.
+        internal Color[] pixels;
+
+        // The texture that ReadPixels reads from and Blit writes to when given null.
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
+        public bool Create() => true;
+
+        public void Release()
+        {
+            pixels = null;
+        }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+            : this(width, height, depth)
+        {
+            this.format = format;
+        }
 
         public RenderTextureFormat format { get; set; }
 
         public int antiAliasing { get; set; } = 1;
-
-        public bool IsCreated() => created;
-
-        // Creates the texture's storage: there is none here beyond the flag.
-        public bool Create()
-        {
-            created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            created = false;
-        }
-
-        private bool created;
     }
 }

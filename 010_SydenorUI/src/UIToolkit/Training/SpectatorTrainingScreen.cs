@@ -22,6 +22,7 @@ using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Common.Navigation;
+using Sydenor.UI.UIToolkit.Training.Customization;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.Training.Climb;
 using Sydenor.UI.UIToolkit.Training.CountDown;
@@ -101,7 +102,7 @@ namespace Sydenor.UI.UIToolkit.Training
             {
                 // The lambda reads OnlineRaceTime on every call, so the widget always shows the
                 // controller's current value instead of a copy taken at Init.
-                trainingTimeWidget.Init(settings, onlineRaceTimeGetter: () => Controller.OnlineRaceTime);
+                trainingTimeWidget.Init(settings, alternativeTimeSource: () => Controller.OnlineRaceTime);
             }
             else
             {
