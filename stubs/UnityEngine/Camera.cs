@@ -68,5 +68,10 @@ namespace UnityEngine
         public void Render()
         {
         }
+
+        // The size in pixels of what it draws into: its target texture, else the screen.
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
     }
 }

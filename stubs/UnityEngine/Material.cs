@@ -49,5 +49,16 @@ namespace UnityEngine
         private Texture GetTexture(int nameID) => textures.TryGetValue(nameID, out var texture) ? texture : null;
 
         public void SetMatrix(string name, Matrix4x4 value) => matrices[Shader.PropertyToID(name)] = value;
+
+        public Color color { get; set; } = Color.white;
+
+        private int? renderQueueField;
+
+        // The material's own queue once set, else its shader's.
+        public int renderQueue
+        {
+            get => renderQueueField ?? shader?.renderQueue ?? 2000;
+            set => renderQueueField = value;
+        }
     }
 }

@@ -40,5 +40,8 @@ namespace UnityEngine
                 return shader;
             }
         }
+
+        // The render queue of the shader's passes (2000 is the queue of opaque geometry).
+        public int renderQueue { get; set; } = 2000;
     }
 }

@@ -991,6 +991,28 @@ namespace Sydenor.UI.Training
         protected override void SendVirtualGearStateToCompApp()
         {
         }
+
+        // The orchestrator creates the training, the motion checker, the test riders and the
+        // drafting and runs them; the classic flow that calls these never runs here.
+        protected override void InitTraining()
+        {
+        }
+
+        protected override void InitMovingChecker()
+        {
+        }
+
+        protected override void InitTestRidersController()
+        {
+        }
+
+        protected override void OnMovingChanged(bool moving)
+        {
+        }
+
+        protected override void UpdateDrafting()
+        {
+        }
         
     }
 }

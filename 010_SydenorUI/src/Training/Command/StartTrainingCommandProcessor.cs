@@ -1,3 +1,4 @@
+using Sydenor.Backend.PlatformSpecific.Windows;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -172,7 +172,7 @@ namespace Sydenor.UI.Training.Command
 
         /// <summary>
         /// Picks the screen type in priority order: spectator, then control workout, then any
-        /// workout, then a time trial in focus mode, and otherwise the route screen.
+        /// workout, then a route in focus mode, and otherwise the route screen.
         /// </summary>
         private static TrainingScreen CreateAndInitScreen(TrainingScreenSettings settings, CancellationToken ct,
             Action<TrainingPreparedResult, BaseTrainingScreenController> prepareFinished, TimeSpan startTimestamp)
@@ -195,7 +195,7 @@ namespace Sydenor.UI.Training.Command
                 }
                 else
                 {
-                    // Only a time trial with FocusMode set gets the focus screen; other rides use
+                    // Only a route with FocusMode set gets the focus screen; other rides use
                     // the route screen.
                     trainingScreen = settings is
                         {

@@ -1,3 +1,4 @@
+using PeldaRia.UI.Performance.FpsMeasurer;
 using System.Collections.Generic;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Sys.Video;

@@ -1,3 +1,4 @@
+using PeldaRia.UI.Performance.FpsMeasurer;
 using System;
 using System.Collections.Generic;
 using Caliburn.Micro;

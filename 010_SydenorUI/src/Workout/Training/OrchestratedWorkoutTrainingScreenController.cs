@@ -90,7 +90,7 @@ namespace Sydenor.UI.Workout.Training
         /// Reports not paused before a training controller is resolved.
         /// </summary>
         public override bool IsPaused => trainingController?.Training.IsPaused ?? false;
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Default;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
         private WorkoutTrainingScreen Screen => screen as WorkoutTrainingScreen;
 
         protected override void Awake()
@@ -594,6 +594,28 @@ namespace Sydenor.UI.Workout.Training
         protected override void TriggerAchievementCompletedNotification(CareerAchievementData achievement) { }
 
         protected override void SendVirtualGearStateToCompApp()
+        {
+        }
+
+        // The orchestrator creates the training, the motion checker, the test riders and the
+        // drafting and runs them; the classic flow that calls these never runs here.
+        protected override void InitTraining()
+        {
+        }
+
+        protected override void InitMovingChecker()
+        {
+        }
+
+        protected override void InitTestRidersController()
+        {
+        }
+
+        protected override void OnMovingChanged(bool moving)
+        {
+        }
+
+        protected override void UpdateDrafting()
         {
         }
     }

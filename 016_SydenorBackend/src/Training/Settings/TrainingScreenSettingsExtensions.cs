@@ -1,5 +1,6 @@
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Event.Model;
+using Sydenor.Backend.FeatureFlags;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.User;
 
@@ -364,6 +365,26 @@ namespace Sydenor.Backend.Training.Settings
             }
         }
         
+        // Summary:
+        //     Whether the ride runs through the training orchestrator. The screen that shows it picks
+        //     its orchestrated controller by the same feature flag; the focus screen has none.
+        public static bool SupportsOrchestratedTraining(this TrainingScreenSettings settings, IFeatureFlagManager featureFlagManager)
+        {
+            if (settings.IsSpectator)
+                return featureFlagManager.GetBool(FeatureFlag.NewSpectatorUITemporaryViaOrchestrator);
+
+            if (settings.IsControlWorkout)
+                return featureFlagManager.GetBool(FeatureFlag.WorkoutOrchestratedChanges);
+
+            if (settings.Workout != null)
+                return featureFlagManager.GetBool(FeatureFlag.WorkoutBffOrchestration);
+
+            if (settings.ActivityTrainingType == ActivityTrainingType.Route && settings.FocusMode)
+                return false;
+
+            return featureFlagManager.GetBool(FeatureFlag.OrchestratedTrainingScreen);
+        }
+
         // Summary:
         //     Error-prone method for Classic Ride UI
         public static RideScreenVariant ToRideScreenVariant(this TrainingScreenSettings settings)
