@@ -110,7 +110,7 @@ namespace Sydenor.UI.ReverseTrial
             connectivityDialog.SetTitle(I18n.Get("ErrorInternetConnection"));
             // The dialog is hidden before the retry starts. A failed retry opens a new dialog, so
             // only one dialog is ever shown at a time.
-            connectivityDialog.AddButton(new DialogAction(I18n.General.Get("tryAgainButton", localize: true), DialogActionStyle.Default, () => {
+            connectivityDialog.AddButton(new DialogAction(I18n.General.Get("tryAgainButton"), DialogActionStyle.Default, () => {
                 HideDialog(connectivityDialog);
                 Controller.TrySendDistanceRidden().AsyncCall();
             }, "tryAgainButton"));

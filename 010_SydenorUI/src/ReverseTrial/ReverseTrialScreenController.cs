@@ -49,7 +49,7 @@ namespace Sydenor.UI.ReverseTrial
             stateMachine = IoC.Get<IAppStateMachine>() ?? throw new ArgumentNullException(nameof(stateMachine));
             urlProvider = IoC.Get<SydenorUrlProvider>() ?? throw new ArgumentNullException(nameof(urlProvider));
 
-            var userProfileManager = IoC.Get<IUserProfileManager>() ?? throw new ArgumentNullException(nameof(userProfileManager));
+            var userProfileManager = IoC.Get<IUserProfileManager>() ?? throw new ArgumentNullException(nameof(IUserProfileManager));
 
             // The controller is added by ReverseTrialScreenBase.Awake, so the screen component is
             // always present on the same object.
@@ -76,7 +76,7 @@ namespace Sydenor.UI.ReverseTrial
             else if (stateMachine.GetCurrentState() == AppState.InTraining)
             {
                 // The logic below is only being displayed inside the ride
-                reverseTrialManager.TrySendDistanceRiddenAsync(onlyIfNeeded: true).AsyncCall();
+                reverseTrialManager.TrySendDistanceRiddenAsync().AsyncCall();
             }
         }
 
@@ -160,7 +160,7 @@ namespace Sydenor.UI.ReverseTrial
         {
             // This function should only be called from mobile
             // Refresh subscription status and advance if the subscription is now valid
-            await userSubscriptionManager.GetUserSubscriptionAsync(forceRefresh: true);
+            await userSubscriptionManager.GetUserSubscriptionAsync(forceFresh: true);
             await reverseTrialManager.TryRefreshIsInDailyPassAsync();
             MoveToNextStep();
         }

@@ -1,3 +1,4 @@
+using Sydenor.Backend.User;
 using PeldaRia.Utils.Threading;
 using System;
 using System.Linq;
@@ -143,7 +144,7 @@ namespace Sydenor.UI.Spectator
             }
 
             signalRAppStateProvider?.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Active);
-            JoinRideChatAsync(RideChatMode.Spectator).AsyncCall(nameof(Initialize));
+            JoinRideChatAsync(RideChatMode.Spectator).AsyncCall(memberName: nameof(Initialize));
         }
 
         private void ShowTeleportToast(TeleportResult result)
@@ -164,7 +165,7 @@ namespace Sydenor.UI.Spectator
                     .withAllowPanorama(userSettingsManager.GetRemoteSettings().AllowPanorama)
                     .withMode(AnalyticPanoramaModeType.Spectator)
                     .SendAsync()
-                    .AsyncCall(nameof(Close));
+                    .AsyncCall(memberName: nameof(Close));
             }
 
             if (networkController != null)
@@ -180,7 +181,7 @@ namespace Sydenor.UI.Spectator
 
             signalRAppStateProvider?.EndTrainingSessionState();
             EndFrameRateMonitoring();
-            SendPerformanceAndTrainingAnalyticEventsAsync().AsyncCall(nameof(Close));
+            SendPerformanceAndTrainingAnalyticEventsAsync().AsyncCall(memberName: nameof(Close));
         }
 
         private async Task SendPerformanceAndTrainingAnalyticEventsAsync()

@@ -96,7 +96,7 @@ namespace Sydenor.UI.Training
                 }
 
             /* 2. Eventuale preset forzato dalla sidebar della VirtualLeader */
-            int? forcedPresetId = config.Gender == UserAvatarGender.Male
+            int? forcedPresetId = config.Gender == UserGender.Male
                 ? forcePresetMaleId
                 : forcePresetFemaleId;
             // A forced preset is applied after the bike parts are merged, so whatever it changes

@@ -83,7 +83,7 @@ namespace Sydenor.UI.Training.PacePartnerRiders
         /// Picks the preset for the build type, falling back to a fixed default when it is absent
         /// or of the other gender.
         /// </summary>
-        private static AvatarPresetData GetPresetData(IAssetInstanceManager manager, UserGender gender) 
+        internal static AvatarPresetData GetPresetData(IAssetInstanceManager manager, UserGender gender) 
         {
             string presetId;
             
