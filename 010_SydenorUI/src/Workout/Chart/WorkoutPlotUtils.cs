@@ -48,7 +48,7 @@ namespace Sydenor.UI.Workout.Chart
         /// Splits a segment spanning pixel columns [startX, endX) into runs of the same power zone,
         /// with zones ordered by threshold.
         /// </summary>
-        public static List<SubsegmentData> GetSubsegments(WorkoutSegment segment, float ftp, float weight, int startX,
+        public static List<SubsegmentData> GetSubsegments(this WorkoutSegment segment, float ftp, float weight, int startX,
                                                           int endX)
         {
             var zones = FtpZoneInfo.GetAllUserPowerZoneItems()?

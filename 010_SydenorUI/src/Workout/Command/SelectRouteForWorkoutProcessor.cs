@@ -1,3 +1,4 @@
+using PeldaRia.Utils.Threading;
 namespace Sydenor.UI.Workout.Command
 {
     using System;
@@ -22,7 +23,7 @@ namespace Sydenor.UI.Workout.Command
         public override void Process(SelectRouteForWorkoutCommand command)
         {
             // Runs without awaiting; exceptions that escape ProcessAsync go to SafeAsyncCall.
-            ProcessAsync(command).SafeAsyncCall();
+            ProcessAsync(command).AsyncCall();
         }
 
         private async Task ProcessAsync(SelectRouteForWorkoutCommand command)

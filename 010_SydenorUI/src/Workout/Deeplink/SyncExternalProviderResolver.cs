@@ -1,3 +1,4 @@
+using PeldaRia.Utils.Threading;
 namespace Sydenor.UI.Workout.Deeplink
 {
     using global::PeldaRia.Utils.Threading;
@@ -21,7 +22,7 @@ namespace Sydenor.UI.Workout.Deeplink
         {
             // Fire-and-forget: the resolver returns before the sync finishes, and the
             // null-conditional skips the call when no manager was found.
-            workoutManager?.WorkoutCollectionsExternalSync(message.ProviderSlug).SafeAsyncCall();
+            workoutManager?.WorkoutCollectionsExternalSync(message.ProviderSlug).AsyncCall();
         }
     }
 }

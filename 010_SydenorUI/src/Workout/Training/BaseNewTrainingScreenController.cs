@@ -86,9 +86,9 @@ namespace Sydenor.UI.Workout.Training
         {
             startTime = Time.time;
 
-            if (arScene != null)
+            if (trainingARController != null)
             {
-                arScene.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
         }
 
@@ -111,7 +111,7 @@ namespace Sydenor.UI.Workout.Training
 
             kudosManager.SetNewSession(networkController);
 
-            playbackHelper = new TrainingPlaybackHelper(arScene);
+            playbackHelper = new TrainingPlaybackHelper(trainingARController);
 
             screen.ShowStartTrainingDialog();
         }
@@ -226,7 +226,7 @@ namespace Sydenor.UI.Workout.Training
             float powerRation = totalTime > 0 ? powerAvailableTime / totalTime : -1;
 
             // Detaches the handlers attached in StartTrainingInternal and InitTraining, so the
-            // finished training no longer drives the screen or the avatars.
+            // finished training no longer drives the screen or the ridersUpdateResolver.
             Training.MainRider.FinishLineCrossed -= MainRiderFinishLineCrossed;
             Training.RiderAdded -= TrainingRiderAdded;
             Training.RiderRemoved -= TrainingRiderRemoved;
@@ -276,21 +276,21 @@ namespace Sydenor.UI.Workout.Training
         protected override void InitTraining()
         {
             // The training is created from the subclass, then its rider events are attached, and
-            // then avatars are added for riders that already exist.
+            // then ridersUpdateResolver are added for riders that already exist.
             training = CreateTraining();
             Training.RiderAdded += TrainingRiderAdded;
             Training.RiderRemoved += TrainingRiderRemoved;
 
             foreach (var rider in Training.AllRiders)
             {
-                avatars.AddRider(rider);
+                ridersUpdateResolver.AddRider(rider);
             }
         }
 
         protected override void InitMovingChecker()
         {
             // Motion changes are reported through OnMovingChanged, using a two-second window.
-            movingChecker = new MovingChecker(Training.MainRider, deviceSetManager, TimeSpan.FromSeconds(2)) {
+            motionChecker = new MovingChecker(Training.MainRider, deviceSetManager, TimeSpan.FromSeconds(2)) {
                 ActivityChangedAction = OnMovingChanged
             };
         }
@@ -309,7 +309,7 @@ namespace Sydenor.UI.Workout.Training
         {
             // Test riders need the feature flag and an AR scene. A controller is created at most
             // once.
-            if (!featureFlags.CanUseTestRiders())
+            if (!featureFlagManager.CanUseTestRiders())
             {
                 return;
             }
@@ -319,7 +319,7 @@ namespace Sydenor.UI.Workout.Training
                 return;
             }
 
-            if (arScene == null)
+            if (trainingARController == null)
             {
                 return;
             }
@@ -332,7 +332,7 @@ namespace Sydenor.UI.Workout.Training
             Training.Update();
 
             // Passes the AR rider keys when an AR scene exists, and null when it does not.
-            avatars.Update(Training.MainRider.Id, -1, false, arScene != null ? arScene.ArRiders.Keys : null);
+            ridersUpdateResolver.Update(Training.MainRider.Id, -1, false, trainingARController != null ? trainingARController.ArRiders.Keys : null);
 
             CheckAndPerformAutoPause();
         }
@@ -409,12 +409,12 @@ namespace Sydenor.UI.Workout.Training
                 return;
             }
 
-            if (arScene == null)
+            if (trainingARController == null)
             {
                 return;
             }
 
-            var screenshot = screenshotMaker.TakeScreenshot(arScene);
+            var screenshot = screenshotMaker.TakeScreenshot(trainingARController);
             if (screenshot == null)
             {
                 return;
@@ -444,12 +444,12 @@ namespace Sydenor.UI.Workout.Training
 
         private void TrainingRiderRemoved(int riderId)
         {
-            avatars.RemoveRider(riderId);
+            ridersUpdateResolver.RemoveRider(riderId);
         }
 
         private void TrainingRiderAdded(IRouteRider rider)
         {
-            avatars.AddRider(rider);
+            ridersUpdateResolver.AddRider(rider);
         }
 
         private async Task SendTrainingAndPerformanceAnalyticsAsync(float powerRation)

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -52,7 +53,6 @@ using Sydenor.UI.UIToolkit.Training.WorkoutTutorial;
 using PeldaRia.Analytics;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
-using Event = Unity.VisualScripting.Event;
 using Screens = Sydenor.UI.Common.ScreenSystem.Screens;
 
 namespace Sydenor.UI.Workout.Training
@@ -165,7 +165,7 @@ namespace Sydenor.UI.Workout.Training
                 reverseTrialController?.Controller,
                 ftpTestController?.Controller,
                 deviceSetManager,
-                kudosController?.KudosManager,
+                kudosManager,
                 userSettingsManager,
                 rideChatController?.Controller
             );
@@ -358,7 +358,7 @@ namespace Sydenor.UI.Workout.Training
         {
             if (trainingController.IsInSimControlMode)
             {
-                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
                 return;
             }
 
@@ -369,7 +369,7 @@ namespace Sydenor.UI.Workout.Training
         {
             if (trainingController.IsInSimControlMode)
             {
-                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
                 return;
             }
 
@@ -389,7 +389,7 @@ namespace Sydenor.UI.Workout.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.Kudos);
+            kudosController?.SendKudos(KudosType.Kudos);
         }
 
         /// <summary>

@@ -67,12 +67,12 @@ namespace Sydenor.UI.Workout.Training
 			TrainingSessionId = newSettings.SessionId;
 			base.Initialize(newSettings, ct, prepareFinished);
 			workoutEffortController = new WorkoutEffortController(Training);
-			playbackHelper = new TrainingPlaybackHelper(playbackController);
+			playbackHelper = new TrainingPlaybackHelper(trainingARController);
 			InitWorkoutFtpTest();
 			InitWorkoutTutorial();
 
 			// ftpTestController is null here for non-test workouts.
-			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, KudosController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, InPlaceCorrectionController);
+			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, reverseTrialController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, rideChatController);
 			_ = JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
 		}
 

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Threading;
 using PeldaRia.Utils.Threading;
@@ -32,7 +33,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         private ControlWorkoutTrainingScreen Screen => screen as ControlWorkoutTrainingScreen;
         private bool IsInSimControlMode => Training is SlopeControlWorkoutTraining;
 
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.FreeRide;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
 
         public override void HandleDecrease()
         {
@@ -40,7 +41,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             {
                 if (deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller != null)
                 {
-                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ShiftDown();
+                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ApplyShift(ShiftAction.GearEasier);
                 }
                 else
                 {
@@ -63,7 +64,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             {
                 if (deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller != null)
                 {
-                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ShiftUp();
+                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ApplyShift(ShiftAction.GearHarder);
                 }
                 else
                 {
@@ -89,11 +90,11 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // allows only 2 s.
             if (settings.ActivityTrainingType == ActivityTrainingType.SlopeControlWorkout) // SIM in control mode
             {
-                this.movingChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
+                this.motionChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
             }
             else
             {
-                this.movingChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
+                this.motionChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
             }
         }
 
@@ -109,7 +110,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void UpdateDrafting()
         {
-            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, (ARLaneObjectsController)this.arLaneObjectsController);
+            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, (ARLaneObjectsController)this.trainingARController);
         }
 
         protected override bool AreShiftingButtonsEnabled(Backend.DeviceSet.BikeDeviceSet deviceSet)
@@ -162,7 +163,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         {
             base.Initialize(screenSettings, ct, prepareFinished);
 
-            Screen.Init(screenSettings, trainingCareerSessions, careerManager, notificationManager, deviceSetManager, customizationManager, kudosManager, userSettingsManager, linkExplorerManager);
+            Screen.Init(screenSettings, trainingCareerSessions, careerManager, reverseTrialController, deviceSetManager, customizationManager, kudosManager, userSettingsManager, rideChatController);
 
             // Power mode joins the private ride chat. Slope mode does not, because its ride alerts
             // are hidden.
@@ -212,7 +213,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override ActivitySummaryViewModel CreateSummary(ITrainingActivity activity)
         {
-            var personalRecordsData = TrySafeExecute(() => this.personalRecordsManager.AnalyzeActivityForRecords(activity, training.MainRider), 
+            var personalRecordsData = TrySafeExecute(() => this.personalRecordsManager.AnalyzeActivityForRecords(activity, Training.MainRider), 
                 "Error while getting personal records widget data for activity summary");
 
             return activity.ActivityType switch

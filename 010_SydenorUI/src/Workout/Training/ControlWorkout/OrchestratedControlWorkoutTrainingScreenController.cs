@@ -62,7 +62,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         private FreeRideTraining Training => trainingController?.ControlWorkoutTraining;
         public override bool IsPaused => Training?.IsPaused ?? false;
         private ControlWorkoutTrainingScreen Screen => screen as ControlWorkoutTrainingScreen;
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.ControlWorkout;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
 
         #region Init, Start
 
@@ -120,7 +120,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
             // Optional controllers reach the screen as null when they are absent.
             Screen.Init(screenSettings, trainingCareerSessionController.Sessions, careerManager, reverseTrialController?.Controller, deviceSetManager,
-                customizationManager, kudosController?.KudosManager, userSettingsManager, rideChatController?.Controller);
+                customizationManager, kudosManager, userSettingsManager, rideChatController?.Controller);
             screen.SetNewTraining(Training);
             screen.ShowStartTrainingDialog();
             // The base training field is filled only at close time, just before the threshold
@@ -370,7 +370,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.Kudos);
+            kudosController?.SendKudos(KudosType.Kudos);
         }
         
         public void StartTraining()

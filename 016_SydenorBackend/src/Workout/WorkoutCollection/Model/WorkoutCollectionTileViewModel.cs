@@ -22,6 +22,8 @@ namespace Sydenor.Backend.Workout.WorkoutCollection.Model
         
         public string IconUrl { get; }
 
+        public string LinkUrl { get; }
+
         public string Description { get; }
 
         public override ITileAnalyticsData Analytics { get; }
@@ -39,6 +41,7 @@ namespace Sydenor.Backend.Workout.WorkoutCollection.Model
             Slug = data.Slug;
             ItemsCount = data.ItemsCount;
             IconUrl = data.IconUrl;
+            LinkUrl = data.LinkUrl;
             ImageUrl = data.ImageUrl;
             Description = data.Description;
 

@@ -18,6 +18,7 @@ public class WorkoutCollectionTileViewModelContractData : IContentViewModelContr
   public bool IsEditable { get; set; }
   public string ImageUrl { get; set; }
   public string IconUrl { get; set; }
+  public string LinkUrl { get; set; }
   /// <summary>
   /// Number of workouts in the collection.
   /// </summary>
