@@ -124,5 +124,48 @@ namespace PeldaRia.Utils
             texture.Apply(false, !readable);
             return texture;
         }
+
+        /// <summary>
+        /// A sprite of the whole decoded image; null when the data is no image.
+        /// </summary>
+        public static Sprite CreateSprite(byte[] data)
+        {
+            var texture = CreateTexture(data, false);
+            return texture != null ? CreateSprite(texture) : null;
+        }
+
+        /// <summary>
+        /// A sprite of the decoded image with its corners rounded by radius (transparent outside);
+        /// null when the data is no image.
+        /// </summary>
+        public static Sprite CreateSprite(byte[] data, Vector4 radius)
+        {
+            if (radius == Vector4.zero)
+            {
+                return CreateSprite(data);
+            }
+
+            var texture = CreateTexture(data, true);
+            if (texture == null)
+            {
+                return null;
+            }
+
+            var pixels = texture.GetPixels();
+            int width = texture.width, height = texture.height;
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    var pixel = pixels[y * width + x];
+                    pixel.a *= GetIntensity(x, y, width, height, radius, Mathf.Max(width, height));
+                    pixels[y * width + x] = pixel;
+                }
+            }
+
+            texture.SetPixels(pixels);
+            texture.Apply(false, true);
+            return CreateSprite(texture);
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace Unity.VisualScripting
     public static class UnityObjectUtility
     {
         public static void Destroy(this Object target) => Object.Destroy(target);
+
+        // True for an object that was destroyed: the reference is still set, but the engine's
+        // equality already counts it as null.
+        public static bool IsDestroyed(this Object target) => !ReferenceEquals(target, null) && target == null;
     }
 }

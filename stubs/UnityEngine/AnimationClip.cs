@@ -7,6 +7,9 @@ namespace UnityEngine
         {
         }
 
+        // Length in seconds; the blank clips here last one second, as the animator counts a state.
+        public float length => 1f;
+
         private readonly System.Collections.Generic.List<AnimationEvent> eventList = new System.Collections.Generic.List<AnimationEvent>();
 
         // The events the clip calls, in the order they were added.

@@ -73,5 +73,14 @@ namespace UnityEngine
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
 
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+
+        // Width over height of what it draws into.
+        public float aspect
+        {
+            get => aspectField ?? (targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height);
+            set => aspectField = value;
+        }
+
+        private float? aspectField;
     }
 }

@@ -1,17 +1,20 @@
-// Stand-in for UnityEngine.Light (the engine): a light component; it keeps its settings and lights nothing.
+// Stand-in for UnityEngine.Light (the engine): a light component's settings, kept as set; nothing
+// is lit.
 namespace UnityEngine
 {
     public class Light : Behaviour
     {
         public LightType type { get; set; } = LightType.Point;
 
-        public Color color { get; set; } = Color.white;
-
         public float intensity { get; set; } = 1f;
+
+        public float shadowStrength { get; set; } = 1f;
+
+        public Color color { get; set; } = Color.white;
 
         public LightShadows shadows { get; set; } = LightShadows.None;
 
-        public float shadowStrength { get; set; } = 1f;
+        public int renderingLayerMask { get; set; } = 1;
 
         public int cullingMask { get; set; } = -1;
     }

@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.RangeAttribute (the engine): limits a field's value in the editor.
+// Stand-in for UnityEngine.RangeAttribute (the engine): the editor's slider limits for a field.
+using System;
+
 namespace UnityEngine
 {
-    [System.AttributeUsage(System.AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class RangeAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+    public sealed class RangeAttribute : Attribute
     {
         public readonly float min;
         public readonly float max;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RenderTextureFormat (the engine): the pixel formats of a render texture.
+// Stand-in for UnityEngine.RenderTextureFormat (the engine): pixel formats of render textures.
 namespace UnityEngine
 {
     public enum RenderTextureFormat

@@ -229,5 +229,26 @@ namespace UnityEngine
         }
 
         public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
+
+        public bool isReadable => readable;
+
+        // Bottom row first, as in the engine.
+        public Color32[] GetPixels32()
+        {
+            CheckReadable();
+            var result = new Color32[pixels.Length];
+            for (int i = 0; i < pixels.Length; i++)
+                result[i] = pixels[i];
+            return result;
+        }
+
+        public void SetPixels32(Color32[] colors)
+        {
+            CheckReadable();
+            if (colors == null || colors.Length < pixels.Length)
+                throw new ArgumentException("Texture2D.SetPixels32: too few colours for the texture");
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = colors[i];
+        }
     }
 }

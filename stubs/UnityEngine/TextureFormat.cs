@@ -4,7 +4,9 @@ namespace UnityEngine
     public enum TextureFormat
     {
         RGBA32 = 4,
-        RGB24 = 3,
-        ARGB32 = 5
+        RGB24 = 3
+        ,
+        ARGB32 = 5,
+        BGRA32 = 14
     }
 }

@@ -26,7 +26,7 @@ namespace Sydenor.UI.Common
                     // The border is created on first access and sliced so that its corners keep
                     // their size when stretched.
                     border = Create<UIImage>(transform, "border");
-                    border.ImageComponent.type = Image.Type.Sliced;
+                    border.ImageComponent.type = UnityEngine.UI.Image.Type.Sliced;
                     return border;
                 }
             }
@@ -59,7 +59,7 @@ namespace Sydenor.UI.Common
             // stroke follows the button's curve. For example, a radius of 8 with a width of 2
             // becomes 9.
             var correctedCornerRadius = CornerRadius + (cornerRadiusSign * BorderSize / 2.0f);
-            Border.Sprite = UIUtils.CreateSprite(correctedCornerRadius, BorderSize);
+            Border.Sprite = global::PeldaRia.Utils.UIUtils.CreateSprite(correctedCornerRadius, BorderSize);
         }
 
         protected override void LayoutChildren()

@@ -182,7 +182,13 @@ namespace Sydenor.Backend.Common.ScreenSystem
         M,
         L,
         XL,
-        Xl = XL
+        Xl = XL,
+        // The names the scaler (010) uses.
+        Smaller = XS,
+        Small = S,
+        Standard = M,
+        Large = L,
+        Larger = XL
     }
 }
 
@@ -390,9 +396,48 @@ namespace Sydenor.Backend.ContentProvider
         GroupMemberDetailScreen,
         SearchRoutesScreen,
         Achievements,
-
-        // The names deep links use for the same screens.
+        // Content screens that the screen address resolver (010) opens.
+        Race,
+        Tour,
+        ActivityScreen,
+        RecentActivities,
+        Explorer,
+        People,
+        RecordingLog,
+        Workouts,
+        Episode,
+        SimpleContent,
+        Article,
+        GlobalChallengeMenu,
+        AvatarPresetSetup,
+        // The resolver's names of the screens above.
         Dashboard = DashboardScreen,
+        WorkoutFtpSettings = WorkoutSettingsScreen,
+        WorkoutFilters = SearchWorkoutsFilterScreen,
+        Notifications = NotificationScreen,
+        Sorting = CollectionSortingScreen,
+        TrainingPlans = TrainingPlansScreen,
+        Trophies = TrophiesScreen,
+        Workout = WorkoutDetailScreen,
+        Route = RouteDetailScreen,
+        Event = EventDetailScreen,
+        Challenge = ChallengeDetailScreen,
+        Friend = FriendDetailScreen,
+        GlobalChallengeRewards = GlobalChallengeStageRewardView,
+        GlobalChallengeDescription = GlobalChallengeDescriptionView,
+        VideoPlayer = VideoPlayerScreen,
+        AvatarSetup = GenderSelection,
+        AvatarPreset = SydenorPresetsScreen,
+        FirstRunTutorial = WelcomeToSydenor,
+        WeeklyGoals = WeeklyGoalsDetailScreen,
+        Club = ClubDetailScreen,
+        ClubLeaderboard = ClubLeaderboardScreen,
+        ClubMembers = GroupMembersScreen,
+        Community = CommunityDetailScreen,
+        QuestLog = QuestLogDetailScreen,
+        ClubMemberDetail = GroupMemberDetailScreen,
+        Profile = UserProfile,
+        CareerDetail = Career,
         MyGarage = Garage
     }
 }
@@ -438,7 +483,11 @@ namespace Sydenor.Backend.ContentProvider.Container
         Small,
         Medium,
         Large,
-        Huge
+        Huge,
+        /// <summary>
+        /// The personal feed's own tile layout, apart from the regular sizes.
+        /// </summary>
+        PersonalFeed
     }
 }
 

@@ -1,19 +1,8 @@
-// Stand-in for UnityEngine.UI.HorizontalLayoutGroup (the engine's UI module): the settings of a row
-// layout; the engine's automatic layout does not run here, so they are only kept.
+// Stand-in for UnityEngine.UI.HorizontalLayoutGroup (the engine's UI module): lays children out in a
+// row; settings kept, nothing is moved.
 namespace UnityEngine.UI
 {
-    public class HorizontalLayoutGroup : EventSystems.UIBehaviour
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
-        public bool childControlWidth { get; set; } = true;
-
-        public bool childControlHeight { get; set; } = true;
-
-        public bool childForceExpandWidth { get; set; } = true;
-
-        public bool childForceExpandHeight { get; set; } = true;
-
-        public float spacing { get; set; }
-
-        public TextAnchor childAlignment { get; set; }
     }
 }

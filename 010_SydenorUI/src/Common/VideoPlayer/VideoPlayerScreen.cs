@@ -116,7 +116,7 @@ namespace Sydenor.UI.Common.VideoPlayer
 
             // Prepare play/resume button
             playButton = ButtonFactory.Design3.Create(transform, nameof(playButton),
-                ButtonStyles.VideoButton, text: null, icon: playSprite, enabled: true, TogglePlay);
+                ButtonStyles.VideoButton, text: null, icon: playSprite, analytics: true, TogglePlay);
             playButton.Size = new Vector2(72.0f, 72.0f);
             playButton.Image.Size = new Vector2(40.0f, 40.0f);
             playButton.SetCornerRadius(36.0f);
@@ -409,8 +409,8 @@ namespace Sydenor.UI.Common.VideoPlayer
             var position = FrameRate > 0 ? CurrentFrame / FrameRate : 0;
             var duration = FrameRate > 0 ? FrameCount / FrameRate : 0;
 
-            var posText = TimeFormatter.Format(position, TimeFormat.HMMSS);
-            var durText = TimeFormatter.Format(duration, TimeFormat.HMMSS);
+            var posText = TimeFormatter.Format(position, TimeFormat.Style2);
+            var durText = TimeFormatter.Format(duration, TimeFormat.Style2);
 
             var fullText = posText + " / " + durText; // NOTE: madeup format, shouldn't be used elsewhere
 

@@ -44,6 +44,11 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         public const string TileNotImplementedKey = "uitk_tile_not_implemented";
 
         /// <summary>
+        /// The size of tiles in result grids that set none of their own.
+        /// </summary>
+        public const TileSizeType DefaultSizeType = TileSizeType.Large;
+
+        /// <summary>
         /// Null means not read yet. It is filled on first access to TileAnalyticsEnabled.
         /// </summary>
         private bool? tileAnalyticsEnabled;
@@ -65,7 +70,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 ref var boolCache = ref instance.tileAnalyticsEnabled;
                 return
                     (boolCache ?? (boolCache = IoC.Get<IFeatureFlagManager>()
-                        .GetBool(FeatureFlag.TileAnalytics))).Value;
+                        .GetBool(FeatureFlag.TileViewAnalytics))).Value;
             }
         }
 
@@ -140,6 +145,16 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         private VisualTreeAsset clubTileSmall;
         [SerializeField]
         private VisualTreeAsset communityTileLarge;
+        [SerializeField]
+        private VisualTreeAsset clubChallengeTile;
+        [SerializeField]
+        private VisualTreeAsset clubChallengeTileTiny;
+        [SerializeField]
+        private VisualTreeAsset clubSearchTile;
+        [SerializeField]
+        private VisualTreeAsset globalChallengeStageTile;
+        [SerializeField]
+        private VisualTreeAsset weeklyGoalsTile;
 
 
         /// <summary>
@@ -232,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         /// <summary>
         /// The size is ignored; the Huge template is returned for every size.
         /// </summary>
-        public static VisualTreeAsset GetRewardTile(TileSizeType _)
+        public static VisualTreeAsset GetRewardTile(TileSizeType _ = default)
         {
             return instance.rewardTileHuge;
         }
@@ -333,7 +348,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             return instance.workoutCollectionTileSmall;
         }
 
-        public static VisualTreeAsset GetRouteCollectionTile(TileSizeType _)
+        public static VisualTreeAsset GetRouteCollectionTile(TileSizeType _ = default)
         {
             return instance.routeCollectionTileSmall;
         }
@@ -360,6 +375,35 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
         public static VisualTreeAsset GetCommunityTile()
         {
             return instance.communityTileLarge;
+        }
+
+        /// <summary>
+        /// Tiny has a layout of its own; every other size shares one template.
+        /// </summary>
+        public static VisualTreeAsset GetClubChallengeTile(TileSizeType type)
+        {
+            return type == TileSizeType.Tiny ? instance.clubChallengeTileTiny : instance.clubChallengeTile;
+        }
+
+        public static VisualTreeAsset GetClubSearchTile()
+        {
+            return instance.clubSearchTile;
+        }
+
+        /// <summary>
+        /// The size is ignored; there is a single stage template.
+        /// </summary>
+        public static VisualTreeAsset GetGlobalChallengeStageTile(TileSizeType _)
+        {
+            return instance.globalChallengeStageTile;
+        }
+
+        /// <summary>
+        /// The size is ignored; there is a single weekly goals template.
+        /// </summary>
+        public static VisualTreeAsset GetWeeklyGoalsTile(TileSizeType _)
+        {
+            return instance.weeklyGoalsTile;
         }
 
         #endregion
