@@ -116,8 +116,6 @@ namespace UnityEngine
 
         public const float Infinity = float.PositiveInfinity;
 
-        public static float Tan(float f) => (float)Math.Tan(f);
-
         public static int Max(params int[] values)
         {
             if (values.Length == 0)
