@@ -1,3 +1,4 @@
+using Sydenor.LottieLib;
 using SoldeTia.Bff.Model.Response;
 using SoldeTia.Bff.Model.Response.RouteSegments;
 using Sydenor.Backend.Route.RouteSegments.Model;

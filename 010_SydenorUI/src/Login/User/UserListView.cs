@@ -1,3 +1,4 @@
+using PeldaRia.UI.PageView;
 using System;
 using System.Collections.Generic;
 using Sydenor.Backend.User.Model;
