@@ -1,3 +1,4 @@
+using Sydenor.Backend.User;
 using System.Linq;
 using Sydenor.Backend.AR.Avatar;
 using Sydenor.Backend.Avatar;

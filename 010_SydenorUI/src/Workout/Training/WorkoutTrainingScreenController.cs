@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using PeldaRia.Utils.Threading;
 using System;
 using System.Threading;
@@ -73,7 +74,7 @@ namespace Sydenor.UI.Workout.Training
 
 			// ftpTestController is null here for non-test workouts.
 			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, reverseTrialController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, rideChatController);
-			_ = JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
+			JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
 		}
 
 		#region Workout Training
@@ -108,7 +109,7 @@ namespace Sydenor.UI.Workout.Training
 		{
 			if (IsInSimControlMode)
 			{
-				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
 			}
 			else
 			{
@@ -120,7 +121,7 @@ namespace Sydenor.UI.Workout.Training
 		{
 			if (IsInSimControlMode)
 			{
-				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
 			}
 			else
 			{
@@ -361,7 +362,7 @@ namespace Sydenor.UI.Workout.Training
 		
 		protected override void UpdateDrafting()
 		{
-			draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, playbackController);
+			draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingARController);
 		}
 		
 		protected override bool AreShiftingButtonsEnabled(Backend.DeviceSet.BikeDeviceSet deviceSet)
@@ -516,7 +517,7 @@ namespace Sydenor.UI.Workout.Training
 			UserSettingsDataRemote userSettingsData = userSettingsManager.GetRemoteSettings();
 
 			// Without remote settings the user stays eligible but the tutorial is not run.
-			if (userSettingsData != null && !userSettingsData.IsFlagTrue(UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted))
+			if (userSettingsData != null && !userSettingsData.IsFlagTrue(UserSettingsOneTimeFlags.WorkoutTutorialCompleted))
 			{
 				IsWorkoutTutorial = true;
 			}
@@ -568,12 +569,12 @@ namespace Sydenor.UI.Workout.Training
 			{
 				userSettingsManager.SaveRemoteSettingsIf(ud =>
 				{
-					if (ud.IsFlagTrue(UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted))
+					if (ud.IsFlagTrue(UserSettingsOneTimeFlags.WorkoutTutorialCompleted))
 					{
 						return false;
 					}
 
-					ud.OneTimeFlags[UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted] = true;
+					ud.OneTimeFlags[UserSettingsOneTimeFlags.WorkoutTutorialCompleted] = true;
 					return true;
 				});
 			}

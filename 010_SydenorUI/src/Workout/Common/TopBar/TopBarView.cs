@@ -232,7 +232,7 @@ namespace Sydenor.UI.Workout.Common.TopBar
 
         private void UpdateUserAvatar(byte[] data)
         {
-            userButton.Icon = UIUtils.CreateSprite(data, Vector4.zero);
+            userButton.Icon = global::PeldaRia.Utils.UIUtils.CreateSprite(data, Vector4.zero);
             NeedsLayoutChildren = true;
         }
 
