@@ -59,14 +59,14 @@ namespace Sydenor.UI.Device
 
 					screen.SetStatus("Calibration warm up\n" +
 									 $"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric)[0]} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"{(inRange ? "Continue next " + TimeFormatter.Format(controller.TimeToFinishKeepSpeed.TotalSeconds) + " seconds" : "")}");
+									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric).Item1} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n" +
+									 $"{(inRange ? "Continue next " + global::PeldaRia.Utils.Formatters.TimeFormatter.Format(controller.TimeToFinishKeepSpeed.TotalSeconds) + " seconds" : "")}");
 					break;
 
 				case RollDownCalibrationStatus.Initializing:
 					screen.SetStatus("Initializing calibration\n" +
 									 $"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric)[0]} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n");
+									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric).Item1} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n");
 					break;
 
 				case RollDownCalibrationStatus.InProgress:

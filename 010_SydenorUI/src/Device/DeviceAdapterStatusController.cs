@@ -8,6 +8,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils;
+using PeldaRia.Utils.Clocks;
 using UnityEngine;
 using TimeSpan = System.TimeSpan;
 
@@ -36,12 +37,12 @@ namespace Sydenor.UI.Device
 
         private void Update()
         {
-            if (Clocks.Clock.SecondsSince(updateTimestamp) < 10)
+            if (Clock.SecondsSince(updateTimestamp) < 10)
             {
                 return;
             }
 
-            updateTimestamp = Clocks.Clock.Now;
+            updateTimestamp = Clock.Now;
             
             // A missing adapter counts as not working, as null never equals ON.
             var bleDoesNotWork = bleDeviceAdapter?.State != DeviceAdapterState.On;

@@ -82,14 +82,14 @@ namespace Sydenor.UI.Device
 			bottomWrapper = UIRect.Create<UIView>(base.transform, "bottomWrapper");
 			bottomWrapper.BackgroundColor = Colors.Design3.Background.Canvas;
 			connectManuallyHint = LabelFactory.Design3.Create(base.transform, "connectManuallyHint", LabelStyles.Text20Bold, Colors.Design3.Text.Muted, I18n.Get("AutoscanConnectedWouldYou"));
-			SelectManuallyButton = ButtonFactory.Design3.Create(base.transform, "SelectManuallyButton", ButtonStyles.TextButton, I18n.Other.Get("autoscanCheckManualScanButton").ToUpper(), onClick: delegate
+			SelectManuallyButton = ButtonFactory.Design3.Create(base.transform, "SelectManuallyButton", ButtonStyles.TextButton, I18n.Other.Get("autoscanCheckManualScanButton").ToUpper(), action: delegate
 			{
 				SelectManuallyButtonAction?.Invoke();
 			});
 			// The first analytics name is the event sent on click; the second identifies this
 			// button in the analytics data.
 			SelectManuallyButton.GetAnalytics().Init("CongratulationsReadyToRide_SelectManually", "DeviceAutomaticConnectionConnectedView_SelectManuallyButton");
-			ConnectedContinueButton = ButtonFactory.Design3.Create(base.transform, "ConnectedContinueButton", ButtonStyles.Accent.Large, I18n.Get("DeviceAutoConnectButtonLetsStart"), onClick: delegate
+			ConnectedContinueButton = ButtonFactory.Design3.Create(base.transform, "ConnectedContinueButton", ButtonStyles.Accent.Large, I18n.Get("DeviceAutoConnectButtonLetsStart"), action: delegate
 			{
 				ConnectedContinueButtonAction?.Invoke();
 			});

@@ -69,7 +69,7 @@ namespace Sydenor.UI.Device
 				base.transform, "SkipSearchButton", 
 				ButtonStyles.Tertiary.Large, 
 				I18n.Get("AutoConnectScreenSkip"), 
-				onClick: delegate
+				action: delegate
 				{
 					SelectManuallyButtonAction?.Invoke();
 				});

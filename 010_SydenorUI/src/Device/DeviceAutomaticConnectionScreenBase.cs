@@ -50,7 +50,7 @@ namespace Sydenor.UI.Device
 			ErrorView = UIRect.Create<DeviceAutomaticConnectionErrorView>(base.transform);
 			ErrorView.SelectManuallyButtonAction = controller.SkipSelectManually;
 			CloseButton = ButtonFactory.Design3.Create(base.transform, "CloseButton", ButtonStyles.Close.LargeDark, null, Resources.Load<Sprite>("Images/Design3/icon-no"),
-                onClick: controller.Close);
+                action: controller.Close);
 		}
 
 		protected override void LayoutChildren()

@@ -55,7 +55,7 @@ namespace Sydenor.UI.Device
             unitLabel.Height = ValueHeight;
             unitLabel.Alignment = TextAnchor.MiddleLeft;
 
-            ChangeButton = ButtonFactory.Design3.Create(transform, "ChangeButton", ButtonStyles.Secondary.Large, onClick: () => {
+            ChangeButton = ButtonFactory.Design3.Create(transform, "ChangeButton", ButtonStyles.Secondary.Large, action: () => {
                 ChangeDeviceAction?.Invoke(Type);
             });
 

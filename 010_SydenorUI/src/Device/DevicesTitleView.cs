@@ -58,7 +58,7 @@ namespace Sydenor.UI.Device
             // Replaces the base close button with the larger dark variant and keeps the same close
             // action.
             Destroy(CloseButton.gameObject);
-            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, sprite: Resources.Load<Sprite>("Images/Design3/icon-close"), onClick: () => {
+            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, icon: Resources.Load<Sprite>("Images/Design3/icon-close"), action: () => {
                 CloseButtonAction?.Invoke();
             });
 
@@ -85,7 +85,7 @@ namespace Sydenor.UI.Device
                 RemoteControllersButton = ButtonFactory.Design3.Create(transform, nameof(RemoteControllersButton), 
                     ButtonStyles.Tertiary.DevicesTitleBar,
                     I18n.Settings.Get("remoteControllersNone").ToUpper(),
-                    sprite: Resources.Load<Sprite>("Images/Design3/icon-controller-small"),
+                    icon: Resources.Load<Sprite>("Images/Design3/icon-controller-small"),
                     onClick: () => {
                         Controller.RemoteControllersButtonAction?.Invoke();
                     });

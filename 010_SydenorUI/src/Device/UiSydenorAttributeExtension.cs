@@ -1,3 +1,4 @@
+using Sydenor.UI.UIToolkit.Training;
 using System;
 using Sydenor.Backend;
 using PeldaRia.UI.Controller;
@@ -42,23 +43,23 @@ namespace Sydenor.UI.Device
                 case UiSydenorAttribute.None:
                     return new string[2];
                 case UiSydenorAttribute.HeartRate:
-                    return Backend.Utils.Units.FormatHeartRateParts(value);
+                    return Backend.Utils.Units.FormatHeartRateParts(value).ToArray();
                 case UiSydenorAttribute.Cadence:
-                    return Backend.Utils.Units.FormatCadenceParts(value);
+                    return Backend.Utils.Units.FormatCadenceParts(value).ToArray();
                 case UiSydenorAttribute.Speed:
                     // Speed is formatted with one decimal place in the user's unit system.
-                    return Backend.Utils.Units.FormatSpeedParts(value, unitSystem, 1);
+                    return Backend.Utils.Units.FormatSpeedParts(value, unitSystem, 1).ToArray();
                 case UiSydenorAttribute.Power:
-                    return Backend.Utils.Units.FormatPowerParts(value);
+                    return Backend.Utils.Units.FormatPowerParts(value).ToArray();
               
                 case UiSydenorAttribute.PowerZone:
                 case UiSydenorAttribute.HeartRateZone:
                     // Zone values are truncated to int, so 3.7 shows as zone 3.
-                    return Backend.Utils.Units.FormatZoneParts((int)value);
+                    return Backend.Utils.Units.FormatZoneParts((int)value).ToArray();
                 case UiSydenorAttribute.Ftp:
-                    return Backend.Utils.Units.FormatFtpParts(value);
+                    return Backend.Utils.Units.FormatFtpParts(value).ToArray();
                 case UiSydenorAttribute.Slope:
-                    return Backend.Utils.Units.FormatSlopeParts(value, false);
+                    return Backend.Utils.Units.FormatSlopeParts(value, false).ToArray();
                 case UiSydenorAttribute.Distance:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);
@@ -93,7 +94,7 @@ namespace Sydenor.UI.Device
                 case UiSydenorAttribute.Slope:
                     return Backend.Utils.Units.FormatSlope(value);
                 case UiSydenorAttribute.Distance:
-                    return Backend.Utils.Units.FormatDistanceParts(value, unitSystem, null, false)[0];
+                    return Backend.Utils.Units.FormatDistanceParts(value, unitSystem, null, false).Item1;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);
             }

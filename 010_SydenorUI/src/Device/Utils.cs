@@ -19,7 +19,7 @@ namespace Sydenor.UI.Device
             }
         }
 
-        public static Sprite GetSignalStrengthSprite(SignalStrength signalStrength)
+        public static Sprite GetSignalStrengthSprite(this SignalStrength signalStrength)
         {
             var spriteIdx = SignalStrength2SpriteIndex(signalStrength.Value);
             return SignalStrengthSprites[spriteIdx];

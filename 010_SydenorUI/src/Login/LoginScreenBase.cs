@@ -268,7 +268,7 @@ namespace Sydenor.UI.Login
                 parent,
                 name,
                 ButtonStyles.Close.LargeDark,
-                onClick: OnCloseButtonClicked,
+                action: OnCloseButtonClicked,
                 icon: Resources.Load<Sprite>("Images/Design3/icon-no")
                 );
 

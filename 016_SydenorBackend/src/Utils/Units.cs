@@ -447,7 +447,7 @@ namespace Sydenor.Backend.Utils
         }
 
         // Speed:
-        public static (string, string) FormatSpeedParts(double metersPerSecond, UnitSystem unitSystem, int decimalPlaces = 1)
+        public static (string, string) FormatSpeedParts(this double metersPerSecond, UnitSystem unitSystem, int decimalPlaces = 1)
         {
             switch (unitSystem)
             {
@@ -497,7 +497,7 @@ namespace Sydenor.Backend.Utils
             }
         }
 
-        public static string FormatSpeed(double metersPerSecond, UnitSystem unitSystem)
+        public static string FormatSpeed(this double metersPerSecond, UnitSystem unitSystem)
         {
             var (value, unit) = FormatSpeedParts(metersPerSecond, unitSystem);
             return UnitsFormatter.Format(value, unit, UnitsFormatter.SpacingFormat.Space);

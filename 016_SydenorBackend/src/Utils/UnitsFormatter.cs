@@ -61,6 +61,16 @@ namespace Sydenor.Backend.Utils
             return UnitFormatter.FormatValue(value, DecimalPlaces, (DecimalPlacesFormat)TrimFormat);
         }
 
+        public string Format(double value)
+        {
+            return Format(FormatValue(value), FormatUnit(Unit), Spacing);
+        }
+
+        public string Format(double value, UnitFormat unitFormat)
+        {
+            return UnitFormatter.Format(FormatValue(value), FormatUnit(Unit), unitFormat);
+        }
+
         public (string, string) FormatParts(double value)
         {
             return (FormatValue(value), FormatUnit(Unit));

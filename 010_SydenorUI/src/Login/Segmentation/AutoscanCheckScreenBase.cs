@@ -66,7 +66,7 @@ namespace Sydenor.UI.Login.Segmentation
             line = global::PeldaRia.UI.UIRect.Create<UIView>(transform, "line");
             line.BackgroundColor = Colors.Design3.Background.Inset;
 
-            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, icon: Resources.Load<Sprite>("Images/Design3/icon-no"), onClick: Close);
+            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, icon: Resources.Load<Sprite>("Images/Design3/icon-no"), action: Close);
             CloseButton.GetAnalytics().Init("ConnectTrainer_ExitScreen", "AutoscanCheckScreen_CloseButton");
 
             ConnectTrainerHeader = LabelFactory.Design3.Create(transform, "ConnectTrainerHeader", TitleStyle(), Colors.Design3.Text.Default, I18n.Get("AutoscanCheckTitle"));
@@ -83,10 +83,10 @@ namespace Sydenor.UI.Login.Segmentation
             bottomWrapper = global::PeldaRia.UI.UIRect.Create<UIView>(transform, "bottomWrapper");
             bottomWrapper.BackgroundColor = Colors.Design3.Background.Canvas;
             
-            StartScanButton = ButtonFactory.Design3.Create(transform, "StartScanButton", ButtonStyles.Accent.Large, text: I18n.Get("AutoscanCheckStartScanButton"), onClick: controller.StartAutoscan);
+            StartScanButton = ButtonFactory.Design3.Create(transform, "StartScanButton", ButtonStyles.Accent.Large, text: I18n.Get("AutoscanCheckStartScanButton"), action: controller.StartAutoscan);
             StartScanButton.GetAnalytics().Init("ConnectTrainer_StartLookingForTrainer", "AutoscanCheckScreen_StartScanButton");
 
-            ConnectManuallyButton = ButtonFactory.Design3.Create(transform, "ConnectManuallyButton", ButtonStyles.TextButton, text: I18n.Other.Get("autoscanCheckManualScanButton").ToUpper(), onClick: controller.StartManualConnection);
+            ConnectManuallyButton = ButtonFactory.Design3.Create(transform, "ConnectManuallyButton", ButtonStyles.TextButton, text: I18n.Other.Get("autoscanCheckManualScanButton").ToUpper(), action: controller.StartManualConnection);
             ConnectManuallyButton.GetAnalytics().Init("ConnectTrainer_ConnectTrainerManually", "AutoscanCheckScreen_ConnectManuallyButton");
 
             connectManuallyHint = LabelFactory.Design3.Create(transform, "connectManuallyHint", LabelStyles.Text20Bold, Colors.Design3.Text.Muted, I18n.Get("AutoscanCheckManualScanLabel"));

@@ -77,7 +77,7 @@ namespace Sydenor.UI.UserProfile.Settings
             editIcon.name = "editIcon";
             editIcon.Size = new Vector2(32, 32);
 
-            SaveButton = ButtonFactory.Design3.Create(transform, "SaveButton", ButtonStyles.Tertiary.Large, I18n.Other.Get("save", true), onClick: SaveChanges);
+            SaveButton = ButtonFactory.Design3.Create(transform, "SaveButton", ButtonStyles.Tertiary.Large, I18n.Other.Get("save", true), action: SaveChanges);
 
             SaveButton.Hidden = true;
 
