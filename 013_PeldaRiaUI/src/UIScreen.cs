@@ -88,6 +88,25 @@ namespace PeldaRia.UI
 
         public static PlatformType? EditorPlatformType { get; set; }
 
+        /// <summary>
+        /// A screen that has one layout for every platform.
+        /// </summary>
+        public static S CreateScreen<S>()
+            where S : UIScreen
+        {
+            return UIRect.Create<S>();
+        }
+
+        /// <summary>
+        /// A screen whose base layout serves phones, and the D layout every other platform.
+        /// </summary>
+        public static S CreateScreen<S, D>()
+            where S : UIScreen
+            where D : S
+        {
+            return CreateScreen<S, D, S, D>();
+        }
+
         public static S CreateScreen<S, D, M, T>()
             where S : UIScreen
             where D : S

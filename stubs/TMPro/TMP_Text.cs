@@ -123,5 +123,39 @@ namespace TMPro
             }
             return lines;
         }
+
+        public TMP_TextInfo textInfo { get; } = new TMP_TextInfo();
+
+        // Lays the text out again with the stand-in's metrics: each character gets its box in the
+        // text's local space, lines going down from the top-left of its rect.
+        public void ForceMeshUpdate()
+        {
+            var r = rectTransform;
+            var rect = r != null ? r.rect : default;
+            float width = r != null ? rect.width : float.PositiveInfinity;
+            float lineHeight = fontSize * LineHeightRatio + fontSize * lineSpacing / 100f;
+            var lines = Lines(textField, width);
+            var characters = new List<TMP_CharacterInfo>();
+            for (int line = 0; line < lines.Count; line++)
+            {
+                float top = rect.yMax - line * lineHeight;
+                for (int c = 0; c < lines[line].Length; c++)
+                {
+                    float left = rect.xMin + c * Advance;
+                    characters.Add(new TMP_CharacterInfo
+                    {
+                        character = lines[line][c],
+                        lineNumber = line,
+                        topLeft = new Vector3(left, top, 0f),
+                        topRight = new Vector3(left + Advance, top, 0f),
+                        bottomLeft = new Vector3(left, top - lineHeight, 0f),
+                        bottomRight = new Vector3(left + Advance, top - lineHeight, 0f)
+                    });
+                }
+            }
+            textInfo.characterInfo = characters.ToArray();
+            textInfo.characterCount = characters.Count;
+            textInfo.lineCount = lines.Count;
+        }
     }
 }

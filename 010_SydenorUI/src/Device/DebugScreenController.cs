@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Linq;
 using Caliburn.Micro;
@@ -107,7 +108,7 @@ namespace Sydenor.UI.Device
             if (ShiftingController != null)
             {
                 screen.ShowVirtualGears(ResistanceController.SupportVirtualGearing);
-                screen.SetTargetGear(ShiftingController.CurrentGear.Index, ShiftingController.CurrentGear.GearRatio);
+                screen.SetTargetGear(ShiftingController.SequentialIndex, ShiftingController.CurrentGear.GearRatio);
             }
             else
             {
@@ -133,12 +134,12 @@ namespace Sydenor.UI.Device
 
         public void IncreaseGearRation()
         {
-            ShiftingController?.ShiftDown();
+            ShiftingController?.ApplyShift(ShiftAction.GearEasier);
         }
 
         public void DecreaseGearRation()
         {
-            ShiftingController?.ShiftUp();
+            ShiftingController?.ApplyShift(ShiftAction.GearHarder);
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace Sydenor.UI.Device
                     ButtonStyles.Tertiary.DevicesTitleBar,
                     I18n.Settings.Get("remoteControllersNone").ToUpper(),
                     icon: Resources.Load<Sprite>("Images/Design3/icon-controller-small"),
-                    onClick: () => {
+                    action: () => {
                         Controller.RemoteControllersButtonAction?.Invoke();
                     });
                 RemoteControllersButton.GetAnalytics().Init("devices-title-view-open-remote-controller-screen", "devices-title-view-remote-controllers-button");

@@ -249,7 +249,7 @@ namespace Sydenor.UI.Device
                         Id          = NotificationToastId,
                         CloseButton = false
                     }
-                    .Show(waitForOnScreen: true);
+                    .Show();
                 view.DeselectItem(new ListViewPath(0, Data.IndexOf(device.DeviceInfo)));
                 SelectSourceTypeDeviceItem();
                 log.Warn(e, e.Message);
@@ -283,7 +283,7 @@ namespace Sydenor.UI.Device
                         Id          = NotificationToastId,
                         CloseButton = false
                     }
-                    .Show(waitForOnScreen: true);
+                    .Show();
 
                 return;
             }
@@ -353,7 +353,7 @@ namespace Sydenor.UI.Device
                             Id          = NotificationToastId,
                             CloseButton = false
                         }
-                        .Show(waitForOnScreen: true);
+                        .Show();
 
                     view.DeselectItem(new ListViewPath(0, Data.IndexOf(pendingConnectionDevice.DeviceInfo)));
                     SelectSourceTypeDeviceItem();

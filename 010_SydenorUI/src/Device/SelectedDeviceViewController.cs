@@ -118,7 +118,7 @@ namespace Sydenor.UI.Device
 
             // Live readings refresh at most about twice a second, not every frame; the timestamp
             // starts at zero so the first update happens at once.
-            if (updateValuesTimestamp.SecondsSince() > 0.5)
+            if (Clock.SecondsSince(updateValuesTimestamp) > 0.5)
             {
                 this.UpdateValues(this.device as ISampleSource);
                 updateValuesTimestamp = global::PeldaRia.Utils.Clocks.Clock.Now;

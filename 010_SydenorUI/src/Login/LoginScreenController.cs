@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.Analytics;
-using Sydenor.Backend.Http.RequestManager.Exceptions;
 using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Auth.Model;
@@ -110,7 +109,7 @@ namespace Sydenor.UI.Login
             {
                 screen.ReloadUserList();
 
-                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.EmailPass).AsyncCall();
+                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.EmailPass, null).AsyncCall();
                 screen.ShowErrorToastMessage("LoginCheckEmailError");
             }
         }

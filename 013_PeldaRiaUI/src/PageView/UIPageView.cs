@@ -5,7 +5,9 @@ namespace PeldaRia.UI.PageView
 {
     /// <summary>
     /// A view that shows one of its pages at a time, each page filling the view. The first page
-    /// added is shown; the next and previous pages stop at the ends.
+    /// added is shown; the next and previous pages stop at the ends. With VisiblePageCount above
+    /// one, that many pages from the current one stand side by side, each in an equal share of the
+    /// width less PageInsets.
     /// </summary>
     public class UIPageView : UIView
     {
@@ -19,6 +21,28 @@ namespace PeldaRia.UI.PageView
         public int CurrentPage { get; private set; } = -1;
 
         public UIRect GetPage(int index) => pages[index];
+
+        public int VisiblePageCount
+        {
+            get => visiblePageCount;
+            set
+            {
+                visiblePageCount = Mathf.Max(1, value);
+                UpdatePages();
+            }
+        }
+
+        private int visiblePageCount = 1;
+
+        /// <summary>
+        /// Space kept free around each page.
+        /// </summary>
+        public Insets PageInsets { get; set; } = new Insets(0, 0, 0, 0);
+
+        /// <summary>
+        /// Whether a swipe stops at once instead of easing out; pages here are not swiped.
+        /// </summary>
+        public bool IsDampingDisabled { get; set; }
 
         public void AddPage(UIRect page)
         {
@@ -65,17 +89,19 @@ namespace PeldaRia.UI.PageView
         private void UpdatePages()
         {
             for (int i = 0; i < pages.Count; i++)
-                pages[i].Active = i == CurrentPage;
+                pages[i].Active = i >= CurrentPage && i < CurrentPage + visiblePageCount;
             NeedsLayoutChildren = true;
         }
 
         protected override void LayoutChildren()
         {
             base.LayoutChildren();
-            foreach (var page in pages)
+            var slotWidth = Width / visiblePageCount;
+            for (int i = 0; i < pages.Count; i++)
             {
-                page.Position = Vector2.zero;
-                page.Size = Size;
+                var slot = i - Mathf.Max(CurrentPage, 0);
+                pages[i].Position = new Vector2(slot * slotWidth + PageInsets.left, PageInsets.top);
+                pages[i].Size = new Vector2(slotWidth - PageInsets.leftRight, Height - PageInsets.topBottom);
             }
         }
     }

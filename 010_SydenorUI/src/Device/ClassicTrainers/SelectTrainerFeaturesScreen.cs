@@ -43,7 +43,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
         /// </summary>
         public static SelectTrainerFeaturesScreen CreateScreen(ClassicTrainerHelper trainerHelper)
         {
-            SelectTrainerFeaturesScreen screen = CreateScreen<SelectTrainerFeaturesScreen>();
+            SelectTrainerFeaturesScreen screen = UIScreen.CreateScreen<SelectTrainerFeaturesScreen>();
             screen.Controller.SetTrainer(trainerHelper);
             return screen;
         }

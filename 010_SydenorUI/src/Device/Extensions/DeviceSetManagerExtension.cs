@@ -23,14 +23,14 @@ namespace Sydenor.UI.Device.Extensions
 
             switch (attribute)
             {
-                case UiSydenorAttribute.HeartRate: return manager.GetSampleValueWithValidation(SydenorAttribute.HeartRate, ref support);
+                case UiSydenorAttribute.HeartRate: return manager.GetSampleValueWithValidation(SydenorAttribute.HeartRate, out support);
                 
                 case UiSydenorAttribute.HeartRateZone:
                 {
                     if (zones == null)
                         throw new ArgumentNullException("zones should not be null for attribute");
                     
-                    var hrValue = manager.GetSampleValueWithValidation(SydenorAttribute.HeartRate, ref support);
+                    var hrValue = manager.GetSampleValueWithValidation(SydenorAttribute.HeartRate, out support);
                     if (double.IsNaN(hrValue) || !zones.HasZone(ZoneType.HeartRate))
                         return double.NaN;
 
@@ -38,21 +38,21 @@ namespace Sydenor.UI.Device.Extensions
                     return zones.GetZone(ZoneType.HeartRate).GetZone(hrValue);
                 }
 
-                case UiSydenorAttribute.Cadence: return manager.GetSampleValueWithValidation(SydenorAttribute.Cadence, ref support);
+                case UiSydenorAttribute.Cadence: return manager.GetSampleValueWithValidation(SydenorAttribute.Cadence, out support);
                 
                 case UiSydenorAttribute.Speed: 
                     // Speed is never supported here. It always returns NaN.
                     support = false;
                     return double.NaN;
                 
-                case UiSydenorAttribute.Power: return manager.GetSampleValueWithValidation(SydenorAttribute.Power, ref support);
+                case UiSydenorAttribute.Power: return manager.GetSampleValueWithValidation(SydenorAttribute.Power, out support);
                 
                 case UiSydenorAttribute.PowerZone:
                 {
                     if (zones == null)
                         throw new ArgumentNullException("zones should not be null for attribute");
                     
-                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, ref support);
+                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, out support);
                     if (double.IsNaN(pwrValue) || !zones.HasZone(ZoneType.Power))
                         return double.NaN;
 
@@ -64,7 +64,7 @@ namespace Sydenor.UI.Device.Extensions
                     if (userData == null)
                         throw new ArgumentNullException("userData should not be null for attribute");
                     
-                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, ref support);
+                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, out support);
                     // A zero or negative FTP would divide by zero or give a meaningless
                     // percentage, so it yields NaN.
                     if (double.IsNaN(pwrValue) || userData.Ftp <= 0)
@@ -79,7 +79,7 @@ namespace Sydenor.UI.Device.Extensions
                     if (userData == null)
                         throw new ArgumentNullException("userData should not be null for attribute");
                     
-                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, ref support);
+                    var pwrValue = manager.GetSampleValueWithValidation(SydenorAttribute.Power, out support);
                     if (double.IsNaN(pwrValue) || userData.Weight <= 0)
                         return double.NaN;
 

@@ -48,7 +48,7 @@ namespace Sydenor.UI.Login.LoginBox
             ForgottenPassword =
                 Common.Factories.ButtonFactory.Design3.Create(transform, "ForgottenPassword",
                     ButtonStyles.TextButton.With(null,
-                        ButtonStyles.TextButton.ButtonColors.With(normal: new StateColors(Colors.Design3.Text.Muted)),
+                        ButtonStyles.TextButton.ButtonColors.With(text: new StateColors(Colors.Design3.Text.Muted)),
                         new SimpleButtonLayout(SimpleButtonLayout.LayoutType.IconRightOfText)), 
                     I18n.Other.Get("loginForgottenPasswordButton").ToUpper(),
                     icon: Resources.Load<Sprite>("Images/Design3/icon-new-window"),

@@ -7,12 +7,9 @@ namespace Sydenor.UI.Login.LoginBox
     using Common.Consts;
     using Common.Factories;
     using Common.Styles;
-    using Consts;
-    using Localization;
     using global::PeldaRia.UI;
     using TMPro;
     using UnityEngine;
-    using UnitySwitch;
     using Utils;
 
     /// <summary>

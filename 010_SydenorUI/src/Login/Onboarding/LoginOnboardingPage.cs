@@ -3,7 +3,6 @@ namespace Sydenor.UI.Login.Onboarding
     using Common.Consts;
     using Common.Factories;
     using Common.Styles;
-    using Consts;
     using global::PeldaRia.UI;
     using UnityEngine;
 

@@ -38,10 +38,10 @@ namespace Sydenor.UI.Login.User
             avatar.Size = new Vector2(88, 88);
 
             RemoveButton = ButtonFactory.CreateTransparent(
-                transform, 
+                transform, null,
                 icon: Resources.Load<Sprite>("Images/Design3/icon-no"), 
-                buttonSize: Platform.IsMobile ? ButtonSize.Small : ButtonSize.Small,
-                style: ButtonStyle.Round);
+                size: Platform.IsMobile ? ButtonSize.Small : ButtonSize.Small,
+                style: Common.Factories.ButtonStyle.Round);
             // The icon is fixed at 16x16 so it stays the same size whether the button is Small on
             // mobile or XS elsewhere.
             RemoveButton.Image.Size = new Vector2(16, 16);

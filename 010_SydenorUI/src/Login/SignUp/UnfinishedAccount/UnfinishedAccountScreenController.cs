@@ -1,3 +1,4 @@
+using Sydenor.Backend.Translation;
 using Caliburn.Micro;
 using PeldaRia.UI;
 using Sydenor.Backend.Http.UrlProvider;
@@ -75,7 +76,7 @@ namespace Sydenor.UI.Login.SignUp.UnfinishedAccount
             {
                 // Without an external browser the rider scans a QR code on another device, and
                 // cancelling the dialog logs out.
-                var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(url.ToString());
+                var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(url.ToString(), I18n.Get("RedirectDialogTitle"));
 
                 QRDialog dialog = global::PeldaRia.UI.UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
