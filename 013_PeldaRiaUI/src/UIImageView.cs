@@ -41,6 +41,12 @@ namespace PeldaRia.UI
             set => Image.Sprite = value;
         }
 
+        public bool PreserveAspect
+        {
+            get => Image.PreserveAspect;
+            set => Image.PreserveAspect = value;
+        }
+
         protected override void Initialize()
         {
             base.Initialize();

@@ -34,5 +34,7 @@ namespace UnityEngine
             }
             return new Sprite(texture, rect);
         }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
     }
 }

@@ -349,7 +349,7 @@ namespace Sydenor.Backend.Utils
         /// The value and unit are always joined with a space, whatever spacing the chosen formatter
         /// was built with.
         /// </summary>
-        public static string FormatDistance(double meters, UnitSystem unitSystem, int? decimalPlaces = null)
+        public static string FormatDistance(this double meters, UnitSystem unitSystem, int? decimalPlaces = null)
         {
             var (value, unit) = FormatDistanceParts(meters, unitSystem, decimalPlaces);
             return UnitsFormatter.Format(value, unit, UnitsFormatter.SpacingFormat.Space);

@@ -26,5 +26,17 @@ namespace UnityEngine.UI
 
         // The material it would be drawn with; null is the default UI material.
         public virtual Material material { get; set; }
+
+        // Builds the graphic's mesh again; the mesh is kept by no one, as nothing is drawn.
+        protected virtual void UpdateGeometry()
+        {
+            OnPopulateMesh(new VertexHelper());
+        }
+
+        // Fills the helper with the graphic's vertices; the plain graphic has none.
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            vh.Clear();
+        }
     }
 }

@@ -59,5 +59,7 @@ namespace UnityEngine.UI
             r.anchorMax = r.anchorMin;
             r.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
+
+        public bool useSpriteMesh { get; set; }
     }
 }

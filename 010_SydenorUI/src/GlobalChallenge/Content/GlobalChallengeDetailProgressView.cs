@@ -133,7 +133,7 @@ namespace Sydenor.UI.GlobalChallenge.Content
 			var background = navigation.Add(progressBackground.GetComponent<Selectable>());
 			// All four edges point to the one background node, so the card moves focus as a single
 			// stop.
-			return new Node.NavBox(background, background, background, background, surroundings: surroundings);
+			return new Node.NavBox(background, background, background, background, box: surroundings);
 		}
 
 		public override void Navigation(UINavigation navigation, Node.NavBox surroundings)

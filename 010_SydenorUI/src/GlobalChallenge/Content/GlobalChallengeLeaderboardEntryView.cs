@@ -1,3 +1,4 @@
+using Sydenor.Backend.User;
 using Sydenor.UI.Common.Formatting;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.Translation;

@@ -72,7 +72,7 @@ namespace Sydenor.UI.GlobalChallenge.Content
                 JoinAnalyticName,
                 Common.Styles.ButtonStyles.Accent.XLarge,
                 I18n.Get("GlobalChallengeDetailJoinChallengeButton"),
-                action: controlComponent.RegisterToChallengeAsync);
+                asyncAction: controlComponent.RegisterToChallengeAsync);
             joinChallengeBtn.SetPreferredSize();
         }
 

@@ -94,9 +94,8 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs
                 contentScrollView.Content.transform,
                 "closeButton",
                 ButtonStyles.Close.LargeLight,
-                closeIcon: Resources.Load<Sprite>("Images/Design3/icon-no"),
-                square: true,
-                onClick: Close
+                icon: Resources.Load<Sprite>("Images/Design3/icon-no"),
+                action: Close
             );
             
             sydenorLogo = UIRect.Create<UIRawImage>(contentScrollView.Content.transform, "mainImage");
@@ -177,8 +176,8 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs
                 var instance = UIRect.Create<GlobalChallengeEntryView>(contentScrollView.Content.transform);
                 instance.Set(
                     title: steps[i].Title,
-                    description: steps[i].Description,
-                    iconUrl: steps[i].ImagePath,
+                    desc: steps[i].Description,
+                    imageUrl: steps[i].ImagePath,
                     type: EntryType.Description
                 );
                 entries.Add(instance);

@@ -1,3 +1,4 @@
+using PeldaRia.Utils;
 using Sydenor.UI.Common;
 using System;
 using System.Collections.Generic;
@@ -84,7 +85,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 "closeButton",
                 ButtonStyles.Close.LargeLight,
                 action: Close,
-                imageSprite: Resources.Load<Sprite>("Images/Design3/icon-no")
+                icon: Resources.Load<Sprite>("Images/Design3/icon-no")
             );
 
             stageBackgroundMaskedImage = UIRect.Create<UIMaskedCachedRawImageView>(contentScrollView.Content.transform, nameof(stageBackgroundMaskedImage));
@@ -114,7 +115,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 LabelStyles.Text24Bold,
                 Resources.Load<Sprite>("Images/Design3/icon-coin"),
                 Colors.Design3.NonContextual.JonquilYellow.Default,
-                size: 32);
+                iconSize: 32);
             coinsPerStage.Hidden = true;
 
             xpPerStage = ImageLabelFactory.Design3.Create(
@@ -123,7 +124,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 LabelStyles.Text24Bold,
                 Resources.Load<Sprite>("Images/Design3/icon-xp"),
                 Colors.Design3.NonContextual.Eucalyptus.Default,
-                size: 32);
+                iconSize: 32);
             xpPerStage.Hidden = true;
 
             virtualRewardsLabel = LabelFactory.Design3.Create(
@@ -152,7 +153,6 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 nameof(moreInfo),
                 ButtonStyles.TextLinkButton,
                 I18n.Get("GlobalChallengeMoreOnSydenor").ToUpper(),
-                activate: true,
                 action: Controller.OpenMoreInfoUrl
             );
             LabelFactory.Design3.Style(moreInfo.Label, LabelStyles.Text24Bold);

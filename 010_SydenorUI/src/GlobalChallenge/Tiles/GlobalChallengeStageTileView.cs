@@ -94,9 +94,9 @@ namespace Sydenor.UI.GlobalChallenge.Tiles
 
             stageTargetLabel = LabelFactory.Design3.Create(transform, nameof(stageTargetLabel), LabelStyles.Display40, Colors.Design3.Text.Default);
             coinsPerStage = ImageLabelFactory.Design3.Create(transform, nameof(coinsPerStage), LabelStyles.Text24Bold, 
-                Resources.Load<Sprite>("Images/Design3/icon-coin"), Colors.Design3.NonContextual.JonquilYellow.Default, imageSize: 32);
+                Resources.Load<Sprite>("Images/Design3/icon-coin"), Colors.Design3.NonContextual.JonquilYellow.Default, iconSize: 32);
             xpPerStage = ImageLabelFactory.Design3.Create(transform, nameof(xpPerStage), LabelStyles.Text24Bold, 
-                Resources.Load<Sprite>("Images/Design3/icon-xp"), Colors.Design3.NonContextual.Eucalyptus.Default, imageSize: 32);
+                Resources.Load<Sprite>("Images/Design3/icon-xp"), Colors.Design3.NonContextual.Eucalyptus.Default, iconSize: 32);
 
             virtualRewardsLabel = LabelFactory.Design3.Create(transform, nameof(virtualRewardsLabel), LabelStyles.Text20Bold, Colors.Design3.Text.Muted);
             virtualRewardsLabel.Text = I18n.Get("GlobalChallengeDetailStageVirtualRewardsLabel");

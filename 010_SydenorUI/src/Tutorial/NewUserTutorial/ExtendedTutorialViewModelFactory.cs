@@ -62,7 +62,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		{
 			// The dashboard screen may be absent; mainScreenVE is then null and any highlight
 			// lambda that queries it throws when invoked, not when the model is built.
-			DashboardContentScreen mainScreen = ScreenSystem.Screens.GetScreen<DashboardContentScreen>();
+			DashboardContentScreen mainScreen = Common.ScreenSystem.Screens.GetScreen<DashboardContentScreen>();
 			VisualElement mainScreenVE = mainScreen == null ? null : mainScreen.RootVisualElement;
 
 			return tutorialType switch
@@ -152,7 +152,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// </summary>
 		private static NewUserTutorialViewModel CreateUserProfileMenuToUserProfile()
 		{
-			UserMenuScreen userMenuScreen = ScreenSystem.Screens.GetScreen<UserMenuScreen>();
+			UserMenuScreen userMenuScreen = Common.ScreenSystem.Screens.GetScreen<UserMenuScreen>();
 			return new NewUserTutorialViewModel()
 			{
 				Steps = new List<NewUserTutorialStepViewModel>()
@@ -180,7 +180,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// </summary>
 		private static NewUserTutorialViewModel CreateUserProfileToHome()
 		{
-			ProfileScreenBase profileScreen = ScreenSystem.Screens.GetScreen<ProfileScreenBase>();
+			ProfileScreenBase profileScreen = Common.ScreenSystem.Screens.GetScreen<ProfileScreenBase>();
 			// Escape closing is turned off on the profile screen for this stage, and nothing in
 			// this method turns it back on.
 			profileScreen.CloseOnEscape = false;

@@ -402,8 +402,8 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
             {
                 case OverlayStyle.Full:
                     var completeTutorialNode =
-                        navigation.Add(completeTutorialButton.ButtonComponent, isFocusable: true);
-                    var closeTutorialNode = navigation.Add(closeTutorialButton.ButtonComponent, isFocusable: true);
+                        navigation.Add(completeTutorialButton.ButtonComponent, tabNavigation: true);
+                    var closeTutorialNode = navigation.Add(closeTutorialButton.ButtonComponent, tabNavigation: true);
 
                     // The two buttons are linked to each other, so left and right move focus
                     // between them.
@@ -414,7 +414,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
                     break;
                 case OverlayStyle.Gradient:
                     defaultNode = navigation.Add(infoView.NextButton.ButtonComponent,
-                        isFocusable: true);
+                        tabNavigation: true);
                     navigation.Default = defaultNode;
                     break;
                 case OverlayStyle.Focused:
@@ -423,19 +423,19 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
                     if (infoView.NextButton.Hidden)
                     {
                         defaultNode = navigation.Add(transparentButton.ButtonComponent,
-                            isFocusable: true);
+                            tabNavigation: true);
                         navigation.Default = defaultNode;
                     }
                     else
                     {
                         defaultNode = navigation.Add(infoView.NextButton.ButtonComponent,
-                            isFocusable: true);    
+                            tabNavigation: true);    
                         navigation.Default = defaultNode;
                     }
 
                     break;
                 case OverlayStyle.Outro:
-                    defaultNode = navigation.Add(outroTutorialButton.ButtonComponent, isFocusable: true);
+                    defaultNode = navigation.Add(outroTutorialButton.ButtonComponent, tabNavigation: true);
                     navigation.Default = defaultNode;
                     break;
             }

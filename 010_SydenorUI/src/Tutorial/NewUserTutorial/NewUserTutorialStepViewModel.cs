@@ -21,7 +21,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
         /// <summary>
         /// Returns the element to highlight, either a UIView or a UI Toolkit VisualElement.
         /// </summary>
-        public Func<(UIView, VisualElement)> GetHighlightedView { get; set; }
+        public Func<(UIView Uiview, VisualElement VisualElement)> GetHighlightedView { get; set; }
 
         public string Title { get; set; }
 

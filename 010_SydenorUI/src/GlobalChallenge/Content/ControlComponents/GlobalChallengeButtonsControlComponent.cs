@@ -36,7 +36,7 @@ namespace Sydenor.UI.GlobalChallenge.Content.ControlComponents
                 var detailDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
                     detailDialog,
-                    onWillShow: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(url))));
+                    completed: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(url))));
             }
             else
             {

@@ -45,7 +45,7 @@ namespace Sydenor.UI.GlobalChallenge.Content.ControlComponents
                 var detailDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
                     detailDialog,
-                    onWillShow: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(sydenorUrlProvider))));
+                    completed: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeExploreMore(sydenorUrlProvider))));
             }
             else
             {
