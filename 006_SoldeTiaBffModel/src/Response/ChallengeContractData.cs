@@ -24,6 +24,8 @@ namespace SoldeTia.Bff.Model.Response
 
         public int Experience { get; set; }
 
+        public bool IsCombo { get; set; }
+
         /// <summary>
         /// The lists start out empty, so a payload without rewards or segments still iterates with
         /// no null check.

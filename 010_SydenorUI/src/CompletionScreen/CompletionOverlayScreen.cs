@@ -145,10 +145,11 @@ namespace Sydenor.UI.CompletionScreen
         private void CreateButton(string text, Action action)
         {
             continueButton = ButtonFactory.Design3.Create(content.transform, "continueButton",
-                ButtonStyles.Accent.XLarge.With(minWidth: 95f), text, null, true, () =>
+                ButtonStyles.Accent.XLarge, text, null, true, () =>
                 {
                     action?.Invoke();
                 });
+            continueButton.MinWidth = 95f;
             continueButton.Alpha = 0f;
             continueButton.Label.OverflowMode = TextOverflowModes.Ellipsis;
             continueButton.Interactable = false;

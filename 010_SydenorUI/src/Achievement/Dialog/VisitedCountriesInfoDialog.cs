@@ -27,7 +27,7 @@ namespace Sydenor.UI.Achievement.Dialog
         private readonly List<CountryItemView> countryItemViews = new List<CountryItemView>();
 
         private SimpleButton closeButton;
-        private LoadingView loadingView;
+        private Common.LoadingView loadingView;
         private UIScrollView scrollView;
         private ErrorScreenOverlayView errorView;
 
@@ -56,7 +56,7 @@ namespace Sydenor.UI.Achievement.Dialog
             // The scrollbar is removed so the grid can use the full scroll view width.
             Destroy(scrollView.VerticalScrollBar.gameObject);
 
-            loadingView = UIRect.Create<LoadingView>(scrollView.transform, nameof(loadingView));
+            loadingView = UIRect.Create<Common.LoadingView>(scrollView.transform, nameof(loadingView));
             loadingView.BackgroundColor = Colors.Red;
 
             errorView = UIRect.Create<ErrorScreenOverlayView>(scrollView.transform, nameof(errorView));
@@ -195,7 +195,7 @@ namespace Sydenor.UI.Achievement.Dialog
             countryItemViews.ForEach(cv => nodes.Add(dialogNavigation.Add(cv.SelectableComponent)));
 
             Common.Navigation.NavigationNodesFactory.CreateGridNavigation(nodes, GetGridColumns(), null, null,
-                bottomAnchor: closeButtonNode);
+                closeButtonNode, null);
 
             // Moving up from close goes to the first country; FirstOrDefault is null only with no
             // items, which returns earlier.

@@ -36,7 +36,7 @@ namespace Sydenor.UI.Achievement.Tiles
             lockedTag.Hidden = true;
 
             equipButton = ButtonFactory.Design3.Create(transform, nameof(equipButton),
-                ButtonStyles.Secondary.Large, I18n.Get("AchievementRewardEquipButton"), onButtonClick: () => OnButtonClick?.Invoke());
+                ButtonStyles.Secondary.Large, I18n.Get("AchievementRewardEquipButton"), action: () => OnButtonClick?.Invoke());
         }
 
         /// <summary>

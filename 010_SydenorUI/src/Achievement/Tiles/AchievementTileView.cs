@@ -67,12 +67,12 @@ namespace Sydenor.UI.Achievement.Tiles
         protected override void Initialize()
         {
             base.Initialize();
-            outdoorTag = AddTag(text: I18n.Get("OutdoorTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Default);
+            outdoorTag = AddTag(iconPath: null, text: I18n.Get("OutdoorTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Default);
             // The done and locked tags start hidden; Set decides which ones show for each
             // achievement.
-            doneTag = AddTag(icon: "Images/Design3/icon-yes", text: I18n.Get("DoneTag").ToUpper(), backgroundColor: Design3.NonContextual.JonquilYellow.Default, textColor: Design3.Text.OnColor, Design3.Text.OnColor);
+            doneTag = AddTag(iconPath: "Images/Design3/icon-yes", text: I18n.Get("DoneTag").ToUpper(), backgroundColor: Design3.NonContextual.JonquilYellow.Default, textColor: Design3.Text.OnColor, Design3.Text.OnColor);
             doneTag.Hidden = true;
-            lockedTag = AddTag(icon:"Images/Design3/icon-lock", text: I18n.Get("LockedTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Muted, Design3.Text.Muted);
+            lockedTag = AddTag(iconPath: "Images/Design3/icon-lock", text: I18n.Get("LockedTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Muted, Design3.Text.Muted);
             lockedTag.Hidden = true;
 
             rewardImage = UIRect.Create<UICachedRawImageView>(transform, "rewardImage");

@@ -45,7 +45,7 @@ namespace Sydenor.UI.Challenge.Command
             catch
             {
                 // Any exception from registration is reported only through this toast.
-                new Toast(I18n.Get("ChallengeJoinErrorMessage"), ToastStyle.Error).Show(throwException: true);
+                new Toast(I18n.Get("ChallengeJoinErrorMessage"), ToastStyle.Error).Show();
             }
         }
     }

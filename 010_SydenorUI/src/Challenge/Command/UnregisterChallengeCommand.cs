@@ -44,7 +44,7 @@ namespace Sydenor.UI.Challenge.Command
             catch
             {
                 // Any exception from leaving is reported only through this toast.
-                new Toast(I18n.Get("ChallengeLeaveErrorMessage"), ToastStyle.Error).Show(throwException: true);
+                new Toast(I18n.Get("ChallengeLeaveErrorMessage"), ToastStyle.Error).Show();
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using MPCommon.Messages;
 using Sydenor.Backend.Challenge.Models;
 using Sydenor.Backend.Event.Model;
+using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.WeeklyGoal.Model;
@@ -492,6 +493,68 @@ namespace Sydenor.UI.Common.Formatting
             /// </summary>
             public Locked()
                 : base(I18n.Get("LockedTag"), "LockedTag", "Images/Design3/icon-lock")
+            {
+            }
+        }
+
+        /// <summary>
+        /// The tag of a finished item, shown as its translated text.
+        /// </summary>
+        public class Done : ApiValueFormatter
+        {
+            public Done()
+                : base(I18n.Get("DoneTag"), "DoneTag", "Images/Design3/icon-yes")
+            {
+            }
+        }
+
+        /// <summary>
+        /// An event's whole distance, all laps of its route; a tile shows it without the lap count.
+        /// </summary>
+        public class EventDistance : ApiDataFormatter<EventTileViewModel>
+        {
+            public override string GetFormattedValue()
+                => Units.FormatDistance(Data.Laps * Data.DistanceMeters, UnitSystem);
+
+            public EventDistance(EventTileViewModel value)
+                : base(value, "RouteDetailTableDistanceLabel", "Images/Design3/icon-distance")
+            {
+            }
+        }
+
+        /// <summary>
+        /// What a route's video offers: AR, and the best resolution (HD, 2K, 4K); a route without
+        /// video says so.
+        /// </summary>
+        public class VideoQuality : ApiDataFormatter<RouteTableViewModel>
+        {
+            public override string GetFormattedValue()
+            {
+                var features = new System.Collections.Generic.List<string>();
+                if (Data.IsAr)
+                    features.Add("AR");
+
+                switch (Data.VideoQuality)
+                {
+                    case RouteVideoQuality.Unknown:
+                        features.Add(I18n.Get("RouteDetailTableNoVideoLabel"));
+                        break;
+                    case RouteVideoQuality.FullHD:
+                        features.Add("HD");
+                        break;
+                    case RouteVideoQuality.QHD:
+                        features.Add("2K");
+                        break;
+                    case RouteVideoQuality.UHD:
+                        features.Add("4K");
+                        break;
+                }
+
+                return string.Join(", ", features);
+            }
+
+            public VideoQuality(RouteTableViewModel value)
+                : base(value, "RouteDetailTableVideoQualityLabel", "Images/Design3/icon-video")
             {
             }
         }

@@ -25,7 +25,7 @@ namespace Sydenor.UI.Event.Deeplink
 
         protected override void Resolve(ShowEventDetailDeepLinkMessage message)
         {
-            _ = TryNavigateToEventDetail(message.EventSessionId).AsyncCall();
+            TryNavigateToEventDetail(message.EventSessionId).AsyncCall();
         }
 
         private async Task TryNavigateToEventDetail(string eventSessionId)
@@ -38,8 +38,8 @@ namespace Sydenor.UI.Event.Deeplink
 
                 // Neither call is awaited, so both start in order without waiting for the tab to
                 // open first.
-                _ = AddressRedirectionDeeplinkResolver.GoToEventTab().AsyncCall();
-                _ = AddressRedirectionDeeplinkResolver.GoToEventDetail(eventSessionId).AsyncCall();
+                AddressRedirectionDeeplinkResolver.GoToEventTab().AsyncCall();
+                AddressRedirectionDeeplinkResolver.GoToEventDetail(eventSessionId).AsyncCall();
             }
             catch (Exception e)
             {

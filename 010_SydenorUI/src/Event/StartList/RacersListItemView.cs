@@ -1,3 +1,4 @@
+using Sydenor.Backend.User;
 using System;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Event.Model;
@@ -80,7 +81,7 @@ namespace Sydenor.UI.Event.StartList
             // An empty or missing jersey colour falls back to the placeholder border rather than
             // parsing an empty hex string.
             avatarView.BorderColor = !string.IsNullOrEmpty(data.JerseyColor)
-                ? data.JerseyColor.FromHex()
+                ? Backend.Utils.ColorUtils.FromHex(data.JerseyColor)
                 : AvatarView.PlaceholderBorderColor;
 
             // External events show the real first and last name, and others show the user name.
@@ -128,7 +129,7 @@ namespace Sydenor.UI.Event.StartList
             groupRideLeaderBackgroundView = UIRect.Create<UIView>(transform);
             groupRideLeaderBackgroundView.Size = new Vector2(36, 36);
             groupRideLeaderBackgroundView.SetCornerRadius(18);
-            groupRideLeaderBackgroundView.BackgroundColor = Common.Consts.Colors.Black;
+            groupRideLeaderBackgroundView.BackgroundColor = global::Sydenor.UI.Common.Consts.Colors.Black;
 
             avatarView = UIRect.Create<AvatarView>(transform);
             avatarView.BorderWidth = 2;
@@ -139,13 +140,13 @@ namespace Sydenor.UI.Event.StartList
             groupRideLeaderIconBackground = UIRect.Create<UIView>(avatarView.transform);
             groupRideLeaderIconBackground.Size = new Vector2(16, 16);
             groupRideLeaderIconBackground.SetCornerRadius(8);
-            groupRideLeaderIconBackground.BackgroundColor = Common.Consts.Colors.Black;
+            groupRideLeaderIconBackground.BackgroundColor = global::Sydenor.UI.Common.Consts.Colors.Black;
 
             groupRideLeaderIcon = UIRect.Create<UIImage>(groupRideLeaderIconBackground.transform);
             groupRideLeaderIcon.Sprite = Resources.Load<Sprite>(GroupRideLeaderIconPath);
             groupRideLeaderIcon.Size = new Vector2(12, 12);
 
-            var labelColor = Common.Consts.Colors.White;
+            var labelColor = global::Sydenor.UI.Common.Consts.Colors.White;
 
             nameLabel = LabelFactory.Create(transform, 16);
             nameLabel.name = nameof(nameLabel);

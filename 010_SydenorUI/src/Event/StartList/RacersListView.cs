@@ -32,7 +32,7 @@ namespace Sydenor.UI.Event.StartList
             OnItemSelected.AddListener(UpdateSelection);
             
             SetScrollbarThickness(6);
-            Common.Factories.ScrollViewFactory.SetStyle(this);
+            global::Sydenor.UI.Common.Factories.ScrollViewFactory.SetStyle(this);
         }
 
         public void SetSelectedItem(RacersListItemView listViewItem)

@@ -62,7 +62,7 @@ namespace Sydenor.UI.Event.StartList
             racersListView.Size = new Vector2(447, 536);
             racersListView.CornerRadius = new Vector4(0, 0, 16, 16);
             racersListView.MaskChildren = true;
-            racersListView.BackgroundColor = Common.Consts.Colors.White25;
+            racersListView.BackgroundColor = global::Sydenor.UI.Common.Consts.Colors.White25;
 
             racersListView.OnItemSelected.AddListener(OnRacerListItemSelected);
             Controller.RacersListViewController = racersListView.Controller;

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Social;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Content.Container;

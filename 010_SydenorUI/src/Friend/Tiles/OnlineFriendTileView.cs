@@ -1,3 +1,4 @@
+using Sydenor.Backend.User.Model;
 namespace Sydenor.UI.Friend.Tiles
 {
     using global::PeldaRia.Assetbundles;
@@ -70,8 +71,8 @@ namespace Sydenor.UI.Friend.Tiles
 
             // Only riding and watching have an entity to preview; every other state shows the text
             // label instead.
-            if (friend.OnlineState.State == FriendOnlineState.InTraining ||
-                friend.OnlineState.State == FriendOnlineState.InEvent)
+            if (friend.OnlineState.State == UserOnlineState.InTraining ||
+                friend.OnlineState.State == UserOnlineState.InEvent)
             {
                 previewImage.Active      = true;
                 previewTitleLabel.Active = true;
@@ -88,7 +89,7 @@ namespace Sydenor.UI.Friend.Tiles
 
                 // The text is reassigned on each Set because tiles are reused, and a tile last
                 // shown for a workout would otherwise keep that text.
-                previewNotRidingLabel.Text = friend.OnlineState.State == FriendOnlineState.InWorkout
+                previewNotRidingLabel.Text = friend.OnlineState.State == UserOnlineState.InWorkout
                     ? I18n.Get("FriendInWorkout")
                     : I18n.Get("FriendNotRiding");
             }

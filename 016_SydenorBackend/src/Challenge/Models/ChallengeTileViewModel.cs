@@ -40,6 +40,11 @@ namespace Sydenor.Backend.Challenge.Models
 
         public bool IsCompleted { get; }
 
+        /// <summary>
+        /// Set when the challenge is a combo of several goals.
+        /// </summary>
+        public bool IsCombo { get; }
+
         public SoldeTia.Bff.Model.Response.RewardAvatarPartContractData PartRewardsPreview { get; }
 
         public ChallengeItem(SoldeTia.Bff.Model.Response.ChallengeContractData container)
@@ -63,6 +68,7 @@ namespace Sydenor.Backend.Challenge.Models
             this.IsSigned = container.UserStatus != SoldeTia.Bff.Model.Response.ChallengeContractUserStatus.NotRegistered;
             this.IsCompleted = container.UserStatus == SoldeTia.Bff.Model.Response.ChallengeContractUserStatus.Unlocked;
             this.PartRewardsPreview = container.PartRewards?.FirstOrDefault();
+            this.IsCombo = container.IsCombo;
             // A missing segment list becomes an empty read-only list, so callers never need a null
             // check. OrderBy on a bool puts unfinished segments (false) before finished ones. The
             // sort is stable, so server order is kept within each group.
@@ -91,6 +97,7 @@ namespace Sydenor.Backend.Challenge.Models
             this.IsSigned = data.IsSigned;
             this.IsCompleted = data.IsCompleted;
             this.PartRewardsPreview = data.PartRewardsPreview;
+            this.IsCombo = data.IsCombo;
             this.ChallengeSegments = data.ChallengeSegments == null
                 ? new List<ChallengeSegmentItem>().AsReadOnly()
                 : data.ChallengeSegments

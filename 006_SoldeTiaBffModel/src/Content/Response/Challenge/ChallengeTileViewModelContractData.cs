@@ -35,6 +35,8 @@ namespace SoldeTia.Bff.Model.Content.Response.Challenge
 
 		public bool IsCompleted { get; set; }
 
+		public bool IsCombo { get; set; }
+
 		public List<ChallengeContractSegmentItemData> ChallengeSegments { get; set; }
 
 		public TileContextContractData Context { get; set; }

@@ -27,7 +27,7 @@ namespace Sydenor.UI.Event.Invitation.Deeplink
         protected override void Resolve(AcceptEventInvitationDeepLinkMessage message)
         {
             // Runs without being awaited; failures are only logged inside the task.
-            _ = TryAcceptEventInvitation(message.EventInvitationId).AsyncCall();
+            TryAcceptEventInvitation(message.EventInvitationId).AsyncCall();
         }
 
         private async Task TryAcceptEventInvitation(string invitationId)

@@ -26,7 +26,7 @@ namespace Sydenor.UI.Event.Invitation.Deeplink
         protected override void Resolve(RejectEventInvitationDeepLinkMessage message)
         {
             // Runs without being awaited, so the caller gets no result or error.
-            _ = TryRejectEventInvitation(message.EventInvitationId).AsyncCall();
+            TryRejectEventInvitation(message.EventInvitationId).AsyncCall();
         }
 
         private async Task TryRejectEventInvitation(string invitationId)
