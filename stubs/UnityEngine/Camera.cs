@@ -82,5 +82,8 @@ namespace UnityEngine
         }
 
         private float? aspectField;
+
+        // Whether it projects without perspective; the projection matrix is not changed by it here.
+        public bool orthographic { get; set; }
     }
 }

@@ -106,6 +106,7 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this);
             EngineLoop.CancelInvoke(this, null);
             EngineLoop.behaviours.Remove(this);
+            destroyCancellation?.Cancel();
         }
 
         // Calls the named parameterless method; an exception is logged, as the engine does, and a
@@ -151,6 +152,23 @@ namespace UnityEngine
             }
             messageMethods[key] = found;
             return found;
+        }
+
+        private System.Threading.CancellationTokenSource destroyCancellation;
+
+        // Cancelled when the behaviour is destroyed; already cancelled if it was.
+        public System.Threading.CancellationToken destroyCancellationToken
+        {
+            get
+            {
+                if (destroyCancellation == null)
+                {
+                    destroyCancellation = new System.Threading.CancellationTokenSource();
+                    if (isDestroyed)
+                        destroyCancellation.Cancel();
+                }
+                return destroyCancellation.Token;
+            }
         }
     }
 }

@@ -250,5 +250,17 @@ namespace UnityEngine
             for (int i = 0; i < pixels.Length; i++)
                 pixels[i] = colors[i];
         }
+
+        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
+        {
+            CheckReadable();
+            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > width || y + blockHeight > height)
+                throw new ArgumentException("Texture2D.SetPixels32: block is outside the texture");
+            if (colors == null || colors.Length < blockWidth * blockHeight)
+                throw new ArgumentException("Texture2D.SetPixels32: too few colours for the block");
+            for (int row = 0; row < blockHeight; row++)
+                for (int col = 0; col < blockWidth; col++)
+                    pixels[(y + row) * width + x + col] = colors[row * blockWidth + col];
+        }
     }
 }

@@ -113,7 +113,7 @@ namespace Sydenor.UI.UserProfile
             // null.
             if (Sydenor.Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                MyActivitiesButton = ButtonFactory.Design3.Create(ContentScrollView.Content.transform, "MyActivitiesButton", ButtonStyles.Tertiary.XLargeHyperlink, I18n.Other.Get("profileMyActivities", true), Resources.Load<Sprite>("Images/Design3/icon-new-window"), underlined: true, onClickAction: OnMyActivitiesButtonClicked);
+                MyActivitiesButton = ButtonFactory.Design3.Create(ContentScrollView.Content.transform, "MyActivitiesButton", ButtonStyles.Tertiary.XLargeHyperlink, I18n.Other.Get("profileMyActivities", true), Resources.Load<Sprite>("Images/Design3/icon-new-window"), action: OnMyActivitiesButtonClicked);
                 MyActivitiesButton.GetAnalytics().Init("Profile_MyActivitiesButton", "ProfileScreen_MyActivitiesButton");
             }
 

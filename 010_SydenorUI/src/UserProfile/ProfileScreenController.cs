@@ -206,7 +206,7 @@ namespace Sydenor.UI.UserProfile
 
                 UserAvatarSetup avatarSetup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
 
-                bool result = await assetInstanceManager.LoadPrefabsAsync(avatarSetup, allowGuestUserAvatar: true);
+                bool result = await assetInstanceManager.LoadPrefabsAsync(avatarSetup, allowFallback: true);
 
                 avatarLoaded = result;
 

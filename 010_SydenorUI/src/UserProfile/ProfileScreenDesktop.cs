@@ -116,13 +116,14 @@ namespace Sydenor.UI.UserProfile
                 SettingsView.SetupNavigation(
                     navigation,
                     statsBottomNodes.Bottom ?? trophiesButton ?? achievementsButton ?? careerDetail,
-                    avatarCustomizationNode: customizationButton);
+                    down: null,
+                    left: customizationButton);
 
                 StatisticsView.SetupNavigation(
                     navigation,
                     trophiesButton ?? achievementsButton,
                     settingsBottomNodes.Top,
-                    avatarCustomizationNode: customizationButton);
+                    left: customizationButton);
 
                 backButton.Down(customizationButton).Right(myActivitiesButton ?? careerDetail);
                 // My activities may be absent, so its links are null-conditional and the back

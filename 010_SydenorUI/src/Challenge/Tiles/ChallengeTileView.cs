@@ -197,10 +197,10 @@ namespace Sydenor.UI.Challenge.Tiles
             ClearAttributes();
             // Both views are kept so SetViewsVisibility can hide them on small tiles;
             // ClearAttributes first stops attributes piling up across repeated Set calls.
-            joinedRidersAttributeView = AddAttribute(formatter.JoinedRiders, true, Common.Formatting.IconPosition.Top);
-            progressAttributeView = AddAttribute(formatter.Progress, true, Common.Formatting.IconPosition.Top);
-            AddAttribute(formatter.Experience, true, Common.Formatting.IconPosition.Top);
-            AddAttribute(formatter.Coins, true, Common.Formatting.IconPosition.Top);
+            joinedRidersAttributeView = AddAttribute(formatter.JoinedRiders, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            progressAttributeView = AddAttribute(formatter.Progress, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            AddAttribute(formatter.Experience, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            AddAttribute(formatter.Coins, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
 
             SetBackgroundImage(null);
 

@@ -67,11 +67,11 @@ namespace Sydenor.UI.Event.Tiles
 			
 			var eventTileFormatter = new EventTileFormatter(eventData);
 			ClearAttributes();
-			AddAttribute(eventTileFormatter.Distance, true, Common.Formatting.IconPosition.Top);
-			AddAttribute(eventTileFormatter.UpClimb, true, Common.Formatting.IconPosition.Top);
-			AddAttribute(eventTileFormatter.RegisteredUsers, true, Common.Formatting.IconPosition.Top);
+			AddAttribute(eventTileFormatter.Distance, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+			AddAttribute(eventTileFormatter.UpClimb, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+			AddAttribute(eventTileFormatter.RegisteredUsers, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
 			// Official events show the coin count without the coin symbol.
-			AddAttribute(eventTileFormatter.Coins.Style(eventData.IsSydenorOfficial ? ApiBaseFormatters.Coins.FormatStyle.LessOrEqual : ApiBaseFormatters.Coins.FormatStyle.Exact), true, Common.Formatting.IconPosition.Top);
+			AddAttribute(eventTileFormatter.Coins.Style(eventData.IsSydenorOfficial ? ApiBaseFormatters.Coins.FormatStyle.LessOrEqual : ApiBaseFormatters.Coins.FormatStyle.Exact), true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
 			SetBackgroundImage(eventData.Thumbnail);
 			
 			var points = eventData.SimplifiedGeometryPoints?.ToList();

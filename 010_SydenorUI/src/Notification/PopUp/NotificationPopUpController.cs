@@ -190,11 +190,11 @@ namespace Sydenor.UI.Notification.PopUp
                 {
                     // If adding auth to the URL fails, the plain URL is opened instead, so the
                     // link still works without it.
-                    UIUtils.OpenUrl(await urlProvider.EnrichUrlWithAuth(new Uri(actionUrl)));
+                    global::Sydenor.UI.Common.UIUtils.OpenUrl(await urlProvider.EnrichUrlWithAuth(new Uri(actionUrl)));
                 }
                 catch
                 {
-                    UIUtils.OpenUrl(actionUrl);
+                    global::Sydenor.UI.Common.UIUtils.OpenUrl(actionUrl);
                 }
             }
         }

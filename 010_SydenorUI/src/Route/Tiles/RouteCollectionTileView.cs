@@ -136,7 +136,7 @@ public class RouteCollectionTileView : BaseCollectionTileView, ISettableTile<Rou
         
         // An empty collection shows the empty view, which also changes what a click does.
         this.emptyView.Active = viewModel.ItemsCount == 0;
-        this.emptyView.SetLink(viewModel.RemoteAction?.ActionUrl);
+        this.emptyView.SetLink(viewModel.OnTileClickAction?.ActionUrl);
 
         // Icon visibility affects TitleRightInset, so children are laid out again.
         this.NeedsLayoutChildren = true;
@@ -170,7 +170,7 @@ public class RouteCollectionTileView : BaseCollectionTileView, ISettableTile<Rou
         }
         else if (this.emptyView.LinkActive)
         {
-            var remoteAction = this.Data.Data.RemoteAction;
+            var remoteAction = this.Data.Data.OnTileClickAction;
             if (remoteAction == null)
             {
                 return;

@@ -155,7 +155,7 @@ namespace Sydenor.UI.Route.Tiles
             if (data.ShowDetailedVideoInfo && videoManager.GetVideoInfo(data.RouteId) != null)
             {
                 var info = videoManager.GetVideoInfo(data.RouteId);
-                size = info.Size.FormatMemory();
+                size = Backend.Utils.Units.FormatMemory(info.Size);
                 // The download widgets stay visible in every state except Completed, including
                 // before any download has started.
                 showVideoDownloadTags = videoManager.GetVideoDownloadStatus(data.RouteId) != RouteVideoDownloadStatus.Done;
@@ -213,7 +213,7 @@ namespace Sydenor.UI.Route.Tiles
             AddAttribute(formatter.EstimatedTime);
             AddAttribute(formatter.Coins);
 
-            ratingView.SetRating(data.Rating);
+            ratingView.SetRating((float)data.Rating);
 
             // ChallengeTaskCompleted can be null, and null counts as not done.
             challengeDoneTag.Active = data.ChallengeTaskCompleted == true;

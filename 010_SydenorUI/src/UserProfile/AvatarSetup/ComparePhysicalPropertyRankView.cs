@@ -8,7 +8,7 @@ using Sydenor.UI.NewContent.Tiles;
 using PeldaRia.UI;
 using PeldaRia.Utils;
 using UnityEngine;
-using Type = Sydenor.UI.NewContent.Tiles.Type;
+using Type = Sydenor.UI.UserProfile.AvatarSetup.PhysicalPropertyType;
 
 namespace Sydenor.UI.UserProfile.AvatarSetup
 {

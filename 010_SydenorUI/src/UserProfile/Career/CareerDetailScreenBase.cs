@@ -105,7 +105,7 @@ namespace Sydenor.UI.UserProfile.Career
             else
             {
                 MoreInfoButton = ButtonFactory.Workouts.CreateBlack(contentScrollView.Content.transform, I18n.Other.Get("moreInfoAtSydenor"),
-                    buttonSize: ButtonSize.Plain, 
+                    size: ButtonSize.Plain, 
                     style: ButtonFactory.Workouts.ButtonStyle.Plain, 
                     iconPosition: IconPosition.Left);
                 MoreInfoButton.ButtonComponent.interactable = false;
@@ -210,7 +210,7 @@ namespace Sydenor.UI.UserProfile.Career
             contentScrollView.Size = new Vector2(Width, Height - topBar.Bottom);
             contentScrollView.Content.Width = Width;
 
-            contentScrollView.Layout(0.5f, 0f, 0.5f, 0f, top: topBar.Bottom);
+            contentScrollView.Layout(0.5f, 0f, 0.5f, 0f, topInset: topBar.Bottom);
 
             float y = 0f;
             

@@ -72,7 +72,7 @@ namespace Sydenor.UI.UserProfile.Career
             var moreInfoNode = GetMoreInfoNode();
 
             var completedLevelsNodes = GetTimelineNavigationNodes(CareerTimelineView);
-            NavigationNodesFactory.CreateListNavigation(completedLevelsNodes, leftNode: backButtonNode);
+            NavigationNodesFactory.CreateListNavigation(completedLevelsNodes, left: backButtonNode);
             var firstCompletedLevelNode = completedLevelsNodes.FirstOrDefault();
             
             // firstCompletedLevelNode is null when the timeline is empty. Down is then given null.

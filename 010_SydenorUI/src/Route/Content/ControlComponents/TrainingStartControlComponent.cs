@@ -116,7 +116,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
                 var dialog = new OngoingChallengeDialog(shortestMonthlyChallenge, true);
                 Screens.ShowUitkDialog(dialog, true);
                 var result = await dialog.Lifetime.Task;
-                if (result is OngoingChallengeDialog.Result.Register)
+                if (result is OngoingChallengeDialog.Result.JoinChallenge)
                 {
                     await challengeManager.RegisterToChallengeAsync(shortestMonthlyChallenge.Id);
                     // Joining a challenge with a non-default difficulty prompts the rider to reset
@@ -136,7 +136,7 @@ namespace Sydenor.UI.Route.Content.ControlComponents
                 var dialog = new OngoingChallengeDialog(ongoingChallenge, false);
                 Screens.ShowUitkDialog(dialog, true);
                 var result = await dialog.Lifetime.Task;
-                if (result is OngoingChallengeDialog.Result.Register)
+                if (result is OngoingChallengeDialog.Result.JoinChallenge)
                 {
                     await challengeManager.RegisterToChallengeAsync(ongoingChallenge.Id);
                     if (!userSettingsManager.GetRemoteSettings().HasDefaultRealityLevel())

@@ -156,13 +156,13 @@ namespace Sydenor.UI.Route.Tiles.Utils
             var background =
                 Graphics2DUtils.CreateLinearGradientPixels(height, new[]
                 {
-                    Consts.Colors.Clear,
-                    Consts.Colors.Clear,
+                    Common.Consts.Colors.Clear,
+                    Common.Consts.Colors.Clear,
                 });
             var progressGradient =
                 Graphics2DUtils.CreateLinearGradientPixels(gradientWidth, new[]
                 {
-                    Consts.Colors.Clear,
+                    Common.Consts.Colors.Clear,
                     color
                 });
 
@@ -202,7 +202,7 @@ namespace Sydenor.UI.Route.Tiles.Utils
                 }
                 else
                 {
-                    lineColor = Consts.Colors.Clear;
+                    lineColor = Common.Consts.Colors.Clear;
                     columnGradient = background;
                 }
 

@@ -35,16 +35,16 @@ namespace Sydenor.UI.Route.Tiles.Widgets
         /// </summary>
         public void Set(RouteVideoDownloadStatus status, RouteVideoDownloadProgress progress)
         {
-            Set(progress.Value);
+            Set((float)progress.Value);
             
             downloadStateLabel.Text = GetDownloadStatusText(status);
             var downloadedMemory = Backend.Utils.Units.FormatMemoryParts(progress.DownloadedBytes);
             var totalMemory = Backend.Utils.Units.FormatMemoryParts(progress.TotalBytes);
 
-            var downloadedValue = downloadedMemory[0];
-            var downloadedUnit = downloadedMemory[1];
-            var totalValue = totalMemory[0];
-            var totalUnit = totalMemory[1];
+            var downloadedValue = downloadedMemory.Item1;
+            var downloadedUnit = downloadedMemory.Item2;
+            var totalValue = totalMemory.Item1;
+            var totalUnit = totalMemory.Item2;
                 
             var realDownloadedValue = downloadedUnit == totalUnit ? downloadedValue : downloadedValue + " " + downloadedUnit;
             progressLabel.Text = realDownloadedValue + " / " + totalValue + " " + totalUnit;

@@ -1,4 +1,5 @@
 using System;
+using PeldaRia.Utils;
 using SoldeTia.Bff.Model.Content.Response.Route;
 using Sydenor.Backend.AnalyticsNew.Common;
 using Sydenor.Backend.ContentProvider;
@@ -16,6 +17,7 @@ namespace Sydenor.Backend.Route.RouteCollection.Model
         public string Thumbnail { get; }
         public string IconUrl { get; }
         public string Description { get; }
+        public RouteCollectionType CollectionType { get; }
 
         
         /// <summary>
@@ -34,6 +36,8 @@ namespace Sydenor.Backend.Route.RouteCollection.Model
             ItemsCount = data.ItemsCount;
             Thumbnail = data.Thumbnail;
             IconUrl = data.IconUrl;
+            // Unknown or null collection types map to RouteCollectionType.Unknown.
+            CollectionType = EnumUtils<RouteCollectionType>.Convert(data.CollectionType, RouteCollectionType.Unknown, caseInsensitive: true, useDefaultWhenNull: true);
             
             // Without an address, analytics fall back to the collection slug as the tile id.
             Analytics = address == null ?
