@@ -128,7 +128,7 @@ namespace Sydenor.UI.UserProfile
                 // cancels the request.
                 var ct = destroyCancellationToken;
                 await Awaitable.BackgroundThreadAsync();
-                var results = await routeManager.GetRouteSegmentTrophiesAsync(count: TrophiesDisplayLimit, cancellationToken: ct);
+                var results = await routeManager.GetRouteSegmentTrophiesAsync(limit: TrophiesDisplayLimit, ct: ct);
                 // Back on the main thread before touching Unity objects; the token is rechecked
                 // because the view may have been destroyed during the request.
                 await Awaitable.MainThreadAsync();

@@ -8,7 +8,7 @@ using Sydenor.UI.NewContent.Tiles;
 using PeldaRia.UI;
 using PeldaRia.Utils;
 using UnityEngine;
-using Type = Sydenor.UI.UserProfile.AvatarSetup.PhysicalPropertyType;
+using Type = Sydenor.UI.NewContent.Tiles.Type;
 
 namespace Sydenor.UI.UserProfile.AvatarSetup
 {
@@ -48,7 +48,7 @@ namespace Sydenor.UI.UserProfile.AvatarSetup
             
             // The base view fills the first rank dots for the worn part. The dots for the
             // difference are then recolored on top.
-            Set(type, maxRank, rank);
+            Set((PhysicalPropertyType)type, maxRank, rank);
             
             valueLabel.Color = Colors.Design3.Text.Default;
             if (compareToRank > rank)
