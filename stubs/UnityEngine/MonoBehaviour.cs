@@ -106,7 +106,6 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this);
             EngineLoop.CancelInvoke(this, null);
             EngineLoop.behaviours.Remove(this);
-            destroyCancellation?.Cancel();
         }
 
         // Calls the named parameterless method; an exception is logged, as the engine does, and a
@@ -154,21 +153,27 @@ namespace UnityEngine
             return found;
         }
 
-        private System.Threading.CancellationTokenSource destroyCancellation;
+        private System.Threading.CancellationTokenSource destroyTokenSource;
 
-        // Cancelled when the behaviour is destroyed; already cancelled if it was.
+        // Cancelled when this behaviour is destroyed; already cancelled once it has been.
         public System.Threading.CancellationToken destroyCancellationToken
         {
             get
             {
-                if (destroyCancellation == null)
+                if (destroyTokenSource == null)
                 {
-                    destroyCancellation = new System.Threading.CancellationTokenSource();
+                    destroyTokenSource = new System.Threading.CancellationTokenSource();
                     if (isDestroyed)
-                        destroyCancellation.Cancel();
+                        destroyTokenSource.Cancel();
                 }
-                return destroyCancellation.Token;
+                return destroyTokenSource.Token;
             }
+        }
+
+        internal override void DestroyNow()
+        {
+            base.DestroyNow();
+            destroyTokenSource?.Cancel();
         }
     }
 }

@@ -53,6 +53,8 @@ namespace Sydenor.Backend.Settings
         /// </summary>
         public static bool CheckSubscription => true;
 
+        public static bool CanUseExternalBrowser => TargetPlatform.CanUseExternalBrowser;
+
         public static class Secret
         {
             public static string ClientId => ConfigParser.GetValue("ClientId");

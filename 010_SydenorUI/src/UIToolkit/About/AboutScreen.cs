@@ -25,6 +25,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.About
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// About page: version, update status, help and contact links, rating and account deactivation,
     /// with controls shown per platform.
@@ -141,7 +143,7 @@ namespace Sydenor.UI.UIToolkit.About
         protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             var backgroundImage = root.AssertQ("BackgroundImage");
-            contentMenu.NestedNavigation(navigationToSet, backgroundImage: backgroundImage);
+            contentMenu.NestedNavigation(navigationToSet, right: backgroundImage);
             
             // Every focusable element inside the background image gets all four directions
             // pointing to root, so focus moves out to the screen's navigation instead of between
@@ -245,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.About
             if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var dialogViewModel = QRDialogViewModelFactory.CreateDeactivateAccount(urlProvider);
-                var qrDialog = new QRDialog(dialogViewModel);
+                var qrDialog = QRDialog.Create(dialogViewModel);
                 ShowDialog(qrDialog);
                 return;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Sydenor.Backend.User;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
@@ -12,6 +13,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     /// <summary>
     /// A single flyby rider item, shows information about the flyby rider (e.g. name, gender, team, career level, etc.)
     /// It will also contain the Add Friend button for riders that are not already friends.
@@ -56,11 +58,11 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             profilePicture.Url = riderInfo.AvatarUrl;
             levelImage.Url = riderInfo.CareerLevelBadgeUrl;
             nameLabel.text = riderInfo.Username;
-            var countryFlag = new Image { sprite = riderInfo.CountryCode.CreateSprite() };
+            var countryFlag = new Image { sprite = CountryFlagImage.CreateSprite(riderInfo.CountryCode) };
             flag.Add(countryFlag);
-            genderLabel.text = I18n.Get(riderInfo.Gender == RiderInfoGender.Male ? "GenderMale" : "GenderFemale");
+            genderLabel.text = I18n.Get(riderInfo.Gender == UserGender.Male ? "GenderMale" : "GenderFemale");
             teamLabel.text = riderInfo.Team;
-            timeLabel.text = riderInfo.FlyByTimeInSeconds.Format();
+            timeLabel.text = TimeFormatter.Format(riderInfo.FlyByTimeInSeconds);
         }
 
         private async Task AddFriendButtonClicked(Func<string, Task> addFriendAction, string firebaseUid)

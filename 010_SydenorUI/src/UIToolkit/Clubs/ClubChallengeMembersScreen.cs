@@ -25,6 +25,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Clubs
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class ClubChallengeMembersScreen : UitkScreen, IScaling<DashboardScaling>, IAddressableScreen
     {
         private string challengeId;
@@ -78,7 +80,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             else
             {
-                if (address.ScreenType == ScreenType.CLUB_CHALLENGE_MEMBERS &&
+                if (address.ScreenType == ScreenType.ClubChallengeMembersScreen &&
                     address.Parameters.TryGetValue("challenge-id", out var
                         idValue))
                 {
@@ -163,7 +165,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     clubMembers = userClub == null
                         ? (List<Sydenor.Backend.Social.Model.GroupUserData>)null
                         : await socialManager.GetGroupMembersAsync(userClub.Id, userClub.MembersCount, 0,
-                            cancellationToken: localCts);
+                            ct: localCts);
 
                     // Participants are removed from the club list by FirebaseUid, leaving only
                     // club members who have not joined; this list is passed only to the left
@@ -206,11 +208,11 @@ namespace Sydenor.UI.UIToolkit.Clubs
             
             title.text = I18n.Get("SocialClubMembersTitle").ToUpper();
             
-            // Phases other than JOINING and IN_PROGRESS leave the widgets unchanged but still show
+            // Phases other than Preparation and Riding leave the widgets unchanged but still show
             // the content view.
             switch (data.Phase)
             {
-                case SoldeTia.Bff.Model.Response.ClubChallengePhase.JOINING:
+                case SoldeTia.Bff.Model.Response.ClubChallengePhase.Preparation:
                     var membersWithoutLocked = members.FindAll(m => m.LockedItems.Count == 0);
                     leftMembersWidget.SetDetailedData(data, membersWithoutLocked, data.Phase, I18n.Get("SocialClubChallengeUnlockedMembersTitle"), maxLimit, true, clubMembers);
                     
@@ -226,7 +228,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
                     rightMembersWidget.SetDetailedData(data, membersWithFullyLocked, data.Phase, I18n.Get("SocialClubChallengeFullyLockedMembersTitle"), maxLimit, false);
                     break;
                 
-                case SoldeTia.Bff.Model.Response.ClubChallengePhase.IN_PROGRESS:
+                case SoldeTia.Bff.Model.Response.ClubChallengePhase.Riding:
                     // All() is true for an empty item list, so members with no locked items count
                     // as not started.
                     var membersNotStarted = members.Where((progressData) => 

@@ -37,10 +37,14 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Detail.Components;
 using Sydenor.UI.UIToolkit.Social;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Social.Club;
+using Consts = Sydenor.UI.Common.Consts;
 using Color = UnityEngine.Color;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
     /// <summary>
     /// Detail screen for one community. It moves between loading, error and content views and is
     /// refreshed through IAddressableScreen.
@@ -151,7 +155,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             feedWidget = new GroupFeedWidget(tableContainer.AssertQ("CommunityFeed"));
             groupApprovalStatus = new GroupApprovalStatusWidget(tableContainer.AssertQ("GroupApprovalStatus"));
             membersWidget = new Sydenor.UI.UIToolkit.Social.GroupMembersWidget(root.AssertQ("CommunityMembers"), 
-                () => Screens.Push(new GroupMembersScreenAddress(communityId, GroupType.COMMUNITY)));
+                () => Screens.Push(new GroupMembersScreenAddress(communityId, GroupType.Community)));
 
             // Try again starts a fresh first load, cancelling any load still running.
             tryAgainButton.Clicked(() =>
@@ -263,11 +267,11 @@ namespace Sydenor.UI.UIToolkit.Detail
             members.text = I18n.Get("SocialMemberCount", data.MembersCount);
             var isMember = data.CommunityUserData != null;
             // Owner means a member whose role is ADMIN. A non-member is never an owner.
-            isOwner = isMember && data.CommunityUserData.UserRole == GroupUserRole.ADMIN;
+            isOwner = isMember && data.CommunityUserData.UserRole == GroupUserRole.Admin;
             // Join, share, the action menu, the feed and the members list are shown only for an
             // accepted community. Waiting and rejected communities show just the header and the
             // approval status.
-            if (data.ApprovalStatus == GroupApprovalStatus.ACCEPTED)
+            if (data.ApprovalStatus == GroupApprovalStatus.Approved)
             {
                 // Join and share are mutually exclusive: non-members see join, members see share.
                 joinButton.SetDisplay(!isMember);
@@ -283,12 +287,12 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             // Missing permissions count as not allowed to post.
             var canPost = communityPermissions != null && communityPermissions.CanPost.Allowed;
-            feedWidget.SetData(isMember, communityId, isOwner, GroupType.COMMUNITY, canPost).AsyncCall();
-            feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.ACCEPTED);
-            LoadMembers(data.ApprovalStatus == GroupApprovalStatus.ACCEPTED);
-            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.COMMUNITY);
+            feedWidget.SetData(isMember, communityId, isOwner, GroupType.Community, canPost, false).AsyncCall();
+            feedWidget.SetDisplay(data.ApprovalStatus == GroupApprovalStatus.Approved);
+            LoadMembers(data.ApprovalStatus == GroupApprovalStatus.Approved);
+            groupApprovalStatus.Set(data.Id, data.ApprovalStatus, GroupType.Community);
 
-            joinButton.AsyncClicked(OnJoinButtonClickedAsync, elementName:"join-button");
+            joinButton.AsyncClicked(OnJoinButtonClickedAsync, analyticsName:"join-button");
 
             shareButton.Clicked(ShowShareCommunityDialog, "share-button");
             CreateMultiActionMenu(isMember);
@@ -349,15 +353,15 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             switch (data.ApprovalStatus)
             {
-                case GroupApprovalStatus.ACCEPTED:
+                case GroupApprovalStatus.Approved:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("JoinedTag"), Consts.Colors.Design3.NonContextual.Eucalyptus.Default,
                         Consts.Colors.Design3.Text.OnColor, "Images/Vector/icon-yes", Consts.Colors.Design3.Text.OnColor).Root);
                     break;
-                case GroupApprovalStatus.WAITING:
+                case GroupApprovalStatus.Pending:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("PendingTag"), Consts.Colors.Design3.NonContextual.JeansBlue.Default,
                         Consts.Colors.Design3.NonContextual.DarkInkBlue.Default).Root);
                     break;
-                case GroupApprovalStatus.REJECTED:
+                case GroupApprovalStatus.Rejected:
                     tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("RejectedTag"), Consts.Colors.Design3.NonContextual.CrimsonRed.Default,
                         Consts.Colors.Design3.Text.Default).Root);
                     break;
@@ -384,7 +388,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             try
             {
                 // Leaves only this community, not its sub-groups.
-                await socialManager.LeaveGroupAsync(communityId, shouldLeaveForAllSubGroups: false, cancellationToken: cts.Token);
+                await socialManager.LeaveGroupAsync(communityId, isClub: false, ct: cts.Token);
                 ShowLoading();
             }
             catch (SocialException)
@@ -411,7 +415,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 
         private void ShowShareCommunityDialog()
         {
-            Screens.ShowUitkDialog(new InviteToGroupDialog(communityId, GroupType.COMMUNITY, false), false);
+            Screens.ShowUitkDialog(new InviteToGroupDialog(communityId, GroupType.Community, false), false);
         }
         
         private async Task OpenWebForCommunityDetail()
@@ -479,14 +483,14 @@ namespace Sydenor.UI.UIToolkit.Detail
 
             var multiActionDropdown = new DropdownList(multiActionButton, DropdownWidth, "community-multi-action");
             multiActionDropdown.OptionHeight = DropdownHeight;
-            multiActionDropdown.SetTextIconOptions(options, icons, textColors: textColors);
+            multiActionDropdown.SetTextIconOptions(options, icons, -1, textColors);
             multiActionButton.Clicked(() =>
             {
                 // Moves the dropdown by half its own size minus half the button's resolved size,
                 // plus a fixed extra offset on the vertical axis. For example, a 120×60 button
                 // gives x = 248.5 − 60 = 188.5 and y = 52 − 30 + 10 = 32.
                 multiActionDropdown.PlacementOffset = new Vector2(DropdownHalfWidth - multiActionButton.resolvedStyle.width / 2, DropdownHalfHeight - multiActionButton.resolvedStyle.height / 2 + DropdownHeightOffset);
-                ShowDropdown(multiActionDropdown);
+                ShowDropdown(multiActionDropdown, null);
             }, "community-action-button");
 
             // The index works only because options, icons, colours and handlers are always
@@ -501,7 +505,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 // A null result from the report call is treated as a failure, the same as an
                 // exception.
-                if (await socialManager.CreateReportAsync(ReportSubjectType.COMMUNITY, communityId, reportText) == null)
+                if (await socialManager.CreateReportAsync(ReportSubjectType.Group, communityId, reportText) == null)
                 {
                     SocialReportingUtils.ShowReportErrorToastMessage();
                     return;
@@ -524,7 +528,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             feedPostToScroll = null;
             feedCommentToScroll = null;
             ShowContent();
-            await scrollView.ScrollToItemAndHighlight(scrollTarget, cancellationToken: cts.Token);
+            await scrollView.ScrollToItemAndHighlight(scrollTarget, cts: cts.Token);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)

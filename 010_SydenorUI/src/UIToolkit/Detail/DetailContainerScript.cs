@@ -70,7 +70,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
             return;
         }
 
-        ReloadContainerAsync().AsyncCall(nameof(Reload));
+        ReloadContainerAsync().AsyncCall(memberName: nameof(Reload));
     }
 
     public void InitContainer(IContentContainer contentContainer)
@@ -156,7 +156,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
         IContentContainer result = null;
         try
         {
-            result = await contentProvider.GetContentContainerAsync(containerAddress, refreshCache: true, cancellationToken: token);
+            result = await contentProvider.GetContentContainerAsync(containerAddress, forceLoad: true, ct: token);
             if (result == null)
             {
                 throw new Exception("Content provider returned null container");
@@ -250,7 +250,7 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
 
         // Starting to be visible soon
         deferredLoad = false;
-        ReloadContainerAsync().AsyncCall(nameof(CheckVisibilityForDeferredLoad));
+        ReloadContainerAsync().AsyncCall(memberName: nameof(CheckVisibilityForDeferredLoad));
     }
 
     public virtual void NestedNavigation(

@@ -8,7 +8,6 @@ using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UIToolkit.Common.Elements;
-using Sydenor.UI.UIToolkit.Common.Elements.Button;
 using Sydenor.UI.UIToolkit.Common.Elements.Image;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using UnityEngine.UIElements;
@@ -96,7 +95,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // changes during polling.
             downloadButton.DownloadStatusChanged += (RouteVideoDownloadStatus status) =>
             {
-                var childrenDownloaded = status == RouteVideoDownloadStatus.Downloaded;
+                var childrenDownloaded = status == RouteVideoDownloadStatus.Done;
 
                 downloadedInfo.SetDisplay(childrenDownloaded);
                 this.downloadButton.SetDisplay(!childrenDownloaded);
@@ -152,7 +151,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 invitation.SetDisplay(true);
                 // In the Invited state, data must be an EventInvitationButtonsViewModel; otherwise
                 // the cast gives null and reading FromUserName throws.
-                invitationLabel.text = I18n.Get(((EventType)data.Type == EventType.SoloRide ? "EventInvitationDetailButtonsRaceInfoText" : "EventInvitationDetailButtonsGroupRideInfoText"), (data as EventInvitationButtonsViewModel).FromUserName);
+                invitationLabel.text = I18n.Get(((EventType)data.Type == EventType.Race ? "EventInvitationDetailButtonsRaceInfoText" : "EventInvitationDetailButtonsGroupRideInfoText"), (data as EventInvitationButtonsViewModel).FromUserName);
             } else if (buttonState == EventButtonsController.EventDetailState.CannotJoin) {
                 mainButton.SetDisplay(false);
                 invitation.SetDisplay(false);

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.UrlProvider;
+using RidersPortal = Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
@@ -12,6 +13,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Detail
 {
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 /// <summary>
 /// Header for the friends detail page: shows the title and opens friend management either in an
 /// external browser or as a QR code dialog.

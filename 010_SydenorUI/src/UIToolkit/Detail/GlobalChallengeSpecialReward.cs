@@ -1,4 +1,5 @@
 namespace Sydenor.UI.UIToolkit.Detail;
+using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
 
 using System.Threading.Tasks;
 using UnityEngine.UIElements;
@@ -131,7 +132,7 @@ public class GlobalChallengeSpecialReward : DetailContainerScript
         // another device.
         if (!Sydenor.Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
         {
-            Screens.ShowUitkDialog(new QRDialog(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.Data.WebUrl)), true);
+            Screens.ShowUitkDialog(QRDialog.Create(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(data.Data.WebUrl)), true);
             return;
         }
 

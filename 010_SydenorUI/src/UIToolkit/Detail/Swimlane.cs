@@ -58,7 +58,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // An empty container hides the whole lane, but its contents are still reset below.
             SetDisplay(container.Containers.Count > 0);
             tileList.ClearData();
-            tileList.TileSize = container.PresentationStyle;
+            tileList.TileSize = container.MetaData.PresentationStyle;
             // SetTextOrHide hides the label when the value is null, so missing metadata leaves the
             // title and description hidden.
             title.SetTextOrHide(container.MetaData?.Title?.ToUpper());
@@ -70,7 +70,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 .ToList();
             tileList.SetData(tileViewModels);
             // Unlike the lines above, this reads MetaData without a null check.
-            Root.EnableInClassList("reduced-top-margin", container.MetaData.PresentationStyle == TileSizeType.Tile);
+            Root.EnableInClassList("reduced-top-margin", container.MetaData.PresentationStyle == TileSizeType.Tiny);
             // Only the first remote control of type Button is shown.
             SetRemoteActionButton(container.MetaData.RemoteControls?.FirstOrDefault(x => x.ActionType == RemoteAppActionType.Button));
         }

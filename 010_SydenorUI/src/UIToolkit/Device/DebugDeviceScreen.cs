@@ -14,7 +14,6 @@ using Sydenor.Backend.Training.Physics;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Navigation;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Button = UnityEngine.UIElements.Button;
 using Screen = UnityEngine.Device.Screen;
@@ -151,9 +150,9 @@ namespace Sydenor.UI.UIToolkit.Device
             gearRatioLabel = gearBox.AssertQ<Label>("GearRatio");
 
             gearPlusButton = gearBox.AssertQ<Button>("GearPlus");
-            gearPlusButton.Clicked(() => Applyshift(ShiftAction.Up));
+            gearPlusButton.Clicked(() => Applyshift(ShiftAction.GearHarder));
             gearMinusButton = gearBox.AssertQ<Button>("GearMinus");
-            gearMinusButton.Clicked(() => Applyshift(ShiftAction.Down));
+            gearMinusButton.Clicked(() => Applyshift(ShiftAction.GearEasier));
 
             // Refreshes about three times a second; each refresh also resends the current target
             // to the trainer, not only the labels.
@@ -245,9 +244,9 @@ namespace Sydenor.UI.UIToolkit.Device
             if (ShiftingController != null)
             {
                 // With no resolver the default style is used, which shows the rear index alone.
-                switch (shiftInputResolver?.PreferredStyle ?? ShiftInputResolver.Style.Default)
+                switch (shiftInputResolver?.PreferredStyle ?? ShiftStyle.Sequential)
                 {
-                    case ShiftInputResolver.Style.Default:
+                    case ShiftStyle.Sequential:
                         gearIndexLabel.text = $"{ShiftingController.CurrentGear.RearIndex}";
                         break;
                     default:
@@ -283,14 +282,14 @@ namespace Sydenor.UI.UIToolkit.Device
         private void UpdateWirelessIndicators()
         {
             wirelessIndicatorBluetooth.EnableInClassList("on",
-                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ble) == DeviceAdapterState.Polling);
+                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.BLE) == DeviceAdapterState.On);
             // Checks support first so an adapter state is never read for an unsupported ANT radio.
             wirelessIndicatorAnt.EnableInClassList("on",
                 AntDeviceAdapterFactory.AntPlusSupported
-                && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Ant) == DeviceAdapterState.Polling);
+                && deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.ANT) == DeviceAdapterState.On);
             // The Wi-Fi indicator reflects the simulated-device interface.
             wirelessIndicatorWifi.EnableInClassList("on",
-                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.SimulatedDevice) == DeviceAdapterState.Polling);
+                deviceSetManager.DeviceAdapter.GetState(ConnectionInterface.Simulator) == DeviceAdapterState.On);
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using Sydenor.Backend.FeatureFlags;
 using Sydenor.Backend.Http.UrlProvider;
+using RidersPortal = Sydenor.Backend.Http.UrlProvider.RidersPortal;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Sys;
 using Sydenor.Backend.Translation;
@@ -28,6 +29,7 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Ftp
 {
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class WorkoutFtpSettingsScreen : UitkScreen, IScaling<DashboardScaling>
     {
         /// <summary>
@@ -280,7 +282,7 @@ namespace Sydenor.UI.UIToolkit.Ftp
                 {
                     var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(url.ToString(), I18n.Get("WorkoutSettingsPowerZoneSettings")));
                     // blockStack keeps the QR dialog on top until it is dismissed.
-                    ShowDialog(qrDialog, blockStack: true);
+                    ShowDialog(qrDialog);
                 }
             });
         }

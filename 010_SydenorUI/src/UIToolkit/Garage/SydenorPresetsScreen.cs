@@ -74,7 +74,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             base.LoadViews();
 
             this.backButton = this.root.AssertQ<MenuButton>("BackButton");
-            this.backButton.Set(null, "Images/Vector/icon-arrow-left");
+            this.backButton.Set(null, "Images/Vector/icon-arrow-left", default);
             this.backButton.RegisterCallback<ClickEvent>(_ => this.Close());
             this.backButton.RegisterCallback<NavigationSubmitEvent>(_ => this.Close());
             
@@ -117,7 +117,7 @@ namespace Sydenor.UI.UIToolkit.Garage
         private void ShowCustomPresetsScreen()
         {
             this.Close();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Presets));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.AvatarPresets));
         }
 
         private void ShowGarageScreen()
@@ -247,7 +247,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 await this.SaveUserAvatarPresetAsync(garagePreset);
                 
                 this.Close();
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Presets));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.AvatarPresets));
             }
             catch (Exception e)
             {
@@ -270,7 +270,7 @@ namespace Sydenor.UI.UIToolkit.Garage
             var message = new UserAvatarSetupChangedMessage(
                 newSetup,
                 initialSetup,
-                UserAvatarSetupChangedMessage.Status.Saving);
+                UserAvatarSetupChangedMessage.Status.Started);
             
             // Saving is announced before the backend call so listeners can react straight away;
             // Saved or Failed follows.
@@ -284,7 +284,7 @@ namespace Sydenor.UI.UIToolkit.Garage
                 message = new UserAvatarSetupChangedMessage(
                     newSetup,
                     initialSetup,
-                    UserAvatarSetupChangedMessage.Status.Saved);
+                    UserAvatarSetupChangedMessage.Status.Done);
                 
                 this.messenger.PublishOnUIThread(message);
             }

@@ -17,8 +17,10 @@ using Sydenor.UI.Common.ScreenSystem;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Caliburn.Micro;
 
 namespace Sydenor.UI.UIToolkit.Notifications;
+using Notification = Sydenor.Backend.Notification.Model.Notification;
 
 /// <summary>
 /// Overlay that pages notifications in from the backend and reports the ones the user saw when it

@@ -28,6 +28,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.QuestLog
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Lists the rider's quests with a progress bar and the log's avatar reward. It keeps one of
     /// three views visible (loading, error or content) and rebuilds controller navigation for
@@ -87,12 +89,12 @@ namespace Sydenor.UI.UIToolkit.QuestLog
             statusBar = new StatusBar(root.AssertQ<VisualElement>("StatusBar"));
 
             // Views
-            error = root.AssertQ(dynamic: "dynamic-error-view");
+            error = root.AssertQ(className: "dynamic-error-view");
             {
                 tryAgainButton = error.AssertQ<Button>();
             }
-            loading = root.AssertQ(dynamic: "dynamic-loading");
-            content = root.AssertQ(dynamic: "dynamic-content");
+            loading = root.AssertQ(className: "dynamic-loading");
+            content = root.AssertQ(className: "dynamic-content");
 
             var contentScrollView = root.AssertQ<ScrollView>("ContentScrollView");
             {
@@ -325,7 +327,7 @@ namespace Sydenor.UI.UIToolkit.QuestLog
         public void ShowError()
         {
             content.SetDisplay(false);
-            error.SetDisplay();
+            error.SetDisplay(true);
             loading.SetDisplay(false);
             ReScan();
         }
@@ -334,13 +336,13 @@ namespace Sydenor.UI.UIToolkit.QuestLog
         {
             content.SetDisplay(false);
             error.SetDisplay(false);
-            loading.SetDisplay();
+            loading.SetDisplay(true);
             ReScan();
         }
 
         private void ShowContent()
         {
-            content.SetDisplay();
+            content.SetDisplay(true);
             error.SetDisplay(false);
             loading.SetDisplay(false);
             ReScan();

@@ -19,6 +19,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.Settings
 {
+	using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+	using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
 	public class ActivityBackupsScreen : UitkScreen, IScaling<DashboardScaling>
 	{
 		private ContentMenu contentMenu;
@@ -52,7 +54,7 @@ namespace Sydenor.UI.UIToolkit.Settings
 			itemsList.Clear();
 			
 			// Loading runs in the background; errors are reported under this method's name.
-			Set().AsyncCall(methodName: nameof(LoadViews));
+			Set().AsyncCall(memberName: nameof(LoadViews));
 		}
 
 		private async Task Set()

@@ -38,6 +38,8 @@ using UnityEngine;
 
 namespace Sydenor.UI.UIToolkit.Settings
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
     public class SettingsController : EventAggregatorSubscriber
     {
         private readonly AppSettingsManager            appSettingsManager;
@@ -73,7 +75,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                                   SoundsController soundsController,
                                   TrainingARController arController,
                                   IBffMiscClient bffMiscClient,
-                                  UitkScreen screen) : base(autoSubscribe: true)
+                                  UitkScreen screen) : base(subscribeBeginOnUIThread: true)
         {
             this.appSettingsManager = appSettingsManager;
             this.userSettingsManager = userSettingsManager;
@@ -93,10 +95,10 @@ namespace Sydenor.UI.UIToolkit.Settings
         private async Task FetchHints()
         {
             var hints = await bffMiscClient.GetSettingsHintsAsync();
-            // Hint types that map to SettingsType.None are dropped before building the dictionary.
+            // Hint types that map to SettingsType.Unknown are dropped before building the dictionary.
             // Two hints mapping to the same type would make ToDictionary throw. A null response
             // leaves an empty dictionary, never null.
-            HintsData = hints?.Where(h => h.Type.ConvertToSettingsType() != SettingsType.None).ToDictionary(h => h.Type.ConvertToSettingsType(), h => new SettingsHintData(h)) 
+            HintsData = hints?.Where(h => h.Type.ConvertToSettingsType() != SettingsType.Unknown).ToDictionary(h => h.Type.ConvertToSettingsType(), h => new SettingsHintData(h)) 
                         ?? new Dictionary<SettingsType, SettingsHintData>();
         }
 
@@ -140,7 +142,7 @@ namespace Sydenor.UI.UIToolkit.Settings
                 //If device does not support or block opening external browser, then open a dialog and display QR here
                 var dialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(
                                                  title: I18n.Get("RidersPortalButton").ToUpper(), 
-                                                 stringUrl: publicUrl.ToString()));
+                                                 url: publicUrl.ToString()));
                 screen.ShowDialog(dialog, true); //Show dialog on currently visible screen
             }
         }
@@ -549,7 +551,7 @@ namespace Sydenor.UI.UIToolkit.Settings
         }
 
         public bool ShowDevSection => featureFlagManager.CanShowDevSettings();
-        public bool AllowActivityBackupsScreen() => !Platform.IsTvOs && featureFlagManager.GetBool(FeatureFlag.ActivityBackup);
+        public bool AllowActivityBackupsScreen() => !Platform.IsTvOs && featureFlagManager.GetBool(FeatureFlag.ActivityBackupsManagement);
         public bool ShowRemoteControlSection => !Platform.IsTvOs;
 
         public bool SimulatorEnabled

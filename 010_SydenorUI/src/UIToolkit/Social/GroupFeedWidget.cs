@@ -160,10 +160,10 @@ namespace Sydenor.UI.UIToolkit.Social
             this.groupId = groupId;
             isGroupOwner = isOwner;
             this.canPostInGroup = canPost;
-            // Curated feed: a Feed-type group the user joined but may neither post in nor own.
+            // Curated feed: a community the user joined but may neither post in nor own.
             // Members can read it but get the explanation panel in place of the compose area.
             var isCuratedFeed =
-                groupType == GroupType.Feed
+                groupType == GroupType.Community
                 && isJoined
                 && !canPostInGroup
                 && !isOwner;
@@ -277,7 +277,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 // With no data yet, the pinned post and first page are fetched. Otherwise the next
                 // page is fetched from the stored cursor.
                 var data = groupFeedData != null
-                    ? await socialManager.GetGroupFeedAsync(groupId, cursor: groupFeedData.Cursors?.Next,
+                    ? await socialManager.GetGroupFeedAsync(groupId, after: groupFeedData.Cursors?.Next,
                         limit: loadMoreLimit, ct: ct)
                     : await GetPinnedPostAndFirstItemsAsync(ct);
                 // UI elements are only touched after returning to the main thread.
@@ -414,7 +414,7 @@ namespace Sydenor.UI.UIToolkit.Social
             }
 
             postInputContainer.Text = string.Empty;
-            feedListContainer.SetDisplay();
+            feedListContainer.SetDisplay(true);
 
             var feedItem = new GroupFeedItem(feedListAsset.CloneTree(), feedItemData, Refresh, isGroupOwner);
 
@@ -497,7 +497,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
         private void SetFeedNotAvailableTexts(GroupType groupType, bool curatedFeed, bool fullClubOrMaxRequests)
         {
-            // Group types other than Club and Feed fall through with empty title and description.
+            // Group types other than Club and Community fall through with empty title and description.
             var title = "";
             var description = "";
             switch (groupType)
@@ -517,7 +517,7 @@ namespace Sydenor.UI.UIToolkit.Social
                     }
 
                     break;
-                case GroupType.Feed:
+                case GroupType.Community:
                     if (curatedFeed)
                     {
                         title = I18n.Get("SocialCuratedGroupTitleMessage");

@@ -27,6 +27,8 @@ using UnityEngine.UIElements;
 
 namespace Sydenor.UI.UIToolkit.WeeklyGoals
 {
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     public class WeeklyGoalsScreen: UitkScreen, IScaling<DashboardScaling>, IAddressableScreen
     {
         private CancellationTokenSource cts;
@@ -222,7 +224,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                 }
                 else
                 {
-                    new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show(immediate: true);
+                    new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show();
                 }
             }
             catch (Exception e)
@@ -243,7 +245,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
             }
             else
             {
-                new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show(immediate: true);
+                new Toast(I18n.Get("WeeklyGoalsFailedToClaimReward"), ToastStyle.Error).Show();
             }
         }
 
@@ -292,7 +294,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu);
 
                 contentMenu.NestedNavigation(navigation,
-                    bottom: statusBar);
+                    down: statusBar);
                 navigation.Default = contentMenu;
                 return;
             }
@@ -303,7 +305,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                     down: contentMenu,
                     left: tryAgainButton);
                 contentMenu.NestedNavigation(navigation,
-                    bottom: statusBar.Or(tryAgainButton));
+                    down: statusBar.Or(tryAgainButton));
                 tryAgainButton.Navigation(navigation)
                     .Up(statusBar)
                     .Left(contentMenu);
@@ -314,7 +316,7 @@ namespace Sydenor.UI.UIToolkit.WeeklyGoals
                 down: contentMenu,
                 left: content);
             contentMenu.NestedNavigation(navigation,
-                bottom: statusBar.Or(content),
+                down: statusBar.Or(content),
                 down: content);
 
             // Goal buttons link up and down among themselves; the topmost falls back to the

@@ -7,6 +7,7 @@ using PeldaRia.Utils.Formatters;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.Laps
 {
+    using TimeFormatter = Sydenor.Backend.Utils.TimeFormatter;
     /// <summary>
     /// One lap row; missing measurements show a dash instead of a zero.
     /// </summary>
@@ -60,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Laps
             // average power
             {
                 var avgPowerLabel = root.AssertQ<Label>("AvgPowerLabel");
-                avgPowerLabel.text = lap.HasAvgPower ? Units.FormatPower(lap.AvgPower, UnitFormat.ShortLower).ToUpper() : InvalidValue;
+                avgPowerLabel.text = lap.HasAvgPower ? Units.FormatPower(lap.AvgPower).ToUpper() : InvalidValue;
             }
 
             // workout zone color

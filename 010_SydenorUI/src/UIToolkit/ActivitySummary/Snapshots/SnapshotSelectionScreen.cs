@@ -15,6 +15,7 @@ using Sydenor.UI.UIToolkit.Common.Navigation;
 using Sydenor.UI.UIToolkit.Toasts;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.Backend.Network.Storage.Model;
 
 namespace Sydenor.UI.UIToolkit.ActivitySummary.Snapshots
 {
@@ -188,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Snapshots
             }
             else
             {
-                new Toast(I18n.Get("SumScreenMaxSnapshotsReached"), ToastStyle.Info.With(iconKey: "Images/Vector/icon-snapshot")).Show();
+                new Toast(I18n.Get("SumScreenMaxSnapshotsReached"), ToastStyle.Info.With(iconPath: "Images/Vector/icon-snapshot")).Show();
                 return;
             }
 

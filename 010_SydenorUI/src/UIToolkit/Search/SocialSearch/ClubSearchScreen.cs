@@ -24,9 +24,14 @@ using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
+using Sydenor.UI.UIToolkit.Common.Navigation;
 using Uri=System.Uri;
 namespace Sydenor.UI.UIToolkit.Search.SocialSearch
 {
+    using UIUtils = Sydenor.UI.Common.UIUtils;
+    using QRDialog = Sydenor.UI.UIToolkit.Common.Dialogs.QRDialog;
+    using StatusBar = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status.StatusBar;
+    using ContentMenu = Sydenor.UI.UIToolkit.Common.Elements.Dashboard.ContentMenu;
     /// <summary>
     /// Screen that shows club search results, with paging on scroll and a link to club creation;
     /// the search state itself lives in ClubSearchController.
@@ -208,12 +213,12 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             error.SetDisplay(state == ContentState.Error);
         }
 
-        protected override void SetUpNavigation(UitkNavigation navigationToSet)
+        protected override void SetUpNavigation(INavigationSetup navigationToSet)
         {
             navigationToSet.Default = contentMenu;
 
             statusBar
-                .NestedNavigation(navigationToSet, left: contentMenu, down: UitkNavigationExtensions.OneOf(linkButton, searchField));
+                .NestedNavigation(navigationToSet, left: contentMenu, down: UitkNavigation.NavTarget.OneOf(linkButton, searchField));
 
             linkButton
                 .Navigation(navigationToSet)

@@ -84,7 +84,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         private void ToggleSection()
         {
             var activeOrder = GetActiveSortOrder();
-            var newOrder = activeOrder == SortOrder.desc ? SortOrder.asc : SortOrder.desc;
+            var newOrder = activeOrder == SortOrder.Descending ? SortOrder.Ascending : SortOrder.Descending;
             SetOrderType(newOrder);
         }
 
@@ -96,11 +96,11 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         {
             var state = orderSwitch.value;
             if (state[0])
-                return SortOrder.desc; 
+                return SortOrder.Descending; 
             if (state[1])
-                return SortOrder.asc; 
+                return SortOrder.Ascending; 
 
-            return SortOrder.desc;
+            return SortOrder.Descending;
         }
 
         private void OnOrderSwitchChanged(ToggleButtonGroupState evtNewValue)
@@ -109,7 +109,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
 
             // Only the first active option counts; index 0 gives descending and any other gives
             // ascending.
-            var sortOrder = activeIds[0] == 0 ? SortOrder.desc : SortOrder.asc;
+            var sortOrder = activeIds[0] == 0 ? SortOrder.Descending : SortOrder.Ascending;
             SetOrderType(sortOrder);
         }
         
@@ -141,6 +141,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
                 var button = new SortingScreenButton(
                     sortingButtonTemplate.CloneTree(),
                     sortingKey,
+                    sort.Options,
                     () => SelectedOrderType(sortingKey)
                 );
 
@@ -212,7 +213,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
 
         private void SetOrderType(SortOrder sortOrder)
         {
-            var sortOrderId = sortOrder == SortOrder.desc ? 0 : 1;
+            var sortOrderId = sortOrder == SortOrder.Descending ? 0 : 1;
             SetInitialOrder(sortOrderId);
             // Keeps sort in step with the switch; the switch is set without notify, so the change
             // callback does not run again.
@@ -247,10 +248,10 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
                 sortingItem.UpdateVisualState(sortingButtonKey);
             }
 
-            var orderings = SortSettingsOptions.OrderingSupportPerKey(sortingButtonKey);
+            var orderings = SortSettingsOptions.GetSupportedOrders(sortingButtonKey);
 
             // A key that supports only one order turns the switch off and forces that order.
-            orderingEnabled = orderings.Length == 2;
+            orderingEnabled = orderings.Count == 2;
             orderSwitch.SetEnabled(orderingEnabled);
 
             if (orderingEnabled) return;
@@ -267,7 +268,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         private readonly string sortingKey;
         private bool selected; 
 
-        public SortingScreenButton(VisualElement root, string sortingKey, Action action) : base(root)
+        public SortingScreenButton(VisualElement root, string sortingKey, SortSettingsOptions options, Action action) : base(root)
         {
             this.sortingKey = sortingKey;
             sortingScreenButton = root.AssertQ<Button>("ButtonBackground");
@@ -278,7 +279,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
             });
 
             var label = root.AssertQ<Label>("Label");
-            label.text = SortSettingsOptions.GetSortKeyText(sortingKey);
+            label.text = options.GetSortKeyText(sortingKey);
             
             var icon = root.AssertQ<Image>("Icon");
             icon.vectorImage = Resources.Load<VectorImage>(GetIconPath(sortingKey));
