@@ -68,5 +68,9 @@ namespace UnityEngine.UIElements
         public override int GetHashCode() => HashCode.Combine(m_Value, m_Keyword);
 
         public override string ToString() => m_Keyword == StyleKeyword.Undefined ? m_Value.ToString() : m_Keyword.ToString();
+
+        public StyleBackground(StyleKeyword keyword) : this(default, keyword)
+        {
+        }
     }
 }
