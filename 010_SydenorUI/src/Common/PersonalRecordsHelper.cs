@@ -101,8 +101,5 @@ namespace Sydenor.UI.Common
                 }
             }
         }
-
-        /// <summary>
-        /// The Resources path of the record type's vector icon.
     }
 }
