@@ -1,12 +1,14 @@
 // Stand-in for SimpleFileBrowser.FileBrowser (the in-game file browser): opens no window. Each load
 // dialog answers on the next frame with the next path queued in Answers (by a test or the start),
-// or is cancelled when none is queued; hiding a dialog first drops its answer.
+// or is cancelled when none is queued; hiding a dialog first drops its answer. The browser also
+// comes as a component (the prefab form): Show opens its dialog the same way, and IsOpen and
+// Success tell how the last one ended.
 using System;
 using System.Collections.Generic;
 
 namespace SimpleFileBrowser
 {
-    public static class FileBrowser
+    public class FileBrowser : UnityEngine.MonoBehaviour
     {
         public enum PickMode
         {
@@ -62,6 +64,72 @@ namespace SimpleFileBrowser
                 else
                     onCancel?.Invoke();
             }
+        }
+
+        // A filter of the files the browser lists: a name and the extensions it lets through.
+        public class Filter
+        {
+            public readonly string name;
+            public readonly HashSet<string> extensions;
+
+            public Filter(string name, params string[] extensions)
+            {
+                this.name = name;
+                this.extensions = new HashSet<string>(extensions, StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
+        private static readonly List<Filter> filters = new List<Filter>();
+        private static Filter defaultFilter;
+        private static readonly HashSet<string> excludedExtensions = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        // Whether the component's dialog is open, and whether the last one ended with a path.
+        public static bool IsOpen { get; private set; }
+
+        public static bool Success { get; private set; }
+
+        public static void SetFilters(bool showAllFilesFilter, params Filter[] newFilters)
+        {
+            filters.Clear();
+            filters.AddRange(newFilters);
+        }
+
+        public static void SetDefaultFilter(Filter filter) => defaultFilter = filter;
+
+        public static void SetExcludedExtensions(params string[] extensions)
+        {
+            excludedExtensions.Clear();
+            excludedExtensions.UnionWith(extensions);
+        }
+
+        private Action<string> onPathPicked;
+        private LoadDialog shown;
+
+        public void SetCallback(Action<string> callback) => onPathPicked = callback;
+
+        // Opens the dialog: on the next frame it ends with the next queued path, or is cancelled.
+        public void Show()
+        {
+            IsOpen = true;
+            Success = false;
+            var dialog = ShowLoadDialog(PickMode.Files, false, null, null, null, null);
+            shown = dialog;
+            dialog.SetCallback(path =>
+            {
+                IsOpen = false;
+                Success = true;
+                onPathPicked?.Invoke(path);
+            });
+            dialog.SetCancelCallback(() => IsOpen = false);
+        }
+
+        public void Hide()
+        {
+            if (open == shown)
+                HideDialog();
+            shown = null;
+            IsOpen = false;
+            Success = false;
         }
     }
 }

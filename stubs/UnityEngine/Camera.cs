@@ -69,6 +69,11 @@ namespace UnityEngine
         {
         }
 
+        // The size in pixels of what it draws into: its target texture, else the screen.
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+
         // Width over height of what it draws into.
         public float aspect
         {
@@ -88,5 +93,8 @@ namespace UnityEngine
             float y = local.y * f / local.z;
             return new Vector3(x * 0.5f + 0.5f, y * 0.5f + 0.5f, local.z);
         }
+
+        // Whether it projects without perspective; the projection matrix is not changed by it here.
+        public bool orthographic { get; set; }
     }
 }

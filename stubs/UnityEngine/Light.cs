@@ -15,5 +15,7 @@ namespace UnityEngine
         public LightShadows shadows { get; set; } = LightShadows.None;
 
         public int renderingLayerMask { get; set; } = 1;
+
+        public int cullingMask { get; set; } = -1;
     }
 }

@@ -114,6 +114,8 @@ namespace UnityEngine
             return current + Math.Sign(target - current) * maxDelta;
         }
 
+        public const float Infinity = float.PositiveInfinity;
+
         public static int Max(params int[] values)
         {
             if (values.Length == 0)

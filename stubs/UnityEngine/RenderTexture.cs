@@ -26,6 +26,12 @@ namespace UnityEngine
             pixels = null;
         }
 
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+            : this(width, height, depth)
+        {
+            this.format = format;
+        }
+
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, int mipCount) : this(width, height, depth)
         {
             this.format = format;

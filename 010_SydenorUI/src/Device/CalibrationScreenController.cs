@@ -52,30 +52,30 @@ namespace Sydenor.UI.Device
 					screen.SetStatus("Not calibrated yet");
 					break;
 
-				case RollDownCalibrationStatus.WarmingUp:
+				case RollDownCalibrationStatus.WarmUp:
 					// The range is inclusive at both ends; the countdown is shown only while the
 					// speed is inside it.
 					var inRange = controller.Parameters.RequiredSpeedMin <= controller.CalibrationSpeed && controller.CalibrationSpeed <= controller.Parameters.RequiredSpeedMax;
 
 					screen.SetStatus("Calibration warm up\n" +
 									 $"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric)[0]} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"{(inRange ? "Continue next " + TimeFormatter.Format(controller.TimeToFinishKeepSpeed.TotalSeconds) + " seconds" : "")}");
+									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric).Item1} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n" +
+									 $"{(inRange ? "Continue next " + global::PeldaRia.Utils.Formatters.TimeFormatter.Format(controller.TimeToFinishKeepSpeed.TotalSeconds) + " seconds" : "")}");
 					break;
 
 				case RollDownCalibrationStatus.Initializing:
 					screen.SetStatus("Initializing calibration\n" +
 									 $"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n" +
-									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric)[0]} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n");
+									 $"Keep speed in range {controller.Parameters.RequiredSpeedMin.FormatSpeedParts(UnitSystem.Metric).Item1} - {controller.Parameters.RequiredSpeedMax.FormatSpeed(UnitSystem.Metric)}\n");
 					break;
 
-				case RollDownCalibrationStatus.InProcess:
+				case RollDownCalibrationStatus.InProgress:
 					screen.SetStatus(
 						"Stop pedalling, calibration in progress\n" +
 						$"Current speed: {controller.CalibrationSpeed.FormatSpeed(UnitSystem.Metric)}\n");
 					break;
 
-				case RollDownCalibrationStatus.Completed:
+				case RollDownCalibrationStatus.Success:
 					screen.SetStatus("Calibration succeeded, exit the screen");
 					break;
 

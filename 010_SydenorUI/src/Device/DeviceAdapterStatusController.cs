@@ -8,6 +8,7 @@ using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.UIToolkit.Toasts;
 using PeldaRia.Utils;
+using PeldaRia.Utils.Clocks;
 using UnityEngine;
 using TimeSpan = System.TimeSpan;
 
@@ -36,18 +37,18 @@ namespace Sydenor.UI.Device
 
         private void Update()
         {
-            if (Clocks.Clock.SecondsSince(updateTimestamp) < 10)
+            if (Clock.SecondsSince(updateTimestamp) < 10)
             {
                 return;
             }
 
-            updateTimestamp = Clocks.Clock.Now;
+            updateTimestamp = Clock.Now;
             
             // A missing adapter counts as not working, as null never equals ON.
-            var bleDoesNotWork = bleDeviceAdapter?.State != DeviceAdapterState.ON;
+            var bleDoesNotWork = bleDeviceAdapter?.State != DeviceAdapterState.On;
             // The ANT+ adapter only counts as failed when some known device uses the ANT
             // interface.
-            var antDoesNotWork = antDeviceAdapter?.State != DeviceAdapterState.ON && deviceAdapter.GetDevices().Any(d => d.DeviceInfo.Interface == ConnectionInterface.Ant);
+            var antDoesNotWork = antDeviceAdapter?.State != DeviceAdapterState.On && deviceAdapter.GetDevices().Any(d => d.DeviceInfo.Interface == ConnectionInterface.ANT);
 
             if (antDoesNotWork && bleDoesNotWork)
             {

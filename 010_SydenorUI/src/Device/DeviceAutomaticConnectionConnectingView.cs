@@ -1,5 +1,4 @@
 using System;
-using Sydenor.Backend.Analytics.Services;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
@@ -70,7 +69,7 @@ namespace Sydenor.UI.Device
 				base.transform, "SkipSearchButton", 
 				ButtonStyles.Tertiary.Large, 
 				I18n.Get("AutoConnectScreenSkip"), 
-				onClick: delegate
+				action: delegate
 				{
 					SelectManuallyButtonAction?.Invoke();
 				});

@@ -6,7 +6,6 @@ using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Buttons;
 using PeldaRia.UI;
-using PeldaRia.UI.Sys.Factories;
 using PeldaRia.Utils;
 using UnityEngine;
 
@@ -56,7 +55,7 @@ namespace Sydenor.UI.Device
             unitLabel.Height = ValueHeight;
             unitLabel.Alignment = TextAnchor.MiddleLeft;
 
-            ChangeButton = ButtonFactory.Design3.Create(transform, "ChangeButton", ButtonStyles.Secondary.Large, onClick: () => {
+            ChangeButton = ButtonFactory.Design3.Create(transform, "ChangeButton", ButtonStyles.Secondary.Large, action: () => {
                 ChangeDeviceAction?.Invoke(Type);
             });
 

@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.Buttons;
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Device;
@@ -35,7 +36,7 @@ namespace Sydenor.UI.Device
         public override int GetHeight()
         {
             // The title bar is 100 high on mobile and 152 elsewhere.
-            return PeldaRia.Common.Platform.IsMobile ? 100 : 152;
+            return global::PeldaRia.Common.Platform.IsMobile ? 100 : 152;
         }
 
         protected override void Awake()
@@ -57,7 +58,7 @@ namespace Sydenor.UI.Device
             // Replaces the base close button with the larger dark variant and keeps the same close
             // action.
             Destroy(CloseButton.gameObject);
-            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, sprite: Resources.Load<Sprite>("Images/Design3/icon-close"), onClick: () => {
+            CloseButton = ButtonFactory.Design3.Create(transform, "CloseButton", ButtonStyles.Close.LargeDark, icon: Resources.Load<Sprite>("Images/Design3/icon-close"), action: () => {
                 CloseButtonAction?.Invoke();
             });
 
@@ -84,8 +85,8 @@ namespace Sydenor.UI.Device
                 RemoteControllersButton = ButtonFactory.Design3.Create(transform, nameof(RemoteControllersButton), 
                     ButtonStyles.Tertiary.DevicesTitleBar,
                     I18n.Settings.Get("remoteControllersNone").ToUpper(),
-                    sprite: Resources.Load<Sprite>("Images/Design3/icon-controller-small"),
-                    onClick: () => {
+                    icon: Resources.Load<Sprite>("Images/Design3/icon-controller-small"),
+                    action: () => {
                         Controller.RemoteControllersButtonAction?.Invoke();
                     });
                 RemoteControllersButton.GetAnalytics().Init("devices-title-view-open-remote-controller-screen", "devices-title-view-remote-controllers-button");
@@ -167,14 +168,14 @@ namespace Sydenor.UI.Device
         {
             switch (value)
             {
-                case DeviceAdapterState.Searching:
-                case DeviceAdapterState.AutoConnect:
+                case DeviceAdapterState.Unavailable:
+                case DeviceAdapterState.NotReady:
                     indicator.DeviceStatus = IndicatorViewStatus.Disconnected;
                     break;
-                case DeviceAdapterState.Turning:
+                case DeviceAdapterState.On:
                     indicator.DeviceStatus = IndicatorViewStatus.Connected;
                     break;
-                // Any adapter state other than Searching, AutoConnect or Turning throws, and this
+                // Any adapter state other than Unavailable, NotReady or On throws, and this
                 // runs every frame from Update.
                 default: throw new ArgumentOutOfRangeException("value", value, null);
             }

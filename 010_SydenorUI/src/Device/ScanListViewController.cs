@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sydenor.Backend;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Device.Messages;
-using Sydenor.Backend.SydenorApplication.Controller;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Device;
@@ -168,7 +167,7 @@ namespace Sydenor.UI.Device
                 return;
             }
 
-            if (type == DeviceSourceType.Trainer && info.SupportedAttributes.Contains(SydenorAttribute.RemoteControl))
+            if (type == DeviceSourceType.CyclingControllable && info.SupportedSourceTypes.HasFlag(DeviceSourceType.RemoteControl))
             {
                 // Do not show remote control option for simulation
                 return;
@@ -234,9 +233,9 @@ namespace Sydenor.UI.Device
                 // A PowerSource assignment clears the Trainer source. An ArgumentException means
                 // the device was rejected for this type.
                 deviceSetManager.SetSource(type, device);
-                if (type == DeviceSourceType.PowerSource)
+                if (type == DeviceSourceType.CyclingPower)
                 {
-                    deviceSetManager.SetSource(DeviceSourceType.Trainer, null);
+                    deviceSetManager.SetSource(DeviceSourceType.CyclingControllable, null);
                 }
 
                 return true;
@@ -250,7 +249,7 @@ namespace Sydenor.UI.Device
                         Id          = NotificationToastId,
                         CloseButton = false
                     }
-                    .Show(waitForOnScreen: true);
+                    .Show();
                 view.DeselectItem(new ListViewPath(0, Data.IndexOf(device.DeviceInfo)));
                 SelectSourceTypeDeviceItem();
                 log.Warn(e, e.Message);
@@ -284,7 +283,7 @@ namespace Sydenor.UI.Device
                         Id          = NotificationToastId,
                         CloseButton = false
                     }
-                    .Show(waitForOnScreen: true);
+                    .Show();
 
                 return;
             }
@@ -298,7 +297,7 @@ namespace Sydenor.UI.Device
             }
 
             pendingConnectionDevice = device;
-            OnConnectingDeviceChanged?.Invoke(pendingConnectionDevice, DeviceConnectionChangeReason.Started);
+            OnConnectingDeviceChanged?.Invoke(pendingConnectionDevice, DeviceConnectionChangeReason.Connecting);
         }
         
         public void Handle(DeviceConnectionStatusChangedMessage message)
@@ -341,8 +340,8 @@ namespace Sydenor.UI.Device
                     }
                     break;
 
-                case DeviceConnectionStatus.Failed:
-                case DeviceConnectionStatus.Unavailable:
+                case DeviceConnectionStatus.ErrorOccurred:
+                case DeviceConnectionStatus.NotPaired:
                     deviceSetManager.ReleaseRemovedDevices();
 
                     new Toast(
@@ -354,7 +353,7 @@ namespace Sydenor.UI.Device
                             Id          = NotificationToastId,
                             CloseButton = false
                         }
-                        .Show(waitForOnScreen: true);
+                        .Show();
 
                     view.DeselectItem(new ListViewPath(0, Data.IndexOf(pendingConnectionDevice.DeviceInfo)));
                     SelectSourceTypeDeviceItem();
@@ -367,8 +366,8 @@ namespace Sydenor.UI.Device
             
             OnConnectingDeviceChanged?.Invoke(null,
                 pendingConnectionDevice.ConnectionStatus == DeviceConnectionStatus.Connected
-                    ? DeviceConnectionChangeReason.Success
-                    : DeviceConnectionChangeReason.Fail);
+                    ? DeviceConnectionChangeReason.Connected
+                    : DeviceConnectionChangeReason.Failed);
 
             pendingConnectionDevice = null;
         }
@@ -386,7 +385,7 @@ namespace Sydenor.UI.Device
             view.DeselectItem(new ListViewPath(0, Data.IndexOf(info)));
             SelectSourceTypeDeviceItem();
             deviceSetManager.ReleaseRemovedDevices();
-            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Cancel);
+            OnConnectingDeviceChanged?.Invoke(null, DeviceConnectionChangeReason.Canceled);
         }
 
         #region Analytics

@@ -1,3 +1,4 @@
+using Sydenor.UI.UIToolkit.Training;
 using System;
 using Sydenor.Backend;
 using PeldaRia.UI.Controller;
@@ -35,30 +36,30 @@ namespace Sydenor.UI.Device
         /// Returns the value and unit parts; None gives two nulls, Distance and unlisted values
         /// throw.
         /// </summary>
-        public static string[] FormatAttributeParts(this UiSydenorAttribute attribute, double value, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string[] FormatAttributeParts(this UiSydenorAttribute attribute, double value, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
                 case UiSydenorAttribute.None:
                     return new string[2];
                 case UiSydenorAttribute.HeartRate:
-                    return Backend.Utils.Units.FormatHeartRateParts(value);
+                    return Backend.Utils.Units.FormatHeartRateParts(value).ToArray();
                 case UiSydenorAttribute.Cadence:
-                    return Backend.Utils.Units.FormatCadenceParts(value);
+                    return Backend.Utils.Units.FormatCadenceParts(value).ToArray();
                 case UiSydenorAttribute.Speed:
                     // Speed is formatted with one decimal place in the user's unit system.
-                    return Backend.Utils.Units.FormatSpeedParts(value, unitSystem, 1);
+                    return Backend.Utils.Units.FormatSpeedParts(value, unitSystem, 1).ToArray();
                 case UiSydenorAttribute.Power:
-                    return Backend.Utils.Units.FormatPowerParts(value);
+                    return Backend.Utils.Units.FormatPowerParts(value).ToArray();
               
                 case UiSydenorAttribute.PowerZone:
                 case UiSydenorAttribute.HeartRateZone:
                     // Zone values are truncated to int, so 3.7 shows as zone 3.
-                    return Backend.Utils.Units.FormatZoneParts((int)value);
+                    return Backend.Utils.Units.FormatZoneParts((int)value).ToArray();
                 case UiSydenorAttribute.Ftp:
-                    return Backend.Utils.Units.FormatFtpParts(value);
+                    return Backend.Utils.Units.FormatFtpParts(value).ToArray();
                 case UiSydenorAttribute.Slope:
-                    return Backend.Utils.Units.FormatSlopeParts(value, false);
+                    return Backend.Utils.Units.FormatSlopeParts(value, false).ToArray();
                 case UiSydenorAttribute.Distance:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);
@@ -69,7 +70,7 @@ namespace Sydenor.UI.Device
         /// Returns only the value text; None gives null and Distance takes the first part of the
         /// distance parts.
         /// </summary>
-        public static string FormatAttributeValue(this UiSydenorAttribute attribute, double value, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string FormatAttributeValue(this UiSydenorAttribute attribute, double value, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
@@ -93,7 +94,7 @@ namespace Sydenor.UI.Device
                 case UiSydenorAttribute.Slope:
                     return Backend.Utils.Units.FormatSlope(value);
                 case UiSydenorAttribute.Distance:
-                    return Backend.Utils.Units.FormatDistanceParts(value, unitSystem, null, false)[0];
+                    return Backend.Utils.Units.FormatDistanceParts(value, unitSystem, null, false).Item1;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);
             }
@@ -102,28 +103,28 @@ namespace Sydenor.UI.Device
         /// <summary>
         /// Returns only the unit; None gives null, Distance and unlisted values throw.
         /// </summary>
-        public static string FormatAttributeUnit(this UiSydenorAttribute attribute, PeldaRia.Utils.Units.UnitSystem unitSystem = PeldaRia.Utils.Units.UnitSystem.Metric)
+        public static string FormatAttributeUnit(this UiSydenorAttribute attribute, global::PeldaRia.Utils.Units.UnitSystem unitSystem = global::PeldaRia.Utils.Units.UnitSystem.Metric)
         {
             switch (attribute)
             {
                 case UiSydenorAttribute.None:
                     return null;
                 case UiSydenorAttribute.HeartRate:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.HeartRate);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.BeatsPerMinute);
                 case UiSydenorAttribute.Cadence:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Cadence);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.RevolutionsPerMinute);
                 case UiSydenorAttribute.Speed:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == PeldaRia.Utils.Units.UnitSystem.Metric ? PeldaRia.Utils.Units.Unit.Kph : PeldaRia.Utils.Units.Unit.Mph);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(unitSystem == global::PeldaRia.Utils.Units.UnitSystem.Metric ? global::PeldaRia.Utils.Units.Unit.KilometersPerHour : global::PeldaRia.Utils.Units.Unit.MilesPerHour);
                 case UiSydenorAttribute.Power:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Power);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 case UiSydenorAttribute.PowerZone:
                 case UiSydenorAttribute.HeartRateZone:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Zone);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Zone);
                 case UiSydenorAttribute.Ftp:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Watt);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 // Slope returns the Watt unit here.
                 case UiSydenorAttribute.Slope:
-                    return PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(PeldaRia.Utils.Units.Unit.Watt);
+                    return global::PeldaRia.Utils.Formatters.UnitFormatter.FormatUnit(global::PeldaRia.Utils.Units.Unit.Watt);
                 case UiSydenorAttribute.Distance:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(attribute), attribute, null);

@@ -1,3 +1,4 @@
+using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.UI.Common.Consts;
 using UnityEngine;
@@ -6,18 +7,18 @@ namespace Sydenor.UI.Friend
 {
     public static class FriendUiExtensions
     {
-        public static Color GetOnlineStateColor(this FriendOnlineState onlineState)
+        public static Color GetOnlineStateColor(this UserOnlineState onlineState)
         {
-            // Only the active states (Active, Recording, JoinFreeRide, JoinRace) show the positive
+            // Only the active states (Online, InTraining, InEvent, InWorkout) show the positive
             // colour. Unknown, Offline and any future state fall back to the warning colour.
             return onlineState switch
             {
-                FriendOnlineState.Unknown => Colors.Design3.Text.Warning,
-                FriendOnlineState.Active => Colors.Design3.Text.Positive,
-                FriendOnlineState.Recording => Colors.Design3.Text.Positive,
-                FriendOnlineState.JoinFreeRide => Colors.Design3.Text.Positive,
-                FriendOnlineState.JoinRace  => Colors.Design3.Text.Positive,
-                FriendOnlineState.Offline  => Colors.Design3.Text.Warning,
+                UserOnlineState.Unknown => Colors.Design3.Text.Warning,
+                UserOnlineState.Online => Colors.Design3.Text.Positive,
+                UserOnlineState.InTraining => Colors.Design3.Text.Positive,
+                UserOnlineState.InEvent => Colors.Design3.Text.Positive,
+                UserOnlineState.InWorkout  => Colors.Design3.Text.Positive,
+                UserOnlineState.Offline  => Colors.Design3.Text.Warning,
                 _  => Colors.Design3.Text.Warning,
             };
         }

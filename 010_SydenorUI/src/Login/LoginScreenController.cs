@@ -1,3 +1,6 @@
+using Sydenor.Http.Auth.Exceptions;
+using Sydenor.Http.Exceptions;
+using Sydenor.UI.Common.Styles;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -5,8 +8,6 @@ using System.Threading.Tasks;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.Analytics;
-using Sydenor.Backend.Http.RequestManager.Exceptions;
-using PeldaRia.Utils.Data;
 using Sydenor.Backend.Auth.OAuth2;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Auth.Model;
@@ -101,14 +102,14 @@ namespace Sydenor.UI.Login
                 var userProfile = await loginManager.LoginUserByFirebaseUid(firebaseUid);
                 // Yields one more time before the success path continues.
                 await Task.Delay(1);
-                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.CRM, userProfile).AsyncCall();
+                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.EmailPass, userProfile).AsyncCall();
                 FinishLogin();
             }
             catch
             {
                 screen.ReloadUserList();
 
-                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.CRM).AsyncCall();
+                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.EmailPass, null).AsyncCall();
                 screen.ShowErrorToastMessage("LoginCheckEmailError");
             }
         }
@@ -179,13 +180,13 @@ namespace Sydenor.UI.Login
                 }
                 var userProfile = await loginManager.LoginByPassword(userEmail, password, rememberMe);
                 
-                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.OAuth, userProfile).AsyncCall();
+                loginAnalyticsEventManager.SendLoginSucceededAsync(AuthType.UserId, userProfile).AsyncCall();
                 FinishLogin();
             }
             catch(Exception e)
             {
                 OAuthProviderExceptionHandling(e, LoginType.CredentialsLogin);
-                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.OAuth, e.ToAnalyticReasonMessage()).AsyncCall();
+                loginAnalyticsEventManager.SendLoginFailedAsync(AuthType.UserId, e.ToAnalyticReasonMessage()).AsyncCall();
                 LoginWithEmailFailed?.Invoke();
             }
         }

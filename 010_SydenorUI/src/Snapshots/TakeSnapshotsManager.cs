@@ -56,7 +56,7 @@ namespace Sydenor.UI.Snapshots
         /// </summary>
         public void SetNewSession(Guid sessionId, ITraining training, ScreenshotMaker screenshotMaker, TrainingARController arController, ActivityTrainingType activityTrainingType)
         {
-            canTakeAutomaticSnapshot = activityTrainingType != ActivityTrainingType.Ergometer && userSettingsManager.GetLocalSettings().AutomaticSnapshotsEnabled;
+            canTakeAutomaticSnapshot = activityTrainingType != ActivityTrainingType.PowerControlWorkout && userSettingsManager.GetLocalSettings().AutomaticSnapshotsEnabled;
             currentSessionId = sessionId;
             currentTraining = training;
             currentScreenshotMaker = screenshotMaker;
@@ -84,7 +84,7 @@ namespace Sydenor.UI.Snapshots
                 return false;
             }
 
-            var info = autoSnapshot ? SnapshotImageInfo.CreateAutoSnapshot(screenshot, currentSessionId) : SnapshotImageInfo.CreateManualSnapshot(screenshot, currentSessionId);
+            var info = autoSnapshot ? await SnapshotImageInfo.CreateAutoSnapshotAsync(screenshot, currentSessionId) : await SnapshotImageInfo.CreateManualSnapshotAsync(screenshot, currentSessionId);
             return await snapshotManager.UploadSnapshot(info);
         }
 

@@ -1,3 +1,5 @@
+using Sydenor.Backend.User;
+using PeldaRia.Utils.Threading;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -8,11 +10,6 @@ using BelsadexForUnity;
 using MPCommon.Model;
 using PeldaRia.AR;
 using PeldaRia.Assetbundles;
-using PeldaRia.Fitness;
-using PeldaRia.SDServer_Support.Json;
-using PeldaRia.UnityComponents;
-using PeldaRia.UnityComponents.UIHelpers.UIToolkit;
-using PeldaRia.UnityComponents.Video;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Clocks;
 using PeldaRia.GeoMaths;
@@ -20,12 +17,10 @@ using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.AR.Avatar;
-using Sydenor.Backend.Conversions;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Multiplayer.Model;
 using Sydenor.Backend.Multiplayer.Message;
 using Sydenor.Backend.Network;
-using Sydenor.Backend.Network.Rest;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
@@ -41,19 +36,15 @@ using Sydenor.Backend.Utils;
 using Sydenor.Backend.Training.Settings;
 using Sydenor.Backend.User.Settings;
 using Sydenor.Backend.Avatar;
-using Sydenor.Backend.Configuration;
 using Sydenor.Backend.FeatureFlags;
 using Sydenor.Backend.Translation;
-using Sydenor.Backend.Analytics;
 using Sydenor.Backend.AnalyticsNew.Model;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Logging.Metrics;
-using Sydenor.Backend.Routes;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Sys;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.Sys.RemoteAnalytics.Basic;
-using Sydenor.UI.Sys.RemoteAnalytics.Basic.Events;
 using Sydenor.UI.Training;
 using Sydenor.UI.Training.AR;
 using Sydenor.UI.UIToolkit;
@@ -117,9 +108,9 @@ namespace Sydenor.UI.Spectator
                 : double.NaN;
         private bool VirtualGroupRideLeaderExists => virtualGroupLeaderRiderId > -1;
 
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Spectator;
-        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.FollowingMainRider;
-        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.FollowingMainRider;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Watch;
+        public RideScreenVariant MainWidgetScreenVariant => RideScreenVariant.Route;
+        public RideScreenVariant NearbyRidersWidgetScreenVariant => RideScreenVariant.Route;
 
         public override void Initialize(TrainingScreenSettings trainingScreenSettings, CancellationToken ct,
             Action<TrainingPreparedResult, TrainingScreen> prepareFinished)
@@ -152,29 +143,29 @@ namespace Sydenor.UI.Spectator
                     tr => { ShowTeleportToast(tr); }));
             }
 
-            signalRAppStateProvider?.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Spectating);
-            JoinRideChatAsync(RideChatMode.Spectator).AsyncCall(nameof(Initialize));
+            signalRAppStateProvider?.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Active);
+            JoinRideChatAsync(RideChatMode.Spectator).AsyncCall(memberName: nameof(Initialize));
         }
 
         private void ShowTeleportToast(TeleportResult result)
         {
             if (result != TeleportResult.Success)
             {
-                new Toast(I18n.Get("TeleportToFriendFailedErrorMessage"), ToastStyle.Warning).Show(throttle: true);
+                new Toast(I18n.Get("TeleportToFriendFailedErrorMessage"), ToastStyle.Warning).Show(hideDuplicates: true);
             }
         }
 
         public override void Close()
         {
             base.Close();
-            if (arController != null && arController.PassedPanorama)
+            if (trainingARController != null && trainingARController.PassedPanorama)
             {
                 panoramaUsedEventDataCollector
                     .withRouteId(RouteData.Id)
                     .withAllowPanorama(userSettingsManager.GetRemoteSettings().AllowPanorama)
                     .withMode(AnalyticPanoramaModeType.Spectator)
                     .SendAsync()
-                    .AsyncCall(nameof(Close));
+                    .AsyncCall(memberName: nameof(Close));
             }
 
             if (networkController != null)
@@ -190,7 +181,7 @@ namespace Sydenor.UI.Spectator
 
             signalRAppStateProvider?.EndTrainingSessionState();
             EndFrameRateMonitoring();
-            SendPerformanceAndTrainingAnalyticEventsAsync().AsyncCall(nameof(Close));
+            SendPerformanceAndTrainingAnalyticEventsAsync().AsyncCall(memberName: nameof(Close));
         }
 
         private async Task SendPerformanceAndTrainingAnalyticEventsAsync()
@@ -211,8 +202,8 @@ namespace Sydenor.UI.Spectator
 
         private void Start()
         {
-            Screen.Init(settings, ridersController, networkController, careerManager, eventFinish, customizationManager,
-                userSettingsManager, trainingContext);
+            Screen.Init(settings, ridersUpdateResolver, networkController, careerManager, eventFinish, customizationManager,
+                userSettingsManager, rideChatController);
             if (VirtualGroupRideLeaderExists)
             {
                 FollowVirtualGroupRideLeader();
@@ -228,17 +219,17 @@ namespace Sydenor.UI.Spectator
             base.Update();
             networkController?.Update();
             CheckRidersCount();
-            if (arController != null)
+            if (trainingARController != null)
             {
                 // The AR scene only runs in an online event whose start time has passed; before
                 // the start, and in free rides, it stays paused.
                 if (IsOnlineRace && OnlineRaceTime > 0)
                 {
-                    arController.Resume();
+                    trainingARController.Resume();
                 }
                 else
                 {
-                    arController.Pause();
+                    trainingARController.Pause();
                 }
             }
 
@@ -262,17 +253,17 @@ namespace Sydenor.UI.Spectator
 
             var leaderId = GroupRide?.LeaderId;
             // Leaves -1 when there is no group ride leader or the leader is not among the riders.
-            var leaderRiderId = ridersController.GetRiderWithFirebaseUid(leaderId)?.Id ?? -1;
-            ridersController.Update(followedRiderId, leaderRiderId, false, arController != null ? arController.ArRiders.Keys : null);
+            var leaderRiderId = ridersUpdateResolver.GetRiderWithFirebaseUid(leaderId)?.Id ?? -1;
+            ridersUpdateResolver.Update(followedRiderId, leaderRiderId, false, trainingARController != null ? trainingARController.ArRiders.Keys : null);
             CheckFirstRiderFollowing();
             // From 45 seconds before the start onward (OnlineRaceTime is negative before the
             // start), idle animations are locked. The lock is never released here.
-            if (EventData != null && arController != null && -OnlineRaceTime < 45)
+            if (EventData != null && trainingARController != null && -OnlineRaceTime < 45)
             {
-                arController.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
 
-            signalRAppStateProvider?.UpdateTrainingRideData(FollowedRider, ridersController.SortedRiders);
+            signalRAppStateProvider?.UpdateTrainingRideData(FollowedRider, ridersUpdateResolver.SortedRiders);
         }
 
         protected override void InitVideo()
@@ -286,7 +277,7 @@ namespace Sydenor.UI.Spectator
 
         void IHandle<CompAppActionMessage>.Handle(CompAppActionMessage message)
         {
-            if (message.Action == CompAppIncomingActionType.Quit)
+            if (message.Action == CompAppIncomingActionType.Stop)
             {
                 Close();
             }
@@ -334,7 +325,7 @@ namespace Sydenor.UI.Spectator
 
         public IList<IRouteRider> GetRidersList()
         {
-            return ridersController.SortedRiders.Where(r => !r.IsAtFinish).ToList();
+            return ridersUpdateResolver.SortedRiders.Where(r => !r.IsAtFinish).ToList();
         }
 
         private void RequestEventFinishResults()
@@ -383,7 +374,7 @@ namespace Sydenor.UI.Spectator
             // Removed from both the local map and the riders controller so the two lists stay in
             // step.
             riders.Remove(rider.Id);
-            ridersController.RemoveRider(rider.Id);
+            ridersUpdateResolver.RemoveRider(rider.Id);
             // If the followed rider leaves, the view moves to the rider closest on the route. With
             // no one left it follows -1.
             if (followedRiderId == rider.Id)
@@ -437,7 +428,7 @@ namespace Sydenor.UI.Spectator
 
             // A preset forced by the event takes precedence over the one from the group ride, and
             // it applies to both the saved and the fallback avatar.
-            var forcedPresetId = rider.Gender == Gender.Female
+            var forcedPresetId = rider.Gender == UserGender.Female
                 ? settings.EventData?.ForcePresetFemaleId ?? settings.GroupRide?.ForcePresetFemaleId
                 : settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId;
 
@@ -459,7 +450,7 @@ namespace Sydenor.UI.Spectator
             // Dictionary.Add throws on a duplicate id, which is why callers create ids through
             // GenerateRiderId.
             riders.Add(rider.Id, rider);
-            ridersController.AddRider(rider);
+            ridersUpdateResolver.AddRider(rider);
         }
 
         private void InitNetworkController(MultiplayerServerInfo serverInfo)
@@ -502,10 +493,10 @@ namespace Sydenor.UI.Spectator
 
         private float GetFrameForSkip(IRouteRider rider)
         {
-            if (arController != null)
+            if (trainingARController != null)
             {
                 var playerPos =
-                    TrainingARController.GetCameraFollowDistance(arController.RiderCameraDistance);
+                    TrainingARController.GetCameraFollowDistance(trainingARController.RiderCameraDistance);
                 // With AR the camera sits behind the rider. The video is sought to the rider's lap
                 // distance minus the camera follow distance, clamped at 0: a rider at 50 m with a
                 // 120 m follow distance gives frame 0.
@@ -591,7 +582,7 @@ namespace Sydenor.UI.Spectator
                 return;
             }
             
-            if (featureFlagProvider.GetBool(FeatureFlag.WithoutBanningRestrictions))
+            if (featureFlagManager.GetBool(FeatureFlag.DisableAnticheatSupport))
             {
                 return;
             }
@@ -606,7 +597,7 @@ namespace Sydenor.UI.Spectator
             // replaced by the nearest rider.
             NetworkController_RiderRemoved(bannedUser);
             
-            Screen.HandleUserBanned(message.UserName);
+            Screen.HandleUserBanned(message.UserName, message.IsMainRider);
         }
         
         /// <summary>

@@ -6,83 +6,42 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 
 using MPCommon.Model;
-using MPCommon.Sys.Trajectory.Remap.Model;
 using Newtonsoft.Json;
 using NLog;
-using PolyglotConfigurationUtils;
 using Sydenor.Backend;
-using Sydenor.Backend.AppUI.InputController;
-using Sydenor.Backend.Career.CareerManager;
-using Sydenor.Backend.Career.Models;
+using static Sydenor.Backend.Career.CareerManager;
 using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.Common;
-using Sydenor.Backend.Configuration;
 using Sydenor.Backend.Event;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Multiplayer.Model;
-using Sydenor.Backend.Multiplayer.Service;
 using Sydenor.Backend.Network;
 using Sydenor.Backend.Network.SignalR.AppState;
-using Sydenor.Backend.OnlyOffice.Model.OnlyOfficeMessages;
-using Sydenor.Backend.OnlyOffice.Service;
 using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.Snapshots;
 using Sydenor.Backend.Snapshots.Model;
-using Sydenor.Backend.SpotifyPlayer;
-using Sydenor.Backend.Sys.Event.Screen;
-using Sydenor.Backend.Sys.GhostRider;
-using Sydenor.Backend.Sys.PlatformCasting;
 using Sydenor.Backend.Training;
-using Sydenor.Backend.Training.Common;
-using Sydenor.Backend.Training.Media;
 using Sydenor.Backend.Training.Settings;
-using Sydenor.Backend.Training.Trajectory;
-using Sydenor.Backend.Tunnel.Collapsing;
-using Sydenor.Backend.Tunnel.Expanding;
 using Sydenor.Backend.Updater;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils.DateTimeHelper;
-using Sydenor.MPSystem;
-using Sydenor.System.AppCommandProcessor.Commands;
-using Sydenor.System.AppCommandProcessor.Controllers;
 using Sydenor.UI.Common;
-using Sydenor.UI.Common.Components.MapControllerComponent;
 using Sydenor.UI.Common.Dialog;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.Toast;
-using Sydenor.UI.Common.Transitions;
-using Sydenor.UI.Common.Utils;
-using Sydenor.UI.Composers.Common;
-using Sydenor.UI.Composers.Constants;
-using Sydenor.UI.Composers.UserProfileDetail.LevelUp;
-using Sydenor.UI.Composers.UserProfileDetail.LevelUp.EnumExtensions;
-using Sydenor.UI.Composers.UserProfileDetail.LevelUp.Parts;
-using Sydenor.UI.Composers.UserProfileDetail.Parts.Tier;
-using Sydenor.UI.Event.DisplayName;
-using Sydenor.UI.Tablet;
 using Sydenor.UI.Training;
 using Sydenor.UI.Training.AR;
 using Sydenor.UI.UIToolkit;
-using Sydenor.UI.UIToolkit.Components;
-using Sydenor.UI.UIToolkit.Defaults;
-using Sydenor.UI.UIToolkit.GameObjectPlayback;
 using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.Update;
 using Sydenor.UI.Utils;
-using Sydenor.UI.Utils.Toast;
 using Sydenor.UI.Video;
 using Sydenor.UI.Workout.Dialogs.FtpTestPromo;
-using Sydenor.UI.Workout.Toasts.ContestJoinedToast;
 using PeldaRia.AR;
 using PeldaRia.Common;
 using PeldaRia.UI;
-using PeldaRia.UI.Backgrounds;
 using PeldaRia.UI.Components;
-using PeldaRia.UI.Utils;
-using PeldaRia.Utilities;
-using PeldaRia.Utils.DevLog;
 using PeldaRia.Utils.Threading;
 using PeldaRia.Video.SXPlayer;
 using UnityEngine;
@@ -221,23 +180,23 @@ namespace Sydenor.UI.Training
         {
             base.InitAR();
 
-            if (cbd != null)
+            if (trainingARController != null)
             {
-                cbd.ActivityTrainingType = settings.ActivityTrainingType;
+                trainingARController.ActivityTrainingType = settings.ActivityTrainingType;
                 
                 // Counts as an online race only when there is event data and no group ride.
-                cbd.OnlineRaceMode = settings.EventData is not null && settings.GroupRide is null;
-                cbd.GroupLeaderFirebaseUid = settings.GroupRide?.LeaderId ?? (settings.EventData as EventGroupRideDetail)?.LeaderId;
+                trainingARController.OnlineRaceMode = settings.EventData is not null && settings.GroupRide is null;
+                trainingARController.GroupLeaderFirebaseUid = settings.GroupRide?.LeaderId ?? (settings.EventData as EventGroupRideDetail)?.LeaderId;
 
                 // Idle animations are locked only on free rides without an event.
                 if (settings.EventData is null)
                 {
-                    cbd.LockIdleAnimations = true;
+                    trainingARController.LockIdleAnimations = true;
                 }
 
                 if (IsMultiLap)
                 {
-                    cbd.SetMultiLap(settings.EventData.Laps, settings.Route.RouteOverview.LapDistanceMeters);
+                    trainingARController.SetMultiLap(settings.EventData.Laps, settings.Route.RouteOverview.LapDistanceMeters);
                 }
             }
         }
@@ -288,12 +247,12 @@ namespace Sydenor.UI.Training
         /// </summary>
         private void CheckPanoramaViewMode()
         {
-            if (cbd == null)
+            if (trainingARController == null)
                 return;
 
             if (video != null)
             {
-                if (cbd.SelectedPanorama is not null)
+                if (trainingARController.SelectedPanorama is not null)
                 {
                     video.UnityCamera.cullingMask = 0; //disable rendering
                 }
@@ -320,7 +279,7 @@ namespace Sydenor.UI.Training
 
             switch (state.DisconnectedReason)
             {
-                case DisconnectedReasonType.Disconnect:
+                case DisconnectedReasonType.ByNetwork:
                     // Plain disconnects are announced at most once every 30 seconds. The starting
                     // value MinValue lets the first one through.
                     var passedTime = DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime);
@@ -330,7 +289,7 @@ namespace Sydenor.UI.Training
                     UIMpClientStateHelper.ShowMpClientStateMessage(state);
                     lastNetworkDisconnectedTime = DateTime.UtcNow;
                     return;
-                case DisconnectedReasonType.ClientOutOfDate:
+                case DisconnectedReasonType.ServerRefusedOldClient:
 
                     // Competitive rides require the update dialog; other rides only show a
                     // message.
@@ -416,7 +375,7 @@ namespace Sydenor.UI.Training
             }
 
             // Skipped in panorama view, where the camera does not show the ride.
-            if (cbd is null || cbd.SelectedPanorama is not null)
+            if (trainingARController is null || trainingARController.SelectedPanorama is not null)
                 return;
             
             if(IsWarmUpOrCoolDownActive)
@@ -424,7 +383,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var texture = screenshotMaker.TakeScreenshot(cbd);
+            var texture = screenshotMaker.TakeScreenshot(trainingARController);
             if (texture is null)
                 return;
 
@@ -437,7 +396,7 @@ namespace Sydenor.UI.Training
             if (texture2d is null)
                 return;
 
-            SnapshotImageInfo snapshotInfo = SnapshotImageInfo.CreateLevelUpImage(texture2d, training.TrainingSessionId);
+            SnapshotImageInfo snapshotInfo = await SnapshotImageInfo.CreateLevelUpImageAsync(texture2d, training.TrainingSessionId);
             snapshotManager.UploadAccomplishmentImage(snapshotInfo).AsyncCall();
         }
     }

@@ -1,3 +1,8 @@
+using PeldaRia.Video;
+using Sydenor.Backend.Activity.Upload;
+using Sydenor.Http;
+using Sydenor.Http.Core;
+using Sydenor.Http.Operation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +17,6 @@ using Sydenor.Backend.Achievement;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Activity.Summary.Model;
-using Sydenor.Backend.Analytics;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Career.Model;
 using Sydenor.Backend.Career.Session;
@@ -23,7 +27,6 @@ using Sydenor.Backend.Device.Shifting.Message;
 using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Event.Model;
-using Sydenor.Backend.Higher.Model.Power;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Kudos;
 using Sydenor.Backend.Logging;
@@ -45,7 +48,6 @@ using Sydenor.Backend.Snapshots.Model;
 using Sydenor.Backend.Social.Training.RideChat;
 using Sydenor.Backend.Storage;
 using Sydenor.Backend.Sys.AppCommand;
-using Sydenor.Backend.Sys.Features;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.Backend.Training.Customization;
@@ -54,13 +56,11 @@ using Sydenor.Backend.Training.Physics;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Training.Settings;
-using Sydenor.Backend.Training.Shifting;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.ReverseTrial;
 using Sydenor.Backend.User.Settings;
 using Sydenor.Backend.User.Util;
-using Sydenor.Backend.Utils.Extensions;
 using Sydenor.Backend.WeeklyGoal;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Common;
@@ -71,7 +71,6 @@ using Sydenor.UI.Menu.Settings;
 using Sydenor.UI.ReverseTrial;
 using Sydenor.UI.Snapshots;
 using Sydenor.UI.Sys;
-using Sydenor.UI.Sys.Features;
 using Sydenor.UI.Sys.GraphicQuality;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.Sys.RemoteAnalytics.Basic;
@@ -88,9 +87,7 @@ using Sydenor.UI.UIToolkit.ActivitySummary;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.UIToolkit.Training.RideAlert;
-using Sydenor.UI.UIToolkit.Training.RideAlert.RideAlertApp.Models;
 using Sydenor.UI.UIToolkit.Toasts;
-using Sydenor.UI.UIToolkit.UitkControllers;
 using Sydenor.UI.Utils;
 using PeldaRia.AR;
 using PeldaRia.Analytics;
@@ -138,7 +135,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     /// Upper bound in seconds, compared with training.Time each frame; a config value of 4 hours
     /// gives 14400.
     /// </summary>
-    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.MaxTrainingDurationInHours).TotalSeconds;
+    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.Training.MaxTrainingDurationInHours(24)).TotalSeconds;
     private bool performanceTestMetadataSet;
     /// <summary>
     /// Set from the dashboard's end timestamp so the logged ride screen init duration starts where
@@ -250,7 +247,8 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     public TrainingARController ARController => trainingARController;
     public RidersUpdateResolver UpdateResolver => ridersUpdateResolver;
     public TrainingMapController MapController => trainingMapController;
-    protected RideChatController rideChatController; 
+    protected RideChatController rideChatController;
+    protected IFeatureFlagManager featureFlagManager;
 
     private bool IsARPrepared => trainingARController != null && trainingARController.IsPrepared;
     private bool IsMapPrepared => trainingMapController != null && trainingMapController.IsPrepared;
@@ -315,7 +313,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         userSettingsLocal = userSettingsManager.GetLocalSettings();
         userSettingsRemote = userSettingsManager.GetRemoteSettings();
         // The trajectory must be set before InitAR, which passes it to the AR controller.
-        trajectory = settings.Route.TrajectoryForRoute();
+        trajectory = RouteUtils.TrajectoryForRoute(settings.Route);
 
         ridersUpdateResolver = new RidersUpdateResolver(settings);
 
@@ -486,7 +484,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         
         // Snapshots are persisted without user selection only when no summary screen will be shown
         // and the activity is in the Track phase.
-        var uploadSnapshotsWithoutSelection = skipSummaryScreen && activity.ActivityPhase == ActivityPhase.Track;
+        var uploadSnapshotsWithoutSelection = skipSummaryScreen && activity.ActivityPhase == ActivityPhase.Normal;
 
         RunActivityUpload(activity, uploadSnapshotsWithoutSelection).AsyncCall();
         
@@ -508,7 +506,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         // In exhibition mode, navigation to the activities tab is skipped and the summary is
         // pushed on the current stack.
         if (!appSettingsManager.Load().ExhibitionMode)
-            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Activities));
+            Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
         Screens.Push(screen);
 
         shouldEndCompAppTrainingSession = false;
@@ -540,7 +538,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     protected virtual void HandleKudos()
     {
         if (kudosManager?.CanSendKudos ?? false)
-            kudosManager.SendKudos(MPCommon.Messages.KudosType.Standard);
+            kudosManager.SendKudos(MPCommon.Messages.KudosType.Kudos);
     }
 
     protected virtual void HandleScreenshot()
@@ -637,7 +635,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
                 var operation = new HttpRequestOperation(request, HttpCompletionOption.ResponseHeadersRead, ct);
                 // The requests are sent one after another, so the total wait is the sum of all the
                 // HEAD round trips.
-                var response = await httpRequestManager.AddOperation(operation, QueueId.NoQueue).ConfigureAwait(false);
+                var response = await httpRequestManager.AddOperation(operation, QueueId.Videos).ConfigureAwait(false);
                 responses.Add((url, response));
             }
 
@@ -985,7 +983,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         autoPaused = false;
         // motionChecker must be set by InitMovingChecker, since it is dereferenced here without a
         // check.
-        motionChecker.Reset();
+        motionChecker.Reset(true);
 
         DoResumeTraining();
     }
@@ -1024,7 +1022,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
 
         if (performanceTestController != null)
         {
-            performanceTestController.Destroy(false);
+            Destroy(performanceTestController);
             performanceTestController = null;
         }
     }
@@ -1058,7 +1056,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         
         var enableAutoPause = userSettingsRemote.RouteAutoPause;
         var isFreeRideOrWorkout = training is FreeRideTraining or WorkoutTraining;
-        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.HillIntervals;
+        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.Tutorial;
         
         if ((enableAutoPause || isFreeRideOrWorkout || isHillIntervals) == false)
             return;
@@ -1438,15 +1436,15 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         {
             // Connection loss messages are shown at most once every 30 seconds. A repeat within
             // the window does not restart the window.
-            case MPCommon.Model.DisconnectedReasonType.ConnectionLost when (DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime).TotalSeconds <= 30):
+            case MPCommon.Model.DisconnectedReasonType.ByNetwork when (DateTime.UtcNow.Subtract(lastNetworkDisconnectedTime).TotalSeconds <= 30):
                 break;
 
-            case MPCommon.Model.DisconnectedReasonType.ConnectionLost:
+            case MPCommon.Model.DisconnectedReasonType.ByNetwork:
                 UIMpClientStateHelper.ShowMpClientStateMessage(state);
                 lastNetworkDisconnectedTime = DateTime.UtcNow;
                 break;
 
-            case MPCommon.Model.DisconnectedReasonType.ClientVersionTooOld:
+            case MPCommon.Model.DisconnectedReasonType.ServerRefusedOldClient:
                 // In competitive mode an outdated client gets the blocking update dialog instead
                 // of a message.
                 if (settings.IsCompetitiveMode())
@@ -1592,14 +1590,14 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
             return false;
 
         // This handles the case when CompApp sends a request to switch gears
-        if (message.Action == CompAppIncomingActionType.SendGearNumber)
+        if (message.Action == CompAppIncomingActionType.SetGearIndex)
         {
             var shiftingController = training?.DeviceSet?.ShiftingController;
 
             if (shiftingController == null)
                 return true;
 
-            shiftingController.SetGear(message.Data);
+            shiftingController.SetSequentialIndex(message.Data);
             return true;
         }
 
@@ -1614,7 +1612,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         if (controller != null && adapter is { ShiftingControlAvailable: true })
         {
             // Sends the current gear index and the highest index; with 24 gears that is 23.
-            signalRAppStateProvider?.SetCurrentVirtualGear(controller.CurrentGear.Index, controller.GearsCount - 1);
+            signalRAppStateProvider?.SetCurrentVirtualGear(controller.SequentialIndex, controller.GearsCount - 1);
             return;
         }
 

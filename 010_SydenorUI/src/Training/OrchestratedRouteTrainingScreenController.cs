@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,13 +102,13 @@ namespace Sydenor.UI.Training
 
 
         public override RideScreenVariant RideScreenVariant
-            => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Introduction;
+            => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Route;
 
         public IRouteTrainingScreen Screen => screen as IRouteTrainingScreen;
         public TrainingViewMode ViewMode => settings.IsVideoRoute ? TrainingViewMode.Video :
             settings.FocusMode ? TrainingViewMode.None : TrainingViewMode.Map;
 
-        public bool IsWarmUpOrCoolDownActive => trainingController.State is OrchestratedTrainingState.ActiveWarmUp or OrchestratedTrainingState.ActiveCoolDown;
+        public bool IsWarmUpOrCoolDownActive => trainingController.State is OrchestratedTrainingState.WarmUp or OrchestratedTrainingState.Cooldown;
 
         public bool TutorialMode => settings.IsTutorial();
 
@@ -215,7 +216,7 @@ namespace Sydenor.UI.Training
             
             Screen.Init(screenSettings, updateResolver, trainingCareerSessionController.Sessions, careerManager, routeSegmentsController,
                 routeClimbsController, customizationManager, reverseTrialController?.Controller, 
-                eventFinishController?.EventFinishController, arController, kudosController?.KudosManager, userSettingsManager, 
+                eventFinishController?.EventFinishController, arController, kudosManager, userSettingsManager, 
                 routeManager, deviceSetManager);
             
             AddListeners();
@@ -272,7 +273,7 @@ namespace Sydenor.UI.Training
         /// </summary>
         private void OnStateChanged(OrchestratedTrainingState newState)
         {
-            if (newState == OrchestratedTrainingState.ActiveWarmUp)
+            if (newState == OrchestratedTrainingState.WarmUp)
             {
                 var warmupTraining = trainingController.WarmUpTraining;
                 Screen.ShowWarmUp(trainingController.RouteTraining, warmupTraining, settings.IsCompetitiveMode());
@@ -284,13 +285,13 @@ namespace Sydenor.UI.Training
                 StartCoroutine(TryCheckRealityLevelWarning(WarmupRealityLevelWarningDelaySeconds));
             }
 
-            if (newState == OrchestratedTrainingState.ActiveTraining)
+            if (newState == OrchestratedTrainingState.Training)
             {
                 Screen.HideWarmUp();
                 Screen.SetNewTraining(null);
             }
 
-            if (newState == OrchestratedTrainingState.Paused)
+            if (newState == OrchestratedTrainingState.WarmUpFinished)
             {
                 Screen.SetNewTraining(trainingController.RouteTraining);
                 StartCoroutine(TryCheckRealityLevelWarning());
@@ -298,12 +299,12 @@ namespace Sydenor.UI.Training
 
             // The finished pop-up only appears when the main rider actually reached the finish.
             // Finishing without that flag shows nothing here.
-            if (newState == OrchestratedTrainingState.Finishing && Training.MainRider.IsAtFinish)
+            if (newState == OrchestratedTrainingState.TrainingFinished && Training.MainRider.IsAtFinish)
             {
                 screen.ShowFinishedPopUp(() => trainingEndController.FinishTraining());
             }
 
-            if (newState == OrchestratedTrainingState.ActiveCoolDown)
+            if (newState == OrchestratedTrainingState.Cooldown)
             {
                 Screen.BringToFront();
                 var cooldownTraining = trainingController.CooldownTraining;
@@ -313,7 +314,7 @@ namespace Sydenor.UI.Training
                 Screen.SetNewTraining(cooldownTraining);
             }
 
-            if (newState == OrchestratedTrainingState.Stopped)
+            if (newState == OrchestratedTrainingState.CooldownFinished)
             {
                 Screen.HideCooldown();
                 Screen.SetNewTraining(null);
@@ -321,7 +322,7 @@ namespace Sydenor.UI.Training
             
             // Ended goes through Close, so the pre-close dialogs still get their chance before the
             // screen closes.
-            if (newState == OrchestratedTrainingState.Ended)
+            if (newState == OrchestratedTrainingState.Finished)
             {
                 Close();
             }
@@ -350,7 +351,7 @@ namespace Sydenor.UI.Training
         {
             // When the same account plays on another connection, the screen closes at once,
             // skipping the pre-close dialogs. The disconnect UI is still shown afterwards.
-            if (state.DisconnectedReason == MPCommon.Model.DisconnectedReasonType.PlayAnotherConnectedError)
+            if (state.DisconnectedReason == MPCommon.Model.DisconnectedReasonType.ServerRefusedRiderAlreadyConnected)
             {
                 ForceClose();
             }
@@ -453,7 +454,7 @@ namespace Sydenor.UI.Training
             // When a next ride was started, the FTP dialog is skipped so that the ride-next flow
             // can close straight away. Record activities never offer it either.
             if (rideNextStarted) return false;
-            if (settings.ActivityTrainingType == ActivityTrainingType.Record) return false;
+            if (settings.ActivityTrainingType == ActivityTrainingType.Tutorial) return false;
             // The base FTP check reads the training field, so it is set here before the check. If
             // the dialog is shown, ForceClose is the callback that finishes closing.
             training = trainingController.Training;
@@ -552,7 +553,7 @@ namespace Sydenor.UI.Training
             // top of the current stack.
             if (!appSettingsManager.Load().ExhibitionMode)
             {
-                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Rides));
+                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             }
             
             Screens.Push(activitySummaryScreen);
@@ -797,14 +798,14 @@ namespace Sydenor.UI.Training
 
         public void OpenUserBannedLink()
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 UIUtils.OpenUrl("https://kb.example/anticheat");
             }
             else
             {
                 var data = QRDialogViewModelFactory.CreateFromStringUrl("https://kb.example/anticheat", I18n.Get("VisitOurKnowledgeBase"));
-                var dialog = QRDialog.Create(data);
+                var dialog = UIToolkit.Common.Dialogs.QRDialog.Create(data);
                 screen.ShowDialog(dialog, true);
             }
         }
@@ -852,12 +853,12 @@ namespace Sydenor.UI.Training
 
         public override void HandleDecrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
         }
 
         public override void HandleIncrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
         }
 
         protected override void HandleScreenshot()
@@ -867,7 +868,7 @@ namespace Sydenor.UI.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(MPCommon.Messages.KudosType.Alert);
+            kudosController?.SendKudos(MPCommon.Messages.KudosType.Kudos);
         }
 
         public void SkipToRider(string firebaseUid, bool forceTeleport = false)
@@ -898,7 +899,7 @@ namespace Sydenor.UI.Training
                 return null;
             }
             
-            if (activity.ActivityType == ActivityTrainingType.PhoneCall)
+            if (activity.ActivityType == ActivityTrainingType.CreatorPreview)
             {
                 return null;
             }
@@ -921,7 +922,7 @@ namespace Sydenor.UI.Training
             var eventData = settings.IsGroupRide() ? settings.GroupRide : settings.EventData;
             ActivitySummaryViewModel summary = activity.ActivityType switch
             {
-                 ActivityTrainingType.Record 
+                 ActivityTrainingType.Tutorial 
                  or ActivityTrainingType.Route =>
                     new RouteActivitySummaryViewModel(
                         activity,
@@ -931,8 +932,8 @@ namespace Sydenor.UI.Training
                         personalRecords,
                         levels),
 
-                ActivityTrainingType.Event 
-                or ActivityTrainingType.EventRace => new EventActivitySummaryViewModel(
+                ActivityTrainingType.Race 
+                or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel(
                     activity, 
                     trainingCareerSessionController.Sessions, 
                     RouteData, 
@@ -988,6 +989,28 @@ namespace Sydenor.UI.Training
         }
         
         protected override void SendVirtualGearStateToCompApp()
+        {
+        }
+
+        // The orchestrator creates the training, the motion checker, the test riders and the
+        // drafting and runs them; the classic flow that calls these never runs here.
+        protected override void InitTraining()
+        {
+        }
+
+        protected override void InitMovingChecker()
+        {
+        }
+
+        protected override void InitTestRidersController()
+        {
+        }
+
+        protected override void OnMovingChanged(bool moving)
+        {
+        }
+
+        protected override void UpdateDrafting()
         {
         }
         

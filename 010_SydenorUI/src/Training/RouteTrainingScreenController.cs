@@ -1,3 +1,5 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using Sydenor.Backend.User;
 using Caliburn.Micro;
 using SoldeTia.Bff.Model;
 using MPCommon.Loggers;
@@ -5,27 +7,20 @@ using MPCommon.Messages;
 using MPCommon.Model;
 using Sydenor.Backend;
 using Sydenor.Backend.Activity.Model;
-using Sydenor.Backend.Activity.Shared;
 using Sydenor.Backend.Activity.Summary.Model;
-using Sydenor.Backend.Analytics.Performance;
 using Sydenor.Backend.AR.Avatar;
 using Sydenor.Backend.Avatar;
 using Sydenor.Backend.Avatar.Model;
-using Sydenor.Backend.Avatar.Shared;
 using Sydenor.Backend.Career;
-using Sydenor.Backend.Career.RouteSegments;
 using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.FeatureFlags;
-using Sydenor.Backend.Language;
 using Sydenor.Backend.Logging.Metrics;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Multiplayer.Message;
 using Sydenor.Backend.Multiplayer.Model;
 using Sydenor.Backend.Network;
-using Sydenor.Backend.Network.Analytics;
-using Sydenor.Backend.Network.Interfaces;
 using Sydenor.Backend.Network.Monitoring;
 using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.Network.SignalR.AppState.Models;
@@ -46,13 +41,11 @@ using Sydenor.Backend.Social.Training.RideChat;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Analytics;
-using Sydenor.Backend.Training.Climbs;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.FreeRide;
 using Sydenor.Backend.Training.Menu.Model;
 using Sydenor.Backend.Training.Monitoring;
-using Sydenor.Backend.Training.Challenge;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Training.Riders.Settings;
@@ -80,7 +73,6 @@ using Sydenor.UI.Training.RouteSegments;
 using Sydenor.UI.Training.TestRiders;
 using Sydenor.UI.Training.TutorialRiders;
 using Sydenor.UI.Utils;
-using Sydenor.MP.Common;
 using Sydenor.Backend.Settings;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
@@ -195,7 +187,7 @@ namespace Sydenor.UI.Training
         {
             get
             {
-                if (GroupRide?.Mode == GroupRideMode.Freline)
+                if (GroupRide?.Mode == GroupRideMode.Magnet)
                 {
                     return !GroupRide.LeaderId.Equals(Training?.MainRider?.FirebaseUid)
                         && GroupRideTraining != null;
@@ -242,7 +234,7 @@ namespace Sydenor.UI.Training
 
         public Func<bool> CurrentlyDraggingPlayerPositionFunc { get; set; }
         
-        public override RideScreenVariant RideScreenVariant => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Default;
+        public override RideScreenVariant RideScreenVariant => TutorialMode ? RideScreenVariant.Tutorial : RideScreenVariant.Route;
         public RideChatController RideChatController => rideChatController;
 
         protected override void Awake()
@@ -309,7 +301,7 @@ namespace Sydenor.UI.Training
                 // because this branch returns early.
                 if (this.TryTriggerTeleportToFriendDialog())
                 {
-                    this.JoinRideChatAsync(RideChatMode.Generic).AsyncCall(); // connect to general ride chat when user rides solo
+                    this.JoinRideChatAsync(RideChatMode.RouteRider).AsyncCall(); // connect to general ride chat when user rides solo
                     return;
                 }
                 
@@ -327,7 +319,7 @@ namespace Sydenor.UI.Training
             // as banned.
             if (!this.CheckIfMainRiderIsBanned())
             {
-                this.JoinRideChatAsync(RideChatMode.Generic).AsyncCall(); // connect to general ride chat when user rides solo
+                this.JoinRideChatAsync(RideChatMode.RouteRider).AsyncCall(); // connect to general ride chat when user rides solo
             }
         }
 
@@ -367,7 +359,7 @@ namespace Sydenor.UI.Training
 
             // The segment and climb controllers are created first so the screen receives them.
             // Either may still be null when the route has none.
-            Screen.Init(settingsToSet, ridersUpdateResolver, trainingCareerSessions, careerManager, routeSegmentsController, routeClimbsController, customizationManager, cancellationTokenSource, eventFinishController, trainingMapController, kudosManager, userSettingsManager, routeManager, deviceSetManager);
+            Screen.Init(settingsToSet, ridersUpdateResolver, trainingCareerSessions, careerManager, routeSegmentsController, routeClimbsController, customizationManager, reverseTrialController, eventFinishController, trainingARController, kudosManager, userSettingsManager, routeManager, deviceSetManager);
 
             // Ghost, pace-partner and tutorial controllers, and the virtual riders, are created
             // after Screen.Init and before the network setup.
@@ -380,7 +372,7 @@ namespace Sydenor.UI.Training
 
             SetMultiplayer(settingsToSet.MultiplayerServerInfo);
 
-            playbackHelper = new TrainingPlaybackHelper(trainingMapController);
+            playbackHelper = new TrainingPlaybackHelper(trainingARController);
 
             kudosManager.SetNewSession(this.networkController);
         }
@@ -469,7 +461,7 @@ namespace Sydenor.UI.Training
 
         protected override void InitMovingChecker()
         {
-            movingChecker = new MovingChecker(Training.MainRider, this.deviceSetManager, TimeSpan.FromSeconds(2))
+            motionChecker = new MovingChecker(Training.MainRider, this.deviceSetManager, TimeSpan.FromSeconds(2))
             {
                 ActivityChangedAction = OnMovingChanged
             };
@@ -619,7 +611,7 @@ namespace Sydenor.UI.Training
             routeSegmentsController.OnSegmentFinished += (s, segmentResult) =>
             {
                 bool displayRRSCelebration = routeSegmentsController.CanShowRouteSegments && (segmentResult.OvercomeBest || segmentResult.OvercomePr);
-                trainingMapController?.TriggerRouteSegmentCelebration(displayRRSCelebration);
+                trainingARController?.TriggerRouteSegmentCelebration(displayRRSCelebration);
                 this.TriggerRouteSegmentAccomplishmentScreenshot(s.Id);
             };
 
@@ -637,9 +629,9 @@ namespace Sydenor.UI.Training
                 }
             };
 
-            // Reached only after the guard checks pass, but trainingMapController is not
+            // Reached only after the guard checks pass, but trainingARController is not
             // null-checked here.
-            trainingMapController.SetRouteSegments(routeSegmentsController);
+            trainingARController.SetRouteSegments(routeSegmentsController);
         }
 
         private void InitRouteClimbsController()
@@ -696,7 +688,7 @@ namespace Sydenor.UI.Training
             draftingController?.ExcludedRiderIds.Clear();
             foreach (var rider in Training.SegmentRiders.Values)
                 draftingController?.ExcludedRiderIds.Add(rider.Id);
-            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingMapController);
+            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingARController);
         }
 
         /// <summary>
@@ -710,7 +702,7 @@ namespace Sydenor.UI.Training
                 var vls = GroupRide?.VirtualLeaderSetting;
                 if (vls != null)
                 {
-                    AvatarSetup vlSetup = null;
+                    UserAvatarSetup vlSetup = null;
 
                     // Virtual leader configured as copy
                     if (!String.IsNullOrEmpty(vls.FirebaseUId))
@@ -729,12 +721,12 @@ namespace Sydenor.UI.Training
                         var color = Training?.MainRider?.AvatarSetup?.Parts
                             ?.FirstOrDefault(x => x.Category == "body")?.Color;
 
-                        vlSetup.OverrideColors(color);
+                        vlSetup.OverrideColors(color, null);
                     }
 
                     // A forced preset from the event takes precedence over one from the group ride
                     // and is applied last, over either source.
-                    var presetId = vls.Gender == Backend.Men1kg.Model.Gender.Male
+                    var presetId = vls.Gender == UserGender.Male
                         ? settings.EventData?.ForcePresetMaleId ?? GroupRide?.ForcePresetMaleId
                         : settings.EventData?.ForcePresetFemaleId ?? GroupRide?.ForcePresetFemaleId;
                     if (presetId.HasValue)
@@ -792,7 +784,7 @@ namespace Sydenor.UI.Training
                 return;
             }
             
-            this.Screen.ShowTeleportConfirmationDialog(acceptAction: () => this.SkipToRiderOptions(firebaseUid, forceTeleport), cancelAction: () => { });
+            this.Screen.ShowTeleportConfirmationDialog(confirmAction: () => this.SkipToRiderOptions(firebaseUid, forceTeleport), cancelAction: () => { });
         }
 
         private TeleportResult SkipToRiderOptions(string firebaseUid, bool forceTeleport = false)
@@ -826,7 +818,7 @@ namespace Sydenor.UI.Training
         {
             // Tutorial and exhibition rides never connect to multiplayer, so networkController
             // stays null for them.
-            if (TutorialMode || training.TrainingType == ActivityTrainingType.Exhibition)
+            if (TutorialMode || training.TrainingType == ActivityTrainingType.CreatorPreview)
             {
                 return;
             }
@@ -853,9 +845,9 @@ namespace Sydenor.UI.Training
             {
                 // Hiding net riders limits the connection only for plain rides. Races and group
                 // rides always receive riders.
-                if (userSettingsManager.GetLocalSettings().HideNetRiders && training is not GroupRideTraining)
+                if (userSettingsManager.GetLocalSettings().HideNetRiders && training is not Sydenor.Backend.Training.GroupRideTraining)
                 {
-                    newSetting.ConnectionLimitation |= ConnectionLimitationStatus.NoRiders;
+                    newSetting.ConnectionLimitation |= ConnectionLimitationStatus.RidersInfo;
                 }
 
                 networkController = new NetworkControllerRide(Training, newSetting, this.messenger, this.mpLogger, metricManager);
@@ -874,9 +866,9 @@ namespace Sydenor.UI.Training
         {
             // A reconnect-type disconnect ends the session outright. Server time is resynchronised
             // first so the next session starts with fresh sync.
-            if (state.ConnectionState == ConnectionStateType.Disconnected && state.DisconnectedReason == DisconnectedReasonType.DisconnectedToReconnect)
+            if (state.ConnectionState == ConnectionStateType.Disconnected && state.DisconnectedReason == DisconnectedReasonType.Redirect)
             {
-                serverTimeSync.StartServerTimeSynchronization(ignoreRecentSync: true);
+                serverTimeSync.StartServerTimeSynchronization(forceSync: true);
                 FinishTraining();
                 ForceClose();
                 UIMpClientStateHelper.ShowMpClientStateMessage(state);
@@ -983,13 +975,13 @@ namespace Sydenor.UI.Training
             }
             
             this.pendingTeleportDistance = distance;
-            this.Screen.ShowTeleportConfirmationDialog(acceptAction: () => this.OnCloseTeleportDialog(true), cancelAction: () => this.OnCloseTeleportDialog(false));
-            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.TeleportConfirmDialog);
+            this.Screen.ShowTeleportConfirmationDialog(confirmAction: () => this.OnCloseTeleportDialog(true), cancelAction: () => this.OnCloseTeleportDialog(false));
+            signalRAppStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
         }
 
         public void OnCloseTeleportDialog(bool accepted)
         {
-            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.TeleportConfirmDialog);
+            signalRAppStateProvider?.CloseTrainingSessionDialog(AppTrainingSessionDialogType.ConfirmTeleport);
             if (accepted && this.pendingTeleportDistance != null)
             {
                 this.SetMainRiderRouteDistance(this.pendingTeleportDistance.Value);
@@ -1118,19 +1110,19 @@ namespace Sydenor.UI.Training
                 userAvatarManager.ToggleBike().AsyncCall();
             }
 
-            if (trainingMapController != null && trainingMapController.PassedPanorama)
+            if (trainingARController != null && trainingARController.PassedPanorama)
             {
                 // this should be the end of the ride after last segment
                 panoramaUsedEventDataCollector
                     .withRouteId(RouteData.Id)
                     .withAllowPanorama(userSettingsManager.GetRemoteSettings().AllowPanorama)
-                    .withMode(Backend.AnalyticsNew.Model.AnalyticPanoramaModeType.UseRandom)
+                    .withMode(Backend.AnalyticsNew.Model.AnalyticPanoramaModeType.Training)
                     .SendAsync().AsyncCall();
             }
             
-            if (trainingMapController != null)
+            if (trainingARController != null)
             {
-                trainingMapController.Pause();
+                trainingARController.Pause();
             }
 
             // Unsubscribed here to match the subscriptions made in InitTraining and
@@ -1162,9 +1154,9 @@ namespace Sydenor.UI.Training
             warmUp.StateChanged += OnTrainingStateChanged;
             warmUp.Start();
 
-            if (trainingMapController)
+            if (trainingARController)
             {
-                trainingMapController.InWarmUp = true;
+                trainingARController.InWarmUp = true;
             }
 
             AddCareerSession(warmUp);
@@ -1190,9 +1182,9 @@ namespace Sydenor.UI.Training
                 .AsyncCall();
             warmUp = null;
 
-            if (trainingMapController)
+            if (trainingARController)
             {
-                trainingMapController.InWarmUp = false;
+                trainingARController.InWarmUp = false;
             }
 
             Screen.HideWarmUp();
@@ -1282,12 +1274,12 @@ namespace Sydenor.UI.Training
 
         public override void HandleDecrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
         }
 
         public override void HandleIncrease()
         {
-            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+            deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
         }
         public void MapZoomIn()
         {
@@ -1326,7 +1318,7 @@ namespace Sydenor.UI.Training
         }
 
         public ConnectionLimitationStatus ConnectionLimitation => networkController?.MultiplayerClientDataManager.ConnectionLimitation
-            ?? ConnectionLimitationStatus.NoConnection;
+            ?? ConnectionLimitationStatus.BroadCast;
 
         public double GetPowerAvailableRatio()
         {
@@ -1374,7 +1366,7 @@ namespace Sydenor.UI.Training
 
         protected override ActivitySummaryViewModel CreateSummary(ITrainingActivity activity)
         {
-            if (activity.ActivityType == ActivityTrainingType.Exhibition)
+            if (activity.ActivityType == ActivityTrainingType.CreatorPreview)
             {
                 return null;
             }
@@ -1398,7 +1390,7 @@ namespace Sydenor.UI.Training
             return activity.ActivityType switch
             {
                 ActivityTrainingType.Route => new RouteActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, routeSegmentData, personalRecordItems, careerLevelData),
-                ActivityTrainingType.EventRace or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel
+                ActivityTrainingType.Race or ActivityTrainingType.GroupRide => new EventActivitySummaryViewModel
                     (activity, trainingCareerSessions, RouteData, EventData, routeSegmentData, personalRecordItems, careerLevelData, eventFinishController?.EventFinishResults),
                 ActivityTrainingType.Tutorial => new RouteActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, routeSegmentData, personalRecordItems, careerLevelData),
                 _ => throw new ArgumentOutOfRangeException("ActivityType", $"The controller does not support this type of training activity [Type: {activity.ActivityType}]"),
@@ -1421,7 +1413,7 @@ namespace Sydenor.UI.Training
             }
 
             new Toast(I18n.Training.Get("trainingLapCreatedMessageText"), ToastStyle.Info
-                .With(icon: "Images/Vector/icon-lap")
+                .With(iconPath: "Images/Vector/icon-lap")
             ).Show();
 
             return newLap;
@@ -1622,14 +1614,14 @@ namespace Sydenor.UI.Training
             }
 
             Training.Update();
-            ridersUpdateResolver.Update(Training.MainRider.Id, GroupRideTraining?.Leader?.Id ?? -1, routeSegmentsController?.CanShowRouteSegmentRiders == false , this.trainingMapController?.ArRiders.Keys);
+            ridersUpdateResolver.Update(Training.MainRider.Id, GroupRideTraining?.Leader?.Id ?? -1, routeSegmentsController?.CanShowRouteSegmentRiders == false , this.trainingARController?.ArRiders.Keys);
             CheckAndPerformAutoPause();
             return false;
         }
 
         private bool CheckLongInactivityAndClose()
         {
-            if (!movingChecker.IsLongInactive)
+            if (!motionChecker.IsLongInactive)
             {
                 return false;
             }
@@ -1678,9 +1670,9 @@ namespace Sydenor.UI.Training
             warmUp.Update();
             // Idle animations lock within 45 s of the start. An event begins training 3 s early,
             // which matches the 3 s countdown window.
-            if (SecondsToStart < 45 && trainingMapController)
+            if (SecondsToStart < 45 && trainingARController)
             {
-                trainingMapController.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
 
             if (IsCompetitiveMode && SecondsToStart <= 3)
@@ -1689,7 +1681,7 @@ namespace Sydenor.UI.Training
             }
             else
             {
-                signalRAppStateProvider?.UpdateTrainingRideData(warmUp);
+                signalRAppStateProvider?.UpdateTrainingRideData(warmUp, null);
             }
         }
         private void UpdateCooldown()
@@ -1700,7 +1692,7 @@ namespace Sydenor.UI.Training
             }
 
             coolDown.Update();
-            signalRAppStateProvider?.UpdateTrainingRideData(coolDown);
+            signalRAppStateProvider?.UpdateTrainingRideData(coolDown, null);
         }
 
         private void UpdateVideoPlayerControl()
@@ -1723,7 +1715,7 @@ namespace Sydenor.UI.Training
         {
             base.UpdateTelemetry();
 
-            if (!double.IsNaN(Training.MainRider.GetCurrentValue(SydenorAttribute.PedalPower)))
+            if (!double.IsNaN(Training.MainRider.GetCurrentValue(SydenorAttribute.Power)))
             {
                 powerAvailableTime += Time.deltaTime;
             }
@@ -1757,13 +1749,13 @@ namespace Sydenor.UI.Training
 
         public void OpenUserBannedLink()
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                UIUtils.OpenUrl(@"https://bit.ly/KB-anticheat");
+                Sydenor.UI.Common.UIUtils.OpenUrl(@"https://bit.ly/KB-anticheat");
             }
             else
             {
-                var qrDialog = QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(@"https://bit.ly/KB-anticheat", I18n.Get("VisitOurKnowledgeBase")));
+                var qrDialog = UIToolkit.Common.Dialogs.QRDialog.Create(QRDialogViewModelFactory.CreateFromStringUrl(@"https://bit.ly/KB-anticheat", I18n.Get("VisitOurKnowledgeBase")));
                 this.screen.ShowDialog(qrDialog);
             }
 
@@ -1796,11 +1788,11 @@ namespace Sydenor.UI.Training
             }
 
             var pedalingChecker = new PedalingChecker(deviceSetManager, TimeSpan.Zero);
-            pedalingChecker.Reset(movingChecker?.IsActive ?? true);
+            pedalingChecker.Reset(motionChecker?.IsActive ?? true);
 
             this.Screen.InitContinueFromLastPositionDialog(this.training, pedalingChecker,
-                onShow: () => { if (this.IsPaused) this.Screen.PauseRide(); },
-                onContinue: () =>
+                onStartOverAction: () => { if (this.IsPaused) this.Screen.PauseRide(); },
+                onContinueAction: () =>
                 {
                     this.ResumeFromSavedPosition();
                     new Toast(I18n.Get("ContinueRideWarningToast"), ToastStyle.Warning) { CloseButton = false }.Show();
@@ -1817,11 +1809,11 @@ namespace Sydenor.UI.Training
             }
 
             var pedalingChecker = new PedalingChecker(deviceSetManager, TimeSpan.Zero);
-            pedalingChecker.Reset(movingChecker?.IsActive ?? true);
+            pedalingChecker.Reset(motionChecker?.IsActive ?? true);
 
             this.Screen.ShowDialog(new TeleportToFriendDialog(training, pedalingChecker,
-                onShow: () => { if (this.IsPaused) this.Screen.PauseRide(); },
-                onTeleport: () => { this.StartCoroutine(
+                startOverAction: () => { if (this.IsPaused) this.Screen.PauseRide(); },
+                teleportAction: () => { this.StartCoroutine(
                     TryTeleportToUser(
                         settings.TeleportToUserFirebaseUid,
                         (id) => SkipToRiderOptions(id, true),
@@ -1904,7 +1896,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (trainingMapController == null || trainingMapController.SelectedPanorama != null)
+            if (trainingARController == null || trainingARController.SelectedPanorama != null)
             {
                 return;
             }
@@ -1914,7 +1906,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var screenshot = screenshotMaker.TakeScreenshot(trainingMapController);
+            var screenshot = screenshotMaker.TakeScreenshot(trainingARController);
             if (screenshot == null)
             {
                 return;
@@ -1930,7 +1922,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment.Segment != segmentResult.Segment.Id)
+            if (RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment.Item2 != segmentResult.Segment.Id)
             {
                 Log.Warn("No screenshot taken to compose RRS acomplishment snapshot");
                 return;
@@ -1943,7 +1935,7 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            var rsImageInfo = SnapshotImageInfo.CreateRouteSegmentAccomplishmentImage(rrsImage, training.TrainingSessionId);
+            var rsImageInfo = await SnapshotImageInfo.CreateRouteSegmentAccomplishmentImageAsync(rrsImage, training.TrainingSessionId);
 
             snapshotManager.UploadAccomplishmentImage(rsImageInfo).AsyncCall();
         }
@@ -1951,8 +1943,8 @@ namespace Sydenor.UI.Training
         private void ClearRouteSegmentAccomplishmentScreenshot(string segmentId)
         {
             var composerData = RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment;
-            var screenshot = composerData.Screenshot;
-            if (composerData.Segment == segmentId)
+            var screenshot = composerData.Item1;
+            if (composerData.Item2 == segmentId)
             {
                 RouteSegmentAccomplishmentComposer.LastPendingSegmentAccomplishment = (null, null);
                 Destroy(screenshot);
@@ -1968,8 +1960,8 @@ namespace Sydenor.UI.Training
                 return;
             }
             
-            // Admin mode ignores bans.
-            if (this.bhm.GetBool(FeatureFlag.AdminMode))
+            // With anticheat support disabled, bans are ignored.
+            if (this.bhm.GetBool(FeatureFlag.DisableAnticheatSupport))
             {
                 return;
             }
@@ -2019,20 +2011,20 @@ namespace Sydenor.UI.Training
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.PauseRide:
+                case CompAppIncomingActionType.Pause:
                     PauseTraining();
                     break;
-                case CompAppIncomingActionType.ResumeRide:
+                case CompAppIncomingActionType.Resume:
                     ResumeTraining();
                     break;
-                case CompAppIncomingActionType.CooldownFinished:
+                case CompAppIncomingActionType.EndCooldown:
                     if (isCooldownEnabled)
                     {
                         Screen.BringToFront();
                     }
                     EndRide(true);
                     break;
-                case CompAppIncomingActionType.StartRide:
+                case CompAppIncomingActionType.Start:
                     // Events start from server time, not from the companion app.
                     if (IsCompetitiveMode)
                     {
@@ -2040,20 +2032,20 @@ namespace Sydenor.UI.Training
                     }
                     StartTraining();
                     break;
-                case CompAppIncomingActionType.EndRide:
+                case CompAppIncomingActionType.Stop:
                     EndRide();
                     break;
-                case CompAppIncomingActionType.ToggleHideUI:
+                case CompAppIncomingActionType.ToggleGui:
                     Screen.CompAppToggleHideUI();
                     break;
-                case CompAppIncomingActionType.DoScreenshot:
+                case CompAppIncomingActionType.TakeSnapshot:
                     takeSnapshotManager.TakeManualSnapshotAsync().AsyncCall();
                     break;
-                case CompAppIncomingActionType.GroupAdjustPace:
-                    pacePartnerManager?.GroupAdjustRiderPower(adjustUp: true, fromBike: true);
+                case CompAppIncomingActionType.PacePartnerGroupIncrease:
+                    pacePartnerManager?.GroupAdjustRiderPower(increase: true, isExternalCommand: true);
                     break;
-                case CompAppIncomingActionType.GroupAdjustCadence:
-                    pacePartnerManager?.GroupAdjustRiderPower(adjustUp: false, fromBike: true);
+                case CompAppIncomingActionType.PacePartnerGroupDecrease:
+                    pacePartnerManager?.GroupAdjustRiderPower(increase: false, isExternalCommand: true);
                     break;
             }
         }
@@ -2068,7 +2060,7 @@ namespace Sydenor.UI.Training
             switch (message.Action)
             {
                 // This action is accepted but not acted on here.
-                case CompAppIncomingActionType.SetPacePartnersCount:
+                case CompAppIncomingActionType.PacePartnerRemove:
                     return true;
             }
 
@@ -2077,7 +2069,7 @@ namespace Sydenor.UI.Training
 
         void IHandle<CompAppActionMessage<CompAppPacePartnerAdjustAction>>.Handle(CompAppActionMessage<CompAppPacePartnerAdjustAction> message)
         {
-            if (message.Action != CompAppIncomingActionType.AdjustRiderPower || message.Data == null)
+            if (message.Action != CompAppIncomingActionType.PacePartnerAdjust || message.Data == null)
             {
                 return;
             }
@@ -2097,15 +2089,15 @@ namespace Sydenor.UI.Training
                 return;
             }
 
-            if (message.Data.Type == AppTrainingSessionDialogType.TeleportConfirmDialog)
+            if (message.Data.Type == AppTrainingSessionDialogType.ConfirmTeleport)
             {
-                this.OnCloseTeleportDialog(message.Data.Action == CompAppDialogActionType.Confirm);
+                this.OnCloseTeleportDialog(message.Data.Action == CompAppDialogActionType.Continue);
             }
         }
 
         void IHandle<CompAppActionMessage<CompAppChangePositionData>>.Handle(CompAppActionMessage<CompAppChangePositionData> message)
         {
-            if (message.Action != CompAppIncomingActionType.ChangeRidersPosition)
+            if (message.Action != CompAppIncomingActionType.ChangePosition)
             {
                 return;
             }

@@ -7,7 +7,6 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.Backend.Translation;
     using Sydenor.UI.Achievement;
     using Sydenor.UI.Common.Buttons;
-    using Sydenor.UI.Common.ComponentModel;
     using Sydenor.UI.Common.Consts;
     using Sydenor.UI.Common.Content.Screens;
     using Sydenor.UI.Common.Factories;
@@ -20,8 +19,8 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.UI.UserProfile.Settings;
     using Sydenor.UI.UserProfile.Statistics;
     using Sydenor.UI.Workout.Common;
-    using PeldaRia.Analytics;
-    using PeldaRia.UI;
+    using global::PeldaRia.Analytics;
+    using global::PeldaRia.UI;
     using System;
     using System.Threading.Tasks;
     using UnityEngine;
@@ -112,9 +111,9 @@ namespace Sydenor.UI.UserProfile
             // The activities button opens a browser page, so it is only created where an external
             // browser can be used. Layout must therefore treat MyActivitiesButton as possibly
             // null.
-            if (Sydenor.Backend.Settings.AppConfig.CanUseExternalBrowser)
+            if (Sydenor.Backend.Settings.AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
-                MyActivitiesButton = ButtonFactory.Design3.Create(ContentScrollView.Content.transform, "MyActivitiesButton", ButtonStyles.Tertiary.XLargeHyperlink, I18n.Other.Get("profileMyActivities", true), Resources.Load<Sprite>("Images/Design3/icon-new-window"), underlined: true, onClickAction: OnMyActivitiesButtonClicked);
+                MyActivitiesButton = ButtonFactory.Design3.Create(ContentScrollView.Content.transform, "MyActivitiesButton", ButtonStyles.Tertiary.XLargeHyperlink, I18n.Other.Get("profileMyActivities", true), Resources.Load<Sprite>("Images/Design3/icon-new-window"), action: OnMyActivitiesButtonClicked);
                 MyActivitiesButton.GetAnalytics().Init("Profile_MyActivitiesButton", "ProfileScreen_MyActivitiesButton");
             }
 

@@ -22,8 +22,8 @@ namespace Sydenor.UI.UserProfile
     using Sydenor.UI.Common.Styles;
     using Sydenor.UI.UIToolkit.Toasts;
     using Sydenor.UI.UserProfile.Statistics;
-    using PeldaRia.UI;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.Utils.Threading;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
@@ -34,7 +34,7 @@ namespace Sydenor.UI.UserProfile
     /// </summary>
     public class ProfileScreenController : AppScreenController, IHandle<CareerInfoRefreshedMessage>, IHandle<CareerLevelsRefreshedMessage>, IHandle<UserAvatarSetupChangedMessage>
     {
-        private static readonly ILogger Log = PeldaRia.Logging.SydenorLogger.GetLogger();
+        private static readonly ILogger Log = global::PeldaRia.Logging.SydenorLogger.GetLogger();
 
         private ProfileScreenBase screen;
         private IUserProfileManager userProfileManager;
@@ -107,7 +107,7 @@ namespace Sydenor.UI.UserProfile
 
         public void ShowCareerDetail()
         {
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.CareerDetail));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Career));
         }
 
         public void ShowAchievementsDetail()
@@ -126,7 +126,7 @@ namespace Sydenor.UI.UserProfile
             // The current screen is allowed to finish closing before navigating, so the
             // customization screen is not opened underneath it.
             await Task.Yield();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Customization));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
         }
 
         public void RetryLoad()
@@ -206,7 +206,7 @@ namespace Sydenor.UI.UserProfile
 
                 UserAvatarSetup avatarSetup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
 
-                bool result = await assetInstanceManager.LoadPrefabsAsync(avatarSetup, allowGuestUserAvatar: true);
+                bool result = await assetInstanceManager.LoadPrefabsAsync(avatarSetup, allowFallback: true);
 
                 avatarLoaded = result;
 
@@ -297,19 +297,19 @@ namespace Sydenor.UI.UserProfile
             }
             switch (message.SavingStatus)
             {
-                case UserAvatarSetupChangedMessage.Status.Saved:
+                case UserAvatarSetupChangedMessage.Status.Done:
                     // The returned task is not awaited, so avatar setup continues in the
                     // background.
                     screen.SetAvatar(message.NewAvatarSetup);
                     break;
 
-                case UserAvatarSetupChangedMessage.Status.NotModifiedByUser:
+                case UserAvatarSetupChangedMessage.Status.Skipped:
                     screen.SetAvatar(message.InitialAvatarSetup);
                     break;
 
                 // On a failed save, the avatar reverts to the setup from before editing, and the
                 // user is told the change did not persist.
-                case UserAvatarSetupChangedMessage.Status.SaveError:
+                case UserAvatarSetupChangedMessage.Status.Failed:
                     screen.SetAvatar(message.InitialAvatarSetup);
                     var errorToast = new Toast(I18n.Workout.Get("anErrorHasOccured"), ToastStyle.Error);
                     errorToast.Show();

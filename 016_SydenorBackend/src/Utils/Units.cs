@@ -349,7 +349,7 @@ namespace Sydenor.Backend.Utils
         /// The value and unit are always joined with a space, whatever spacing the chosen formatter
         /// was built with.
         /// </summary>
-        public static string FormatDistance(double meters, UnitSystem unitSystem, int? decimalPlaces = null)
+        public static string FormatDistance(this double meters, UnitSystem unitSystem, int? decimalPlaces = null)
         {
             var (value, unit) = FormatDistanceParts(meters, unitSystem, decimalPlaces);
             return UnitsFormatter.Format(value, unit, UnitsFormatter.SpacingFormat.Space);
@@ -447,7 +447,7 @@ namespace Sydenor.Backend.Utils
         }
 
         // Speed:
-        public static (string, string) FormatSpeedParts(double metersPerSecond, UnitSystem unitSystem, int decimalPlaces = 1)
+        public static (string, string) FormatSpeedParts(this double metersPerSecond, UnitSystem unitSystem, int decimalPlaces = 1)
         {
             switch (unitSystem)
             {
@@ -497,7 +497,7 @@ namespace Sydenor.Backend.Utils
             }
         }
 
-        public static string FormatSpeed(double metersPerSecond, UnitSystem unitSystem)
+        public static string FormatSpeed(this double metersPerSecond, UnitSystem unitSystem)
         {
             var (value, unit) = FormatSpeedParts(metersPerSecond, unitSystem);
             return UnitsFormatter.Format(value, unit, UnitsFormatter.SpacingFormat.Space);

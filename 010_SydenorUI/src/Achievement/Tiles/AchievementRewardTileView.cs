@@ -3,7 +3,6 @@ using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Http.DeepLink;
 using Sydenor.Backend.Translation;
-using Sydenor.UI.Common.Avatar.Utils;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Styles;
@@ -37,7 +36,7 @@ namespace Sydenor.UI.Achievement.Tiles
             lockedTag.Hidden = true;
 
             equipButton = ButtonFactory.Design3.Create(transform, nameof(equipButton),
-                ButtonStyles.Secondary.Large, I18n.Get("AchievementRewardEquipButton"), onButtonClick: () => OnButtonClick?.Invoke());
+                ButtonStyles.Secondary.Large, I18n.Get("AchievementRewardEquipButton"), action: () => OnButtonClick?.Invoke());
         }
 
         /// <summary>

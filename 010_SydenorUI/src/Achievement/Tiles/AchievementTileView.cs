@@ -9,7 +9,6 @@ using Sydenor.Backend.Achievement;
 using Sydenor.Backend.Achievement.Content.Container;
 using Sydenor.Backend.Achievement.Model;
 using Sydenor.Backend.ContentProvider;
-using Sydenor.Backend.Navigation;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Achievement.Content;
 using Sydenor.UI.Achievement.Tiles.Widgets;
@@ -17,15 +16,13 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
-using Sydenor.UI.Common.Routes;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Utils;
 using Sydenor.UI.Common.Tiles.Widgets;
 using Sydenor.UI.Common.Views;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.UI;
 using static Sydenor.UI.Common.Consts.Colors;
 
@@ -70,12 +67,12 @@ namespace Sydenor.UI.Achievement.Tiles
         protected override void Initialize()
         {
             base.Initialize();
-            outdoorTag = AddTag(text: I18n.Get("OutdoorTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Default);
+            outdoorTag = AddTag(iconPath: null, text: I18n.Get("OutdoorTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Default);
             // The done and locked tags start hidden; Set decides which ones show for each
             // achievement.
-            doneTag = AddTag(icon: "Images/Design3/icon-yes", text: I18n.Get("DoneTag").ToUpper(), backgroundColor: Design3.NonContextual.JonquilYellow.Default, textColor: Design3.Text.OnColor, Design3.Text.OnColor);
+            doneTag = AddTag(iconPath: "Images/Design3/icon-yes", text: I18n.Get("DoneTag").ToUpper(), backgroundColor: Design3.NonContextual.JonquilYellow.Default, textColor: Design3.Text.OnColor, Design3.Text.OnColor);
             doneTag.Hidden = true;
-            lockedTag = AddTag(icon:"Images/Design3/icon-lock", text: I18n.Get("LockedTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Muted, Design3.Text.Muted);
+            lockedTag = AddTag(iconPath: "Images/Design3/icon-lock", text: I18n.Get("LockedTag").ToUpper(), backgroundColor: Design3.Background.Canvas, textColor: Design3.Text.Muted, Design3.Text.Muted);
             lockedTag.Hidden = true;
 
             rewardImage = UIRect.Create<UICachedRawImageView>(transform, "rewardImage");

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Achievement;
 using Sydenor.Backend.Challenge.Content;
 using Sydenor.Backend.Challenge.Content.Container;
 using Sydenor.Backend.Challenge.Models;
@@ -196,10 +197,10 @@ namespace Sydenor.UI.Challenge.Tiles
             ClearAttributes();
             // Both views are kept so SetViewsVisibility can hide them on small tiles;
             // ClearAttributes first stops attributes piling up across repeated Set calls.
-            joinedRidersAttributeView = AddAttribute(formatter.JoinedRiders, true, IconPosition.Top);
-            progressAttributeView = AddAttribute(formatter.Progress, true, IconPosition.Top);
-            AddAttribute(formatter.Experience, true, IconPosition.Top);
-            AddAttribute(formatter.Coins, true, IconPosition.Top);
+            joinedRidersAttributeView = AddAttribute(formatter.JoinedRiders, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            progressAttributeView = AddAttribute(formatter.Progress, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            AddAttribute(formatter.Experience, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
+            AddAttribute(formatter.Coins, true, global::Sydenor.UI.Common.Formatting.IconPosition.Top);
 
             SetBackgroundImage(null);
 

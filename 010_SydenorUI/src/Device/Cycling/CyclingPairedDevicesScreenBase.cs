@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.Consts;
 using System;
 using Caliburn.Micro;
 using Sydenor.Backend.Device;
@@ -5,27 +6,21 @@ using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
-using Sydenor.Device;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Icons;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Windows;
 using Sydenor.UI.Device.Extensions;
-using Sydenor.UI.Device.Factories;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.Device.RemoteControl;
-using Sydenor.UI.UIToolkit.Popups.MessageBox;
 using PeldaRia.Analytics;
 using PeldaRia.Common;
 using PeldaRia.UI;
 using PeldaRia.Utils.Clocks;
-using PeldaRia.Utils.Extensions;
 using UnityEngine;
 using Screens = Sydenor.UI.Common.ScreenSystem.Screens;
 
@@ -162,8 +157,8 @@ namespace Sydenor.UI.Device.Cycling
             powerSourceView = CreateDeviceSourceView();
             powerSourceView.name = "powerSourceView";
             powerSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            powerSourceView.SetSourceType(DeviceSourceType.Power);
-            Controller.AddView(DeviceSourceType.Power, powerSourceView);
+            powerSourceView.SetSourceType(DeviceSourceType.CyclingPower);
+            Controller.AddView(DeviceSourceType.CyclingPower, powerSourceView);
 
             orLabel = LabelFactory.Design3.Create(transform, "orLabel", LabelStyles.Uppercase24,
                 Colors.Design3.Text.Default, I18n.Settings.Get("devicesOrLabel"));
@@ -171,8 +166,8 @@ namespace Sydenor.UI.Device.Cycling
             speedSourceView = CreateDeviceSourceView();
             speedSourceView.name = "speedSourceView";
             speedSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            speedSourceView.SetSourceType(DeviceSourceType.ClassicTrainer);
-            Controller.AddView(DeviceSourceType.ClassicTrainer, speedSourceView);
+            speedSourceView.SetSourceType(DeviceSourceType.CyclingSpeedToPower);
+            Controller.AddView(DeviceSourceType.CyclingSpeedToPower, speedSourceView);
 
             heartRateSourceView = CreateDeviceSourceView();
             heartRateSourceView.name = "heartRateSourceView";
@@ -183,20 +178,20 @@ namespace Sydenor.UI.Device.Cycling
             cadenceSourceView = CreateDeviceSourceView();
             cadenceSourceView.name = "cadenceSourceView";
             cadenceSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            cadenceSourceView.SetSourceType(DeviceSourceType.Cadence);
-            Controller.AddView(DeviceSourceType.Cadence, cadenceSourceView);
+            cadenceSourceView.SetSourceType(DeviceSourceType.CyclingCadence);
+            Controller.AddView(DeviceSourceType.CyclingCadence, cadenceSourceView);
 
             controllableSourceView = CreateDeviceSourceView();
             controllableSourceView.name = "controllableSourceView";
             controllableSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            controllableSourceView.SetSourceType(DeviceSourceType.ControllableSource);
-            Controller.AddView(DeviceSourceType.ControllableSource, controllableSourceView);
+            controllableSourceView.SetSourceType(DeviceSourceType.CyclingControllable);
+            Controller.AddView(DeviceSourceType.CyclingControllable, controllableSourceView);
 
             shiftingSourceView = CreateDeviceSourceView();
             shiftingSourceView.name = "shiftingSourceView";
             shiftingSourceView.ChangeDeviceAction = Controller.ChangeButtonAction;
-            shiftingSourceView.SetSourceType(DeviceSourceType.VirtualShifting);
-            Controller.AddView(DeviceSourceType.VirtualShifting, shiftingSourceView);
+            shiftingSourceView.SetSourceType(DeviceSourceType.RemoteControl);
+            Controller.AddView(DeviceSourceType.RemoteControl, shiftingSourceView);
 
             shiftingSourceView.Active = true;
             

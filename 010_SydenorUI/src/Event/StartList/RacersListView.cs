@@ -2,7 +2,6 @@ using Sydenor.Backend.Event.Model;
 using PeldaRia.Logging;
 using PeldaRia.UI;
 using PeldaRia.UI.ListView;
-using PeldaRia.UI.UITable;
 using UnityEngine;
 
 namespace Sydenor.UI.Event.StartList
@@ -33,7 +32,7 @@ namespace Sydenor.UI.Event.StartList
             OnItemSelected.AddListener(UpdateSelection);
             
             SetScrollbarThickness(6);
-            Common.Factories.ScrollViewFactory.SetStyle(this);
+            global::Sydenor.UI.Common.Factories.ScrollViewFactory.SetStyle(this);
         }
 
         public void SetSelectedItem(RacersListItemView listViewItem)

@@ -1,3 +1,4 @@
+using Sydenor.Backend.Social;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Content.Container;
@@ -5,10 +6,7 @@ using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Avatar;
-using Sydenor.UI.Common.Content.Container;
-using Sydenor.UI.Common.ContentFactory;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Game.UI;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Tiles;
 using PeldaRia.UI;
@@ -69,7 +67,7 @@ namespace Sydenor.UI.Friend.Tiles
             nameLabel.Text = model.UserName;
             avatarImage.Url = model.AvatarUrl;
             careerLevelImage.Url = model.CareerLevel.BadgeUrl; 
-            onlineStateLabel.Text = model.OnlineState.State.GetOnlineStateText();
+            onlineStateLabel.Text = FriendExtensions.GetOnlineStateText(model.OnlineState.State);
             onlineStateLabel.Color = model.OnlineState.State.GetOnlineStateColor();
             // The dot and the label share the same colour so they always agree.
             onlineStateIndicator.BackgroundColor = model.OnlineState.State.GetOnlineStateColor();

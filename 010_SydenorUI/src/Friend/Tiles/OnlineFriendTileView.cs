@@ -1,11 +1,12 @@
+using Sydenor.Backend.User.Model;
 namespace Sydenor.UI.Friend.Tiles
 {
-    using PeldaRia.Assetbundles;
-    using PeldaRia.UI;
-    using PeldaRia.Utils.Units;
+    using global::PeldaRia.Assetbundles;
+    using global::PeldaRia.UI;
+    using global::PeldaRia.Utils.Units;
     using Sydenor.Backend.Friend.Content.Container;
     using Sydenor.Backend.Friend.Model;
-    using PeldaRia.Utils;
+    using global::PeldaRia.Utils;
     using TMPro;
     using UnityEngine;
     using Common.Consts;
@@ -70,8 +71,8 @@ namespace Sydenor.UI.Friend.Tiles
 
             // Only riding and watching have an entity to preview; every other state shows the text
             // label instead.
-            if (friend.OnlineState.State == FriendOnlineState.Riding ||
-                friend.OnlineState.State == FriendOnlineState.Watching)
+            if (friend.OnlineState.State == UserOnlineState.InTraining ||
+                friend.OnlineState.State == UserOnlineState.InEvent)
             {
                 previewImage.Active      = true;
                 previewTitleLabel.Active = true;
@@ -88,7 +89,7 @@ namespace Sydenor.UI.Friend.Tiles
 
                 // The text is reassigned on each Set because tiles are reused, and a tile last
                 // shown for a workout would otherwise keep that text.
-                previewNotRidingLabel.Text = friend.OnlineState.State == FriendOnlineState.WorkingOut
+                previewNotRidingLabel.Text = friend.OnlineState.State == UserOnlineState.InWorkout
                     ? I18n.Get("FriendInWorkout")
                     : I18n.Get("FriendNotRiding");
             }

@@ -1,10 +1,13 @@
+using Sydenor.UI.Common;
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.Formatting;
 using Caliburn.Micro;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.UI.Challenge.Common;
 using Sydenor.UI.Common.Content.ContainerViews.DetailPage;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Sys.RemoteAnalytics;

@@ -7,14 +7,10 @@ using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.Common.Content.ContainerViews;
 using Sydenor.UI.Common.Content.ContainerViews.DetailPage;
-using Sydenor.UI.Common.Content.Components.TitleSubtitleView;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Common.Navigation.Node;
-using Sydenor.UI.Common.Rect;
-using Sydenor.UI.GlobalChallenge.Dialog.Result;
+using static Sydenor.UI.Common.Navigation.Node;
 using Sydenor.UI.GlobalChallenge.Tiles.Widgets;
 using PeldaRia.UI;
-using PeldaRia.UI.Container.Hub;
 using PeldaRia.UI.Controller;
 using UnityEngine;
 using UnityEngine.UI;
@@ -137,7 +133,7 @@ namespace Sydenor.UI.GlobalChallenge.Content
 			var background = navigation.Add(progressBackground.GetComponent<Selectable>());
 			// All four edges point to the one background node, so the card moves focus as a single
 			// stop.
-			return new Node.NavBox(background, background, background, background, surroundings: surroundings);
+			return new Node.NavBox(background, background, background, background, box: surroundings);
 		}
 
 		public override void Navigation(UINavigation navigation, Node.NavBox surroundings)

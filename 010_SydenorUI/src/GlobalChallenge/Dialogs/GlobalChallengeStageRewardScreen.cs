@@ -1,3 +1,5 @@
+using PeldaRia.Utils;
+using Sydenor.UI.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,14 +14,10 @@ using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.UI;
 using PeldaRia.UI;
 using UnityEngine;
-using PeldaRia.Utils.Binding;
 using Sydenor.Backend.AnalyticsNew.Common;
 using PeldaRia.Analytics;
-using Sydenor.Backend.AnalyticsNew.Domain.Screen;
-using Sydenor.Backend.AnalyticsNew.Domain;
 using Sydenor.Backend.GlobalChallenge;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.GlobalChallenge.Content;
@@ -87,7 +85,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 "closeButton",
                 ButtonStyles.Close.LargeLight,
                 action: Close,
-                imageSprite: Resources.Load<Sprite>("Images/Design3/icon-no")
+                icon: Resources.Load<Sprite>("Images/Design3/icon-no")
             );
 
             stageBackgroundMaskedImage = UIRect.Create<UIMaskedCachedRawImageView>(contentScrollView.Content.transform, nameof(stageBackgroundMaskedImage));
@@ -117,7 +115,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 LabelStyles.Text24Bold,
                 Resources.Load<Sprite>("Images/Design3/icon-coin"),
                 Colors.Design3.NonContextual.JonquilYellow.Default,
-                size: 32);
+                iconSize: 32);
             coinsPerStage.Hidden = true;
 
             xpPerStage = ImageLabelFactory.Design3.Create(
@@ -126,7 +124,7 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 LabelStyles.Text24Bold,
                 Resources.Load<Sprite>("Images/Design3/icon-xp"),
                 Colors.Design3.NonContextual.Eucalyptus.Default,
-                size: 32);
+                iconSize: 32);
             xpPerStage.Hidden = true;
 
             virtualRewardsLabel = LabelFactory.Design3.Create(
@@ -155,7 +153,6 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
                 nameof(moreInfo),
                 ButtonStyles.TextLinkButton,
                 I18n.Get("GlobalChallengeMoreOnSydenor").ToUpper(),
-                activate: true,
                 action: Controller.OpenMoreInfoUrl
             );
             LabelFactory.Design3.Style(moreInfo.Label, LabelStyles.Text24Bold);

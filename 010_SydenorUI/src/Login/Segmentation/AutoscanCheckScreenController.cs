@@ -19,8 +19,8 @@ namespace Sydenor.UI.Login.Segmentation
         /// </summary>
         private readonly ConnectionInterface[] interfaces = new ConnectionInterface[]
         {
-            ConnectionInterface.BTLE,
-            ConnectionInterface.Ant_Plus,
+            ConnectionInterface.BLE,
+            ConnectionInterface.ANT,
 
         };
 
@@ -57,7 +57,7 @@ namespace Sydenor.UI.Login.Segmentation
             // here.
             screen.Close();
             Sydenor.UI.Common.ScreenSystem.Screens.Push(
-                PeldaRia.UI.UIScreen.CreateScreen<DeviceAutomaticConnectionScreenBase, DeviceAutomaticConnectionScreenDesktop, DeviceAutomaticConnectionScreenMobile, DeviceAutomaticConnectionScreenDesktop>()
+                global::PeldaRia.UI.UIScreen.CreateScreen<DeviceAutomaticConnectionScreenBase, DeviceAutomaticConnectionScreenDesktop, DeviceAutomaticConnectionScreenMobile, DeviceAutomaticConnectionScreenDesktop>()
             );
         }
 

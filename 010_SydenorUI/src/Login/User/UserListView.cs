@@ -1,9 +1,9 @@
+using PeldaRia.UI.PageView;
 using System;
 using System.Collections.Generic;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Storage;
-using PeldaRia.UI.PageView;
 
 namespace Sydenor.UI.Login.User
 {

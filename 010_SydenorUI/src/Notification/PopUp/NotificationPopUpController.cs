@@ -1,3 +1,4 @@
+using Sydenor.Backend;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +22,6 @@ using Sydenor.UI.Common.Dialog.QR;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.UserProfile.AvatarSetup;
-using Sydenor.UI.ModelView.Content;
 using PeldaRia.Logging;
 using PeldaRia.UI;
 using PeldaRia.Utils;
@@ -178,7 +178,7 @@ namespace Sydenor.UI.Notification.PopUp
         {
             // Without an external browser, the URL is shown as a QR code so it can be opened on
             // another device.
-            if (!AppConfig.CanUseExternalBrowser)
+            if (!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 QRDialog dialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(dialog,
@@ -190,11 +190,11 @@ namespace Sydenor.UI.Notification.PopUp
                 {
                     // If adding auth to the URL fails, the plain URL is opened instead, so the
                     // link still works without it.
-                    UIUtils.OpenUrl(await urlProvider.EnrichUrlWithAuth(new Uri(actionUrl)));
+                    global::Sydenor.UI.Common.UIUtils.OpenUrl(await urlProvider.EnrichUrlWithAuth(new Uri(actionUrl)));
                 }
                 catch
                 {
-                    UIUtils.OpenUrl(actionUrl);
+                    global::Sydenor.UI.Common.UIUtils.OpenUrl(actionUrl);
                 }
             }
         }

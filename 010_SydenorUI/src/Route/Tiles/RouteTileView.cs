@@ -10,14 +10,12 @@ using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Widgets;
-using Sydenor.UI.Common.Utils;
 using Sydenor.UI.Route.Content;
 using Sydenor.UI.Route.Tiles.Widgets;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Route.Content.Container;
 using Sydenor.Backend.Route.Video;
-using Sydenor.UI.Common.Consts.Colors;
-using PeldaRia.UI.Lerping;
+using static Sydenor.UI.Common.Consts.Colors;
 using UnityEngine;
 
 namespace Sydenor.UI.Route.Tiles
@@ -120,7 +118,7 @@ namespace Sydenor.UI.Route.Tiles
         /// Set always stops the old polling first, so a reused tile never keeps polling the route
         /// it showed before.
         /// </summary>
-        public void Set(RouteTileContainer dataContainer, PeldaRia.Utils.Units.UnitSystem unitSystem)
+        public void Set(RouteTileContainer dataContainer, global::PeldaRia.Utils.Units.UnitSystem unitSystem)
         {
             CancelInvoke(nameof(UpdateVideoDownloadStatus));
             
@@ -157,10 +155,10 @@ namespace Sydenor.UI.Route.Tiles
             if (data.ShowDetailedVideoInfo && videoManager.GetVideoInfo(data.RouteId) != null)
             {
                 var info = videoManager.GetVideoInfo(data.RouteId);
-                size = info.Size.FormatMemory();
+                size = Backend.Utils.Units.FormatMemory(info.Size);
                 // The download widgets stay visible in every state except Completed, including
                 // before any download has started.
-                showVideoDownloadTags = videoManager.GetVideoDownloadStatus(data.RouteId) != RouteVideoDownloadStatus.Completed;
+                showVideoDownloadTags = videoManager.GetVideoDownloadStatus(data.RouteId) != RouteVideoDownloadStatus.Done;
                 videoSizeTag.Set(size);
                 videoQuality = info.GetVideoQualityString();
                 videoQualityTag.Set(videoQuality);
@@ -215,7 +213,7 @@ namespace Sydenor.UI.Route.Tiles
             AddAttribute(formatter.EstimatedTime);
             AddAttribute(formatter.Coins);
 
-            ratingView.SetRating(data.Rating);
+            ratingView.SetRating((float)data.Rating);
 
             // ChallengeTaskCompleted can be null, and null counts as not done.
             challengeDoneTag.Active = data.ChallengeTaskCompleted == true;
@@ -283,7 +281,7 @@ namespace Sydenor.UI.Route.Tiles
             
             // On completion the tile switches to the finished layout in place, without a new Set
             // call. The quality tag comes back only if it has text.
-            if (status == RouteVideoDownloadStatus.Completed)
+            if (status == RouteVideoDownloadStatus.Done)
             {
                 CancelInvoke(nameof(UpdateVideoDownloadStatus));
                 toggleDownloadButton.Active = false;

@@ -1,3 +1,5 @@
+using Sydenor.UI.Common.Consts;
+using Sydenor.UI.Common.ScreenSystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,11 +24,10 @@ using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
-using Sydenor.UI.Common.Consts.Colors;
-using Sydenor.UI.Common.ScreenSystem.Scaler;
+using static Sydenor.UI.Common.Consts.Colors;
+using static Sydenor.UI.Common.ScreenSystem.Scaler;
 using Sydenor.UI.Sys.Video;
 using Sydenor.UI.Training.AR.RiderTitle;
-using Sydenor.UI.Training.AR.RouteSegments;
 using Sydenor.UI.Training.RouteSegments;
 using Sydenor.UI.Utils;
 using PeldaRia.AR;
@@ -51,6 +52,7 @@ namespace Sydenor.UI.Training.AR
         public const float MaxValueViewVisibleDistance = 30f;
         public const float MaxKudosViewVisibleDistance = 30f;
         public const float MaxLeaderViewVisibleDistance = 70f;
+        public const float MaximumVisibilityDistance = 200f;
         public const float StandingPedalingPowerThreshold = 1f;
         public const float LockIdleAnimationsInterval = 45f;
 
@@ -212,7 +214,7 @@ namespace Sydenor.UI.Training.AR
             // player. Version 2 and later use no offset.
             if (Route.Version <= 1) 
             {
-                if (videoPlayer is PeldaRia.Video.SXPlayer.AvrPlayerApp)
+                if (videoPlayer is global::PeldaRia.Video.SXPlayer.AvrPlayerApp)
                     VideoFrameOffset = 2;
 
                 RouteVideo.VideoPlayerControl.VideoFrameOffset = Route.VideoFrameOffset;
@@ -222,7 +224,7 @@ namespace Sydenor.UI.Training.AR
                 RouteVideo.VideoPlayerControl.VideoFrameOffset = 0;
             }
 
-            OvertakingThreshold = userSettingsManager.GetRemoteSettings().OvertakingDistance;
+            OvertakingThreshold = (float)userSettingsManager.GetRemoteSettings().OvertakingDistance;
 
             // A forced visibility value overrides the user's ride-screen setting.
             RiderLabelsEnabled = ForceRiderLabelsVisibility ?? rideScreenCustomizationManager.GetRiderLabels(rideScreenVariant).Visibility;
@@ -247,7 +249,7 @@ namespace Sydenor.UI.Training.AR
 
             // iOS and tvOS use hard shadows at half strength. Other platforms use soft shadows at
             // full strength.
-            if (PeldaRia.Common.Platform.IsIos || PeldaRia.Common.Platform.IsTvOs)
+            if (global::PeldaRia.Common.Platform.IsIos || global::PeldaRia.Common.Platform.IsTvOs)
             {
                 arLight.shadows = LightShadows.Hard;
                 arLight.shadowStrength = 0.5f;
@@ -512,7 +514,7 @@ namespace Sydenor.UI.Training.AR
                     riderObject.RouteDistance = (float)rider.RouteDistance;
                     riderObject.StartPosition = riderId;
 
-                    var speed = ((IRider)rider).GetCurrentValue(SydenorAttribute.SPEED_KPH);
+                    var speed = ((IRider)rider).GetCurrentValue(SydenorAttribute.Speed);
                     if (double.IsNaN(speed))
                         speed = 0;
 
@@ -520,11 +522,11 @@ namespace Sydenor.UI.Training.AR
 
                     if (riderRenderer != null)
                     {
-                        var power = ((IRider)rider).GetCurrentValue(SydenorAttribute.POWER);
+                        var power = ((IRider)rider).GetCurrentValue(SydenorAttribute.Power);
                         if (double.IsNaN(power))
                             power = 0;
 
-                        var cadence = ((IRider)rider).GetCurrentValue(SydenorAttribute.CADENCE);
+                        var cadence = ((IRider)rider).GetCurrentValue(SydenorAttribute.Cadence);
                         // Unknown cadence is treated as 80 while the rider is pedalling. Known
                         // cadence under load has a floor of 40. Otherwise cadence is 0.
                         if (double.IsNaN(cadence))
@@ -818,7 +820,7 @@ namespace Sydenor.UI.Training.AR
                         panoRatationAnim.UpdateTargetValue(targetRotation);
                     }
 
-                    PanoramaCamera.transform.rotation = panoRatationAnim.GetValue();
+                    PanoramaCamera.transform.rotation = (Quaternion)panoRatationAnim.GetValue();
                 }
                 else
                 {
@@ -839,9 +841,9 @@ namespace Sydenor.UI.Training.AR
         {
             return distance switch
             {
-                RiderCameraDistance.Free => 0.0f,
+                RiderCameraDistance.FirstPerson => 0.0f,
                 RiderCameraDistance.Near => 1.5f,
-                RiderCameraDistance.Medium => 5.0f,
+                RiderCameraDistance.Middle => 5.0f,
                 RiderCameraDistance.Far => 10.0f,
                 _ => throw new ArgumentException("Unknown rider's camera distance.")
             };
@@ -2015,7 +2017,7 @@ namespace Sydenor.UI.Training.AR
         public void Handle(UserSettingsRemoteChangedMessage message)
         {
             UserSettingsDataRemote data = message.Data;
-            OvertakingThreshold = data.OvertakingDistance;
+            OvertakingThreshold = (float)data.OvertakingDistance;
             if (AllowPanorama != data.AllowPanorama)
             {
                 AllowPanorama = data.AllowPanorama;

@@ -1,3 +1,4 @@
+using Sydenor.Backend.PlatformSpecific.Windows;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -410,7 +411,7 @@ namespace Sydenor.UI.Training.Command
             {
                 if (signalRAppStateProvider.AppState is AppTrainingSessionData { Phase: AppTrainingSessionPhaseType.Loading })
                 {
-                    signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Start);
+                    signalRAppStateProvider.SetTrainingSessionPhase(AppTrainingSessionPhaseType.Countdown);
                 }
             }
         }
@@ -507,7 +508,7 @@ namespace Sydenor.UI.Training.Command
             }
 
             if (!SystemSupportHelper.IsFFmpegSupported ||
-                !featureFlagManager.GetBool(FeatureFlag.video_integrity_check, defValue: false) ||
+                !featureFlagManager.GetBool(FeatureFlag.CorruptedVideoCheck, defaultValue: false) ||
                 videoInfo.Checked)
             {
                 return;

@@ -144,7 +144,7 @@ namespace Sydenor.UI.Training.Command
             SetLoadingProgress(0.99f);
             var trainingScreen = CreateAndInitScreen(settings, ct, (result, trainingScreenController) =>
             {
-                if (result == TrainingPreparedResult.Prepared)
+                if (result == TrainingPreparedResult.Success)
                 {
                     SetLoadingProgress(1f);
                 }
@@ -164,7 +164,7 @@ namespace Sydenor.UI.Training.Command
                 // The warning toast appears after the push so it shows over the new training
                 // screen.
                 new Toast(I18n.Training.Get("timeTrialBikeNotAllowedForRace", true), ToastStyle.Warning)
-                    .Show(forceShow: true);
+                    .Show(hideDuplicates: false);
             }
 
             return trainingScreen;
@@ -172,7 +172,7 @@ namespace Sydenor.UI.Training.Command
 
         /// <summary>
         /// Picks the screen type in priority order: spectator, then control workout, then any
-        /// workout, then a time trial in focus mode, and otherwise the route screen.
+        /// workout, then a route in focus mode, and otherwise the route screen.
         /// </summary>
         private static TrainingScreen CreateAndInitScreen(TrainingScreenSettings settings, CancellationToken ct,
             Action<TrainingPreparedResult, BaseTrainingScreenController> prepareFinished, TimeSpan startTimestamp)
@@ -195,11 +195,11 @@ namespace Sydenor.UI.Training.Command
                 }
                 else
                 {
-                    // Only a time trial with FocusMode set gets the focus screen; other rides use
+                    // Only a route with FocusMode set gets the focus screen; other rides use
                     // the route screen.
                     trainingScreen = settings is
                         {
-                            ActivityTrainingType: ActivityTrainingType.TimeTrial,
+                            ActivityTrainingType: ActivityTrainingType.Route,
                             FocusMode: true
                         }
                         ? UitkScreensManager.Instance.InstantiateScreen<FocusTrainingScreen>()
@@ -311,7 +311,7 @@ namespace Sydenor.UI.Training.Command
         /// </summary>
         public static void ShowTimeSynchronizationIssuesToastMessage(string message)
         {
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var remoteAction = new RemoteAppAction(TimeSynchronizationArticleUrl);
 
@@ -320,7 +320,7 @@ namespace Sydenor.UI.Training.Command
                     SimpleUitkDialog.ButtonStyle.Highlight,
                     I18n.General.Get("help"),
                     () => { remoteAction.Process().AsyncCall(); }));
-                toast.Show(forceShow: true);
+                toast.Show(hideDuplicates: false);
                 
                 return;
             }

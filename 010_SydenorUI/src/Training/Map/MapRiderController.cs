@@ -1,3 +1,4 @@
+using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.UI.Training.AR.RiderTitle;
 using Sydenor.Backend.Route.Model;
@@ -11,7 +12,7 @@ using UnityEngine;
 using Sydenor.Backend;
 using Sydenor.Backend.Route;
 using Sydenor.UI.Common.Consts;
-using Sydenor.UI.Common.ScreenSystem.Scaler;
+using static Sydenor.UI.Common.ScreenSystem.Scaler;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -246,7 +247,7 @@ namespace Sydenor.UI.Training.Map
         {
             return type switch
             {
-                MapRiderType.Avatar => Colors.WithAlpha(Colors.Design3.Background.Inset, 0.72f),
+                MapRiderType.MainRider => Colors.WithAlpha(Colors.Design3.Background.Inset, 0.72f),
                 MapRiderType.FriendRider => Colors.WithAlpha(Colors.Design3.NonContextual.JonquilYellow.Surface, 0.72f),
                 _ => Colors.WithAlpha(Colors.Design3.Background.Canvas, 0.4f)
             };

@@ -1,3 +1,4 @@
+using PeldaRia.UI.Performance.FpsMeasurer;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,7 +16,6 @@ using Sydenor.Backend.Utils.IO;
 using PeldaRia.Common;
 using PeldaRia.Configurations;
 using PeldaRia.Logging;
-using PeldaRia.UI.Performance.FpsMeasurer;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Units;
 using UnityEngine;

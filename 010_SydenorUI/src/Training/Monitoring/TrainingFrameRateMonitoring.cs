@@ -1,3 +1,4 @@
+using PeldaRia.UI.Performance.FpsMeasurer;
 using System;
 using System.Collections.Generic;
 using Caliburn.Micro;
@@ -8,7 +9,6 @@ using Sydenor.Backend.Training.Analytics;
 using Sydenor.UI.Sys.Video;
 using PeldaRia.Configurations;
 using PeldaRia.Logging;
-using PeldaRia.UI.Performance.FpsMeasurer;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Clocks;
 using PeldaRia.Video;
@@ -99,7 +99,7 @@ namespace Sydenor.UI.Training.Monitoring
             this.clock = clock ?? throw new ArgumentException("IClock is null in TrainingFrameRateMonitoring.");
             this.buildConfig = buildConfig ?? throw new ArgumentNullException(nameof(buildConfig));
 
-            var ignoreFrameGap = AppConfig.MonitoringVideoFramesIgnoreGap;
+            var ignoreFrameGap = AppConfig.Monitoring.MonitoringVideoFramesIgnoreGap;
             // A configured value of zero means "not set" and keeps the default.
             if (ignoreFrameGap != 0)
             {

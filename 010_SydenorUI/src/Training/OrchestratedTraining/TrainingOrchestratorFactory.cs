@@ -1,3 +1,4 @@
+using Sydenor.Backend.ProgressReport;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -70,7 +71,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private readonly CareerManager careerManager;
         private readonly ITrainingActivityFactory trainingActivityFactory;
         private readonly IActivityManager activityManager;
-        private readonly RatePerceivedEffortActivityManager perceivedEffortActivityManager;
+        private readonly IActivityManager perceivedEffortActivityManager;
+        private readonly IProgressReportCollector progressReportCollector;
         private readonly IEventAggregator messenger;
         private readonly ISignalRAppStateProvider signalRAppStateProvider;
         private readonly IRouteManager routeManager;
@@ -106,7 +108,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             this.careerManager = factoryParams.CareerManager;
             this.trainingActivityFactory = factoryParams.TrainingActivityFactory;
             this.activityManager = factoryParams.ActivityManager;
-            this.perceivedEffortActivityManager = factoryParams.PerceivedEffortActivityManager;
+            this.perceivedEffortActivityManager = factoryParams.DelayedActivityManager;
+            this.progressReportCollector = factoryParams.ProgressReportCollector;
             this.messenger = factoryParams.Messenger;
             this.signalRAppStateProvider = factoryParams.SignalRAppStateProvider;
             this.routeManager = factoryParams.RouteManager;
@@ -254,7 +257,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // otherwise.
             var activityManager = GetActivityManager();
             var activityUploadController = new ActivityUploadOrchestratedController(trainingActivityFactory,
-                careerManager, activityManager);
+                careerManager, activityManager, progressReportCollector, settings.RideSessionId);
             var activityBackupController = CreateActivityBackupController();
 
             var workoutStartController = new TrainingStartOrchestratedController(workoutTrainingController);
@@ -392,13 +395,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             var activityManager = GetActivityManager();
 
             var activityUploadController = new ActivityUploadOrchestratedController(trainingActivityFactory,
-                careerManager, activityManager);
+                careerManager, activityManager, progressReportCollector, settings.RideSessionId);
             var activityBackupController = CreateActivityBackupController();
             var videoDownloadsPauseResumeController = new VideoDownloadsPauseResumeOrchestratedController(routeVideoManager);
             // Caps the ride at AppConfig.MaxTrainingDurationInHours and ends it through the
             // session end controller.
-            var trainingMaxTimeController = new TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
-                AppConfig.MaxTrainingDurationInHours);
+            var trainingMaxTimeController = new Sydenor.Backend.Training.OrchestratedTraining.Controllers.TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
+                AppConfig.Training.MaxTrainingDurationInHours(24));
             var routeVideoController = TryCreateRouteVideoController(settings, routeTrainingController.RouteTraining.MainRider);
             var arController = TryCreateArController(settings, trajectory, updateResolverController, routeVideoController?.Video);
             var mapController = TryCreateMapController(settings, routeTrainingController.RouteTraining);
@@ -485,7 +488,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 routeTrainingController.RouteTraining.TrainingSessionId, arController);
             var analyticsController = CreateAnalyticsController(settings, routeVideoController?.Video, routeTrainingController.RouteTraining);
             var panoramaAnalyticsController = TryCreatePanoramaAnalyticsController(settings, arController,
-                AnalyticPanoramaModeType.RouteRide);
+                AnalyticPanoramaModeType.Training);
             var trainingAnalyticsController = TryCreateTrainingAnalyticsController(settings, routeTrainingController, routeNetworkController);
             var compAppRouteTrainingController = CreateCompAppRouteTrainingController(
                 routeTrainingController,
@@ -646,7 +649,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
                 switch (settings.ActivityTrainingType)
                 {
-                    case ActivityTrainingType.Ergometer:
+                    case ActivityTrainingType.PowerControlWorkout:
                         controlWorkoutTraining = trainingManager.CreatePowerControlWorkoutTraining(
                             settings.Route,
                             trajectory,
@@ -654,7 +657,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                             settings.SessionId);
                         break;
 
-                    case ActivityTrainingType.Simulator:
+                    case ActivityTrainingType.SlopeControlWorkout:
                         controlWorkoutTraining = trainingManager.CreateSlopeControlWorkoutTraining(
                             settings.Route,
                             trajectory,
@@ -711,14 +714,14 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private MotionCheckerOrchestratedController CreateMotionCheckerController(TrainingScreenSettings settings,
             IRouteRider rider)
         {
-            IMotionChecker motionChecker;
+            PedalingChecker motionChecker;
 
             // Simulator workouts use a pedalling checker that also takes a 60 s span next to the 2
             // s one; other workouts use only the 2 s span. Route rides check movement instead and
             // need a RealRider, otherwise this throws.
             if (settings.IsWorkout())
             {
-                if (settings.ActivityTrainingType == ActivityTrainingType.Simulator)
+                if (settings.ActivityTrainingType == ActivityTrainingType.SlopeControlWorkout)
                 {
                     motionChecker =
                         new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2));
@@ -917,7 +920,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             if (routeVideoController == null)
                 return null;
 
-            if (userSettingsManager.GetLocalSettings().PerformanceTestMode == PerformanceTestMode.Disabled)
+            if (userSettingsManager.GetLocalSettings().PerformanceTestMode == PerformanceTestMode.None)
                 return null;
 
             var controller = new PerformanceTestOrchestratedController(buildConfig, trainingFrameRateMonitoring, routeId,
@@ -953,7 +956,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Also skipped when performance-test mode is on but its controller failed to
             // initialise and came back null.
-            if (userSettingsManager.GetLocalSettings().PerformanceTestMode != PerformanceTestMode.Disabled)
+            if (userSettingsManager.GetLocalSettings().PerformanceTestMode != PerformanceTestMode.None)
                 return null;
             
             var ghostRidersCount = userSettingsManager.GetLocalSettings().GhostRiderCount;
@@ -1116,7 +1119,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Sector virtual roller sessions and tutorials never connect to multiplayer, and
             // neither does any session without server info.
-            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.SectorVirtualRollerSport)
+            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.CreatorPreview)
                 return null;
             
             if (settings.MultiplayerServerInfo == null)
@@ -1197,7 +1200,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining
         private KudosOrchestratedController CreateKudosController(InputOrchestratedController inputController,
             NetworkOrchestratedControllerBase networkController = null)
         {
-            var controller = new KudosOrchestratedController(kudosManager, networkController?.NetworkController);
+            var controller = new KudosOrchestratedController(signalRAppStateProvider, messenger, userSettingsManager,
+                networkController?.NetworkController);
             inputController.AddSendKudosHandler(controller);
             return controller;
         }
@@ -1209,10 +1213,10 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             if (settings.ActivityTrainingType == ActivityTrainingType.Tutorial)
                 return null;
 
-            if (settings.ActivityTrainingType == ActivityTrainingType.SectorVirtualRollerSport)
+            if (settings.ActivityTrainingType == ActivityTrainingType.CreatorPreview)
                 return null;
             
-            if (settings.ActivityTrainingType == ActivityTrainingType.Spectator)
+            if (settings.ActivityTrainingType == ActivityTrainingType.Unspecified)
                 return null;
 
             // Offered only while the user is in the free meters state, and only for trainings with
@@ -1392,7 +1396,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             IOrchestratedTraining training)
         {
             // Only Standard and FTP activity types that run a WorkoutTraining get effort tracking.
-            if (settings.ActivityTrainingType is not (ActivityTrainingType.Standard or ActivityTrainingType.FTP))
+            if (settings.ActivityTrainingType is not (ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest))
                 return null;
 
             if (training is not WorkoutTraining workoutTraining)
@@ -1489,13 +1493,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                     // "body" part is missing, null is passed to OverrideColors.
                     var bodyPartId = routeTraining?.MainRider?.AvatarSetup?.Parts
                         ?.FirstOrDefault(x => x.Category == "body")?.Color;
-                    vlUserAvatarSetup.OverrideColors(bodyPartId);
+                    vlUserAvatarSetup.OverrideColors(bodyPartId, null);
                 }
 
                 // Any gender other than Male uses the female forced preset. For each gender the
                 // event setting wins over the group-ride setting, and the group-ride setting is
                 // used only when the event one is null.
-                var forcedPresetId = vlSettings.Gender != AvatarGender.Male
+                var forcedPresetId = vlSettings.Gender != UserGender.Male
                                          ? settings.EventData?.ForcePresetFemaleId ??
                                            settings.GroupRide?.ForcePresetFemaleId
                                          : settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId
@@ -1531,13 +1535,13 @@ namespace Sydenor.UI.Training.OrchestratedTraining
                 else
                     arController?.SetInWarmUp(false);
 
-                if (state == OrchestratedTrainingState.WarmUpCompleted &&
+                if (state == OrchestratedTrainingState.WarmUpFinished &&
                     userSettingsManager.GetRemoteSettings().SaveWarmupAndCooldownActivity)
                 {
                     activityUploadController.CreateActivity(trainingController.WarmUpTraining);
                 }
 
-                if (state == OrchestratedTrainingState.CooldownCompleted &&
+                if (state == OrchestratedTrainingState.CooldownFinished &&
                     userSettingsManager.GetRemoteSettings().SaveWarmupAndCooldownActivity)
                 {
                     activityUploadController.CreateActivity(trainingController.CooldownTraining);
@@ -1558,30 +1562,30 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // in TrainingCompleted. A second entry into InTraining starts monitoring again.
             trainingController.StateChanged += (state) =>
             {
-                if (state == OrchestratedTrainingState.InTraining)
+                if (state == OrchestratedTrainingState.Training)
                 {
                     arController?.Resume();
                     activityBackupController.StartMonitoring(trainingController.Training);
                 }
 
-                if (state == OrchestratedTrainingState.TrainingCompleted)
+                if (state == OrchestratedTrainingState.TrainingFinished)
                 {
                     activityUploadController.CreateActivity(trainingController.Training);
                     activityBackupController.StopMonitoring();
                 }
             };
             
-            // On every Started state the motion checker is reset, so earlier idle time does not
-            // count. AR is paused on both Paused and Stopped.
+            // On every Running state the motion checker is reset, so earlier idle time does not
+            // count. AR is paused on both Paused and Finished.
             trainingController.TrainingStateChanged += (training) =>
             {
-                if (training.State == TrainingState.Started)
+                if (training.State == TrainingState.Running)
                 {
                     arController?.Resume();
-                    motionCheckerController.MotionChecker.Reset();
+                    motionCheckerController.MotionChecker.Reset(true);
                 }
 
-                if (training.State is TrainingState.Paused or TrainingState.Stopped)
+                if (training.State is TrainingState.Paused or TrainingState.Finished)
                     arController?.Pause();
             };
         }

@@ -153,13 +153,13 @@ namespace Sydenor.UI.Training.Settings
                     return TrainingScreenSettings.CreateWorkout(workoutData, routeData, arData, arRoute, serverInfo, settings.SessionId);
             }
 
-            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.PowerControl)
+            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.Power)
             {
                 return TrainingScreenSettings.CreatePowerControlWorkout(routeData, arData, arRoute, serverInfo,
                     settings.ControlWorkoutTargetValue.GetValueOrDefault(), settings.SessionId);
             }
 
-            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.SlopeControl)
+            if (eventData == null && settings.ControlWorkoutType == ControlWorkoutType.Slope)
             {
                 return TrainingScreenSettings.CreateSlopeControlWorkout(routeData, arData, arRoute, serverInfo,
                     settings.ControlWorkoutTargetValue.GetValueOrDefault(), settings.SessionId);
@@ -167,7 +167,8 @@ namespace Sydenor.UI.Training.Settings
 
             if (eventData == null && settings.Tutorial)
             {
-                var scenario = await rideTutorialManager.GetRideTutorialScenarioAsync(ct);
+                var (_, riderType, entityType) = await rideTutorialManager.ChooseTutorialRideAsync(ct);
+                var scenario = rideTutorialManager.GetRideTutorialScenario(riderType, entityType);
                 // Tutorials get no multiplayer server info and skip the permission checks.
                 return TrainingScreenSettings.CreateTutorial(routeData, arData, arRoute, settings.SessionId, scenario);
             }
@@ -265,7 +266,7 @@ namespace Sydenor.UI.Training.Settings
 
             // If IgnoreNumberOfDevicesCheck is set, the device-limit part of validity is ignored
             // here and in the DeviceAllowed check below.
-            var subscriptionCheck = AppConfig.IgnoreNumberOfDevicesCheck ? subscription.IsValidWithoutDeviceCheck : subscription.IsValid;
+            var subscriptionCheck = AppConfig.Development.IgnoreNumberOfDevicesCheck ? subscription.IsValidWithoutDeviceCheck : subscription.IsValid;
             if (subscriptionCheck)
             {
                 return;   
@@ -273,7 +274,7 @@ namespace Sydenor.UI.Training.Settings
             
             // The device limit is checked before any reverse-trial fallback, so a trial cannot get
             // around it.
-            if (!subscription.DeviceAllowed && !AppConfig.IgnoreNumberOfDevicesCheck)
+            if (!subscription.DeviceAllowed && !AppConfig.Development.IgnoreNumberOfDevicesCheck)
             {
                 throw new TrainingStartException(TrainingStartFailureReason.SubscriptionDeviceNotAllowed);
             }
@@ -555,8 +556,8 @@ namespace Sydenor.UI.Training.Settings
 
                     var user = await userProfileManager.GetUserAsync();
                     var list = ppSettings?
-                        .Select(x => new PacePartnerRiderDefinition(x.id, user.Ftp, user.Weight,
-                            x.customPower))
+                        .Select(x => new PacePartnerRiderDefinition(x.Id, user.Ftp, user.Weight,
+                            x.Wkg))
                         .ToList() ?? new List<PacePartnerRiderDefinition>();
 
                     // Adaptive partners get NaN as custom power, unlike fixed partners that carry
@@ -661,9 +662,9 @@ namespace Sydenor.UI.Training.Settings
             if (settings.FocusMode) return true; // Focus Mode requested via settings
 
             if (routeDetail.IsVideoRoute) return false; // video routes cannot be ranch routes 
-            // Focus mode opens unless the ranch_amazingty flag is on. A null manager or missing
+            // Focus mode opens unless the map view flag is on. A null manager or missing
             // flag counts as off, so focus mode opens.
-            return !(featureFlagManager?.GetBool(FeatureFlag.ranch_amazingty, false) ?? false); //remotely controlled RANCH user group
+            return !(featureFlagManager?.GetBool(FeatureFlag.MapView, false) ?? false); //remotely controlled RANCH user group
         }
 
         private async Task<MultiplayerServerInfo?> TryGetMultiplayerServerInfo(int routeId, TrainingPrepareSettingsData settings, EventDetail? eventData)

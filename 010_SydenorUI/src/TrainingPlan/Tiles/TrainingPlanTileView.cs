@@ -1,10 +1,10 @@
+using Sydenor.UI.Common.Consts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
 
-using SoldeTia.Bff.Model.Common;
 using SoldeTia.Bff.Model.Content.Response;
 using SoldeTia.Bff.Model.Content.Response.TrainingPlan;
 
@@ -14,11 +14,11 @@ using Sydenor.Backend.TrainingPlan.Content;
 using Sydenor.Backend.TrainingPlan.Content.Container;
 using Sydenor.Backend.TrainingPlan.Model;
 
-using Sydenor.UI.Common.Consts.Colors.Design3;
-using Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
+using static Sydenor.UI.Common.Consts.Colors.Design3;
+using static Sydenor.UI.Common.Consts.Colors.Design3.NonContextual;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Formatting;
-using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 using Sydenor.UI.Common.Styles;
 using Sydenor.UI.Common.Tiles;
 using Sydenor.UI.Common.Tiles.Widgets;
@@ -105,7 +105,7 @@ namespace Sydenor.UI.TrainingPlan.Tiles
                                   DarkInkBlue.Default);
 
             // Its visibility and value are set in SetProgress; its position in LayoutProgressView.
-            progressBarView = PeldaRia.UI.UIRect.Create<ProgressBarView>(transform, "progressBarView");
+            progressBarView = global::PeldaRia.UI.UIRect.Create<ProgressBarView>(transform, "progressBarView");
         }
 
         public void Set(TrainingPlanTileContainer dataContainer, UnitSystem unitSystem)
@@ -144,8 +144,8 @@ namespace Sydenor.UI.TrainingPlan.Tiles
             joinedTag.Set(I18n.Get("JoinedTag"));
             completedTag.Set(I18n.Get("DoneTag"));
 
-            joinedTag.Active    = plan.State == TrainingPlanState.Active;
-            completedTag.Active = plan.State == TrainingPlanState.Done;
+            joinedTag.Active    = plan.State == TrainingPlanState.InProgress;
+            completedTag.Active = plan.State == TrainingPlanState.Completed;
 
             SetDynamicTags(plan.Tags);
             SetProgress(plan);
@@ -197,7 +197,7 @@ namespace Sydenor.UI.TrainingPlan.Tiles
         {
             // The bar is hidden only in the Ready state; with no progress data it still shows, at
             // zero.
-            progressBarView.Active =  plan.State != TrainingPlanState.Ready;
+            progressBarView.Active =  plan.State != TrainingPlanState.NotRegistered;
 
             if (plan.Progress == null)
             {

@@ -62,7 +62,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		{
 			// The dashboard screen may be absent; mainScreenVE is then null and any highlight
 			// lambda that queries it throws when invoked, not when the model is built.
-			DashboardContentScreen mainScreen = ScreenSystem.Screens.GetScreen<DashboardContentScreen>();
+			DashboardContentScreen mainScreen = Common.ScreenSystem.Screens.GetScreen<DashboardContentScreen>();
 			VisualElement mainScreenVE = mainScreen == null ? null : mainScreen.RootVisualElement;
 
 			return tutorialType switch
@@ -152,7 +152,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// </summary>
 		private static NewUserTutorialViewModel CreateUserProfileMenuToUserProfile()
 		{
-			UserMenuScreen userMenuScreen = ScreenSystem.Screens.GetScreen<UserMenuScreen>();
+			UserMenuScreen userMenuScreen = Common.ScreenSystem.Screens.GetScreen<UserMenuScreen>();
 			return new NewUserTutorialViewModel()
 			{
 				Steps = new List<NewUserTutorialStepViewModel>()
@@ -180,7 +180,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// </summary>
 		private static NewUserTutorialViewModel CreateUserProfileToHome()
 		{
-			ProfileScreenBase profileScreen = ScreenSystem.Screens.GetScreen<ProfileScreenBase>();
+			ProfileScreenBase profileScreen = Common.ScreenSystem.Screens.GetScreen<ProfileScreenBase>();
 			// Escape closing is turned off on the profile screen for this stage, and nothing in
 			// this method turns it back on.
 			profileScreen.CloseOnEscape = false;
@@ -287,7 +287,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 					{
 						Title = I18n.Get("tutorialRoutesSearchTitle"),
 						Description = I18n.Get("tutorialRoutesSearchDescription"),
-						GetHighlightedView = () => (null, mainScreenVE.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.Container).WithComponent(new[] { "RoutesMenu", "CustomTile", "route-search" }))),
+						GetHighlightedView = () => (null, mainScreenVE.AssertQTile(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress).WithComponent(new[] { "RoutesMenu", "CustomTile", "route-search" }))),
 						SkipWhenHighlightedViewIsNotVisible = true,
 						ScrollToHighlightedView = true,
 						CornerRadiusOverride = 60,
@@ -391,7 +391,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 						Title = I18n.Get("tutorialSocialClubTitle"),
 						Description = I18n.Get("tutorialSocialClubDescription"),
 						GetHighlightedView = () => mainScreenVE
-							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Container)
+							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress)
 							.WithComponent(new[] { "Clubs" }))?
 							.Q("ScrollView") is { } vElement1 ? (null, vElement1) : (null, null),
 						ScrollToHighlightedView = true,
@@ -405,7 +405,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 						Title = I18n.Get("tutorialSocialCommunitiesTitle"),
 						Description = I18n.Get("tutorialSocialCommunitiesDescription"),
 						GetHighlightedView = () => mainScreenVE
-							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.Container)
+							.AssertQContainer(new ContentContainerAddress("DashboardScreen", null, AddressType.RelativeAddress)
 							.WithComponent(new[] { "Communities" }))?
 							.Q("ScrollView") is { } vElement2 ? (null, vElement2) : (null, null),
 						ScrollToHighlightedView = true,
@@ -474,12 +474,12 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
 		/// Returns the first Target-screen menu button whose dashboard address has the given tab,
 		/// throwing when none matches.
 		/// </summary>
-		private static PeldaRia.UI.UIView GetActionButton(ContentMenuButton[] buttons,
+		private static global::PeldaRia.UI.UIView GetActionButton(ContentMenuButton[] buttons,
 			DashboardScreenTab dashboardScreenTab)
 		{
 			// Only addresses of type DashboardScreenAddress can match; other addresses are passed
 			// over.
-			ContentMenuButton button = buttons.Where(b => b.Address.ScreenType == ScreenType.Target)
+			ContentMenuButton button = buttons.Where(b => b.Address.ScreenType == ScreenType.DashboardScreen)
 				.FirstOrDefault(b => b.Address is DashboardScreenAddress { ActiveTab: var tab } && tab == dashboardScreenTab);
 
 			if (button == null) throw new Exception($"Can't find button of type {dashboardScreenTab}");

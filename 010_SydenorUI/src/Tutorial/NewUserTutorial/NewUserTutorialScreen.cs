@@ -1,3 +1,4 @@
+using Sydenor.Backend.Network.Zeroconf.Providers.Windows;
 using System;
 using PeldaRia.Analytics;
 using Sydenor.Backend.AnalyticsNew.Common;
@@ -67,7 +68,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
         protected override void Initialize()
         {
             base.Initialize();
-            Style = ScreenStyle.Transparent;
+            Style = ScreenStyle.Overlay;
             // This initial tag is replaced with a per-step name whenever a step is set.
             analyticsData = new ViewAddressableViewAnalyticsData(AnalyticsViewName);
 
@@ -401,8 +402,8 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
             {
                 case OverlayStyle.Full:
                     var completeTutorialNode =
-                        navigation.Add(completeTutorialButton.ButtonComponent, isFocusable: true);
-                    var closeTutorialNode = navigation.Add(closeTutorialButton.ButtonComponent, isFocusable: true);
+                        navigation.Add(completeTutorialButton.ButtonComponent, tabNavigation: true);
+                    var closeTutorialNode = navigation.Add(closeTutorialButton.ButtonComponent, tabNavigation: true);
 
                     // The two buttons are linked to each other, so left and right move focus
                     // between them.
@@ -413,7 +414,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
                     break;
                 case OverlayStyle.Gradient:
                     defaultNode = navigation.Add(infoView.NextButton.ButtonComponent,
-                        isFocusable: true);
+                        tabNavigation: true);
                     navigation.Default = defaultNode;
                     break;
                 case OverlayStyle.Focused:
@@ -422,19 +423,19 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
                     if (infoView.NextButton.Hidden)
                     {
                         defaultNode = navigation.Add(transparentButton.ButtonComponent,
-                            isFocusable: true);
+                            tabNavigation: true);
                         navigation.Default = defaultNode;
                     }
                     else
                     {
                         defaultNode = navigation.Add(infoView.NextButton.ButtonComponent,
-                            isFocusable: true);    
+                            tabNavigation: true);    
                         navigation.Default = defaultNode;
                     }
 
                     break;
                 case OverlayStyle.Outro:
-                    defaultNode = navigation.Add(outroTutorialButton.ButtonComponent, isFocusable: true);
+                    defaultNode = navigation.Add(outroTutorialButton.ButtonComponent, tabNavigation: true);
                     navigation.Default = defaultNode;
                     break;
             }
@@ -544,7 +545,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
             {
                 // When the UIView has no screen position, its local Position is used instead.
                 Vector2 highlightedViewPosition = default;
-                PeldaRia.UI.UIScreen uiscreen = default;
+                global::PeldaRia.UI.UIScreen uiscreen = default;
                 var highlightedViewTuple = CurrentStep.GetHighlightedView();
                 var highlightedView = highlightedViewTuple.Uiview;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sydenor.UI.UIToolkit.Common;
 using PeldaRia.UI;
-using PeldaRia.UI.Utils;
 using UnityEngine;
 using UnityEngine.UIElements;
 
@@ -22,7 +21,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
         /// <summary>
         /// Returns the element to highlight, either a UIView or a UI Toolkit VisualElement.
         /// </summary>
-        public Func<(UIView, VisualElement)> GetHighlightedView { get; set; }
+        public Func<(UIView Uiview, VisualElement VisualElement)> GetHighlightedView { get; set; }
 
         public string Title { get; set; }
 

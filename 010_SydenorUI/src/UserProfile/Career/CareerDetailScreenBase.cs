@@ -6,7 +6,6 @@ using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Screens;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.UIToolkitWeb.Alerts;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.UserProfile.Career.Timeline;
 using Sydenor.UI.Workout.Common;
@@ -17,7 +16,6 @@ using Sydenor.UI.Career.Levels;
 using Sydenor.UI.Common.Consts;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.Http.UrlProvider.RidersPortal;
-using Sydenor.UI.Common.System.Branding;
 
 namespace Sydenor.UI.UserProfile.Career
 {
@@ -87,14 +85,14 @@ namespace Sydenor.UI.UserProfile.Career
             titleLabel.Alignment = TextAnchor.MiddleLeft;
             
             descriptionLabel = LabelFactory.Design3.Create(contentScrollView.Content.transform, "descriptionLabel",
-                LabelStyles.Text20Bold, Colors.Text.MutedLight,
+                LabelStyles.Text20Bold, Colors.Design3.Text.Muted,
                 I18n.Other.Get("careerDescription"));
             descriptionLabel.Alignment = TextAnchor.MiddleLeft;
             
             // When an external browser is allowed, the button opens the web career page. Otherwise
             // it is still created but disabled, so layout and desktop navigation can always use
             // MoreInfoButton without a null check.
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 MoreInfoButton = ButtonFactory.Workouts.CreateBlack(contentScrollView.Content.transform, I18n.Other.Get("moreInfoAtSydenor"),
                     Resources.Load<Sprite>("Images/Design3/icon-new-window"), 
@@ -107,9 +105,9 @@ namespace Sydenor.UI.UserProfile.Career
             else
             {
                 MoreInfoButton = ButtonFactory.Workouts.CreateBlack(contentScrollView.Content.transform, I18n.Other.Get("moreInfoAtSydenor"),
-                    buttonSize: ButtonSize.Plain, 
-                    style: ButtonFactory.Workouts.ButtonStyle.Disabled, 
-                    iconPosition: IconPosition.Center);
+                    size: ButtonSize.Plain, 
+                    style: ButtonFactory.Workouts.ButtonStyle.Plain, 
+                    iconPosition: IconPosition.Left);
                 MoreInfoButton.ButtonComponent.interactable = false;
             }
             
@@ -212,7 +210,7 @@ namespace Sydenor.UI.UserProfile.Career
             contentScrollView.Size = new Vector2(Width, Height - topBar.Bottom);
             contentScrollView.Content.Width = Width;
 
-            contentScrollView.Layout(0.5f, 0f, 0.5f, 0f, top: topBar.Bottom);
+            contentScrollView.Layout(0.5f, 0f, 0.5f, 0f, topInset: topBar.Bottom);
 
             float y = 0f;
             

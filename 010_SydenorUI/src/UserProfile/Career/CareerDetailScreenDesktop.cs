@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sydenor.UI.Common.Navigation;
-using Sydenor.UI.Sys.Input;
 using Sydenor.UI.UserProfile.Career.Timeline;
 using UnityEngine.UI;
 
@@ -73,7 +72,7 @@ namespace Sydenor.UI.UserProfile.Career
             var moreInfoNode = GetMoreInfoNode();
 
             var completedLevelsNodes = GetTimelineNavigationNodes(CareerTimelineView);
-            NavigationNodesFactory.CreateListNavigation(completedLevelsNodes, leftNode: backButtonNode);
+            NavigationNodesFactory.CreateListNavigation(completedLevelsNodes, left: backButtonNode);
             var firstCompletedLevelNode = completedLevelsNodes.FirstOrDefault();
             
             // firstCompletedLevelNode is null when the timeline is empty. Down is then given null.

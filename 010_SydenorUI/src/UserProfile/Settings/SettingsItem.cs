@@ -4,7 +4,6 @@ using Sydenor.UI.Common;
 using Sydenor.UI.Common.Buttons;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
-using Sydenor.UI.Common.Interfaces;
 using Sydenor.UI.Common.Styles;
 using System;
 using UnityEngine;
@@ -78,7 +77,7 @@ namespace Sydenor.UI.UserProfile.Settings
             editIcon.name = "editIcon";
             editIcon.Size = new Vector2(32, 32);
 
-            SaveButton = ButtonFactory.Design3.Create(transform, "SaveButton", ButtonStyles.Tertiary.Large, I18n.Other.Get("save", true), onClick: SaveChanges);
+            SaveButton = ButtonFactory.Design3.Create(transform, "SaveButton", ButtonStyles.Tertiary.Large, I18n.Other.Get("save", true), action: SaveChanges);
 
             SaveButton.Hidden = true;
 

@@ -2,11 +2,9 @@ using Sydenor.Backend.Storage;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
-using Sydenor.UI.Common.Dialogs;
 using Sydenor.UI.UserProfile.Settings;
 using PeldaRia.Common;
 using PeldaRia.UI.Controller;
-using PeldaRia.Utils.API;
 using PeldaRia.Utils.Threading;
 using PeldaRia.Utils.Units;
 using System.Threading.Tasks;
@@ -63,8 +61,8 @@ namespace Sydenor.UI.UserProfile.Settings
 
         protected void Update()
         {
-            // The tvOS edit-exit check runs on both Apple and Android platform types.
-            if (platform == PlatformType.Apple || platform == PlatformType.Android)
+            // The tvOS edit-exit check runs on both tvOS and mobile platform types.
+            if (platform == PlatformType.TvOS || platform == PlatformType.Mobile)
             {
                 SettingsItem.UpdateNavigationForTvOS();
             }
@@ -74,9 +72,9 @@ namespace Sydenor.UI.UserProfile.Settings
         {
             // Input is in pounds for US units and is always stored in kilograms, e.g. 154 lb is
             // stored as about 69.85 kg.
-            if (user.UnitSystem == UnitSystem.Us)
+            if (user.UnitSystem == UnitSystem.English)
             {
-                newValue = UnitConverter.ConvertMass(newValue, Unit.POUND, Unit.KILOGRAM);
+                newValue = UnitConverter.ConvertMass(newValue, Unit.Pound, Unit.Kilogram);
             }
             view.SetWeight(newValue, user.UnitSystem);
 

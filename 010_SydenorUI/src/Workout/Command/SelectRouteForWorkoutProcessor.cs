@@ -1,10 +1,11 @@
+using PeldaRia.Utils.Threading;
 namespace Sydenor.UI.Workout.Command
 {
     using System;
     using System.Threading.Tasks;
     using Sydenor.Backend.Workout;
     using Sydenor.UI.Sys.AppCommand;
-    using PeldaRia.Utils.Threading;
+    using global::PeldaRia.Utils.Threading;
     using SoldeTia.Bff.Client.Model.Exceptions;
     using Sydenor.Backend.Translation;
     using Sydenor.UI.UIToolkit.Toasts;
@@ -22,7 +23,7 @@ namespace Sydenor.UI.Workout.Command
         public override void Process(SelectRouteForWorkoutCommand command)
         {
             // Runs without awaiting; exceptions that escape ProcessAsync go to SafeAsyncCall.
-            ProcessAsync(command).SafeAsyncCall();
+            ProcessAsync(command).AsyncCall();
         }
 
         private async Task ProcessAsync(SelectRouteForWorkoutCommand command)

@@ -7,8 +7,6 @@ using Sydenor.UI.UIToolkit.Common.Elements;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.Workout.Chart;
 using Sydenor.UI.Workout.Common;
-using Sydenor.UI.Workout.Logic;
-using Sydenor.UI.Workout.Model;
 using UnityEngine;
 using UnityEngine.UIElements;
 using WorkoutProgress = Sydenor.UI.UIToolkit.Training.WorkoutProgress;
@@ -193,7 +191,7 @@ namespace Sydenor.UI.Workout.Common {
                             endPower: interval.PrimaryType.ConvertWorkoutUnitsToWatts(subsegment.EndValue, weight, ftp),
                             color: subsegment.Color));
                     }
-                } else if (interval.IntervalType == IntervalType.FreeSlope) {
+                } else if (interval.IntervalType == IntervalType.FreeRide) {
                     data.Add((relTime: interval.Duration / duration,
                         startPower: interval.FreeSlopeAsWatts(ftp),
                         endPower: interval.FreeSlopeAsWatts(ftp),

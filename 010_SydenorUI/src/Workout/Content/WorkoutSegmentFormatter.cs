@@ -3,7 +3,7 @@ namespace Sydenor.UI.Workout.Content
     using Sydenor.Backend.Workout;
     using Sydenor.Backend.Workout.Model;
     using Sydenor.UI.Common.Formatting;
-    using Sydenor.UI.Common.Formatting.ApiBaseFormatters;
+    using static Sydenor.UI.Common.Formatting.ApiBaseFormatters;
 
     /// <summary>
     /// Formats one workout segment; ftp and weight are fixed at construction and feed every watt
@@ -32,7 +32,7 @@ namespace Sydenor.UI.Workout.Content
             new WorkoutSegment(
                 new SoldeTia.Bff.Model.Response.WorkoutSegment()
                 {
-                    PrimaryType = SoldeTia.Bff.Model.Response.SegmentType.SegmentTypePower,
+                    PrimaryType = SoldeTia.Bff.Model.Response.SegmentType.Power,
                     PrimaryValue = 100,
                 }), 1, 1);
 
@@ -51,7 +51,7 @@ namespace Sydenor.UI.Workout.Content
             return segmentType switch
                    {
                        SegmentType.Power   => new Power(value),
-                       SegmentType.PowerWkg  => new PowerWkg(value),
+                       SegmentType.PowerWeight  => new PowerWkg(value),
                        SegmentType.Ftp     => new Ftp(value),
                        SegmentType.Slope   => new Slope(value),
                        SegmentType.Cadence => new Cadence(value),

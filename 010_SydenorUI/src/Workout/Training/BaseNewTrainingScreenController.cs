@@ -21,7 +21,6 @@ using Sydenor.Backend.Training.Monitoring;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Riders.Checkers;
 using Sydenor.Backend.Training.Settings;
-using Sydenor.Backend.Training.TrainingLog;
 using Sydenor.Backend.Translation;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Styles;
@@ -87,9 +86,9 @@ namespace Sydenor.UI.Workout.Training
         {
             startTime = Time.time;
 
-            if (arScene != null)
+            if (trainingARController != null)
             {
-                arScene.LockIdleAnimations = true;
+                trainingARController.LockIdleAnimations = true;
             }
         }
 
@@ -112,7 +111,7 @@ namespace Sydenor.UI.Workout.Training
 
             kudosManager.SetNewSession(networkController);
 
-            playbackHelper = new TrainingPlaybackHelper(arScene);
+            playbackHelper = new TrainingPlaybackHelper(trainingARController);
 
             screen.ShowStartTrainingDialog();
         }
@@ -167,10 +166,10 @@ namespace Sydenor.UI.Workout.Training
                     // motion.
                     screen.ResumeRideWithCountDown();
                     break;
-                case CompAppIncomingActionType.TakeSnapShot:
+                case CompAppIncomingActionType.TakeSnapshot:
                     takeSnapshotManager.TakeManualSnapshotAsync().AsyncCall();
                     break;
-                case CompAppIncomingActionType.End:
+                case CompAppIncomingActionType.Stop:
                     Close();
                     break;
                 default:
@@ -227,7 +226,7 @@ namespace Sydenor.UI.Workout.Training
             float powerRation = totalTime > 0 ? powerAvailableTime / totalTime : -1;
 
             // Detaches the handlers attached in StartTrainingInternal and InitTraining, so the
-            // finished training no longer drives the screen or the avatars.
+            // finished training no longer drives the screen or the ridersUpdateResolver.
             Training.MainRider.FinishLineCrossed -= MainRiderFinishLineCrossed;
             Training.RiderAdded -= TrainingRiderAdded;
             Training.RiderRemoved -= TrainingRiderRemoved;
@@ -255,7 +254,7 @@ namespace Sydenor.UI.Workout.Training
             else
             {
                 // A ride that never started has nothing to keep, so it closes straight away.
-                if (training.State == TrainingState.NotStarted)
+                if (training.State == TrainingState.Prepared)
                 {
                     Close();
                 }
@@ -277,21 +276,21 @@ namespace Sydenor.UI.Workout.Training
         protected override void InitTraining()
         {
             // The training is created from the subclass, then its rider events are attached, and
-            // then avatars are added for riders that already exist.
+            // then ridersUpdateResolver are added for riders that already exist.
             training = CreateTraining();
             Training.RiderAdded += TrainingRiderAdded;
             Training.RiderRemoved += TrainingRiderRemoved;
 
             foreach (var rider in Training.AllRiders)
             {
-                avatars.AddRider(rider);
+                ridersUpdateResolver.AddRider(rider);
             }
         }
 
         protected override void InitMovingChecker()
         {
             // Motion changes are reported through OnMovingChanged, using a two-second window.
-            movingChecker = new MovingChecker(Training.MainRider, deviceSetManager, TimeSpan.FromSeconds(2)) {
+            motionChecker = new MovingChecker(Training.MainRider, deviceSetManager, TimeSpan.FromSeconds(2)) {
                 ActivityChangedAction = OnMovingChanged
             };
         }
@@ -310,7 +309,7 @@ namespace Sydenor.UI.Workout.Training
         {
             // Test riders need the feature flag and an AR scene. A controller is created at most
             // once.
-            if (!featureFlags.CanUseTestRiders())
+            if (!featureFlagManager.CanUseTestRiders())
             {
                 return;
             }
@@ -320,7 +319,7 @@ namespace Sydenor.UI.Workout.Training
                 return;
             }
 
-            if (arScene == null)
+            if (trainingARController == null)
             {
                 return;
             }
@@ -333,7 +332,7 @@ namespace Sydenor.UI.Workout.Training
             Training.Update();
 
             // Passes the AR rider keys when an AR scene exists, and null when it does not.
-            avatars.Update(Training.MainRider.Id, -1, false, arScene != null ? arScene.ArRiders.Keys : null);
+            ridersUpdateResolver.Update(Training.MainRider.Id, -1, false, trainingARController != null ? trainingARController.ArRiders.Keys : null);
 
             CheckAndPerformAutoPause();
         }
@@ -410,12 +409,12 @@ namespace Sydenor.UI.Workout.Training
                 return;
             }
 
-            if (arScene == null)
+            if (trainingARController == null)
             {
                 return;
             }
 
-            var screenshot = screenshotMaker.TakeScreenshot(arScene);
+            var screenshot = screenshotMaker.TakeScreenshot(trainingARController);
             if (screenshot == null)
             {
                 return;
@@ -431,7 +430,7 @@ namespace Sydenor.UI.Workout.Training
 
             // The uploaded info is built from the raw screenshot, while the composed image is used
             // only as a check that composition succeeded.
-            var snapshotImageInfo = SnapshotImageInfo.CreateLevelUpImage(screenshot, training.TrainingSessionId);
+            var snapshotImageInfo = await SnapshotImageInfo.CreateLevelUpImageAsync(screenshot, training.TrainingSessionId);
 
             snapshotManager.UploadAccomplishmentImage(snapshotImageInfo).AsyncCall();
         }
@@ -445,12 +444,12 @@ namespace Sydenor.UI.Workout.Training
 
         private void TrainingRiderRemoved(int riderId)
         {
-            avatars.RemoveRider(riderId);
+            ridersUpdateResolver.RemoveRider(riderId);
         }
 
         private void TrainingRiderAdded(IRouteRider rider)
         {
-            avatars.AddRider(rider);
+            ridersUpdateResolver.AddRider(rider);
         }
 
         private async Task SendTrainingAndPerformanceAnalyticsAsync(float powerRation)
@@ -523,7 +522,7 @@ namespace Sydenor.UI.Workout.Training
             // them.
             if (userSettingsManager.GetLocalSettings().HideNetRiders)
             {
-                networkControllerSetting.ConnectionLimitation |= ConnectionLimitationStatus.NoAvatars;
+                networkControllerSetting.ConnectionLimitation |= ConnectionLimitationStatus.RidersInfo;
             }
 
             networkController = new NetworkControllerWorkout(Training, networkControllerSetting, messenger, mpLogger,
@@ -559,14 +558,14 @@ namespace Sydenor.UI.Workout.Training
                 Log.Warn("Network connection refused reason:{DisconnectedReason}", state.DisconnectedReason);
             }
 
-            if (state.ConnectionState != ConnectionStateType.DisconnectedFromServer)
+            if (state.ConnectionState != ConnectionStateType.Disconnected)
             {
                 return;
             }
 
             switch (state.DisconnectedReason)
             {
-                case DisconnectedReasonType.GeneralDisconnection:
+                case DisconnectedReasonType.ByNetwork:
                     // General disconnections are throttled: a message is shown at most once every
                     // 30 seconds. The stored time starts at MinValue, so the first disconnection
                     // always shows.
@@ -578,8 +577,8 @@ namespace Sydenor.UI.Workout.Training
                     }
 
                     break;
-                // Ping failures are shown every time, with no throttle.
-                case DisconnectedReasonType.PingFailure:
+                // Rejected connections are shown every time, with no throttle.
+                case DisconnectedReasonType.ConnectionRejected:
                     UIMpClientStateHelper.ShowMpClientStateMessage(state);
                     break;
                 default:

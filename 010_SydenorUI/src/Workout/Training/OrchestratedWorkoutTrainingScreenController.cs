@@ -1,3 +1,4 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -16,7 +17,6 @@ using Sydenor.Backend.Career.Session;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.FeatureFlags;
-using Sydenor.Backend.FeatureFlags.Flags;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.PersonalRecords;
@@ -28,7 +28,6 @@ using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Menu.Model;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
-using Sydenor.Backend.Training.OrchestratedTraining.HruomEmulator;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.Training.Settings;
 using Sydenor.Backend.Training.Workout;
@@ -37,19 +36,11 @@ using Sydenor.Backend.Tutorial;
 using Sydenor.Backend.Tutorial.Model;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Settings;
-using Sydenor.Backend.VirtualGears;
-using Sydenor.Backend.VirtualGears.Controllers;
-using Sydenor.Backend.VirtualGears.Models.Enums;
 using Sydenor.Backend.WeeklyGoal;
-using Sydenor.UI.ActivitySummary.Client.Messages;
-using Sydenor.UI.ActivitySummary.Client.Services;
 using Sydenor.UI.Common.ScreenSystem;
-using Sydenor.UI.MP;
-using Sydenor.UI.MP.Messages;
 using Sydenor.UI.ReverseTrial;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using Sydenor.UI.Training;
-using Sydenor.UI.Training.CompetitiveApp;
 using Sydenor.UI.Training.OrchestratedTraining;
 using Sydenor.UI.Training.OrchestratedTraining.Controllers;
 using Sydenor.UI.UIToolkit;
@@ -59,13 +50,9 @@ using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.UIToolkit.Training.RideAlert;
 using Sydenor.UI.UIToolkit.Training.WorkoutTutorial;
-using Sydenor.UI.Video.Screen;
-using Sydenor.UI.Workout.Training.Snapshot;
-using Sydenor.UI.Workout.Tutorial;
 using PeldaRia.Analytics;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
-using Event = Unity.VisualScripting.Event;
 using Screens = Sydenor.UI.Common.ScreenSystem.Screens;
 
 namespace Sydenor.UI.Workout.Training
@@ -103,7 +90,7 @@ namespace Sydenor.UI.Workout.Training
         /// Reports not paused before a training controller is resolved.
         /// </summary>
         public override bool IsPaused => trainingController?.Training.IsPaused ?? false;
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Default;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
         private WorkoutTrainingScreen Screen => screen as WorkoutTrainingScreen;
 
         protected override void Awake()
@@ -178,7 +165,7 @@ namespace Sydenor.UI.Workout.Training
                 reverseTrialController?.Controller,
                 ftpTestController?.Controller,
                 deviceSetManager,
-                kudosController?.KudosManager,
+                kudosManager,
                 userSettingsManager,
                 rideChatController?.Controller
             );
@@ -275,13 +262,13 @@ namespace Sydenor.UI.Workout.Training
         {
             switch (state)
             {
-                case OrchestratedTrainingState.TrainingPreparing:
+                case OrchestratedTrainingState.Training:
                     screen.HideStartTrainingDialog();
                     break;
                 case OrchestratedTrainingState.TrainingFinished:
                     screen.ShowFinishedPopUp(Close);
                     break;
-                case OrchestratedTrainingState.Cancelling:
+                case OrchestratedTrainingState.Finished:
                     Close();
                     break;
             }
@@ -371,7 +358,7 @@ namespace Sydenor.UI.Workout.Training
         {
             if (trainingController.IsInSimControlMode)
             {
-                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
                 return;
             }
 
@@ -382,7 +369,7 @@ namespace Sydenor.UI.Workout.Training
         {
             if (trainingController.IsInSimControlMode)
             {
-                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+                deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
                 return;
             }
 
@@ -402,7 +389,7 @@ namespace Sydenor.UI.Workout.Training
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.Test);
+            kudosController?.SendKudos(KudosType.Kudos);
         }
 
         /// <summary>
@@ -512,7 +499,7 @@ namespace Sydenor.UI.Workout.Training
 
             if (appSettingsManager.Load().ExhibitionMode == false)
             {
-                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Menu));
+                Screens.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             }
 
             Screens.Push(newScreen);
@@ -534,7 +521,7 @@ namespace Sydenor.UI.Workout.Training
             // Only Individual and Virtual activities are supported. Any other type throws.
             ActivitySummaryViewModel viewModel = activity.ActivityType switch
             {
-                ActivityTrainingType.Individual or ActivityTrainingType.Virtual =>
+                ActivityTrainingType.Workout or ActivityTrainingType.WorkoutFtpTest =>
                     new WorkoutActivitySummaryViewModel(
                         activity: activity,
                         sessions: trainingCareerSessionController.Sessions,
@@ -607,6 +594,28 @@ namespace Sydenor.UI.Workout.Training
         protected override void TriggerAchievementCompletedNotification(CareerAchievementData achievement) { }
 
         protected override void SendVirtualGearStateToCompApp()
+        {
+        }
+
+        // The orchestrator creates the training, the motion checker, the test riders and the
+        // drafting and runs them; the classic flow that calls these never runs here.
+        protected override void InitTraining()
+        {
+        }
+
+        protected override void InitMovingChecker()
+        {
+        }
+
+        protected override void InitTestRidersController()
+        {
+        }
+
+        protected override void OnMovingChanged(bool moving)
+        {
+        }
+
+        protected override void UpdateDrafting()
         {
         }
     }

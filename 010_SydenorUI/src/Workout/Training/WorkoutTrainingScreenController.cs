@@ -1,6 +1,7 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
+using PeldaRia.Utils.Threading;
 using System;
 using System.Threading;
-using Sydenor.Backend.Customization.Ui.Observer;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
 using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
@@ -16,7 +17,6 @@ using Sydenor.Backend.User.Settings;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.WorkoutTutorial;
 using Sydenor.UI.Training;
-using Sydenor.UI.Training.ModeSwitching;
 using Sydenor.UI.Workout.Training.FtpTest;
 using Sydenor.UI.UIToolkit.Common.Dialogs;
 using Sydenor.UI.UIToolkit.Training;
@@ -68,13 +68,13 @@ namespace Sydenor.UI.Workout.Training
 			TrainingSessionId = newSettings.SessionId;
 			base.Initialize(newSettings, ct, prepareFinished);
 			workoutEffortController = new WorkoutEffortController(Training);
-			playbackHelper = new TrainingPlaybackHelper(playbackController);
+			playbackHelper = new TrainingPlaybackHelper(trainingARController);
 			InitWorkoutFtpTest();
 			InitWorkoutTutorial();
 
 			// ftpTestController is null here for non-test workouts.
-			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, KudosController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, InPlaceCorrectionController);
-			_ = JoinRideChatAsync(RideChatMode.InRide).AsyncCall();
+			Screen.Init(newSettings, trainingCareerSessions, careerManager, workoutEffortController, reverseTrialController, ftpTestController, deviceSetManager, kudosManager,userSettingsManager, rideChatController);
+			JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
 		}
 
 		#region Workout Training
@@ -109,7 +109,7 @@ namespace Sydenor.UI.Workout.Training
 		{
 			if (IsInSimControlMode)
 			{
-				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftDown();
+				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearEasier);
 			}
 			else
 			{
@@ -121,7 +121,7 @@ namespace Sydenor.UI.Workout.Training
 		{
 			if (IsInSimControlMode)
 			{
-				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ShiftUp();
+				deviceSetManager?.BikeDeviceSet?.ShiftingController?.ApplyShift(ShiftAction.GearHarder);
 			}
 			else
 			{
@@ -192,7 +192,7 @@ namespace Sydenor.UI.Workout.Training
 		/// </summary>
 		public override void EndRide(bool forceEnd = false)
 		{
-			if (forceEnd || Training.State == TrainingState.Completed)
+			if (forceEnd || Training.State == TrainingState.Finished)
 			{
 				screen.HideCurrentDialog();
 				base.EndRide(forceEnd);
@@ -242,7 +242,7 @@ namespace Sydenor.UI.Workout.Training
 		/// </summary>
 		public void SwitchControlMode()
 		{
-			var mode = Training.ClassicWorkoutControlMode == ResistanceControlMode.Erg ? ResistanceControlMode.Sim : ResistanceControlMode.Erg;
+			var mode = Training.ClassicWorkoutControlMode == ResistanceControlMode.ErgMode ? ResistanceControlMode.SimMode : ResistanceControlMode.ErgMode;
 
 			signalRAppStateProvider.SwitchWorkoutControlMode(mode);
 			Training.ClassicWorkoutControlMode = mode;
@@ -335,8 +335,8 @@ namespace Sydenor.UI.Workout.Training
 				TrySafeExecute(() => personalRecordsManager.AnalyzeActivityForRecords(activity, Training.MainRider), "Error while getting personal records widget data for activity summary");
 			switch (activity.ActivityType)
 			{
-				case ActivityTrainingType.SharedWorkout:
-				case ActivityTrainingType.OfflineWorkout:
+				case ActivityTrainingType.Workout:
+				case ActivityTrainingType.WorkoutFtpTest:
 					// The summary uses the effort-scaled workout, so it shows the targets actually
 					// ridden.
 					return new WorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, workoutEffortController.ModifiedWorkout, personalRecords, workoutEffortController.EffortData);
@@ -362,7 +362,7 @@ namespace Sydenor.UI.Workout.Training
 		
 		protected override void UpdateDrafting()
 		{
-			draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, playbackController);
+			draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, trainingARController);
 		}
 		
 		protected override bool AreShiftingButtonsEnabled(Backend.DeviceSet.BikeDeviceSet deviceSet)
@@ -381,9 +381,9 @@ namespace Sydenor.UI.Workout.Training
 		{
 			get
 			{
-				// Slope intervals and high-cadence zone intervals always use slope resistance; the
+				// Slope intervals and free-ride intervals always use slope resistance; the
 				// chosen Sim mode applies only outside FTP tests.
-				return Training.CurrentInterval.PrimaryType == SegmentType.Slope || Training.CurrentInterval.IntervalType == IntervalType.ErgzonehighCadence || (!WorkoutData.IsFtpTest && Training.ClassicWorkoutControlMode == ResistanceControlMode.Sim);
+				return Training.CurrentInterval.PrimaryType == SegmentType.Slope || Training.CurrentInterval.IntervalType == IntervalType.FreeRide || (!WorkoutData.IsFtpTest && Training.ClassicWorkoutControlMode == ResistanceControlMode.SimMode);
 			}
 		}
 
@@ -489,7 +489,7 @@ namespace Sydenor.UI.Workout.Training
 		}
 
 		/// <summary>
-		/// Tutorials are offered only for standard workouts; FTP tests and Erg or high-cadence zone
+		/// Tutorials are offered only for standard workouts; FTP tests and power or slope control
 		/// workouts are excluded.
 		/// </summary>
 		private void InitWorkoutTutorial()
@@ -502,12 +502,12 @@ namespace Sydenor.UI.Workout.Training
 				return;
 			}
 
-			if (settings.Workout.WorkoutType == WorkoutType.Erg)
+			if (settings.Workout.WorkoutType == WorkoutType.PowerControlWorkout)
 			{
 				return;
 			}
 
-			if (settings.Workout.WorkoutType == WorkoutType.ErgZoneHighCadence)
+			if (settings.Workout.WorkoutType == WorkoutType.SlopeControlWorkout)
 			{
 				return;
 			}
@@ -517,7 +517,7 @@ namespace Sydenor.UI.Workout.Training
 			UserSettingsDataRemote userSettingsData = userSettingsManager.GetRemoteSettings();
 
 			// Without remote settings the user stays eligible but the tutorial is not run.
-			if (userSettingsData != null && !userSettingsData.IsFlagTrue(UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted))
+			if (userSettingsData != null && !userSettingsData.IsFlagTrue(UserSettingsOneTimeFlags.WorkoutTutorialCompleted))
 			{
 				IsWorkoutTutorial = true;
 			}
@@ -569,12 +569,12 @@ namespace Sydenor.UI.Workout.Training
 			{
 				userSettingsManager.SaveRemoteSettingsIf(ud =>
 				{
-					if (ud.IsFlagTrue(UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted))
+					if (ud.IsFlagTrue(UserSettingsOneTimeFlags.WorkoutTutorialCompleted))
 					{
 						return false;
 					}
 
-					ud.OneTimeFlags[UserSettingsDataEncoding.OTF_WorkoutRideTutorialCompleted] = true;
+					ud.OneTimeFlags[UserSettingsOneTimeFlags.WorkoutTutorialCompleted] = true;
 					return true;
 				});
 			}

@@ -31,12 +31,12 @@ namespace Sydenor.UI.GlobalChallenge.Content.ControlComponents
         {
             // Without an external browser, the URL is shown as a QR code so the rider can open it
             // on another device.
-            if(!AppConfig.CanUseExternalBrowser)
+            if(!AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 var detailDialog = UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
                     detailDialog,
-                    onWillShow: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(url))));
+                    completed: () => detailDialog.SetData(QRDialogViewModelFactory.CreateGlobalChallengeMoreInfo(url))));
             }
             else
             {

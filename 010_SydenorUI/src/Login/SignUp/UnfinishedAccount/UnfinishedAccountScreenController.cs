@@ -1,3 +1,4 @@
+using Sydenor.Backend.Translation;
 using Caliburn.Micro;
 using PeldaRia.UI;
 using Sydenor.Backend.Http.UrlProvider;
@@ -50,7 +51,7 @@ namespace Sydenor.UI.Login.SignUp.UnfinishedAccount
             // when the auth URL fails and as the QR target.
             var url = urlProvider.GetPublicUrl(Sydenor.Backend.Http.UrlProvider.AccountPortal.AccountPortalAuthUrl.ProfileCompletion.ToPublic());
 
-            if (AppConfig.CanUseExternalBrowser)
+            if (AppConfig.TargetPlatform.CanUseExternalBrowser)
             {
                 try
                 {
@@ -75,9 +76,9 @@ namespace Sydenor.UI.Login.SignUp.UnfinishedAccount
             {
                 // Without an external browser the rider scans a QR code on another device, and
                 // cancelling the dialog logs out.
-                var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(url.ToString());
+                var qrModel = QRDialogViewModelFactory.CreateFromStringUrl(url.ToString(), I18n.Get("RedirectDialogTitle"));
 
-                QRDialog dialog = PeldaRia.UI.UIRect.Create<QRDialog>();
+                QRDialog dialog = global::PeldaRia.UI.UIRect.Create<QRDialog>();
                 UIController.Instance.AppCommandDispatcher.Dispatch(new ShowDialogCommand(
                     dialog,
                     () =>

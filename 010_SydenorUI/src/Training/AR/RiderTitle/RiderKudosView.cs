@@ -2,7 +2,6 @@ using MPCommon.Messages;
 using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 
@@ -87,8 +86,8 @@ namespace Sydenor.UI.Training.AR.RiderTitle
             // find icon for KudosType and show it
             kudosImage.Sprite = type switch
             {
-                KudosType.Nice => niceIcon,
-                KudosType.GoAhead => goAheadIcon,
+                KudosType.Kudos => niceIcon,
+                KudosType.TakePull => goAheadIcon,
                 KudosType.FollowMe => followMeIcon,
                 _ => null,
             };

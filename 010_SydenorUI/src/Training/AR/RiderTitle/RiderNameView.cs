@@ -4,7 +4,6 @@ using Sydenor.UI.Common.Consts;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Training.Extensions;
 using PeldaRia.UI;
-using PeldaRia.UI.Helpers;
 using TMPro;
 using UnityEngine;
 
@@ -242,17 +241,17 @@ namespace Sydenor.UI.Training.AR.RiderTitle
 
                 switch (netRider.RideMode)
                 {
-                    case NetRiderRideMode.Trainer:
+                    case NetRiderRideMode.Ride:
                         rideModeIcon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-ride-default-alt");
                         break;
                     case NetRiderRideMode.Workout:
                         rideModeIcon.Sprite = Resources.Load<Sprite>("Images/Design3/icon-workout");
                         break;
-                    case NetRiderRideMode.Zwo:
-                    case NetRiderRideMode.Erg:
-                    case NetRiderRideMode.Plan:
+                    case NetRiderRideMode.GroupRide:
+                    case NetRiderRideMode.Race:
+                    case NetRiderRideMode.Unknown:
                     default:
-                        // Zwo, Erg, Plan and unknown modes have no icon and skip the relayout
+                        // Group ride, race and unknown modes have no icon and skip the relayout
                         // below.
                         rideModeIcon.Active = false;
                         return;
@@ -272,18 +271,18 @@ namespace Sydenor.UI.Training.AR.RiderTitle
         private bool SameRideModeAsMainRider(NetRider rider, ActivityTrainingType trainingType)
         {
             // A `when` guard applies to the whole `or` pattern. For example, Route only matches
-            // when the rider's mode is Trainer.
+            // when the rider's mode is Ride.
             return trainingType switch
             {
                 ActivityTrainingType.Route or
-                ActivityTrainingType.Simulated or
-                ActivityTrainingType.Pacer when rider.RideMode is NetRiderRideMode.Trainer => true,
+                ActivityTrainingType.FreeRide or
+                ActivityTrainingType.CreatorPreview when rider.RideMode is NetRiderRideMode.Ride => true,
                 ActivityTrainingType.Workout or
-                ActivityTrainingType.Intervals or
-                ActivityTrainingType.Structured or
-                ActivityTrainingType.WorkoutSimulated when rider.RideMode == NetRiderRideMode.Workout => true,
-                ActivityTrainingType.PowerBased when rider.RideMode is NetRiderRideMode.Erg => true,
-                ActivityTrainingType.CadenceBased when rider.RideMode is NetRiderRideMode.Plan => true,
+                ActivityTrainingType.WorkoutFtpTest or
+                ActivityTrainingType.PowerControlWorkout or
+                ActivityTrainingType.SlopeControlWorkout when rider.RideMode == NetRiderRideMode.Workout => true,
+                ActivityTrainingType.Race when rider.RideMode is NetRiderRideMode.Race => true,
+                ActivityTrainingType.GroupRide when rider.RideMode is NetRiderRideMode.GroupRide => true,
                 _ => false
             };
         }

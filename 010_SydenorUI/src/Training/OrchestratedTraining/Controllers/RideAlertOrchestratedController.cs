@@ -12,7 +12,6 @@ using Sydenor.UI.UIToolkit.Composers;
 using Sydenor.UI.UIToolkit.Training.RideAlert;
 using UnityEngine;
 using PeldaRia.AR;
-using PeldaRia.UI.UIToolkit;
 using PeldaRia.Utils;
 using Sydenor.UI.UIToolkit;
 
@@ -116,7 +115,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 return;
             }
 
-            SnapshotImageInfo result = SnapshotImageInfo.CreateLevelUpImage(levelUpTexture2D, trainingSessionId);
+            SnapshotImageInfo result = await SnapshotImageInfo.CreateLevelUpImageAsync(levelUpTexture2D, trainingSessionId);
 
             // Upload is fire-and-forget; failures do not reach the handler.
             snapshotsController.UploadAccomplishmentImage(result).AsyncCall();

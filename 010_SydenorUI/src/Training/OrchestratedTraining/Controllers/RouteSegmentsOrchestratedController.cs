@@ -10,11 +10,7 @@ using Sydenor.UI.UIToolkit.Composers;
 using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using Sydenor.Backend.Route.RouteSegments.Model;
-using Sydenor.Backend.Feed.Model;
-using Sydenor.Backend.Feed.Model.ActivityTypes;
 using Sydenor.Backend.FeatureFlags;
-using Sydenor.Backend.Sharing;
-using Sydenor.Backend.Store;
 using Sydenor.Backend.Training.Route.RouteSegments;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.User;
@@ -134,7 +130,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 return;
 
             // Tagged with the session id so the upload belongs to this ride.
-            var imageInfo = SnapshotImageInfo.CreateRouteSegmentAccomplishmentImage(composedImage, routeTraining.TrainingSessionId);
+            var imageInfo = await SnapshotImageInfo.CreateRouteSegmentAccomplishmentImageAsync(composedImage, routeTraining.TrainingSessionId);
             snapshotsController.UploadAccomplishmentImage(imageInfo)
                 .AsyncCall();
         }

@@ -1,3 +1,6 @@
+using Sydenor.Http;
+using Sydenor.Http.Core;
+using Sydenor.Http.Operation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using NLog;
-using Sydenor.Backend.Analytics;
 using Sydenor.Backend.Http.RequestManager;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Route.Video;
@@ -74,8 +76,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         /// Prepared.
         /// </summary>
         public OrchestratedPreparationStatus PreparationStatus =>
-            IsPrepared ? OrchestratedPreparationStatus.Prepared :
-            HasTimedOut ? OrchestratedPreparationStatus.Timeout :
+            IsPrepared ? OrchestratedPreparationStatus.Success :
+            HasTimedOut ? OrchestratedPreparationStatus.VideoTimeout :
             OrchestratedPreparationStatus.Preparing;
 
         public event Action VideoSettingsChanged;
@@ -243,7 +245,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 foreach (var url in urls)
                 {
                     var req = new HttpRequestOperation(new HttpRequestMessage(HttpMethod.Head, url), HttpCompletionOption.ResponseHeadersRead, ct);
-                    var res = await httpRequestManager.AddOperation(req, QueueId.LowPriority).ConfigureAwait(false);
+                    var res = await httpRequestManager.AddOperation(req, QueueId.Videos).ConfigureAwait(false);
                     responses.Add((url, res));
                 }
 

@@ -67,7 +67,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 if (deviceSet.ShiftingAdapter?.ShiftingControlAvailable == true)
                 {
                     // The second value is the highest gear index: 12 gears send a maximum of 11.
-                    signalRAppStateProvider.SetCurrentVirtualGear(shiftingController.CurrentGear.Index,
+                    signalRAppStateProvider.SetCurrentVirtualGear(shiftingController.SequentialIndex,
                         shiftingController.GearsCount - 1);
                     return;
                 }
@@ -89,7 +89,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             // Ride data goes out only while the state is Started; paused or unstarted frames send
             // nothing.
-            if (trainingController.State != OrchestratedTrainingState.Started)
+            if (trainingController.State != OrchestratedTrainingState.Training)
             {
                 return;
             }
@@ -111,7 +111,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
 
                     // Fire-and-forget; the handler does not wait for the screenshot.
                     snapshotsController.TakeManualScreenshotAsync()
-                        .AsyncCall(methodName: "HandleCompAppActionMessage");
+                        .AsyncCall(memberName: "HandleCompAppActionMessage");
                     break;
             }
         }
@@ -125,7 +125,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             switch (message.Action)
             {
-                case CompAppIncomingActionType.SetVirtualGear:
+                case CompAppIncomingActionType.SetGearIndex:
                     var shiftingController = trainingController.Training?.DeviceSet?.ShiftingController;
                     if (shiftingController == null)
                     {
@@ -133,7 +133,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                     }
 
                     // The app's integer is passed through as the gear with no range check here.
-                    shiftingController.SetGear(message.Data);
+                    shiftingController.SetSequentialIndex(message.Data);
                     break;
             }
         }

@@ -10,7 +10,6 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Common.Factories;
 using Sydenor.UI.Common.Navigation;
 using Sydenor.UI.Common.Styles;
-using Sydenor.UI.Common.Validation;
 using Sydenor.UI.Sys.RemoteAnalytics;
 using PeldaRia.UI;
 using PeldaRia.Utils;
@@ -233,7 +232,7 @@ namespace Sydenor.UI.Workout.Common.TopBar
 
         private void UpdateUserAvatar(byte[] data)
         {
-            userButton.Icon = UIUtils.CreateSprite(data, Vector4.zero);
+            userButton.Icon = global::PeldaRia.Utils.UIUtils.CreateSprite(data, Vector4.zero);
             NeedsLayoutChildren = true;
         }
 

@@ -1,12 +1,10 @@
+using Sydenor.Backend.Device.Shifting.VirtualGearing;
 using System;
 using System.Threading;
-using PeldaRia.Common.Async;
-using PeldaRia.UI.Primitives.UITree;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using PeldaRia.AR;
 using Sydenor.UI.UIToolkit.Training;
-using Sydenor.Backend.Activity.Config.Model;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Training;
@@ -35,7 +33,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         private ControlWorkoutTrainingScreen Screen => screen as ControlWorkoutTrainingScreen;
         private bool IsInSimControlMode => Training is SlopeControlWorkoutTraining;
 
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.FreeRide;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
 
         public override void HandleDecrease()
         {
@@ -43,7 +41,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             {
                 if (deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller != null)
                 {
-                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ShiftDown();
+                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ApplyShift(ShiftAction.GearEasier);
                 }
                 else
                 {
@@ -66,7 +64,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             {
                 if (deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller != null)
                 {
-                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ShiftUp();
+                    deviceSetManager?.BikeDeviceSet?.ShiftingAdapter?.Controller?.ApplyShift(ShiftAction.GearHarder);
                 }
                 else
                 {
@@ -90,13 +88,13 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         {
             // Slope mode allows 60 s before it reports the rider as stopped, while power mode
             // allows only 2 s.
-            if (settings.ActivityTrainingType == ActivityTrainingType.VirtualTrainer) // SIM in control mode
+            if (settings.ActivityTrainingType == ActivityTrainingType.SlopeControlWorkout) // SIM in control mode
             {
-                this.movingChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
+                this.motionChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
             }
             else
             {
-                this.movingChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
+                this.motionChecker = new PedalingChecker(deviceSetManager, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2)) { ActivityChangedAction = OnMovingChanged };
             }
         }
 
@@ -112,7 +110,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void UpdateDrafting()
         {
-            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, (ARLaneObjectsController)this.arLaneObjectsController);
+            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, (ARLaneObjectsController)this.trainingARController);
         }
 
         protected override bool AreShiftingButtonsEnabled(Backend.DeviceSet.BikeDeviceSet deviceSet)
@@ -165,13 +163,13 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         {
             base.Initialize(screenSettings, ct, prepareFinished);
 
-            Screen.Init(screenSettings, trainingCareerSessions, careerManager, notificationManager, deviceSetManager, customizationManager, kudosManager, userSettingsManager, linkExplorerManager);
+            Screen.Init(screenSettings, trainingCareerSessions, careerManager, reverseTrialController, deviceSetManager, customizationManager, kudosManager, userSettingsManager, rideChatController);
 
             // Power mode joins the private ride chat. Slope mode does not, because its ride alerts
             // are hidden.
             if (!IsInSimControlMode) // during free ride the ride alerts are hidden, so don't join the chat anyway
             {
-                JoinRideChatAsync(RideChatMode.Private).AsyncCall();
+                JoinRideChatAsync(RideChatMode.WorkoutRider).AsyncCall();
             }
         }
 
@@ -204,9 +202,9 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // training.
             return settings.ActivityTrainingType switch
             {
-                ActivityTrainingType.PowerERG => trainingManager.CreatePowerControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
+                ActivityTrainingType.PowerControlWorkout => trainingManager.CreatePowerControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
                     TrainingSessionId),
-                ActivityTrainingType.VirtualTrainer => trainingManager.CreateSlopeControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
+                ActivityTrainingType.SlopeControlWorkout => trainingManager.CreateSlopeControlWorkoutTraining(this.RouteData, this.trajectory, settings.TargetValue,
                     TrainingSessionId),
                 _ => throw new ArgumentOutOfRangeException("ActivityTrainingType",
                     $"The controller does not support this type of training activity [Type: {settings.ActivityTrainingType}]")
@@ -215,13 +213,13 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override ActivitySummaryViewModel CreateSummary(ITrainingActivity activity)
         {
-            var personalRecordsData = TrySafeExecute(() => this.personalRecordsManager.AnalyzeActivityForRecords(activity, training.MainRider), 
+            var personalRecordsData = TrySafeExecute(() => this.personalRecordsManager.AnalyzeActivityForRecords(activity, Training.MainRider), 
                 "Error while getting personal records widget data for activity summary");
 
             return activity.ActivityType switch
             {
-                ActivityTrainingType.PowerERG => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
-                ActivityTrainingType.VirtualTrainer => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
+                ActivityTrainingType.PowerControlWorkout => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
+                ActivityTrainingType.SlopeControlWorkout => new ControlWorkoutActivitySummaryViewModel(activity, trainingCareerSessions, RouteData, personalRecordsData),
                 _ => throw new ArgumentOutOfRangeException("ActivityType", $"The controller does not support this type of training activity [Type: {activity.ActivityType}]")
             };
         }

@@ -7,7 +7,6 @@ using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Career.Session;
-using Sydenor.Backend.Context;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.PersonalRecords.Model;
@@ -63,7 +62,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         private FreeRideTraining Training => trainingController?.ControlWorkoutTraining;
         public override bool IsPaused => Training?.IsPaused ?? false;
         private ControlWorkoutTrainingScreen Screen => screen as ControlWorkoutTrainingScreen;
-        public override RideScreenVariant RideScreenVariant => RideScreenVariant.ControlWorkout;
+        public override RideScreenVariant RideScreenVariant => RideScreenVariant.Workout;
 
         #region Init, Start
 
@@ -82,7 +81,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             personalRecordsManager = Caliburn.Micro.IoC.Get<Backend.PersonalRecords.IPersonalRecordsManager>();
             signalRAppStateProvider = Caliburn.Micro.IoC.Get<Backend.Network.SignalR.AppState.ISignalRAppStateProvider>();
             userSettingsManager = Caliburn.Micro.IoC.Get<Backend.User.IUserSettingsManager>();
-            analyticEventManager = Caliburn.Micro.IoC.Get<PeldaRia.Analytics.IAnalyticEventManager>();
+            analyticEventManager = Caliburn.Micro.IoC.Get<global::PeldaRia.Analytics.IAnalyticEventManager>();
             weeklyGoalManager = Caliburn.Micro.IoC.Get<Backend.WeeklyGoal.WeeklyGoalManager>();
             customizationManager = Caliburn.Micro.IoC.Get<IRideScreenCustomizationManager>();
             deviceSetManager = Caliburn.Micro.IoC.Get<DeviceSetManager>();
@@ -121,7 +120,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
             // Optional controllers reach the screen as null when they are absent.
             Screen.Init(screenSettings, trainingCareerSessionController.Sessions, careerManager, reverseTrialController?.Controller, deviceSetManager,
-                customizationManager, kudosController?.KudosManager, userSettingsManager, rideChatController?.Controller);
+                customizationManager, kudosManager, userSettingsManager, rideChatController?.Controller);
             screen.SetNewTraining(Training);
             screen.ShowStartTrainingDialog();
             // The base training field is filled only at close time, just before the threshold
@@ -247,7 +246,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             screen.Set(summary, settings.FocusMode);
             
             if (!appSettingsManager.Load().ExhibitionMode)
-                ScreensNavigationController.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.Dashboard));
+                ScreensNavigationController.NavigateTo(new DashboardScreenAddress(DashboardScreenTab.HomeTab));
             
             ScreensNavigationController.Push(screen);
         }
@@ -257,20 +256,20 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
         #region Events
 
         /// <summary>
-        /// Finished only shows a pop-up, and Close runs when the user confirms it. Canceled closes
+        /// TrainingFinished only shows a pop-up, and Close runs when the user confirms it. Finished closes
         /// at once without that pop-up.
         /// </summary>
         private void OnStateChanged(OrchestratedTrainingState state)
         {
             switch (state)
             {
-                case OrchestratedTrainingState.TrainingSummary:
+                case OrchestratedTrainingState.Training:
                     screen.HideStartTrainingDialog();
                     break;
-                case OrchestratedTrainingState.Finished:
+                case OrchestratedTrainingState.TrainingFinished:
                     screen.ShowFinishedPopUp(Close);
                     break;
-                case OrchestratedTrainingState.Canceled:
+                case OrchestratedTrainingState.Finished:
                     Close();
                     break;
             }
@@ -371,7 +370,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void HandleKudos()
         {
-            kudosController?.KudosManager.SendKudos(KudosType.NiceJob);
+            kudosController?.SendKudos(KudosType.Kudos);
         }
         
         public void StartTraining()
@@ -405,9 +404,9 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
             // Both supported activity types map to the same summary view model. Other types throw.
             return activity.ActivityType switch
             {
-                ActivityTrainingType.PowerControlledWorkout => new ControlWorkoutActivitySummaryViewModel(
+                ActivityTrainingType.PowerControlWorkout => new ControlWorkoutActivitySummaryViewModel(
                     activity, trainingCareerSessionController.Sessions, settings.Route, records),
-                ActivityTrainingType.SlopeControlledWorkout => new ControlWorkoutActivitySummaryViewModel(
+                ActivityTrainingType.SlopeControlWorkout => new ControlWorkoutActivitySummaryViewModel(
                     activity, trainingCareerSessionController.Sessions, settings.Route, records),
                 _ => throw new ArgumentOutOfRangeException(
                     nameof(activity.ActivityType),
