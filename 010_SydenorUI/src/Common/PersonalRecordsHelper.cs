@@ -86,5 +86,23 @@ namespace Sydenor.UI.Common
                 }
             }
         }
+
+        /// <summary>
+        /// The Resources path of the record type's vector icon.
+        /// </summary>
+        public static string GetIconPath(PersonalRecordType type)
+        {
+            switch (type)
+            {
+                case PersonalRecordType.Distance:
+                    return "Images/Vector/icon-distance";
+                case PersonalRecordType.ElevationGain:
+                    return "Images/Vector/icon-elevation";
+                case PersonalRecordType.Energy:
+                    return "Images/Vector/icon-fire";
+                default:
+                    return "Images/Vector/icon-power";
+            }
+        }
     }
 }

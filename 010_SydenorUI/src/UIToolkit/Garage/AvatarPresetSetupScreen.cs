@@ -25,7 +25,6 @@ using PeldaRia.Utils;
 using PeldaRia.Utils.Threading;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Sydenor.UI.UIToolkit.Common.Dialogs;
 using IEnumerable = System.Collections.IEnumerable;
 using MenuView = Sydenor.UI.UIToolkit.Garage.Menu.MenuView;
 

@@ -11,6 +11,15 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Scrollers
 {
 public static class ScrollViewExtensions
 {
+    /// <summary>
+    /// Lets the mouse wheel (and a drag) scroll this view while the pointer is over it, for a
+    /// scroll view the screen did not set up when it was built.
+    /// </summary>
+    public static void EnableHoverWheelScrolling(this ScrollView me)
+    {
+        me.AddManipulator(new MouseScrollManipulator());
+    }
+
     private static readonly ILogger Log = SydenorLogger.GetLogger();
     
     public const string NavigateToTopClassName = "navigation-top";

@@ -357,6 +357,14 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
         }
 
         /// <summary>
+        /// The script an element carries in its userData (tiles and chat messages put themselves
+        /// there), or null when it carries none of that type.
+        /// </summary>
+        public static T AttachedScript<T>(this VisualElement me) where T : class {
+            return me.userData as T;
+        }
+
+        /// <summary>
         /// Fits the background image as the scale mode says: stretched, cropped to cover, or
         /// contained.
         /// </summary>
