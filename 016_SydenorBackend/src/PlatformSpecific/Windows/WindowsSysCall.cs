@@ -5,7 +5,8 @@ namespace Sydenor.Backend.PlatformSpecific.Windows
 {
     /// <summary>
     /// Windows system calls the app makes around a ride: while a ride runs, the system and the
-    /// display are kept from sleeping. Elsewhere than on Windows the calls do nothing.
+    /// display are kept from sleeping; and at quitting, the main window is hidden. Elsewhere than
+    /// on Windows the calls do nothing.
     /// </summary>
     public static class WindowsSysCall
     {
@@ -35,5 +36,28 @@ namespace Sydenor.Backend.PlatformSpecific.Windows
 
         [DllImport("kernel32.dll")]
         private static extern uint SetThreadExecutionState(uint esFlags);
+
+        private const int SwHide = 0;
+
+        /// <summary>
+        /// Hides the player's main window, as a copy that quits or a player shutting down does,
+        /// so no frozen frame stays on screen.
+        /// </summary>
+        public static void HideUnityMainWindow()
+        {
+            if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+            {
+                return;
+            }
+
+            IntPtr window = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+            if (window != IntPtr.Zero)
+            {
+                ShowWindow(window, SwHide);
+            }
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
     }
 }
