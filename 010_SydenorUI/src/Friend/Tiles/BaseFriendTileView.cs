@@ -67,7 +67,7 @@ namespace Sydenor.UI.Friend.Tiles
             nameLabel.Text = model.UserName;
             avatarImage.Url = model.AvatarUrl;
             careerLevelImage.Url = model.CareerLevel.BadgeUrl; 
-            onlineStateLabel.Text = FriendExtensions.GetOnlineStateText(model.OnlineState.State);
+            onlineStateLabel.Text = model.OnlineState.State.GetOnlineStateText();
             onlineStateLabel.Color = model.OnlineState.State.GetOnlineStateColor();
             // The dot and the label share the same colour so they always agree.
             onlineStateIndicator.BackgroundColor = model.OnlineState.State.GetOnlineStateColor();

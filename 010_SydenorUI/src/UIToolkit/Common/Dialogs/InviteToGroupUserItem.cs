@@ -7,6 +7,7 @@ using Sydenor.Backend.Career;
 using Sydenor.Backend.Career.Model;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
+using Sydenor.Backend.Social;
 using Sydenor.Backend.Social.Model;
 using Sydenor.Backend.Translation;
 using Sydenor.Backend.User.Model;

@@ -114,7 +114,7 @@ namespace Sydenor.UI.UIToolkit.Training.Pause
             // Starts at zero; Animate counts these up to the real values.
             riddenLabel.text = Get("PauseScreenRelativeDistanceDone", $"{0:0}%");
             coinsGainedLabel.text = $"+{0}";
-            toRideLabel.text = Get("PauseScreenRelativeDistanceTodo", FormatDistance(data.RemainingDistance, UnitSystem));
+            toRideLabel.text = Get("PauseScreenRelativeDistanceTodo", data.RemainingDistance.FormatDistance(UnitSystem));
             coinsToGainLabel.text = $"+{data.CoinsToGain}";
             // Hidden again so a repeated SetData plays the reveal afresh.
             valuesToGain.style.opacity = 0;
