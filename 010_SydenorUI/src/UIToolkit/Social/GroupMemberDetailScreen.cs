@@ -214,7 +214,7 @@ namespace Sydenor.UI.UIToolkit.Social
             if(showStatus)
             {
                 this.status.EnableInClassList("online", online);
-                statusText.text = memberData.Status.GetOnlineStateText();
+                statusText.text = GroupMemberExtensions.GetOnlineStateText(memberData.Status);
             }
 
             // Group members never have a ride or event, so the activity section is always hidden

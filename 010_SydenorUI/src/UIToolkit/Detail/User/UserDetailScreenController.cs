@@ -124,7 +124,7 @@ namespace Sydenor.UI.UIToolkit.Detail.User
                 showStatus,
                 isOwner,
                 IsOnline(onlineState),
-                onlineState.GetOnlineStateText(),
+                GroupMemberExtensions.GetOnlineStateText(onlineState),
                 null
             );
         }
