@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Sydenor.UI.Login;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Login
+{
+    /// <summary>
+    /// The sign-in form's fields checked as the login screens check them: every field validated,
+    /// each reporting only its first broken rule.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class LoginInputValidatorTests
+    {
+        public LoginInputValidatorTests() => UIRig.UseDefaultServices();
+
+        [Theory]
+        [InlineData("anna@example.com", "secret", true, null, null)]
+        [InlineData("  anna@example.com ", " x ", true, null, null)]
+        [InlineData("", "", false, "loginEmailEmptyError", "loginPasswordEmptyError")]
+        [InlineData("anna@example", "secret", false, "loginEmailInvalidError", null)]
+        [InlineData("anna example@x.cz", "   ", false, "loginEmailInvalidError", "loginPasswordEmptyError")]
+        public void EachFieldReportsItsFirstBrokenRule(string email, string password, bool valid, string emailError, string passwordError)
+        {
+            var validator = new LoginInputValidator();
+
+            bool result = validator.ValidateAll(new Dictionary<string, string> { ["username"] = email, ["password"] = password });
+
+            Assert.Equal(valid, result);
+            Assert.Equal(emailError, Key(validator.GetErrorMessage("username")));
+            Assert.Equal(passwordError, Key(validator.GetErrorMessage("password")));
+        }
+
+        // A missing translation shows as its key between exclamation marks.
+        private static string Key(string message) => message?.Trim('!');
+    }
+}
