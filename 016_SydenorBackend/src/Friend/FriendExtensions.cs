@@ -43,12 +43,6 @@ namespace Sydenor.Backend.Friend
             return result;
         }
 
-        /// <summary>
-        /// The status text of a bare online state, with no entity or time of change behind it.
-        /// </summary>
-        public static string GetOnlineStateText(this UserOnlineState onlineState) =>
-            new FriendOnlineStateData { State = onlineState }.GetOnlineStateText();
-
         private static string GetOfflineDurationText(DateTime stateChangedAt, bool useVerboseFormat = false)
         {
             // stateChangedAt is compared with UtcNow, so it is expected to be in UTC.
