@@ -1,0 +1,47 @@
+using Caliburn.Micro;
+using PeldaRia.Utils.Units;
+using Sydenor.Backend.PersonalRecords.Model;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
+using Sydenor.UI.Common;
+using Sydenor.UI.Common.Formatting;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Common
+{
+    /// <summary>
+    /// The distances, climbs and records the screens show, in the signed-in user's units (a
+    /// no-break space before the unit).
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class UnitsFormattingTests
+    {
+        [Theory]
+        [InlineData(UnitSystem.Metric, 850, 141, "850\u00A0m", "141\u00A0m")]
+        [InlineData(UnitSystem.Metric, 5470, 2500, "5.47\u00A0km", "2500\u00A0m")]
+        [InlineData(UnitSystem.Imperial, 850, 141, "0.53\u00A0mi", "463\u00A0ft")]
+        [InlineData(UnitSystem.Imperial, 160934, 0, "100.00\u00A0mi", "0\u00A0ft")]
+        public void RouteDistanceAndClimbFollowTheUsersUnits(UnitSystem units, double meters, int climb, string distance, string elevation)
+        {
+            var user = new BffUserProfile { UnitSystem = units };
+            IoC.GetInstance = (type, key) => type == typeof(IUserProfileManager)
+                ? Fake.Of<IUserProfileManager>(("GetUser", _ => user))
+                : type.IsInterface ? Fake.Of(type) : null;
+
+            Assert.Equal(distance, new ApiBaseFormatters.Distance(meters).GetFormattedValue());
+            Assert.Equal(elevation, new ApiBaseFormatters.Climb(climb).GetFormattedValue());
+        }
+
+        [Theory]
+        [InlineData(PersonalRecordType.LongestRide, UnitSystem.Metric, 42195, "42.20\u00A0km")]
+        [InlineData(PersonalRecordType.LongestRide, UnitSystem.Imperial, 42195, "26.22\u00A0mi")]
+        [InlineData(PersonalRecordType.BiggestClimb, UnitSystem.Imperial, 1234.5, "4050\u00A0ft")]
+        // Energy records are kept in kilojoules.
+        [InlineData(PersonalRecordType.MostEnergy, UnitSystem.Imperial, 360, "360\u00A0kJ")]
+        [InlineData(PersonalRecordType.PeakPower20Min, UnitSystem.Metric, 287.4, "287\u00A0W")]
+        public void ARecordIsShownInItsQuantitysUnit(PersonalRecordType type, UnitSystem units, double value, string shown)
+        {
+            Assert.Equal(shown, PersonalRecordsHelper.FormatQuantity(value, type, units));
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Sydenor.UI;
+using Sydenor.UI.Input;
+using UnityEngine;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Input
+{
+    /// <summary>
+    /// The keyboard, gamepad and HID bindings the InputController sets up on its UI map when it
+    /// wakes, read back as the rebinding scan reads them.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ControllerBindingsTests
+    {
+        [Theory]
+        [InlineData("<Gamepad>/buttonEast", RemoteControlUiAction.Back)]
+        [InlineData("<Keyboard>/escape", RemoteControlUiAction.Back)]
+        // Select and pause both default to the south button; the first bound keeps it.
+        [InlineData("<Gamepad>/buttonSouth", RemoteControlUiAction.Select)]
+        [InlineData("<Keyboard>/p", RemoteControlUiAction.PauseResume)]
+        // Directions are parts of the Navigate action, told apart by their part name.
+        [InlineData("<Gamepad>/dpad/left", RemoteControlUiAction.NavigateLeft)]
+        [InlineData("<HID>/hat/down", RemoteControlUiAction.NavigateDown)]
+        [InlineData("<HID>/button3", RemoteControlUiAction.None)]
+        public void AControllerButtonMapsToItsUiAction(string path, RemoteControlUiAction action)
+        {
+            EngineLoop.RunFrame();
+            UIRig.UseDefaultServices();
+            HidRemoteControlConfiguration.ResetAllBindings();
+            var input = new GameObject("Input");
+            try
+            {
+                input.AddComponent<InputController>();
+
+                Assert.Equal(action, HidRemoteControlConfiguration.GetActionFromPath(path));
+            }
+            finally
+            {
+                Object.DestroyImmediate(input);
+            }
+        }
+    }
+}
