@@ -38,7 +38,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
             CloseActionInternal?.Invoke();
         }
 
-        public TaskCompletionSource<object> Lifetime { get; private set; }
+        public TaskCompletionSource<object> Lifetime { get; private set; } = new();
         public object DialogResult { get; set; }
 
         /// <summary>
