@@ -148,7 +148,7 @@ namespace Sydenor.Backend.Training.Sample
         }
 
         public void ResetMovingAvgStats(Func<int, bool> filter) =>
-            movingAverages.ForEach(s =>
+            movingAverages?.ForEach(s =>
             {
                 if (filter?.Invoke(s.Key) ?? true)
                 {
