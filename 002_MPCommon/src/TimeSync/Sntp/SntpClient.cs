@@ -29,7 +29,12 @@ namespace MPCommon.TimeSync.Sntp
             await udp.SendAsync(request, request.Length, endPoint);
             var receive = udp.ReceiveAsync();
             if (await Task.WhenAny(receive, Task.Delay(Timeout)) != receive)
+            {
+                // The abandoned receive fails once the client is disposed; observing it keeps that
+                // failure from being reported as an unobserved task exception.
+                _ = receive.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
                 throw new TimeoutException($"No answer from time server {ntpServer}.");
+            }
             var destination = DateTime.UtcNow;
             var answer = receive.Result.Buffer;
 
