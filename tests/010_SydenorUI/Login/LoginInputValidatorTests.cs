@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Sydenor.Backend.Translation;
 using Sydenor.UI.Login;
 using Xunit;
 
@@ -26,11 +27,10 @@ namespace Sydenor.Tests.SydenorUI.Login
             bool result = validator.ValidateAll(new Dictionary<string, string> { ["username"] = email, ["password"] = password });
 
             Assert.Equal(valid, result);
-            Assert.Equal(emailError, Key(validator.GetErrorMessage("username")));
-            Assert.Equal(passwordError, Key(validator.GetErrorMessage("password")));
+            Assert.Equal(Message(emailError), validator.GetErrorMessage("username"));
+            Assert.Equal(Message(passwordError), validator.GetErrorMessage("password"));
         }
 
-        // A missing translation shows as its key between exclamation marks.
-        private static string Key(string message) => message?.Trim('!');
+        private static string Message(string key) => key == null ? null : I18n.Other.Get(key);
     }
 }

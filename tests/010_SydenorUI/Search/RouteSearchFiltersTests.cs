@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Sydenor.Backend.Route.Search.Model;
 using Sydenor.Backend.Search;
+using Sydenor.Backend.Translation;
 using Sydenor.Backend.Utils;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using UnityEngine.UIElements;
@@ -54,7 +55,7 @@ namespace Sydenor.Tests.SydenorUI.Search
             Assert.False(query.IsDefault);
 
             // With community routes taken off too, the search is the default one for official routes.
-            Click(Chip(bar, "CommunityRoutesIncluded"));
+            Click(Chip(bar, I18n.Get("CommunityRoutesIncluded")));
             Assert.True(new SearchQuery(changed, new RequestPagination { Offset = 0, Limit = 48 }).IsDefault);
         }
     }
