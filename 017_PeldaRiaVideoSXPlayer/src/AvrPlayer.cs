@@ -1,8 +1,12 @@
 // Stand-in for the SXPlayer plug-in's AvrPlayer (adaptive video renderer): a player component that
-// decodes nothing. Opening a video fails at once (VideoOpenCompleted reports the error), so the
-// player never becomes initialized and shows no frame; the settings it is given are kept.
+// decodes nothing. Opening reads the default track's MP4 boxes off the main thread
+// (SXPlayerVideoFile) and reports through VideoOpenCompleted on a later frame; once open, each frame
+// plays the current frame towards the target frame with the engine's time. The whole sample table
+// is read at open, so every packet of the open track counts as cached. The output texture is left
+// blank; the settings it is given are kept, and the track stays the one opened.
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace PeldaRia.Video.SXPlayer
@@ -42,17 +46,17 @@ namespace PeldaRia.Video.SXPlayer
 
         public bool IsHardwareAccelerated => false;
 
-        public double FrameRate => 0d;
+        public double FrameRate => video?.FrameRate ?? 0d;
 
-        public int FrameCount => 0;
+        public int FrameCount => video?.FrameCount ?? 0;
 
-        public Vector2Int FrameSize => new Vector2Int(0, 0);
+        public Vector2Int FrameSize => video?.FrameSize ?? new Vector2Int(0, 0);
 
         public float CurrentFrame { get; private set; }
 
         public float TargetFrame { get; set; }
 
-        public float PlaybackSpeed => 0f;
+        public float PlaybackSpeed { get; private set; }
 
         public int TrackCount => tracks.Count;
 
@@ -70,7 +74,11 @@ namespace PeldaRia.Video.SXPlayer
 
         public int PacketCacheCapacity => CurrentTrack?.PacketCacheCapacity ?? 0;
 
-        // Keeps the request and reports at once that no decoder could open it.
+        private Task<SXPlayerVideoFile> opening;
+        private SXPlayerVideoFile video;
+
+        // Keeps the request and reads the default track's file in the background; Update reports
+        // the result.
         public void OpenVideoAsync(List<string> urls, int defaultTrackIndex, bool useHardwareAcceleration)
         {
             VideoOpenParameters = new AvrVideoOpenParameters(urls, defaultTrackIndex, useHardwareAcceleration);
@@ -83,12 +91,54 @@ namespace PeldaRia.Video.SXPlayer
 
             CurrentTrackIndex = TargetTrackIndex = Math.Max(0, Math.Min(defaultTrackIndex, tracks.Count - 1));
             Initialized = false;
-            VideoOpenCompleted?.Invoke(this, new NotSupportedException("No video decoder is available to open " + string.Join(", ", urls)));
+            video = null;
+            var trackUrl = CurrentTrack?.Url;
+            opening = Task.Run(() => SXPlayerVideoFile.OpenAsync(trackUrl));
         }
 
+        // Played to from the current frame; IVideoPlayer.Seek reaches it at once.
         public void SetTargetFrame(float frame)
         {
             TargetFrame = frame;
+        }
+
+        protected void SeekToTarget()
+        {
+            if (Initialized)
+            {
+                CurrentFrame = video.ClampFrame(TargetFrame);
+                PlaybackSpeed = 0f;
+                PlaybackStats.SeekCount++;
+            }
+        }
+
+        private void Update()
+        {
+            if (opening != null && opening.IsCompleted)
+            {
+                var opened = opening;
+                opening = null;
+                if (opened.Status == TaskStatus.RanToCompletion)
+                {
+                    video = opened.Result;
+                    CurrentTrack.CachedPacketCount = CurrentTrack.PacketCacheCapacity = video.FrameCount;
+                    PlaybackStats.TrackCount = TrackCount;
+                    CurrentFrame = 0f;
+                    Initialized = true;
+                    if (ForceSeekAfterVideoOpen)
+                    {
+                        SeekToTarget();
+                    }
+                }
+                VideoOpenCompleted?.Invoke(this, opened.Exception?.GetBaseException());
+                return;
+            }
+
+            if (Initialized)
+            {
+                CurrentFrame = video.Advance(CurrentFrame, TargetFrame, Time.deltaTime, out var speed);
+                PlaybackSpeed = speed;
+            }
         }
 
         public void IncreaseQuality()

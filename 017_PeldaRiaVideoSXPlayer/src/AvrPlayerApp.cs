@@ -1,5 +1,5 @@
 // Stand-in for the SXPlayer plug-in's AvrPlayerApp: the AvrPlayer the route video drives through
-// IVideoPlayer. It decodes nothing (see AvrPlayer): it has no renderer and stays uninitialized.
+// IVideoPlayer. It decodes nothing (see AvrPlayer) and has no renderer.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,11 @@ namespace PeldaRia.Video.SXPlayer
 
         public void OpenVideo(List<string> urls, int defaultTrackIndex) => OpenVideoAsync(urls, defaultTrackIndex, UseHardwareAcceleration);
 
-        public void Seek(float frame) => SetTargetFrame(frame);
+        public void Seek(float frame)
+        {
+            SetTargetFrame(frame);
+            SeekToTarget();
+        }
 
         public void SetVideoRendererEnabled(bool enabled)
         {

@@ -1,4 +1,5 @@
-// Stand-in for the SXPlayer plug-in's AVR playback statistics; with no decoder they stay at zero.
+// Stand-in for the SXPlayer plug-in's AVR playback statistics; with no decoder only the seeks and
+// the track count are counted, the rest stay at zero.
 using System;
 
 namespace PeldaRia.Video.SXPlayer

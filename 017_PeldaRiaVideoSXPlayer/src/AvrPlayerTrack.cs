@@ -1,5 +1,5 @@
 // Stand-in for the SXPlayer plug-in's AVR track: one quality level of the video and its packet
-// cache; nothing is loaded into it.
+// cache, which holds the whole track once AvrPlayer has opened it.
 namespace PeldaRia.Video.SXPlayer
 {
     public class AvrPlayerTrack

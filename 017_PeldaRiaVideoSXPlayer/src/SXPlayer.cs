@@ -1,8 +1,11 @@
 // Stand-in for the SXPlayer plug-in's SXPlayer: a single-track player component that decodes
-// nothing. Opening a video fails at once (VideoOpenCompleted reports the error), so the player
-// never becomes initialized and shows no frame; the settings it is given are kept.
+// nothing. Opening reads the MP4 file's boxes off the main thread (SXPlayerVideoFile) and reports
+// through VideoOpenCompleted on a later frame; once open, each frame plays the current frame towards
+// the target frame with the engine's time, and a seek reaches it at once. The output texture is
+// left blank; the settings it is given are kept.
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace PeldaRia.Video.SXPlayer
@@ -38,26 +41,38 @@ namespace PeldaRia.Video.SXPlayer
 
         public float TargetFrame { get; set; }
 
-        public float PlaybackSpeed => 0f;
+        public float PlaybackSpeed { get; private set; }
 
         public Renderer VideoRenderer => null;
 
+        private Task<SXPlayerVideoFile> opening;
+        private SXPlayerVideoFile video;
+        private bool playbackPrepared;
+
         public void OpenVideo(string url) => OpenVideoAsync(url, false);
 
-        // Reports at once that no decoder could open the video.
+        // Reads the file's boxes in the background; Update reports the result.
         public void OpenVideoAsync(string url, bool useHardwareAcceleration)
         {
-            Initialized = false;
-            VideoOpenCompleted?.Invoke(this, new NotSupportedException("No video decoder is available to open " + url));
+            Initialized = playbackPrepared = false;
+            video = null;
+            opening = Task.Run(() => SXPlayerVideoFile.OpenAsync(url));
         }
 
         public void PreparePlayback()
         {
+            playbackPrepared = Initialized;
         }
 
         public void SetTargetFrame(float frame, bool seek = false)
         {
             TargetFrame = frame;
+            if (seek && Initialized)
+            {
+                CurrentFrame = video.ClampFrame(frame);
+                PlaybackSpeed = 0f;
+                PlaybackStats.SeekCount++;
+            }
         }
 
         public void Seek(float frame) => SetTargetFrame(frame, true);
@@ -66,10 +81,33 @@ namespace PeldaRia.Video.SXPlayer
         {
         }
 
-        // No video is ever opened, so playback is never prepared.
-        public bool IsPlaybackPrepared => Initialized;
+        // True once the open video's playback has been prepared.
+        public bool IsPlaybackPrepared => playbackPrepared;
 
         // The frame rate of the opened video; 0 while none is open.
-        public double FrameRate => 0d;
+        public double FrameRate => video?.FrameRate ?? 0d;
+
+        private void Update()
+        {
+            if (opening != null && opening.IsCompleted)
+            {
+                var opened = opening;
+                opening = null;
+                if (opened.Status == TaskStatus.RanToCompletion)
+                {
+                    video = opened.Result;
+                    CurrentFrame = 0f;
+                    Initialized = true;
+                }
+                VideoOpenCompleted?.Invoke(this, opened.Exception?.GetBaseException());
+                return;
+            }
+
+            if (Initialized)
+            {
+                CurrentFrame = video.Advance(CurrentFrame, TargetFrame, Time.deltaTime, out var speed);
+                PlaybackSpeed = speed;
+            }
+        }
     }
 }

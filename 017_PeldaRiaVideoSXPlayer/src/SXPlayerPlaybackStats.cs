@@ -1,4 +1,5 @@
-// Stand-in for the SXPlayer plug-in's playback statistics; with no decoder they stay at zero.
+// Stand-in for the SXPlayer plug-in's playback statistics; with no decoder only the seeks are
+// counted, the rest stay at zero.
 namespace PeldaRia.Video.SXPlayer
 {
     public class SXPlayerPlaybackStats
