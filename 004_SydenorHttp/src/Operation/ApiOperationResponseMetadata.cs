@@ -1,6 +1,6 @@
 using System;
 
-namespace Sydenor.Backend.Http.RequestManager
+namespace Sydenor.Http.Operation
 {
     /// <summary>
     /// Response caching metadata; every field is optional.

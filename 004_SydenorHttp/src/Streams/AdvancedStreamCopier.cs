@@ -5,9 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using NLog;
 using PeldaRia.Logging;
-using Sydenor.Http.Streams;
 
-namespace Sydenor.Backend.Http.Streams
+namespace Sydenor.Http.Streams
 {
     /// <summary>
     /// Producer/consumer copy: one task fills pooled buffers from the source while another drains

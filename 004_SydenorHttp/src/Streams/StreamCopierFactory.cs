@@ -1,6 +1,6 @@
 using PeldaRia.Common;
 
-namespace Sydenor.Backend.Http.Streams
+namespace Sydenor.Http.Streams
 {
     public static class StreamCopierFactory
     {

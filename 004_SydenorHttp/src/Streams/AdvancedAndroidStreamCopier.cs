@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using NLog;
 using PeldaRia.Logging;
 
-namespace Sydenor.Backend.Http.Streams
+namespace Sydenor.Http.Streams
 {
     public class AdvancedAndroidStreamCopier : AdvancedStreamCopier
     {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Sydenor.Backend.Http.Streams
+namespace Sydenor.Http.Streams
 {
     /// <summary>
     /// Sequential async copy with one reused buffer, so an instance must not run two copies at

@@ -1,4 +1,4 @@
-namespace Sydenor.Backend.Http.Streams
+namespace Sydenor.Http.Streams
 {
     /// <summary>
     /// Reusable chunk; LoadSize is how many bytes of Data are valid.
