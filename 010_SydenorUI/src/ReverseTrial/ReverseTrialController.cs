@@ -28,9 +28,9 @@ namespace Sydenor.UI.ReverseTrial
                 return reverseTrialManager != null &&
                     settings != null &&
                     training != null &&
-                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.CreatorPreview &&
-                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.Unspecified &&
-                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.Tutorial &&
+                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.Other &&
+                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.Undefined &&
+                    settings.ActivityTrainingType != Backend.Activity.Model.ActivityTrainingType.VirtualRun &&
                     reverseTrialManager.IsInFreeMetersState;
             }
         }

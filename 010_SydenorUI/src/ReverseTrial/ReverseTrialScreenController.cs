@@ -76,7 +76,7 @@ namespace Sydenor.UI.ReverseTrial
             else if (stateMachine.GetCurrentState() == AppState.InTraining)
             {
                 // The logic below is only being displayed inside the ride
-                reverseTrialManager.TrySendDistanceRiddenAsync().AsyncCall();
+                reverseTrialManager.TrySendDistanceRiddenAsync(true).AsyncCall();
             }
         }
 

@@ -1119,7 +1119,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Sector virtual roller sessions and tutorials never connect to multiplayer, and
             // neither does any session without server info.
-            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.CreatorPreview)
+            if (routeTrainingController.RouteTraining.TrainingType == ActivityTrainingType.SectorVirtualRollerSport)
                 return null;
             
             if (settings.MultiplayerServerInfo == null)
@@ -1213,10 +1213,10 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             if (settings.ActivityTrainingType == ActivityTrainingType.Tutorial)
                 return null;
 
-            if (settings.ActivityTrainingType == ActivityTrainingType.CreatorPreview)
+            if (settings.ActivityTrainingType == ActivityTrainingType.SectorVirtualRollerSport)
                 return null;
             
-            if (settings.ActivityTrainingType == ActivityTrainingType.Unspecified)
+            if (settings.ActivityTrainingType == ActivityTrainingType.Spectator)
                 return null;
 
             // Offered only while the user is in the free meters state, and only for trainings with

@@ -38,6 +38,13 @@ namespace Sydenor.Backend.Activity.Model
         ROUTE_MULTISCREEN = 13,
         WORKOUT_MULTISCREEN = 14,
         ACTIVITY_FONT = 15,
-        ACTIVITY_FONT_MULTISCREEN = 16
+        ACTIVITY_FONT_MULTISCREEN = 16,
+
+        // Types the free-meter and reverse-trial checks exclude; nothing in the backend starts them.
+        Other = 17,
+        Undefined = 18,
+        VirtualRun = 19,
+        SectorVirtualRollerSport = 20,
+        Spectator = 21
     }
 }
