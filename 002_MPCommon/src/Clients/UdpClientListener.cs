@@ -151,7 +151,7 @@ public class UdpClientListener: INetEventListener
                     handler.OnRiderInfoRequest(controller);
                     break;
                 case MessageType.RidersRuntimeData:
-                    // The body is decoded with usePool: true, unlike the other message
+                    // The body is decoded with skipPoolCounter: true, unlike the other message
                     // types.
                     handler.OnRidersRuntimeData(controller, serializer.DeserializeBody<RidersRuntimeDataMessage>(reader, usePool: true));
                     break;

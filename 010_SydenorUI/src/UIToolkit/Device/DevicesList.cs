@@ -342,6 +342,10 @@ namespace Sydenor.UI.UIToolkit.Device
             {
                 deviceSetManager.SetSource(deviceType, device);
 
+                // If speed is the selected source and it is assigned to HrSpeed then remove SpeedHr source
+                if (deviceType == DeviceSourceType.CyclingSpeedToPower)
+                    deviceSetManager.SetSource(DeviceSourceType.HeartRate, null);
+
                 return true;
             }
             catch (ArgumentException e)
@@ -470,7 +474,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
             private static bool IsExcludedDevice(DeviceSourceType deviceType, DeviceInfo info)
             {
-                // A device that reports speed is kept out of the main section for the heart rate
+                // A device that reports speed is kept out of the main section for the HrSpeed
                 // view.
                 return deviceType == DeviceSourceType.HeartRate &&
                        info.SupportedAttributes.Contains(SydenorAttribute.Speed);
