@@ -48,6 +48,8 @@ namespace Sydenor.Http.Core
             AddQueue(QueueId.ServiceRequests, 5, factory.CreateWithUA());
             AddQueue(QueueId.NetworkChecking, 1, factory.CreateWithUA());
             AddQueue(QueueId.Activities, 5, factory.CreateWithUA());
+            AddQueue(QueueId.Cdn, int.MaxValue, factory.CreateWithUA());
+            AddQueue(QueueId.High, int.MaxValue, factory.CreateWithUA());
             // Only Main, ServiceRequests and Activities have auth queues; others fall back to the
             // plain queue.
             AddAuthQueue(QueueId.Main, int.MaxValue, factory.CreateWithUA());

@@ -12,13 +12,12 @@ namespace Sydenor.Http.Core
         Panoramas,
         ServiceRequests,
         NetworkChecking,
+        Cdn,
+        High,
 
-        // Other names of the queues above (same values), as the app's code names them; each is a
-        // queue that the request manager has. Cached files (avatar assets) go with the models, and
-        // CDN and high-priority calls on the main queue, which has no limit.
+        // Other names of the models queue (same value), as the app's code names it: cached files
+        // (avatar assets) go with the models.
         CacheRequests = Models,
         Cache = Models,
-        Cdn = Main,
-        High = Main,
     }
 }

@@ -25,6 +25,8 @@ namespace SoldeTia.Bff.Model.Content
         Progress =15,
         Upgrade = 16,
         SocialGetStarted = 17,
+        DescriptionViewModel = 18,
+        Achievement = 19,
 
         // Other names the content parsers and container builders use for the same containers.
         TileViewModel = Tile,
@@ -37,11 +39,9 @@ namespace SoldeTia.Bff.Model.Content
         WeeklyGoals_TableView = Table,
         Profile = RouteProfile,
         RouteProfileViewModel = RouteProfile,
-        DescriptionViewModel = Map,
         FullMap = Map,
         ProgressViewModel = Progress,
         TrackProgress = Progress,
-        RewardsViewModel = Upgrade,
-        Achievement = Upgrade
+        RewardsViewModel = Upgrade
     }
 }

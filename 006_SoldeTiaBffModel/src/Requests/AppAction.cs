@@ -10,6 +10,7 @@ namespace SoldeTia.Bff.Model.Requests
         RidersPortalOpened = 3,
         AppTourFinished = 4,
         TutorialFinished = 5,
+        BFFExternalBrowserLoad = 6,
 
         // Other names of the actions above (same values), as the app's code names them.
         ConnectTrainer = TrainerConnected,
@@ -17,6 +18,5 @@ namespace SoldeTia.Bff.Model.Requests
         OpenRidersPortal = RidersPortalOpened,
         FinishAppTour = AppTourFinished,
         FinishTutorial = TutorialFinished,
-        BFFExternalBrowserLoad = RidersPortalOpened,
     }
 }

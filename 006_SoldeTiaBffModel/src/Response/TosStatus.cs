@@ -12,9 +12,9 @@ namespace SoldeTia.Bff.Model.Response
         New = 1,
         Waiting = 2,
         Expired = 3,
+        UpdateRequested = 4,
 
-        // Other names of the statuses above (same values), as the app's code names them.
+        // Another name of Latest (same value), as the app's code names it.
         UpToDate = Latest,
-        UpdateRequested = Expired,
     }
 }

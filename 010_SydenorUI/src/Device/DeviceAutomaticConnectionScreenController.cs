@@ -62,7 +62,7 @@ namespace Sydenor.UI.Device
 		{
 			// With this flag on, starting just closes the screen; otherwise the tutorial command
 			// is dispatched and the screen stays open.
-			if (featureFlagManager.GetBool(FeatureFlag.CustomTutorial))
+			if (featureFlagManager.GetBool(FeatureFlag.DesignThreeFor2024))
 			{
 				Close();
 				return;
@@ -96,7 +96,7 @@ namespace Sydenor.UI.Device
 		private void AutoscanCompleted()
 		{
 			// A found source means success; null is treated as failure.
-			AbstractDevice source = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.CyclingControllable);
+			AbstractDevice source = deviceSetManager.DeviceSet.GetSource(DeviceSourceType.DwfiDevice);
 			if (source != null)
 			{
 				screen.ShowConnectedView(source.Name);
@@ -110,7 +110,7 @@ namespace Sydenor.UI.Device
 
 		private void RemoveDevice()
 		{
-			deviceSetManager.SetSource(DeviceSourceType.CyclingControllable, null);
+			deviceSetManager.SetSource(DeviceSourceType.DwfiDevice, null);
 			// The source is set to null first so that the release step can free the device that
 			// was removed.
 			deviceSetManager.ReleaseRemovedDevices();

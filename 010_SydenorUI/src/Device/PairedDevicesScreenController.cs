@@ -136,8 +136,8 @@ namespace Sydenor.UI.Device
 
         public void StartFirstRide()
         {
-            // When the custom tutorial flag is set the screen just closes; otherwise the tutorial starts.
-            if (featureFlagManager.GetBool(FeatureFlag.CustomTutorial))
+            // When the FTUE flag is set the screen just closes; otherwise the tutorial starts.
+            if (featureFlagManager.GetBool(FeatureFlag.FTUE))
             {
                 screen.Close();
             }

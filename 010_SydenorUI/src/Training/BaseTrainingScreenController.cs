@@ -135,7 +135,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
     /// Upper bound in seconds, compared with training.Time each frame; a config value of 4 hours
     /// gives 14400.
     /// </summary>
-    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.Training.MaxTrainingDurationInHours(24)).TotalSeconds;
+    private readonly double maxTrainingDuration = TimeSpan.FromHours(AppConfig.MaxTrainingDurationInHours).TotalSeconds;
     private bool performanceTestMetadataSet;
     /// <summary>
     /// Set from the dashboard's end timestamp so the logged ride screen init duration starts where

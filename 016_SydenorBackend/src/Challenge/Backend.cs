@@ -62,7 +62,8 @@ namespace Sydenor.Backend.Challenge.Models
         [EnumMember(Value = "single_distance")]
         SingleDistance,
         Time,
-        Workout
+        Workout,
+        Scene
     }
 }
 
@@ -611,7 +612,9 @@ namespace Sydenor.Backend.Device
         [ObsoleteRunningMode]
         RunningControllable = 1 << 8,
         RemoteControl = 1 << 9,
-        Mobile = 1 << 10
+        Mobile = 1 << 10,
+        // The trainer that the Direct WiFi autoscan connects; the bike set keeps it beside the others.
+        DwfiDevice = 1 << 11
     }
 
     /// <summary>

@@ -165,6 +165,7 @@ namespace Sydenor.Backend.DeviceSet
                 case DeviceSourceType.CyclingPower:
                 case DeviceSourceType.HeartRate:
                 case DeviceSourceType.CyclingCadence:
+                case DeviceSourceType.DwfiDevice:
                     DoSetSource(type, source);
                     break;
                 case DeviceSourceType.RemoteControl:

@@ -147,7 +147,12 @@ namespace Sydenor.Backend.FeatureFlags
 
         // Switches of the first-ride tutorial and of the athlete category in the FTP settings; no
         // backend key maps them either, so they read as off.
-        TutorialsOff = 34,
+        TutorialsOff = 36,
         ValvoLiaFeaturesInAppController = 35,
+
+        // Switches of the first-ride screens (the paired devices and the automatic connection);
+        // no backend key maps them, so they read as off.
+        FTUE = 37,
+        DesignThreeFor2024 = 38,
     }
 }

@@ -55,6 +55,12 @@ namespace Sydenor.Backend.Settings
 
         public static bool CanUseExternalBrowser => TargetPlatform.CanUseExternalBrowser;
 
+        /// <summary>
+        /// The longest ride, from the MaxTrainingDurationInHours setting; 4 hours, the config value
+        /// the training screen names, when no settings layer sets it.
+        /// </summary>
+        public static double MaxTrainingDurationInHours => Training.MaxTrainingDurationInHours(4);
+
         public static class Secret
         {
             public static string ClientId => ConfigParser.GetValue("ClientId");

@@ -401,7 +401,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
             // Caps the ride at AppConfig.MaxTrainingDurationInHours and ends it through the
             // session end controller.
             var trainingMaxTimeController = new Sydenor.Backend.Training.OrchestratedTraining.Controllers.TrainingMaxTimeOrchestratedController(routeTrainingController, trainingSessionEndController,
-                AppConfig.Training.MaxTrainingDurationInHours(24));
+                AppConfig.MaxTrainingDurationInHours);
             var routeVideoController = TryCreateRouteVideoController(settings, routeTrainingController.RouteTraining.MainRider);
             var arController = TryCreateArController(settings, trajectory, updateResolverController, routeVideoController?.Video);
             var mapController = TryCreateMapController(settings, routeTrainingController.RouteTraining);

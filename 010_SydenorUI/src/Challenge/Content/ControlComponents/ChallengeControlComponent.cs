@@ -42,7 +42,7 @@ namespace Sydenor.UI.Challenge.Content.ControlComponents
                                    && (DateTimeUtils.Now <= challenge.EndDateTime)
                                    && challenge.ChallengeSegments.Any(x => !x.Finished && 
                                        (x.SegmentType == ChallengeSegmentType.Route
-                                        || x.SegmentType == ChallengeSegmentType.Workout));
+                                        || x.SegmentType == ChallengeSegmentType.Scene));
 
         public bool IsCompleted => challenge.IsCompleted;
 
@@ -72,7 +72,7 @@ namespace Sydenor.UI.Challenge.Content.ControlComponents
             ChallengeSegmentItem segment = challenge.ChallengeSegments
                 .First(x => !x.Finished && 
                             (x.SegmentType == ChallengeSegmentType.Route
-                             || x.SegmentType == ChallengeSegmentType.Workout));
+                             || x.SegmentType == ChallengeSegmentType.Scene));
 
             // Route segments start a ride; scene segments start a workout by WorkoutId.
             if (segment.SegmentType == ChallengeSegmentType.Route)
