@@ -18,10 +18,6 @@ namespace Sydenor.UI.Common
                 }
 
                 case PersonalRecordType.MaxAveragePower:
-                case PersonalRecordType.NewFtp:
-                case PersonalRecordType.PeakPower1Min:
-                case PersonalRecordType.PeakPower5Min:
-                case PersonalRecordType.PeakPower20Min:
                 {
                     return Units.FormatPower(value);
                 }

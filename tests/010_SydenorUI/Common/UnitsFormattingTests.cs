@@ -38,7 +38,7 @@ namespace Sydenor.Tests.SydenorUI.Common
         [InlineData(PersonalRecordType.BiggestClimb, UnitSystem.Imperial, 1234.5, "4050\u00A0ft")]
         // Energy records are kept in kilojoules.
         [InlineData(PersonalRecordType.MostEnergy, UnitSystem.Imperial, 360, "360\u00A0kJ")]
-        [InlineData(PersonalRecordType.PeakPower20Min, UnitSystem.Metric, 287.4, "287\u00A0W")]
+        [InlineData(PersonalRecordType.MaxAveragePower, UnitSystem.Metric, 287.4, "287\u00A0W")]
         public void ARecordIsShownInItsQuantitysUnit(PersonalRecordType type, UnitSystem units, double value, string shown)
         {
             Assert.Equal(shown, PersonalRecordsHelper.FormatQuantity(value, type, units));
