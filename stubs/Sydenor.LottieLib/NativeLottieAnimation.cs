@@ -1,3 +1,5 @@
+// Stand-in for the native Lottie rasteriser that Sydenor.LottieLib wraps (a native plug-in, not
+// rebuilt): it reads an animation's frame rate and frame count from its JSON and draws nothing.
 using System;
 using System.Text.Json;
 using Unity.Collections;
