@@ -3,7 +3,7 @@ using System;
 namespace Sydenor.Http.Operation
 {
     /// <summary>
-    /// Cache validators and size read from a response; every field is optional.
+    /// Response caching metadata; every field is optional.
     /// </summary>
     public class ApiOperationResponseMetadata
     {

@@ -6,42 +6,48 @@ using System.Threading.Tasks;
 namespace Sydenor.Http.Streams
 {
     /// <summary>
-    /// Sequential async copy through one buffer per copy. Progress is reported as the bytes copied
-    /// since the last report, once at least updateInterval bytes have gathered, and once for the tail.
+    /// Sequential async copy with one reused buffer, so an instance must not run two copies at
+    /// once.
     /// </summary>
     public class BasicStreamCopier : IStreamCopier
     {
+        private readonly byte[] buffer;
         private readonly long updateInterval;
 
-        public BasicStreamCopier(int bufferSize, long updateInterval)
+        /// <summary>
+        /// Defaults report progress every 16 KB, that is every four 4 KB reads.
+        /// </summary>
+        public BasicStreamCopier(int bufferSize = 4096, long updateInterval = 4096 * 4)
         {
             BufferSize = bufferSize;
+            buffer = new byte[bufferSize];
             this.updateInterval = updateInterval;
         }
 
-        public int BufferSize { get; }
-
         public async Task CopyAsync(Stream sourceStream, Stream targetStream, Action<int> updateAction, CancellationToken ct)
         {
-            var buffer = new byte[BufferSize];
-            var delta = 0;
-            int bytesRead;
-            while ((bytesRead = await sourceStream.ReadAsync(buffer, 0, buffer.Length, ct).ConfigureAwait(false)) > 0)
+            var downloadedDelta = 0;
+            while (await sourceStream.ReadAsync(buffer, 0, buffer.Length, ct).ConfigureAwait(false) is var bytesRead and > 0)
             {
                 await targetStream.WriteAsync(buffer, 0, bytesRead, ct).ConfigureAwait(false);
-
-                delta += bytesRead;
-                if (delta >= updateInterval)
+                
+                downloadedDelta += bytesRead;
+                
+                if (downloadedDelta >= updateInterval)
                 {
-                    updateAction?.Invoke(delta);
-                    delta = 0;
+                    updateAction(downloadedDelta);
+                    downloadedDelta = 0;
                 }
             }
-
-            if (delta > 0)
+            
+            // Final update for the tail so the reported sum matches bytes copied; an empty source
+            // gives none.
+            if (downloadedDelta > 0)
             {
-                updateAction?.Invoke(delta);
+                updateAction(downloadedDelta);
             }
         }
+
+        public int BufferSize { get; }
     }
 }

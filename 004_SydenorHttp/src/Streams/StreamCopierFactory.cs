@@ -1,21 +1,22 @@
+using PeldaRia.Common;
+
 namespace Sydenor.Http.Streams
 {
     public static class StreamCopierFactory
     {
-        /// <summary>
-        /// 4 KB reads, progress every 16 KB.
-        /// </summary>
-        public static IStreamCopier CreateBasic()
-        {
-            return new BasicStreamCopier(StreamCopyConstants.BaseBufferSize, StreamCopyConstants.DefaultUpdateInterval);
-        }
-
-        /// <summary>
-        /// For large transfers: 64 KB reads, progress every 1 MB.
-        /// </summary>
         public static IStreamCopier CreateAdvanced()
         {
-            return new BasicStreamCopier(StreamCopyConstants.MidSizeBuffer, StreamCopyConstants.LargerStreamUpdateInterval);
+            // Android gets the blocking-read copier with larger 256 KB buffers: 16 of them hold 4
+            // MB.
+            if (Platform.IsAndroid)
+                return new AdvancedAndroidStreamCopier(256 * 1024, 16, 1024 * 1024);
+            
+            return new AdvancedStreamCopier(64 * 1024, 16, 1024*1024);
+        }
+
+        public static IStreamCopier CreateBasic()
+        {
+            return new BasicStreamCopier(4096, 4096 * 4);
         }
     }
 }
