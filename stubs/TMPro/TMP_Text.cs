@@ -153,7 +153,13 @@ namespace TMPro
                     });
                 }
             }
-            textInfo.characterInfo = characters.ToArray();
+            // As in TextMesh Pro, the array grows to a power of two above the count and never
+            // shrinks; entries past the count keep what an earlier, longer text left there.
+            int size = Math.Max(textInfo.characterInfo.Length, 8);
+            while (size <= characters.Count)
+                size *= 2;
+            Array.Resize(ref textInfo.characterInfo, size);
+            characters.CopyTo(textInfo.characterInfo);
             textInfo.characterCount = characters.Count;
             textInfo.lineCount = lines.Count;
         }

@@ -1,4 +1,5 @@
-// Stand-in for TMPro.TMP_TextInfo (TextMesh Pro): the characters of a text as last laid out.
+// Stand-in for TMPro.TMP_TextInfo (TextMesh Pro): the characters of a text as last laid out, the first characterCount
+// entries of characterInfo (which, as in TextMesh Pro, is larger and never shrinks).
 namespace TMPro
 {
     public class TMP_TextInfo

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Caliburn.Micro;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
+using Sydenor.Start;
 using Sydenor.UI;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit;
@@ -25,12 +25,6 @@ namespace Sydenor.Tests.SydenorUI
     {
         public const string ScreenView = "<UXML><VisualElement name=\"ScreenBackground\"/></UXML>";
 
-        private const string ToastView =
-            "<UXML><VisualElement name=\"Background\"><Image name=\"Icon\"/><Label name=\"Message\"/><Button name=\"CloseButton\"/></VisualElement></UXML>";
-
-        private const string ModalBackgroundView =
-            "<UXML><VisualElement name=\"Background\"><Button name=\"CloseButton\"/></VisualElement></UXML>";
-
         private readonly List<GameObject> objects = new List<GameObject>();
 
         public UIRig(params (Type screen, string view)[] screens)
@@ -48,18 +42,13 @@ namespace Sydenor.Tests.SydenorUI
             managerObject.SetActive(false);
             Manager = managerObject.AddComponent<UitkScreensManager>();
             Set(Manager, "panelSettings", new PanelSettings());
-            Set(Manager, "screenPrefabs", screens.Select(s =>
-            {
-                var go = new GameObject(s.screen.Name);
-                go.transform.SetParent(prefabs.transform);
-                var screen = (UitkScreen)go.AddComponent(s.screen);
-                Set(screen, "screenAsset", VisualTreeAsset.FromUxml(s.view, s.screen.Name));
-                return screen;
-            }).ToArray());
-            Set(Manager, "toast", VisualTreeAsset.FromUxml(ToastView, "Toast"));
-            Set(Manager, "toastContainer", VisualTreeAsset.FromUxml("<UXML><VisualElement name=\"Container\"/></UXML>", "ToastContainer"));
-            Set(Manager, "modalBackgroundAsset", VisualTreeAsset.FromUxml(ModalBackgroundView, "ModalBackground"));
-            Set(Manager, "dialogAssets", new VisualTreeAsset[0]);
+            Set(Manager, "screenPrefabs", screens
+                .Select(s => Views.Screen(s.screen, VisualTreeAsset.FromUxml(s.view, s.screen.Name), prefabs.transform))
+                .ToArray());
+            Set(Manager, "toast", Views.Load("Common/Toast"));
+            Set(Manager, "toastContainer", Views.Load("Common/ToastContainer"));
+            Set(Manager, "modalBackgroundAsset", Views.Load("Common/ModalBackground"));
+            Set(Manager, "dialogAssets", Views.All("Dialogs"));
             managerObject.SetActive(true);
 
             Add(new GameObject("Input")).AddComponent<InputController>();
@@ -108,19 +97,7 @@ namespace Sydenor.Tests.SydenorUI
         }
 
         // Sets a serialized field as the scene file does.
-        public static void Set(object target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        public static void Set(object target, string field, object value) => Views.Set(target, field, value);
 
         public void Dispose()
         {

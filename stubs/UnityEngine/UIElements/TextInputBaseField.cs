@@ -8,6 +8,7 @@ namespace UnityEngine.UIElements
         public new static readonly string labelUssClassName = ussClassName + "__label";
         public new static readonly string inputUssClassName = ussClassName + "__input";
         public static readonly string textInputUssName = "unity-text-input";
+        public static readonly string innerComponentsModifierName = "--inner-input-field-component";
 
         private int m_MaxLength = -1;
 
@@ -17,6 +18,7 @@ namespace UnityEngine.UIElements
             visualInput.AddToClassList(inputUssClassName);
             m_MaxLength = maxLength;
             textElement = (TextElement)visualInput;
+            textElement.AddToClassList(TextElement.ussClassName + innerComponentsModifierName);
         }
 
         internal TextElement textElement { get; }

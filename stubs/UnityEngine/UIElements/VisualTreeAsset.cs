@@ -2,10 +2,13 @@
 // elements. No .uxml file is imported, so an asset clones into an empty template container, unless it was made with the
 // stand-in's own entry FromUxml (for the start and tests), which reads the elements of a UXML text: each tag names an element
 // type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
-// picking-mode and [UxmlAttribute] attributes.
+// picking-mode and [UxmlAttribute] attributes. A <Template name src> names another UXML file, its src resolved under
+// ViewsFolder (the program's "Views" folder) and read once; an <Instance template> clones that file into a TemplateContainer
+// whose templateSource is its asset.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
@@ -16,6 +19,11 @@ namespace UnityEngine.UIElements
     {
         private XElement uxmlRoot;
 
+        // The folder under which a template's src is resolved.
+        public static readonly string ViewsFolder = Path.Combine(AppContext.BaseDirectory, "Views");
+
+        private static readonly Dictionary<string, VisualTreeAsset> templateFiles = new Dictionary<string, VisualTreeAsset>();
+
         // The stand-in's entry: an asset whose clones hold the elements of the UXML text.
         public static VisualTreeAsset FromUxml(string uxml, string name = null)
         {
@@ -23,6 +31,20 @@ namespace UnityEngine.UIElements
             if (name != null)
                 asset.name = name;
             return asset;
+        }
+
+        // The asset of a <Template> that this asset declares by name.
+        private VisualTreeAsset Template(string templateName)
+        {
+            var declaration = uxmlRoot.Elements().FirstOrDefault(e => e.Name.LocalName == "Template" && (string)e.Attribute("name") == templateName)
+                ?? throw new InvalidOperationException($"UXML {name} has no template {templateName}.");
+            string path = Path.GetFullPath(Path.Combine(ViewsFolder, (string)declaration.Attribute("src")));
+            lock (templateFiles)
+            {
+                if (!templateFiles.TryGetValue(path, out var asset))
+                    templateFiles[path] = asset = FromUxml(File.ReadAllText(path), Path.GetFileNameWithoutExtension(path));
+                return asset;
+            }
         }
 
         public TemplateContainer Instantiate() => CloneTree();
@@ -50,12 +72,23 @@ namespace UnityEngine.UIElements
             }
         }
 
-        private static VisualElement Create(XElement node)
+        private VisualElement Create(XElement node)
         {
+            VisualElement element;
+            if (node.Name.LocalName == "Instance")
+            {
+                string templateName = (string)node.Attribute("template");
+                var source = Template(templateName);
+                element = new TemplateContainer(templateName) { templateSource = source };
+                source.CloneTree(element);
+                foreach (var attribute in node.Attributes().Where(a => a.Name.LocalName != "template"))
+                    Apply(element, attribute.Name.LocalName, attribute.Value);
+                return element;
+            }
             var type = FindType(node.Name.LocalName);
             if (type == null)
                 return null;
-            var element = (VisualElement)Activator.CreateInstance(type);
+            element = (VisualElement)Activator.CreateInstance(type);
             foreach (var attribute in node.Attributes())
                 Apply(element, attribute.Name.LocalName, attribute.Value);
             foreach (var child in node.Elements())

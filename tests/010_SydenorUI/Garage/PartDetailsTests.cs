@@ -50,11 +50,6 @@ namespace Sydenor.Tests.SydenorUI.Garage
             };
             rig.Services[typeof(ICoinsManager)] = Fake.Of<ICoinsManager>(("GetBalance", _ => 900));
             rig.Services[typeof(IUserAvatarManager)] = Fake.Of<IUserAvatarManager>(("GetAvatarPartItemById", _ => Task.FromResult(equipped)));
-            UIRig.Set(rig.Manager, "dialogAssets", new[]
-            {
-                VisualTreeAsset.FromUxml("<UXML><VisualElement name=\"Background\"><VisualElement name=\"Image\"/><Label name=\"TitleLabel\"/><Label name=\"TextLabel\"/><VisualElement name=\"Buttons\"/></VisualElement></UXML>", nameof(SimpleUitkDialog)),
-                VisualTreeAsset.FromUxml("<UXML><Label name=\"PartName\"/><Label name=\"CoinsAmount\"/><Button name=\"PurchaseButton\"/><Button name=\"CancelButton\"/></UXML>", nameof(PurchaseConfirmationDialog))
-            });
             var screen = rig.Manager.InstantiateScreen<PartsScreen>();
             rig.Stack.Push(screen);
             UIRig.Frames();
