@@ -2,7 +2,8 @@
 // stick. Once assigned, given an id and opened, it receives what a sensor with a matching id
 // broadcasts (Broadcast, the stand-in's own entry for a test or the start), formatted as the stick
 // formats it: the channel number, the 8 data bytes, then the extended data that the stick's
-// settings ask for. Acknowledged data goes to AcknowledgedDataHandler, the sensor on the channel.
+// settings ask for. Acknowledged data goes to AcknowledgedDataHandler, else to the devices file's
+// sensor with the channel's id.
 using System;
 using System.Collections.Generic;
 
@@ -36,7 +37,8 @@ namespace ANT_Managed_Library
         public ushort ChannelPeriod { get; private set; }
 
         // The stand-in's own: the sensor on this channel; given the data sent, it answers whether it
-        // acknowledged them. With none, nothing acknowledges.
+        // acknowledged them. With none, the devices file's sensor with the channel's id acknowledges,
+        // and with no such sensor nothing does.
         public Func<byte[], bool> AcknowledgedDataHandler { get; set; }
 
         public bool assignChannel(ANT_ReferenceLibrary.ChannelType channelTypeByte, byte networkNumber, uint responseWaitTime)
@@ -112,7 +114,8 @@ namespace ANT_Managed_Library
         {
             if (!IsOpen || data == null || data.Length != 8)
                 return ANT_ReferenceLibrary.MessagingReturnCode.Fail;
-            Func<byte[], bool> handler = AcknowledgedDataHandler;
+            AntSensor sensor = device.SensorFor(deviceNumber, deviceType, transmissionType);
+            Func<byte[], bool> handler = AcknowledgedDataHandler ?? (sensor != null ? sensor.Acknowledge : (Func<byte[], bool>)null);
             return handler != null && handler((byte[])data.Clone())
                 ? ANT_ReferenceLibrary.MessagingReturnCode.Pass
                 : ANT_ReferenceLibrary.MessagingReturnCode.Fail;

@@ -1,5 +1,5 @@
 // Stand-in for ANT_Managed_Library.ANT_Common (the ANT+ USB stick library): no stick is plugged in
-// unless a test or the start plugs one in through DetectedUSBDevices.
+// unless a test or the start plugs one in through DetectedUSBDevices, or the devices file has one.
 namespace ANT_Managed_Library
 {
     public static class ANT_Common
@@ -7,6 +7,7 @@ namespace ANT_Managed_Library
         // The stand-in's own entry (not the library's API): how many ANT USB sticks are plugged in.
         public static uint DetectedUSBDevices { get; set; }
 
-        public static uint getNumDetectedUSBDevices() => DetectedUSBDevices;
+        public static uint getNumDetectedUSBDevices() =>
+            DetectedUSBDevices > 0 ? DetectedUSBDevices : DevicesFile.Load()?.AntStick == true ? 1u : 0u;
     }
 }

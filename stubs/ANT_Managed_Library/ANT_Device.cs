@@ -1,8 +1,12 @@
 // Stand-in for ANT_Managed_Library.ANT_Device (the ANT+ USB stick library): one plugged-in stick
-// with its channels. Nothing is sent over a radio: sensors exist only where a test or the start
-// broadcasts through a channel (ANT_Channel.Broadcast). Current and Unplug are the stand-in's own.
+// with its channels. Nothing is sent over a radio: the sensors it hears are those of the devices file
+// (AntSensor), each sending its next page to every channel each message period (4 Hz), and those a
+// test or the start broadcasts through a channel (ANT_Channel.Broadcast). Current and Unplug are the
+// stand-in's own.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 
 namespace ANT_Managed_Library
 {
@@ -33,6 +37,8 @@ namespace ANT_Managed_Library
 
         private readonly ANT_Channel[] channels;
         private readonly Dictionary<byte, byte[]> networkKeys = new Dictionary<byte, byte[]>();
+        private readonly List<AntSensor> sensors = new List<AntSensor>();
+        private readonly Timer radio;
 
         public event Action<ANT_Response> deviceResponse;
         public event dSerialErrorHandler serialError;
@@ -42,12 +48,22 @@ namespace ANT_Managed_Library
 
         public ANT_Device()
         {
-            if (ANT_Common.DetectedUSBDevices == 0)
+            if (ANT_Common.getNumDetectedUSBDevices() == 0)
                 throw new InvalidOperationException("No ANT USB stick is plugged in.");
             channels = new ANT_Channel[ChannelCount];
             for (byte i = 0; i < channels.Length; i++)
                 channels[i] = new ANT_Channel(this, i);
             Current = this;
+            foreach (DevicesFile.AntSensorEntry entry in DevicesFile.Load()?.Ant ?? new List<DevicesFile.AntSensorEntry>())
+            {
+                AntSensor sensor = AntSensor.Create(entry);
+                if (sensor != null)
+                    sensors.Add(sensor);
+            }
+
+            int period = (int)(AntSensor.MessagePeriod * 1000);
+            if (sensors.Count > 0)
+                radio = new Timer(_ => Receive(), null, period, period);
         }
 
         public bool IsDisposed { get; private set; }
@@ -112,15 +128,43 @@ namespace ANT_Managed_Library
             serialError?.Invoke(this, serialErrorCode.DeviceConnectionLost, true);
         }
 
+        // The sensor with a channel's id (0 in a field matches any value).
+        internal AntSensor SensorFor(ushort deviceNumber, byte deviceType, byte transmissionType) =>
+            sensors.FirstOrDefault(sensor =>
+                (deviceNumber == 0 || deviceNumber == sensor.DeviceNumber) &&
+                ((deviceType & 0x7F) == 0 || (deviceType & 0x7F) == sensor.DeviceType) &&
+                (transmissionType == 0 || transmissionType == sensor.TransmissionType));
+
+        // One message period: every sensor's next page, to every channel.
+        private void Receive()
+        {
+            lock (sensors)
+            {
+                if (IsDisposed)
+                    return;
+                foreach (AntSensor sensor in sensors)
+                {
+                    byte[] page = sensor.NextPage();
+                    foreach (ANT_Channel channel in channels)
+                        channel.Broadcast(sensor.DeviceNumber, sensor.DeviceType, sensor.TransmissionType, page);
+                }
+            }
+        }
+
         internal void RaiseDeviceResponse(ANT_Response response) => deviceResponse?.Invoke(response);
 
         public void Dispose()
         {
             if (IsDisposed)
                 return;
-            foreach (ANT_Channel channel in channels)
-                channel.Reset();
-            IsDisposed = true;
+            radio?.Dispose();
+            lock (sensors)
+            {
+                foreach (ANT_Channel channel in channels)
+                    channel.Reset();
+                IsDisposed = true;
+            }
+
             if (Current == this)
                 Current = null;
         }

@@ -1,7 +1,9 @@
 // Stand-in for Caliburn.Micro.EventAggregator (Caliburn.Micro, whose served Core 5.x has another
 // API): keeps weak references to its subscribers and delivers each published message to every live
 // subscriber's IHandle<T>.Handle whose T the message is assignable to, on the thread its marshals
-// choose.
+// choose. A subscriber on the UI thread gets a message published there at once (as the app's device
+// pairing relies on: a connecting device's status change must reach the scan list before the list
+// marks it pending), one published on another thread on the loop's next pump.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +18,14 @@ namespace Caliburn.Micro
 
         public void Subscribe(object subscriber) => Subscribe(subscriber, null);
 
-        public void SubscribeBeginOnUIThread(object subscriber) => Subscribe(subscriber, Execute.BeginOnUIThread);
+        public void SubscribeBeginOnUIThread(object subscriber) =>
+            Subscribe(subscriber, action =>
+            {
+                if (UnityEngine.EngineLoop.IsMainThread)
+                    action();
+                else
+                    Execute.BeginOnUIThread(action);
+            });
 
         private void Subscribe(object subscriber, Action<Action> marshal)
         {

@@ -1,7 +1,8 @@
 // Stand-in for WclBleWatcher (the Windows Bluetooth LE library, a device library): scans for
-// advertising devices. No device advertises unless a test or the start adds one (AddDevice); an
-// active watcher reports each added device when it starts scanning and when the device is added:
-// an info packet (address, name, connectable undirected), then one packet per service UUID.
+// advertising devices. The devices that advertise are the devices file's Bluetooth LE devices and
+// those a test or the start adds (AddDevice); an active watcher reports each device when it starts
+// scanning and when the device is added: an info packet (address, name, connectable undirected),
+// then one packet per service UUID. Connecting goes to the project's native plug-in, not here.
 // InfoPacketReceived takes a method (sender, address, timestamp, rssi, name, packetType, flags)
 // whose packetType is the caller's enum of the advertisement types, so it is kept as a Delegate.
 using System;
@@ -52,8 +53,12 @@ public class WclBleWatcher : IDisposable
             throw new ArgumentException("The radio is not open", nameof(radio));
 
         KeyValuePair<long, (string name, sbyte rssi, Guid[] services)>[] advertising;
+        var file = DevicesFile.Load()?.Ble ?? new List<DevicesFile.BleDeviceEntry>();
         lock (devices)
         {
+            foreach (var device in file)
+                devices[Convert.ToInt64(device.Address.Replace(":", ""), 16)] =
+                    (device.Name, device.Rssi, device.Services.Select(ServiceUuid).ToArray());
             Active = true;
             if (!activeWatchers.Contains(this))
                 activeWatchers.Add(this);
@@ -84,6 +89,10 @@ public class WclBleWatcher : IDisposable
         ManufactureDataReceived = null;
         ServiceDataReceived = null;
     }
+
+    // A service UUID in full, or in the 16-bit short form on the Bluetooth base UUID.
+    private static Guid ServiceUuid(string uuid) =>
+        Guid.Parse(uuid.Length == 4 ? $"0000{uuid}-0000-1000-8000-00805f9b34fb" : uuid);
 
     private void Report(long address, string name, sbyte rssi, Guid[] services)
     {
