@@ -6,13 +6,16 @@ using Sydenor.UI.Device;
 using Sydenor.UI.GlobalChallenge.Dialogs;
 using Sydenor.UI.Login;
 using Sydenor.UI.UIToolkit;
+using Sydenor.UI.UIToolkit.Clubs;
 using Sydenor.UI.UIToolkit.Dashboard;
 using Sydenor.UI.UIToolkit.Detail;
 using Sydenor.UI.UIToolkit.Detail.Collection;
+using Sydenor.UI.UIToolkit.Detail.User;
 using Sydenor.UI.UIToolkit.Friends;
 using Sydenor.UI.UIToolkit.Garage;
 using Sydenor.UI.UIToolkit.Notifications;
 using Sydenor.UI.UIToolkit.QuestLog;
+using Sydenor.UI.UIToolkit.RideSettings.VirtualPartners;
 using Sydenor.UI.UIToolkit.Search;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using Sydenor.UI.UIToolkit.Search.Sort;
@@ -87,9 +90,20 @@ namespace Sydenor.UI.Common.Content.Screens
                 case ScreenType.Explorer:
                 case ScreenType.People:
                 case ScreenType.RecordingLog:
+                case ScreenType.TrainingPlanDetailScreen:
+                case ScreenType.EventInvitationDetailScreen:
+                case ScreenType.PowerControlWorkoutDetailScreen:
+                case ScreenType.SlopeControlWorkoutDetailScreen:
+                case ScreenType.LongTermChallengeDetailScreen:
+                case ScreenType.GlobalChallengeDetailScreen:
+                case ScreenType.AchievementsScreen:
+                case ScreenType.AchievementDetailScreen:
+                case ScreenType.FriendsOverviewScreen:
                     return UitkScreensManager.Instance.InstantiateScreen<DetailContentScreen>();
                 case ScreenType.Workouts:
                 case ScreenType.Episode:
+                case ScreenType.CollectionDetailScreen:
+                case ScreenType.SwimLaneDetailScreen:
                     return UitkScreensManager.Instance.InstantiateScreen<CollectionScreen>();
                 case ScreenType.SimpleContent:
                     return UIRect.Create<SimpleContentScreen>();
@@ -97,7 +111,10 @@ namespace Sydenor.UI.Common.Content.Screens
                     return UitkScreensManager.Instance.InstantiateScreen<DetailContentScreen>();
                 case ScreenType.Friend:
                     return UitkScreensManager.Instance.InstantiateScreen<FriendDetailScreen>();
+                case ScreenType.UserDetailScreen:
+                    return UitkScreensManager.Instance.InstantiateScreen<UserDetailScreen>();
                 case ScreenType.GlobalChallengeMenu:
+                case ScreenType.UserMenu:
                     return UitkScreensManager.Instance.InstantiateScreen<UserMenuScreen>();
                 case ScreenType.AvatarPreview:
                     return UIRect.Create<AvatarPreviewScreen>();
@@ -127,10 +144,22 @@ namespace Sydenor.UI.Common.Content.Screens
                     return UitkScreensManager.Instance.InstantiateScreen<QuestLogScreen>();
                 case ScreenType.ClubMemberDetail:
                     return UitkScreensManager.Instance.InstantiateScreen<GroupMemberDetailScreen>();
+                case ScreenType.ClubChallengeDetailScreen:
+                case ScreenType.MakeMeFit:
+                    return UitkScreensManager.Instance.InstantiateScreen<ClubChallengeDetailScreen>();
+                case ScreenType.ClubChallengeMembersScreen:
+                    return UitkScreensManager.Instance.InstantiateScreen<ClubChallengeMembersScreen>();
+                case ScreenType.ClubChallengeLeaderboardScreen:
+                    return UitkScreensManager.Instance.InstantiateScreen<ClubChallengeLeaderboardScreen>();
                 case ScreenType.Garage:
                     return UitkScreensManager.Instance.InstantiateScreen<GarageScreen>();
+                case ScreenType.AvatarPresets:
                 case ScreenType.AvatarPresetSetup:
                     return UitkScreensManager.Instance.InstantiateScreen<AvatarPresetSetupScreen>();
+                case ScreenType.VirtualPartnerSelectionScreen:
+                    return UitkScreensManager.Instance.InstantiateScreen<VirtualPartnerSelectionScreen>();
+                case ScreenType.SearchRoutesScreen:
+                    return UitkScreensManager.Instance.InstantiateScreen<RouteSearchScreen>();
             }
             // A screen type with no case here throws, so a new ScreenType needs a case here or in
             // one of the earlier resolvers.

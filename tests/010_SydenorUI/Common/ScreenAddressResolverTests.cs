@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Sydenor.Backend.ClubChallenge.Content;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.Dashboard;
+using Sydenor.UI;
+using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.UI.UIToolkit.Clubs;
+using Sydenor.UI.UIToolkit.Detail;
+using Sydenor.UI.UIToolkit.Detail.User;
+using Sydenor.UI.UIToolkit.Search.RouteSearch;
+using UnityEngine;
+using UnityEngine.UIElements;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Common
+{
+    /// <summary>
+    /// The app's screen addresses, pushed through its navigation, open the screens that the code
+    /// has for them, with their shipped views.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class ScreenAddressResolverTests : IDisposable
+    {
+        private static readonly (IScreenAddress address, Type screen)[] Cases =
+        {
+            (new UserDetailScreenAddress("fb-2"), typeof(UserDetailScreen)),
+            (new SearchRoutesScreenAddress(), typeof(RouteSearchScreen)),
+            (new ClubChallengeScreenAddress("challenge-1"), typeof(ClubChallengeDetailScreen)),
+            (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
+            (new ClubChallengeLeaderboardScreenAddress("challenge-1"), typeof(ClubChallengeLeaderboardScreen)),
+        };
+
+        private readonly UIRig rig = new UIRig(Cases.Select(c => c.screen).Distinct()
+            .Select(type => (type, File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", type.Name + ".uxml"))))
+            .ToArray());
+
+        private readonly List<string> exceptions = new List<string>();
+
+        public ScreenAddressResolverTests()
+        {
+            // The status bar that the content screens carry reads the UIController's data context.
+            typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, RuntimeHelpers.GetUninitializedObject(typeof(StatusBarContext)));
+            Application.logMessageReceivedThreaded += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceivedThreaded -= OnLog;
+            rig.Dispose();
+        }
+
+        private void OnLog(string message, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+                exceptions.Add(message + "\n" + stackTrace);
+        }
+
+        [Fact]
+        public void EachAddressOpensItsScreen()
+        {
+            foreach (var (address, screenType) in Cases)
+            {
+                var screen = Screens.Push(address);
+                UIRig.Frames(2);
+
+                Assert.IsType(screenType, screen);
+                Assert.Same(screen, rig.Stack.TopScreen);
+                Assert.Empty(exceptions);
+            }
+        }
+    }
+}
