@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Route;
+using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Container;
+using Sydenor.Backend.ContentProvider.Container.Builder;
+using Sydenor.Backend.Dashboard;
+using Sydenor.Backend.Route.Content;
+using Sydenor.Start;
+using Sydenor.UI;
+using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.UI.UIToolkit;
+using Sydenor.UI.UIToolkit.Dashboard;
+using Sydenor.UI.UIToolkit.Detail;
+using UnityEngine;
+using UnityEngine.UIElements;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Detail
+{
+    /// <summary>
+    /// The dashboard and a route's detail page from the views that ship: opened through the app's
+    /// own navigation, each shows the containers that the content provider hands it, built by the
+    /// app's container builders from the backend's contract data.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class DashboardTests : IDisposable
+    {
+        private readonly UIRig rig;
+        private readonly Dictionary<string, IContentContainer> content = new Dictionary<string, IContentContainer>();
+
+        public DashboardTests()
+        {
+            rig = new UIRig(Screen<DashboardContentScreen>(), Screen<DetailContentScreen>());
+            rig.Services[typeof(IContentProvider)] = Fake.Of<IContentProvider>(
+                ("GetContentContainerAsync", args => Task.FromResult(content[((IAddressable)args[0]).Path])));
+            // What UIController sets up after a sign-in: the status bar's data (here with nothing loaded).
+            typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext))
+                .SetValue(rig.Controller, RuntimeHelpers.GetUninitializedObject(typeof(StatusBarContext)));
+            // The boot scene's container views.
+            typeof(UitkContainerViews).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var views = new GameObject("ContainerViews");
+            views.SetActive(false);
+            UIRig.Set(views.AddComponent<UitkContainerViews>(), "containerAssets", Views.All("Containers"));
+            views.SetActive(true);
+        }
+
+        public void Dispose() => rig.Dispose();
+
+        private static (Type, string) Screen<T>() =>
+            (typeof(T), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", typeof(T).Name + ".uxml")));
+
+        private static IContentContainer Route(ContentDataContainerType type, object data) =>
+            new RouteContainerBuilder().Build(new ContentDataContainerContractData
+            {
+                Address = new ContentAddress { Path = "RouteDetailScreen", Parameters = new Dictionary<string, string> { ["route-id"] = "7" } },
+                EntityType = ContentEntityType.Route,
+                DataContainerType = type,
+                Data = data,
+            });
+
+        private UitkScreen Open(IScreenAddress address)
+        {
+            Screens.Push(address);
+            UIRig.Frames(10);
+            return (UitkScreen)rig.Stack.TopScreen;
+        }
+
+        private static List<string> Texts(VisualElement root) =>
+            root.Query<TextElement>().Where(t => t.resolvedStyle.display != DisplayStyle.None).ToList().Select(t => t.text).ToList();
+
+        [Fact]
+        public void TheDashboardAndARoutesDetailShowTheirContainers()
+        {
+            var dashboard = new DashboardScreenAddress(DashboardScreenTab.HomeTab);
+            var lane = new SwimLaneContainer(dashboard, new List<IContentContainer> { Route(ContentDataContainerType.Tile, new RouteTileViewModelContractData { RouteId = 7, Name = "Col de Test" }) },
+                metaData: new ContentContainerMetaData(new CompositeContainerMetaData { Title = "Popular routes", PresentationStyle = PresentationStyle.Large }));
+            content[dashboard.Path] = new PageCompositeContentContainer(dashboard, new List<IContentContainer> { lane });
+            var route = new RouteDetailScreenAddress(7);
+            content[route.Path] = new PageCompositeContentContainer(route, new List<IContentContainer>
+            {
+                Route(ContentDataContainerType.Header, new RouteHeaderViewModelContractData { RouteId = 7, Name = "Col de Test", Description = "A long climb.", DistanceMeters = 12_000, Accessibility = RouteAccessibility.Public, CreatedBy = new CreatedByContractData { FirebaseUid = "u2", UserName = "bob" } }),
+                Route(ContentDataContainerType.Table, new RouteTableViewModelContractData { AscendedMeters = 800, AvgPercent = 6.5, CountryCodeIso = "FR" }),
+            });
+
+            var home = Open(dashboard);
+            Assert.IsType<DashboardContentScreen>(home);
+            Assert.Contains("POPULAR ROUTES", Texts(home.RootVisualElement.Q(className: "dynamic-content")));
+
+            var detail = Open(route);
+            Assert.IsType<DetailContentScreen>(detail);
+            var shown = Texts(detail.RootVisualElement.Q(className: "dynamic-content"));
+            Assert.Equal(2, detail.RootVisualElement.Query(className: "detail-container-instance").ToList().Count);
+            Assert.Contains("COL DE TEST", shown);
+            Assert.Contains("bob", shown);
+            Assert.Contains(shown, t => t.StartsWith("12.00") && t.EndsWith("km"));
+            Assert.Contains("France", shown);
+            Assert.DoesNotContain(shown, t => t.StartsWith("!"));
+        }
+    }
+}
