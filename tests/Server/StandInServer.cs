@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using BackendStandIn;
+using Caliburn.Micro;
+using Sydenor.Backend;
+using Sydenor.Backend.Auth;
+using Sydenor.Backend.Auth.AuthService;
+using Sydenor.Backend.Common.Cancellation;
+using Sydenor.Backend.Http;
+using Sydenor.Backend.Jwt;
+using Sydenor.Backend.Logging;
+using Sydenor.Backend.Logging.Metrics.Common;
+using Sydenor.Backend.Storage;
+using Sydenor.Backend.Settings;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
+using Sydenor.Backend.Utils.DateTimeHelper;
+using Sydenor.Http.Core;
+using Sydenor.Tests.SydenorUI;
+using UnityEngine;
+
+namespace Sydenor.Tests.Server
+{
+    /// <summary>
+    /// The backend stand-in started in-process on free ports with its seed data, the app's settings
+    /// pointed at it, and the app's sign-in wired as its container wires it, on a fresh data folder.
+    /// </summary>
+    public sealed class StandInServer : IDisposable
+    {
+        public StandInServer()
+        {
+            EngineLoop.SetDataFolder(Path.Combine(Path.GetTempPath(), "sydenor-tests-" + Guid.NewGuid().ToString("N")));
+            var urls = ServerHost.ReadIni(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "sydenor.ini"))
+                .ToDictionary(s => s.Key, s => new UriBuilder(s.Value) { Port = 0 }.Uri);
+            Host = ServerHost.StartAsync(urls, Path.Combine(AppContext.BaseDirectory, "Data"), 0, line => { lock (Log) Log.Add(line); })
+                .GetAwaiter().GetResult();
+            AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
+
+            var config = new SydenorHttpConfig();
+            Clients = new HttpClientFactory(new UserAgentProvider(config));
+            TokenData = new OauthTokenOperationDataFactory(new ClientSecretContainer());
+            Tokens = new SydenorOAuthTokenService(Messenger, new RealDateTimeProvider(), new JwtTokenDataProvider(), Clients, TokenData);
+            Cancellation = new CancellationManager(new CancellationSourceProvider());
+            Requests = new HttpRequestManager(Clients, Tokens, Cancellation, config);
+            var services = new Dictionary<Type, object>
+            {
+                [typeof(IEventAggregator)] = Messenger,
+                [typeof(IHttpClientFactory)] = Clients,
+                [typeof(IStorageManager)] = new StorageManager(new DummyMetricManager())
+            };
+            IoC.GetInstance = (type, key) => services.TryGetValue(type, out var service) ? service : null;
+            services[typeof(UserDao)] = new UserDao("1.0.0");
+        }
+
+        public ServerHost Host { get; }
+        /// <summary>
+        /// The server's request log, a line per request.
+        /// </summary>
+        public List<string> Log { get; } = new List<string>();
+        public EventAggregator Messenger { get; } = new EventAggregator();
+        public HttpClientFactory Clients { get; }
+        public OauthTokenOperationDataFactory TokenData { get; }
+        public SydenorOAuthTokenService Tokens { get; }
+        public CancellationManager Cancellation { get; }
+        public HttpRequestManager Requests { get; }
+
+        /// <summary>
+        /// The app's login manager on this data folder, as one start of the program has it. The
+        /// user's profile is the one the token names (the profile's own request is another area's),
+        /// and the user's container is not built.
+        /// </summary>
+        public LoginManager NewLoginManager() =>
+            new LoginManager(new AppSettingsManager(Messenger), Fake.Of<IUserContainer>(), Fake.Of<ILoggingManager>(), Tokens,
+                Requests, Cancellation, Messenger, null, TokenData, Fake.Of<IUserProfileManager>(("InitAsync", _ =>
+                    Task.FromResult(Fake.Of<IUserProfile>(("get_FirebaseUid", _ => Tokens.FirebaseUid))))));
+
+        /// <summary>
+        /// Runs the work on the engine loop's thread, as the program runs a sign-in, with frames until
+        /// it ends, and gives its result or throws its error.
+        /// </summary>
+        public static T OnLoop<T>(Func<Task<T>> work)
+        {
+            EngineLoop.RunFrame();
+            var task = work();
+            var clock = Stopwatch.StartNew();
+            while (!task.IsCompleted)
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(30))
+                    throw new TimeoutException("The work did not end within 30 s.");
+                EngineLoop.RunFrame();
+                Thread.Sleep(5);
+            }
+            return task.GetAwaiter().GetResult();
+        }
+
+        public void Dispose() => Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
+    }
+}
