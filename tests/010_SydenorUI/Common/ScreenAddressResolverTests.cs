@@ -3,13 +3,20 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Sydenor.Backend.Achievement.Content;
 using Sydenor.Backend.ClubChallenge.Content;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Dashboard;
+using Sydenor.Backend.Event.Invitation.Content;
+using Sydenor.Backend.Friend.Content;
+using Sydenor.Backend.GlobalChallenge.Content;
+using Sydenor.Backend.LongTermChallenge.Content;
+using Sydenor.Backend.TrainingPlan.Content;
 using Sydenor.UI;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Clubs;
 using Sydenor.UI.UIToolkit.Detail;
+using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Detail.User;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using UnityEngine;
@@ -27,7 +34,18 @@ namespace Sydenor.Tests.SydenorUI.Common
     {
         private static readonly (IScreenAddress address, Type screen)[] Cases =
         {
+            (new FriendsOverviewScreenAddress(), typeof(DetailContentScreen)),
+            (new AchievementsScreenAddress(), typeof(DetailContentScreen)),
+            (new AchievementDetailScreenAddress("achievement-1"), typeof(DetailContentScreen)),
             (new UserDetailScreenAddress("fb-2"), typeof(UserDetailScreen)),
+            (new TrainingPlanDetailScreenAddress(7), typeof(DetailContentScreen)),
+            (new CollectionDetailScreenAddress("alps", "Route"), typeof(CollectionScreen)),
+            (new EventInvitationDetailScreenAddress("invitation-1"), typeof(DetailContentScreen)),
+            (new PowerControlWorkoutDetailScreenAddress(), typeof(DetailContentScreen)),
+            (new SlopeControlWorkoutDetailScreenAddress(), typeof(DetailContentScreen)),
+            (new LongTermChallengeDetailScreenAddress("long-1"), typeof(DetailContentScreen)),
+            (new GlobalChalleneDetailScreenAddress(), typeof(DetailContentScreen)),
+            (new SwimLaneDetailScreenAddress("lane-1"), typeof(CollectionScreen)),
             (new SearchRoutesScreenAddress(), typeof(RouteSearchScreen)),
             (new ClubChallengeScreenAddress("challenge-1"), typeof(ClubChallengeDetailScreen)),
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
