@@ -4,7 +4,7 @@
 // type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
 // picking-mode and [UxmlAttribute] attributes. A <Template name src> names another UXML file, its src resolved under
 // ViewsFolder (the program's "Views" folder) and read once; an <Instance template> clones that file into a TemplateContainer
-// whose templateSource is its asset.
+// whose templateSource is its asset. An attribute of an asset type (a list's item template) names such a file too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,7 +38,13 @@ namespace UnityEngine.UIElements
         {
             var declaration = uxmlRoot.Elements().FirstOrDefault(e => e.Name.LocalName == "Template" && (string)e.Attribute("name") == templateName)
                 ?? throw new InvalidOperationException($"UXML {name} has no template {templateName}.");
-            string path = Path.GetFullPath(Path.Combine(ViewsFolder, (string)declaration.Attribute("src")));
+            return FromFile((string)declaration.Attribute("src"));
+        }
+
+        // The asset of a UXML file under ViewsFolder, read once.
+        private static VisualTreeAsset FromFile(string src)
+        {
+            string path = Path.GetFullPath(Path.Combine(ViewsFolder, src));
             lock (templateFiles)
             {
                 if (!templateFiles.TryGetValue(path, out var asset))
@@ -145,6 +151,8 @@ namespace UnityEngine.UIElements
         {
             if (type == typeof(string))
                 return value;
+            if (type == typeof(VisualTreeAsset))
+                return FromFile(value);
             if (type.IsEnum)
                 return Enum.Parse(type, value.Replace("-", string.Empty), true);
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -21,6 +21,7 @@ public class StatusBar : UitkTemplateScript
     private readonly StatusBarCareer career;
     private readonly StatusBarCoins coins;
     private readonly StatusBarNotifications notifications;
+    private readonly StatusBarCalendar calendar;
     private readonly StatusBarChat chat;
     private readonly StatusBarFriends friends;
     private readonly StatusBarDevices devices;
@@ -45,6 +46,7 @@ public class StatusBar : UitkTemplateScript
         career = new StatusBarCareer(line.AssertQ("Career"));
         coins = new StatusBarCoins(line.AssertQ("Coins"));
         notifications = new StatusBarNotifications(line.AssertQ("Notifications"));
+        calendar = new StatusBarCalendar(line.AssertQ("Calendar"));
         chat = new StatusBarChat(line.AssertQ("Chat"));
         friends = new StatusBarFriends(line.AssertQ("Friends"));
         devices = new StatusBarDevices(line.AssertQ("Devices"));
@@ -68,7 +70,7 @@ public class StatusBar : UitkTemplateScript
         items = new List<IStatusBarItem>
         {
             equipment, trainingScore, career, coins, notifications,
-            chat, friends, devices, subscription, devicesCompact,
+            calendar, chat, friends, devices, subscription, devicesCompact,
             coinsCompact, careerCompact, equipmentCompact, trainingScoreCompact
         };
 
