@@ -186,14 +186,7 @@ namespace Sydenor.Backend.Common.ScreenSystem
         S,
         M,
         L,
-        XL,
-        Xl = XL,
-        // The names the scaler (010) uses.
-        Smaller = XS,
-        Small = S,
-        Standard = M,
-        Large = L,
-        Larger = XL
+        XL
     }
 }
 

@@ -167,7 +167,7 @@ namespace Sydenor.UI.Common.ScreenSystem
             var platformType = ScalingUtils.GetScalingPlatform();
 
             var userScaling = LocalUserSettings?.Invoke()?.ScalingModifier
-                              ?? ScalingModifier.Standard;
+                              ?? ScalingModifier.M;
             var userScalingMultiplier = ScalingConstants.UserScaling[userScaling];
 
             var scalingStrategy = ScalingConstants.DefaultScalings[platformType];
@@ -332,11 +332,11 @@ namespace Sydenor.UI.Common.ScreenSystem
         public static Vector2Int MinTrainingScalingReferenceResolution => new(1300, 670);
 
         public static readonly System.Collections.Generic.Dictionary<ScalingModifier, float> UserScaling = new() {
-            { ScalingModifier.Smaller, 0.72f },
-            { ScalingModifier.Small, 0.85f },
-            { ScalingModifier.Standard, 1.0f },
-            { ScalingModifier.Large, 1.15f },
-            { ScalingModifier.Larger, 1.3f },
+            { ScalingModifier.XS, 0.72f },
+            { ScalingModifier.S, 0.85f },
+            { ScalingModifier.M, 1.0f },
+            { ScalingModifier.L, 1.15f },
+            { ScalingModifier.XL, 1.3f },
         };
         public static readonly System.Collections.Generic.Dictionary<ScalingUtils.ScalingPlatformType, ScalingUtils.ScalingStrategy> DefaultScalings = new() {
             { ScalingUtils.ScalingPlatformType.Phone, ScalingUtils.ScalingStrategy.DPI },

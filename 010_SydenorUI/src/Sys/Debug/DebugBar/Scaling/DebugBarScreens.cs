@@ -150,8 +150,8 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Scaling
         /// </summary>
         Vector2Int MaxResolution =>
             new(
-                (int)(ScalingConstants.DefaultResolutions[ScalingUtils.ScalingPlatformType.BigPC].x * ScalingConstants.UserScaling[ScalingModifier.Xl]),
-                (int)(ScalingConstants.DefaultResolutions[ScalingUtils.ScalingPlatformType.BigPC].y * ScalingConstants.UserScaling[ScalingModifier.Xl]));
+                (int)(ScalingConstants.DefaultResolutions[ScalingUtils.ScalingPlatformType.BigPC].x * ScalingConstants.UserScaling[ScalingModifier.XL]),
+                (int)(ScalingConstants.DefaultResolutions[ScalingUtils.ScalingPlatformType.BigPC].y * ScalingConstants.UserScaling[ScalingModifier.XL]));
 
         void SparseUpdate()
         {
