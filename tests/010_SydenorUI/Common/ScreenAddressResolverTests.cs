@@ -19,6 +19,7 @@ using Sydenor.UI.UIToolkit.Detail;
 using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Detail.User;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
+using Sydenor.UI.UIToolkit.UserMenu;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
@@ -34,6 +35,7 @@ namespace Sydenor.Tests.SydenorUI.Common
     {
         private static readonly (IScreenAddress address, Type screen)[] Cases =
         {
+            (new UserMenuScreenAddress(), typeof(UserMenuScreen)),
             (new FriendsOverviewScreenAddress(), typeof(DetailContentScreen)),
             (new AchievementsScreenAddress(), typeof(DetailContentScreen)),
             (new AchievementDetailScreenAddress("achievement-1"), typeof(DetailContentScreen)),
