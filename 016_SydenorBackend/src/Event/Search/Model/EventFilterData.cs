@@ -41,7 +41,9 @@ namespace Sydenor.Backend.Event.Search.Model
             ExcludeNonJoined = excludeNonJoined;
             SmartTrainersOnly = smartTrainersOnly;
             NonDraftingOnly = nonDraftingOnly;
-            CreatedBy = createdBy;
+            // Null becomes an empty list, as RouteFilterData does with its authors: the filter bar
+            // and panel list the authors without a null check.
+            CreatedBy = createdBy ?? new List<string>();
             IncludeFriendsEvents = includeFriendsEvents;
             IncludeMyEvents = includeMyEvents;
             SortBy = sortBy;
