@@ -289,7 +289,7 @@ namespace Sydenor.UI.UIToolkit.Search {
             // One tile that fails to build is logged and skipped so the rest of the page still
             // loads.
             try {
-                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Medium);
+                var tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Large);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
                 
