@@ -1,8 +1,8 @@
 // Stand-in for the app's servers: the backend stand-in's program. It listens on the ports of the
-// app's own sydenor.ini (copied beside it as StreamingAssets/sydenor.ini) and on UDP 127.0.0.1:123
-// for SNTP, with its state seeded from Data/, prints for each seeded account a custom token for
-// the deep-link sign-in, then logs each request on one line until Ctrl+C. A taken port ends it with
-// a message naming the port.
+// app's own sydenor.ini (copied beside it as StreamingAssets/sydenor.ini), on UDP 127.0.0.1:123
+// for SNTP and on UDP 127.0.0.1:14325 for the multiplayer relay, with its state seeded from Data/,
+// prints for each seeded account a custom token for the deep-link sign-in, then logs each request
+// on one line until Ctrl+C. A taken port ends it with a message naming the port.
 using System;
 using System.IO;
 using System.Linq;
@@ -20,7 +20,7 @@ namespace BackendStandIn
             ServerHost host;
             try
             {
-                host = await ServerHost.StartAsync(services, Path.Combine(AppContext.BaseDirectory, "Data"), SntpPort, Console.WriteLine);
+                host = await ServerHost.StartAsync(services, Path.Combine(AppContext.BaseDirectory, "Data"), SntpPort, Relay.DefaultPort, Console.WriteLine);
             }
             catch (IOException e)
             {
@@ -31,6 +31,7 @@ namespace BackendStandIn
             foreach (var service in host.Urls.OrderBy(s => s.Value.Port))
                 Console.WriteLine($"{service.Key} = {service.Value}");
             Console.WriteLine($"SNTP on udp://127.0.0.1:{host.SntpPort}");
+            Console.WriteLine($"Multiplayer relay on udp://127.0.0.1:{host.RelayPort}");
             Console.WriteLine("Sign in with an e-mail and its password, or start the program with the deep link of an account:");
             foreach (var account in host.State.Accounts)
                 Console.WriteLine($"  {account.Email}: dotnet run --project start -- \"com.sydenor://login-by-token?token={host.State.IssueCustomToken(account)}\"");

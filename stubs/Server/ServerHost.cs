@@ -2,8 +2,8 @@
 // host of the backend stand-in. It listens on the ports of the given services, one route group per
 // service (requests are told apart by the port they come in on), lets every area map its routes
 // (each static class of BackendStandIn.Areas, through its Map(ServerHost)), logs each request on
-// one line, answers an unserved path with a 404 in the error shape and runs the SNTP time server.
-// Main and the tests start it alike.
+// one line, answers an unserved path with a 404 in the error shape and runs the SNTP time server
+// and the multiplayer relay. Hubs take the host from the services. Main and the tests start it alike.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,6 +21,7 @@ using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Newtonsoft.Json.Serialization;
 
 namespace BackendStandIn
 {
@@ -30,6 +31,7 @@ namespace BackendStandIn
         private readonly Dictionary<string, RouteGroupBuilder> routes = new Dictionary<string, RouteGroupBuilder>();
         private readonly Action<string> log;
         private Sntp sntp;
+        private Relay relay;
 
         private ServerHost(WebApplication app, IReadOnlyDictionary<string, Uri> urls, ServerState state, Action<string> log)
         {
@@ -50,6 +52,18 @@ namespace BackendStandIn
         /// The UDP port the SNTP time server answers on.
         /// </summary>
         public int SntpPort => sntp.Port;
+
+        /// <summary>
+        /// The UDP port the multiplayer relay listens on.
+        /// </summary>
+        public int RelayPort => relay.Port;
+
+        public IServiceProvider Services => app.Services;
+
+        /// <summary>
+        /// Writes a line to the server's log.
+        /// </summary>
+        public void Log(string line) => log(line);
 
         /// <summary>
         /// The routes of one service (a sydenor.ini key): they answer only on that service's port.
@@ -76,11 +90,11 @@ namespace BackendStandIn
 
         /// <summary>
         /// Starts the server for the given services; a service on port 0 gets a free port, and so does
-        /// the SNTP server on port 0. The state is seeded from the data folder. Each request is
-        /// logged on one line through log.
+        /// the SNTP server and the multiplayer relay on port 0. The state is seeded from the data
+        /// folder. Each request is logged on one line through log.
         /// </summary>
         /// <exception cref="IOException">a port is taken</exception>
-        public static async Task<ServerHost> StartAsync(IReadOnlyDictionary<string, Uri> services, string dataFolder, int sntpPort, Action<string> log)
+        public static async Task<ServerHost> StartAsync(IReadOnlyDictionary<string, Uri> services, string dataFolder, int sntpPort, int relayPort, Action<string> log)
         {
             var urls = services.ToDictionary(s => s.Key, s => s.Value.Port == 0 ? new UriBuilder(s.Value) { Port = FreePort() }.Uri : s.Value);
             var ports = urls.GroupBy(u => u.Value.Port).ToList();
@@ -100,9 +114,12 @@ namespace BackendStandIn
                 json.SerializerOptions.PropertyNameCaseInsensitive = true;
                 json.SerializerOptions.NumberHandling = JsonNumberHandling.AllowReadingFromString;
             });
-            builder.Services.AddSignalR().AddNewtonsoftJsonProtocol();
+            // The hubs' payloads in PascalCase with dictionary keys as they are, as the replies.
+            builder.Services.AddSignalR().AddNewtonsoftJsonProtocol(json => json.PayloadSerializerSettings.ContractResolver = new DefaultContractResolver());
+            ServerHost host = null;
+            builder.Services.AddSingleton(_ => host);
 
-            var host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder), log);
+            host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder), log);
             host.app.Use(host.LogRequest);
             foreach (var url in urls)
                 host.routes[url.Key] = host.app.MapGroup("").RequireHost("*:" + url.Value.Port);
@@ -115,6 +132,7 @@ namespace BackendStandIn
             try
             {
                 host.sntp = Sntp.Start(sntpPort);
+                host.relay = Relay.Start(relayPort, log);
                 await host.app.StartAsync();
             }
             catch
@@ -133,6 +151,7 @@ namespace BackendStandIn
         public async ValueTask DisposeAsync()
         {
             sntp?.Dispose();
+            relay?.Dispose();
             await app.DisposeAsync();
         }
 

@@ -34,10 +34,11 @@ namespace Sydenor.Tests.Multiplayer
     {
         public ConnectionLimitationStatus ConnectionLimitation => ConnectionLimitationStatus.NoLimitation;
         public RoomId RoomId { get; set; } = RoomId.RoomForRoute(42);
+        public string Uid { get; set; } = "me";
         public readonly List<RiderRuntimeData> Received = new List<RiderRuntimeData>();
 
         public void FillRiderInfo(RiderInfoMessage msg) =>
-            msg.Rider = new RiderInfo { FirebaseUid = "me", Username = "Me", AvatarInfo = new RiderAvatarInfo() };
+            msg.Rider = new RiderInfo { FirebaseUid = Uid, Username = "Me", AvatarInfo = new RiderAvatarInfo() };
 
         public void FillRidersRuntimeData(RidersRuntimeDataMessage msg) =>
             msg.RidersData.Add(new RiderRuntimeData { Distance = 100, Speed = 8, Power = 200, Cadence = 90, Status = RiderStatus.Running });

@@ -37,7 +37,7 @@ namespace Sydenor.Tests.Server
             EngineLoop.SetDataFolder(Path.Combine(Path.GetTempPath(), "sydenor-tests-" + Guid.NewGuid().ToString("N")));
             var urls = ServerHost.ReadIni(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "sydenor.ini"))
                 .ToDictionary(s => s.Key, s => new UriBuilder(s.Value) { Port = 0 }.Uri);
-            Host = ServerHost.StartAsync(urls, Path.Combine(AppContext.BaseDirectory, "Data"), 0, line => { lock (Log) Log.Add(line); })
+            Host = ServerHost.StartAsync(urls, Path.Combine(AppContext.BaseDirectory, "Data"), 0, 0, line => { lock (Log) Log.Add(line); })
                 .GetAwaiter().GetResult();
             AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
 
@@ -78,6 +78,42 @@ namespace Sydenor.Tests.Server
             new LoginManager(new AppSettingsManager(Messenger), Fake.Of<IUserContainer>(), Fake.Of<ILoggingManager>(), Tokens,
                 Requests, Cancellation, Messenger, null, TokenData, Fake.Of<IUserProfileManager>(("InitAsync", _ =>
                     Task.FromResult(Fake.Of<IUserProfile>(("get_FirebaseUid", _ => Tokens.FirebaseUid))))));
+
+        /// <summary>
+        /// Another start of the program signed in with the account, as the deep link signs in (a
+        /// custom token of the server exchanged for the tokens): its own token service and messenger.
+        /// </summary>
+        public (SydenorOAuthTokenService Tokens, EventAggregator Messenger) SignIn(string email)
+        {
+            var messenger = new EventAggregator();
+            var tokens = new SydenorOAuthTokenService(messenger, new RealDateTimeProvider(), new JwtTokenDataProvider(), Clients, TokenData);
+            tokens.SetUserToken(OnLoop(() => tokens.ExchangeCustomToken(Host.State.IssueCustomToken(Host.State.AccountByEmail(email)))));
+            return (tokens, messenger);
+        }
+
+        /// <summary>
+        /// Whether a line of the server's log holds the text.
+        /// </summary>
+        public bool Logged(string text)
+        {
+            lock (Log)
+                return Log.Any(line => line.Contains(text));
+        }
+
+        /// <summary>
+        /// Runs frames of the engine loop until done says so.
+        /// </summary>
+        public static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(30))
+                    throw new TimeoutException("The awaited state did not come within 30 s.");
+                EngineLoop.RunFrame();
+                Thread.Sleep(5);
+            }
+        }
 
         /// <summary>
         /// Runs the work on the engine loop's thread, as the program runs a sign-in, with frames until

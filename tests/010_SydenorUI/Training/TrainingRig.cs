@@ -77,12 +77,20 @@ namespace Sydenor.Tests.SydenorUI.Training
             Trainer = ant.CreateDevice(discovered.Devices.Single());
             Devices.SetSource(DeviceSourceType.CyclingPower, Trainer);
 
+            Trainings = TrainingsOf(User);
+        }
+
+        /// <summary>
+        /// The training manager of a rider on this equipment.
+        /// </summary>
+        public TrainingManager TrainingsOf(BffUserProfile user)
+        {
             // The user's achievements, loaded before any ride as the app's mandatory data (none here).
-            var career = new CareerManager(User.FirebaseUid,
+            var career = new CareerManager(user.FirebaseUid,
                 Fake.Of<IBffAchievementClient>(("GetUserAchievementsAsync", _ => Task.FromResult(new AchievementContractData[0]))),
                 Fake.Of<IBffCareerClient>(), Fake.Of<IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
             career.GetFreshCareerAchievementsAsync().GetAwaiter().GetResult();
-            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User)), Devices, career,
+            return new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => user)), Devices, career,
                 Fake.Of<IUserAvatarManager>(("GetCurrentUserAvatarSetup", _ => new UserAvatarSetup())),
                 Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(), Settings,
                 Fake.Of<Sydenor.Backend.FeatureFlags.IFeatureFlagManager>());

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Caliburn.Micro;
+using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
+using Sydenor.Backend.Network.SignalR.AppState;
+using Sydenor.Backend.Network.SignalR.Hubs;
+using Sydenor.Backend.Network.SignalR.Hubs.Chat;
+using Sydenor.Backend.Network.SignalR.Hubs.Chat.Messages;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Models.IncomingAction;
+using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent;
+using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Messages.EntityUpdate;
+using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Messages.MessagingPlatformUpdated;
+using Sydenor.Backend.Network.SignalR.SignalRProvider;
+using Sydenor.Backend.Settings;
+using Sydenor.Backend.Utils.DateTimeHelper;
+using Xunit;
+using static Sydenor.Tests.Server.StandInServer;
+
+namespace Sydenor.Tests.Server
+{
+    /// <summary>
+    /// The app's hubs (ChatHub, ServerEventHub, CompAppHub over its SignalR provider and the
+    /// token's authentication) connected to the backend stand-in by two signed-in accounts.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class HubTests : IDisposable
+    {
+        private readonly StandInServer server = new StandInServer();
+        private readonly List<BaseSignalRHub> hubs = new List<BaseSignalRHub>();
+
+        public void Dispose()
+        {
+            foreach (var hub in hubs)
+                OnLoop(() => hub.DisconnectAsync());
+            server.Dispose();
+        }
+
+        private T Connected<T>(T hub) where T : BaseSignalRHub
+        {
+            hubs.Add(hub);
+            Assert.True(OnLoop(() => hub.ConnectAsync()));
+            return hub;
+        }
+
+        private sealed class Heard<T> : IHandle<T>
+        {
+            private readonly List<T> messages = new List<T>();
+
+            public List<T> Messages
+            {
+                get { lock (messages) return messages.ToList(); }
+            }
+
+            public void Handle(T message)
+            {
+                lock (messages) messages.Add(message);
+            }
+        }
+
+        private static Heard<T> Listen<T>(IEventAggregator messenger)
+        {
+            var heard = new Heard<T>();
+            messenger.Subscribe(heard);
+            return heard;
+        }
+
+        private static SignalRBestHttp Provider(Uri hub, Sydenor.Backend.Auth.AuthService.IOAuthTokenService tokens) =>
+            new SignalRBestHttp(hub, new SignalRAuthenticationProvider(tokens));
+
+        [Fact]
+        public void ARideChatPostReachesTheOtherRiderInTheRoomAndLaterJoinersGetItAsHistory()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var ben = server.SignIn("ben@example.com");
+            var annaChat = Connected(new ChatHub(Provider(AppConfig.Services.NrtcChatHubUrl, anna.Tokens), anna.Messenger));
+            var benChat = Connected(new ChatHub(Provider(AppConfig.Services.NrtcChatHubUrl, ben.Tokens), ben.Messenger));
+            var annaPosts = Listen<ChatNewPostMessage>(anna.Messenger);
+            var benPosts = Listen<ChatNewPostMessage>(ben.Messenger);
+            var benHistory = Listen<ChatPreviousPostsMessage>(ben.Messenger);
+
+            OnLoop(async () => { await annaChat.JoinRoom("route-7", RideChatMode.RouteRider, "anna", null); return 0; });
+            RunUntil(() => annaChat.IsInRoom);
+            Assert.True(OnLoop(() => annaChat.SendMessage("Anyone on the climb?")));
+            RunUntil(() => annaPosts.Messages.Count == 1);
+            var history = new ChatHistoryOptions { MaxMessages = 10, OldestTimestamp = DateTimeOffset.UtcNow.AddMinutes(-5) };
+            OnLoop(async () => { await benChat.JoinRoom("route-7", RideChatMode.Spectator, "ben", history); return 0; });
+            RunUntil(() => benChat.IsInRoom && benHistory.Messages.Count == 1);
+            Assert.True(OnLoop(() => annaChat.SendMessage("See you at the top")));
+            RunUntil(() => benPosts.Messages.Count == 1);
+
+            var earlier = Assert.Single(benHistory.Messages[0].Posts);
+            Assert.Equal(("Anyone on the climb?", "anna"), (earlier.Content, earlier.Username));
+            var post = benPosts.Messages[0].Post;
+            var annaUid = server.Host.State.AccountByEmail("anna@example.com").Uid;
+            Assert.Equal(("See you at the top", annaUid, RideChatMode.RouteRider, "route-7"), (post.Content, post.FirebaseUid, post.UserType, post.RoomId));
+            Assert.InRange(post.Timestamp, DateTimeOffset.UtcNow.AddMinutes(-1), DateTimeOffset.UtcNow);
+
+            var mutes = Listen<ChatMuteListUpdatedMessage>(ben.Messenger);
+            Assert.True(OnLoop(() => benChat.MuteUser(annaUid)));
+            RunUntil(() => mutes.Messages.Any(m => m.MuteList.Contains(annaUid)));
+            Assert.Equal(new[] { annaUid }, mutes.Messages.Last().MuteList);
+        }
+
+        [Fact]
+        public void APushOfTheServerReachesTheUsersAndTheJoinedGroupsServerEventHubsOnly()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var ben = server.SignIn("ben@example.com");
+            var annaNotifications = Listen<NotificationCreatedMessage>(anna.Messenger);
+            var benNotifications = Listen<NotificationCreatedMessage>(ben.Messenger);
+            var benClubChat = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
+            Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
+            var benEvents = Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
+            OnLoop(async () => { await benEvents.JoinGroup("club-3"); return 0; });
+            var state = server.Host.State;
+            var benUid = state.AccountByEmail("ben@example.com").Uid;
+            RunUntil(() => server.Logged($"hub /main: {benUid} joined group club-3") && server.Logged("hub /main: " + state.AccountByEmail("anna@example.com").Uid));
+
+            state.PushEntityUpdate(benUid, "notification-created", "notification-1");
+            state.PushMessagingPlatformUpdated("club-3", "CLUB_MESSAGEBOARD", "POST_CREATED", "post-9", null);
+            RunUntil(() => benNotifications.Messages.Count == 1 && benClubChat.Messages.Count == 1);
+
+            Assert.Equal("notification-1", benNotifications.Messages[0].NotificationId);
+            var clubChat = benClubChat.Messages[0];
+            Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-3", "post-9"),
+                (clubChat.Platform, clubChat.EventType, clubChat.SocialGroupId, clubChat.MessageId));
+            Assert.Empty(annaNotifications.Messages);
+        }
+
+        [Fact]
+        public void ACompanionOfTheSameAccountIsAnnouncedToTheAppAndItsActionsReachTheApp()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var appState = new SignalRAppStateProvider(new RealDateTimeProvider());
+            var connections = Listen<CompAppConnectionMessage>(anna.Messenger);
+            var starts = Listen<CompAppActionMessage>(anna.Messenger);
+            var app = Connected(new CompAppHub(Provider(AppConfig.Services.AppControlCompAppHubUrl, anna.Tokens), appState, anna.Messenger, "1.0.0"));
+            RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);
+
+            // The phone: another client of the hub, signed in to the same account.
+            var phone = new HubConnectionBuilder()
+                .WithUrl(AppConfig.Services.AppControlCompAppHubUrl, options => options.AccessTokenProvider = () => anna.Tokens.GetAccessTokenAsync(default))
+                .AddNewtonsoftJsonProtocol()
+                .Build();
+            var appStates = new List<string>();
+            phone.On<string>("StateUpdate", json => { lock (appStates) appStates.Add(json); });
+            OnLoop(async () => { await phone.StartAsync(); return 0; });
+            OnLoop(async () => { await phone.InvokeAsync("CompanionHandshake", "{\"version\":\"2.4.0\",\"protocol\":3,\"deviceName\":\"Anna's phone\"}"); return 0; });
+            RunUntil(() => app.CompAppConnectionState == CompAppState.Connected);
+            OnLoop(async () => { await phone.InvokeAsync("CompAppAction", "startTraining", "{\"itemId\":\"route-7\"}"); return 0; });
+            RunUntil(() => { lock (appStates) return starts.Messages.Count == 1 && appStates.Count > 0; });
+
+            Assert.Equal("Anna's phone", app.ConnectedDeviceInfo.DeviceName);
+            Assert.Equal(CompAppState.Connected, connections.Messages.Last().Action);
+            var start = Assert.IsType<CompAppActionMessage<CompAppStartTrainingAction>>(starts.Messages[0]);
+            Assert.Equal("route-7", start.Data.ItemId);
+
+            OnLoop(async () => { await phone.DisposeAsync(); return 0; });
+            RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);
+        }
+    }
+}

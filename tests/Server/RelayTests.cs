@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using Caliburn.Micro;
+using MPCommon;
+using MPCommon.Messages;
+using MPCommon.Clients;
+using MPCommon.Model;
+using Sydenor.Backend.Activity.Model;
+using Sydenor.Backend.Logging;
+using Sydenor.Backend.Logging.Metrics.Common;
+using Sydenor.Backend.Network;
+using Sydenor.Backend.Training;
+using Sydenor.Backend.Training.Riders;
+using Sydenor.Backend.User.Model;
+using Sydenor.Tests.Multiplayer;
+using Sydenor.Tests.SydenorUI.Training;
+using Xunit;
+using static Sydenor.Tests.Server.StandInServer;
+
+namespace Sydenor.Tests.Server
+{
+    /// <summary>
+    /// Riders together on a route through the backend stand-in's multiplayer relay.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class RelayTests : IDisposable
+    {
+        private readonly StandInServer server = new StandInServer();
+        private readonly TrainingRig rig = new TrainingRig();
+
+        public void Dispose()
+        {
+            rig.Dispose();
+            server.Dispose();
+        }
+
+        private string Relay => "127.0.0.1:" + server.Host.RelayPort;
+
+        // A rider's route ride on the rig's trainer with its network controller, as the route's
+        // training screen starts them.
+        private (RouteTraining Training, NetworkControllerRide Network) Ride(BffUserProfile user, int routeId)
+        {
+            var training = rig.TrainingsOf(user).CreateRouteTraining(null, TrainingRig.Route(1000), ActivityTrainingType.Route, Guid.NewGuid());
+            var setting = new NetworkControllerSetting
+            {
+                RouteId = routeId, Trajectory = training.MainRider.Route, MpEndPointUrl = Relay, MpClientAppId = "Windows//1.0.0",
+                TrainingSessionId = training.TrainingSessionId.ToString()
+            };
+            Assert.True(training.Start());
+            var network = new NetworkControllerRide(training, setting, new EventAggregator(), new MpCommonLogger(), new DummyMetricManager());
+            network.MultiplayerClientDataManager.RiderConnected += training.AddNetRider;
+            return (training, network);
+        }
+
+        [Fact]
+        public void TwoRidersOnOneRouteSeeEachOthersRiderAndRideData()
+        {
+            var anna = Ride(rig.User, 7);
+            var ben = Ride(new BffUserProfile { FirebaseUid = "fb-2", Username = "ben", Weight = 75, Ftp = 260, UserColor = "#0088ff" }, 7);
+            var elsewhere = Ride(new BffUserProfile { FirebaseUid = "fb-3", Username = "cleo", Weight = 58, Ftp = 200, UserColor = "#00ff88" }, 8);
+            var rides = new[] { anna, ben, elsewhere };
+
+            NetRider Seen((RouteTraining Training, NetworkControllerRide Network) by, string uid) =>
+                by.Training.AllRiders.OfType<NetRider>().FirstOrDefault(r => r.FirebaseUid == uid && r.ReceivedRuntimeData);
+            RunUntil(() =>
+            {
+                rig.Pedal(250);
+                foreach (var ride in rides)
+                {
+                    ride.Training.Update();
+                    ride.Network.Update();
+                }
+                return Seen(anna, "fb-2")?.RouteDistance > 0 && Seen(ben, rig.User.FirebaseUid)?.RouteDistance > 0;
+            });
+
+            Assert.Equal("ben", Seen(anna, "fb-2").Username);
+            Assert.Equal("anna", Seen(ben, rig.User.FirebaseUid).Username);
+            Assert.Empty(elsewhere.Training.AllRiders.OfType<NetRider>());
+            Assert.Contains(server.Log, line => line.Contains("joined room route 7"));
+            foreach (var ride in rides)
+                ride.Network.EndClient();
+        }
+
+        [Fact]
+        public void TheRelayRefusesAnOlderProtocolAndTheSameAccountFromAnotherSession()
+        {
+            IMultiplayerClient Client(string uid, uint protocol)
+            {
+                var worker = new RecordingWorker { RoomId = RoomId.RoomForRoute(7), Uid = uid };
+                var client = new MultiplayerClient(new ConnectionInfo
+                {
+                    AppId = "Windows//1.0.0", ProtocolVersion = protocol, Room = worker.RoomId, SessionId = Guid.NewGuid().ToString()
+                }, new SilentMpLogger(), null, worker, RideKind.Route, false);
+                client.Connect(Relay);
+                return client;
+            }
+            var first = Client("fb-1", Config.ProtocolVersion);
+            RunUntil(() => { first.Poll(); return server.Logged("joined room route 7"); });
+
+            var old = Client("fb-2", Config.ProtocolVersion - 1);
+            var again = Client("fb-1", Config.ProtocolVersion);
+            RunUntil(() =>
+            {
+                first.Poll();
+                old.Poll();
+                again.Poll();
+                return old.State.State == ConnectionStateType.Disconnected && again.State.State == ConnectionStateType.Disconnected;
+            });
+
+            Assert.Equal(DisconnectedReasonType.ServerRefusedOldClient, old.State.DisconnectedReason);
+            Assert.Equal(DisconnectedReasonType.ServerRefusedRiderAlreadyConnected, again.State.DisconnectedReason);
+            Assert.True(first.State.IsConnected);
+            foreach (var client in new[] { first, old, again })
+                client.Disconnect();
+        }
+    }
+}
