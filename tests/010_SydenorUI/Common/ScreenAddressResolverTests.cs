@@ -18,9 +18,12 @@ using Sydenor.UI.UIToolkit.Clubs;
 using Sydenor.UI.UIToolkit.Detail;
 using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Detail.User;
+using Sydenor.UI.UIToolkit.Garage;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using Sydenor.UI.UIToolkit.UserMenu;
+using Sydenor.UI.Utils;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UIElements;
 using Xunit;
 
@@ -52,6 +55,7 @@ namespace Sydenor.Tests.SydenorUI.Common
             (new ClubChallengeScreenAddress("challenge-1"), typeof(ClubChallengeDetailScreen)),
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
             (new ClubChallengeLeaderboardScreenAddress("challenge-1"), typeof(ClubChallengeLeaderboardScreen)),
+            (new BasicScreenAddress(ScreenType.AvatarPresets), typeof(AvatarPresetSetupScreen)),
         };
 
         private readonly UIRig rig = new UIRig(Cases.Select(c => c.screen).Distinct()
@@ -60,16 +64,22 @@ namespace Sydenor.Tests.SydenorUI.Common
 
         private readonly List<string> exceptions = new List<string>();
 
+        // The scene's reflection probe, which the avatar presets' rider preview re-renders.
+        private readonly GameObject probe = new GameObject("ReflectionProbe");
+
         public ScreenAddressResolverTests()
         {
             // The status bar that the content screens carry reads the UIController's data context.
             typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, RuntimeHelpers.GetUninitializedObject(typeof(StatusBarContext)));
+            UIRig.Set(probe.AddComponent<ReflectionProbeUpdater>(), "_reflectionProbe", probe.AddComponent<ReflectionProbe>());
             Application.logMessageReceivedThreaded += OnLog;
         }
 
         public void Dispose()
         {
             Application.logMessageReceivedThreaded -= OnLog;
+            Object.DestroyImmediate(probe);
+            ReflectionProbeUpdater.Instance = null;
             rig.Dispose();
         }
 
