@@ -1,6 +1,8 @@
 // Stand-in for the engine's UI Toolkit style transitions (internal to the engine): a property changed inline on an element in a
 // panel, whose inline transition-property covers it with a duration above zero, ends after its delay and duration with a
-// TransitionEndEvent (the values are not animated: nothing is drawn). A new change of the same property restarts it.
+// TransitionEndEvent (the values are not animated: nothing is drawn). A new change of the same property restarts it. No USS is
+// read, so a class added to or removed from such an element stands for the change its rules would make: each property that the
+// element's transition lists (or "all") starts its transition.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,13 +39,33 @@ namespace UnityEngine.UIElements
             {
                 if (properties[i] != name && properties[i].ToString() != "all")
                     continue;
-                long duration = (long)durations[i % durations.Count].ToMilliseconds();
-                long delay = (long)delays[i % delays.Count].ToMilliseconds();
-                running.RemoveAll(r => r.Element == element && r.Property == name);
-                if (duration > 0)
-                    running.Add(new Running { Element = element, Property = name, EndMs = Scheduler.NowMs + delay + duration, DurationMs = duration });
+                Start(element, name, durations[i % durations.Count], delays[i % delays.Count]);
                 return;
             }
+        }
+
+        internal static void OnClassChanged(VisualElement element)
+        {
+            if (element.panel == null)
+                return;
+            var style = element.resolvedStyle;
+            var properties = style.transitionProperty.ToList();
+            var durations = style.transitionDuration.ToList();
+            var delays = style.transitionDelay.ToList();
+            for (int i = 0; i < properties.Count; i++)
+            {
+                if ((long)durations[i % durations.Count].ToMilliseconds() > 0)
+                    Start(element, properties[i], durations[i % durations.Count], delays[i % delays.Count]);
+            }
+        }
+
+        private static void Start(VisualElement element, StylePropertyName name, TimeValue durationValue, TimeValue delayValue)
+        {
+            long duration = (long)durationValue.ToMilliseconds();
+            long delay = (long)delayValue.ToMilliseconds();
+            running.RemoveAll(r => r.Element == element && r.Property == name);
+            if (duration > 0)
+                running.Add(new Running { Element = element, Property = name, EndMs = Scheduler.NowMs + delay + duration, DurationMs = duration });
         }
 
         internal static void Update()

@@ -184,9 +184,14 @@ namespace UnityEngine.UIElements
             if (string.IsNullOrEmpty(className) || classList.Contains(className))
                 return;
             classList.Add(className);
+            Transitions.OnClassChanged(this);
         }
 
-        public void RemoveFromClassList(string className) => classList.Remove(className);
+        public void RemoveFromClassList(string className)
+        {
+            if (classList.Remove(className))
+                Transitions.OnClassChanged(this);
+        }
 
         public void ToggleInClassList(string className)
         {

@@ -2,7 +2,8 @@
 // elements. No .uxml file is imported, so an asset clones into an empty template container, unless it was made with the
 // stand-in's own entry FromUxml (for the start and tests), which reads the elements of a UXML text: each tag names an element
 // type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
-// picking-mode and [UxmlAttribute] attributes. A <Template name src> names another UXML file, its src resolved under
+// picking-mode and [UxmlAttribute] attributes, and of its inline style the display, the width and height (px or %) and the
+// transition (property, duration and delay lists). A <Template name src> names another UXML file, its src resolved under
 // ViewsFolder (the program's "Views" folder) and read once; an <Instance template> clones that file into a TemplateContainer
 // whose templateSource is its asset.
 using System;
@@ -120,6 +121,10 @@ namespace UnityEngine.UIElements
                 case "picking-mode":
                     element.pickingMode = (PickingMode)Enum.Parse(typeof(PickingMode), value, true);
                     return;
+                case "style":
+                    foreach (var declaration in value.Split(';').Select(d => d.Split(':')).Where(d => d.Length == 2))
+                        ApplyStyle(element, declaration[0].Trim(), declaration[1].Split(',').Select(v => v.Trim()).ToList());
+                    return;
                 case "binding-path" when element is BindableElement bindable:
                     bindable.bindingPath = value;
                     return;
@@ -128,6 +133,41 @@ namespace UnityEngine.UIElements
             if (property != null && property.CanWrite)
                 property.SetValue(element, Convert(value, property.PropertyType));
         }
+
+        private static void ApplyStyle(VisualElement element, string property, List<string> values)
+        {
+            switch (property)
+            {
+                case "display":
+                    element.style.display = values[0] == "none" ? DisplayStyle.None : DisplayStyle.Flex;
+                    return;
+                case "width":
+                    element.style.width = Length(values[0]);
+                    return;
+                case "height":
+                    element.style.height = Length(values[0]);
+                    return;
+                case "transition-property":
+                    element.style.transitionProperty = values.Select(v => new StylePropertyName(v)).ToList();
+                    return;
+                case "transition-duration":
+                    element.style.transitionDuration = values.Select(Time).ToList();
+                    return;
+                case "transition-delay":
+                    element.style.transitionDelay = values.Select(Time).ToList();
+                    return;
+            }
+        }
+
+        // A USS length: "120px" or "50%".
+        private static Length Length(string value) => value.EndsWith("%")
+            ? new Length(float.Parse(value.TrimEnd('%'), CultureInfo.InvariantCulture), LengthUnit.Percent)
+            : new Length(float.Parse(value.Replace("px", string.Empty), CultureInfo.InvariantCulture));
+
+        // A USS time: "0.5s" or "500ms".
+        private static TimeValue Time(string value) => value.EndsWith("ms")
+            ? new TimeValue(float.Parse(value.Substring(0, value.Length - 2), CultureInfo.InvariantCulture), TimeUnit.Millisecond)
+            : new TimeValue(float.Parse(value.TrimEnd('s'), CultureInfo.InvariantCulture));
 
         // A property named by the attribute: its [UxmlAttribute] name, or the attribute in kebab case ("max-value" for
         // maxValue or MaxValue).

@@ -77,12 +77,16 @@ namespace Sydenor.Tests.SydenorUI.Training
             Trainer = ant.CreateDevice(discovered.Devices.Single());
             Devices.SetSource(DeviceSourceType.CyclingPower, Trainer);
 
-            // The user's achievements, loaded before any ride as the app's mandatory data (none here).
-            var career = new CareerManager(User.FirebaseUid,
+            // The user's career, loaded before any ride as the app's mandatory data: the status from
+            // the BFF, the levels from the CDN's career file, the achievements (none here).
+            Career = new CareerManager(User.FirebaseUid,
                 Fake.Of<IBffAchievementClient>(("GetUserAchievementsAsync", _ => Task.FromResult(new AchievementContractData[0]))),
-                Fake.Of<IBffCareerClient>(), Fake.Of<IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
-            career.GetFreshCareerAchievementsAsync().GetAwaiter().GetResult();
-            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User)), Devices, career,
+                Fake.Of<IBffCareerClient>(("GetUserStatus", _ => Task.FromResult(new CareerStatusContractData { Experience = 1200 }))),
+                Fake.Of<IHttpRequestManager>(("AddOperation", _ => Task.FromResult(new System.Net.Http.HttpResponseMessage { Content = new System.Net.Http.StringContent(
+                    "[{\"id\":\"1\",\"title\":\"Rookie\",\"sublevels\":[{\"id\":\"1\",\"experience\":0},{\"id\":\"2\",\"experience\":1000},{\"id\":\"3\",\"experience\":3000}]}]") }))),
+                Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
+            Career.MandatoryDataInit(default).GetAwaiter().GetResult();
+            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User)), Devices, Career,
                 Fake.Of<IUserAvatarManager>(("GetCurrentUserAvatarSetup", _ => new UserAvatarSetup())),
                 Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(), Settings,
                 Fake.Of<Sydenor.Backend.FeatureFlags.IFeatureFlagManager>());
@@ -102,6 +106,8 @@ namespace Sydenor.Tests.SydenorUI.Training
         public BaseDevice Trainer { get; }
 
         public TrainingManager Trainings { get; }
+
+        public CareerManager Career { get; }
 
         // The trainer's next page: instant power in watts.
         public void Pedal(int watts)
