@@ -77,16 +77,30 @@ namespace Sydenor.Tests.SydenorUI.Training
             Trainer = ant.CreateDevice(discovered.Devices.Single());
             Devices.SetSource(DeviceSourceType.CyclingPower, Trainer);
 
-            // The user's career, loaded before any ride as the app's mandatory data: the status from
-            // the BFF, the levels from the CDN's career file, the achievements (none here).
-            Career = new CareerManager(User.FirebaseUid,
+            Career = CareerOf(User);
+            Trainings = TrainingsOf(User, Career);
+        }
+
+        // The user's career, loaded before any ride as the app's mandatory data: the status from the
+        // BFF, the levels from the CDN's career file, the achievements (none here).
+        private static CareerManager CareerOf(BffUserProfile user)
+        {
+            var career = new CareerManager(user.FirebaseUid,
                 Fake.Of<IBffAchievementClient>(("GetUserAchievementsAsync", _ => Task.FromResult(new AchievementContractData[0]))),
                 Fake.Of<IBffCareerClient>(("GetUserStatus", _ => Task.FromResult(new CareerStatusContractData { Experience = 1200 }))),
                 Fake.Of<IHttpRequestManager>(("AddOperation", _ => Task.FromResult(new System.Net.Http.HttpResponseMessage { Content = new System.Net.Http.StringContent(
                     "[{\"id\":\"1\",\"title\":\"Rookie\",\"sublevels\":[{\"id\":\"1\",\"experience\":0},{\"id\":\"2\",\"experience\":1000},{\"id\":\"3\",\"experience\":3000}]}]") }))),
                 Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
-            Career.MandatoryDataInit(default).GetAwaiter().GetResult();
-            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User)), Devices, Career,
+            career.MandatoryDataInit(default).GetAwaiter().GetResult();
+            return career;
+        }
+
+        /// <summary>
+        /// The training manager of a rider on this equipment.
+        /// </summary>
+        public TrainingManager TrainingsOf(BffUserProfile user, CareerManager career = null)
+        {
+            return new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => user)), Devices, career ?? CareerOf(user),
                 Fake.Of<IUserAvatarManager>(("GetCurrentUserAvatarSetup", _ => new UserAvatarSetup())),
                 Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(), Settings,
                 Fake.Of<Sydenor.Backend.FeatureFlags.IFeatureFlagManager>());
