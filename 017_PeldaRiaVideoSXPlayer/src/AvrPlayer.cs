@@ -1,6 +1,6 @@
 // Stand-in for the SXPlayer plug-in's AvrPlayer (adaptive video renderer): a player component that
 // decodes nothing. Opening reads the default track's MP4 boxes off the main thread
-// (SXPlayerVideoFile) and reports through VideoOpenCompleted on a later frame; once open, each frame
+// (Mp4VideoFile) and reports through VideoOpenCompleted on a later frame; once open, each frame
 // plays the current frame towards the target frame with the engine's time. The whole sample table
 // is read at open, so every packet of the open track counts as cached. The output texture is left
 // blank; the settings it is given are kept, and the track stays the one opened.
@@ -74,8 +74,8 @@ namespace PeldaRia.Video.SXPlayer
 
         public int PacketCacheCapacity => CurrentTrack?.PacketCacheCapacity ?? 0;
 
-        private Task<SXPlayerVideoFile> opening;
-        private SXPlayerVideoFile video;
+        private Task<Mp4VideoFile> opening;
+        private Mp4VideoFile video;
 
         // Keeps the request and reads the default track's file in the background; Update reports
         // the result.
@@ -93,7 +93,7 @@ namespace PeldaRia.Video.SXPlayer
             Initialized = false;
             video = null;
             var trackUrl = CurrentTrack?.Url;
-            opening = Task.Run(() => SXPlayerVideoFile.OpenAsync(trackUrl));
+            opening = Task.Run(() => Mp4VideoFile.OpenAsync(trackUrl));
         }
 
         // Played to from the current frame; IVideoPlayer.Seek reaches it at once.

@@ -1,5 +1,5 @@
 // Stand-in for the SXPlayer plug-in's SXPlayer: a single-track player component that decodes
-// nothing. Opening reads the MP4 file's boxes off the main thread (SXPlayerVideoFile) and reports
+// nothing. Opening reads the MP4 file's boxes off the main thread (Mp4VideoFile) and reports
 // through VideoOpenCompleted on a later frame; once open, each frame plays the current frame towards
 // the target frame with the engine's time, and a seek reaches it at once. The output texture is
 // left blank; the settings it is given are kept.
@@ -45,8 +45,8 @@ namespace PeldaRia.Video.SXPlayer
 
         public Renderer VideoRenderer => null;
 
-        private Task<SXPlayerVideoFile> opening;
-        private SXPlayerVideoFile video;
+        private Task<Mp4VideoFile> opening;
+        private Mp4VideoFile video;
         private bool playbackPrepared;
 
         public void OpenVideo(string url) => OpenVideoAsync(url, false);
@@ -56,7 +56,7 @@ namespace PeldaRia.Video.SXPlayer
         {
             Initialized = playbackPrepared = false;
             video = null;
-            opening = Task.Run(() => SXPlayerVideoFile.OpenAsync(url));
+            opening = Task.Run(() => Mp4VideoFile.OpenAsync(url));
         }
 
         public void PreparePlayback()

@@ -1,6 +1,6 @@
 // The stand-in's own entry (not an engine API): the frame loop the engine runs. The start and the
 // tests call it: SetDataFolder chooses where Application's folders and PlayerPrefs live, RunFrame
-// runs one frame (Time, Start, FixedUpdate, Update, Invoke, coroutines, the main-thread
+// runs one frame (Time, Start, FixedUpdate, Update, the video players, Invoke, coroutines, the main-thread
 // SynchronizationContext, the UI Toolkit update, LateUpdate, destroys, end-of-frame coroutines), Run runs frames until
 // Application.Quit, and RunRuntimeInitializeMethods calls the [RuntimeInitializeOnLoadMethod]
 // methods of the given assemblies. Nothing is rendered.
@@ -128,6 +128,7 @@ namespace UnityEngine
             Time.deltaTime = frameDelta;
 
             CallOnLive(live, "Update");
+            Video.VideoPlayer.UpdatePlayers();
             RunInvokes();
             StepCoroutines(false);
             context.Pump();

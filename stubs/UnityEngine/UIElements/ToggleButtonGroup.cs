@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.UIElements.ToggleButtonGroup (the engine's UI Toolkit): a row of buttons used as toggles; a click or a
 // navigation submit on one of its buttons turns that option on (and, without multiple selection, the others off), sending a
-// ChangeEvent<ToggleButtonGroupState>. The buttons carry the checked class of the options that are on.
+// ChangeEvent<ToggleButtonGroupState>. The buttons carry the checked class of the options that are on. Without empty
+// selection, the first button is on while no option is.
+using System.Linq;
+
 namespace UnityEngine.UIElements
 {
     public class ToggleButtonGroup : BaseField<ToggleButtonGroupState>
@@ -27,6 +30,20 @@ namespace UnityEngine.UIElements
         }
 
         public override VisualElement contentContainer => m_ButtonGroupContainer ?? this;
+
+        public override ToggleButtonGroupState value
+        {
+            get
+            {
+                EnsureSelection();
+                return base.value;
+            }
+            set
+            {
+                EnsureSelection();
+                base.value = value;
+            }
+        }
 
         public bool isMultipleSelection { get; set; }
 
@@ -76,6 +93,13 @@ namespace UnityEngine.UIElements
                 state.ResetAllOptions();
             state[clickedIndex] = on;
             value = state;
+        }
+
+        private void EnsureSelection()
+        {
+            int count = m_ButtonGroupContainer?.Children().Count(c => c is Button) ?? 0;
+            if (count > 0 && !allowEmptySelection && CountOn(base.value) == 0)
+                SetValueWithoutNotify(new ToggleButtonGroupState(1, count));
         }
 
         private static int CountOn(ToggleButtonGroupState state)

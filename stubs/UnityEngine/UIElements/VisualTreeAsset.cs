@@ -2,7 +2,7 @@
 // elements. No .uxml file is imported, so an asset clones into an empty template container, unless it was made with the
 // stand-in's own entry FromUxml (for the start and tests), which reads the elements of a UXML text: each tag names an element
 // type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
-// picking-mode and [UxmlAttribute] attributes. A <Template name src> names another UXML file, its src resolved under
+// picking-mode, the display of its inline style and [UxmlAttribute] attributes. A <Template name src> names another UXML file, its src resolved under
 // ViewsFolder (the program's "Views" folder) and read once; an <Instance template> clones that file into a TemplateContainer
 // whose templateSource is its asset.
 using System;
@@ -119,6 +119,10 @@ namespace UnityEngine.UIElements
                     return;
                 case "picking-mode":
                     element.pickingMode = (PickingMode)Enum.Parse(typeof(PickingMode), value, true);
+                    return;
+                case "style":
+                    foreach (var declaration in value.Split(';').Select(d => d.Split(':')).Where(d => d.Length == 2 && d[0].Trim() == "display"))
+                        element.style.display = declaration[1].Trim() == "none" ? DisplayStyle.None : DisplayStyle.Flex;
                     return;
                 case "binding-path" when element is BindableElement bindable:
                     bindable.bindingPath = value;

@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
-using Sydenor.Backend.Training.Settings;
 using UnityEngine;
 using Xunit;
 
@@ -27,22 +25,10 @@ namespace Sydenor.Tests.SydenorUI.Training
             rig.Dispose();
         }
 
-        private RouteTrainingOrchestratedController Ride(double meters)
-        {
-            EngineLoop.RunFrame();
-            var settings = TrainingScreenSettings.CreateTraining(null, null, null, null, null, null, null, null, null, Guid.NewGuid(), null);
-            var controller = new RouteTrainingOrchestratedController(rig.Trainings, TrainingRig.Route(meters), settings, rig.Settings, rig.Messenger);
-            orchestrator.StartTraining(new Dictionary<Type, IOrchestratedController> { [controller.GetType()] = controller },
-                new List<IOrchestratedPreparable>(), new Queue<IOrchestratedQueuedUpdatable>(),
-                new List<IOrchestratedUpdatable> { controller }, new List<IOrchestratedEndable>(), new List<IDisposable> { controller },
-                CancellationToken.None);
-            return controller;
-        }
-
         [Fact]
         public void TrainerPowerCarriesTheRiderToTheFinishAndTheRideEnds()
         {
-            var controller = Ride(10);
+            var controller = rig.Ride(orchestrator, 10);
             var rider = controller.RouteTraining.MainRider;
             int finishes = 0;
             rider.FinishLineCrossed += _ => finishes++;
@@ -74,7 +60,7 @@ namespace Sydenor.Tests.SydenorUI.Training
         [Fact]
         public void EachStepRunsOnlyFromItsState()
         {
-            var controller = Ride(1000);
+            var controller = rig.Ride(orchestrator, 1000);
 
             Assert.False(controller.TryFinishWarmupTraining());
             Assert.True(controller.TryStartWarmupTraining());

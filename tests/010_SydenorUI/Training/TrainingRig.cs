@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Model.Response;
 using ANT_Managed_Library;
@@ -17,7 +18,11 @@ using Sydenor.Backend.Device.Commands;
 using Sydenor.Backend.Device.Messages;
 using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Settings;
+using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training;
+using Sydenor.Backend.Training.OrchestratedTraining;
+using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
+using Sydenor.Backend.Training.Settings;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.User.Settings;
@@ -48,6 +53,15 @@ namespace Sydenor.Tests.SydenorUI.Training
         public TrainingRig()
         {
             EngineLoop.RunFrame();
+            Zones.AddZone(new BffUserZoneItemsContainer
+            {
+                Type = ZoneType.Power,
+                Items = new IUserZoneItem[]
+                {
+                    new BffUserZoneItem { Name = "Z1", Color = "#808080", AbsMax = User.Ftp },
+                    new BffUserZoneItem { Name = "Z2", Color = "#ff0000", AbsMin = User.Ftp, AbsMax = double.PositiveInfinity },
+                },
+            });
             AppConfig.LoadForTests("DisableBleAdapter = true");
             var services = new Dictionary<Type, object>
             {
@@ -77,12 +91,15 @@ namespace Sydenor.Tests.SydenorUI.Training
             Trainer = ant.CreateDevice(discovered.Devices.Single());
             Devices.SetSource(DeviceSourceType.CyclingPower, Trainer);
 
-            // The user's achievements, loaded before any ride as the app's mandatory data (none here).
-            var career = new CareerManager(User.FirebaseUid,
+            // The user's career status and achievements, loaded before any ride as the app's mandatory data
+            // (no achievements here).
+            var career = Career = new CareerManager(User.FirebaseUid,
                 Fake.Of<IBffAchievementClient>(("GetUserAchievementsAsync", _ => Task.FromResult(new AchievementContractData[0]))),
-                Fake.Of<IBffCareerClient>(), Fake.Of<IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
+                Fake.Of<IBffCareerClient>(("GetUserStatus", _ => Task.FromResult(new CareerStatusContractData { ExperienceCoef = 1, Ftp = User.Ftp }))),
+                Fake.Of<IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
             career.GetFreshCareerAchievementsAsync().GetAwaiter().GetResult();
-            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User)), Devices, career,
+            career.GetFreshCareerInfoAsync().GetAwaiter().GetResult();
+            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User), ("GetUserZones", _ => Zones)), Devices, career,
                 Fake.Of<IUserAvatarManager>(("GetCurrentUserAvatarSetup", _ => new UserAvatarSetup())),
                 Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(), Settings,
                 Fake.Of<Sydenor.Backend.FeatureFlags.IFeatureFlagManager>());
@@ -94,6 +111,9 @@ namespace Sydenor.Tests.SydenorUI.Training
 
         public BffUserProfile User { get; } = new BffUserProfile { FirebaseUid = "fb-1", Username = "anna", Weight = 60, Ftp = 220, UserColor = "#ff8800" };
 
+        // The rider's power zones, as the BFF gives them: below and above the FTP.
+        public BffUserZonesContainer Zones { get; } = new BffUserZonesContainer();
+
         public IUserSettingsManager Settings { get; } = Fake.Of<IUserSettingsManager>(
             ("GetRemoteSettings", _ => new UserSettingsDataRemote()), ("GetLocalSettings", _ => new UserSettingsDataLocal()));
 
@@ -103,6 +123,8 @@ namespace Sydenor.Tests.SydenorUI.Training
 
         public TrainingManager Trainings { get; }
 
+        public CareerManager Career { get; }
+
         // The trainer's next page: instant power in watts.
         public void Pedal(int watts)
         {
@@ -111,6 +133,20 @@ namespace Sydenor.Tests.SydenorUI.Training
             var page = new byte[] { 0x19, events, 90, (byte)accumulated, (byte)(accumulated >> 8), (byte)watts, (byte)((watts >> 8) & 0x0F), 0x30 };
             for (int i = 0; i < ANT_Device.Current.getNumChannels(); i++)
                 ANT_Device.Current.getChannel(i).Broadcast(TrainerNumber, FitnessEquipment, 5, page);
+        }
+
+        // A ride of a route of the given length, its controller run by the orchestrator as the
+        // training screen runs it.
+        public RouteTrainingOrchestratedController Ride(TrainingOrchestrator orchestrator, double meters, RouteDetail route = null)
+        {
+            EngineLoop.RunFrame();
+            var settings = TrainingScreenSettings.CreateTraining(route, null, null, null, null, null, null, null, null, Guid.NewGuid(), null);
+            var controller = new RouteTrainingOrchestratedController(Trainings, Route(meters), settings, Settings, Messenger);
+            orchestrator.StartTraining(new Dictionary<Type, IOrchestratedController> { [controller.GetType()] = controller },
+                new List<IOrchestratedPreparable>(), new Queue<IOrchestratedQueuedUpdatable>(),
+                new List<IOrchestratedUpdatable> { controller }, new List<IOrchestratedEndable>(), new List<IDisposable> { controller },
+                CancellationToken.None);
+            return controller;
         }
 
         // A straight route along a meridian, a point every 10 m.
