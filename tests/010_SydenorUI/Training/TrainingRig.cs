@@ -91,15 +91,25 @@ namespace Sydenor.Tests.SydenorUI.Training
             Trainer = ant.CreateDevice(discovered.Devices.Single());
             Devices.SetSource(DeviceSourceType.CyclingPower, Trainer);
 
+            Trainings = TrainingsOf(User);
+        }
+
+        /// <summary>
+        /// The training manager of a rider on this equipment; the rig's own rider's career is Career.
+        /// </summary>
+        public TrainingManager TrainingsOf(BffUserProfile user)
+        {
             // The user's career status and achievements, loaded before any ride as the app's mandatory data
             // (no achievements here).
-            var career = Career = new CareerManager(User.FirebaseUid,
+            var career = new CareerManager(user.FirebaseUid,
                 Fake.Of<IBffAchievementClient>(("GetUserAchievementsAsync", _ => Task.FromResult(new AchievementContractData[0]))),
-                Fake.Of<IBffCareerClient>(("GetUserStatus", _ => Task.FromResult(new CareerStatusContractData { ExperienceCoef = 1, Ftp = User.Ftp }))),
+                Fake.Of<IBffCareerClient>(("GetUserStatus", _ => Task.FromResult(new CareerStatusContractData { ExperienceCoef = 1, Ftp = user.Ftp }))),
                 Fake.Of<IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>());
             career.GetFreshCareerAchievementsAsync().GetAwaiter().GetResult();
             career.GetFreshCareerInfoAsync().GetAwaiter().GetResult();
-            Trainings = new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => User), ("GetUserZones", _ => Zones)), Devices, career,
+            if (user == User)
+                Career = career;
+            return new TrainingManager(Fake.Of<IUserProfileManager>(("GetUser", _ => user), ("GetUserZones", _ => Zones)), Devices, career,
                 Fake.Of<IUserAvatarManager>(("GetCurrentUserAvatarSetup", _ => new UserAvatarSetup())),
                 Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(), Settings,
                 Fake.Of<Sydenor.Backend.FeatureFlags.IFeatureFlagManager>());
@@ -123,7 +133,7 @@ namespace Sydenor.Tests.SydenorUI.Training
 
         public TrainingManager Trainings { get; }
 
-        public CareerManager Career { get; }
+        public CareerManager Career { get; private set; }
 
         // The trainer's next page: instant power in watts.
         public void Pedal(int watts)
