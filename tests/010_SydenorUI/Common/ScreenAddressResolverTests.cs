@@ -19,6 +19,7 @@ using Sydenor.UI.UIToolkit.Detail;
 using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Detail.User;
 using Sydenor.UI.UIToolkit.Garage;
+using Sydenor.UI.UIToolkit.RideSettings.VirtualPartners;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using Sydenor.UI.UIToolkit.UserMenu;
 using Sydenor.UI.Utils;
@@ -51,6 +52,7 @@ namespace Sydenor.Tests.SydenorUI.Common
             (new LongTermChallengeDetailScreenAddress("long-1"), typeof(DetailContentScreen)),
             (new GlobalChalleneDetailScreenAddress(), typeof(DetailContentScreen)),
             (new SwimLaneDetailScreenAddress("lane-1"), typeof(CollectionScreen)),
+            (new VirtualPartnerSelectionScreenAddress(3), typeof(VirtualPartnerSelectionScreen)),
             (new SearchRoutesScreenAddress(), typeof(RouteSearchScreen)),
             (new ClubChallengeScreenAddress("challenge-1"), typeof(ClubChallengeDetailScreen)),
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
