@@ -5,13 +5,16 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.GlobalChallenge;
 using SoldeTia.Bff.Model.Content.Response.Route;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Container.Builder;
 using Sydenor.Backend.Dashboard;
+using Sydenor.Backend.GlobalChallenge.Content;
 using Sydenor.Backend.Route.Content;
 using Sydenor.Start;
 using Sydenor.UI;
@@ -26,9 +29,9 @@ using Xunit;
 namespace Sydenor.Tests.SydenorUI.Detail
 {
     /// <summary>
-    /// The dashboard and a route's detail page from the views that ship: opened through the app's
-    /// own navigation, each shows the containers that the content provider hands it, built by the
-    /// app's container builders from the backend's contract data.
+    /// The dashboard, a route's and the global challenge's detail pages from the views that ship:
+    /// opened through the app's own navigation, each shows the containers that the content provider
+    /// hands it, built by the app's container builders from the backend's contract data.
     /// </summary>
     [Collection("EngineLoop")]
     public class DashboardTests : IDisposable
@@ -62,6 +65,15 @@ namespace Sydenor.Tests.SydenorUI.Detail
             {
                 Address = new ContentAddress { Path = "RouteDetailScreen", Parameters = new Dictionary<string, string> { ["route-id"] = "7" } },
                 EntityType = ContentEntityType.Route,
+                DataContainerType = type,
+                Data = data,
+            });
+
+        private static IContentContainer GlobalChallenge(ContentEntityType entity, ContentDataContainerType type, object data) =>
+            new GlobalChallengeContainerBuilder().Build(new ContentDataContainerContractData
+            {
+                Address = new ContentAddress { Path = "dashboard/detail/global-challenge/" + entity, Parameters = new Dictionary<string, string>() },
+                EntityType = entity,
                 DataContainerType = type,
                 Data = data,
             });
@@ -102,6 +114,45 @@ namespace Sydenor.Tests.SydenorUI.Detail
             Assert.Contains("bob", shown);
             Assert.Contains(shown, t => t.StartsWith("12.00") && t.EndsWith("km"));
             Assert.Contains("France", shown);
+            Assert.DoesNotContain(shown, t => t.StartsWith("!"));
+        }
+
+        [Fact]
+        public void TheGlobalChallengeDetailShowsItsHeaderAndProgress()
+        {
+            // The address that the dashboard's global challenge tile pushes, answered with the
+            // containers that the BFF sends for it.
+            var page = AddressRegistry.DetailAddress.GlobalChallenge.Page;
+            var stages = new[] { 5_000, 10_000 }.Select(meters => new GlobalChallengeStageContractData
+            {
+                Id = "stage-" + meters, TargetMeters = meters,
+                VirtualRewards = new GlobalChallengeVirtualRewardsContractData { Parts = new List<GlobalChallengeRewardAvatarPartContractData>() },
+                RealRewards = new List<GlobalChallengeRealRewardsContractData>(),
+            }).ToList();
+            var rider = new GlobalChallengeLeaderboardEntryContractData { FirebaseUid = "fb-2", Position = 1, UserName = "bob", CountryCode = "DE", Gender = UserGender.Male, Distance = 42_000 };
+            content[page.Path] = new PageCompositeContentContainer(page, new List<IContentContainer>
+            {
+                GlobalChallenge(ContentEntityType.GlobalChallenge, ContentDataContainerType.Header, new GlobalChallengeHeaderViewModelContractData
+                    { Description = "Ride round the world together.", StartDate = DateTime.UtcNow.AddDays(-3), EndDate = DateTime.UtcNow.AddDays(10), RegisteredUsersCount = 1234, IsJoined = true }),
+                GlobalChallenge(ContentEntityType.GlobalChallenge, ContentDataContainerType.Buttons, new GlobalChallengeButtonsViewModelContractData
+                    { IsJoined = true, MetersPerTierToQualify = 20_000, CurrentStageUserContributedMeters = 3_000 }),
+                GlobalChallenge(ContentEntityType.GlobalChallengeProgress, ContentDataContainerType.Tile, new GlobalChallengeProgressViewModelContractData { CurrentMeters = 7_500, Stages = stages }),
+                GlobalChallenge(ContentEntityType.GlobalChallengeSpecialReward, ContentDataContainerType.Tile, new GlobalChallengeSpecialRewardViewModelContractData
+                    { Joined = true, PromoReward = new GlobalChallengeRealRewardsContractData { Title = "A new bike" }, Stages = stages, UserCompletedStageIndices = new List<int> { 0 } }),
+                GlobalChallenge(ContentEntityType.GlobalChallengeLeaderboard, ContentDataContainerType.Tile, new GlobalChallengeLeaderboardViewModelContractData
+                    { Entries = new List<GlobalChallengeLeaderboardEntryContractData> { rider } }),
+            });
+
+            var detail = Open(page);
+            Assert.IsType<DetailContentScreen>(detail);
+            Assert.Equal(5, detail.RootVisualElement.Query(className: "detail-container-instance").Where(e => e.name?.StartsWith("MissingContainer") != true).ToList().Count);
+            var shown = Texts(detail.RootVisualElement.Q(className: "dynamic-content"));
+            Assert.Contains("Ride round the world together.", shown);
+            Assert.Contains("1234", shown);
+            Assert.Contains(shown, t => t.StartsWith("Ends in"));
+            Assert.Contains("Community progress", shown);
+            Assert.Contains(shown, t => t.StartsWith("7.50") && t.EndsWith("km"));
+            Assert.Contains(shown, t => t.StartsWith("10.00") && t.EndsWith("km"));
             Assert.DoesNotContain(shown, t => t.StartsWith("!"));
         }
     }

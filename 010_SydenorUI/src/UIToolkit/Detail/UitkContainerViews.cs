@@ -7,6 +7,8 @@ using Sydenor.Backend.Event.Invitation.Model;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Friend.Content.Container;
 using Sydenor.Backend.Friend.Model;
+using Sydenor.Backend.GlobalChallenge.Content.Container;
+using Sydenor.Backend.GlobalChallenge.Model;
 using Sydenor.Backend.LongTermChallenge.Content.Container;
 using Sydenor.Backend.LongTermChallenge.Model;
 using Sydenor.Backend.Route.Model;
@@ -81,6 +83,17 @@ namespace Sydenor.UI.UIToolkit.Detail
                     new LongTermChallengeMap(GetElementFor<LongTermChallengeMap>(), map),
                 LongTermChallengeUpgradeContainer upgrade =>
                     new LongTermChallengeUpgrade(GetElementFor<LongTermChallengeUpgrade>(), upgrade),
+                
+                DetailPageHeaderContainer<GlobalChallengeHeaderViewModel> header =>
+                    new GlobalChallengeHeader(GetElementFor<GlobalChallengeHeader>(), header),
+                DetailPageButtonsContainer<GlobalChallengeButtonsViewModel> buttons =>
+                    new GlobalChallengeButtons(GetElementFor<GlobalChallengeButtons>(), buttons),
+                GlobalChallengeProgressContainer progress =>
+                    new GlobalChallengeProgress(GetElementFor<GlobalChallengeProgress>(), progress),
+                GlobalChallengeSpecialRewardContainer specialReward =>
+                    new GlobalChallengeSpecialReward(GetElementFor<GlobalChallengeSpecialReward>(), specialReward),
+                GlobalChallengeLeaderboardContainer leaderboard =>
+                    new GlobalChallengeLeaderboard(GetElementFor<GlobalChallengeLeaderboard>(), leaderboard),
                 
                 DetailPageHeaderContainer<TrainingPlanHeaderViewModel> header =>
                     new TrainingPlanHeader(GetElementFor<TrainingPlanHeader>(), header),
