@@ -57,6 +57,18 @@ namespace BackendStandIn
         public IEndpointRouteBuilder Routes(string service) => routes[service];
 
         /// <summary>
+        /// The routes of one service that serve a signed-in rider: a handler takes the rider as an
+        /// Account parameter, and a request without a valid access token is answered with a 401.
+        /// </summary>
+        public IEndpointRouteBuilder SignedInRoutes(string service)
+        {
+            var group = routes[service].MapGroup("");
+            group.AddEndpointFilter(async (context, next) =>
+                State.SignedIn(context.HttpContext) == null ? Replies.NotSignedIn(context.HttpContext) : await next(context));
+            return group;
+        }
+
+        /// <summary>
         /// The services of a sydenor.ini: each key whose value is an http address on this machine.
         /// </summary>
         public static Dictionary<string, Uri> ReadIni(string path)
@@ -101,8 +113,10 @@ namespace BackendStandIn
                 json.SerializerOptions.NumberHandling = JsonNumberHandling.AllowReadingFromString;
             });
             builder.Services.AddSignalR().AddNewtonsoftJsonProtocol();
+            var state = new ServerState(dataFolder, urls["CdnUrl"]);
+            builder.Services.AddSingleton(state);
 
-            var host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder), log);
+            var host = new ServerHost(builder.Build(), urls, state, log);
             host.app.Use(host.LogRequest);
             foreach (var url in urls)
                 host.routes[url.Key] = host.app.MapGroup("").RequireHost("*:" + url.Value.Port);

@@ -1,6 +1,7 @@
 // Stand-in for the app's servers: the state they keep, in memory, seeded at start from the plain
-// JSON files of the data folder (one file per area, e.g. accounts.json). Areas add their part of
-// the state as a part of this class in their own file and take Gate while they read or change it.
+// JSON files of the data folder (one file per area, e.g. accounts.json; "{CdnUrl}" in a seed file
+// stands for the CDN's address). Areas add their part of the state (and of a rider's Account) as a
+// part of these classes in their own file and take Gate while they read or change it.
 // Here: the accounts and the sign-in tokens. An access token is a JWT signed with a key made at
 // start, whose payload carries the user's id in user_id; refresh and custom tokens are random
 // strings kept while the server runs.
@@ -12,7 +13,9 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using SoldeTia.Bff.Model.Response;
 
 namespace BackendStandIn
@@ -28,13 +31,27 @@ namespace BackendStandIn
         private readonly Dictionary<string, string> refreshTokens = new Dictionary<string, string>();
         private readonly Dictionary<string, string> customTokens = new Dictionary<string, string>();
 
-        public ServerState(string dataFolder)
+        public ServerState(string dataFolder, Uri cdnUrl)
         {
             DataFolder = dataFolder;
+            CdnUrl = cdnUrl;
             Accounts = Seed<List<Account>>("accounts.json");
+            SeedUsers();
+            SeedCatalog();
+            SeedContent();
+            SeedFeatureFlags();
+            SeedCareer();
+            SeedAvatars();
+            SeedProgress();
+            SeedMisc();
         }
 
         public string DataFolder { get; }
+
+        /// <summary>
+        /// The CDN's address, which the seed files' "{CdnUrl}" stands for.
+        /// </summary>
+        public Uri CdnUrl { get; }
 
         /// <summary>
         /// Held while the state is read or changed; requests come in on many threads.
@@ -47,7 +64,7 @@ namespace BackendStandIn
         /// A seed file of the data folder, read with the replies' JSON conventions.
         /// </summary>
         public T Seed<T>(string fileName) =>
-            JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(DataFolder, fileName)), Replies.Json);
+            JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(DataFolder, fileName)).Replace("{CdnUrl}", CdnUrl.ToString()), Replies.Json);
 
         public Account AccountByEmail(string email)
         {
@@ -143,7 +160,7 @@ namespace BackendStandIn
     /// A rider's account: the password of the e-mail sign-in and the profile (the reply of the
     /// user's profile request). PersistenceToken is an older install's remember-me token, if any.
     /// </summary>
-    public sealed class Account
+    public sealed partial class Account
     {
         public string Password { get; set; }
         public string PersistenceToken { get; set; }
@@ -151,5 +168,12 @@ namespace BackendStandIn
 
         public string Email => Profile.Email;
         public string Uid => Profile.FirebaseUid;
+
+        /// <summary>
+        /// The signed-in rider of a request, bound to a handler's Account parameter (the routes of
+        /// ServerHost.SignedInRoutes answer a request without one before the handler runs).
+        /// </summary>
+        public static ValueTask<Account> BindAsync(HttpContext context) =>
+            ValueTask.FromResult(context.RequestServices.GetRequiredService<ServerState>().SignedIn(context));
     }
 }

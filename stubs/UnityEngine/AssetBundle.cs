@@ -1,8 +1,12 @@
 // Stand-in for UnityEngine.AssetBundle (the engine): a file of assets built by the editor. The
-// stand-in reads no bundle format: a missing file gives no bundle, as in the engine, and an existing
-// one gives a bundle that holds no assets. Loaded bundles are listed until unloaded.
+// stand-in reads no editor format: a missing file gives no bundle, as in the engine, and an existing
+// one gives a bundle whose LoadAsset finds the assets its text names, one a line, as blank
+// placeholders of the type asked (the manifest bundle's "AssetBundleManifest", a part's prefab);
+// any other file names none, and LoadAllAssets, with no type asked, gives none. Loaded bundles are
+// listed until unloaded.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -28,10 +32,21 @@ namespace UnityEngine
                 Debug.LogError($"Unable to open archive file: {path}");
                 return null;
             }
-            var bundle = new AssetBundle { name = Path.GetFileName(path) };
+            var bundle = new AssetBundle { name = Path.GetFileName(path), assetNames = ReadAssetNames(path) };
             lock (loaded)
                 loaded.Add(bundle);
             return bundle;
+        }
+
+        private string[] assetNames = new string[0];
+
+        // The names a stand-in bundle lists: its lines, when the file is short text.
+        private static string[] ReadAssetNames(string path)
+        {
+            var bytes = File.ReadAllBytes(path);
+            if (bytes.Length > 4096 || System.Array.IndexOf(bytes, (byte)0) >= 0)
+                return new string[0];
+            return System.Text.Encoding.UTF8.GetString(bytes).Split('\n').Select(line => line.Trim()).Where(line => line.Length > 0).ToArray();
         }
 
         public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
@@ -61,8 +76,29 @@ namespace UnityEngine
             DestroyNow();
         }
 
-        // The bundle holds no assets: no asset of any name, and an empty list.
-        public T LoadAsset<T>(string name) where T : Object => null;
+        // An asset the bundle names: a blank one of the type asked (a prefab is an inactive object).
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            if (System.Array.IndexOf(assetNames, name) < 0)
+                return null;
+            Object asset;
+            if (typeof(T) == typeof(GameObject))
+            {
+                var prefab = new GameObject(name);
+                prefab.SetActive(false);
+                asset = prefab;
+            }
+            else
+            {
+                var constructor = typeof(T).GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+                if (constructor == null)
+                    return null;
+                asset = (Object)constructor.Invoke(null);
+                asset.name = name;
+            }
+            asset.MarkAsAsset();
+            return (T)asset;
+        }
 
         public Object[] LoadAllAssets() => new Object[0];
 

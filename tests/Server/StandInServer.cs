@@ -3,21 +3,28 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using BackendStandIn;
 using Caliburn.Micro;
+using SoldeTia.Bff.Client;
 using Sydenor.Backend;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.AuthService;
+using Sydenor.Backend.Cache.Common;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Http;
+using Sydenor.Backend.Http.Bff;
 using Sydenor.Backend.Jwt;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Logging.Metrics.Common;
+using Sydenor.Backend.PlatformSpecific.Windows;
 using Sydenor.Backend.Storage;
 using Sydenor.Backend.Settings;
+using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
+using Sydenor.Backend.User.Basic;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Http.Core;
@@ -47,6 +54,10 @@ namespace Sydenor.Tests.Server
             Tokens = new SydenorOAuthTokenService(Messenger, new RealDateTimeProvider(), new JwtTokenDataProvider(), Clients, TokenData);
             Cancellation = new CancellationManager(new CancellationSourceProvider());
             Requests = new HttpRequestManager(Clients, Tokens, Cancellation, config);
+            // The BFF clients' options as the app's container makes them (ContainerConfigurer's).
+            BffOptions = (BffClientOptions)typeof(UserContainer).Assembly.GetType("Sydenor.ContainerConfigurer")
+                .GetMethod("CreateBffOptions", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Bff = new BffHttpExecutor(Requests, Tokens);
             var services = new Dictionary<Type, object>
             {
                 [typeof(IEventAggregator)] = Messenger,
@@ -68,16 +79,39 @@ namespace Sydenor.Tests.Server
         public SydenorOAuthTokenService Tokens { get; }
         public CancellationManager Cancellation { get; }
         public HttpRequestManager Requests { get; }
+        public BffClientOptions BffOptions { get; }
+        public BffHttpExecutor Bff { get; }
 
         /// <summary>
-        /// The app's login manager on this data folder, as one start of the program has it. The
-        /// user's profile is the one the token names (the profile's own request is another area's),
-        /// and the user's container is not built.
+        /// The app's profile manager over the server's /users, with caches of its own.
         /// </summary>
-        public LoginManager NewLoginManager() =>
+        public BasicUserProfileManager NewProfileManager() =>
+            new BasicUserProfileManager(BffClientFactory.CreateUserClient(Bff, BffOptions), new RealDateTimeProvider(),
+                new BasicSydenorCacheBuilderFactory(Cancellation, new RealDateTimeProvider(), new DummyMetricManager()));
+
+        /// <summary>
+        /// The app's login manager on this data folder, as one start of the program has it, with
+        /// the app's profile manager (a new one unless given); the user's container is not built.
+        /// </summary>
+        public LoginManager NewLoginManager(IUserProfileManager profiles = null) =>
             new LoginManager(new AppSettingsManager(Messenger), Fake.Of<IUserContainer>(), Fake.Of<ILoggingManager>(), Tokens,
-                Requests, Cancellation, Messenger, null, TokenData, Fake.Of<IUserProfileManager>(("InitAsync", _ =>
-                    Task.FromResult(Fake.Of<IUserProfile>(("get_FirebaseUid", _ => Tokens.FirebaseUid))))));
+                Requests, Cancellation, Messenger, null, TokenData, profiles ?? NewProfileManager());
+
+        /// <summary>
+        /// The app's own container, built as the start builds it (the engine's SystemConfig call,
+        /// then AppBootstrapper's), with the settings pointed at this server; IoC then resolves the
+        /// app's services. Dispose releases the single-instance lock it takes.
+        /// </summary>
+        public void StartApp()
+        {
+            AppBootstrapper.SystemConfig();
+            appStarted = true;
+            AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
+            I18nUtils.Init();
+            new AppBootstrapper().Initialize();
+        }
+
+        private bool appStarted;
 
         /// <summary>
         /// Runs the work on the engine loop's thread, as the program runs a sign-in, with frames until
@@ -98,6 +132,30 @@ namespace Sydenor.Tests.Server
             return task.GetAwaiter().GetResult();
         }
 
-        public void Dispose() => Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        /// <summary>
+        /// Whether the server's request log has a line holding all the given parts.
+        /// </summary>
+        public bool Logged(params string[] parts)
+        {
+            lock (Log)
+                return Log.Exists(line => parts.All(line.Contains));
+        }
+
+        /// <summary>
+        /// Runs frames of the engine loop until the condition holds (at most 30 s).
+        /// </summary>
+        public static void OnLoopUntil(Func<bool> condition) => OnLoop(async () =>
+        {
+            while (!condition())
+                await Task.Delay(10);
+            return true;
+        });
+
+        public void Dispose()
+        {
+            if (appStarted)
+                WindowsAppSingleton.StopAsSingletonApp();
+            Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
     }
 }

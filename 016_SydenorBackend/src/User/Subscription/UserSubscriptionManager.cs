@@ -28,7 +28,7 @@ namespace Sydenor.Backend.User.Subscription
     /// force-reloads on subscription-initialized and server-time-synchronized messages.
     /// </summary>
     [UsedImplicitly]
-    public class UserSubscriptionManager : EventAggregatorSubscriber, IUserSubscriptionManager,
+    public class UserSubscriptionManager : EventAggregatorSubscriber, IUserSubscriptionManager, IUserMandatoryDataLoader,
                                            IHandle<SubscriptionInitializedMessage>,
                                            IHandle<ServerTimeSynchronizedMessage>
     {

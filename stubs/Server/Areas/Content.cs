@@ -1,0 +1,48 @@
+// Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
+// (the Path and parameters[name] of the query), more tiles of one by offset, and the sync of the
+// workout of the day, which a content item can show. An address with no content is answered with
+// the error the app reads as "address not supported".
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace BackendStandIn.Areas
+{
+    public static class Content
+    {
+        public static void Map(ServerHost host)
+        {
+            var state = host.State;
+            var bff = host.SignedInRoutes("BffApiUrl");
+
+            bff.MapGet("/content", (HttpContext context, Account rider, string path) =>
+            {
+                var page = state.ContentAt(path, Parameters(context));
+                return page == null ? NotSupported(context) : Replies.Ok(state.ContentReply(page, rider));
+            });
+            bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
+            {
+                var page = state.ContentAt(path, Parameters(context));
+                return page == null ? NotSupported(context) : Replies.Ok(new JsonArray(state.Tiles(page, rider, offset ?? 0, limit ?? page.PageSize).ToArray()));
+            });
+            bff.MapGet("/workouts/wod-sync", (Account rider) =>
+            {
+                state.SyncWorkoutOfTheDay(rider);
+                return Results.NoContent();
+            });
+        }
+
+        /// <summary>
+        /// The content parameters of the query: parameters[name]=value.
+        /// </summary>
+        private static Dictionary<string, string> Parameters(HttpContext context) =>
+            context.Request.Query.Where(q => q.Key.StartsWith("parameters[") && q.Key.EndsWith("]"))
+                .ToDictionary(q => q.Key.Substring("parameters[".Length, q.Key.Length - "parameters[".Length - 1), q => q.Value.ToString());
+
+        private static IResult NotSupported(HttpContext context) =>
+            Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "ContentAddressNotSupported",
+                $"No content is at {context.Request.Query["Path"]} with these parameters.");
+    }
+}

@@ -1,0 +1,109 @@
+// Stand-in for the app's servers: the catalog of routes (routes.json), workouts (workouts.json) and
+// events (events.json), which content pages and tiles refer to by id. A route's distance, climb,
+// slope, start and simplified line are computed from its geometry file on the CDN; a workout's
+// duration, training stress and intensity from its intervals; an event starts the given number of
+// hours after the server's start, on a route of the catalog, with the riders registered for it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using SoldeTia.Bff.Model.Response;
+
+namespace BackendStandIn
+{
+    public sealed partial class ServerState
+    {
+        private const int SimplifiedGeometryPoints = 24;
+
+        public List<RouteDetailContractData> Routes { get; private set; }
+
+        public List<WorkoutDetailContractData> Workouts { get; private set; }
+
+        public List<CatalogEvent> Events { get; private set; }
+
+        private void SeedCatalog()
+        {
+            Routes = Seed<List<RouteDetailContractData>>("routes.json");
+            foreach (var route in Routes)
+                MeasureRoute(route);
+
+            Workouts = Seed<List<WorkoutDetailContractData>>("workouts.json");
+            foreach (var workout in Workouts)
+            {
+                workout.Duration = workout.Intervals.Sum(i => i.Duration);
+                var stress = workout.Intervals.Sum(i => i.Duration / 3600.0 * Math.Pow(Intensity(i), 2) * 100);
+                workout.Tss = (int)Math.Round(stress);
+                workout.IntensityFactor = workout.Duration > 0 ? Math.Round(Math.Sqrt(stress / (workout.Duration / 3600.0) / 100), 2) : 0;
+            }
+
+            var start = DateTime.UtcNow;
+            Events = Seed<List<CatalogEvent>>("events.json");
+            foreach (var item in Events)
+            {
+                item.StartDateTime = new DateTime(start.Ticks - start.Ticks % TimeSpan.TicksPerMinute, DateTimeKind.Utc).AddHours(item.StartsInHours);
+                var route = Routes.First(r => r.Id == item.Route.Id);
+                item.Route = new EventRouteData
+                {
+                    Id = route.Id, Name = route.Name, DistanceMeters = route.DistanceMeters, AscendedMeters = route.AscendedMeters,
+                    Thumbnail = route.Thumbnail, CoinsForCompletion = route.CoinsForCompletion, SimplifiedGeometryPoints = route.SimplifiedGeometryPoints,
+                    AvailableVideoGenerations = route.VideoGenerations?.Select(g => g.Generation).ToHashSet() ?? new HashSet<int>()
+                };
+            }
+        }
+
+        /// <summary>
+        /// An interval's effort as a share of the FTP (a ramp at its middle).
+        /// </summary>
+        private static double Intensity(WorkoutSegment interval) =>
+            (interval.PrimaryIntervalType == WorkoutIntervalType.Ramp ? (interval.PrimaryStart + interval.PrimaryEnd) / 2 : interval.PrimaryValue) / 100;
+
+        private void MeasureRoute(RouteDetailContractData route)
+        {
+            if (route.GeometryJsonUrl == null || !route.GeometryJsonUrl.StartsWith(CdnUrl.ToString()))
+                return;
+            using var file = JsonDocument.Parse(File.ReadAllText(Path.Combine(DataFolder, "Cdn", route.GeometryJsonUrl.Substring(CdnUrl.ToString().Length))));
+            var points = file.RootElement.GetProperty("geometry").EnumerateArray().Select(p => new RouteGeometryPointContractData
+            {
+                Latitude = p.GetProperty("latitude").GetDouble(), Longitude = p.GetProperty("longitude").GetDouble(),
+                Distance = p.GetProperty("distance").GetDouble(), Altitude = p.GetProperty("altitude").GetDouble()
+            }).ToList();
+            var steps = points.Zip(points.Skip(1), (a, b) => (Length: b.Distance - a.Distance, Rise: b.Altitude - a.Altitude)).Where(s => s.Length > 0).ToList();
+            route.DistanceMeters = points.Last().Distance;
+            route.AscendedMeters = Math.Round(steps.Sum(s => Math.Max(0, s.Rise)));
+            route.Slope = new RouteSlopeContractData
+            {
+                AvgPercent = Math.Round(100 * steps.Sum(s => Math.Max(0, s.Rise)) / route.DistanceMeters, 1),
+                MaxPercent = Math.Round(steps.Select(s => 100 * s.Rise / s.Length).DefaultIfEmpty(0).Max(), 1)
+            };
+            route.StartLocation = new RouteLocationContractData { Latitude = points[0].Latitude, Longitude = points[0].Longitude };
+            var every = Math.Max(1, (points.Count - 1) / (SimplifiedGeometryPoints - 1));
+            route.SimplifiedGeometryPoints = points.Where((_, index) => index % every == 0 || index == points.Count - 1).ToArray();
+        }
+
+        /// <summary>
+        /// The country of the route the ride was on.
+        /// </summary>
+        private string CountryOfRide(Ride ride) => Routes.FirstOrDefault(r => r.Id == ride.RouteId)?.CountryCodeIso;
+
+        /// <summary>
+        /// Where an event is now: upcoming until 15 minutes before its start, then warming up,
+        /// active for as long as the slowest lap time allows (an hour a lap), then finished.
+        /// </summary>
+        public static EventStatus EventStatusAt(CatalogEvent item, DateTime now) =>
+            now < item.StartDateTime.AddMinutes(-15) ? EventStatus.Upcoming
+            : now < item.StartDateTime ? EventStatus.WarmUp
+            : now < item.StartDateTime.AddHours(Math.Max(1, item.Laps)) ? EventStatus.Active
+            : EventStatus.Finished;
+    }
+
+    /// <summary>
+    /// An event of the catalog: starts StartsInHours after the server's start; Registered holds the
+    /// ids of the riders registered for it.
+    /// </summary>
+    public sealed class CatalogEvent : EventDetailContractData
+    {
+        public double StartsInHours { get; set; }
+        public List<string> Registered { get; set; } = new List<string>();
+    }
+}

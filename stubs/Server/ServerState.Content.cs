@@ -1,0 +1,158 @@
+// Stand-in for the app's servers: the content pages (content.json), a tree of composite containers
+// (pages, swimlanes, grids) at their addresses. A composite's items refer to the catalog's routes,
+// workouts and events by id; each is served as a tile computed from the catalog and the rider (an
+// event's status and registration, a route's riders online). A page lists its child composites by
+// address only, and the app loads each by that address; a composite gives its first PageSize
+// tiles and the app loads more by offset.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Event;
+using SoldeTia.Bff.Model.Content.Response.Route;
+using SoldeTia.Bff.Model.Content.Response.Workout;
+
+namespace BackendStandIn
+{
+    public sealed partial class ServerState
+    {
+        private List<ContentPage> contentPages;
+
+        private void SeedContent() => contentPages = Seed<List<ContentPage>>("content.json");
+
+        /// <summary>
+        /// Gives the rider today's workout of the day: the catalog's workouts in turn, a day each.
+        /// </summary>
+        public void SyncWorkoutOfTheDay(Account rider)
+        {
+            lock (Gate)
+                rider.WorkoutOfTheDay = Workouts[(int)(DateTime.UtcNow.Date.Ticks / TimeSpan.TicksPerDay % Workouts.Count)].Id;
+        }
+
+        /// <summary>
+        /// The composite at the path whose parameters are all among the request's; null when no
+        /// page is there.
+        /// </summary>
+        public ContentPage ContentAt(string path, IReadOnlyDictionary<string, string> parameters)
+        {
+            IEnumerable<ContentPage> All(IEnumerable<ContentPage> pages) => pages.SelectMany(p => All(p.Containers).Prepend(p));
+            return All(contentPages).FirstOrDefault(p => p.Path == path
+                && p.Parameters.All(kv => parameters.TryGetValue(kv.Key, out var value) && string.Equals(value, kv.Value, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// A composite as the app reads it: its child composites by address, and its first tiles.
+        /// </summary>
+        public JsonObject ContentReply(ContentPage page, Account rider) => new JsonObject
+        {
+            ["Address"] = Node(page.Address),
+            ["CompositeContainerType"] = (int)page.CompositeContainerType,
+            ["MetaData"] = Node(page.MetaData),
+            ["Preload"] = page.Preload,
+            ["CanLoadMore"] = page.Items.Count > page.PageSize,
+            ["Containers"] = new JsonArray(page.Containers.Select(child => (JsonNode)new JsonObject
+            {
+                ["Address"] = Node(child.Address),
+                ["CompositeContainerType"] = (int)child.CompositeContainerType,
+                ["MetaData"] = Node(child.MetaData),
+                ["Preload"] = child.Preload,
+                ["CanLoadMore"] = child.Items.Count > child.PageSize,
+            }).Concat(Tiles(page, rider, 0, page.PageSize)).ToArray())
+        };
+
+        /// <summary>
+        /// The composite's tiles from the offset on, at most limit of them.
+        /// </summary>
+        public List<JsonNode> Tiles(ContentPage page, Account rider, int offset, int limit)
+        {
+            lock (Gate)
+                return page.Items.Skip(offset).Take(limit).Select(item => Tile(item, rider)).Where(t => t != null).ToList();
+        }
+
+        private JsonNode Tile(ContentItem item, Account rider)
+        {
+            var now = DateTime.UtcNow;
+            if (item.Route != null && Routes.FirstOrDefault(r => r.Id == item.Route) is { } route)
+                return DataContainer("RouteDetailScreen", "route-id", route.Id.ToString(), ContentEntityType.Route, new RouteTileViewModelContractData
+                {
+                    RouteId = route.Id, Name = route.Name, DistanceMeters = route.DistanceMeters, AscendedMeters = route.AscendedMeters,
+                    CoinsForCompletion = route.CoinsForCompletion, SimplifiedGeometryPoints = route.SimplifiedGeometryPoints, Thumbnail = route.Thumbnail,
+                    Rating = route.Rating, EstimatedTime = TimeSpan.FromSeconds(route.EstimatedTimeSeconds), SegmentsCount = route.Segments?.Count ?? 0,
+                    Flags = route.Flags ?? new List<string>(), Partner = route.Partners?.FirstOrDefault(), IsOfficialContent = route.IsOfficialContent,
+                    IsEnhanced = route.IsEnhanced, Accessibility = route.Accessibility, IsVideoRoute = route.IsVideoRoute,
+                    OnlineRidersCount = Accounts.Count(a => a.Status?.EntityId == route.Id.ToString() && a.Status.Status != "ONLINE" && a.Status.Status != "OFFLINE"),
+                    UserProgress = rider.Rides.Any(r => r.RouteId == route.Id) ? 1 : 0
+                });
+            var workoutId = item.WorkoutOfTheDay ? rider.WorkoutOfTheDay : item.Workout;
+            if (workoutId != null && Workouts.FirstOrDefault(w => w.Id == workoutId) is { } workout)
+                return DataContainer("WorkoutDetailScreen", "workout-id", workout.Id.ToString(), ContentEntityType.Workout, new WorkoutTileViewModelContractData
+                {
+                    Id = workout.Id, Name = workout.Name, Segments = workout.Intervals, Tss = workout.Tss, Rtl = workout.Rtl, Duration = workout.Duration,
+                    CoinsForCompletion = workout.CoinsForCompletion, Tags = workout.Tags, Partner = workout.Partners?.FirstOrDefault(),
+                    TaskCompleted = rider.Rides.Any(r => r.WorkoutId == workout.Id), RouteId = workout.SelectedRouteId
+                });
+            if (item.Event != null && Events.FirstOrDefault(e => e.Id == item.Event) is { } entry)
+                return DataContainer("EventDetailScreen", "event-id", entry.Id, ContentEntityType.Event, new EventTileViewModelContractData
+                {
+                    Id = entry.Id, Title = entry.Title, StartTimeUtc = entry.StartDateTime, Status = EventStatusAt(entry, now),
+                    IsUserRegistered = entry.Registered.Contains(rider.Uid), IsOfficial = entry.IsOfficial, Laps = entry.Laps,
+                    ParticipantsCount = entry.Registered.Count, Capacity = entry.Capacity, ImageUrl = entry.ImageUrl,
+                    CoinsForCompletion = entry.CoinsForCompletion, ExperienceForCompletion = entry.ExperienceForCompletion, Drafting = entry.Drafting,
+                    IsPasswordSecured = entry.IsPasswordSecured, IsPublic = entry.IsPublic, IsOnlySmartTrainers = entry.IsOnlySmartTrainers,
+                    Type = entry.Type, Route = entry.Route
+                });
+            return null;
+        }
+
+        private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data) => new JsonObject
+        {
+            ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
+            ["EntityType"] = (int)entityType,
+            ["DataContainerType"] = (int)ContentDataContainerType.Tile,
+            ["Data"] = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json)
+        };
+
+        private static JsonNode Node<T>(T value) => JsonSerializer.SerializeToNode(value, Replies.Json);
+    }
+
+    public sealed partial class Account
+    {
+        /// <summary>
+        /// The workout of the day the rider was last given, by id.
+        /// </summary>
+        public int? WorkoutOfTheDay { get; set; }
+    }
+
+    /// <summary>
+    /// A composite container of content.json: its address, kind (0 page, 1 swimlane, 2 grid),
+    /// metadata (title, presentation style…), whether the app loads it at once, its child
+    /// composites and its items, and how many tiles one load gives.
+    /// </summary>
+    public sealed class ContentPage
+    {
+        public string Path { get; set; }
+        public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+        public ContentCompositeContainerType CompositeContainerType { get; set; }
+        public CompositeContainerMetaData MetaData { get; set; }
+        public bool Preload { get; set; }
+        public int PageSize { get; set; } = 10;
+        public List<ContentPage> Containers { get; set; } = new List<ContentPage>();
+        public List<ContentItem> Items { get; set; } = new List<ContentItem>();
+
+        public ContentAddress Address => new ContentAddress { Path = Path, Parameters = Parameters };
+    }
+
+    /// <summary>
+    /// An item of a composite: a route, workout or event of the catalog, by id, or the rider's
+    /// workout of the day.
+    /// </summary>
+    public sealed class ContentItem
+    {
+        public int? Route { get; set; }
+        public int? Workout { get; set; }
+        public string Event { get; set; }
+        public bool WorkoutOfTheDay { get; set; }
+    }
+}

@@ -1,0 +1,51 @@
+using System.Threading;
+using Caliburn.Micro;
+using Sydenor.Backend.Auth;
+using Sydenor.Backend.Career;
+using Sydenor.Backend.User;
+using Xunit;
+using static Sydenor.Tests.Server.StandInServer;
+
+namespace Sydenor.Tests.Server
+{
+    /// <summary>
+    /// The signed-in rider against the backend stand-in: the data the app loads after a sign-in,
+    /// and the profile the app changes.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class SignedInUserTests : System.IDisposable
+    {
+        private readonly StandInServer server = new StandInServer();
+
+        public void Dispose() => server.Dispose();
+
+        [Fact]
+        public void ASignInThroughTheAppsContainerEndsWithEveryMandatoryLoaderASuccess()
+        {
+            var anna = server.Host.State.AccountByEmail("anna@example.com");
+            server.StartApp();
+
+            OnLoop(() => IoC.Get<ILoginManager>().LoginByCustomToken(server.Host.State.IssueCustomToken(anna)));
+            var loaded = OnLoop(() => IoC.Get<UserContainer>().MandatoryDataInit(CancellationToken.None));
+
+            Assert.True(loaded);
+            Assert.Equal(anna.Experience, IoC.Get<CareerManager>().GetCareerInfo().ExperienceOverall);
+            Assert.False(server.Logged(":" + server.Host.Urls["BffApiUrl"].Port + " GET", "(not served)"));
+        }
+
+        [Fact]
+        public void AProfileChangeTheAppSendsComesBackOnTheNextRead()
+        {
+            var ben = server.Host.State.AccountByEmail("ben@example.com");
+            var profiles = server.NewProfileManager();
+            OnLoop(() => server.NewLoginManager(profiles).LoginByCustomToken(server.Host.State.IssueCustomToken(ben)));
+
+            profiles.Save(user => user.WithWeight(76.5).WithLanguage("de"));
+            OnLoopUntil(() => server.Logged("POST /users -> 200"));
+
+            var next = OnLoop(() => server.NewProfileManager().GetUserAsync());
+            Assert.Equal(76.5f, next.Weight);
+            Assert.Equal("de", next.LanguageCode);
+        }
+    }
+}
