@@ -174,6 +174,6 @@ namespace BackendStandIn
         /// ServerHost.SignedInRoutes answer a request without one before the handler runs).
         /// </summary>
         public static ValueTask<Account> BindAsync(HttpContext context) =>
-            ValueTask.FromResult(context.RequestServices.GetRequiredService<ServerState>().SignedIn(context));
+            ValueTask.FromResult(context.RequestServices.GetRequiredService<ServerHost>().State.SignedIn(context));
     }
 }

@@ -1,6 +1,5 @@
 using System.Threading;
 using Caliburn.Micro;
-using Sydenor.Backend.Auth;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.User;
 using Xunit;
@@ -23,14 +22,14 @@ namespace Sydenor.Tests.Server
         public void ASignInThroughTheAppsContainerEndsWithEveryMandatoryLoaderASuccess()
         {
             var anna = server.Host.State.AccountByEmail("anna@example.com");
-            server.StartApp();
+            var login = server.StartApp();
 
-            OnLoop(() => IoC.Get<ILoginManager>().LoginByCustomToken(server.Host.State.IssueCustomToken(anna)));
+            OnLoop(() => login.LoginByCustomToken(server.Host.State.IssueCustomToken(anna)));
             var loaded = OnLoop(() => IoC.Get<UserContainer>().MandatoryDataInit(CancellationToken.None));
 
             Assert.True(loaded);
             Assert.Equal(anna.Experience, IoC.Get<CareerManager>().GetCareerInfo().ExperienceOverall);
-            Assert.False(server.Logged(":" + server.Host.Urls["BffApiUrl"].Port + " GET", "(not served)"));
+            Assert.False(server.Logged("(not served)"));
         }
 
         [Fact]
@@ -41,7 +40,7 @@ namespace Sydenor.Tests.Server
             OnLoop(() => server.NewLoginManager(profiles).LoginByCustomToken(server.Host.State.IssueCustomToken(ben)));
 
             profiles.Save(user => user.WithWeight(76.5).WithLanguage("de"));
-            OnLoopUntil(() => server.Logged("POST /users -> 200"));
+            RunUntil(() => server.Logged("POST /users -> 200"));
 
             var next = OnLoop(() => server.NewProfileManager().GetUserAsync());
             Assert.Equal(76.5f, next.Weight);

@@ -44,7 +44,7 @@ namespace Sydenor.Tests.Server
             EngineLoop.SetDataFolder(Path.Combine(Path.GetTempPath(), "sydenor-tests-" + Guid.NewGuid().ToString("N")));
             var urls = ServerHost.ReadIni(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "sydenor.ini"))
                 .ToDictionary(s => s.Key, s => new UriBuilder(s.Value) { Port = 0 }.Uri);
-            Host = ServerHost.StartAsync(urls, Path.Combine(AppContext.BaseDirectory, "Data"), 0, line => { lock (Log) Log.Add(line); })
+            Host = ServerHost.StartAsync(urls, Path.Combine(AppContext.BaseDirectory, "Data"), 0, 0, line => { lock (Log) Log.Add(line); })
                 .GetAwaiter().GetResult();
             AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
 
@@ -100,18 +100,55 @@ namespace Sydenor.Tests.Server
         /// <summary>
         /// The app's own container, built as the start builds it (the engine's SystemConfig call,
         /// then AppBootstrapper's), with the settings pointed at this server; IoC then resolves the
-        /// app's services. Dispose releases the single-instance lock it takes.
+        /// app's services. Dispose signs the user out (which stops the user's devices and hubs)
+        /// and releases the single-instance lock the start takes.
         /// </summary>
-        public void StartApp()
+        public ILoginManager StartApp()
         {
             AppBootstrapper.SystemConfig();
-            appStarted = true;
             AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
             I18nUtils.Init();
             new AppBootstrapper().Initialize();
+            return appLogin = IoC.Get<ILoginManager>();
         }
 
-        private bool appStarted;
+        private ILoginManager appLogin;
+
+        /// <summary>
+        /// Another start of the program signed in with the account, as the deep link signs in (a
+        /// custom token of the server exchanged for the tokens): its own token service and messenger.
+        /// </summary>
+        public (SydenorOAuthTokenService Tokens, EventAggregator Messenger) SignIn(string email)
+        {
+            var messenger = new EventAggregator();
+            var tokens = new SydenorOAuthTokenService(messenger, new RealDateTimeProvider(), new JwtTokenDataProvider(), Clients, TokenData);
+            tokens.SetUserToken(OnLoop(() => tokens.ExchangeCustomToken(Host.State.IssueCustomToken(Host.State.AccountByEmail(email)))));
+            return (tokens, messenger);
+        }
+
+        /// <summary>
+        /// Whether a line of the server's log holds the text.
+        /// </summary>
+        public bool Logged(string text)
+        {
+            lock (Log)
+                return Log.Any(line => line.Contains(text));
+        }
+
+        /// <summary>
+        /// Runs frames of the engine loop until done says so.
+        /// </summary>
+        public static void RunUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(30))
+                    throw new TimeoutException("The awaited state did not come within 30 s.");
+                EngineLoop.RunFrame();
+                Thread.Sleep(5);
+            }
+        }
 
         /// <summary>
         /// Runs the work on the engine loop's thread, as the program runs a sign-in, with frames until
@@ -132,29 +169,13 @@ namespace Sydenor.Tests.Server
             return task.GetAwaiter().GetResult();
         }
 
-        /// <summary>
-        /// Whether the server's request log has a line holding all the given parts.
-        /// </summary>
-        public bool Logged(params string[] parts)
-        {
-            lock (Log)
-                return Log.Exists(line => parts.All(line.Contains));
-        }
-
-        /// <summary>
-        /// Runs frames of the engine loop until the condition holds (at most 30 s).
-        /// </summary>
-        public static void OnLoopUntil(Func<bool> condition) => OnLoop(async () =>
-        {
-            while (!condition())
-                await Task.Delay(10);
-            return true;
-        });
-
         public void Dispose()
         {
-            if (appStarted)
+            if (appLogin != null)
+            {
+                appLogin.Logout();
                 WindowsAppSingleton.StopAsSingletonApp();
+            }
             Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
     }
