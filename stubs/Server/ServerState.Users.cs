@@ -18,6 +18,11 @@ namespace BackendStandIn
     {
         private AllUserZonesContractData zoneShares;
 
+        /// <summary>
+        /// Work statistics are in kilocalories, as the app reads them.
+        /// </summary>
+        public const double KilojoulesPerKilocalorie = 4.184;
+
         private void SeedUsers()
         {
             zoneShares = Seed<AllUserZonesContractData>("zones.json");
@@ -74,16 +79,14 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The FTP estimated from the rider's rides: 95 % of the best average power held for 20
-        /// minutes or more; with no such ride, the estimate kept for the rider.
+        /// The FTP estimated for the rider: the estimate kept for the rider (else the FTP), raised to
+        /// 95 % of the best average power of a ride of 20 minutes or more.
         /// </summary>
         public double EstimatedFtp(Account rider)
         {
             lock (Gate)
-            {
-                var longRides = rider.Rides.Where(r => r.DurationSeconds >= 20 * 60).ToList();
-                return longRides.Count > 0 ? Math.Round(longRides.Max(r => r.AvgPowerWatts) * 0.95) : rider.EstimatedFtp ?? rider.Profile.Ftp;
-            }
+                return Math.Max(rider.EstimatedFtp ?? rider.Profile.Ftp,
+                    Math.Round(rider.Rides.Where(r => r.DurationSeconds >= 20 * 60).Select(r => r.AvgPowerWatts).DefaultIfEmpty(0).Max() * 0.95));
         }
 
         /// <summary>
@@ -159,7 +162,7 @@ namespace BackendStandIn
                         new() { Type = StatisticType.Distance, Title = "Distance", Value = (float)distance },
                         new() { Type = StatisticType.Ascent, Title = "Climb", Value = (float)list.Sum(r => r.AscendedMeters) },
                         new() { Type = StatisticType.Duration, Title = "Time", Value = (float)duration },
-                        new() { Type = StatisticType.Energy, Title = "Energy", Value = (float)energy },
+                        new() { Type = StatisticType.Energy, Title = "Energy", Value = (float)Math.Round(energy / KilojoulesPerKilocalorie) },
                         new() { Type = StatisticType.Power, Title = "Average power", Value = duration > 0 ? (float)(list.Sum(r => r.AvgPowerWatts * r.DurationSeconds) / duration) : 0 },
                         new() { Type = StatisticType.Speed, Title = "Average speed", Value = duration > 0 ? (float)(distance / duration) : 0 },
                         new() { Type = StatisticType.Count, Title = "Activities", Value = list.Count },
@@ -359,6 +362,6 @@ namespace BackendStandIn
         /// The food energy a rider burns for the work done: a body turns about a quarter of it into
         /// work, which makes a kilocalorie burnt per kilojoule of work, near enough.
         /// </summary>
-        public static double Kilocalories(double kilojoules) => Math.Round(kilojoules / 4.184 / 0.24);
+        public static double Kilocalories(double kilojoules) => Math.Round(kilojoules / ServerState.KilojoulesPerKilocalorie / 0.24);
     }
 }

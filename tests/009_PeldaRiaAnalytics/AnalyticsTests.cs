@@ -19,6 +19,7 @@ using Xunit;
 
 namespace Sydenor.Tests.Analytics
 {
+    [Collection("EngineLoop")]
     public class AnalyticsTests
     {
         [Fact]
