@@ -71,6 +71,18 @@ namespace BackendStandIn
         public IEndpointRouteBuilder Routes(string service) => routes[service];
 
         /// <summary>
+        /// The routes of one service that serve a signed-in rider: a handler takes the rider as an
+        /// Account parameter, and a request without a valid access token is answered with a 401.
+        /// </summary>
+        public IEndpointRouteBuilder SignedInRoutes(string service)
+        {
+            var group = routes[service].MapGroup("");
+            group.AddEndpointFilter(async (context, next) =>
+                State.SignedIn(context.HttpContext) == null ? Replies.NotSignedIn(context.HttpContext) : await next(context));
+            return group;
+        }
+
+        /// <summary>
         /// The services of a sydenor.ini: each key whose value is an http address on this machine.
         /// </summary>
         public static Dictionary<string, Uri> ReadIni(string path)
@@ -119,7 +131,7 @@ namespace BackendStandIn
             ServerHost host = null;
             builder.Services.AddSingleton(_ => host);
 
-            host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder), log);
+            host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder, urls["CdnUrl"]), log);
             host.app.Use(host.LogRequest);
             foreach (var url in urls)
                 host.routes[url.Key] = host.app.MapGroup("").RequireHost("*:" + url.Value.Port);

@@ -3,21 +3,28 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using BackendStandIn;
 using Caliburn.Micro;
+using SoldeTia.Bff.Client;
 using Sydenor.Backend;
 using Sydenor.Backend.Auth;
 using Sydenor.Backend.Auth.AuthService;
+using Sydenor.Backend.Cache.Common;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Http;
+using Sydenor.Backend.Http.Bff;
 using Sydenor.Backend.Jwt;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Logging.Metrics.Common;
+using Sydenor.Backend.PlatformSpecific.Windows;
 using Sydenor.Backend.Storage;
 using Sydenor.Backend.Settings;
+using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
+using Sydenor.Backend.User.Basic;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Http.Core;
@@ -47,6 +54,10 @@ namespace Sydenor.Tests.Server
             Tokens = new SydenorOAuthTokenService(Messenger, new RealDateTimeProvider(), new JwtTokenDataProvider(), Clients, TokenData);
             Cancellation = new CancellationManager(new CancellationSourceProvider());
             Requests = new HttpRequestManager(Clients, Tokens, Cancellation, config);
+            // The BFF clients' options as the app's container makes them (ContainerConfigurer's).
+            BffOptions = (BffClientOptions)typeof(UserContainer).Assembly.GetType("Sydenor.ContainerConfigurer")
+                .GetMethod("CreateBffOptions", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            Bff = new BffHttpExecutor(Requests, Tokens);
             var services = new Dictionary<Type, object>
             {
                 [typeof(IEventAggregator)] = Messenger,
@@ -68,16 +79,40 @@ namespace Sydenor.Tests.Server
         public SydenorOAuthTokenService Tokens { get; }
         public CancellationManager Cancellation { get; }
         public HttpRequestManager Requests { get; }
+        public BffClientOptions BffOptions { get; }
+        public BffHttpExecutor Bff { get; }
 
         /// <summary>
-        /// The app's login manager on this data folder, as one start of the program has it. The
-        /// user's profile is the one the token names (the profile's own request is another area's),
-        /// and the user's container is not built.
+        /// The app's profile manager over the server's /users, with caches of its own.
         /// </summary>
-        public LoginManager NewLoginManager() =>
+        public BasicUserProfileManager NewProfileManager() =>
+            new BasicUserProfileManager(BffClientFactory.CreateUserClient(Bff, BffOptions), new RealDateTimeProvider(),
+                new BasicSydenorCacheBuilderFactory(Cancellation, new RealDateTimeProvider(), new DummyMetricManager()));
+
+        /// <summary>
+        /// The app's login manager on this data folder, as one start of the program has it, with
+        /// the app's profile manager (a new one unless given); the user's container is not built.
+        /// </summary>
+        public LoginManager NewLoginManager(IUserProfileManager profiles = null) =>
             new LoginManager(new AppSettingsManager(Messenger), Fake.Of<IUserContainer>(), Fake.Of<ILoggingManager>(), Tokens,
-                Requests, Cancellation, Messenger, null, TokenData, Fake.Of<IUserProfileManager>(("InitAsync", _ =>
-                    Task.FromResult(Fake.Of<IUserProfile>(("get_FirebaseUid", _ => Tokens.FirebaseUid))))));
+                Requests, Cancellation, Messenger, null, TokenData, profiles ?? NewProfileManager());
+
+        /// <summary>
+        /// The app's own container, built as the start builds it (the engine's SystemConfig call,
+        /// then AppBootstrapper's), with the settings pointed at this server; IoC then resolves the
+        /// app's services. Dispose signs the user out (which stops the user's devices and hubs)
+        /// and releases the single-instance lock the start takes.
+        /// </summary>
+        public ILoginManager StartApp()
+        {
+            AppBootstrapper.SystemConfig();
+            AppConfig.LoadForTests(string.Join("\n", Host.Urls.Select(s => $"{s.Key} = {s.Value}")));
+            I18nUtils.Init();
+            new AppBootstrapper().Initialize();
+            return appLogin = IoC.Get<ILoginManager>();
+        }
+
+        private ILoginManager appLogin;
 
         /// <summary>
         /// Another start of the program signed in with the account, as the deep link signs in (a
@@ -134,6 +169,14 @@ namespace Sydenor.Tests.Server
             return task.GetAwaiter().GetResult();
         }
 
-        public void Dispose() => Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        public void Dispose()
+        {
+            if (appLogin != null)
+            {
+                appLogin.Logout();
+                WindowsAppSingleton.StopAsSingletonApp();
+            }
+            Host.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
     }
 }
