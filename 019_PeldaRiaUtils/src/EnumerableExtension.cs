@@ -40,7 +40,7 @@ namespace PeldaRia.Utils
         }
 
         /// <summary>
-        /// The first element with the largest key; an empty sequence throws.
+        /// The first element with the largest key; an empty sequence gives the default value.
         /// </summary>
         public static TSource MaxBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
@@ -48,7 +48,7 @@ namespace PeldaRia.Utils
         }
 
         /// <summary>
-        /// The first element with the smallest key; an empty sequence throws.
+        /// The first element with the smallest key; an empty sequence gives the default value.
         /// </summary>
         public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
@@ -61,7 +61,7 @@ namespace PeldaRia.Utils
             using var e = source.GetEnumerator();
             if (!e.MoveNext())
             {
-                throw new InvalidOperationException("Sequence contains no elements");
+                return default;
             }
 
             var best = e.Current;

@@ -26,9 +26,12 @@ namespace PeldaRia.Utils
             }
         }
 
+        /// <summary>
+        /// The file's bytes; null when there is no such file (yet).
+        /// </summary>
         public static byte[] ReadAllBytes(string path)
         {
-            return File.ReadAllBytes(path);
+            return File.Exists(path) ? File.ReadAllBytes(path) : null;
         }
 
         public static string ReadAllText(string path)

@@ -1,8 +1,10 @@
 // Stand-in for the app's servers: the catalog of routes (routes.json), workouts (workouts.json) and
-// events (events.json), which content pages and tiles refer to by id. A route's distance, climb,
-// slope, start and simplified line are computed from its geometry file on the CDN; a workout's
-// duration, training stress and intensity from its intervals; an event starts the given number of
-// hours after the server's start, on a route of the catalog, with the riders registered for it.
+// events (events.json), which content pages and tiles refer to by id, with the tags of routes and
+// workouts (tags.json) and their official collections (collections.json). A route's distance,
+// climb, slope, start, simplified line and its segments' length and climb are computed from its
+// geometry file on the CDN; a workout's duration, training stress and intensity from its
+// intervals (also for a workout a rider imports); an event starts the given number of hours after
+// the server's start, on a route of the catalog, with the riders registered for it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,26 +18,27 @@ namespace BackendStandIn
     {
         private const int SimplifiedGeometryPoints = 24;
 
-        public List<RouteDetailContractData> Routes { get; private set; }
+        public List<CatalogRoute> Routes { get; private set; }
 
-        public List<WorkoutDetailContractData> Workouts { get; private set; }
+        public List<CatalogWorkout> Workouts { get; private set; }
+
+        public CatalogTags Tags { get; private set; }
+
+        public CatalogCollections Collections { get; private set; }
 
         public List<CatalogEvent> Events { get; private set; }
 
         private void SeedCatalog()
         {
-            Routes = Seed<List<RouteDetailContractData>>("routes.json");
+            Routes = Seed<List<CatalogRoute>>("routes.json");
             foreach (var route in Routes)
                 MeasureRoute(route);
 
-            Workouts = Seed<List<WorkoutDetailContractData>>("workouts.json");
+            Workouts = Seed<List<CatalogWorkout>>("workouts.json");
             foreach (var workout in Workouts)
-            {
-                workout.Duration = workout.Intervals.Sum(i => i.Duration);
-                var stress = workout.Intervals.Sum(i => i.Duration / 3600.0 * Math.Pow(Intensity(i), 2) * 100);
-                workout.Tss = (int)Math.Round(stress);
-                workout.IntensityFactor = workout.Duration > 0 ? Math.Round(Math.Sqrt(stress / (workout.Duration / 3600.0) / 100), 2) : 0;
-            }
+                MeasureWorkout(workout);
+            Tags = Seed<CatalogTags>("tags.json");
+            Collections = Seed<CatalogCollections>("collections.json");
 
             var start = DateTime.UtcNow;
             Events = Seed<List<CatalogEvent>>("events.json");
@@ -50,6 +53,18 @@ namespace BackendStandIn
                     AvailableVideoGenerations = route.VideoGenerations?.Select(g => g.Generation).ToHashSet() ?? new HashSet<int>()
                 };
             }
+        }
+
+        /// <summary>
+        /// A workout's duration, training stress (hours times the square of the effort, times 100)
+        /// and intensity, from its intervals.
+        /// </summary>
+        private static void MeasureWorkout(WorkoutDetailContractData workout)
+        {
+            workout.Duration = workout.Intervals.Sum(i => i.Duration);
+            var stress = workout.Intervals.Sum(i => i.Duration / 3600.0 * Math.Pow(Intensity(i), 2) * 100);
+            workout.Tss = (int)Math.Round(stress);
+            workout.IntensityFactor = workout.Duration > 0 ? Math.Round(Math.Sqrt(stress / (workout.Duration / 3600.0) / 100), 2) : 0;
         }
 
         /// <summary>
@@ -79,6 +94,13 @@ namespace BackendStandIn
             route.StartLocation = new RouteLocationContractData { Latitude = points[0].Latitude, Longitude = points[0].Longitude };
             var every = Math.Max(1, (points.Count - 1) / (SimplifiedGeometryPoints - 1));
             route.SimplifiedGeometryPoints = points.Where((_, index) => index % every == 0 || index == points.Count - 1).ToArray();
+            foreach (var segment in route.Segments ?? new List<RouteSegmentInfoContractData>())
+            {
+                double AltitudeAt(double distance) => points.Last(p => p.Distance <= distance).Altitude;
+                segment.DistanceMeters = segment.EndPointDistanceMeters - segment.StartPointDistanceMeters;
+                segment.ElevationMeters = Math.Round(AltitudeAt(segment.EndPointDistanceMeters) - AltitudeAt(segment.StartPointDistanceMeters), 1);
+                segment.AverageGrade = Math.Round(100 * segment.ElevationMeters / segment.DistanceMeters, 1);
+            }
         }
 
         /// <summary>
@@ -95,6 +117,54 @@ namespace BackendStandIn
             : now < item.StartDateTime ? EventStatus.WarmUp
             : now < item.StartDateTime.AddHours(Math.Max(1, item.Laps)) ? EventStatus.Active
             : EventStatus.Finished;
+    }
+
+    /// <summary>
+    /// A route of the catalog: its tags (slugs of tags.json's route tags) and when it was
+    /// published.
+    /// </summary>
+    public sealed class CatalogRoute : RouteDetailContractData
+    {
+        public List<string> Tags { get; set; } = new List<string>();
+        public DateTime PublishedAt { get; set; }
+    }
+
+    /// <summary>
+    /// A workout of the catalog: an official one (Owner null), or one a rider imported (Owner
+    /// is the rider's id), which only its owner finds unless it is public; Created tells the
+    /// newest apart.
+    /// </summary>
+    public sealed class CatalogWorkout : WorkoutDetailContractData
+    {
+        public string Owner { get; set; }
+        public DateTime Created { get; set; }
+    }
+
+    /// <summary>
+    /// tags.json: the tag groups of routes and of workouts.
+    /// </summary>
+    public sealed class CatalogTags
+    {
+        public List<TagsContractData> Routes { get; set; }
+        public List<TagsContractData> Workouts { get; set; }
+    }
+
+    /// <summary>
+    /// collections.json: the official collections of routes and of workouts, their items by id.
+    /// </summary>
+    public sealed class CatalogCollections
+    {
+        public List<CatalogCollection> Routes { get; set; }
+        public List<CatalogCollection> Workouts { get; set; }
+    }
+
+    public sealed class CatalogCollection
+    {
+        public string Slug { get; set; }
+        public string Name { get; set; }
+        public string CollectionType { get; set; }
+        public string Description { get; set; }
+        public List<int> Items { get; set; } = new List<int>();
     }
 
     /// <summary>

@@ -28,7 +28,10 @@ namespace BackendStandIn
         public void SyncWorkoutOfTheDay(Account rider)
         {
             lock (Gate)
-                rider.WorkoutOfTheDay = Workouts[(int)(DateTime.UtcNow.Date.Ticks / TimeSpan.TicksPerDay % Workouts.Count)].Id;
+                {
+                var official = Workouts.Where(w => w.Owner == null).ToList();
+                rider.WorkoutOfTheDay = official[(int)(DateTime.UtcNow.Date.Ticks / TimeSpan.TicksPerDay % official.Count)].Id;
+            }
         }
 
         /// <summary>
@@ -75,24 +78,10 @@ namespace BackendStandIn
         {
             var now = DateTime.UtcNow;
             if (item.Route != null && Routes.FirstOrDefault(r => r.Id == item.Route) is { } route)
-                return DataContainer("RouteDetailScreen", "route-id", route.Id.ToString(), ContentEntityType.Route, new RouteTileViewModelContractData
-                {
-                    RouteId = route.Id, Name = route.Name, DistanceMeters = route.DistanceMeters, AscendedMeters = route.AscendedMeters,
-                    CoinsForCompletion = route.CoinsForCompletion, SimplifiedGeometryPoints = route.SimplifiedGeometryPoints, Thumbnail = route.Thumbnail,
-                    Rating = route.Rating, EstimatedTime = TimeSpan.FromSeconds(route.EstimatedTimeSeconds), SegmentsCount = route.Segments?.Count ?? 0,
-                    Flags = route.Flags ?? new List<string>(), Partner = route.Partners?.FirstOrDefault(), IsOfficialContent = route.IsOfficialContent,
-                    IsEnhanced = route.IsEnhanced, Accessibility = route.Accessibility, IsVideoRoute = route.IsVideoRoute,
-                    OnlineRidersCount = Accounts.Count(a => a.Status?.EntityId == route.Id.ToString() && a.Status.Status != "ONLINE" && a.Status.Status != "OFFLINE"),
-                    UserProgress = rider.Rides.Any(r => r.RouteId == route.Id) ? 1 : 0
-                });
+                return RouteTile(route, rider);
             var workoutId = item.WorkoutOfTheDay ? rider.WorkoutOfTheDay : item.Workout;
             if (workoutId != null && Workouts.FirstOrDefault(w => w.Id == workoutId) is { } workout)
-                return DataContainer("WorkoutDetailScreen", "workout-id", workout.Id.ToString(), ContentEntityType.Workout, new WorkoutTileViewModelContractData
-                {
-                    Id = workout.Id, Name = workout.Name, Segments = workout.Intervals, Tss = workout.Tss, Rtl = workout.Rtl, Duration = workout.Duration,
-                    CoinsForCompletion = workout.CoinsForCompletion, Tags = workout.Tags, Partner = workout.Partners?.FirstOrDefault(),
-                    TaskCompleted = rider.Rides.Any(r => r.WorkoutId == workout.Id), RouteId = workout.SelectedRouteId
-                });
+                return WorkoutTile(workout, rider);
             if (item.Event != null && Events.FirstOrDefault(e => e.Id == item.Event) is { } entry)
                 return DataContainer("EventDetailScreen", "event-id", entry.Id, ContentEntityType.Event, new EventTileViewModelContractData
                 {

@@ -345,7 +345,7 @@ namespace BackendStandIn
     /// A finished activity of a rider, on a route or a workout. A seeded ride gives DaysAgo in
     /// place of the time it finished.
     /// </summary>
-    public sealed class Ride
+    public sealed partial class Ride
     {
         public string Id { get; set; }
         public DateTime FinishedAt { get; set; }

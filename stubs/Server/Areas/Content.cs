@@ -1,5 +1,6 @@
 // Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
-// (the Path and parameters[name] of the query), more tiles of one by offset, and the sync of the
+// (the Path and parameters[name] of the query; the detail pages of routes and workouts and the
+// collections' pages are made from the catalog), more tiles of one by offset, and the sync of the
 // workout of the day, which a content item can show. An address with no content is answered with
 // the error the app reads as "address not supported".
 using System.Collections.Generic;
@@ -20,7 +21,10 @@ namespace BackendStandIn.Areas
             bff.MapGet("/content", (HttpContext context, Account rider, string path) =>
             {
                 var page = state.ContentAt(path, Parameters(context));
-                return page == null ? NotSupported(context) : Replies.Ok(state.ContentReply(page, rider));
+                if (page != null)
+                    return Replies.Ok(state.ContentReply(page, rider));
+                var detail = CatalogPage(state, path, Parameters(context), rider);
+                return detail == null ? NotSupported(context) : Replies.Ok(detail);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
             {
@@ -32,6 +36,22 @@ namespace BackendStandIn.Areas
                 state.SyncWorkoutOfTheDay(rider);
                 return Results.NoContent();
             });
+        }
+
+        /// <summary>
+        /// The pages the catalog makes: a route's or a workout's detail (by its id) and a
+        /// collection's page (by its slug and type); null for none.
+        /// </summary>
+        private static JsonObject CatalogPage(ServerState state, string path, Dictionary<string, string> parameters, Account rider)
+        {
+            int Id(string name) => int.TryParse(parameters.GetValueOrDefault(name), out var id) ? id : -1;
+            return path switch
+            {
+                "RouteDetailScreen" => state.Route(Id("route-id")) is { } route ? state.RouteDetailPage(route, rider) : null,
+                "WorkoutDetailScreen" => state.Workout(Id("workout-id"), rider) is { } workout ? state.WorkoutDetailPage(workout, rider) : null,
+                "CollectionDetailScreen" => state.CollectionPage(parameters, rider),
+                _ => null
+            };
         }
 
         /// <summary>

@@ -1,0 +1,334 @@
+// Stand-in for the app's servers: the workouts of the catalog as a rider sees them: the official
+// ones and those the rider imported (public ones of other riders too, where the search asks for
+// them): tiles with the deep link to the detail, the detail (with the rider's collections and the
+// route the rider chose for it), the detail page of the content, the search, the rider's own
+// collections, and the import of a workout file (.zwo XML, or .erg/.mrc text with minutes and
+// watts or percent of FTP), stored as the rider's private workout, which the rider may rename,
+// describe or delete.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Xml.Linq;
+using SoldeTia.Bff.Model.Basic;
+using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Workout;
+using SoldeTia.Bff.Model.Response;
+
+namespace BackendStandIn
+{
+    public sealed partial class ServerState
+    {
+        /// <summary>
+        /// A workout the rider may see: an official one, the rider's own, or (when others' are
+        /// asked for) a public one; null otherwise.
+        /// </summary>
+        public CatalogWorkout Workout(int id, Account rider, bool othersPublic = true)
+        {
+            lock (Gate)
+                return Workouts.FirstOrDefault(w => w.Id == id && Visible(w, rider, othersPublic));
+        }
+
+        private static bool Visible(CatalogWorkout workout, Account rider, bool othersPublic) =>
+            workout.Owner == null || workout.Owner == rider.Uid || othersPublic && workout.Access == WorkoutAccess.Public;
+
+        /// <summary>
+        /// The workout's tile with whether the rider rode it and the link to its detail.
+        /// </summary>
+        public JsonNode WorkoutTile(CatalogWorkout workout, Account rider) =>
+            DataContainer("WorkoutDetailScreen", "workout-id", workout.Id.ToString(), ContentEntityType.Workout, new WorkoutTileViewModelContractData
+            {
+                Id = workout.Id, Name = workout.Name, Segments = workout.Intervals, Tss = workout.Tss, Rtl = workout.Rtl, Duration = workout.Duration,
+                CoinsForCompletion = workout.CoinsForCompletion, Tags = workout.Tags, Partner = workout.Partners?.FirstOrDefault(),
+                TaskCompleted = rider.Rides.Any(r => r.WorkoutId == workout.Id), RouteId = RouteOfWorkout(workout, rider),
+                OnClickAction = new RemoteAppActionContractData { Type = RemoteAppActionType.Button, AppActionUrl = $"com.sydenor://show-workout-detail?workout-id={workout.Id}" }
+            });
+
+        private int RouteOfWorkout(CatalogWorkout workout, Account rider) => rider.WorkoutRoutes.TryGetValue(workout.Id, out var route) ? route : workout.SelectedRouteId;
+
+        /// <summary>
+        /// The workout's detail for the rider: the collections holding it, the route the rider
+        /// rides it on, with that route's detail.
+        /// </summary>
+        public WorkoutDetailContractData WorkoutDetail(CatalogWorkout workout, Account rider)
+        {
+            lock (Gate)
+            {
+                var detail = JsonSerializer.Deserialize<WorkoutDetailContractData>(JsonSerializer.Serialize<WorkoutDetailContractData>(workout, Replies.Json), Replies.Json);
+                detail.Collections = rider.WorkoutCollections.Where(c => c.Value.Contains(workout.Id)).Select(c => c.Key)
+                    .Concat(Collections.Workouts.Where(c => c.Items.Contains(workout.Id)).Select(c => c.Slug))
+                    .Concat(workout.Owner == rider.Uid ? new[] { "created" } : new string[0]).ToList();
+                detail.IsFavourite = detail.Collections.Contains(rider.Uid + "-favourite");
+                detail.SelectedRouteId = RouteOfWorkout(workout, rider);
+                detail.RecommendedRouteDetail = Route(detail.SelectedRouteId) is { } route ? RouteDetail(route, rider) : null;
+                return detail;
+            }
+        }
+
+        public List<WorkoutContractData> WorkoutOverviews(string ids, Account rider)
+        {
+            var wanted = (ids ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => int.TryParse(id, out var n) ? n : -1).ToList();
+            lock (Gate)
+                return Workouts.Where(w => (ids == null || wanted.Contains(w.Id)) && Visible(w, rider, ids != null))
+                    .Select(w => JsonSerializer.Deserialize<WorkoutContractData>(JsonSerializer.Serialize<WorkoutContractData>(w, Replies.Json), Replies.Json)).ToList();
+        }
+
+        /// <summary>
+        /// The workouts in the range asked for ("onlyOfficial", "ownedAndOfficial" or "public":
+        /// also other riders' public ones) whose name or description holds the text, within the
+        /// duration (seconds) and with every tag asked for; the newest imports first, then the
+        /// catalog's order.
+        /// </summary>
+        public SearchWrapperContractData SearchWorkouts(string text, int? minDuration, int? maxDuration, string range, string tags, int offset, int limit, Account rider)
+        {
+            var wanted = (tags ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            lock (Gate)
+            {
+                var found = Workouts.Where(w =>
+                        (range == "onlyOfficial" ? w.Owner == null : Visible(w, rider, range == "public"))
+                        && (string.IsNullOrWhiteSpace(text) || new[] { w.Name, w.Description }.Any(t => t?.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase) == true))
+                        && (minDuration == null || w.Duration >= minDuration) && (maxDuration == null || w.Duration <= maxDuration)
+                        && wanted.All(tag => w.Tags.Any(group => group.Tags.Any(t => t.Slug == tag))))
+                    .OrderByDescending(w => w.Created).ToList();
+                return new SearchWrapperContractData
+                {
+                    Items = found.Skip(offset).Take(limit).Select(w => JsonSerializer.Deserialize<ContentContractData>(WorkoutTile(w, rider), Replies.Json)).ToList(),
+                    TotalCount = found.Count,
+                    ResultsHeaderTitle = string.IsNullOrWhiteSpace(text) ? "Workouts" : $"Workouts for \"{text.Trim()}\""
+                };
+            }
+        }
+
+        /// <summary>
+        /// Adds and removes workouts of one of the rider's collections (its slug starts with the
+        /// rider's id); null when the collection is not the rider's.
+        /// </summary>
+        public WorkoutCollectionDetailContractData UpdateWorkoutCollection(Account rider, string slug, string[] add, string[] remove)
+        {
+            if (!slug.StartsWith(rider.Uid + "-"))
+                return null;
+            lock (Gate)
+            {
+                var items = rider.WorkoutCollections.TryGetValue(slug, out var existing) ? existing : rider.WorkoutCollections[slug] = new List<int>();
+                IEnumerable<int> Ids(string[] ids) => (ids ?? new string[0]).Select(id => int.TryParse(id, out var n) ? n : -1).Where(id => Workout(id, rider) != null);
+                items.RemoveAll(Ids(remove).Contains);
+                items.AddRange(Ids(add).Where(id => !items.Contains(id)).ToList());
+                return new WorkoutCollectionDetailContractData
+                {
+                    WorkoutCollection = new WorkoutCollectionContractData
+                    {
+                        Slug = slug, Name = slug.EndsWith("-favourite") ? "Favourites" : slug.Substring(rider.Uid.Length + 1),
+                        CollectionType = slug.EndsWith("-favourite") ? "Favorites" : "Custom", IsEditable = true, ItemsCount = items.Count
+                    },
+                    Workouts = WorkoutOverviews(string.Join(",", items), rider)
+                };
+            }
+        }
+
+        /// <summary>
+        /// The workouts of a collection by id: an official one, the rider's own (favourites…) or
+        /// "created" (the rider's imports); null for no such collection.
+        /// </summary>
+        public List<int> WorkoutCollectionItems(string slug, Account rider)
+        {
+            lock (Gate)
+                return slug == "created"
+                    ? Workouts.Where(w => w.Owner == rider.Uid).Select(w => w.Id).ToList()
+                    : Collections.Workouts.FirstOrDefault(c => c.Slug == slug)?.Items ?? rider.WorkoutCollections.GetValueOrDefault(slug)
+                      ?? (slug.StartsWith(rider.Uid + "-") ? new List<int>() : null);
+        }
+
+        /// <summary>
+        /// Reads a workout file and stores it as the rider's private workout; null when the file
+        /// holds no workout.
+        /// </summary>
+        public CatalogWorkout ImportWorkout(Account rider, string fileName, string content)
+        {
+            var (name, description, intervals) = fileName.EndsWith(".zwo", StringComparison.OrdinalIgnoreCase) ? ReadZwo(content) : ReadCourseFile(content);
+            if (intervals == null || intervals.Count == 0)
+                return null;
+            lock (Gate)
+            {
+                var workout = new CatalogWorkout
+                {
+                    Id = Workouts.Max(w => w.Id) + 1, Owner = rider.Uid, Created = DateTime.UtcNow, Access = WorkoutAccess.Private,
+                    Name = string.IsNullOrWhiteSpace(name) ? System.IO.Path.GetFileNameWithoutExtension(fileName) : name.Trim(),
+                    Description = description?.Trim() ?? "", WorkoutType = WorkoutType.Workout, Intervals = intervals,
+                    SelectedRouteId = Routes.First(r => !r.IsVideoRoute).Id, RouteCanBeChanged = true,
+                    CreatedBy = new CreatedByContractData { FirebaseUid = rider.Uid, UserName = rider.Profile.UserName },
+                    Tags = new List<TagsContractData>(), Partners = new List<PartnerContractData>(), Collections = new List<string>(), Instructions = new List<Instruction>()
+                };
+                MeasureWorkout(workout);
+                Workouts.Add(workout);
+                return workout;
+            }
+        }
+
+        /// <summary>
+        /// A .zwo file: XML with the name, description and the workout's steps (warm-up, steady
+        /// state, ramp, cool-down with power as a share of FTP, repeated on/off intervals, free ride).
+        /// </summary>
+        private static (string, string, List<WorkoutSegment>) ReadZwo(string content)
+        {
+            XElement root;
+            try
+            {
+                root = XElement.Parse(content);
+            }
+            catch (System.Xml.XmlException)
+            {
+                return (null, null, null);
+            }
+            float Number(XElement step, string name) =>
+                float.TryParse((string)step.Attribute(name), NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : 0;
+            var intervals = new List<WorkoutSegment>();
+            foreach (var step in root.Element("workout")?.Elements() ?? Enumerable.Empty<XElement>())
+            {
+                var duration = Number(step, "Duration");
+                switch (step.Name.LocalName)
+                {
+                    case "SteadyState":
+                        intervals.Add(Interval(duration, Number(step, "Power") * 100, Number(step, "Power") * 100, SegmentType.Ftp, WorkoutPhaseType.Training));
+                        break;
+                    case "Warmup":
+                    case "Ramp":
+                    case "Cooldown":
+                        var phase = step.Name.LocalName == "Warmup" ? WorkoutPhaseType.Warmup : step.Name.LocalName == "Cooldown" ? WorkoutPhaseType.Cooldown : WorkoutPhaseType.Training;
+                        intervals.Add(Interval(duration, Number(step, "PowerLow") * 100, Number(step, "PowerHigh") * 100, SegmentType.Ftp, phase));
+                        break;
+                    case "IntervalsT":
+                        for (var i = 0; i < Math.Max(1, Number(step, "Repeat")); i++)
+                        {
+                            intervals.Add(Interval(Number(step, "OnDuration"), Number(step, "OnPower") * 100, Number(step, "OnPower") * 100, SegmentType.Ftp, WorkoutPhaseType.Training));
+                            intervals.Add(Interval(Number(step, "OffDuration"), Number(step, "OffPower") * 100, Number(step, "OffPower") * 100, SegmentType.Ftp, WorkoutPhaseType.Training));
+                        }
+                        break;
+                    case "FreeRide":
+                        intervals.Add(new WorkoutSegment { Duration = duration, PrimaryIntervalType = WorkoutIntervalType.FreeRide, PrimaryPhaseType = WorkoutPhaseType.Training });
+                        break;
+                }
+            }
+            return ((string)root.Element("name"), (string)root.Element("description"), intervals.Where(i => i.Duration > 0).ToList());
+        }
+
+        /// <summary>
+        /// An .erg or .mrc file: a course header (DESCRIPTION, and the columns: MINUTES WATTS or
+        /// MINUTES PERCENT), then course data rows of minutes and a target; the target runs
+        /// linearly from one row to the next, so two rows at one time make a step.
+        /// </summary>
+        private static (string, string, List<WorkoutSegment>) ReadCourseFile(string content)
+        {
+            var lines = content.Split('\n').Select(l => l.Trim()).ToList();
+            int Index(string marker) => lines.FindIndex(l => l.Equals(marker, StringComparison.OrdinalIgnoreCase));
+            int header = Index("[COURSE HEADER]"), data = Index("[COURSE DATA]"), end = Index("[END COURSE DATA]");
+            if (header < 0 || data < header || end < data)
+                return (null, null, null);
+            var headerLines = lines.Skip(header + 1).Take(data - header - 1).ToList();
+            string Field(string name) => headerLines.Where(l => l.StartsWith(name, StringComparison.OrdinalIgnoreCase) && l.Contains('='))
+                .Select(l => l.Substring(l.IndexOf('=') + 1).Trim()).FirstOrDefault();
+            var type = headerLines.Any(l => l.Contains("PERCENT", StringComparison.OrdinalIgnoreCase)) ? SegmentType.Ftp : SegmentType.Power;
+            var rows = new List<(float Minutes, float Target)>();
+            foreach (var line in lines.Skip(data + 1).Take(end - data - 1).Where(l => l.Length > 0))
+            {
+                var cells = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (cells.Length < 2 || !float.TryParse(cells[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var minutes)
+                    || !float.TryParse(cells[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var target))
+                    return (null, null, null);
+                rows.Add((minutes, target));
+            }
+            var intervals = rows.Zip(rows.Skip(1), (a, b) => (a, b)).Where(p => p.b.Minutes > p.a.Minutes)
+                .Select(p => Interval((p.b.Minutes - p.a.Minutes) * 60, p.a.Target, p.b.Target, type, WorkoutPhaseType.Training)).ToList();
+            return (Field("FILE NAME"), Field("DESCRIPTION"), intervals);
+        }
+
+        private static WorkoutSegment Interval(float seconds, float start, float end, SegmentType type, WorkoutPhaseType phase) => new WorkoutSegment
+        {
+            Duration = (float)Math.Round(seconds), PrimaryType = type, PrimaryStart = start, PrimaryEnd = end, PrimaryValue = (start + end) / 2,
+            PrimaryPhaseType = phase, PrimaryIntervalType = start == end ? WorkoutIntervalType.Constant : WorkoutIntervalType.Ramp
+        };
+
+        /// <summary>
+        /// The workout's detail page: its header, buttons, chart and figures for the rider's FTP.
+        /// </summary>
+        public JsonObject WorkoutDetailPage(CatalogWorkout workout, Account rider)
+        {
+            var detail = WorkoutDetail(workout, rider);
+            var ftp = (int)Math.Round(rider.Profile.Ftp);
+            var route = Route(detail.SelectedRouteId);
+            var shares = workout.Intervals.Where(i => i.PrimaryType == SegmentType.Ftp).SelectMany(i => new[] { i.PrimaryStart, i.PrimaryEnd }).DefaultIfEmpty(0).ToList();
+            var address = new ContentAddress { Path = "WorkoutDetailScreen", Parameters = new Dictionary<string, string> { ["workout-id"] = workout.Id.ToString() } };
+            JsonNode Part(ContentDataContainerType type, object data) => DetailContainer(address, ContentEntityType.Workout, type, data);
+            return DetailPage(address, workout.Name,
+                Part(ContentDataContainerType.Header, new WorkoutHeaderViewModelContractData
+                {
+                    Name = workout.Name, Description = workout.Description, Duration = workout.Duration, Tss = workout.Tss, Rtl = workout.Rtl,
+                    CoinsForCompletion = workout.CoinsForCompletion, Tags = workout.Tags, CreatedBy = workout.CreatedBy, Partner = workout.Partners?.FirstOrDefault()
+                }),
+                Part(ContentDataContainerType.Buttons, new WorkoutButtonsViewModelContractData
+                {
+                    Id = workout.Id, WorkoutType = workout.WorkoutType, IsFavourite = detail.IsFavourite, RouteId = detail.SelectedRouteId, RouteName = route?.Name,
+                    RouteCanBeChanged = workout.RouteCanBeChanged, UserFtp = ftp, FtpOverride = workout.FtpOverride,
+                    AvailableVideoGenerations = route?.VideoGenerations?.Select(g => g.Generation).ToHashSet() ?? new HashSet<int>()
+                }),
+                Part(ContentDataContainerType.Chart, new WorkoutChartViewModelContractData
+                {
+                    Id = workout.Id, Duration = workout.Duration, Segments = workout.Intervals, IsFtpTest = workout.WorkoutType != WorkoutType.Workout,
+                    WorkoutType = workout.WorkoutType, RouteId = detail.SelectedRouteId, RouteCanBeChanged = workout.RouteCanBeChanged, UserFtp = ftp,
+                    UserWeight = rider.Profile.Weight ?? 0, FtpOverride = workout.FtpOverride
+                }),
+                Part(ContentDataContainerType.Table, new WorkoutTableViewModelContractData
+                {
+                    AverageWatts = workout.Duration > 0 ? Math.Round(workout.Intervals.Sum(i => i.Duration * Intensity(i)) / workout.Duration * ftp) : 0,
+                    MinFtp = shares.Min(), MaxFtp = shares.Max(), IntensityFactor = workout.IntensityFactor, Tss = workout.Tss
+                }));
+        }
+
+        /// <summary>
+        /// The page of a collection of routes or workouts (collection-type Route or Workout): its
+        /// tiles in the collection's order; null for no such collection.
+        /// </summary>
+        public JsonObject CollectionPage(IReadOnlyDictionary<string, string> parameters, Account rider)
+        {
+            var slug = parameters.GetValueOrDefault("collection-slug") ?? "";
+            var workouts = string.Equals(parameters.GetValueOrDefault("collection-type"), "Workout", StringComparison.OrdinalIgnoreCase);
+            var items = workouts ? WorkoutCollectionItems(slug, rider) : RouteCollectionItems(slug, rider);
+            if (items == null)
+                return null;
+            var official = (workouts ? Collections.Workouts : Collections.Routes).FirstOrDefault(c => c.Slug == slug);
+            List<JsonNode> tiles;
+            lock (Gate)
+                tiles = items.Select(id => workouts
+                    ? Workout(id, rider) is { } workout ? WorkoutTile(workout, rider) : null
+                    : Route(id) is { } route ? RouteTile(route, rider) : null).Where(t => t != null).ToList();
+            return new JsonObject
+            {
+                ["Address"] = Node(new ContentAddress { Path = "CollectionDetailScreen", Parameters = parameters.ToDictionary(p => p.Key, p => p.Value) }),
+                ["CompositeContainerType"] = (int)ContentCompositeContainerType.CollectionDetail,
+                ["MetaData"] = Node(new CompositeContainerMetaData
+                {
+                    Title = official?.Name ?? (slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later" : slug == "created" ? "My workouts" : slug),
+                    Description = official?.Description,
+                    CollectionMetaData = new CompositeCollectionMetaData { Slug = slug, TotalCount = tiles.Count, IsEditable = official == null }
+                }),
+                ["Preload"] = true,
+                ["CanLoadMore"] = false,
+                ["Containers"] = new JsonArray(tiles.ToArray())
+            };
+        }
+    }
+
+    public sealed partial class Account
+    {
+        /// <summary>
+        /// The rider's own workout collections by slug (favourites…), the workout ids in order.
+        /// </summary>
+        public Dictionary<string, List<int>> WorkoutCollections { get; set; } = new Dictionary<string, List<int>>();
+
+        /// <summary>
+        /// The route the rider chose for a workout, by workout id.
+        /// </summary>
+        public Dictionary<int, int> WorkoutRoutes { get; set; } = new Dictionary<int, int>();
+    }
+}
