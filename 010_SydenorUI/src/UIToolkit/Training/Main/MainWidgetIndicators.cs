@@ -280,7 +280,7 @@ namespace Sydenor.UI.UIToolkit.Training.Main
                         UpdateIndicator
                         (
                             item,
-                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) / rider.Weight ?? double.NaN,
+                            () => realRider?.PowerBuffer.GetMovingAverage(ValuesBufferStatsTimeSpan.TimeSpan3Seconds) / rider?.Weight ?? double.NaN,
                             Units.FormatWkgParts
                         );
                         break;

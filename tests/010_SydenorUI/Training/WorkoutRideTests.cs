@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Threading.Tasks;
+using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Route;
+using Sydenor.Backend.Training.Command;
+using Sydenor.Backend.Utils.Training;
+using Sydenor.Backend.Workout;
+using Sydenor.Backend.Workout.Model;
+using Sydenor.UI.UIToolkit.Training;
+using Sydenor.UI.UIToolkit.Training.Loading;
+using UnityEngine.UIElements;
+using Xunit;
+
+namespace Sydenor.Tests.SydenorUI.Training
+{
+    /// <summary>
+    /// A structured workout as the app starts it: its command through the app's start processor, the
+    /// loading screen, the workout training screen (the view that ships with the UI part) with its
+    /// start dialog, the rider's trainer. The workout and its route come as the managers hold them
+    /// after sign-in.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class WorkoutRideTests : IDisposable
+    {
+        private static readonly Type[] Screens = { typeof(TrainingLoadingScreen), typeof(WorkoutTrainingScreen) };
+
+        // 4 s at 50 % of the FTP, then 10 min at 100 %.
+        private const string Workout =
+            "{\"id\":31,\"name\":\"Steps\",\"duration\":604,\"intervals\":[" +
+            "{\"duration\":4,\"primaryType\":3,\"primaryValue\":50,\"primaryPhaseType\":1,\"primaryIntervalType\":1}," +
+            "{\"duration\":600,\"primaryType\":3,\"primaryValue\":100,\"primaryPhaseType\":1,\"primaryIntervalType\":1}]}";
+
+        private readonly UIRig ui = new UIRig(Screens
+            .Select(t => (t, File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", t.Name + ".uxml")))).ToArray());
+        private readonly TrainingRig rig = new TrainingRig();
+        private readonly RideStart start;
+
+        public WorkoutRideTests()
+        {
+            var workout = new WorkoutDetail(JsonSerializer.Deserialize<WorkoutDetailContractData>(Workout,
+                new JsonSerializerOptions { PropertyNameCaseInsensitive = true }), isFavourite: false);
+            start = new RideStart(rig, ui, Fake.Of<IRouteManager>(("GetRouteDetailAsync", _ => Task.FromResult(RideStart.Route(93582, 2000)))),
+                Fake.Of<IWorkoutManager>(("GetWorkoutAsync", _ => Task.FromResult(workout))), paid: true);
+        }
+
+        public void Dispose()
+        {
+            start.Dispose();
+            rig.Dispose();
+            ui.Dispose();
+        }
+
+        [Fact]
+        public void AWorkoutStartedByItsCommandShowsTheTargetPowerOfEachStep()
+        {
+            start.Commands.Dispatch(new StartTrainingCommand(TrainingPrepareSettingsData.CreateWorkout(31, 0)));
+
+            // The loading screen gives way to the workout screen with its start dialog.
+            var screen = start.Ride(0, () => ui.Stack.GetScreen<TrainingLoadingScreen>() == null ? ui.Stack.GetScreen<WorkoutTrainingScreen>() : null);
+            Assert.NotNull(screen);
+            using (var submit = NavigationSubmitEvent.GetPooled())
+                screen.CurrentDialog.Root.Q<Button>("StartButton").SendEvent(submit);
+
+            // The current interval's target: half the rider's 220 W FTP, then all of it.
+            var list = RideStart.Root(screen).Q("WorkoutListWidget");
+            string Target(string watts) => list.Q("List").Children().FirstOrDefault(i => i.Q("Background").ClassListContains("current"))
+                ?.Q<Label>("Power").text is { } text && text.StartsWith(watts) ? text : null;
+            Assert.NotNull(start.Ride(110, () => Target("110")));
+            Assert.Equal("1", list.Q<Label>("CurrentSegmentIndex").text);
+            Assert.NotNull(start.Ride(110, () => Target("220")));
+            Assert.Equal("2", list.Q<Label>("CurrentSegmentIndex").text);
+            Assert.Empty(start.Errors);
+        }
+    }
+}
