@@ -28,7 +28,7 @@ namespace BackendStandIn
         public void SyncWorkoutOfTheDay(Account rider)
         {
             lock (Gate)
-                {
+            {
                 var official = Workouts.Where(w => w.Owner == null).ToList();
                 rider.WorkoutOfTheDay = official[(int)(DateTime.UtcNow.Date.Ticks / TimeSpan.TicksPerDay % official.Count)].Id;
             }

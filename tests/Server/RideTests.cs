@@ -1,0 +1,148 @@
+using System;
+using System.Linq;
+using System.Threading;
+using BackendStandIn;
+using Caliburn.Micro;
+using SoldeTia.Bff.Client;
+using SoldeTia.Bff.Model.Response.UserStatistics;
+using Sydenor.Backend.Activity;
+using Sydenor.Backend.Activity.Upload;
+using Sydenor.Backend.Health;
+using Sydenor.Backend.PlatformSpecific;
+using Sydenor.Backend.ProgressReport;
+using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Route;
+using Sydenor.Backend.Route.Detail;
+using Sydenor.Backend.Route.Model;
+using Sydenor.Backend.Route.Search.Model;
+using Sydenor.Backend.Snapshots;
+using Sydenor.Backend.Sort;
+using Sydenor.Backend.Training.OrchestratedTraining;
+using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
+using Sydenor.Backend.User.Model;
+using Sydenor.Backend.Utils;
+using Sydenor.Backend.Utils.Training;
+using Sydenor.Backend.Workout;
+using Sydenor.Backend.Workout.Model;
+using Sydenor.Backend.Workout.Search.Model;
+using Sydenor.Tests.SydenorUI;
+using Sydenor.Tests.SydenorUI.Training;
+using Sydenor.UI.Training;
+using Sydenor.UI.Training.Settings;
+using PeldaRia.Configurations;
+using UnityEngine;
+using Xunit;
+using static Sydenor.Tests.Server.StandInServer;
+using RouteQuery = Sydenor.Backend.Route.Search.Model.SearchQuery;
+using WorkoutQuery = Sydenor.Backend.Workout.Search.Model.SearchQuery;
+
+namespace Sydenor.Tests.Server
+{
+    /// <summary>
+    /// The catalog, the ride start and the upload after a ride, through the app's own managers
+    /// against the backend stand-in's seeded routes and workouts.
+    /// </summary>
+    [Collection("EngineLoop")]
+    public class RideTests : IDisposable
+    {
+        private readonly StandInServer server = new StandInServer();
+
+        public void Dispose() => server.Dispose();
+
+        private Account SignInThroughTheApp(string email)
+        {
+            var rider = server.Host.State.AccountByEmail(email);
+            var login = server.StartApp();
+            OnLoop(() => login.LoginByCustomToken(server.Host.State.IssueCustomToken(rider)));
+            return rider;
+        }
+
+        [Fact]
+        public void ARouteSearchWithATagAndASortGivesTheSeededRoutesInOrder()
+        {
+            SignInThroughTheApp("anna@example.com");
+            var filter = RouteFilterData.DefaultState.With(tags: new[] { "asphalt" }).WithSort("distance", SortOrder.Ascending);
+
+            var found = OnLoop(() => IoC.Get<IRouteManager>().SearchAsync(new RouteQuery(filter, new RequestPagination { Limit = 10 })));
+
+            Assert.Equal(new[] { "Sprint Alley", "Lakeside Loop" }, found.Items.Cast<RouteTileViewModel>().Select(r => r.Name));
+            Assert.Equal(2, found.TotalCount);
+        }
+
+        [Fact]
+        public void AnImportedWorkoutIsFoundByALaterSearch()
+        {
+            SignInThroughTheApp("ben@example.com");
+            var workouts = IoC.Get<IWorkoutManager>();
+            const string file = "[COURSE HEADER]\nDESCRIPTION = Two blocks\nMINUTES PERCENT\n[END COURSE HEADER]\n[COURSE DATA]\n0 60\n10 60\n10 95\n20 95\n[END COURSE DATA]\n";
+
+            var imported = OnLoop(() => workouts.ImportWorkoutAsync("Tempo blocks.mrc", file));
+            var found = OnLoop(() => workouts.SearchAsync(new WorkoutQuery(new WorkoutFilterData(searchedText: "tempo", selectedTags: new string[0]))));
+
+            var workout = Assert.IsType<WorkoutTileViewModel>(Assert.Single(found.Items));
+            Assert.Equal(("Tempo blocks", imported.WorkoutId), (workout.Name, workout.Id));
+        }
+
+        [Fact]
+        public void ARouteRideIsRefusedForAnUnpaidRiderAndStartsOnceTheRiderPays()
+        {
+            var anna = SignInThroughTheApp("anna@example.com");
+            var settings = IoC.Get<ITrainingScreenSettingsFactory>();
+
+            var refused = Assert.Throws<TrainingStartException>(() => OnLoop(() => settings.CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(1), CancellationToken.None)));
+            Assert.Equal(TrainingStartFailureReason.SubscriptionExpired, refused.Reason);
+
+            server.Host.State.SetPaid(anna, TimeSpan.FromDays(30));
+            var ride = OnLoop(() => settings.CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(1), CancellationToken.None));
+            Assert.Equal(1, ride.Route.Id);
+        }
+
+        [Fact]
+        public void AFinishedRidesActivityIsUploadedAndCountsInTheRidersStatistics()
+        {
+            var ben = server.Host.State.AccountByEmail("ben@example.com");
+            OnLoop(() => server.NewLoginManager().LoginByCustomToken(server.Host.State.IssueCustomToken(ben)));
+            var users = BffClientFactory.CreateUserClient(server.Bff, server.BffOptions);
+            var activityClient = BffClientFactory.CreateActivityClient(server.Bff, server.BffOptions);
+            float Rides() => OnLoop(() => users.GetUserStatisticsAsync()).Data.Lifetime.Single(s => s.Type == StatisticType.Count).Value;
+            var before = Rides();
+
+            using var rig = new TrainingRig();
+            // The heart rate zones that the rider's zones from the BFF hold beside the power zones.
+            rig.Zones.AddZone(new BffUserZoneItemsContainer
+            {
+                Type = ZoneType.HeartRate, Items = new IUserZoneItem[] { new BffUserZoneItem { Name = "Z1", Color = "#808080", AbsMax = 190 } }
+            });
+            var orchestrator = new TrainingOrchestrator();
+            var registry = new ActivityServerIdRegistry();
+            var activities = new ActivityManager(new ActivityDao(ben.Uid), server.Requests, activityClient, Fake.Of<IHealthActivityManager>(),
+                new SnapshotManager(new ActivityMediaRemoteStorageManager(server.Requests, activityClient, registry), Fake.Of<Sydenor.Backend.Network.SignalR.AppState.ISignalRAppStateProvider>()),
+                registry);
+            var buildConfig = Fake.Of<IBuildConfig>();
+            var upload = new ActivityUploadOrchestratedController(new TrainingActivityFactory(new WindowsPlatformMethods(buildConfig), buildConfig),
+                rig.Career, activities, Fake.Of<IProgressReportCollector>(), Guid.NewGuid());
+            var ride = rig.Ride(orchestrator, 5000, new RouteDetail(new RouteDetailContractData { Id = 1, Name = "Lakeside Loop", DistanceMeters = 5000 },
+                new RouteGeometryVideoPointsData()));
+            ride.StateChanged += state =>
+            {
+                if (state == OrchestratedTrainingState.TrainingFinished)
+                    upload.CreateActivity(ride.Training);
+            };
+            Assert.True(ride.TryStartTraining());
+            while (ride.RouteTraining.Time < 31)
+            {
+                Thread.Sleep(50);
+                rig.Pedal(180);
+                orchestrator.Update();
+                EngineLoop.RunFrame();
+            }
+            Assert.True(ride.TryFinishTraining());
+            var id = OnLoop(() => upload.UploadMainActivityTask);
+            orchestrator.EndTraining();
+
+            Assert.Equal(ActivityUploadState.Uploaded, activities.GetActivityUploadState(upload.MainActivity.LocalId));
+            Assert.True(server.Logged($"activity {id} of {ben.Uid}"));
+            Assert.Equal(before + 1, Rides());
+        }
+    }
+}
