@@ -40,6 +40,7 @@ using Sydenor.Backend.GlobalChallenge;
 using Sydenor.Backend.Health;
 using Sydenor.Backend.Http.DeepLink;
 using Sydenor.Backend.Http.UrlProvider;
+using Sydenor.Backend.Kudos;
 using Sydenor.Backend.LoadingScreens;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Logging.Metrics;
@@ -206,6 +207,7 @@ namespace Sydenor
             AddHandler<ITakeSnapshotsManager>(container);
             AddHandler<ISessionMeasuredDataManager>(container);
             AddHandler<ISignalRAppStateProvider>(container);
+            AddHandler<KudosManager>(container);
             AddHandler<CompAppHub>(container);
             AddHandler<ServerEventHub>(container);
             AddHandler<ChatHub>(container);
@@ -429,6 +431,7 @@ namespace Sydenor
             Set<ISnapshotManager>(snapshotManager);
             var takeSnapshotsManager = new TakeSnapshotsManager(snapshotManager, userSettingsManager);
             Set<ITakeSnapshotsManager>(takeSnapshotsManager);
+            Set<KudosManager>(new KudosManager(appStateProvider, userSettingsManager));
             var activityManager = new ActivityManager(new ActivityDao(user.FirebaseUid), httpRequestManager,
                 activityClient, IoC.Get<IHealthActivityManager>(), snapshotManager, serverIdRegistry);
 
