@@ -150,7 +150,8 @@ namespace BackendStandIn
                     }).ToList()
                     : new[] { "favourite", "ride-later" }.Select(name => rider.Uid + "-" + name).Union(rider.RouteCollections.Keys).Select(slug => new RouteCollectionContractData
                     {
-                        Name = slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later" : slug.Substring(rider.Uid.Length + 1),
+                        Name = slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later"
+                            : slug == DownloadedRoutesSlug ? "Downloaded" : slug.Substring(rider.Uid.Length + 1),
                         Slug = slug, CollectionType = slug.EndsWith("-favourite") ? "Favorites" : "Unknown", IsEditable = true,
                         ItemsCount = rider.RouteCollections.GetValueOrDefault(slug)?.Count ?? 0
                     }).ToList();
@@ -162,15 +163,26 @@ namespace BackendStandIn
         /// </summary>
         public List<int> RouteCollectionItems(string slug, Account rider) =>
             Collections.Routes.FirstOrDefault(c => c.Slug == slug)?.Items ?? rider.RouteCollections.GetValueOrDefault(slug)
-            ?? (slug.StartsWith(rider.Uid + "-") ? new List<int>() : null);
+            ?? (IsOwnCollection(slug, rider) ? new List<int>() : null);
 
         /// <summary>
-        /// Adds, removes and reorders routes of one of the rider's collections (its slug starts
-        /// with the rider's id); null when the collection is not the rider's.
+        /// The collection the app keeps of the routes whose video it downloaded (the app's own slug).
+        /// </summary>
+        private const string DownloadedRoutesSlug = "custom-local-downloaded-routes-slug";
+
+        /// <summary>
+        /// Whether the collection is one of the rider's own: its slug starts with the rider's id, or
+        /// it is the downloaded routes.
+        /// </summary>
+        private static bool IsOwnCollection(string slug, Account rider) => slug.StartsWith(rider.Uid + "-") || slug == DownloadedRoutesSlug;
+
+        /// <summary>
+        /// Adds, removes and reorders routes of one of the rider's collections; null when the
+        /// collection is not the rider's.
         /// </summary>
         public RouteCollectionDetailContractData UpdateRouteCollection(Account rider, string slug, UpdateRouteCollectionRequestBody change)
         {
-            if (!slug.StartsWith(rider.Uid + "-"))
+            if (!IsOwnCollection(slug, rider))
                 return null;
             lock (Gate)
             {
