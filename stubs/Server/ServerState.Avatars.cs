@@ -3,7 +3,7 @@
 // manifest bundle named after the folder and a bundle per part, in the engine stand-in's form: the
 // names of the assets each holds). A rider has an avatar setup (the default preset of the rider's
 // gender until the garage saves one), the items bought, favourite parts and presets, presets made
-// in the garage, and coins.
+// in the garage, and coins, which buy the priced parts and presets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,6 +72,30 @@ namespace BackendStandIn
                     Parts = (setup.Parts ?? new List<AvatarPart>()).Select(p => new AvatarPartContractData { Id = p.Id, Category = p.Category, Color = p.Color }).ToArray()
                 };
             return AvatarOf(rider);
+        }
+
+        /// <summary>
+        /// Buys a priced part or preset with the rider's coins (an owned or free one costs
+        /// nothing) and gives the balance left; null with the reason when the item is unknown or
+        /// costs more than the rider has.
+        /// </summary>
+        public (int? Balance, string Refusal) Charge(Account rider, ChargeRequestBody body)
+        {
+            var price = body.ResourceType == ChargeRequestResourceType.Part
+                ? Avatars.Parts.FirstOrDefault(p => p.Id == body.ResourceId) is { } part ? part.Price ?? 0 : (int?)null
+                : Avatars.Presets.FirstOrDefault(p => p.Id == body.ResourceId) is { } preset ? preset.Price ?? 0 : null;
+            lock (Gate)
+            {
+                if (price == null)
+                    return (null, $"No {body.ResourceType.ToString().ToLowerInvariant()} has the id {body.ResourceId}.");
+                if (Owns(rider, body.ResourceId, price))
+                    return (rider.Coins, null);
+                if (price > rider.Coins)
+                    return (null, $"The item costs {price} coins and the wallet holds {rider.Coins}.");
+                rider.Coins -= price.Value;
+                rider.OwnedItems.Add(body.ResourceId);
+                return (rider.Coins, null);
+            }
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace BackendStandIn
     /// An event of the catalog: starts StartsInHours after the server's start; Registered holds the
     /// ids of the riders registered for it.
     /// </summary>
-    public sealed class CatalogEvent : EventDetailContractData
+    public sealed partial class CatalogEvent : EventDetailContractData
     {
         public double StartsInHours { get; set; }
         public List<string> Registered { get; set; } = new List<string>();

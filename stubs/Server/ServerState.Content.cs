@@ -1,7 +1,8 @@
 // Stand-in for the app's servers: the content pages (content.json), a tree of composite containers
 // (pages, swimlanes, grids) at their addresses. A composite's items refer to the catalog's routes,
-// workouts and events by id; each is served as a tile computed from the catalog and the rider (an
-// event's status and registration, a route's riders online). A page lists its child composites by
+// workouts and events, to clubs, communities, challenges and training plans by id; each is served
+// as a tile computed from the state and the rider (an event's status and registration, a route's
+// riders online, a club's members). A page lists its child composites by
 // address only, and the app loads each by that address; a composite gives its first PageSize
 // tiles and the app loads more by offset.
 using System;
@@ -71,7 +72,7 @@ namespace BackendStandIn
                 return page.Items.Skip(offset).Take(limit).Select(item => Tile(item, rider)).Where(t => t != null).ToList();
         }
 
-        private JsonNode Tile(ContentItem item, Account rider)
+        public JsonNode Tile(ContentItem item, Account rider)
         {
             var now = DateTime.UtcNow;
             if (item.Route != null && Routes.FirstOrDefault(r => r.Id == item.Route) is { } route)
@@ -103,7 +104,7 @@ namespace BackendStandIn
                     IsPasswordSecured = entry.IsPasswordSecured, IsPublic = entry.IsPublic, IsOnlySmartTrainers = entry.IsOnlySmartTrainers,
                     Type = entry.Type, Route = entry.Route
                 });
-            return null;
+            return GroupTile(item, rider) ?? ChallengeTile(item, rider);
         }
 
         private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data) => new JsonObject
@@ -145,8 +146,8 @@ namespace BackendStandIn
     }
 
     /// <summary>
-    /// An item of a composite: a route, workout or event of the catalog, by id, or the rider's
-    /// workout of the day.
+    /// An item of a composite: a route, workout or event of the catalog, a club, community or
+    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day.
     /// </summary>
     public sealed class ContentItem
     {
@@ -154,5 +155,12 @@ namespace BackendStandIn
         public int? Workout { get; set; }
         public string Event { get; set; }
         public bool WorkoutOfTheDay { get; set; }
+        public string Club { get; set; }
+        public string Community { get; set; }
+        public string Challenge { get; set; }
+        public string ClubChallenge { get; set; }
+        public string LongTermChallenge { get; set; }
+        public bool GlobalChallenge { get; set; }
+        public int? TrainingPlan { get; set; }
     }
 }

@@ -95,11 +95,6 @@ namespace BackendStandIn
         /// The rider's answer to the rate box: rated or declined; null before one.
         /// </summary>
         public RateboxInfoStatus? RateBox { get; set; }
-
-        /// <summary>
-        /// The rider's notifications, the newest first.
-        /// </summary>
-        public List<NotificationContractData> Notifications { get; set; } = new List<NotificationContractData>();
     }
 
     /// <summary>

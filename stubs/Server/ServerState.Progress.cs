@@ -151,6 +151,11 @@ namespace BackendStandIn
     {
         public DateTime Date { get; set; }
         public ContentItem Item { get; set; }
+
+        /// <summary>
+        /// The training plan the entry belongs to, if any.
+        /// </summary>
+        public int? TrainingPlanId { get; set; }
     }
 
     /// <summary>

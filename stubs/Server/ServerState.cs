@@ -44,6 +44,9 @@ namespace BackendStandIn
             SeedAvatars();
             SeedProgress();
             SeedMisc();
+            SeedSocial();
+            SeedChallenges();
+            SeedPlans();
         }
 
         public string DataFolder { get; }

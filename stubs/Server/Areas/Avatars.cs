@@ -1,5 +1,6 @@
 // Stand-in for the app's servers: the avatar garage (the BFF's /avatars) and the rider's coins
-// (/wallet/balance): the catalog (parts with the address of their asset bundles, categories,
+// (/wallet: the balance, and buying a part or preset, refused when it costs more than the rider
+// has): the catalog (parts with the address of their asset bundles, categories,
 // genders, presets), a rider's avatar, and what the garage saves: the avatar setup, favourites and
 // the presets made in it.
 using System.Linq;
@@ -76,6 +77,13 @@ namespace BackendStandIn.Areas
             {
                 lock (state.Gate)
                     return Replies.Ok(new BalanceContractData { Amount = rider.Coins });
+            });
+            bff.MapPost("/wallet/charges/charge", (HttpContext context, Account rider, ChargeRequestBody body) =>
+            {
+                var (balance, refusal) = state.Charge(rider, body);
+                return balance == null
+                    ? Replies.Error(context, StatusCodes.Status422UnprocessableEntity, refusal.StartsWith("No ") ? "unknown_item" : "INSUFFICIENT_BALANCE", refusal)
+                    : Replies.Ok(new BalanceContractData { Amount = balance.Value });
             });
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
-// (the Path and parameters[name] of the query), more tiles of one by offset, and the sync of the
+// (the Path and parameters[name] of the query) or a detail page made from the state, more tiles of one by offset, and the sync of the
 // workout of the day, which a content item can show. An address with no content is answered with
 // the error the app reads as "address not supported".
 using System.Collections.Generic;
@@ -20,7 +20,9 @@ namespace BackendStandIn.Areas
             bff.MapGet("/content", (HttpContext context, Account rider, string path) =>
             {
                 var page = state.ContentAt(path, Parameters(context));
-                return page == null ? NotSupported(context) : Replies.Ok(state.ContentReply(page, rider));
+                return page != null ? Replies.Ok(state.ContentReply(page, rider))
+                    : state.DetailPage(path, Parameters(context), rider) is { } detail ? Replies.Ok(detail)
+                    : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
             {

@@ -1,7 +1,6 @@
 // Stand-in for the app's servers: the app's other loaders: terms of service and the rider's
 // consent, loading screens, the tutorial ride, what is new in an app version, settings hints,
-// classic trainers, the rate box (shown once a rider has three rides, until rated or declined) and
-// the rider's latest notifications (those not seen yet).
+// classic trainers and the rate box (shown once a rider has three rides, until rated or declined).
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -44,12 +43,6 @@ namespace BackendStandIn.Areas
                 lock (state.Gate)
                     rider.RateBox = body.NotNow ? RateboxInfoStatus.Declined : RateboxInfoStatus.Rated;
                 return Results.NoContent();
-            });
-
-            bff.MapGet("/notifications", (Account rider, string sessionId) =>
-            {
-                lock (state.Gate)
-                    return Replies.Ok(rider.Notifications.Where(n => n.Status == NotificationStatusContractData.Unseen).ToList());
             });
         }
 

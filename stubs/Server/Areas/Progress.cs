@@ -1,6 +1,5 @@
 // Stand-in for the app's servers: what the rider's riding adds up to: personal records, this
-// week's goals and their claims, the training calendar's entries for today, and the global
-// challenge (none is running: the answer the app takes as "no challenge").
+// week's goals and their claims, and the training calendar's entries for today.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -20,8 +19,6 @@ namespace BackendStandIn.Areas
                     ? Results.NoContent()
                     : Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "goal_not_claimable", $"The weekly goal {id} is not completed or already claimed."));
             bff.MapGet("/training-calendar/planned-entries", (Account rider) => Replies.Ok(state.PlannedEntries(rider)));
-            bff.MapGet("/global-challenge", (HttpContext context, Account rider) =>
-                Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "global_challenge_not_running", "No global challenge is running."));
         }
     }
 }

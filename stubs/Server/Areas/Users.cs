@@ -1,8 +1,8 @@
 // Stand-in for the app's servers: the signed-in rider (the BFF's /users): the profile and its
-// changes, the training zones, the estimated FTP and its reset, the status the app reports, the
-// statistics, training score and progress, the segmentation profile, other riders' public
-// profiles and the search for them, the data store (a JSON string in, the whole store as a JSON
-// string out) and the devices the rider signs in on.
+// changes, the training zones, the estimated FTP and its reset, the status the app reports (which
+// reaches the rider's friends), the statistics, training score and progress, the segmentation
+// profile, other riders' public profiles and the search for them, the data store (a JSON string
+// in, the whole store as a JSON string out) and the devices the rider signs in on.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -31,6 +31,7 @@ namespace BackendStandIn.Areas
             bff.MapPost("/users/status-changed", (Account rider, UserStatusChangedRequestBody body) =>
             {
                 state.SetStatus(rider, body);
+                state.PushStatusToFriends(rider);
                 return Results.NoContent();
             });
             bff.MapGet("/users/statistics", (Account rider) => Replies.Ok(state.Statistics(rider)));
