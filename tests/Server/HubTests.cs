@@ -4,6 +4,9 @@ using System.Linq;
 using Caliburn.Micro;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
+using SoldeTia.Bff.Client;
+using Sydenor.Backend.Common.Cancellation;
+using Sydenor.Backend.Friend;
 using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.Network.SignalR.Hubs;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
@@ -106,29 +109,42 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void APushOfTheServerReachesTheUsersAndTheJoinedGroupsServerEventHubsOnly()
+        public void AFriendRequestMadeOverRestReachesTheOtherAccountsMainConnectionOnly()
         {
             var anna = server.SignIn("anna@example.com");
             var ben = server.SignIn("ben@example.com");
             var annaNotifications = Listen<NotificationCreatedMessage>(anna.Messenger);
             var benNotifications = Listen<NotificationCreatedMessage>(ben.Messenger);
-            var benClubChat = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
             Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
-            var benEvents = Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
-            OnLoop(async () => { await benEvents.JoinGroup("club-3"); return 0; });
+            Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
             var state = server.Host.State;
             var benUid = state.AccountByEmail("ben@example.com").Uid;
-            RunUntil(() => server.Logged($"hub /main: {benUid} joined group club-3") && server.Logged("hub /main: " + state.AccountByEmail("anna@example.com").Uid));
+            RunUntil(() => server.Logged("hub /main: " + benUid) && server.Logged("hub /main: " + state.AccountByEmail("anna@example.com").Uid));
 
-            state.PushEntityUpdate(benUid, "notification-created", "notification-1");
-            state.PushMessagingPlatformUpdated("club-3", "CLUB_MESSAGEBOARD", "POST_CREATED", "post-9", null);
-            RunUntil(() => benNotifications.Messages.Count == 1 && benClubChat.Messages.Count == 1);
+            var friends = new BffFriendManager(BffClientFactory.CreateFriendsClient(server.BffOf(anna.Tokens), server.BffOptions), new CancellationSourceProvider(), anna.Messenger);
+            OnLoop(() => friends.SendFriendRequestAsync(benUid));
+            RunUntil(() => benNotifications.Messages.Count == 1);
 
-            Assert.Equal("notification-1", benNotifications.Messages[0].NotificationId);
-            var clubChat = benClubChat.Messages[0];
-            Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-3", "post-9"),
-                (clubChat.Platform, clubChat.EventType, clubChat.SocialGroupId, clubChat.MessageId));
+            Assert.Equal(state.AccountByEmail("ben@example.com").Notifications.Single().Id, benNotifications.Messages[0].NotificationId);
             Assert.Empty(annaNotifications.Messages);
+        }
+
+        [Fact]
+        public void AClubPostReachesTheServerEventHubsThatJoinedTheClubsGroup()
+        {
+            var ben = server.SignIn("ben@example.com");
+            var benClub = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
+            var benEvents = Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
+            OnLoop(async () => { await benEvents.JoinGroup("club-harbour-riders"); return 0; });
+            RunUntil(() => server.Logged("joined group club-harbour-riders"));
+
+            var social = BffClientFactory.CreateSocialClient(server.BffOf(ben.Tokens), server.BffOptions);
+            var post = OnLoop(() => social.PostGroupMessageboardMessageAsync("club-harbour-riders", "Ride at nine"));
+            RunUntil(() => benClub.Messages.Count == 1);
+
+            var update = benClub.Messages[0];
+            Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-harbour-riders", post.Id),
+                (update.Platform, update.EventType, update.SocialGroupId, update.MessageId));
         }
 
         [Fact]

@@ -83,11 +83,19 @@ namespace Sydenor.Tests.Server
         public BffHttpExecutor Bff { get; }
 
         /// <summary>
-        /// The app's profile manager over the server's /users, with caches of its own.
+        /// The app's profile manager over the server's /users, with caches of its own; through the
+        /// given BFF executor (another signed-in start's) or this start's.
         /// </summary>
-        public BasicUserProfileManager NewProfileManager() =>
-            new BasicUserProfileManager(BffClientFactory.CreateUserClient(Bff, BffOptions), new RealDateTimeProvider(),
-                new BasicSydenorCacheBuilderFactory(Cancellation, new RealDateTimeProvider(), new DummyMetricManager()));
+        public BasicUserProfileManager NewProfileManager(BffHttpExecutor bff = null) =>
+            new BasicUserProfileManager(BffClientFactory.CreateUserClient(bff ?? Bff, BffOptions), new RealDateTimeProvider(), NewCaches());
+
+        public BasicSydenorCacheBuilderFactory NewCaches() => new BasicSydenorCacheBuilderFactory(Cancellation, new RealDateTimeProvider(), new DummyMetricManager());
+
+        /// <summary>
+        /// The BFF executor of another start signed in with these tokens (SignIn's).
+        /// </summary>
+        public BffHttpExecutor BffOf(SydenorOAuthTokenService tokens) =>
+            new BffHttpExecutor(new HttpRequestManager(Clients, tokens, Cancellation, new SydenorHttpConfig()), tokens);
 
         /// <summary>
         /// The app's login manager on this data folder, as one start of the program has it, with
