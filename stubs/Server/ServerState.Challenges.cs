@@ -1,7 +1,8 @@
 // Stand-in for the app's servers: the challenges (challenges.json), each running between days
 // given from the server's start, with progress computed from the riders' rides since it started:
 // - challenges: a rider registers; each segment (a distance, a time, a route or a workout to ride)
-//   is completed by the rides, and all of them unlock the trophy;
+//   is completed by the rides, and all of them unlock the trophy; a challenge's detail page shows
+//   its header and buttons;
 // - club challenges: a preparation phase in which the members of a club lock the goals (routes or
 //   workouts) they will ride, then a riding phase; a locked goal is completed by a ride of it, and
 //   the clubs are ranked by the goals they completed;
@@ -95,6 +96,46 @@ namespace BackendStandIn
         }
 
         public SeededChallenge ChallengeById(string id) => Challenges.Challenges.FirstOrDefault(c => c.Id == id);
+
+        /// <summary>
+        /// A challenge's detail page (ChallengeDetailScreen): its header and its buttons; null at
+        /// another path or for an unknown challenge.
+        /// </summary>
+        public JsonObject ChallengeDetailPage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
+        {
+            if (path != "ChallengeDetailScreen" || ChallengeById(parameters.GetValueOrDefault("challenge-id") ?? "") is not { } seed)
+                return null;
+            var challenge = Challenge(seed, rider);
+            var (signed, completed) = (challenge.UserStatus != ChallengeContractUserStatus.NotRegistered, challenge.UserStatus == ChallengeContractUserStatus.Unlocked);
+            var address = new ContentAddress { Path = path, Parameters = new Dictionary<string, string> { ["challenge-id"] = seed.Id } };
+            JsonNode Part(ContentDataContainerType type, object data) => new JsonObject
+            {
+                ["Address"] = Node(address),
+                ["EntityType"] = (int)ContentEntityType.Challenge,
+                ["DataContainerType"] = (int)type,
+                ["Data"] = System.Text.Json.JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json)
+            };
+            return new JsonObject
+            {
+                ["Address"] = Node(address),
+                ["CompositeContainerType"] = (int)ContentCompositeContainerType.Page,
+                ["Preload"] = true,
+                ["CanLoadMore"] = false,
+                ["Containers"] = new JsonArray(
+                    Part(ContentDataContainerType.Header, new ChallengeHeaderViewModelContractData
+                    {
+                        Title = challenge.Title, Description = challenge.Description, LogoUrl = challenge.Logo, IsSigned = signed, IsCompleted = completed,
+                        StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, RegisteredCount = challenge.RegisteredCount,
+                        Experience = challenge.Experience, Coins = challenge.Coins, PartRewardsPreview = challenge.PartRewards.FirstOrDefault(),
+                        ChallengeSegments = challenge.ChallengeSegments, IsCombo = challenge.IsCombo
+                    }),
+                    Part(ContentDataContainerType.Buttons, new ChallengeButtonsViewModelContractData
+                    {
+                        Id = challenge.Id, StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, IsSigned = signed,
+                        IsCompleted = completed, ChallengeSegments = challenge.ChallengeSegments
+                    }))
+            };
+        }
 
         /// <summary>
         /// Registers the rider for a challenge not closed yet, or takes it back; false when closed.
@@ -529,11 +570,8 @@ namespace BackendStandIn
             if (item.LongTermChallenge != null && LongTermChallengeById(item.LongTermChallenge) is { } longTermSeed)
             {
                 var longTerm = LongTermChallenge(longTermSeed, rider);
-                return DataContainer("LongTermChallengeDetailScreen", "long-term-challenge-id", longTerm.Id, ContentEntityType.LongTermChallenge, new LongTermChallengeTileViewModelContractData
-                {
-                    Id = longTerm.Id, Title = longTerm.Title, ImageUrl = longTerm.ImageUrl, EndDate = longTerm.EndDate,
-                    RegisteredUsersCount = longTerm.RegisteredUsersCount, HasJoined = longTerm.UserData.HasJoined
-                });
+                return DataContainer("LongTermChallengeDetailScreen", "long-term-challenge-id", longTerm.Id, ContentEntityType.LongTermChallenge,
+                    new LongTermChallengeViewModelContractData { Data = longTerm, UnitSystem = rider.Profile.UnitSystem });
             }
             if (item.GlobalChallenge)
             {

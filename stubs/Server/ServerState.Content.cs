@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
 using SoldeTia.Bff.Model.Content.Response.Event;
 using SoldeTia.Bff.Model.Content.Response.Route;
@@ -107,13 +108,23 @@ namespace BackendStandIn
             return GroupTile(item, rider) ?? ChallengeTile(item, rider);
         }
 
-        private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data) => new JsonObject
+        /// <summary>
+        /// A tile at its detail screen's address; a tile whose data takes a click action opens that
+        /// screen by the go-to deep link.
+        /// </summary>
+        private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data)
         {
-            ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
-            ["EntityType"] = (int)entityType,
-            ["DataContainerType"] = (int)ContentDataContainerType.Tile,
-            ["Data"] = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json)
-        };
+            var node = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json);
+            if (data.GetType().GetProperty("OnClickAction") != null && node["OnClickAction"] == null)
+                node["OnClickAction"] = Node(new RemoteAppActionContractData { AppActionUrl = $"com.sydenor://go-to?path={screen}&parameters[{idParameter}]={id}" });
+            return new JsonObject
+            {
+                ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
+                ["EntityType"] = (int)entityType,
+                ["DataContainerType"] = (int)ContentDataContainerType.Tile,
+                ["Data"] = node
+            };
+        }
 
         private static JsonNode Node<T>(T value) => JsonSerializer.SerializeToNode(value, Replies.Json);
     }

@@ -2,10 +2,16 @@
 // and friend requests. A request notifies the rider it is sent to, with its accept and reject deep
 // links; accepting makes both riders friends and tells the sender. A friend's online state is what
 // the friend's app last reported (ONLINE, RIDE on a route, WORKOUT, RACE or GROUP_RIDE in an
-// event); a change of it reaches the rider's friends' /main connections.
+// event); a change of it reaches the rider's friends' /main connections. The friends overview page
+// (FriendsOverviewScreen) holds a header with the counts and a grid of the online and of the offline
+// friends, each grid also at its own address.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Friend;
 using SoldeTia.Bff.Model.Response;
 
 namespace BackendStandIn
@@ -67,6 +73,22 @@ namespace BackendStandIn
             return state;
         }
 
+        /// <summary>
+        /// The online state of each of the given riders (comma-separated ids) that has an account.
+        /// </summary>
+        public List<UserStatusContractData> Statuses(string firebaseUids)
+        {
+            lock (Gate)
+                return (firebaseUids ?? "").Split(',').Select(AccountByUid).Where(a => a != null).Select(a =>
+                {
+                    var state = OnlineState(a);
+                    return new UserStatusContractData
+                    {
+                        FirebaseUid = a.Uid, OnlineState = (UserOnlineStateTypeContractData)state.State, EntityId = state.EntityId, UpdatedAt = a.Status?.UpdatedAt
+                    };
+                }).ToList();
+        }
+
         public List<FriendContractData> Friends(Account rider, int offset, int limit)
         {
             lock (Gate)
@@ -79,6 +101,53 @@ namespace BackendStandIn
             var friends = Friends(rider, 0, int.MaxValue);
             var offline = friends.Count(f => f.OnlineState.State == FriendOnlineStateTypeContractData.Offline);
             return new FriendsCountsContractData { OnlineFriendsCount = friends.Count - offline, OfflineFriendsCount = offline };
+        }
+
+        /// <summary>
+        /// The friends overview page or one of its two grids at the path; null at another path.
+        /// </summary>
+        public JsonObject FriendsPage(string path, Account rider)
+        {
+            const string page = "FriendsOverviewScreen";
+            var friends = Friends(rider, 0, int.MaxValue);
+            JsonObject Grid(bool online) => new JsonObject
+            {
+                ["Address"] = Node(new ContentAddress { Path = page + (online ? "/OnlineFriends" : "/OfflineFriends") }),
+                ["CompositeContainerType"] = (int)ContentCompositeContainerType.Grid,
+                ["MetaData"] = Node(new CompositeContainerMetaData { Title = online ? "Online" : "Offline" }),
+                ["Preload"] = true,
+                ["CanLoadMore"] = false,
+                ["Containers"] = new JsonArray(friends.Where(f => (f.OnlineState.State != FriendOnlineStateTypeContractData.Offline) == online)
+                    .Select(f => (JsonNode)new JsonObject
+                    {
+                        ["Address"] = Node(new ContentAddress { Path = "FriendDetailScreen", Parameters = new Dictionary<string, string> { ["friend-id"] = f.FirebaseUid } }),
+                        ["EntityType"] = (int)ContentEntityType.Friend,
+                        ["DataContainerType"] = (int)ContentDataContainerType.Tile,
+                        ["Data"] = JsonSerializer.SerializeToNode(new FriendTileViewModelContractData { Data = f }, Replies.Json)
+                    }).ToArray())
+            };
+            if (path == page + "/OnlineFriends" || path == page + "/OfflineFriends")
+                return Grid(path.EndsWith("/OnlineFriends"));
+            if (path != page)
+                return null;
+            var counts = FriendsCounts(rider);
+            return new JsonObject
+            {
+                ["Address"] = Node(new ContentAddress { Path = page }),
+                ["CompositeContainerType"] = (int)ContentCompositeContainerType.Page,
+                ["Preload"] = true,
+                ["CanLoadMore"] = false,
+                ["Containers"] = new JsonArray(new JsonObject
+                {
+                    ["Address"] = Node(new ContentAddress { Path = page }),
+                    ["EntityType"] = (int)ContentEntityType.Friend,
+                    ["DataContainerType"] = (int)ContentDataContainerType.Header,
+                    ["Data"] = JsonSerializer.SerializeToNode(new FriendsHeaderViewModelContractData
+                    {
+                        Title = "Friends", OnlineFriendsCount = counts.OnlineFriendsCount, OfflineFriendsCount = counts.OfflineFriendsCount
+                    }, Replies.Json)
+                }, Grid(true), Grid(false))
+            };
         }
 
         /// <summary>

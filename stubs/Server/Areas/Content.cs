@@ -22,6 +22,8 @@ namespace BackendStandIn.Areas
                 var page = state.ContentAt(path, Parameters(context));
                 return page != null ? Replies.Ok(state.ContentReply(page, rider))
                     : state.DetailPage(path, Parameters(context), rider) is { } detail ? Replies.Ok(detail)
+                    : state.FriendsPage(path, rider) is { } friends ? Replies.Ok(friends)
+                    : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
                     : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>

@@ -1,6 +1,6 @@
 // Stand-in for the app's servers: the rider's friends (the BFF's /friends): the list with each
 // friend's online state, one friend, the online and offline counts, the pending requests, and
-// sending, accepting and rejecting a request.
+// sending, accepting and rejecting a request; the online state of given riders (/users/status).
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -14,6 +14,7 @@ namespace BackendStandIn.Areas
             var bff = host.SignedInRoutes("BffApiUrl");
 
             bff.MapGet("/friends", (Account rider, int? offset, int? limit) => Replies.Ok(state.Friends(rider, offset ?? 0, limit ?? 20)));
+            bff.MapGet("/users/status", (Account rider, string firebaseUids) => Replies.Ok(state.Statuses(firebaseUids)));
             bff.MapGet("/friends/counts", (Account rider) => Replies.Ok(state.FriendsCounts(rider)));
             bff.MapGet("/friends/requests", (Account rider, int? offset, int? limit) => Replies.Ok(state.FriendRequests(rider, offset ?? 0, limit ?? 20)));
             bff.MapGet("/friends/{uid}", (HttpContext context, Account rider, string uid) =>

@@ -7,6 +7,7 @@ using UnityEngine.UIElements;
 using Caliburn.Micro;
 using Sydenor.Backend.Achievement.Model;
 using Sydenor.Backend.Challenge.Models;
+using Sydenor.Backend.ClubChallenge.Models;
 using Sydenor.Backend.Content.Model;
 using Sydenor.Backend.Event.Model;
 using Sydenor.Backend.Friend.Model;
@@ -442,6 +443,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     WorkoutTileViewModel tileModel => new WorkoutTile(type, tileModel),
                     TrainingPlanTileViewModel tileModel => new TrainingPlanTile(type, tileModel),
                     ChallengeTileViewModel tileModel => new ChallengeTile(type, tileModel),
+                    ClubChallengeTileViewModel tileModel => new ClubChallengeTile(type, tileModel),
                     RewardTileViewModel tileModel => new RewardTile(tileModel),
                     EventInvitationTileViewModel tileModel => new EventTile(type, tileModel),
                     EventTileViewModel tileModel => new EventTile(type, tileModel),
