@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Sydenor.Backend.Achievement.Content;
 using Sydenor.Backend.ClubChallenge.Content;
 using Sydenor.Backend.ContentProvider;
@@ -12,6 +13,8 @@ using Sydenor.Backend.Friend.Content;
 using Sydenor.Backend.GlobalChallenge.Content;
 using Sydenor.Backend.LongTermChallenge.Content;
 using Sydenor.Backend.TrainingPlan.Content;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
 using Sydenor.UI;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Clubs;
@@ -72,6 +75,9 @@ namespace Sydenor.Tests.SydenorUI.Common
         public ScreenAddressResolverTests()
         {
             // The status bar that the content screens carry reads the UIController's data context.
+            // The user card closes itself when its user is not found, so the backend knows fb-2.
+            rig.Services[typeof(IUserProfileManager)] = Fake.Of<IUserProfileManager>(("GetUser", _ => rig.User),
+                ("SearchUser", _ => Task.FromResult(new List<IPublicUserProfile> { new BffPublicUserProfile { FirebaseUid = "fb-2", Username = "ben" } })));
             typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, RuntimeHelpers.GetUninitializedObject(typeof(StatusBarContext)));
             UIRig.Set(probe.AddComponent<ReflectionProbeUpdater>(), "_reflectionProbe", probe.AddComponent<ReflectionProbe>());
             Application.logMessageReceivedThreaded += OnLog;

@@ -32,7 +32,10 @@ namespace Sydenor.Tests.SydenorUI.Common
             public void Handle(TopScreenChanged message) => changes.Add((message.Screen, message.Pushed));
         }
 
-        public ScreenStackTests() => rig.Messenger.Subscribe(new TopScreens(topChanges));
+        // Held here: the messenger keeps its subscribers only weakly.
+        private readonly TopScreens subscriber;
+
+        public ScreenStackTests() => rig.Messenger.Subscribe(subscriber = new TopScreens(topChanges));
 
         public void Dispose() => rig.Dispose();
 

@@ -36,6 +36,8 @@ namespace Sydenor.Tests.Backend.Devices
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "sydenor-tests-" + Guid.NewGuid().ToString("N"));
         private readonly List<DeviceInfo> discovered = new List<DeviceInfo>();
+        // Held here: the messenger keeps its subscribers only weakly.
+        private readonly Discovered subscriber;
         private readonly DeviceSetManager devices;
 
         private sealed class Discovered : IHandle<DeviceDiscoveredMessage>
@@ -51,7 +53,8 @@ namespace Sydenor.Tests.Backend.Devices
             EngineLoop.RunFrame();
             AppConfig.LoadForTests("DisableBleAdapter = true");
             var messenger = new EventAggregator();
-            messenger.Subscribe(new Discovered { Devices = discovered });
+            subscriber = new Discovered { Devices = discovered };
+            messenger.Subscribe(subscriber);
             var services = new Dictionary<Type, object>
             {
                 [typeof(IEventAggregator)] = messenger,
