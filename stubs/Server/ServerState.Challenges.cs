@@ -2,14 +2,15 @@
 // given from the server's start, with progress computed from the riders' rides since it started:
 // - challenges: a rider registers; each segment (a distance, a time, a route or a workout to ride)
 //   is completed by the rides, and all of them unlock the trophy; a challenge's detail page shows
-//   its header and buttons;
+//   its header and buttons (a long-term challenge's too);
 // - club challenges: a preparation phase in which the members of a club lock the goals (routes or
 //   workouts) they will ride, then a riding phase; a locked goal is completed by a ride of it, and
 //   the clubs are ranked by the goals they completed;
 // - the global challenge: riders register, and their distance adds up stage by stage (a stage
 //   after another, each for an equal part of the challenge's time), each stage's reward claimed
 //   once reached;
-// - long-term challenges: a stage unlocks on its day and is completed by a ride after it;
+// - long-term challenges: a stage unlocks on its day and is completed by a ride of its route (its
+//   task) after it;
 // - quests: goals (a ride, a workout, a friend, a club) whose reward is claimed once all are done.
 using System;
 using System.Collections.Generic;
@@ -98,42 +99,57 @@ namespace BackendStandIn
         public SeededChallenge ChallengeById(string id) => Challenges.Challenges.FirstOrDefault(c => c.Id == id);
 
         /// <summary>
-        /// A challenge's detail page (ChallengeDetailScreen): its header and its buttons; null at
-        /// another path or for an unknown challenge.
+        /// A challenge's or long-term challenge's detail page (ChallengeDetailScreen: its header and
+        /// buttons; LongTermChallengeDetailScreen: its header and buttons, both from the whole
+        /// challenge); null at another path or for an unknown challenge.
         /// </summary>
         public JsonObject ChallengeDetailPage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
         {
+            if (path == "LongTermChallengeDetailScreen" && LongTermChallengeById(parameters.GetValueOrDefault("long-term-challenge-id") ?? "") is { } longTermSeed)
+            {
+                var longTerm = new LongTermChallengeViewModelContractData { Data = LongTermChallenge(longTermSeed, rider), UnitSystem = rider.Profile.UnitSystem };
+                return DetailPage(path, "long-term-challenge-id", longTermSeed.Id, ContentEntityType.LongTermChallenge,
+                    (ContentDataContainerType.Header, longTerm), (ContentDataContainerType.Buttons, longTerm));
+            }
             if (path != "ChallengeDetailScreen" || ChallengeById(parameters.GetValueOrDefault("challenge-id") ?? "") is not { } seed)
                 return null;
             var challenge = Challenge(seed, rider);
             var (signed, completed) = (challenge.UserStatus != ChallengeContractUserStatus.NotRegistered, challenge.UserStatus == ChallengeContractUserStatus.Unlocked);
-            var address = new ContentAddress { Path = path, Parameters = new Dictionary<string, string> { ["challenge-id"] = seed.Id } };
-            JsonNode Part(ContentDataContainerType type, object data) => new JsonObject
-            {
-                ["Address"] = Node(address),
-                ["EntityType"] = (int)ContentEntityType.Challenge,
-                ["DataContainerType"] = (int)type,
-                ["Data"] = System.Text.Json.JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json)
-            };
+            return DetailPage(path, "challenge-id", seed.Id, ContentEntityType.Challenge,
+                (ContentDataContainerType.Header, new ChallengeHeaderViewModelContractData
+                {
+                    Title = challenge.Title, Description = challenge.Description, LogoUrl = challenge.Logo, IsSigned = signed, IsCompleted = completed,
+                    StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, RegisteredCount = challenge.RegisteredCount,
+                    Experience = challenge.Experience, Coins = challenge.Coins, PartRewardsPreview = challenge.PartRewards.FirstOrDefault(),
+                    ChallengeSegments = challenge.ChallengeSegments, IsCombo = challenge.IsCombo
+                }),
+                (ContentDataContainerType.Buttons, new ChallengeButtonsViewModelContractData
+                {
+                    Id = challenge.Id, StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, IsSigned = signed,
+                    IsCompleted = completed, ChallengeSegments = challenge.ChallengeSegments
+                }));
+        }
+
+        /// <summary>
+        /// A detail page at the screen's address (one id parameter): its parts, each a data container
+        /// of the entity's type.
+        /// </summary>
+        private static JsonObject DetailPage(string screen, string idParameter, string id, ContentEntityType entityType, params (ContentDataContainerType Type, object Data)[] parts)
+        {
+            var address = new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } };
             return new JsonObject
             {
                 ["Address"] = Node(address),
                 ["CompositeContainerType"] = (int)ContentCompositeContainerType.Page,
                 ["Preload"] = true,
                 ["CanLoadMore"] = false,
-                ["Containers"] = new JsonArray(
-                    Part(ContentDataContainerType.Header, new ChallengeHeaderViewModelContractData
-                    {
-                        Title = challenge.Title, Description = challenge.Description, LogoUrl = challenge.Logo, IsSigned = signed, IsCompleted = completed,
-                        StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, RegisteredCount = challenge.RegisteredCount,
-                        Experience = challenge.Experience, Coins = challenge.Coins, PartRewardsPreview = challenge.PartRewards.FirstOrDefault(),
-                        ChallengeSegments = challenge.ChallengeSegments, IsCombo = challenge.IsCombo
-                    }),
-                    Part(ContentDataContainerType.Buttons, new ChallengeButtonsViewModelContractData
-                    {
-                        Id = challenge.Id, StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, IsSigned = signed,
-                        IsCompleted = completed, ChallengeSegments = challenge.ChallengeSegments
-                    }))
+                ["Containers"] = new JsonArray(parts.Select(part => (JsonNode)new JsonObject
+                {
+                    ["Address"] = Node(address),
+                    ["EntityType"] = (int)entityType,
+                    ["DataContainerType"] = (int)part.Type,
+                    ["Data"] = System.Text.Json.JsonSerializer.SerializeToNode(part.Data, part.Data.GetType(), Replies.Json)
+                }).ToArray())
             };
         }
 
@@ -459,7 +475,8 @@ namespace BackendStandIn
                         HasJoined = joined,
                         Stages = seed.Stages.Select((stage, index) => new LongTermChallengeUserStageContractData
                         {
-                            Id = stage.Id, HasCompleted = joined && DateTime.UtcNow >= unlocks[index] && RidesBetween(rider, unlocks[index], unlocks[index + 1]).Any()
+                            Id = stage.Id, HasCompleted = joined && DateTime.UtcNow >= unlocks[index]
+                                && RidesBetween(rider, unlocks[index], unlocks[index + 1]).Any(r => r.RouteId?.ToString() == stage.TaskId)
                         }).ToList()
                     }
                 };

@@ -2,7 +2,8 @@
 // tagged. A rider who registers for a plan starts a session, and the plan's workouts go into the
 // rider's training calendar, one a day from today; a unit is finished by a ride of its workout
 // after the session started, and the session completed once all are. Unregistering cancels the
-// session and takes its days still to come off the calendar.
+// session and takes its days still to come off the calendar. A plan's detail page shows its
+// header and its buttons with the next unit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +118,33 @@ namespace BackendStandIn
                         Date = g.Key,
                         PlannedEntries = g.Select(e => ContentContract(Tile(e.Item, rider))).Where(t => t != null).ToList()
                     }).ToList();
+        }
+
+        /// <summary>
+        /// A training plan's detail page (TrainingPlanDetailScreen): its header and its buttons with
+        /// the next unit to ride; null at another path or for an unknown plan.
+        /// </summary>
+        public JsonObject PlanDetailPage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
+        {
+            if (path != "TrainingPlanDetailScreen" || !int.TryParse(parameters.GetValueOrDefault("training-plan-id"), out var id) || PlanById(id) is not { } seed)
+                return null;
+            var detail = PlanDetail(seed, rider);
+            var plan = detail.TrainingPlan;
+            var session = plan.LastUserSessionContract;
+            var state = session?.State == TrainingPlanSessionState.Active ? TrainingPlanState.InProgress
+                : session?.State == TrainingPlanSessionState.Completed ? TrainingPlanState.Completed : TrainingPlanState.NotRegistered;
+            return DetailPage(path, "training-plan-id", plan.Id.ToString(), ContentEntityType.TrainingPlan,
+                (ContentDataContainerType.Header, new TrainingPlanHeaderViewModelContractData
+                {
+                    Name = plan.Name, Description = plan.Description, State = state, TrainingUnitsCount = plan.TrainingUnitsCount, Tags = plan.Tags,
+                    LastUserSession = session, CoinsForCompletion = plan.CoinsForCompletion, ExpectedPlanDuration = TimeSpan.FromDays(plan.ExpectedDurationDays),
+                    AverageWorkloadPerWeek = TimeSpan.FromSeconds(plan.TotalDurationSeconds * 7.0 / Math.Max(1, plan.ExpectedDurationDays))
+                }),
+                (ContentDataContainerType.Buttons, new TrainingPlanButtonsViewModelContractData
+                {
+                    Id = plan.Id, State = state,
+                    NextUnit = detail.TrainingPlanBlocks.OrderBy(b => b.Order).SelectMany(b => b.TrainingUnits.OrderBy(u => u.Order)).FirstOrDefault(u => !u.Finished)
+                }));
         }
 
         private JsonNode PlanTile(ContentItem item, Account rider)

@@ -5,12 +5,19 @@ using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Coins;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Event;
 using Sydenor.Backend.Friend;
+using Sydenor.Backend.Friend.Content;
+using Sydenor.Backend.Friend.Content.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.Bff;
 using Sydenor.Backend.Social;
+using Sydenor.Backend.User.Model;
+using Sydenor.Backend.UserStatus;
+using Sydenor.Backend.UserStatus.Model;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
@@ -61,6 +68,23 @@ namespace Sydenor.Tests.Server
 
             OnLoop(async () => { await benNotifications.SetNotificationsAsSeenAsync(new[] { notification.Id }); return 0; });
             Assert.Equal(NotificationStatusContractData.Seen, OnLoop(() => benNotifications.GetLatestNotificationsAsync("session-1")).Single().Status);
+        }
+
+        [Fact]
+        public void TheFriendsOverviewCountsAndShowsTheFriendsByTheirOnlineState()
+        {
+            var benStatus = new UserStatusManager(BffClientFactory.CreateUserClient(Bff("ben@example.com"), server.BffOptions));
+            OnLoop(async () => { await benStatus.EnterActivityAsync(UserStatusType.Ride, "1"); return 0; });
+            var content = new BffContentProvider(BffClientFactory.CreateContentClient(Bff("cara@example.com"), server.BffOptions), new RealDateTimeProvider(), server.NewCaches(), null, null);
+
+            var page = (ICompositeContentContainer)OnLoop(() => content.GetContentContainerAsync(new FriendsOverviewScreenAddress()));
+
+            var header = Assert.IsType<DetailPageHeaderContainer<FriendsHeaderViewModel>>(page.Containers[0]).Data;
+            Assert.Equal((1, 0), (header.OnlineFriendsCount, header.OfflineFriendsCount));
+            var online = Assert.Single(((ICompositeContentContainer)page.Containers[1]).Containers.Cast<FriendTileContainer>());
+            var friend = ((FriendViewModel)online.ViewModel).Data;
+            Assert.Equal(("ben", UserOnlineState.InTraining, (int?)1), (friend.UserName, friend.OnlineState.State, friend.OnlineState.RouteId));
+            Assert.Empty(((ICompositeContentContainer)page.Containers[2]).Containers);
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace BackendStandIn.Areas
                     : state.DetailPage(path, Parameters(context), rider) is { } detail ? Replies.Ok(detail)
                     : state.FriendsPage(path, rider) is { } friends ? Replies.Ok(friends)
                     : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
+                    : state.PlanDetailPage(path, Parameters(context), rider) is { } plan ? Replies.Ok(plan)
                     : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
