@@ -1,7 +1,8 @@
 // Stand-in for the app's servers: the content pages (content.json), a tree of composite containers
 // (pages, swimlanes, grids) at their addresses. A composite's items refer to the catalog's routes,
-// workouts and events by id; each is served as a tile computed from the catalog and the rider (an
-// event's status and registration, a route's riders online). A page lists its child composites by
+// workouts and events, to clubs, communities, challenges and training plans by id; each is served
+// as a tile computed from the state and the rider (an event's status and registration, a route's
+// riders online, a club's members). A page lists its child composites by
 // address only, and the app loads each by that address; a composite gives its first PageSize
 // tiles and the app loads more by offset.
 using System;
@@ -9,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
 using SoldeTia.Bff.Model.Content.Response.Event;
 using SoldeTia.Bff.Model.Content.Response.Route;
@@ -71,7 +73,7 @@ namespace BackendStandIn
                 return page.Items.Skip(offset).Take(limit).Select(item => Tile(item, rider)).Where(t => t != null).ToList();
         }
 
-        private JsonNode Tile(ContentItem item, Account rider)
+        public JsonNode Tile(ContentItem item, Account rider)
         {
             var now = DateTime.UtcNow;
             if (item.Route != null && Routes.FirstOrDefault(r => r.Id == item.Route) is { } route)
@@ -103,16 +105,26 @@ namespace BackendStandIn
                     IsPasswordSecured = entry.IsPasswordSecured, IsPublic = entry.IsPublic, IsOnlySmartTrainers = entry.IsOnlySmartTrainers,
                     Type = entry.Type, Route = entry.Route
                 });
-            return null;
+            return GroupTile(item, rider) ?? ChallengeTile(item, rider);
         }
 
-        private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data) => new JsonObject
+        /// <summary>
+        /// A tile at its detail screen's address; a tile whose data takes a click action opens that
+        /// screen by the go-to deep link.
+        /// </summary>
+        private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data)
         {
-            ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
-            ["EntityType"] = (int)entityType,
-            ["DataContainerType"] = (int)ContentDataContainerType.Tile,
-            ["Data"] = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json)
-        };
+            var node = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json);
+            if (data.GetType().GetProperty("OnClickAction") != null && node["OnClickAction"] == null)
+                node["OnClickAction"] = Node(new RemoteAppActionContractData { AppActionUrl = $"com.sydenor://go-to?path={screen}&parameters[{idParameter}]={id}" });
+            return new JsonObject
+            {
+                ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
+                ["EntityType"] = (int)entityType,
+                ["DataContainerType"] = (int)ContentDataContainerType.Tile,
+                ["Data"] = node
+            };
+        }
 
         private static JsonNode Node<T>(T value) => JsonSerializer.SerializeToNode(value, Replies.Json);
     }
@@ -145,8 +157,8 @@ namespace BackendStandIn
     }
 
     /// <summary>
-    /// An item of a composite: a route, workout or event of the catalog, by id, or the rider's
-    /// workout of the day.
+    /// An item of a composite: a route, workout or event of the catalog, a club, community or
+    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day.
     /// </summary>
     public sealed class ContentItem
     {
@@ -154,5 +166,12 @@ namespace BackendStandIn
         public int? Workout { get; set; }
         public string Event { get; set; }
         public bool WorkoutOfTheDay { get; set; }
+        public string Club { get; set; }
+        public string Community { get; set; }
+        public string Challenge { get; set; }
+        public string ClubChallenge { get; set; }
+        public string LongTermChallenge { get; set; }
+        public bool GlobalChallenge { get; set; }
+        public int? TrainingPlan { get; set; }
     }
 }
