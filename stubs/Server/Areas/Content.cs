@@ -1,6 +1,6 @@
 // Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
-// (the Path and parameters[name] of the query; the detail pages of routes and workouts and the
-// collections' pages are made from the catalog), more tiles of one by offset, and the sync of the
+// (the Path and parameters[name] of the query) or a detail page made from the state (those of
+// routes and workouts and the collections' pages from the catalog), more tiles of one by offset, and the sync of the
 // workout of the day, which a content item can show. An address with no content is answered with
 // the error the app reads as "address not supported".
 using System.Collections.Generic;
@@ -21,10 +21,13 @@ namespace BackendStandIn.Areas
             bff.MapGet("/content", (HttpContext context, Account rider, string path) =>
             {
                 var page = state.ContentAt(path, Parameters(context));
-                if (page != null)
-                    return Replies.Ok(state.ContentReply(page, rider));
-                var detail = CatalogPage(state, path, Parameters(context), rider);
-                return detail == null ? NotSupported(context) : Replies.Ok(detail);
+                return page != null ? Replies.Ok(state.ContentReply(page, rider))
+                    : CatalogPage(state, path, Parameters(context), rider) is { } catalog ? Replies.Ok(catalog)
+                    : state.DetailPage(path, Parameters(context), rider) is { } detail ? Replies.Ok(detail)
+                    : state.FriendsPage(path, rider) is { } friends ? Replies.Ok(friends)
+                    : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
+                    : state.PlanDetailPage(path, Parameters(context), rider) is { } plan ? Replies.Ok(plan)
+                    : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
             {
