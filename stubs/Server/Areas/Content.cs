@@ -1,5 +1,6 @@
 // Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
-// (the Path and parameters[name] of the query) or a detail page made from the state, more tiles of one by offset, and the sync of the
+// (the Path and parameters[name] of the query) or a detail page made from the state (those of
+// routes and workouts and the collections' pages from the catalog), more tiles of one by offset, and the sync of the
 // workout of the day, which a content item can show. An address with no content is answered with
 // the error the app reads as "address not supported".
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace BackendStandIn.Areas
             {
                 var page = state.ContentAt(path, Parameters(context));
                 return page != null ? Replies.Ok(state.ContentReply(page, rider))
+                    : CatalogPage(state, path, Parameters(context), rider) is { } catalog ? Replies.Ok(catalog)
                     : state.DetailPage(path, Parameters(context), rider) is { } detail ? Replies.Ok(detail)
                     : state.FriendsPage(path, rider) is { } friends ? Replies.Ok(friends)
                     : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
@@ -37,6 +39,22 @@ namespace BackendStandIn.Areas
                 state.SyncWorkoutOfTheDay(rider);
                 return Results.NoContent();
             });
+        }
+
+        /// <summary>
+        /// The pages the catalog makes: a route's or a workout's detail (by its id) and a
+        /// collection's page (by its slug and type); null for none.
+        /// </summary>
+        private static JsonObject CatalogPage(ServerState state, string path, Dictionary<string, string> parameters, Account rider)
+        {
+            int Id(string name) => int.TryParse(parameters.GetValueOrDefault(name), out var id) ? id : -1;
+            return path switch
+            {
+                "RouteDetailScreen" => state.Route(Id("route-id")) is { } route ? state.RouteDetailPage(route, rider) : null,
+                "WorkoutDetailScreen" => state.Workout(Id("workout-id"), rider) is { } workout ? state.WorkoutDetailPage(workout, rider) : null,
+                "CollectionDetailScreen" => state.CollectionPage(parameters, rider),
+                _ => null
+            };
         }
 
         /// <summary>
