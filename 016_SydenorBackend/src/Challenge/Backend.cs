@@ -342,7 +342,10 @@ namespace Sydenor.Backend.ContentProvider
 
     public enum ScreenType
     {
-        DashboardScreen,
+        // DashboardScreen, the name the app's links spell, is given below with the same value. An address's path
+        // is its ScreenType's ToString, which picks one of a value's names; declared in this order it is
+        // DashboardScreen, as the go-to links and DashboardContentScreen's check read it.
+        Dashboard,
         RouteDetailScreen,
         EventDetailScreen,
         EventInvitationDetailScreen,
@@ -411,7 +414,7 @@ namespace Sydenor.Backend.ContentProvider
         GlobalChallengeMenu,
         AvatarPresetSetup,
         // The resolver's names of the screens above.
-        Dashboard = DashboardScreen,
+        DashboardScreen = Dashboard,
         WorkoutFtpSettings = WorkoutSettingsScreen,
         WorkoutFilters = SearchWorkoutsFilterScreen,
         Notifications = NotificationScreen,

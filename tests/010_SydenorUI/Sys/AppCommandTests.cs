@@ -130,5 +130,15 @@ namespace Sydenor.Tests.SydenorUI.Sys
             resolver.Dispose();
             links.Dispose();
         }
+
+        [Fact]
+        public void TheRouteTabLinkOfARouteLinkIsTheDashboardsAddress()
+        {
+            // ShowRouteResolver opens the routes tab by this go-to link before the route's detail.
+            var link = new Sydenor.Backend.ContentProvider.Deeplink.GoToAddressDeeplinkMessage(
+                new Uri("com.sydenor://go-to?path=DashboardScreen&parameters[active-tab]=RouteTab"));
+
+            Assert.True(link.Address.IsOfScreen(Sydenor.Backend.ContentProvider.DashboardScreenAddress.Any));
+        }
     }
 }
