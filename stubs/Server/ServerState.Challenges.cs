@@ -520,7 +520,7 @@ namespace BackendStandIn
                             "friend" => rider.Friends.Count > 0,
                             "club" => ClubOf(rider) != null,
                             "event" => Events.Any(e => e.Registered.Contains(rider.Uid)),
-                            _ => false
+                            _ => rider.AppActions.Contains(g.Kind)
                         }
                     }).ToList();
                     var claimed = rider.ClaimedQuests.Contains(quest.Id);
@@ -682,7 +682,8 @@ namespace BackendStandIn
     }
 
     /// <summary>
-    /// A quest; each goal is of a kind: "ride", "workout", "friend", "club" or "event".
+    /// A quest; each goal is of a kind: "ride", "workout", "friend", "club", "event" or an app action
+    /// the app reports (its wire name, e.g. "garageVisited").
     /// </summary>
     public sealed class SeededQuest : QuestContractData
     {

@@ -95,6 +95,11 @@ namespace BackendStandIn
         /// The rider's answer to the rate box: rated or declined; null before one.
         /// </summary>
         public RateboxInfoStatus? RateBox { get; set; }
+
+        /// <summary>
+        /// The app actions the app reported for the rider (trainerConnected, garageVisited…), by their wire names.
+        /// </summary>
+        public List<string> AppActions { get; set; } = new List<string>();
     }
 
     /// <summary>

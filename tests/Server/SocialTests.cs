@@ -136,5 +136,19 @@ namespace Sydenor.Tests.Server
             Assert.Equal(afterPart, afterPreset);
             Assert.Equal(afterPart, OnLoop(() => coins.RefreshBalanceAsync()));
         }
+
+        [Fact]
+        public void AnAppActionTheAppReportsCompletesItsQuestGoal()
+        {
+            var bff = Bff("anna@example.com");
+            var quests = BffClientFactory.CreateQuestsClient(bff, server.BffOptions);
+            bool GarageGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
+                .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://show-garage").IsCompleted;
+
+            Assert.False(GarageGoalDone());
+            var misc = BffClientFactory.CreateMiscClient(bff, server.BffOptions);
+            OnLoop(async () => { await misc.ReportAppActionAsync(SoldeTia.Bff.Model.Requests.AppAction.GarageVisited); return true; });
+            Assert.True(GarageGoalDone());
+        }
     }
 }

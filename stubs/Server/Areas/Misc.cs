@@ -1,6 +1,7 @@
 // Stand-in for the app's servers: the app's other loaders: terms of service and the rider's
 // consent, loading screens, the tutorial ride, what is new in an app version, settings hints,
-// classic trainers and the rate box (shown once a rider has three rides, until rated or declined).
+// classic trainers, the rate box (shown once a rider has three rides, until rated or declined) and the app
+// actions the app reports (goals of the quests).
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -29,6 +30,13 @@ namespace BackendStandIn.Areas
                 Replies.Ok(misc.WhatsNew.GetValueOrDefault(version ?? "") ?? new List<WhatsNewContractData>()));
             bff.MapGet("/misc/settings-hints", (Account rider) => Replies.Ok(misc.SettingsHints));
             bff.MapGet("/misc/classic-trainers-parameters", (Account rider) => Replies.Ok(misc.ClassicTrainers));
+            bff.MapPost("/misc/app-actions/{action}", (Account rider, string action) =>
+            {
+                lock (state.Gate)
+                    if (!rider.AppActions.Contains(action))
+                        rider.AppActions.Add(action);
+                return Results.NoContent();
+            });
 
             bff.MapGet("/ratebox/info", (Account rider) =>
             {
