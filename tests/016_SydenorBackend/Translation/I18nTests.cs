@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Caliburn.Micro;
 using Sydenor.Backend.Logging.Metrics.Common;
 using Sydenor.Backend.Settings;
@@ -68,6 +70,32 @@ namespace Sydenor.Tests.Backend.Translation
 
             Assert.Equal(expected, bundle.Get("Rides", count));
         }
+
+        [Theory]
+        [InlineData("es")]
+        [InlineData("cs")]
+        public void ALanguagesBuiltInBundlesHoldTheEnglishKeysAndPlaceholders(string lang)
+        {
+            CreateManager("en");
+            var manager = new I18nManager(I18nLanguages.ApplicationLanguages);
+            var translations = manager.Add("Translations");
+
+            manager.SetLang(lang);
+
+            Assert.NotEqual("Home", translations.Get("ContentMenuViewHomeButton"));
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "I18n"), "*.json"))
+            {
+                var reader = new I18nResourceReader(Path.GetFileNameWithoutExtension(file));
+                var english = reader.LoadDefault();
+                var localized = reader.LoadLocalized(lang);
+                Assert.Equal(english.Keys, localized.Keys);
+                foreach (var key in english.Keys)
+                    Assert.Equal(Placeholders(english[key]), Placeholders(localized[key]));
+            }
+        }
+
+        private static string[] Placeholders(string text) =>
+            Regex.Matches(text, @"\{\d+\}").Select(m => m.Value).OrderBy(v => v).ToArray();
 
         [Theory]
         [InlineData("xx", "cs", "cs")]
