@@ -199,7 +199,8 @@ namespace UnityEngine
         {
             double now = Time.RealtimeNow;
             // The first frame, which has no previous one, counts as one fixed step, as in the engine.
-            float unscaledDelta = Time.frameCount == 0 ? Time.fixedDeltaTime : (float)(now - lastFrameRealtime);
+            float unscaledDelta = Time.captureDeltaTime > 0 ? Time.captureDeltaTime
+                : Time.frameCount == 0 ? Time.fixedDeltaTime : (float)(now - lastFrameRealtime);
             lastFrameRealtime = now;
             Time.frameCount++;
             Time.unscaledDeltaTime = unscaledDelta;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Time (the engine): frame times, advanced by EngineLoop.RunFrame.
+// Stand-in for UnityEngine.Time (the engine): frame times, advanced by EngineLoop.RunFrame (by the real
+// time between frames, or by captureDeltaTime when it is set).
 using System.Diagnostics;
 
 namespace UnityEngine
@@ -15,6 +16,9 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        // Above 0, each frame advances the time by this much, whatever real time it takes.
+        public static float captureDeltaTime { get; set; }
 
         // Read live, not at the frame start.
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;

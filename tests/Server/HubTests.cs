@@ -5,8 +5,11 @@ using Caliburn.Micro;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using SoldeTia.Bff.Client;
+using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Auth.AuthService;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Friend;
+using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.Network.SignalR.Hubs;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
@@ -109,7 +112,7 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AFriendRequestMadeOverRestReachesTheOtherAccountsMainConnectionOnly()
+        public void AFriendRequestReachesTheOtherAccountsMainConnectionOnlyAndGoesRound()
         {
             var anna = server.SignIn("anna@example.com");
             var ben = server.SignIn("ben@example.com");
@@ -118,15 +121,27 @@ namespace Sydenor.Tests.Server
             Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
             Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
             var state = server.Host.State;
-            var benUid = state.AccountByEmail("ben@example.com").Uid;
-            RunUntil(() => server.Logged("hub /main: " + benUid) && server.Logged("hub /main: " + state.AccountByEmail("anna@example.com").Uid));
+            var (annaUid, benUid) = (state.AccountByEmail("anna@example.com").Uid, state.AccountByEmail("ben@example.com").Uid);
+            RunUntil(() => server.Logged("hub /main: " + benUid) && server.Logged("hub /main: " + annaUid));
+            BffFriendManager Friends(SydenorOAuthTokenService tokens, IEventAggregator messenger) =>
+                new BffFriendManager(BffClientFactory.CreateFriendsClient(server.BffOf(tokens), server.BffOptions), new CancellationSourceProvider(), messenger);
+            var annaFriends = Friends(anna.Tokens, anna.Messenger);
+            var benFriends = Friends(ben.Tokens, ben.Messenger);
 
-            var friends = new BffFriendManager(BffClientFactory.CreateFriendsClient(server.BffOf(anna.Tokens), server.BffOptions), new CancellationSourceProvider(), anna.Messenger);
-            OnLoop(() => friends.SendFriendRequestAsync(benUid));
+            OnLoop(() => annaFriends.SendFriendRequestAsync(benUid));
             RunUntil(() => benNotifications.Messages.Count == 1);
-
-            Assert.Equal(state.AccountByEmail("ben@example.com").Notifications.Single().Id, benNotifications.Messages[0].NotificationId);
             Assert.Empty(annaNotifications.Messages);
+
+            // Ben's app: the pending request, accepted, and its notification, marked seen.
+            var request = Assert.Single(OnLoop(() => benFriends.GetFriendRequestsListAsync()));
+            Assert.Equal((annaUid, FriendRequestState.Pending), (request.FromFirebaseUid, request.GetFriendRequestState()));
+            Assert.Equal("anna", OnLoop(() => benFriends.AcceptFriendRequest(request.Id)).UserName);
+            Assert.Contains(OnLoop(() => annaFriends.GetAllFriendsAsync()), f => f.FirebaseUid == benUid);
+            Assert.Empty(OnLoop(() => benFriends.GetFriendRequestsListAsync()));
+            var notifications = BffClientFactory.CreateNotificationsClient(server.BffOf(ben.Tokens), server.BffOptions);
+            OnLoop(async () => { await notifications.SetNotificationsAsSeenAsync(new[] { benNotifications.Messages[0].NotificationId }); return 0; });
+            var seen = Assert.Single(OnLoop(() => notifications.GetLatestNotificationsAsync("session-1")));
+            Assert.Equal((benNotifications.Messages[0].NotificationId, NotificationStatusContractData.Seen), (seen.Id, seen.Status));
         }
 
         [Fact]

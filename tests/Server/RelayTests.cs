@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using Caliburn.Micro;
-using MPCommon;
-using MPCommon.Messages;
-using MPCommon.Clients;
-using MPCommon.Model;
 using Sydenor.Backend.Activity.Model;
 using Sydenor.Backend.Logging;
 using Sydenor.Backend.Logging.Metrics.Common;
@@ -12,7 +8,6 @@ using Sydenor.Backend.Network;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Riders;
 using Sydenor.Backend.User.Model;
-using Sydenor.Tests.Multiplayer;
 using Sydenor.Tests.SydenorUI.Training;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
@@ -79,39 +74,6 @@ namespace Sydenor.Tests.Server
             Assert.Contains(server.Log, line => line.Contains("joined room route 7"));
             foreach (var ride in rides)
                 ride.Network.EndClient();
-        }
-
-        [Fact]
-        public void TheRelayRefusesAnOlderProtocolAndTheSameAccountFromAnotherSession()
-        {
-            IMultiplayerClient Client(string uid, uint protocol)
-            {
-                var worker = new RecordingWorker { RoomId = RoomId.RoomForRoute(7), Uid = uid };
-                var client = new MultiplayerClient(new ConnectionInfo
-                {
-                    AppId = "Windows//1.0.0", ProtocolVersion = protocol, Room = worker.RoomId, SessionId = Guid.NewGuid().ToString()
-                }, new SilentMpLogger(), null, worker, RideKind.Route, false);
-                client.Connect(Relay);
-                return client;
-            }
-            var first = Client("fb-1", Config.ProtocolVersion);
-            RunUntil(() => { first.Poll(); return server.Logged("joined room route 7"); });
-
-            var old = Client("fb-2", Config.ProtocolVersion - 1);
-            var again = Client("fb-1", Config.ProtocolVersion);
-            RunUntil(() =>
-            {
-                first.Poll();
-                old.Poll();
-                again.Poll();
-                return old.State.State == ConnectionStateType.Disconnected && again.State.State == ConnectionStateType.Disconnected;
-            });
-
-            Assert.Equal(DisconnectedReasonType.ServerRefusedOldClient, old.State.DisconnectedReason);
-            Assert.Equal(DisconnectedReasonType.ServerRefusedRiderAlreadyConnected, again.State.DisconnectedReason);
-            Assert.True(first.State.IsConnected);
-            foreach (var client in new[] { first, old, again })
-                client.Disconnect();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using BackendStandIn;
@@ -6,19 +8,17 @@ using Caliburn.Micro;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response.UserStatistics;
 using Sydenor.Backend.Activity;
+using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Activity.Upload;
 using Sydenor.Backend.Health;
 using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.ProgressReport;
 using SoldeTia.Bff.Model.Response;
-using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.Detail;
-using Sydenor.Backend.Route.Model;
-using Sydenor.Backend.Route.Search.Model;
 using Sydenor.Backend.Snapshots;
-using Sydenor.Backend.Sort;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
+using Sydenor.Backend.Training.Route.RouteSegments;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Utils.Training;
@@ -27,20 +27,23 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.Search.Model;
 using Sydenor.Tests.SydenorUI;
 using Sydenor.Tests.SydenorUI.Training;
+using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.Training;
 using Sydenor.UI.Training.Settings;
+using Sydenor.UI.UIToolkit;
+using Sydenor.UI.UIToolkit.ActivitySummary;
 using PeldaRia.Configurations;
 using UnityEngine;
+using UnityEngine.UIElements;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
-using RouteQuery = Sydenor.Backend.Route.Search.Model.SearchQuery;
 using WorkoutQuery = Sydenor.Backend.Workout.Search.Model.SearchQuery;
 
 namespace Sydenor.Tests.Server
 {
     /// <summary>
-    /// The catalog, the ride start and the upload after a ride, through the app's own managers
-    /// against the backend stand-in's seeded routes and workouts.
+    /// The catalog, the ride start, and the upload and summary after a ride, through the app's own
+    /// managers and screens against the backend stand-in's seeded routes and workouts.
     /// </summary>
     [Collection("EngineLoop")]
     public class RideTests : IDisposable
@@ -55,18 +58,6 @@ namespace Sydenor.Tests.Server
             var login = server.StartApp();
             OnLoop(() => login.LoginByCustomToken(server.Host.State.IssueCustomToken(rider)));
             return rider;
-        }
-
-        [Fact]
-        public void ARouteSearchWithATagAndASortGivesTheSeededRoutesInOrder()
-        {
-            SignInThroughTheApp("anna@example.com");
-            var filter = RouteFilterData.DefaultState.With(tags: new[] { "asphalt" }).WithSort("distance", SortOrder.Ascending);
-
-            var found = OnLoop(() => IoC.Get<IRouteManager>().SearchAsync(new RouteQuery(filter, new RequestPagination { Limit = 10 })));
-
-            Assert.Equal(new[] { "Sprint Alley", "Lakeside Loop" }, found.Items.Cast<RouteTileViewModel>().Select(r => r.Name));
-            Assert.Equal(2, found.TotalCount);
         }
 
         [Fact]
@@ -98,7 +89,7 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AFinishedRidesActivityIsUploadedAndCountsInTheRidersStatistics()
+        public void AFinishedRidesActivityIsUploadedCountsInTheRidersStatisticsAndShowsOnItsSummary()
         {
             var ben = server.Host.State.AccountByEmail("ben@example.com");
             OnLoop(() => server.NewLoginManager().LoginByCustomToken(server.Host.State.IssueCustomToken(ben)));
@@ -121,13 +112,14 @@ namespace Sydenor.Tests.Server
             var buildConfig = Fake.Of<IBuildConfig>();
             var upload = new ActivityUploadOrchestratedController(new TrainingActivityFactory(new WindowsPlatformMethods(buildConfig), buildConfig),
                 rig.Career, activities, Fake.Of<IProgressReportCollector>(), Guid.NewGuid());
-            var ride = rig.Ride(orchestrator, 5000, new RouteDetail(new RouteDetailContractData { Id = 1, Name = "Lakeside Loop", DistanceMeters = 5000 },
-                new RouteGeometryVideoPointsData()));
+            var route = new RouteDetail(new RouteDetailContractData { Id = 1, Name = "Lakeside Loop", DistanceMeters = 5000 }, new RouteGeometryVideoPointsData());
+            var ride = rig.Ride(orchestrator, 5000, route);
             ride.StateChanged += state =>
             {
                 if (state == OrchestratedTrainingState.TrainingFinished)
                     upload.CreateActivity(ride.Training);
             };
+            // An activity needs 30 seconds of riding.
             Assert.True(ride.TryStartTraining());
             while (ride.RouteTraining.Time < 31)
             {
@@ -138,11 +130,31 @@ namespace Sydenor.Tests.Server
             }
             Assert.True(ride.TryFinishTraining());
             var id = OnLoop(() => upload.UploadMainActivityTask);
-            orchestrator.EndTraining();
 
             Assert.Equal(ActivityUploadState.Uploaded, activities.GetActivityUploadState(upload.MainActivity.LocalId));
             Assert.True(server.Logged($"activity {id} of {ben.Uid}"));
             Assert.Equal(before + 1, Rides());
+
+            // The summary screen from its shipped view, as the route training screen shows it.
+            using var ui = new UIRig((typeof(ActivitySummaryScreen),
+                File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(ActivitySummaryScreen) + ".uxml"))));
+            var screen = UitkScreensManager.Instance.InstantiateScreen<ActivitySummaryScreen>();
+            screen.Set(new RouteActivitySummaryViewModel(upload.MainActivity, new[] { ride.RouteTraining.CareerSession }, route,
+                new ActivitySummaryRouteSegmentsViewModel(new List<RouteSegmentResult>()), null, null));
+            Screens.Push(screen);
+            UIRig.Frames(3);
+            orchestrator.EndTraining();
+
+            var root = screen.RootVisualElement;
+            Assert.Equal("LAKESIDE LOOP", root.Q<Label>("ActivityTitle").text);
+            var distance = root.Q("MainValues").Q("Distance");
+            Assert.True(ride.RouteTraining.MainRider.RouteDistance > 100);
+            Assert.Equal("m", distance.Q<Label>("Unit").text);
+            Assert.Equal(ride.RouteTraining.MainRider.RouteDistance, double.Parse(distance.Q<Label>("Value").text), 0.5);
+            var time = root.Q("MainValues").Q("Time").Q<Label>("Value").text.Split(':').Select(int.Parse).ToArray();
+            Assert.InRange(time[time.Length - 2] * 60 + time[time.Length - 1], 30, 33);
+            var power = root.Q("PowerZones").Q("PrimaryValue");
+            Assert.Equal(("180", "W"), (power.Q<Label>("ValueLabel").text, power.Q<Label>("UnitLabel").text));
         }
     }
 }

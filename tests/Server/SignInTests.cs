@@ -39,17 +39,6 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void TheDeepLinkSignsInWithACustomTokenOfTheServer()
-        {
-            var ben = server.Host.State.AccountByEmail("ben@example.com");
-            var login = server.NewLoginManager();
-
-            OnLoop(() => login.LoginByCustomToken(server.Host.State.IssueCustomToken(ben)));
-
-            Assert.Equal(ben.Uid, login.LoggedUserFirebaseUid);
-        }
-
-        [Fact]
         public void AWrongPasswordGivesTheInvalidCredentialsError()
         {
             var login = server.NewLoginManager();

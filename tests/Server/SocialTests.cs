@@ -2,23 +2,28 @@ using System;
 using System.Linq;
 using Caliburn.Micro;
 using SoldeTia.Bff.Client;
+using SoldeTia.Bff.Model.Requests;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Coins;
+using Sydenor.Backend.Device;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
-using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Event;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Content;
 using Sydenor.Backend.Friend.Content.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.Bff;
+using Sydenor.Backend.QuestLog.Actions;
 using Sydenor.Backend.Social;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Settings;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.UserStatus;
 using Sydenor.Backend.UserStatus.Model;
 using Sydenor.Backend.Utils.DateTimeHelper;
+using Sydenor.Tests.SydenorUI;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
 
@@ -39,36 +44,8 @@ namespace Sydenor.Tests.Server
 
         private string Uid(string email) => server.Host.State.AccountByEmail(email).Uid;
 
-        private BffFriendManager Friends(BffHttpExecutor bff) =>
-            new BffFriendManager(BffClientFactory.CreateFriendsClient(bff, server.BffOptions), new CancellationSourceProvider(), new EventAggregator());
-
         private SocialManager Social(BffHttpExecutor bff, string email) =>
             new SocialManager(BffClientFactory.CreateSocialClient(bff, server.BffOptions), server.NewProfileManager(bff), new CareerManager(Uid(email), null, null), new EventAggregator(), null);
-
-        [Fact]
-        public void AFriendRequestGoesRoundAndItsNotificationIsMarkedSeen()
-        {
-            var annaBff = Bff("anna@example.com");
-            var benBff = Bff("ben@example.com");
-            var anna = Friends(annaBff);
-            var ben = Friends(benBff);
-            var benNotifications = BffClientFactory.CreateNotificationsClient(benBff, server.BffOptions);
-
-            OnLoop(() => anna.SendFriendRequestAsync(Uid("ben@example.com")));
-            var request = Assert.Single(OnLoop(() => ben.GetFriendRequestsListAsync()));
-            Assert.Equal((Uid("anna@example.com"), FriendRequestState.Pending), (request.FromFirebaseUid, request.GetFriendRequestState()));
-            var notification = Assert.Single(OnLoop(() => benNotifications.GetLatestNotificationsAsync("session-1")));
-            Assert.Equal(NotificationStatusContractData.Unseen, notification.Status);
-            Assert.Equal("com.sydenor://accept-friend-request?friend-request-id=" + request.Id, notification.Content.PopUp.Actions[0].AppActionUrl);
-
-            var friend = OnLoop(() => ben.AcceptFriendRequest(request.Id));
-            Assert.Equal("anna", friend.UserName);
-            Assert.Contains(OnLoop(() => anna.GetAllFriendsAsync()), f => f.FirebaseUid == Uid("ben@example.com"));
-            Assert.Empty(OnLoop(() => ben.GetFriendRequestsListAsync()));
-
-            OnLoop(async () => { await benNotifications.SetNotificationsAsSeenAsync(new[] { notification.Id }); return 0; });
-            Assert.Equal(NotificationStatusContractData.Seen, OnLoop(() => benNotifications.GetLatestNotificationsAsync("session-1")).Single().Status);
-        }
 
         [Fact]
         public void TheFriendsOverviewCountsAndShowsTheFriendsByTheirOnlineState()
@@ -104,21 +81,18 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AnEventRegistrationShowsInItsRiders()
+        public void ARegistrationDropsTheStartListTheAppHadCached()
         {
-            EventManager Events(BffHttpExecutor bff)
-            {
-                var profiles = server.NewProfileManager(bff);
-                OnLoop(() => profiles.GetUserAsync());
-                return new EventManager(profiles, BffClientFactory.CreateEventsClient(bff, server.BffOptions), server.Requests, new RealDateTimeProvider(), server.NewCaches());
-            }
-            var anna = Events(Bff("anna@example.com"));
-            var ben = Events(Bff("ben@example.com"));
+            var bff = Bff("anna@example.com");
+            var profiles = server.NewProfileManager(bff);
+            OnLoop(() => profiles.GetUserAsync());
+            var events = new EventManager(profiles, BffClientFactory.CreateEventsClient(bff, server.BffOptions), server.Requests, new RealDateTimeProvider(), server.NewCaches());
+            var race = server.Host.State.Events.Single(e => e.Title == "Highland hill race").Id;
+            bool Listed() => OnLoop(() => events.GetStartListAsync(race)).Any(r => r.FirebaseUid == Uid("anna@example.com"));
 
-            var detail = OnLoop(() => anna.RegisterAsync("event-highland-race"));
-
-            Assert.True(detail.IsUserRegistered);
-            Assert.Contains(OnLoop(() => ben.GetStartListAsync("event-highland-race")), r => r.FirebaseUid == Uid("anna@example.com"));
+            Assert.False(Listed());
+            Assert.True(OnLoop(() => events.RegisterAsync(race)).IsUserRegistered);
+            Assert.True(Listed());
         }
 
         [Fact]
@@ -138,17 +112,25 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AnAppActionTheAppReportsCompletesItsQuestGoal()
+        public void AnAppActionIsReportedOnceTheRidersSettingsAreLoadedAndOnlyOnce()
         {
             var bff = Bff("anna@example.com");
+            var settings = new UserSettingsDataRemote();
+            var reporter = new QuestLogActionReporter(BffClientFactory.CreateMiscClient(bff, server.BffOptions),
+                Fake.Of<IUserSettingsManager>(("GetRemoteSettings", _ => settings), ("SaveRemoteSettingsIf", args => ((Func<UserSettingsDataRemote, bool>)args[0])(settings))),
+                server.Cancellation, Fake.Of<IDeviceAdapter>(("GetDevices", _ => new BaseDevice[0])));
             var quests = BffClientFactory.CreateQuestsClient(bff, server.BffOptions);
             bool GarageGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
                 .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://show-garage").IsCompleted;
 
+            OnLoop(async () => { await reporter.ReportAsync(AppAction.VisitGarage); return 0; });
             Assert.False(GarageGoalDone());
-            var misc = BffClientFactory.CreateMiscClient(bff, server.BffOptions);
-            OnLoop(async () => { await misc.ReportAppActionAsync(SoldeTia.Bff.Model.Requests.AppAction.GarageVisited); return true; });
-            Assert.True(GarageGoalDone());
+            reporter.Handle(new UserMandatoryDataLoadedMessage(true));
+            RunUntil(GarageGoalDone);
+            OnLoop(async () => { await reporter.ReportAsync(AppAction.VisitGarage); return 0; });
+
+            Assert.Single(server.Log, line => line.Contains("POST /misc/app-actions/garageVisited"));
+            reporter.Dispose();
         }
     }
 }

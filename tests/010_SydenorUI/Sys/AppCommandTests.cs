@@ -134,11 +134,14 @@ namespace Sydenor.Tests.SydenorUI.Sys
         [Fact]
         public void TheRouteTabLinkOfARouteLinkIsTheDashboardsAddress()
         {
-            // ShowRouteResolver opens the routes tab by this go-to link before the route's detail.
+            // ShowRouteResolver opens the routes tab by this go-to link before the route's detail; the
+            // go-to resolver navigates to a dashboard address, which the dashboard checks by its path.
             var link = new Sydenor.Backend.ContentProvider.Deeplink.GoToAddressDeeplinkMessage(
                 new Uri("com.sydenor://go-to?path=DashboardScreen&parameters[active-tab]=RouteTab"));
 
-            Assert.True(link.Address.IsOfScreen(Sydenor.Backend.ContentProvider.DashboardScreenAddress.Any));
+            var address = Assert.IsAssignableFrom<Sydenor.Backend.ContentProvider.IScreenAddress>(link.Address);
+            Assert.Equal((Sydenor.Backend.ContentProvider.ScreenType.DashboardScreen, nameof(Sydenor.Backend.ContentProvider.ScreenType.DashboardScreen), "RouteTab"),
+                (address.ScreenType, address.Path, address.GetParameter("active-tab")));
         }
     }
 }

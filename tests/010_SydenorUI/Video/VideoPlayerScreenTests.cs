@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Video;
+using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
 
@@ -20,16 +21,10 @@ namespace Sydenor.Tests.SydenorUI.Video
         private readonly UIRig rig = new UIRig((typeof(VideoPlayerScreen),
             File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(VideoPlayerScreen) + ".uxml"))));
 
-        public void Dispose() => rig.Dispose();
-
-        private static void Play(double seconds)
+        public void Dispose()
         {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
-            {
-                Thread.Sleep(20);
-                UIRig.Frames();
-            }
+            Time.captureDeltaTime = 0;
+            rig.Dispose();
         }
 
         [Fact]
@@ -41,18 +36,27 @@ namespace Sydenor.Tests.SydenorUI.Video
             var root = screen.RootVisualElement;
             var playButton = root.Q<Button>("PlayButton");
 
-            // The engine plays a video it is given on awake: the six seconds of the file start.
-            Play(1.3);
+            // The file is read off the main thread; then the engine plays it, as it was given on awake.
+            Time.captureDeltaTime = 0.25f;
+            var reading = Stopwatch.StartNew();
+            while (root.Q("LoadingSpinner").resolvedStyle.display != DisplayStyle.None && reading.Elapsed.TotalSeconds < 10)
+            {
+                Thread.Yield();
+                UIRig.Frames();
+            }
+            UIRig.Frames(6);
             Assert.Equal(DisplayStyle.None, root.Q("LoadingSpinner").resolvedStyle.display);
             Assert.Equal(DisplayStyle.None, root.Q("ErrorView").resolvedStyle.display);
+            // The total is the slider's top, three frames short of the six-second file's 180: 5.9 s.
             Assert.Equal("00:00:05", root.Q<Label>("DurationTotal").text);
             Assert.True(playButton.ClassListContains("playing"));
+            // Six frames of a quarter second; the clock shows the 1.25 s played when it last read the player.
             Assert.Equal("00:00:01", root.Q<Label>("DurationCurrent").text);
 
             using (var submit = NavigationSubmitEvent.GetPooled())
                 playButton.SendEvent(submit);
             var paused = root.Q<Slider>("VideoSlider").value;
-            Play(0.3);
+            UIRig.Frames(4);
             Assert.False(playButton.ClassListContains("playing"));
             Assert.Equal(paused, root.Q<Slider>("VideoSlider").value);
         }

@@ -108,9 +108,11 @@ namespace Sydenor.Tests.Backend.Devices
         [Fact]
         public void TheHeartRateStrapsValueReachesTheHeartRateSource()
         {
-            Pair(DeviceSourceType.HeartRate);
+            var strap = Pair(DeviceSourceType.HeartRate);
+            Until(() => devices.DeviceSet.CurrentValue(SydenorAttribute.HeartRate) != null);
 
-            Until(() => devices.DeviceSet.CurrentValue(SydenorAttribute.HeartRate)?.Value == 128);
+            Assert.Equal(DeviceSourceType.HeartRate, devices.DeviceSet.GetSourceTypesDeviceIsAssignedTo(strap));
+            Assert.Equal(128, devices.DeviceSet.CurrentValue(SydenorAttribute.HeartRate).Value);
         }
 
         public void Dispose()
