@@ -71,26 +71,27 @@ namespace Sydenor.Tests.Backend.Translation
             Assert.Equal(expected, bundle.Get("Rides", count));
         }
 
-        [Theory]
-        [InlineData("es")]
-        [InlineData("cs")]
-        public void ALanguagesBuiltInBundlesHoldTheEnglishKeysAndPlaceholders(string lang)
+        [Fact]
+        public void EachOfferedLanguagesBuiltInBundlesHoldTheEnglishKeysAndPlaceholders()
         {
             CreateManager("en");
             var manager = new I18nManager(I18nLanguages.ApplicationLanguages);
             var translations = manager.Add("Translations");
 
-            manager.SetLang(lang);
-
-            Assert.NotEqual("Home", translations.Get("ContentMenuViewHomeButton"));
-            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "I18n"), "*.json"))
+            foreach (var lang in I18nLanguages.ApplicationLanguages.Skip(1))
             {
-                var reader = new I18nResourceReader(Path.GetFileNameWithoutExtension(file));
-                var english = reader.LoadDefault();
-                var localized = reader.LoadLocalized(lang);
-                Assert.Equal(english.Keys, localized.Keys);
-                foreach (var key in english.Keys)
-                    Assert.Equal(Placeholders(english[key]), Placeholders(localized[key]));
+                manager.SetLang(lang);
+
+                Assert.NotEqual("Routes", translations.Get("ContentMenuViewRoutesButton"));
+                foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "I18n"), "*.json"))
+                {
+                    var reader = new I18nResourceReader(Path.GetFileNameWithoutExtension(file));
+                    var english = reader.LoadDefault();
+                    var localized = reader.LoadLocalized(lang);
+                    Assert.Equal(english.Keys, localized.Keys);
+                    foreach (var key in english.Keys)
+                        Assert.Equal(Placeholders(english[key]), Placeholders(localized[key]));
+                }
             }
         }
 
