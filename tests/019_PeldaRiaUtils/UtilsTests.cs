@@ -1,5 +1,7 @@
+using System.Runtime.Loader;
 using System.Threading.Tasks;
 using PeldaRia.Utils.Formatters;
+using PeldaRia.Utils.Security;
 using PeldaRia.Utils.Threading;
 using Xunit;
 
@@ -38,6 +40,17 @@ namespace Sydenor.Tests.Utils
             await first;
 
             Assert.Equal(2, calls);
+        }
+
+        [Fact]
+        public void WhatOneStartEncryptsTheNextStartDecrypts()
+        {
+            // The next start is another process with its own cryptor: here the assembly loaded anew.
+            var nextStart = new AssemblyLoadContext("next start", isCollectible: true)
+                .LoadFromAssemblyPath(typeof(SimpleCryptor).Assembly.Location).GetType(typeof(SimpleCryptor).FullName);
+            var stored = SimpleCryptor.EncryptAscii("a-remembered-refresh-token");
+
+            Assert.Equal("a-remembered-refresh-token", nextStart.GetMethod(nameof(SimpleCryptor.DecryptAscii)).Invoke(null, new object[] { stored }));
         }
     }
 }

@@ -78,6 +78,8 @@ namespace PeldaRia.Utils.Security
 			var des = DES.Create();
 			des.Mode = CipherMode.CBC;
 			des.Key = GenGibberish();
+			// A fixed IV: a random one (each process's own) would not read back what an earlier start stored.
+			des.IV = new byte[8];
 			return des;
 		}
 
