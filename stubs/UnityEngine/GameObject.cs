@@ -99,13 +99,14 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        // Searches this object and then its children, depth first; inactive ones only when asked.
+        // Searches this object (always, active or not, as the engine documents) and then its children,
+        // depth first; inactive children only when asked.
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            CollectInChildren(this, includeInactive, found);
+            CollectInChildren(this, includeInactive, found, this);
             return found.ToArray();
         }
 
@@ -163,13 +164,13 @@ namespace UnityEngine
             components.Add(component);
         }
 
-        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
+        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found, GameObject root)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!includeInactive && !go.activeInHierarchy && go != root)
                 return;
             found.AddRange(go.components.OfType<T>());
             foreach (var child in go.transformField.children.ToArray())
-                CollectInChildren(child.gameObjectField, includeInactive, found);
+                CollectInChildren(child.gameObjectField, includeInactive, found, root);
         }
 
         // A RectTransform (or other Transform) takes the place of the plain Transform, keeping its
