@@ -491,8 +491,9 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
         void Caliburn.Micro.IHandle<UserSettingsRemoteChangedMessage>.Handle(UserSettingsRemoteChangedMessage message)
         {
             // The power unit is read again when user settings change remotely, so new view models
-            // use the current unit.
-            this.otherRidersPowerUnit = this.customizationManager.GetNearbyRidersWidget(this.rideScreenVariant).IndicatorUnit;
+            // use the current unit. A change published before Init (the screen's first reads of the
+            // customization save its defaults) is left to Init, which reads the unit itself.
+            this.otherRidersPowerUnit = this.customizationManager?.GetNearbyRidersWidget(this.rideScreenVariant).IndicatorUnit ?? this.otherRidersPowerUnit;
         }
 	}
 }
