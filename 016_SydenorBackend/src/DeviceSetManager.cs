@@ -265,10 +265,11 @@ namespace Sydenor.Backend
                     return;
                 }
 
-                // Only devices belonging to the current set trigger a save; others are ignored.
+                // Only devices belonging to the current set trigger a save; others are ignored, and so
+                // are those that the first set's devices send while ResetDeviceSet still builds it.
                 try
                 {
-                    if (DeviceSet.SourceDevices.Any(d => d.Address.Equals(message.DeviceInfo.Address)))
+                    if (DeviceSet?.SourceDevices.Any(d => d.Address.Equals(message.DeviceInfo.Address)) == true)
                         UpdateDeviceSet();
                 }
                 catch (Exception e)
