@@ -20,6 +20,7 @@ using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Messages.MessagingPlatfor
 using Sydenor.Backend.Network.SignalR.SignalRProvider;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Utils.DateTimeHelper;
+using Sydenor.Backend.Utils.Training;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
 
@@ -174,6 +175,12 @@ namespace Sydenor.Tests.Server
             Assert.Equal(CompAppState.Connected, connections.Messages.Last().Action);
             var start = Assert.IsType<CompAppActionMessage<CompAppStartTrainingAction>>(starts.Messages[0]);
             Assert.Equal("route-7", start.Data.ItemId);
+
+            // In the ride that the start opens, an in-ride action (pause) reaches the app as well.
+            appState.StartTrainingSessionState(TrainingPrepareSettingsData.CreateRide(7));
+            OnLoop(async () => { await phone.InvokeAsync("CompAppAction", "pause", ""); return 0; });
+            RunUntil(() => starts.Messages.Count == 2);
+            Assert.Equal(CompAppIncomingActionType.Pause, starts.Messages[1].Action);
 
             OnLoop(async () => { await phone.DisposeAsync(); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);

@@ -364,8 +364,9 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.CompApp
 
     public void ProcessMessage(CompAppActionMessage message)
     {
-      // A start action is passed on only from NoRide; otherwise the companion is sent the current
-      // state to correct its view.
+      // A start action is passed on only from NoRide, any other action (it acts on the ride, up to
+      // its summary) only in Ride, and DialogAction in any state; otherwise the companion is sent
+      // the current state to correct its view.
       if (message.Action.IsStartTrainingSessionAction())
       {
         if (appStateProvider.AppState.State == AppStateType.NoRide)
@@ -378,7 +379,7 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.CompApp
           Log.Warn(this.EnhanceLog("Duplicity start of {Action} from CompApp when current app state is in ride"), message.Action);
         }
       }
-      else if (appStateProvider.AppState.State == AppStateType.Undefined ||
+      else if (appStateProvider.AppState.State == AppStateType.Ride ||
                message.Action.IsAppStateAgnosticAction())
       {
         this.messenger?.PublishOnCurrentThread(message);
