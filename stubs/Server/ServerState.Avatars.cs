@@ -21,6 +21,15 @@ namespace BackendStandIn
         private bool Owns(Account rider, string itemId, int? price) => (price ?? 0) == 0 || rider.OwnedItems.Contains(itemId);
 
         /// <summary>
+        /// The ids of the category's parts the rider owns: the free ones and those bought.
+        /// </summary>
+        public string[] OwnedParts(Account rider, string category)
+        {
+            lock (Gate)
+                return Avatars.Parts.Where(p => p.Category == category && Owns(rider, p.Id, p.Price)).Select(p => p.Id).ToArray();
+        }
+
+        /// <summary>
         /// The presets, each marked owned when free or bought by the rider.
         /// </summary>
         public AvatarPresetsContractData Presets(Account rider)

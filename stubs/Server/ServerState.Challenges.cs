@@ -683,7 +683,7 @@ namespace BackendStandIn
 
     /// <summary>
     /// A quest; each goal is of a kind: "ride", "workout", "friend", "club", "event" or an app action
-    /// the app reports (its wire name, e.g. "garageVisited").
+    /// the app reports (its wire name, e.g. "trainerConnected").
     /// </summary>
     public sealed class SeededQuest : QuestContractData
     {

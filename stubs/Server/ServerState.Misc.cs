@@ -97,7 +97,7 @@ namespace BackendStandIn
         public RateboxInfoStatus? RateBox { get; set; }
 
         /// <summary>
-        /// The app actions the app reported for the rider (trainerConnected, garageVisited…), by their wire names.
+        /// The app actions the app reported for the rider (trainerConnected, appTourFinished…), by their wire names.
         /// </summary>
         public List<string> AppActions { get; set; } = new List<string>();
     }

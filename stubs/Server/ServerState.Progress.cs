@@ -47,8 +47,9 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// This week's goals with the rider's progress: a goal is completed by the ride that made
-        /// it, and claimable until its reward is claimed; so is the reward for completing them all.
+        /// This week's goals with the rider's progress: a goal is reached by the ride that made it,
+        /// and claimable until its reward is claimed; so is the reward for reaching them all. Only a
+        /// claimed one carries its completion time (which the app reads as collected).
         /// </summary>
         public WeeklyGoalsContractData WeeklyGoals(Account rider)
         {
@@ -63,27 +64,28 @@ namespace BackendStandIn
                     _ => list.Count(r => r.WorkoutId != null)
                 };
                 var claimed = rider.ClaimedWeeklyGoals.GetValueOrDefault(week) ?? new List<string>();
-                var goals = progress.WeeklyGoals.Select(goal =>
+                var reached = progress.WeeklyGoals.ToDictionary(goal => goal.Id, goal =>
                 {
                     var done = Enumerable.Range(1, rides.Count).FirstOrDefault(n => Total(goal.GoalType, rides.Take(n)) >= goal.TargetValue);
-                    return new WeeklyGoalContractData
-                    {
-                        Id = goal.Id, Title = goal.Title, Description = goal.Description, GoalType = goal.GoalType, ProgressType = goal.ProgressType,
-                        TargetValue = goal.TargetValue, ExperienceForCompletion = goal.ExperienceForCompletion, CoinsForCompletion = goal.CoinsForCompletion,
-                        DeepLinkUrl = goal.DeepLinkUrl, ValueProgress = (float)Math.Min(goal.TargetValue, Total(goal.GoalType, rides)),
-                        AvailableTo = week.AddDays(7), CompletedAt = done > 0 ? rides[done - 1].FinishedAt : default,
-                        IsClaimable = done > 0 && !claimed.Contains(goal.Id)
-                    };
+                    return done > 0 ? rides[done - 1].FinishedAt : (DateTime?)null;
+                });
+                var goals = progress.WeeklyGoals.Select(goal => new WeeklyGoalContractData
+                {
+                    Id = goal.Id, Title = goal.Title, Description = goal.Description, GoalType = goal.GoalType, ProgressType = goal.ProgressType,
+                    TargetValue = goal.TargetValue, ExperienceForCompletion = goal.ExperienceForCompletion, CoinsForCompletion = goal.CoinsForCompletion,
+                    DeepLinkUrl = goal.DeepLinkUrl, ValueProgress = (float)Math.Min(goal.TargetValue, Total(goal.GoalType, rides)),
+                    AvailableTo = week.AddDays(7), CompletedAt = claimed.Contains(goal.Id) ? reached[goal.Id] ?? default : default,
+                    IsClaimable = reached[goal.Id] != null && !claimed.Contains(goal.Id)
                 }).ToList();
                 var reward = progress.WeeklyGoalsFullCompletionReward;
-                var allDone = goals.All(g => g.CompletedAt != default);
+                var allDone = reached.Values.All(t => t != null);
                 return new WeeklyGoalsContractData
                 {
                     WeeklyGoals = goals,
                     FullCompletionReward = new WeeklyGoalsFullCompletionRewardContractData
                     {
                         ExperienceForCompletion = reward.ExperienceForCompletion, CoinsForCompletion = reward.CoinsForCompletion,
-                        CompletedAt = allDone ? goals.Max(g => g.CompletedAt) : default,
+                        CompletedAt = allDone && claimed.Contains(FullCompletionRewardId) ? reached.Values.Max().Value : default,
                         IsClaimable = allDone && !claimed.Contains(FullCompletionRewardId)
                     }
                 };

@@ -297,7 +297,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The segments on which the rider's time is among the ten best: a trophy each.
+        /// The segments on which the rider's time is among the ten best: a trophy each, whose
+        /// leaderboard is at the segment's address on its route's page.
         /// </summary>
         public List<RouteSegmentTrophyContractData> Trophies(Account rider, int offset, int limit)
         {
@@ -310,7 +311,8 @@ namespace BackendStandIn
                     {
                         SegmentInfo = segment, Value = place + 1, Type = RouteSegmentTrophyType.Top10, Title = $"#{place + 1} on {segment.Name}",
                         RewardedAt = BestLap(rider, route).Value.Ride.FinishedAt, TimeSeconds = times[place].Seconds,
-                        RouteId = route.Id.ToString(), RouteName = route.Name, RideAgainActionUrl = $"com.sydenor://show-route?route-id={route.Id}"
+                        RouteId = route.Id.ToString(), RouteName = route.Name, RideAgainActionUrl = $"com.sydenor://show-route?route-id={route.Id}",
+                        LeaderboardUrl = $"com.sydenor://go-to?path=RouteDetailScreen&parameters[route-id]={route.Id}&parameters[segment-id]={segment.Id}"
                     };
                 })).Where(t => t != null).Skip(offset).Take(limit).ToList();
         }

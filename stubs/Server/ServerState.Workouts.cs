@@ -287,7 +287,8 @@ namespace BackendStandIn
 
         /// <summary>
         /// The page of a collection of routes or workouts (collection-type Route or Workout): its
-        /// tiles in the collection's order; null for no such collection.
+        /// tiles in the collection's order, at the size whose route and workout tiles the app has;
+        /// null for no such collection.
         /// </summary>
         public JsonObject CollectionPage(IReadOnlyDictionary<string, string> parameters, Account rider)
         {
@@ -308,8 +309,9 @@ namespace BackendStandIn
                 ["CompositeContainerType"] = (int)ContentCompositeContainerType.CollectionDetail,
                 ["MetaData"] = Node(new CompositeContainerMetaData
                 {
-                    Title = official?.Name ?? (slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later" : slug == "created" ? "My workouts" : slug),
-                    Description = official?.Description,
+                    Title = official?.Name ?? (slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later" : slug == "created" ? "My workouts"
+                        : slug == DownloadedRoutesSlug ? "Downloaded" : slug),
+                    Description = official?.Description, PresentationStyle = PresentationStyle.Large,
                     CollectionMetaData = new CompositeCollectionMetaData { Slug = slug, TotalCount = tiles.Count, IsEditable = official == null }
                 }),
                 ["Preload"] = true,

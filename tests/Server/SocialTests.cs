@@ -3,6 +3,8 @@ using System.Linq;
 using Caliburn.Micro;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Avatar;
+using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Coins;
 using Sydenor.Backend.ContentProvider;
@@ -115,22 +117,26 @@ namespace Sydenor.Tests.Server
             var anna = Events(Bff("anna@example.com"));
             var ben = Events(Bff("ben@example.com"));
 
-            var detail = OnLoop(() => anna.RegisterAsync("event-highland-race"));
+            var detail = OnLoop(() => anna.RegisterAsync("9a8b7c6d-5e4f-4a3b-8c2d-1e0f9a8b7c62"));
 
             Assert.True(detail.IsUserRegistered);
-            Assert.Contains(OnLoop(() => ben.GetStartListAsync("event-highland-race")), r => r.FirebaseUid == Uid("anna@example.com"));
+            Assert.Contains(OnLoop(() => ben.GetStartListAsync("9a8b7c6d-5e4f-4a3b-8c2d-1e0f9a8b7c62")), r => r.FirebaseUid == Uid("anna@example.com"));
         }
 
         [Fact]
-        public void AGaragePurchaseLowersTheBalanceAndATooDearOneIsRefused()
+        public void AGaragePurchaseOwnsThePartAndLowersTheBalanceAndATooDearOneIsRefused()
         {
             var coins = new CoinsManager(BffClientFactory.CreateWalletClient(Bff("anna@example.com"), server.BffOptions));
             var balance = OnLoop(() => coins.RefreshBalanceAsync());
+            bool OwnsJersey() => OnLoop(() => new PartDetailData { Id = "106", Category = "jersey" }.UserOwnsPart(new AvatarInfoManager(
+                BffClientFactory.CreateAvatarClient(Bff("anna@example.com"), server.BffOptions), new RealDateTimeProvider(), Uid("anna@example.com"), server.NewCaches())));
+            Assert.False(OwnsJersey());
 
             var (afterPart, partRefused) = OnLoop(() => coins.ChargePartAsync("106"));
             var (afterPreset, presetRefused) = OnLoop(() => coins.ChargePresetAsync("20"));
 
             Assert.Null(partRefused);
+            Assert.True(OwnsJersey());
             Assert.Equal(balance - 300, afterPart);
             Assert.NotNull(presetRefused);
             Assert.Equal(afterPart, afterPreset);
@@ -142,13 +148,13 @@ namespace Sydenor.Tests.Server
         {
             var bff = Bff("anna@example.com");
             var quests = BffClientFactory.CreateQuestsClient(bff, server.BffOptions);
-            bool GarageGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
-                .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://show-garage").IsCompleted;
+            bool TrainerGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
+                .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://go-to?path=PairedDevices").IsCompleted;
 
-            Assert.False(GarageGoalDone());
+            Assert.False(TrainerGoalDone());
             var misc = BffClientFactory.CreateMiscClient(bff, server.BffOptions);
-            OnLoop(async () => { await misc.ReportAppActionAsync(SoldeTia.Bff.Model.Requests.AppAction.GarageVisited); return true; });
-            Assert.True(GarageGoalDone());
+            OnLoop(async () => { await misc.ReportAppActionAsync(SoldeTia.Bff.Model.Requests.AppAction.TrainerConnected); return true; });
+            Assert.True(TrainerGoalDone());
         }
     }
 }

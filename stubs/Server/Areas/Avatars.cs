@@ -1,8 +1,8 @@
 // Stand-in for the app's servers: the avatar garage (the BFF's /avatars) and the rider's coins
 // (/wallet: the balance, and buying a part or preset, refused when it costs more than the rider
-// has): the catalog (parts with the address of their asset bundles, categories,
-// genders, presets), a rider's avatar, and what the garage saves: the avatar setup, favourites and
-// the presets made in it.
+// has): the catalog (parts with the address of their asset bundles, categories and the parts of
+// one the rider owns, genders, presets), a rider's avatar, and what the garage saves: the avatar
+// setup, favourites and the presets made in it.
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -27,7 +27,7 @@ namespace BackendStandIn.Areas
                     : Unknown(context, "part", id));
             bff.MapGet("/avatars/parts/categories", (Account rider) => Replies.Ok(new AvatarCategoriesContractData { Categories = catalog.Categories }));
             bff.MapGet("/avatars/parts/categories/{category}", (Account rider, string category) =>
-                Replies.Ok(new AvatarCategoryPartsContractData { Parts = catalog.Parts.Where(p => p.Category == category).Select(p => p.Id).ToArray() }));
+                Replies.Ok(new AvatarCategoryPartsContractData { Parts = state.OwnedParts(rider, category) }));
             bff.MapGet("/avatars/parts/category-types", (Account rider) => Replies.Ok(new AvatarCategoryTypesContractData { CategoryTypes = catalog.CategoryTypes }));
             bff.MapGet("/avatars/genders", (Account rider) => Replies.Ok(new AvatarGendersContractData { Genders = catalog.Genders }));
 
