@@ -4,6 +4,8 @@ using Caliburn.Micro;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Requests;
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Avatar;
+using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Coins;
 using Sydenor.Backend.Device;
@@ -96,15 +98,19 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AGaragePurchaseLowersTheBalanceAndATooDearOneIsRefused()
+        public void AGaragePurchaseOwnsThePartAndLowersTheBalanceAndATooDearOneIsRefused()
         {
             var coins = new CoinsManager(BffClientFactory.CreateWalletClient(Bff("anna@example.com"), server.BffOptions));
             var balance = OnLoop(() => coins.RefreshBalanceAsync());
+            bool OwnsJersey() => OnLoop(() => new PartDetailData { Id = "106", Category = "jersey" }.UserOwnsPart(new AvatarInfoManager(
+                BffClientFactory.CreateAvatarClient(Bff("anna@example.com"), server.BffOptions), new RealDateTimeProvider(), Uid("anna@example.com"), server.NewCaches())));
+            Assert.False(OwnsJersey());
 
             var (afterPart, partRefused) = OnLoop(() => coins.ChargePartAsync("106"));
             var (afterPreset, presetRefused) = OnLoop(() => coins.ChargePresetAsync("20"));
 
             Assert.Null(partRefused);
+            Assert.True(OwnsJersey());
             Assert.Equal(balance - 300, afterPart);
             Assert.NotNull(presetRefused);
             Assert.Equal(afterPart, afterPreset);
@@ -120,16 +126,16 @@ namespace Sydenor.Tests.Server
                 Fake.Of<IUserSettingsManager>(("GetRemoteSettings", _ => settings), ("SaveRemoteSettingsIf", args => ((Func<UserSettingsDataRemote, bool>)args[0])(settings))),
                 server.Cancellation, Fake.Of<IDeviceAdapter>(("GetDevices", _ => new BaseDevice[0])));
             var quests = BffClientFactory.CreateQuestsClient(bff, server.BffOptions);
-            bool GarageGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
-                .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://show-garage").IsCompleted;
+            bool TrainerGoalDone() => OnLoop(() => quests.GetQuestsAsync()).Single(q => q.Id == "quest-getting-social")
+                .Goals.Single(g => g.DeepLinkUrl == "com.sydenor://go-to?path=PairedDevices").IsCompleted;
 
-            OnLoop(async () => { await reporter.ReportAsync(AppAction.VisitGarage); return 0; });
-            Assert.False(GarageGoalDone());
+            OnLoop(async () => { await reporter.ReportAsync(AppAction.ConnectTrainer); return 0; });
+            Assert.False(TrainerGoalDone());
             reporter.Handle(new UserMandatoryDataLoadedMessage(true));
-            RunUntil(GarageGoalDone);
-            OnLoop(async () => { await reporter.ReportAsync(AppAction.VisitGarage); return 0; });
+            RunUntil(TrainerGoalDone);
+            OnLoop(async () => { await reporter.ReportAsync(AppAction.ConnectTrainer); return 0; });
 
-            Assert.Single(server.Log, line => line.Contains("POST /misc/app-actions/garageVisited"));
+            Assert.Single(server.Log, line => line.Contains("POST /misc/app-actions/trainerConnected"));
             reporter.Dispose();
         }
     }
