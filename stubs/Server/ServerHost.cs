@@ -49,9 +49,9 @@ namespace BackendStandIn
         public ServerState State { get; }
 
         /// <summary>
-        /// The UDP port the SNTP time server answers on.
+        /// The UDP port the SNTP time server answers on; null when it could not be bound.
         /// </summary>
-        public int SntpPort => sntp.Port;
+        public int? SntpPort => sntp?.Port;
 
         /// <summary>
         /// The UDP port the multiplayer relay listens on.
@@ -103,9 +103,10 @@ namespace BackendStandIn
         /// <summary>
         /// Starts the server for the given services; a service on port 0 gets a free port, and so does
         /// the SNTP server and the multiplayer relay on port 0. The state is seeded from the data
-        /// folder. Each request is logged on one line through log.
+        /// folder. Each request is logged on one line through log. An SNTP port that cannot be bound
+        /// (123 needs root) is logged, and the server runs without the time server.
         /// </summary>
-        /// <exception cref="IOException">a port is taken</exception>
+        /// <exception cref="IOException">a port other than the SNTP one is taken</exception>
         public static async Task<ServerHost> StartAsync(IReadOnlyDictionary<string, Uri> services, string dataFolder, int sntpPort, int relayPort, Action<string> log)
         {
             var urls = services.ToDictionary(s => s.Key, s => s.Value.Port == 0 ? new UriBuilder(s.Value) { Port = FreePort() }.Uri : s.Value);
@@ -143,7 +144,14 @@ namespace BackendStandIn
 
             try
             {
-                host.sntp = Sntp.Start(sntpPort);
+                try
+                {
+                    host.sntp = Sntp.Start(sntpPort);
+                }
+                catch (IOException e)
+                {
+                    log($"No time server: {e.Message}");
+                }
                 host.relay = Relay.Start(relayPort, log);
                 await host.app.StartAsync();
             }

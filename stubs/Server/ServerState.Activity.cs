@@ -4,8 +4,7 @@
 // the time series, its route and workout), so it counts in the rider's statistics, records,
 // career and virtual partners from then on. Snapshots of a ride (images) go to signed addresses of
 // their own, are listed by the ride's session and kept on the activity when the app persists
-// them. Also: the training load of a ride before its upload, and the distance ridden without a
-// subscription.
+// them. Also: the training load of a ride before its upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -192,23 +191,6 @@ namespace BackendStandIn
             insights.Last7DaysTrainingLoad += load;
             return new TrainingLoadPreviewContractData { ActivityTrainingLoad = load, TrainingInsights = insights };
         }
-
-        /// <summary>
-        /// Adds to the distance the rider rode without a subscription.
-        /// </summary>
-        public void AddRiddenDistance(Account rider, int meters)
-        {
-            lock (Gate)
-                rider.UnpaidMeters += Math.Max(0, meters);
-        }
-    }
-
-    public sealed partial class Account
-    {
-        /// <summary>
-        /// The distance the rider rode without a subscription, as the app reported it.
-        /// </summary>
-        public long UnpaidMeters { get; set; }
     }
 
     public sealed partial class Ride

@@ -2,12 +2,16 @@
 // career/career.json (the file the app reads too): main levels of sub-levels, each reached at an
 // experience. A rider's experience is kept with the account, with the time each level was first
 // seen reached. The achievements (achievements.json) are goals on the rider's totals (distance,
-// climb, time, calories, countries, workouts, rides, days), unlocked by the ride that reached them.
+// climb, time, calories, countries, workouts, rides, days), unlocked by the ride that reached them;
+// the achievements page shows them with the rider's points.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
+using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Achievement;
 using SoldeTia.Bff.Model.Response;
 
 namespace BackendStandIn
@@ -130,6 +134,56 @@ namespace BackendStandIn
                         .Select(c => new AchievementCountryProgressItemContractData { CountryCode = c, Done = ridden.Contains(c) }).ToArray()
                 };
             }
+        }
+
+        /// <summary>
+        /// The achievements page (AchievementsScreen: the rider's points and counts, and a grid of
+        /// the achievements' tiles) or an achievement's page (AchievementDetailScreen: its header),
+        /// from the rider's achievements; null at another path or for an unknown achievement. An
+        /// achievement is open once the one before it is done.
+        /// </summary>
+        public JsonObject AchievementsPage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
+        {
+            if (path != "AchievementsScreen" && path != "AchievementDetailScreen")
+                return null;
+            var all = Achievements(rider);
+            bool Done(AchievementContractData a) => a.UnlockedAt != null;
+            bool Open(AchievementContractData a) => Done(a) || all.FirstOrDefault(p => p.Id == a.PreviousAchievementId) is not { } previous || Done(previous);
+            double Sum(IEnumerable<CareerAchievementGoalContractData> goals) => goals.Sum(g => g.Value ?? 0);
+            double Progress(AchievementContractData a) => a.GoalsProgress.Sum(g => g.Value ?? 0);
+            if (path == "AchievementDetailScreen")
+                return all.FirstOrDefault(a => a.Id == parameters.GetValueOrDefault("achievement-id")) is { } one
+                    ? DetailPage(path, "achievement-id", one.Id, ContentEntityType.Achievement, (ContentDataContainerType.Header, new AchievementHeaderViewModelContractData
+                    {
+                        Title = one.Title, Description = one.Description, Type = one.Type, CoinsForCompletion = one.CoinsReward,
+                        AchievementPointsForCompletion = one.AchievementPoints, CurrentGoalsValuesSum = Progress(one), TotalGoalsValuesSum = Sum(one.GoalsDefinitions),
+                        BadgeUrl = one.Badge?.Url, IsUnlocked = Open(one), IsCompleted = Done(one), IsOutdoor = one.IsOutdoor
+                    }))
+                    : null;
+            var header = new AchievementsScreenHeaderViewModelContractData
+            {
+                Title = "Achievements", AchievementsPointsTotal = all.Sum(a => a.AchievementPoints), AchievementsPointsEarned = all.Where(Done).Sum(a => a.AchievementPoints),
+                OutdoorAchievementsCountTotal = all.Count(a => a.IsOutdoor), OutdoorAchievementsCountCompleted = all.Count(a => a.IsOutdoor && Done(a)),
+                IndoorAchievementsCountTotal = all.Count(a => !a.IsOutdoor), IndoorAchievementsCountCompleted = all.Count(a => !a.IsOutdoor && Done(a)),
+                CompletedChallengesCount = Challenges.Challenges.Count(c => Challenge(c, rider).UserStatus == ChallengeContractUserStatus.Unlocked)
+            };
+            var address = new ContentAddress { Path = path, Parameters = new Dictionary<string, string>() };
+            return DetailPage(address, header.Title, DetailContainer(address, ContentEntityType.Achievements, ContentDataContainerType.Header, header),
+                new JsonObject
+                {
+                    ["Address"] = Node(new ContentAddress { Path = path + "/Achievements" }),
+                    ["CompositeContainerType"] = (int)ContentCompositeContainerType.Grid,
+                    ["MetaData"] = Node(new CompositeContainerMetaData { Title = "Achievements", PresentationStyle = PresentationStyle.Large }),
+                    ["Preload"] = true,
+                    ["CanLoadMore"] = false,
+                    ["Containers"] = new JsonArray(all.Select(a => DataContainer("AchievementDetailScreen", "achievement-id", a.Id, ContentEntityType.Achievement,
+                        new AchievementTileViewModelContractData
+                        {
+                            Id = a.Id, Type = a.Type, Title = a.Title, CoinsForCompletion = a.CoinsReward, AchievementPointsForCompletion = a.AchievementPoints,
+                            CurrentGoalsValuesSum = Progress(a), TotalGoalsValuesSum = Sum(a.GoalsDefinitions), BadgeUrl = a.Badge?.Url,
+                            IsUnlocked = Open(a), IsCompleted = Done(a), IsOutdoor = a.IsOutdoor
+                        })).ToArray())
+                });
         }
     }
 

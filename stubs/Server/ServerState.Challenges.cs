@@ -101,10 +101,12 @@ namespace BackendStandIn
         /// <summary>
         /// A challenge's or long-term challenge's detail page (ChallengeDetailScreen: its header and
         /// buttons; LongTermChallengeDetailScreen: its header and buttons, both from the whole
-        /// challenge); null at another path or for an unknown challenge.
+        /// challenge) or the global challenge's; null at another path or for an unknown challenge.
         /// </summary>
         public JsonObject ChallengeDetailPage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
         {
+            if (path.StartsWith("GlobalChallengeDetailScreen"))
+                return GlobalChallengePage(path, parameters, rider);
             if (path == "LongTermChallengeDetailScreen" && LongTermChallengeById(parameters.GetValueOrDefault("long-term-challenge-id") ?? "") is { } longTermSeed)
             {
                 var longTerm = new LongTermChallengeViewModelContractData { Data = LongTermChallenge(longTermSeed, rider), UnitSystem = rider.Profile.UnitSystem };
@@ -128,6 +130,55 @@ namespace BackendStandIn
                     Id = challenge.Id, StartDateTime = challenge.StartDateTime, EndDateTime = challenge.EndDateTime, IsSigned = signed,
                     IsCompleted = completed, ChallengeSegments = challenge.ChallengeSegments
                 }));
+        }
+
+        /// <summary>
+        /// The global challenge's page (GlobalChallengeDetailScreen: its header, its buttons, the
+        /// progress through the stages, the special reward and the leaderboard, of friends only
+        /// when asked), at the address it was asked at; or the leaderboard alone, at its own
+        /// address (GlobalChallengeDetailScreen/Leaderboard), which reloads itself for friends
+        /// only. Null at another path.
+        /// </summary>
+        private JsonObject GlobalChallengePage(string path, IReadOnlyDictionary<string, string> parameters, Account rider)
+        {
+            var global = GlobalChallenge(rider);
+            var current = GlobalStageAt(DateTime.UtcNow);
+            var contributed = current < 0 ? 0 : global.UserData.Stages[current].Meters;
+            var friendsOnly = string.Equals(parameters.GetValueOrDefault("friends-only"), "true", StringComparison.OrdinalIgnoreCase);
+            var board = GlobalChallengeLeaderboard(rider, friendsOnly);
+            const string screen = "GlobalChallengeDetailScreen";
+            JsonNode Part(string part, ContentEntityType entityType, ContentDataContainerType type, object data) =>
+                DetailContainer(new ContentAddress { Path = screen + part, Parameters = new Dictionary<string, string>(parameters) }, entityType, type, data);
+            var leaderboard = Part("/Leaderboard", ContentEntityType.GlobalChallengeLeaderboard, ContentDataContainerType.Tile, new GlobalChallengeLeaderboardViewModelContractData
+            {
+                WebUrl = global.WebUrl, Entries = board.Entries, UserEntry = board.UserEntry, ShowFriendsOnly = friendsOnly, UnitSystem = rider.Profile.UnitSystem
+            });
+            if (path == screen + "/Leaderboard")
+                return leaderboard.AsObject();
+            if (path != screen)
+                return null;
+            return DetailPage(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string>(parameters) }, global.Title,
+                    Part("", ContentEntityType.GlobalChallenge, ContentDataContainerType.Header, new GlobalChallengeHeaderViewModelContractData
+                    {
+                        Description = global.Description, LogoUrl = global.LogoUrl, StartDate = global.StartDate, EndDate = global.EndDate,
+                        RegisteredUsersCount = global.RegisteredUsersCount, IsJoined = global.UserData.Joined
+                    }),
+                    Part("", ContentEntityType.GlobalChallenge, ContentDataContainerType.Buttons, new GlobalChallengeButtonsViewModelContractData
+                    {
+                        IsJoined = global.UserData.Joined, IsCompleted = global.UserData.Completed, WebUrl = global.WebUrl,
+                        StageBadgeUrl = current < 0 ? null : global.Stages[current].BadgeUrl, MetersPerTierToQualify = global.MetersPerTierToQualify,
+                        CurrentStageUserContributedMeters = contributed, UnitSystem = rider.Profile.UnitSystem
+                    }),
+                    Part("/Progress", ContentEntityType.GlobalChallengeProgress, ContentDataContainerType.Tile, new GlobalChallengeProgressViewModelContractData
+                    {
+                        CurrentMeters = global.CurrentMeters, Stages = global.Stages
+                    }),
+                    Part("/SpecialReward", ContentEntityType.GlobalChallengeSpecialReward, ContentDataContainerType.Tile, new GlobalChallengeSpecialRewardViewModelContractData
+                    {
+                        Joined = global.UserData.Joined, WebUrl = global.WebUrl, PromoReward = global.PromoReward, Stages = global.Stages,
+                        UserCompletedStageIndices = global.UserData.Stages.Select((stage, index) => (stage, index)).Where(x => x.stage.Completed).Select(x => x.index).ToList()
+                    }),
+                    leaderboard);
         }
 
         /// <summary>
@@ -165,8 +216,9 @@ namespace BackendStandIn
                 seed.Registered.Remove(rider.Uid);
                 if (register)
                     seed.Registered.Add(rider.Uid);
-                return true;
             }
+            PushPageUpdated(rider.Uid, "ChallengeDetailScreen", "challenge-id", seed.Id);
+            return true;
         }
 
         // ---- club challenges ----
@@ -407,8 +459,9 @@ namespace BackendStandIn
                     return false;
                 if (!global.Registered.Contains(rider.Uid))
                     global.Registered.Add(rider.Uid);
-                return true;
             }
+            PushContentUpdated(rider.Uid, new ContentAddress { Path = "GlobalChallengeDetailScreen" });
+            return true;
         }
 
         /// <summary>
@@ -499,8 +552,9 @@ namespace BackendStandIn
                     return false;
                 if (!seed.Registered.Contains(rider.Uid))
                     seed.Registered.Add(rider.Uid);
-                return true;
             }
+            PushPageUpdated(rider.Uid, "LongTermChallengeDetailScreen", "long-term-challenge-id", seed.Id);
+            return true;
         }
 
         // ---- quests ----

@@ -12,6 +12,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.Common;
 using SoldeTia.Bff.Model.Content.Response.Event;
 using SoldeTia.Bff.Model.Content.Response.Route;
 using SoldeTia.Bff.Model.Content.Response.Workout;
@@ -94,21 +95,31 @@ namespace BackendStandIn
                     IsPasswordSecured = entry.IsPasswordSecured, IsPublic = entry.IsPublic, IsOnlySmartTrainers = entry.IsOnlySmartTrainers,
                     Type = entry.Type, Route = entry.Route
                 });
+            if (item.QuestLog)
+                return DataContainer("QuestLogDetailScreen", null, null, ContentEntityType.QuestLog, Quests(rider));
+            if (item.Custom != null)
+                return DataContainer("CustomTile", "tile-id", item.Custom.Id, ContentEntityType.Custom, item.Custom);
             return GroupTile(item, rider) ?? ChallengeTile(item, rider);
         }
 
         /// <summary>
-        /// A tile at its detail screen's address; a tile whose data takes a click action opens that
-        /// screen by the go-to deep link.
+        /// A tile at its detail screen's address (with its one id parameter, or none); a tile whose
+        /// data takes a click action opens that screen by the go-to deep link.
         /// </summary>
         private static JsonNode DataContainer(string screen, string idParameter, string id, ContentEntityType entityType, object data)
         {
             var node = JsonSerializer.SerializeToNode(data, data.GetType(), Replies.Json);
             if (data.GetType().GetProperty("OnClickAction") != null && node["OnClickAction"] == null)
-                node["OnClickAction"] = Node(new RemoteAppActionContractData { AppActionUrl = $"com.sydenor://go-to?path={screen}&parameters[{idParameter}]={id}" });
+                node["OnClickAction"] = Node(new RemoteAppActionContractData
+                {
+                    AppActionUrl = $"com.sydenor://go-to?path={screen}" + (idParameter == null ? "" : $"&parameters[{idParameter}]={id}")
+                });
             return new JsonObject
             {
-                ["Address"] = Node(new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } }),
+                ["Address"] = Node(new ContentAddress
+                {
+                    Path = screen, Parameters = idParameter == null ? new Dictionary<string, string>() : new Dictionary<string, string> { [idParameter] = id }
+                }),
                 ["EntityType"] = (int)entityType,
                 ["DataContainerType"] = (int)ContentDataContainerType.Tile,
                 ["Data"] = node
@@ -147,7 +158,9 @@ namespace BackendStandIn
 
     /// <summary>
     /// An item of a composite: a route, workout or event of the catalog, a club, community or
-    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day.
+    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day, the
+    /// rider's quest log, or a tile of the content's own (its title, text, colours and the link it
+    /// opens).
     /// </summary>
     public sealed class ContentItem
     {
@@ -162,5 +175,7 @@ namespace BackendStandIn
         public string LongTermChallenge { get; set; }
         public bool GlobalChallenge { get; set; }
         public int? TrainingPlan { get; set; }
+        public bool QuestLog { get; set; }
+        public CustomTileViewModelContractData Custom { get; set; }
     }
 }

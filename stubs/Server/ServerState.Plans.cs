@@ -102,6 +102,7 @@ namespace BackendStandIn
                     rider.Calendar.RemoveAll(e => e.TrainingPlanId == plan.Id && e.Date >= DateTime.UtcNow.Date);
                 }
             }
+            PushPageUpdated(rider.Uid, "TrainingPlanDetailScreen", "training-plan-id", plan.Id.ToString());
         }
 
         /// <summary>

@@ -83,8 +83,8 @@ namespace BackendStandIn
 
         /// <summary>
         /// The routes matching the search's text (in the name, description or country), ranges,
-        /// creators, countries, tags (all of them), source, collection and the rider's rides,
-        /// sorted and paged.
+        /// creators, countries, tags (all of them), source, collection and the rider's rides, and
+        /// only the 3D routes unless the others are asked for too; sorted and paged.
         /// </summary>
         public SearchWrapperContractData SearchRoutes(RouteSearch search, Account rider)
         {
@@ -103,7 +103,8 @@ namespace BackendStandIn
                     && list(search.RouteTags).All(tag => r.Tags.Contains(tag))
                     && (search.ContentSource != "official" || r.IsOfficialContent || search.IncludeMyRoutes && r.CreatedBy?.FirebaseUid == rider.Uid)
                     && (string.IsNullOrEmpty(search.InCollectionSlug) || RouteCollectionItems(search.InCollectionSlug, rider)?.Contains(r.Id) == true)
-                    && !(search.ExcludeRiddenRoutes && rider.Rides.Any(ride => ride.RouteId == r.Id))).ToList();
+                    && !(search.ExcludeRiddenRoutes && rider.Rides.Any(ride => ride.RouteId == r.Id))
+                    && (search.IncludeNonArRoutes || r.IsArRoute)).ToList();
 
                 Func<CatalogRoute, object> key = search.Sort switch
                 {
@@ -436,6 +437,7 @@ namespace BackendStandIn
         public string ContentSource { get; set; }
         public bool IncludeMyRoutes { get; set; }
         public bool ExcludeRiddenRoutes { get; set; }
+        public bool IncludeNonArRoutes { get; set; }
         public int? Offset { get; set; }
         public int? Limit { get; set; }
         public string Sort { get; set; }

@@ -4,8 +4,10 @@
 // (the club chat: the members' messages and the group's own notes, such as a member who joined),
 // the join requests and invitations, and each member's last read message. An open club is joined
 // at once; an approval-only club takes a join request that its owner or an admin approves; an
-// invitational one takes an invitation. What a member posts reaches the group's /main connections;
-// a request, its answer, an invitation and a shared group notify the rider concerned.
+// invitational one takes an invitation. What a member posts reaches the group's /main connections,
+// and a new message board entry the club's members; a request, its answer, an invitation and a
+// shared group notify the rider concerned, and the group's page reloads for a rider who joins,
+// leaves or asks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,9 +134,11 @@ namespace BackendStandIn
                 var member = Rule(role != GroupUserRole.None, "NOT_MEMBER");
                 var managing = Rule(manager, role == GroupUserRole.None ? "NOT_MEMBER" : "INSUFFICIENT_ROLE");
                 var owning = Rule(role == GroupUserRole.Owner, "NOT_OWNER");
+                var joinRefusal = JoinRefusal(group, rider);
                 return new GroupPermissionsContractData
                 {
-                    CanJoin = Rule(JoinRefusal(group, rider) == null, JoinRefusal(group, rider)),
+                    // The permissions name a rider of another club as the app's permissions read it.
+                    CanJoin = Rule(joinRefusal == null, joinRefusal == "ALREADY_MEMBER_OF_ANOTHER_GROUP" ? "ALREADY_IN_CLUB" : joinRefusal),
                     CanLeave = Rule(role != GroupUserRole.None && (role != GroupUserRole.Owner || group.Members.Count == 1),
                         role == GroupUserRole.None ? "NOT_MEMBER" : "OWNER_MUST_TRANSFER"),
                     CanPost = member, CanComment = member, CanDeleteOwnPost = member,
@@ -145,12 +149,12 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// Why the rider cannot join the group (as the app's error codes name it); null when the
-        /// rider can.
+        /// Why the rider cannot join the group (as the app's error codes name it; a rider in another
+        /// club is offered to leave it and join); null when the rider can.
         /// </summary>
         private string JoinRefusal(SocialGroup group, Account rider) =>
             group.Member(rider.Uid) != null ? "ALREADY_MEMBER"
-            : group.IsClub && ClubOf(rider) != null ? "ALREADY_IN_CLUB"
+            : group.IsClub && ClubOf(rider) != null ? "ALREADY_MEMBER_OF_ANOTHER_GROUP"
             : null;
 
         /// <summary>
@@ -170,6 +174,7 @@ namespace BackendStandIn
                 if (invitation != null)
                     (invitation.Status, invitation.ResolvedAt) = (GroupJoinRequestStatus.Approved, DateTime.UtcNow);
                 AddMember(group, rider);
+                PushGroupPage(group, rider);
                 return null;
             }
         }
@@ -189,6 +194,18 @@ namespace BackendStandIn
             var entry = new GroupPost { Id = "message-" + Guid.NewGuid().ToString("N"), Content = text, Variant = variant, CreatedAt = DateTime.UtcNow };
             group.Messageboard.Insert(0, entry);
             PushMessagingPlatformUpdated(group.Id, "CLUB_MESSAGEBOARD", "POST_CREATED", entry.Id, null);
+            PushNewMessageboardEntry(group);
+        }
+
+        /// <summary>
+        /// Tells a club's members of a new entry on its message board, by the club's id: the app's
+        /// club chat loads the new messages and its unread count.
+        /// </summary>
+        private void PushNewMessageboardEntry(SocialGroup group)
+        {
+            if (group.IsClub)
+                foreach (var member in group.Members)
+                    PushEntityUpdate(member.Uid, "club-messageboard-new-notification", group.Id);
         }
 
         /// <summary>
@@ -208,6 +225,7 @@ namespace BackendStandIn
                 if (group.IsClub)
                     rider.Profile.Club = null;
                 AddSystemMessage(group, $"{rider.Profile.UserName} left the {(group.IsClub ? "club" : "community")}.", GroupSystemMessageVariant.Default);
+                PushGroupPage(group, rider);
                 return null;
             }
         }
@@ -232,6 +250,7 @@ namespace BackendStandIn
                     Status = GroupJoinRequestStatus.Pending, Type = GroupJoinRequestType.JoinRequest, CreatedAt = DateTime.UtcNow
                 };
                 group.Requests.Add(request);
+                PushGroupPage(group, rider);
                 managers = group.Members.Where(m => m.Role is GroupUserRole.Owner or GroupUserRole.Admin).Select(m => AccountByUid(m.Uid)).ToList();
             }
             foreach (var manager in managers)
@@ -293,6 +312,7 @@ namespace BackendStandIn
                     AddMember(group, asking);
                 }
                 (request.Status, request.ResolvedAt) = (status, DateTime.UtcNow);
+                PushGroupPage(group, asking);
                 if (type == GroupJoinRequestType.Invitation || status == GroupJoinRequestStatus.Cancelled)
                     return (request, null);
             }
@@ -300,6 +320,13 @@ namespace BackendStandIn
             Notify(asking, group.Id, $"Your request to join {group.Name} was {answer}.", group.LogoUrl, null, ("Show", ShowGroupLink(group)));
             return (group.Requests.First(r => r.Id == requestId), null);
         }
+
+        /// <summary>
+        /// Tells the rider that the group's page changed for the rider (joined, left, asked), so an
+        /// open one loads again.
+        /// </summary>
+        private void PushGroupPage(SocialGroup group, Account rider) =>
+            PushPageUpdated(rider.Uid, group.IsClub ? "ClubDetailScreen" : "CommunityDetailScreen", group.IsClub ? "club-id" : "community-id", group.Id);
 
         private static string ShowGroupLink(SocialGroup group) =>
             group.IsClub ? "com.sydenor://show-club-detail?club-id=" + group.Id : "com.sydenor://go-to?path=CommunityDetailScreen&parameters[community-id]=" + group.Id;
@@ -380,6 +407,8 @@ namespace BackendStandIn
                     group.LastRead[rider.Uid] = post.Id;
                 PushMessagingPlatformUpdated(group.Id, messageboard ? "CLUB_MESSAGEBOARD" : group.IsClub ? "CLUB_FEED" : "COMMUNITY_FEED",
                     parentId == null ? "POST_CREATED" : "COMMENT_CREATED", post.Id, parentId);
+                if (messageboard)
+                    PushNewMessageboardEntry(group);
                 return (post, null);
             }
         }

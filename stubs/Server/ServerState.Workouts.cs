@@ -1,7 +1,8 @@
 // Stand-in for the app's servers: the workouts of the catalog as a rider sees them: the official
 // ones and those the rider imported (public ones of other riders too, where the search asks for
 // them): tiles with the deep link to the detail, the detail (with the rider's collections and the
-// route the rider chose for it), the detail page of the content, the search, the rider's own
+// route the rider chose for it), the detail page of the content (and those of the power and slope
+// control workouts), the search, the rider's own
 // collections, and the import of a workout file (.zwo XML, or .erg/.mrc text with minutes and
 // watts or percent of FTP), stored as the rider's private workout, which the rider may rename,
 // describe or delete.
@@ -14,6 +15,7 @@ using System.Text.Json.Nodes;
 using System.Xml.Linq;
 using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.ControlWorkout;
 using SoldeTia.Bff.Model.Content.Response.Workout;
 using SoldeTia.Bff.Model.Response;
 
@@ -282,6 +284,39 @@ namespace BackendStandIn
                 {
                     AverageWatts = workout.Duration > 0 ? Math.Round(workout.Intervals.Sum(i => i.Duration * Intensity(i)) / workout.Duration * ftp) : 0,
                     MinFtp = shares.Min(), MaxFtp = shares.Max(), IntensityFactor = workout.IntensityFactor, Tss = workout.Tss
+                }));
+        }
+
+        /// <summary>
+        /// The page of the power or the slope control workout (a ride at the power or the slope the
+        /// rider sets, on a route the rider may change): its header, and its buttons with the
+        /// route the rider rode last (else the catalog's first) and the rider's FTP.
+        /// </summary>
+        public JsonObject ControlWorkoutPage(string path, Account rider)
+        {
+            CatalogRoute route;
+            lock (Gate)
+                route = Route(rider.Rides.Where(r => r.RouteId != null).OrderBy(r => r.FinishedAt).LastOrDefault()?.RouteId ?? -1) ?? Routes.First();
+            var generations = route.VideoGenerations?.Select(g => g.Generation).ToHashSet() ?? new HashSet<int>();
+            var address = new ContentAddress { Path = path, Parameters = new Dictionary<string, string>() };
+            if (path == "PowerControlWorkoutDetailScreen")
+                return DetailPage(address, "Power control",
+                    DetailContainer(address, ContentEntityType.PowerControlWorkout, ContentDataContainerType.Header, new PowerControlWorkoutHeaderViewModelContractData
+                    {
+                        Title = "Power control", Description = "Ride any route at the power you set; the trainer holds it whatever the slope."
+                    }),
+                    DetailContainer(address, ContentEntityType.PowerControlWorkout, ContentDataContainerType.Buttons, new PowerControlWorkoutButtonsViewModelContractData
+                    {
+                        RouteName = route.Name, RouteId = route.Id, Ftp = (int)Math.Round(rider.Profile.Ftp), AvailableVideoGenerations = generations
+                    }));
+            return DetailPage(address, "Slope control",
+                DetailContainer(address, ContentEntityType.SlopeControlWorkout, ContentDataContainerType.Header, new SlopeControlWorkoutHeaderViewModelContractData
+                {
+                    Title = "Slope control", Description = "Ride any route at the slope you set, whatever the road does."
+                }),
+                DetailContainer(address, ContentEntityType.SlopeControlWorkout, ContentDataContainerType.Buttons, new SlopeControlWorkoutButtonsViewModelContractData
+                {
+                    RouteName = route.Name, RouteId = route.Id, AvailableVideoGenerations = generations
                 }));
         }
 

@@ -5,7 +5,11 @@ using Caliburn.Micro;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using SoldeTia.Bff.Client;
+using Sydenor.Backend.Challenge.Content;
 using Sydenor.Backend.Common.Cancellation;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Messages;
+using Sydenor.Backend.Social.Content;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.Network.SignalR.Hubs;
@@ -130,21 +134,44 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AClubPostReachesTheServerEventHubsThatJoinedTheClubsGroup()
+        public void AClubPostReachesTheServerEventHubsThatJoinedTheClubsGroupAndTheClubChatsOfItsMembers()
         {
             var ben = server.SignIn("ben@example.com");
             var benClub = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
-            var benEvents = Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens), ben.Messenger));
+            var benProvider = Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens);
+            var benEvents = Connected(new ServerEventHub(benProvider, ben.Messenger));
+            var chatUpdates = new List<EntityUpdateMessageData>();
+            benProvider.On<EntityUpdateMessageData>("EntityUpdate", update => { lock (chatUpdates) chatUpdates.Add(update); });
             OnLoop(async () => { await benEvents.JoinGroup("club-harbour-riders"); return 0; });
             RunUntil(() => server.Logged("joined group club-harbour-riders"));
 
             var social = BffClientFactory.CreateSocialClient(server.BffOf(ben.Tokens), server.BffOptions);
             var post = OnLoop(() => social.PostGroupMessageboardMessageAsync("club-harbour-riders", "Ride at nine"));
-            RunUntil(() => benClub.Messages.Count == 1);
+            RunUntil(() => { lock (chatUpdates) return benClub.Messages.Count == 1 && chatUpdates.Count == 1; });
 
             var update = benClub.Messages[0];
             Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-harbour-riders", post.Id),
                 (update.Platform, update.EventType, update.SocialGroupId, update.MessageId));
+            // The club chat's notification, by the club's id (ClubMessageboardNotificationMessageData reads it from ItemId).
+            Assert.Equal(("club-messageboard-new-notification", "club-harbour-riders"), (chatUpdates[0].Name, chatUpdates[0].ItemId));
+        }
+
+        [Fact]
+        public void ARegistrationOrAJoinReloadsTheRidersOpenPageOfIt()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var updates = Listen<ContainerUpdatedMessage>(anna.Messenger);
+            Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
+            RunUntil(() => server.Logged("hub /main: " + server.Host.State.AccountByEmail("anna@example.com").Uid));
+            var bff = server.BffOf(anna.Tokens);
+
+            OnLoop(() => BffClientFactory.CreateChallengeClient(bff, server.BffOptions).RegisterAsync("challenge-100k"));
+            OnLoop(() => BffClientFactory.CreateSocialClient(bff, server.BffOptions).JoinClubAsync("club-harbour-riders"));
+            RunUntil(() => updates.Messages.Count == 2);
+
+            // As an open page compares its own address with the update's (UitkScreen).
+            var pages = new IScreenAddress[] { new ChallengeDetailScreenAddress("challenge-100k"), new ClubDetailScreenAddress("club-harbour-riders") };
+            Assert.All(pages, page => Assert.Contains(updates.Messages, m => ContentContainerAddress.CommonExcludedParametersComparer.Equals(m.Address, page)));
         }
 
         [Fact]

@@ -58,15 +58,17 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void ARouteSearchWithATagAndASortGivesTheSeededRoutesInOrder()
+        public void ARouteSearchWithATagAndASortGivesTheSeededRoutesInOrderWithTheVideoOnlyOnesWhenAsked()
         {
             SignInThroughTheApp("anna@example.com");
-            var filter = RouteFilterData.DefaultState.With(tags: new[] { "asphalt" }).WithSort("distance", SortOrder.Ascending);
+            var filter = RouteFilterData.DefaultState.With(includeNonArRoutes: true, tags: new[] { "asphalt" }).WithSort("distance", SortOrder.Ascending);
 
             var found = OnLoop(() => IoC.Get<IRouteManager>().SearchAsync(new RouteQuery(filter, new RequestPagination { Limit = 10 })));
+            var threeDOnly = OnLoop(() => IoC.Get<IRouteManager>().SearchAsync(new RouteQuery(filter.With(includeNonArRoutes: false), new RequestPagination { Limit = 10 })));
 
             Assert.Equal(new[] { "Sprint Alley", "Lakeside Loop" }, found.Items.Cast<RouteTileViewModel>().Select(r => r.Name));
             Assert.Equal(2, found.TotalCount);
+            Assert.DoesNotContain("Sprint Alley", threeDOnly.Items.Cast<RouteTileViewModel>().Select(r => r.Name));
         }
 
         [Fact]

@@ -15,6 +15,8 @@ using Sydenor.Backend.Friend.Content.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.Bff;
 using Sydenor.Backend.Social;
+using Sydenor.Backend.Social.Club;
+using Sydenor.Backend.Social.Util;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.UserStatus;
 using Sydenor.Backend.UserStatus.Model;
@@ -101,6 +103,10 @@ namespace Sydenor.Tests.Server
             var post = OnLoop(() => ben.GetGroupFeedAsync("club-harbour-riders")).Data.First();
             Assert.Equal(("Count me in for Sunday", Uid("anna@example.com")), (post.Content, post.Author.FirebaseUid));
             Assert.Equal(2, OnLoop(() => ben.GetClubDetailAsync("club-harbour-riders")).MembersCount);
+
+            // In a club, a request to join another is refused with the code the leave-and-join dialog answers.
+            var refusal = Assert.Throws<SocialException>(() => OnLoop(() => anna.JoinGroupRequestAsync("club-peak-climbers")));
+            Assert.Equal(GroupPermissionDenialReason.AlreadyMemberOfAnotherGroup, refusal.ErrorType);
         }
 
         [Fact]

@@ -3,7 +3,7 @@
 // then on, announced on the rider's server-event hub as "activity-created"); a ride to ride against
 // as a virtual partner; the snapshots of a ride (a signed address each, the PUT of the image, the
 // images of a session, those kept on the activity); the training load of a ride before its upload;
-// the distance ridden without a subscription.
+// the report of the distance ridden without a subscription (taken; nothing here reads it).
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -78,11 +78,7 @@ namespace BackendStandIn.Areas
                     return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "invalid_power", e.Message);
                 }
             });
-            bff.MapPost("/subscription/ridden-distance", (Account rider, RiddenDistanceRequestBody body) =>
-            {
-                state.AddRiddenDistance(rider, body.AmountInMeters);
-                return Results.NoContent();
-            });
+            bff.MapPost("/subscription/ridden-distance", (Account rider, RiddenDistanceRequestBody body) => Results.NoContent());
         }
     }
 }

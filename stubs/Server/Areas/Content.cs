@@ -27,6 +27,7 @@ namespace BackendStandIn.Areas
                     : state.FriendsPage(path, rider) is { } friends ? Replies.Ok(friends)
                     : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
                     : state.PlanDetailPage(path, Parameters(context), rider) is { } plan ? Replies.Ok(plan)
+                    : state.AchievementsPage(path, Parameters(context), rider) is { } achievements ? Replies.Ok(achievements)
                     : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
@@ -42,8 +43,8 @@ namespace BackendStandIn.Areas
         }
 
         /// <summary>
-        /// The pages the catalog makes: a route's or a workout's detail (by its id) and a
-        /// collection's page (by its slug and type); null for none.
+        /// The pages the catalog makes: a route's or a workout's detail (by its id), a collection's
+        /// page (by its slug and type) and the control workouts' pages; null for none.
         /// </summary>
         private static JsonObject CatalogPage(ServerState state, string path, Dictionary<string, string> parameters, Account rider)
         {
@@ -53,6 +54,7 @@ namespace BackendStandIn.Areas
                 "RouteDetailScreen" => state.Route(Id("route-id")) is { } route ? state.RouteDetailPage(route, rider) : null,
                 "WorkoutDetailScreen" => state.Workout(Id("workout-id"), rider) is { } workout ? state.WorkoutDetailPage(workout, rider) : null,
                 "CollectionDetailScreen" => state.CollectionPage(parameters, rider),
+                "PowerControlWorkoutDetailScreen" or "SlopeControlWorkoutDetailScreen" => state.ControlWorkoutPage(path, rider),
                 _ => null
             };
         }

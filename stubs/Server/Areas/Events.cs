@@ -72,10 +72,17 @@ namespace BackendStandIn.Areas
             });
         }
 
-        private static IResult Registered(HttpContext context, ServerState state, CatalogEvent item, Account rider, string refusal) =>
-            refusal == null
-                ? Replies.Ok(state.EventWrapper(item, rider))
-                : Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "registration_refused", refusal);
+        /// <summary>
+        /// The event after the rider's registration or its end (its open page told to load again),
+        /// or the refusal.
+        /// </summary>
+        private static IResult Registered(HttpContext context, ServerState state, CatalogEvent item, Account rider, string refusal)
+        {
+            if (refusal != null)
+                return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "registration_refused", refusal);
+            state.PushPageUpdated(rider.Uid, "EventDetailScreen", "event-id", item.Id);
+            return Replies.Ok(state.EventWrapper(item, rider));
+        }
 
         private static IResult NoEvent(HttpContext context, string id) =>
             Replies.Error(context, StatusCodes.Status404NotFound, "event_not_found", $"No event has the id {id}.");

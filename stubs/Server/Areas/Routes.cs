@@ -1,7 +1,7 @@
 // Stand-in for the app's servers: the routes (the BFF's /routes): overviews by id, a route's
 // detail, the search, the tags, the official and the rider's collections (and changes to the
 // rider's own), ratings, segments with the riders' times, where a segment time would place,
-// segment trophies, virtual partners and the pace partner (whose reply the app reads nothing of).
+// segment trophies and virtual partners.
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -48,8 +48,6 @@ namespace BackendStandIn.Areas
             bff.MapGet("/routes/segments/trophies", (Account rider, int? offset, int? limit) => Replies.Ok(state.Trophies(rider, offset ?? 0, limit ?? 20)));
             bff.MapGet("/routes/{id:int}/virtual-partners-new", (HttpContext context, Account rider, int id, string username, bool? friendsOnly, double? wkg, int? timeSeconds, int? limit, int? offset) =>
                 WithRoute(context, id, route => Replies.Ok(state.VirtualPartners(route, rider, username, friendsOnly ?? false, wkg, timeSeconds, limit ?? 10, offset ?? 0))));
-            bff.MapGet("/routes/{id:int}/pace-partner", (HttpContext context, Account rider, int id) =>
-                WithRoute(context, id, route => Replies.Ok(new PacePartnerContractData())));
         }
 
         private static IResult NoRoute(HttpContext context, int id) =>

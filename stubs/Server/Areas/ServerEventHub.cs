@@ -2,8 +2,9 @@
 // pushed to its user, and to the groups it joins (a club's chat). The areas that change the state
 // push through the state's Push methods when another user or a group must hear of the change: a
 // new notification (a friend request, an invitation), a friend's status, a club post, updated
-// content, a changed feature flag.
+// content (a page the user registered or joined on).
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
 using SoldeTia.Bff.Model.Content;
@@ -57,13 +58,11 @@ namespace BackendStandIn
             Push(UserGroup(uid), "ContentUpdated", new { Addresses = addresses, FirebaseUid = uid });
 
         /// <summary>
-        /// Tells every connected app that a feature flag changed.
+        /// Tells the user that a detail page (the screen's, with its one id parameter) changed for
+        /// the user (registered, joined, left), so the app loads it again where it is open.
         /// </summary>
-        public void PushFeatureFlagChanged(string flagKey)
-        {
-            serverEventsLog?.Invoke($"{DateTime.Now:HH:mm:ss.fff} push FeatureFlagChanged to all: {flagKey}");
-            _ = serverEvents?.Clients.All.SendAsync("FeatureFlagChanged", new { FlagKey = flagKey });
-        }
+        public void PushPageUpdated(string uid, string screen, string idParameter, string id) =>
+            PushContentUpdated(uid, new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } });
 
         internal void ConnectServerEvents(IHubContext<ServerEventHub> hub, Action<string> log)
         {

@@ -3,8 +3,8 @@
 // leaving, join requests and invitations with their answers, members, the feed with comments and
 // a pinned post, the message board (the club chat) with what the rider read last, permissions,
 // sharing, reports and a club's recruiting. A refusal is a 422 whose code names the reason as the
-// app reads it (ALREADY_IN_CLUB, NOT_MEMBER, PENDING_REQUEST_EXISTS, …); an unknown group, post or
-// member a 404.
+// app reads it (ALREADY_MEMBER_OF_ANOTHER_GROUP, NOT_MEMBER, PENDING_REQUEST_EXISTS, …); an unknown
+// group, post or member a 404.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

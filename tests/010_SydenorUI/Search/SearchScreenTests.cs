@@ -79,10 +79,14 @@ namespace Sydenor.Tests.SydenorUI.Search
             typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, new StatusBarContext());
             Views.Fill(tiles.AddComponent<UitkTileAssets>(), "Tiles");
 
+            // The routes with no video are the 3D ones; the search leaves the video-only ones out by default.
+            foreach (var route in server.Host.State.Routes.Where(r => !r.IsVideoRoute))
+                route.IsArRoute = true;
+
             var screen = (SearchScreen)Screens.Push(new SearchScreenAddress(SearchScreenType.Route));
             var root = screen.RootVisualElement;
-            WaitFor(() => Shown(root).Count == 4);
-            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+            WaitFor(() => Shown(root).Count == 3);
+            Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
 
             root.Q("SearchFieldContainer").Q<TextField>().value = "loop";
             WaitFor(() => Shown(root).Count == 2);
