@@ -81,8 +81,8 @@ namespace Sydenor.Tests.SydenorUI.Search
 
             var screen = (SearchScreen)Screens.Push(new SearchScreenAddress(SearchScreenType.Route));
             var root = screen.RootVisualElement;
-            WaitFor(() => Shown(root).Count == 4);
-            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+            WaitFor(() => Shown(root).Count == 3);
+            Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
 
             root.Q("SearchFieldContainer").Q<TextField>().value = "loop";
             WaitFor(() => Shown(root).Count == 2);
