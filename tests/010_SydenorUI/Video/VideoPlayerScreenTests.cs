@@ -1,9 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.Backend.Video.DeepLink;
+using Sydenor.UI.Sys.UserDeepLink;
+using Sydenor.UI.Video.DeepLink;
 using Sydenor.UI.UIToolkit.Video;
 using UnityEngine.UIElements;
 using Xunit;
@@ -11,8 +12,9 @@ using Xunit;
 namespace Sydenor.Tests.SydenorUI.Video
 {
     /// <summary>
-    /// The full-screen video player from its shipped view, opened as a detail page's video preview
-    /// opens it, playing the backend stand-in's seed video through the engine's video player.
+    /// The full-screen video player from its shipped view, opened by a show-video link (as a detail
+    /// page's video preview opens it), playing the backend stand-in's seed video through the
+    /// engine's video player.
     /// </summary>
     [Collection("EngineLoop")]
     public class VideoPlayerScreenTests : IDisposable
@@ -35,9 +37,10 @@ namespace Sydenor.Tests.SydenorUI.Video
         [Fact]
         public void TheVideoPlaysFromItsFileAndPauses()
         {
-            var screen = Screens.Create<VideoPlayerScreen>();
-            screen.Set<UnityVideoPlayerController>(new List<string> { new Uri(Path.Combine(AppContext.BaseDirectory, "Data", "route-video.mp4")).AbsoluteUri });
-            Screens.Push(screen);
+            var video = new Uri(Path.Combine(AppContext.BaseDirectory, "Data", "route-video.mp4")).AbsoluteUri;
+            ((IDeeplinkMessageResolver)new ShowVideoResolver()).Resolve(
+                new ShowVideoDeepLinkMessage(new Uri("com.sydenor://show-video?video-url=" + Uri.EscapeDataString(video))));
+            var screen = Assert.IsType<VideoPlayerScreen>(rig.Stack.TopScreen);
             var root = screen.RootVisualElement;
             var playButton = root.Q<Button>("PlayButton");
 

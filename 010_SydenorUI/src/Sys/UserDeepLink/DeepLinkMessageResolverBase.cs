@@ -11,10 +11,7 @@ namespace Sydenor.UI.Sys.UserDeepLink
     {
         public Type MessageType => typeof(T);
 
-        // A resolver that overrides nothing (ShowVideoResolver) leaves the message unhandled.
-        protected virtual void Resolve(T message)
-        {
-        }
+        protected abstract void Resolve(T message);
 
         void IDeeplinkMessageResolver.Resolve(BaseSydenorDeepLinkMessage baseMessage) => Resolve((T)baseMessage);
     }
