@@ -32,6 +32,7 @@ using Sydenor.UI.Common.Command;
 using Sydenor.UI.Sys.AppCommand;
 using Sydenor.UI.Sys.StateMachine;
 using Sydenor.UI.Sys.UserDeepLink;
+using Sydenor.UI.Training.Command;
 using Xunit;
 
 namespace Sydenor.Tests.SydenorUI.Sys
@@ -92,7 +93,7 @@ namespace Sydenor.Tests.SydenorUI.Sys
         }
 
         [Fact]
-        public async Task ALinkToStartARouteWaitsForTheUserThenDispatchesTheRide()
+        public async Task ALinkToStartARouteWaitsForTheUserThenDispatchesTheRideAndATutorialLinkItsTutorial()
         {
             UnityEngine.EngineLoop.RunFrame();
             UIRig.UseDefaultServices();
@@ -127,6 +128,12 @@ namespace Sydenor.Tests.SydenorUI.Sys
 
             Assert.False(links.HasPendingDeepLink);
             Assert.Equal(42, Assert.Single(rides.Processed).TrainingSettings.RouteId);
+
+            // A signed-in user's link to the tutorial ride starts it.
+            receiver.Open("com.sydenor://start-tutorial-ride");
+            await resolver.RefreshAsync();
+            UnityEngine.EngineLoop.RunFrame();
+            Assert.True(Assert.IsType<StartTutorialCommand>(rides.Processed[1]).TrainingSettings.Tutorial);
             resolver.Dispose();
             links.Dispose();
         }

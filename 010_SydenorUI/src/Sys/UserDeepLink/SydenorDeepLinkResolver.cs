@@ -136,6 +136,10 @@ namespace Sydenor.UI.Sys.UserDeepLink
                 new Sydenor.UI.Sys.UserDeepLink.MessageResolvers.ShowCommunityDetailResolver(),
                 new Sydenor.UI.Sys.UserDeepLink.MessageResolvers.ApproveGroupJoinRequestResolver(socialManager),
                 new Sydenor.UI.Sys.UserDeepLink.MessageResolvers.DeclineGroupJoinRequestResolver(socialManager),
+                new ShowRidersPortalResolver(this.urlProvider, IoC.Get<Sydenor.Backend.QuestLog.Actions.IQuestLogActionReporter>()),
+                new ShowClubChallengeResolver(),
+                new StartTutorialRideResolver(this.commandDispatcher),
+                new StartAppTourResolver(),
             };
             // Replaces any earlier table as a whole, so calling this again after a new login
             // rebuilds it from the new managers.
