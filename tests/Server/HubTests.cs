@@ -130,7 +130,7 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void AClubPostReachesTheServerEventHubsThatJoinedTheClubsGroup()
+        public void AClubPostReachesTheServerEventHubsThatJoinedTheClubsGroupAndTheMessageBoardsNotificationsTheirRider()
         {
             var ben = server.SignIn("ben@example.com");
             var benClub = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
@@ -145,6 +145,15 @@ namespace Sydenor.Tests.Server
             var update = benClub.Messages[0];
             Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-harbour-riders", post.Id),
                 (update.Platform, update.EventType, update.SocialGroupId, update.MessageId));
+
+            // The message board's notifications reach the club chat as their message.
+            var boardNotices = Listen<ClubMessageboardNotificationMessageData>(ben.Messenger);
+            var benUid = server.Host.State.AccountByEmail("ben@example.com").Uid;
+            server.Host.State.PushEntityUpdate(benUid, "club-messageboard-new-notification", "club-harbour-riders");
+            server.Host.State.PushEntityUpdate(benUid, "club-messageboard-read-notifications", "club-harbour-riders");
+            RunUntil(() => boardNotices.Messages.Count == 2);
+            Assert.Equal(new[] { ("club-harbour-riders", GroupNotificationType.New), ("club-harbour-riders", GroupNotificationType.Viewed) },
+                boardNotices.Messages.Select(m => (m.ClubId, m.NotificationType)).OrderBy(m => m.NotificationType));
         }
 
         [Fact]

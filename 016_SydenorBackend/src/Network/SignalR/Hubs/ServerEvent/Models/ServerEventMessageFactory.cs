@@ -22,9 +22,9 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Models
                 "challenge-joined" => new ChallengeJoinedMessage(message),
                 "subscription-initialized" => new SubscriptionInitializedMessage(message),
                 "notification-created" => new NotificationCreatedMessage(message),
-                "club-messageboard-new-notification"
-                    or "club-messageboard-read-notifications"
-                    or "club-feed-new-notification"
+                "club-messageboard-new-notification" => new ClubMessageboardNotificationMessageData(message, GroupNotificationType.New),
+                "club-messageboard-read-notifications" => new ClubMessageboardNotificationMessageData(message, GroupNotificationType.Viewed),
+                "club-feed-new-notification"
                     or "club-feed-read-notifications"
                     or "community-feed-new-notification"
                     or "community-feed-read-notifications" => null,
