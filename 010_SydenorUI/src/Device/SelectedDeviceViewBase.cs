@@ -92,6 +92,12 @@ namespace Sydenor.UI.Device {
             get => showCalibration;
             set
             {
+                if(value == showCalibration)
+                    return;
+
+                showCalibration = value;
+                ShowCalibrationViews(showCalibration);
+                NeedsLayoutChildren = true;
             }
         }
         
@@ -187,8 +193,8 @@ namespace Sydenor.UI.Device {
 
             crankIndicator = global::PeldaRia.UI.UIRect.Create<UIWaitingIndicatorView>(transform, null);
             
-            // Creation starts collapsed or expanded from the current flags, because ShowCrank and
-            // ShowCalibration ignore assignments in this base class.
+            // Creation starts collapsed or expanded from the current flags, because ShowCrank
+            // ignores assignments in this base class.
             ShowCrankLengthViews(ShowCrank);
 
             calibrationLabel = LabelFactory.Create(transform, 16, FontTypeFace.Proportional);

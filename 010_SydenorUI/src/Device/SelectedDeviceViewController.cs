@@ -215,10 +215,18 @@ namespace Sydenor.UI.Device
         }
 
         /// <summary>
-        /// Only logs a warning; no calibration screen is opened from here.
+        /// Opens the calibration screen on the device itself (a trainer's resistance controller is
+        /// unwrapped, as for the debug screen); a device of no single hardware only logs a warning.
         /// </summary>
         public void NavigateToCalibrationScreen()
         {
+            var calibrationDevice = (this.device as ResistanceController)?.Device ?? this.device as BaseDevice;
+            if (calibrationDevice != null)
+            {
+                this.ShowCalibrationScreenAction?.Invoke(calibrationDevice);
+                return;
+            }
+
             this.log.Warn("Trying to navigate to calibration screen with {Device} that does not support calibration", this.device.Name);
         }
 
