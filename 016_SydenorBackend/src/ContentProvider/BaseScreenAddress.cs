@@ -11,7 +11,7 @@ namespace Sydenor.Backend.ContentProvider
     public abstract class BaseScreenAddress : ContentContainerAddress, IScreenAddress
     {
         protected BaseScreenAddress(ScreenType screen, [CanBeNull] AddressParameters parameters)
-            : base(screen.ToString(), parameters, AddressType.AbsoluteAddress)
+            : base(screen.ToPath(), parameters, AddressType.AbsoluteAddress)
         {
             this.ScreenType = screen;
         }
