@@ -413,6 +413,8 @@ namespace Sydenor.Backend.ContentProvider
         Article,
         GlobalChallengeMenu,
         AvatarPresetSetup,
+        // The user menu's Customization; it opens the garage.
+        CustomizationMenu,
         // The resolver's names of the screens above.
         Dashboard = DashboardScreen,
         WorkoutFtpSettings = WorkoutSettingsScreen,

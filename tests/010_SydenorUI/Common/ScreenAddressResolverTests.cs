@@ -61,6 +61,8 @@ namespace Sydenor.Tests.SydenorUI.Common
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
             (new ClubChallengeLeaderboardScreenAddress("challenge-1"), typeof(ClubChallengeLeaderboardScreen)),
             (new BasicScreenAddress(ScreenType.AvatarPresets), typeof(AvatarPresetSetupScreen)),
+            // The user menu's Customization.
+            (new BasicScreenAddress(ScreenType.CustomizationMenu), typeof(GarageScreen)),
         };
 
         private readonly UIRig rig = new UIRig(Cases.Select(c => c.screen).Distinct()

@@ -124,6 +124,9 @@ namespace Sydenor.UI.UIToolkit.Garage
 
         public void SetAddress(IScreenAddress address)
         {
+            // The menu's Customization opens the garage on the current avatar.
+            if (address?.ScreenType == ScreenType.CustomizationMenu)
+                address = new GarageScreenAddress();
             if (address is not GarageScreenAddress garageScreenAddress)
             {
                 throw new ArgumentOutOfRangeException(nameof(address), $"For {GetType().Name} is expected address of {nameof(GarageScreenAddress)}");

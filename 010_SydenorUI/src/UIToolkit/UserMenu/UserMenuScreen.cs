@@ -143,7 +143,7 @@ namespace Sydenor.UI.UIToolkit.UserMenu
             });
             menuItems.AssertQ<Button>("Customization").Clicked(() =>
             {
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.CustomizationMenu));
             });
             
             menuItems.AssertQ<Button>("Achievements").Clicked(() =>

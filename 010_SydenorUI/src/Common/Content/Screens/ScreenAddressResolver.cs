@@ -152,6 +152,7 @@ namespace Sydenor.UI.Common.Content.Screens
                 case ScreenType.ClubChallengeLeaderboardScreen:
                     return UitkScreensManager.Instance.InstantiateScreen<ClubChallengeLeaderboardScreen>();
                 case ScreenType.Garage:
+                case ScreenType.CustomizationMenu:
                     return UitkScreensManager.Instance.InstantiateScreen<GarageScreen>();
                 case ScreenType.AvatarPresets:
                 case ScreenType.AvatarPresetSetup:
