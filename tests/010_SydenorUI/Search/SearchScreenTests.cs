@@ -21,6 +21,7 @@ using Sydenor.UI;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using Sydenor.UI.UIToolkit.Search;
+using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
@@ -37,7 +38,8 @@ namespace Sydenor.Tests.SydenorUI.Search
     {
         private readonly StandInServer server = new StandInServer();
         private readonly UIRig rig = new UIRig((typeof(SearchScreen),
-            File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SearchScreen) + ".uxml"))));
+            File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SearchScreen) + ".uxml"))),
+            (typeof(RouteSearchScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(RouteSearchScreen) + ".uxml"))));
         private readonly GameObject tiles = new GameObject("Tiles");
 
         public void Dispose()
@@ -65,8 +67,7 @@ namespace Sydenor.Tests.SydenorUI.Search
             }
         }
 
-        [Fact]
-        public void ARouteSearchTypedWithAFilterChipShowsTheMatchingRoutes()
+        private void SignedInWithTiles()
         {
             var anna = server.Host.State.AccountByEmail("anna@example.com");
             server.Tokens.SetUserToken(StandInServer.OnLoop(() => server.Tokens.ExchangeCustomToken(server.Host.State.IssueCustomToken(anna))));
@@ -78,7 +79,12 @@ namespace Sydenor.Tests.SydenorUI.Search
             rig.Services[typeof(SocialManager)] = new SocialManager(Fake.Of<IBffSocialClient>(), Fake.Of<IUserProfileManager>(), career, rig.Messenger, null);
             typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, new StatusBarContext());
             Views.Fill(tiles.AddComponent<UitkTileAssets>(), "Tiles");
+        }
 
+        [Fact]
+        public void ARouteSearchTypedWithAFilterChipShowsTheMatchingRoutes()
+        {
+            SignedInWithTiles();
             var screen = (SearchScreen)Screens.Push(new SearchScreenAddress(SearchScreenType.Route));
             var root = screen.RootVisualElement;
             WaitFor(() => Shown(root).Count == 4);
@@ -92,6 +98,16 @@ namespace Sydenor.Tests.SydenorUI.Search
             Assert.Equal(new[] { "LAKESIDE LOOP" }, Shown(root));
             Assert.True(server.Logged("searchQuery=loop") && server.Logged("routeTags=asphalt"));
             Assert.Equal("1 result", root.Q<Label>("ResultsCount").text);
+        }
+
+        [Fact]
+        public void TheRouteSearchScreenShowsTheRoutesAsTiles()
+        {
+            SignedInWithTiles();
+            var root = ((RouteSearchScreen)Screens.Push(new SearchRoutesScreenAddress())).RootVisualElement;
+            WaitFor(() => Shown(root).Count == 4);
+
+            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
         }
     }
 }

@@ -264,7 +264,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             try
             {
-                Tile tile = UitkTileAssets.CreateFromViewModel(tileModel, TileSizeType.Medium);
+                Tile tile = UitkTileAssets.CreateFromViewModel(tileModel, UitkTileAssets.DefaultSizeType);
                 tile.SetGridMargins();
                 results.Add(tile.Root);
 
