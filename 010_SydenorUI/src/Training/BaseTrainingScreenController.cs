@@ -1056,7 +1056,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         
         var enableAutoPause = userSettingsRemote.RouteAutoPause;
         var isFreeRideOrWorkout = training is FreeRideTraining or WorkoutTraining;
-        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.Tutorial;
+        var isHillIntervals = settings.ActivityTrainingType == ActivityTrainingType.HillIntervals;
         
         if ((enableAutoPause || isFreeRideOrWorkout || isHillIntervals) == false)
             return;

@@ -612,7 +612,8 @@ namespace Sydenor.Backend.Device
         RemoteControl = 1 << 9,
         Mobile = 1 << 10,
         // The trainer that the Direct WiFi autoscan connects; the bike set keeps it beside the others.
-        DwfiDevice = 1 << 11
+        DwfiDevice = 1 << 11,
+        HrSpeed = 1 << 12
     }
 
     /// <summary>

@@ -166,6 +166,7 @@ namespace Sydenor.Backend.DeviceSet
                 case DeviceSourceType.HeartRate:
                 case DeviceSourceType.CyclingCadence:
                 case DeviceSourceType.DwfiDevice:
+                case DeviceSourceType.HrSpeed:
                     DoSetSource(type, source);
                     break;
                 case DeviceSourceType.RemoteControl:

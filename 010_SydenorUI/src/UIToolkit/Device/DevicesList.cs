@@ -342,9 +342,9 @@ namespace Sydenor.UI.UIToolkit.Device
             {
                 deviceSetManager.SetSource(deviceType, device);
 
-                // If speed is the selected source and it is assigned to HrSpeed then remove SpeedHr source
+                // If speed is the selected source then remove the HrSpeed source
                 if (deviceType == DeviceSourceType.CyclingSpeedToPower)
-                    deviceSetManager.SetSource(DeviceSourceType.HeartRate, null);
+                    deviceSetManager.SetSource(DeviceSourceType.HrSpeed, null);
 
                 return true;
             }
@@ -476,7 +476,7 @@ namespace Sydenor.UI.UIToolkit.Device
             {
                 // A device that reports speed is kept out of the main section for the HrSpeed
                 // view.
-                return deviceType == DeviceSourceType.HeartRate &&
+                return deviceType == DeviceSourceType.HrSpeed &&
                        info.SupportedAttributes.Contains(SydenorAttribute.Speed);
             }
         }

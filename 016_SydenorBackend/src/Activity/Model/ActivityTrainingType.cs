@@ -27,24 +27,26 @@ namespace Sydenor.Backend.Activity.Model
         [EnumMember(Value = "route")] Tutorial = 12,
 
         // The names the rider-status mapping uses for the same types.
-        ROUTE = Route,
-        WORKOUT = Workout,
-        EVENT = Race,
-        GROUP_RIDE = GroupRide,
-        FREE_RIDE = FreeRide,
+        [EnumMember(Value = "route")] ROUTE = Route,
+        [EnumMember(Value = "workout")] WORKOUT = Workout,
+        [EnumMember(Value = "race")] EVENT = Race,
+        [EnumMember(Value = "groupRide")] GROUP_RIDE = GroupRide,
+        [EnumMember(Value = "freeride")] FREE_RIDE = FreeRide,
 
         // Multi-screen and activity-font variants the rider-status mapping knows; nothing in the
         // backend starts them.
-        ROUTE_MULTISCREEN = 13,
-        WORKOUT_MULTISCREEN = 14,
-        ACTIVITY_FONT = 15,
-        ACTIVITY_FONT_MULTISCREEN = 16,
+        [EnumMember(Value = "routeMultiscreen")] ROUTE_MULTISCREEN = 13,
+        [EnumMember(Value = "workoutMultiscreen")] WORKOUT_MULTISCREEN = 14,
+        [EnumMember(Value = "activityFont")] ACTIVITY_FONT = 15,
+        [EnumMember(Value = "activityFontMultiscreen")] ACTIVITY_FONT_MULTISCREEN = 16,
 
         // Types the free-meter and reverse-trial checks exclude; nothing in the backend starts them.
-        Other = 17,
-        Undefined = 18,
-        VirtualRun = 19,
-        SectorVirtualRollerSport = 20,
-        Spectator = 21
+        [EnumMember(Value = "other")] Other = 17,
+        [EnumMember(Value = "undefined")] Undefined = 18,
+        [EnumMember(Value = "virtualRun")] VirtualRun = 19,
+        [EnumMember(Value = "sectorVirtualRollerSport")] SectorVirtualRollerSport = 20,
+        [EnumMember(Value = "spectator")] Spectator = 21,
+        // The training screen's auto pause applies to it; nothing in the backend starts it.
+        [EnumMember(Value = "hillIntervals")] HillIntervals = 22
     }
 }
