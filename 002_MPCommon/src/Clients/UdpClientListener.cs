@@ -151,8 +151,8 @@ public class UdpClientListener: INetEventListener
                     handler.OnRiderInfoRequest(controller);
                     break;
                 case MessageType.RidersRuntimeData:
-                    // The body is decoded with skipPoolCounter: true, unlike the other message
-                    // types.
+                    // The body is decoded with usePool: true, as SplitResults below, unlike the
+                    // other message types.
                     handler.OnRidersRuntimeData(controller, serializer.DeserializeBody<RidersRuntimeDataMessage>(reader, usePool: true));
                     break;
                 

@@ -283,8 +283,7 @@ namespace Sydenor.UI.ContentMenu
 
             if (nodes.Count == 1 && buttons.First())
             {
-                // A lone button lets down movement reach the right-hand list, at half the normal
-                // distance weight and without the usual check.
+                // A lone button lets down movement reach the right-hand list.
                 nodes[0].Down(rightList, directivity: 0.5f);
             }
         }
