@@ -156,20 +156,19 @@ namespace Sydenor.Tests.Server
             var benClub = Listen<MessagingPlatformUpdatedMessage>(ben.Messenger);
             var benProvider = Provider(AppConfig.Services.NrtcMainHubUrl, ben.Tokens);
             var benEvents = Connected(new ServerEventHub(benProvider, ben.Messenger));
-            var chatUpdates = new List<EntityUpdateMessageData>();
-            benProvider.On<EntityUpdateMessageData>("EntityUpdate", update => { lock (chatUpdates) chatUpdates.Add(update); });
+            var boardNotices = Listen<ClubMessageboardNotificationMessageData>(ben.Messenger);
             OnLoop(async () => { await benEvents.JoinGroup("club-harbour-riders"); return 0; });
             RunUntil(() => server.Logged("joined group club-harbour-riders"));
 
             var social = BffClientFactory.CreateSocialClient(server.BffOf(ben.Tokens), server.BffOptions);
             var post = OnLoop(() => social.PostGroupMessageboardMessageAsync("club-harbour-riders", "Ride at nine"));
-            RunUntil(() => { lock (chatUpdates) return benClub.Messages.Count == 1 && chatUpdates.Count == 1; });
+            RunUntil(() => benClub.Messages.Count == 1 && boardNotices.Messages.Count == 1);
 
             var update = benClub.Messages[0];
             Assert.Equal((MessagingPlatformType.ClubChat, MessagingPlatformEventType.PostCreated, "club-harbour-riders", post.Id),
                 (update.Platform, update.EventType, update.SocialGroupId, update.MessageId));
-            // The club chat's notification, by the club's id (ClubMessageboardNotificationMessageData reads it from ItemId).
-            Assert.Equal(("club-messageboard-new-notification", "club-harbour-riders"), (chatUpdates[0].Name, chatUpdates[0].ItemId));
+            // The club chat's notification, as the app's factory makes it of the entity update.
+            Assert.Equal(("club-harbour-riders", GroupNotificationType.New), (boardNotices.Messages[0].ClubId, boardNotices.Messages[0].NotificationType));
         }
 
         [Fact]
