@@ -421,6 +421,7 @@ namespace Sydenor.Backend.ContentProvider
         WorkoutFilters = SearchWorkoutsFilterScreen,
         Notifications = NotificationScreen,
         Sorting = CollectionSortingScreen,
+        RouteSearchSort = CollectionSortingScreen,
         TrainingPlans = TrainingPlansScreen,
         Trophies = TrophiesScreen,
         Workout = WorkoutDetailScreen,

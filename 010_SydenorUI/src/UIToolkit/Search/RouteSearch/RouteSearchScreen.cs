@@ -331,7 +331,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         private void OpenSortingDropdown()
         {
             // The sorting screen is pushed over this one and reports back through OnSortApply.
-            SortingScreen sortingScreen = Screens.Push(new SortingScreenAddress(ScreenType.CollectionSortingScreen)) as SortingScreen;
+            SortingScreen sortingScreen = Screens.Push(new SortingScreenAddress(ScreenType.RouteSearchSort)) as SortingScreen;
             sortingScreen.OnSortApply = SortSet;
             sortingScreen.SetSort(CurrentSortSettings());
         }
