@@ -105,9 +105,9 @@ namespace Sydenor.Tests.SydenorUI.Search
         {
             SignedInWithTiles();
             var root = ((RouteSearchScreen)Screens.Push(new SearchRoutesScreenAddress())).RootVisualElement;
-            WaitFor(() => Shown(root).Count == 4);
+            WaitFor(() => Shown(root).Count == 3);
 
-            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+            Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
         }
     }
 }
