@@ -1,10 +1,15 @@
-// Stand-in for SimpleFileBrowser.FileBrowser (the in-game file browser): opens no window. Each load
-// dialog answers on the next frame with the next path queued in Answers (by a test or the start),
-// or is cancelled when none is queued; hiding a dialog first drops its answer. The browser also
-// comes as a component (the prefab form): Show opens its dialog the same way, and IsOpen and
-// Success tell how the last one ended.
+// Stand-in for SimpleFileBrowser.FileBrowser (the in-game file browser): a load dialog is a plain
+// uGUI canvas ("FileBrowser": its title, a "Path" input field, "Select" and "Cancel" buttons),
+// shown while it is open. Select answers with the typed path when it names what the pick mode
+// asks for (a file, a folder, or either), else the dialog stays open; Cancel answers cancel;
+// hiding a dialog drops its answer. The browser also comes as a component (the prefab form): Show
+// opens its dialog the same way, and IsOpen and Success tell how the last one ended.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace SimpleFileBrowser
 {
@@ -17,8 +22,6 @@ namespace SimpleFileBrowser
             FilesAndFolders
         }
 
-        public static readonly Queue<string> Answers = new Queue<string>();
-
         private static readonly Dictionary<string, string> quickLinks = new Dictionary<string, string>();
 
         private static LoadDialog open;
@@ -26,14 +29,15 @@ namespace SimpleFileBrowser
         public static LoadDialog ShowLoadDialog(PickMode pickMode, bool allowMultiSelection, string initialPath,
             string initialFilename, string title, string loadButtonText)
         {
-            var dialog = new LoadDialog();
-            open = dialog;
-            UnityEngine.EngineLoop.MainThreadContext.Post(_ => dialog.Answer(), null);
-            return dialog;
+            HideDialog();
+            var path = string.IsNullOrEmpty(initialFilename) ? initialPath : Path.Combine(initialPath ?? "", initialFilename);
+            open = new LoadDialog(pickMode, title ?? "Load", loadButtonText ?? "Select", path ?? "");
+            return open;
         }
 
         public static void HideDialog()
         {
+            open?.Close();
             open = null;
         }
 
@@ -47,22 +51,70 @@ namespace SimpleFileBrowser
 
         public class LoadDialog
         {
+            private readonly PickMode pickMode;
+            private readonly GameObject canvas;
+            private readonly TMP_InputField path;
             private Action<string> onSuccess;
             private Action onCancel;
+
+            internal LoadDialog(PickMode pickMode, string title, string selectText, string initialPath)
+            {
+                this.pickMode = pickMode;
+                canvas = new GameObject("FileBrowser");
+                var frame = canvas.AddComponent<Canvas>();
+                frame.renderMode = RenderMode.ScreenSpaceOverlay;
+                frame.sortingOrder = short.MaxValue;
+                Text(canvas, "Title", title);
+                path = Child(canvas, "Path").AddComponent<TMP_InputField>();
+                path.placeholder = Text(path.gameObject, "Placeholder", "Path");
+                path.textComponent = Text(path.gameObject, "Text", "");
+                path.text = initialPath;
+                AddButton(selectText, "Select", Select);
+                AddButton("Cancel", "Cancel", () => End(() => onCancel?.Invoke()));
+            }
 
             public void SetCallback(Action<string> callback) => onSuccess = callback;
 
             public void SetCancelCallback(Action callback) => onCancel = callback;
 
-            internal void Answer()
+            private void Select()
+            {
+                var typed = path.text.Trim();
+                bool found = pickMode != PickMode.Folders && File.Exists(typed) || pickMode != PickMode.Files && Directory.Exists(typed);
+                if (found)
+                    End(() => onSuccess?.Invoke(Path.GetFullPath(typed)));
+            }
+
+            private void End(Action answer)
             {
                 if (open != this)
                     return;
                 open = null;
-                if (Answers.Count > 0)
-                    onSuccess?.Invoke(Answers.Dequeue());
-                else
-                    onCancel?.Invoke();
+                Close();
+                answer();
+            }
+
+            internal void Close() => UnityEngine.Object.Destroy(canvas);
+
+            private void AddButton(string text, string name, Action onClick)
+            {
+                var button = Child(canvas, name).AddComponent<Button>();
+                Text(button.gameObject, "Label", text);
+                button.onClick.AddListener(() => onClick());
+            }
+
+            private static GameObject Child(GameObject parent, string name)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent.transform);
+                return go;
+            }
+
+            private static TextMeshProUGUI Text(GameObject parent, string name, string text)
+            {
+                var label = Child(parent, name).AddComponent<TextMeshProUGUI>();
+                label.text = text;
+                return label;
             }
         }
 
@@ -107,7 +159,7 @@ namespace SimpleFileBrowser
 
         public void SetCallback(Action<string> callback) => onPathPicked = callback;
 
-        // Opens the dialog: on the next frame it ends with the next queued path, or is cancelled.
+        // Opens the dialog for a file: it ends with the path a user selects, or is cancelled.
         public void Show()
         {
             IsOpen = true;

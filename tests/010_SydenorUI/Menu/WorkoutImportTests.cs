@@ -11,7 +11,9 @@ using Sydenor.Backend.Workout;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.WorkoutImport;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UIElements;
 using Xunit;
 using static Sydenor.Tests.SydenorUI.Menu.SettingsTests;
@@ -67,11 +69,14 @@ namespace Sydenor.Tests.SydenorUI.Menu
             rig.Services[typeof(IWorkoutManager)] = new WorkoutManager(client, Fake.Of<IUserProfileManager>(("GetUser", _ => rig.User)), Fake.Of<IRouteManager>());
             var file = Path.Combine(Directory.CreateTempSubdirectory("sydenor-import-").FullName, "sweet-spot.zwo");
             File.WriteAllText(file, "<workout_file><name>Sweet spot</name></workout_file>");
-            FileBrowser.Answers.Enqueue(file);
 
-            // As the workouts page's create entry opens it.
+            // As the workouts page's create entry opens it; the file is typed into the browser and selected.
             var import = UitkScreensManager.Instance.InstantiateScreen<WorkoutImportScreen>();
             Screens.Push(import);
+            Until(() => GameObject.Find("FileBrowser") != null);
+            var picker = GameObject.Find("FileBrowser").transform;
+            picker.Find("Path").GetComponent<TMP_InputField>().text = file;
+            ExecuteEvents.Execute(picker.Find("Select").gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
             var box = import.RootVisualElement.Q("Box");
             Until(() => box.resolvedStyle.display == DisplayStyle.Flex);
             Until(() => box.resolvedStyle.display == DisplayStyle.Flex);
