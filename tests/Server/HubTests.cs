@@ -8,6 +8,7 @@ using SoldeTia.Bff.Client;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Network.SignalR.AppState;
+using Sydenor.Backend.Network.SignalR.AppState.Models.Action;
 using Sydenor.Backend.Network.SignalR.Hubs;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat.Messages;
@@ -148,7 +149,7 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void ACompanionOfTheSameAccountIsAnnouncedToTheAppAndItsActionsReachTheApp()
+        public void ACompanionOfTheSameAccountIsAnnouncedToTheAppAndActionsReachTheOtherSide()
         {
             var anna = server.SignIn("anna@example.com");
             var appState = new SignalRAppStateProvider(new RealDateTimeProvider());
@@ -164,6 +165,8 @@ namespace Sydenor.Tests.Server
                 .Build();
             var appStates = new List<string>();
             phone.On<string>("StateUpdate", json => { lock (appStates) appStates.Add(json); });
+            var actions = new List<(int, string)>();
+            phone.On<int, string>("SendAction", (type, json) => { lock (actions) actions.Add((type, json)); });
             OnLoop(async () => { await phone.StartAsync(); return 0; });
             OnLoop(async () => { await phone.InvokeAsync("CompanionHandshake", "{\"version\":\"2.4.0\",\"protocol\":3,\"deviceName\":\"Anna's phone\"}"); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Connected);
@@ -174,6 +177,11 @@ namespace Sydenor.Tests.Server
             Assert.Equal(CompAppState.Connected, connections.Messages.Last().Action);
             var start = Assert.IsType<CompAppActionMessage<CompAppStartTrainingAction>>(starts.Messages[0]);
             Assert.Equal("route-7", start.Data.ItemId);
+
+            // The app's flash message (as when a start fails): a number and a JSON text.
+            appState.SendFlashMessage("Route not found");
+            RunUntil(() => { lock (actions) return actions.Count == 1; });
+            Assert.Equal(((int)SendActionType.FlashMessage, "{\"message\":\"Route not found\"}"), actions[0]);
 
             OnLoop(async () => { await phone.DisposeAsync(); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);

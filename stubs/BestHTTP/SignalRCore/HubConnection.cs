@@ -241,7 +241,10 @@ namespace BestHTTP.SignalRCore
         {
             var encoder = Protocol.Encoder;
             BufferSegment segment = encoder.Encode(value);
-            return encoder.DecodeAs<JToken>(segment);
+            // The encoder ends a message with the JSON protocol's record separator (byte 30); the
+            // message handed on is what comes before it.
+            int count = segment.Count > 0 && segment.Data[segment.Offset + segment.Count - 1] == 30 ? segment.Count - 1 : segment.Count;
+            return encoder.DecodeAs<JToken>(new BufferSegment(segment.Data, segment.Offset, count));
         }
 
         private T Convert<T>(object value)
