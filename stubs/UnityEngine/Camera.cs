@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Camera (the engine): a behaviour that renders nothing; main is the
-// first enabled camera on an active object tagged "MainCamera".
+// Stand-in for UnityEngine.Camera (the engine): a behaviour that draws no scene (a render clears
+// its target texture to the background colour); main is the first enabled camera on an active
+// object tagged "MainCamera".
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -64,9 +65,16 @@ namespace UnityEngine
 
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-        // Nothing is drawn: the target texture keeps what it holds.
+        // No scene is drawn: the target texture is cleared to the background colour, opaque.
         public void Render()
         {
+            var target = targetTexture;
+            if (target == null)
+                return;
+            var clear = backgroundColor;
+            clear.a = 1f;
+            target.pixels = new Color[target.width * target.height];
+            System.Array.Fill(target.pixels, clear);
         }
 
         // The size in pixels of what it draws into: its target texture, else the screen.

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; no camera
-// renders here, so it holds only what Graphics.Blit copied into it (else cleared pixels).
+// Stand-in for UnityEngine.RenderTexture (the engine): a texture a camera renders into; it holds
+// what Graphics.Blit copied or a camera's render cleared into it (else cleared pixels).
 namespace UnityEngine
 {
     public class RenderTexture : Texture
@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public int depth { get; set; }
 
-        // What was copied into it (Graphics.Blit); null while it holds nothing.
+        // What was copied or rendered into it (Graphics.Blit, Camera.Render); null while it holds nothing.
         internal Color[] pixels;
 
         // The texture that ReadPixels reads from and Blit writes to when given null.

@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using BackendStandIn;
 using Caliburn.Micro;
+using PeldaRia.AR;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response.UserStatistics;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Upload;
+using Sydenor.Backend.Device;
+using Sydenor.Backend.Device.Messages;
+using Sydenor.Backend.DeviceSet;
 using Sydenor.Backend.Health;
 using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.ProgressReport;
@@ -19,15 +24,20 @@ using Sydenor.Backend.Snapshots;
 using Sydenor.Backend.Sort;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
+using Sydenor.Backend.Training.Settings;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.Search.Model;
+using Sydenor.Tests.AR;
 using Sydenor.Tests.SydenorUI;
 using Sydenor.Tests.SydenorUI.Training;
+using Sydenor.UI;
 using Sydenor.UI.Training;
+using Sydenor.UI.Training.OrchestratedTraining;
+using Sydenor.UI.Training.OrchestratedTraining.Controllers;
 using Sydenor.UI.Training.Settings;
 using PeldaRia.Configurations;
 using UnityEngine;
@@ -143,6 +153,58 @@ namespace Sydenor.Tests.Server
             Assert.Equal(ActivityUploadState.Uploaded, activities.GetActivityUploadState(upload.MainActivity.LocalId));
             Assert.True(server.Logged($"activity {id} of {ben.Uid}"));
             Assert.Equal(before + 1, Rides());
+        }
+
+        private sealed class Found : IHandle<DeviceDiscoveredMessage>
+        {
+            public readonly List<DeviceInfo> Devices = new List<DeviceInfo>();
+
+            public DeviceInfo Trainer()
+            {
+                lock (Devices)
+                    return Devices.LastOrDefault(d => d.SupportedSourceTypes.HasFlag(DeviceSourceType.CyclingPower));
+            }
+
+            public void Handle(DeviceDiscoveredMessage message)
+            {
+                lock (Devices) Devices.Add(message.DeviceInfo);
+            }
+        }
+
+        [Fact]
+        public void ASnapshotTakenOnAPaidVideoRouteRideIsUploadedToTheServer()
+        {
+            // The rider's smart trainer (the devices file's), found by a scan and paired as the Sensors screen pairs it.
+            System.IO.File.WriteAllText(DevicesFile.FilePath, "{\"antStick\":true,\"ant\":[{\"type\":\"trainer\",\"deviceNumber\":12001,\"power\":200}]}");
+            var anna = SignInThroughTheApp("anna@example.com");
+            server.Host.State.SetPaid(anna, TimeSpan.FromDays(30));
+            var found = new Found();
+            IoC.Get<IEventAggregator>().Subscribe(found);
+            var adapter = IoC.Get<MainDeviceAdapter>();
+            adapter.StartScan();
+            RunUntil(() => found.Trainer() != null);
+            IoC.Get<DeviceSetManager>().SetSource(DeviceSourceType.CyclingPower, adapter.CreateDevice(found.Trainer()));
+
+            // The seed's video route, with AR data (camera samples along its 50 m) as the routes that the app takes snapshots on carry.
+            var paid = OnLoop(() => IoC.Get<ITrainingScreenSettingsFactory>().CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(2), CancellationToken.None));
+            var ar = new ARData { Route = ARRouteTests.RouteData(ARRouteTests.Line(180, Vector3.forward * 0.28f)), Objects = new ARObjectData[0] };
+            var settings = TrainingScreenSettings.CreateTraining(paid.Route, ar, new ARRoute(ar.Route), null, null, null, null, null, null, paid.SessionId, null);
+            // The boot scene's UI root with its controller, which the AR scene looks up; its screens are not built here.
+            var ui = new GameObject("UI");
+            ui.AddComponent<UIController>();
+            var orchestrator = IoC.Get<TrainingOrchestrator>();
+            var bundle = IoC.Get<TrainingOrchestratorFactory>().CreateTrainingBundle(settings);
+            ui.SetActive(false);
+            orchestrator.StartTraining(bundle.TypeToController, bundle.Preparables, bundle.QueuedUpdatables, bundle.Updatables, bundle.Endables, bundle.Disposables, CancellationToken.None);
+            var ride = orchestrator.RequireController<RouteTrainingOrchestratedController>();
+            RunUntil(() => { orchestrator.Update(); return ride.State == OrchestratedTrainingState.Training; });
+
+            // The snapshot shortcut.
+            ui.GetComponent<InputController>().Screenshot();
+            RunUntil(() => { orchestrator.Update(); return server.Host.State.MediaOfSession(anna, settings.SessionId.ToString()).Count == 1; });
+
+            orchestrator.EndTraining();
+            UnityEngine.Object.Destroy(ui);
         }
     }
 }

@@ -169,7 +169,8 @@ namespace Sydenor.Backend.Training.OrchestratedTraining
                 // Idle and Success count as fine; any other status except Preparing ends
                 // preparation with that status.
                 if (preparable.PreparationStatus != OrchestratedPreparationStatus.Idle
-                    && preparable.PreparationStatus != OrchestratedPreparationStatus.Success)
+                    && preparable.PreparationStatus != OrchestratedPreparationStatus.Success
+                    && preparable.PreparationStatus != OrchestratedPreparationStatus.Preparing)
                 {
                     Log.Warn("Preparation failed. Preparable: {Preparable}, Result: {Result}", preparable, preparable.PreparationStatus);
                     ExceptionUtils.SafeInvoke(PreparationCompleted, handler => handler(preparable.PreparationStatus));
