@@ -15,6 +15,7 @@ using Sydenor.Backend.Social.Content;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Network.SignalR.AppState;
+using Sydenor.Backend.Network.SignalR.AppState.Models.Action;
 using Sydenor.Backend.Network.SignalR.Hubs;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat;
 using Sydenor.Backend.Network.SignalR.Hubs.Chat.Messages;
@@ -190,7 +191,7 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
-        public void ACompanionOfTheSameAccountIsAnnouncedToTheAppAndItsActionsReachTheApp()
+        public void ACompanionOfTheSameAccountIsAnnouncedToTheAppAndActionsReachTheOtherSide()
         {
             var anna = server.SignIn("anna@example.com");
             var appState = new SignalRAppStateProvider(new RealDateTimeProvider());
@@ -206,6 +207,8 @@ namespace Sydenor.Tests.Server
                 .Build();
             var appStates = new List<string>();
             phone.On<string>("StateUpdate", json => { lock (appStates) appStates.Add(json); });
+            var actions = new List<(int, string)>();
+            phone.On<int, string>("SendAction", (type, json) => { lock (actions) actions.Add((type, json)); });
             OnLoop(async () => { await phone.StartAsync(); return 0; });
             OnLoop(async () => { await phone.InvokeAsync("CompanionHandshake", "{\"version\":\"2.4.0\",\"protocol\":3,\"deviceName\":\"Anna's phone\"}"); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Connected);
@@ -222,6 +225,11 @@ namespace Sydenor.Tests.Server
             OnLoop(async () => { await phone.InvokeAsync("CompAppAction", "pause", ""); return 0; });
             RunUntil(() => starts.Messages.Count == 2);
             Assert.Equal(CompAppIncomingActionType.Pause, starts.Messages[1].Action);
+
+            // The app's flash message (as when a start fails): a number and a JSON text.
+            appState.SendFlashMessage("Route not found");
+            RunUntil(() => { lock (actions) return actions.Count == 1; });
+            Assert.Equal(((int)SendActionType.FlashMessage, "{\"message\":\"Route not found\"}"), actions[0]);
 
             OnLoop(async () => { await phone.DisposeAsync(); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);
