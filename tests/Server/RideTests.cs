@@ -6,6 +6,7 @@ using System.Threading;
 using BackendStandIn;
 using Caliburn.Micro;
 using PeldaRia.AR;
+using PeldaRia.AR.Objects;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response.UserStatistics;
 using Sydenor.Backend.Activity;
@@ -30,6 +31,7 @@ using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.Search.Model;
+using Sydenor.Start;
 using Sydenor.Tests.AR;
 using Sydenor.Tests.SydenorUI;
 using Sydenor.Tests.SydenorUI.Training;
@@ -200,9 +202,13 @@ namespace Sydenor.Tests.Server
             var paid = OnLoop(() => IoC.Get<ITrainingScreenSettingsFactory>().CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(2), CancellationToken.None));
             var ar = new ARData { Route = ARRouteTests.RouteData(ARRouteTests.Line(180, Vector3.forward * 0.28f)), Objects = new ARObjectData[0] };
             var settings = TrainingScreenSettings.CreateTraining(paid.Route, ar, new ARRoute(ar.Route), null, null, null, null, null, null, paid.SessionId, null);
-            // The boot scene's UI root with its controller, which the AR scene looks up; its screens are not built here.
+            // The boot scene's UI root with its controller, which the AR scene looks up, and its player's prefabs (the riders'
+            // skeletons); its screens are not built here.
             var ui = new GameObject("UI");
             ui.AddComponent<UIController>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            BootScene.PlayerPrefabs(prefabs.transform);
             var orchestrator = IoC.Get<TrainingOrchestrator>();
             var bundle = IoC.Get<TrainingOrchestratorFactory>().CreateTrainingBundle(settings);
             ui.SetActive(false);
@@ -213,9 +219,12 @@ namespace Sydenor.Tests.Server
             // The snapshot shortcut.
             ui.GetComponent<InputController>().Screenshot();
             RunUntil(() => { orchestrator.Update(); return server.Host.State.MediaOfSession(anna, settings.SessionId.ToString()).Count == 1; });
+            // The rider rides on the video as a model.
+            Assert.IsType<RiderRenderer>(orchestrator.RequireController<ArOrchestratedController>().ArController.GetRiderObject(anna.Uid));
 
             orchestrator.EndTraining();
             UnityEngine.Object.Destroy(ui);
+            UnityEngine.Object.Destroy(prefabs);
         }
     }
 }
