@@ -126,7 +126,7 @@ namespace Sydenor.UI.UserProfile
             // The current screen is allowed to finish closing before navigating, so the
             // customization screen is not opened underneath it.
             await Task.Yield();
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Customization));
         }
 
         public void RetryLoad()

@@ -413,8 +413,10 @@ namespace Sydenor.Backend.ContentProvider
         Article,
         GlobalChallengeMenu,
         AvatarPresetSetup,
-        // The user menu's Customization; it opens the garage.
+        // The garage as the user menu's Customization, the profile's customization and the gender selection name it.
         CustomizationMenu,
+        Customization,
+        GarageMain,
         // The resolver's names of the screens above.
         Dashboard = DashboardScreen,
         WorkoutFtpSettings = WorkoutSettingsScreen,

@@ -61,8 +61,11 @@ namespace Sydenor.Tests.SydenorUI.Common
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
             (new ClubChallengeLeaderboardScreenAddress("challenge-1"), typeof(ClubChallengeLeaderboardScreen)),
             (new BasicScreenAddress(ScreenType.AvatarPresets), typeof(AvatarPresetSetupScreen)),
-            // The user menu's Customization.
+            // The garage by the plain addresses of the user menu, the profile, the gender selection and the show-garage link.
             (new BasicScreenAddress(ScreenType.CustomizationMenu), typeof(GarageScreen)),
+            (new BasicScreenAddress(ScreenType.Customization), typeof(GarageScreen)),
+            (new BasicScreenAddress(ScreenType.GarageMain), typeof(GarageScreen)),
+            (new BasicScreenAddress(ScreenType.MyGarage), typeof(GarageScreen)),
         };
 
         private readonly UIRig rig = new UIRig(Cases.Select(c => c.screen).Distinct()

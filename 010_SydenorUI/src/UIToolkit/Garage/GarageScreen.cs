@@ -124,8 +124,8 @@ namespace Sydenor.UI.UIToolkit.Garage
 
         public void SetAddress(IScreenAddress address)
         {
-            // The menu's Customization opens the garage on the current avatar.
-            if (address?.ScreenType == ScreenType.CustomizationMenu)
+            // A plain address (the menu's or the profile's Customization, a show-garage link…) opens the garage on the current avatar.
+            if (address is BasicScreenAddress)
                 address = new GarageScreenAddress();
             if (address is not GarageScreenAddress garageScreenAddress)
             {

@@ -125,7 +125,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			
 			await Save();
 			base.Close();
-			Screens.NavigateTo(new BasicScreenAddress(ScreenType.Garage));
+			Screens.NavigateTo(new BasicScreenAddress(ScreenType.GarageMain));
 		}
 
 		private async Task Save()

@@ -153,6 +153,8 @@ namespace Sydenor.UI.Common.Content.Screens
                     return UitkScreensManager.Instance.InstantiateScreen<ClubChallengeLeaderboardScreen>();
                 case ScreenType.Garage:
                 case ScreenType.CustomizationMenu:
+                case ScreenType.Customization:
+                case ScreenType.GarageMain:
                     return UitkScreensManager.Instance.InstantiateScreen<GarageScreen>();
                 case ScreenType.AvatarPresets:
                 case ScreenType.AvatarPresetSetup:
