@@ -3,7 +3,8 @@
 // one gives a bundle whose LoadAsset finds the assets its text names, one a line, as blank
 // placeholders of the type asked (the manifest bundle's "AssetBundleManifest", a part's prefab);
 // any other file names none, and LoadAllAssets, with no type asked, gives none. Loaded bundles are
-// listed until unloaded.
+// listed until unloaded. RegisterPrefab (the stand-in's own entry) lets the start give each prefab
+// what the player's prefabs in bundles carry (an avatar part its part data).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,10 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+        private static System.Action<GameObject> buildPrefab;
+
+        // The stand-in's entry: what a prefab that a bundle hands out is given.
+        public static void RegisterPrefab(System.Action<GameObject> build) => buildPrefab = build;
 
         private AssetBundle()
         {
@@ -86,6 +91,7 @@ namespace UnityEngine
             {
                 var prefab = new GameObject(name);
                 prefab.SetActive(false);
+                buildPrefab?.Invoke(prefab);
                 asset = prefab;
             }
             else

@@ -2,7 +2,7 @@
 // (under Application.dataPath, or beside the program, where parts ship theirs) as a TextAsset;
 // missing art (a type with a non-public parameterless constructor) gives a blank placeholder;
 // missing anything else gives null, as in the engine. Register (the stand-in's own entry) lets the start hand in the
-// player's prefabs, built in code: a load of such a path gives the object, or its component of the type asked.
+// player's prefabs, built in code, and other assets: a load of such a path gives the asset, or a prefab's component of the type asked.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,17 +14,17 @@ namespace UnityEngine
     {
         private static readonly string[] TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml" };
         private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
-        private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
-        // The stand-in's entry: the prefab that the player holds at this path.
-        public static void Register(string path, GameObject prefab) => prefabs[path] = prefab;
+        // The stand-in's entry: the prefab (or other asset) that the player holds at this path.
+        public static void Register(string path, Object prefab) => prefabs[path] = prefab;
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         private static Object Load(string path, Type type)
         {
             if (prefabs.TryGetValue(path, out var prefab) && prefab)
-                return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+                return prefab is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : prefab;
             if (loaded.TryGetValue((path, type), out var cached) && cached)
                 return cached;
             var asset = type == typeof(TextAsset) ? LoadText(path) : CreatePlaceholder(type);
