@@ -107,7 +107,7 @@ namespace Sydenor.UI.UserProfile
 
         public void ShowCareerDetail()
         {
-            Screens.NavigateTo(new BasicScreenAddress(ScreenType.Career));
+            Screens.NavigateTo(new BasicScreenAddress(ScreenType.CareerDetail));
         }
 
         public void ShowAchievementsDetail()

@@ -417,7 +417,7 @@ namespace Sydenor.Backend.ContentProvider
         CustomizationMenu,
         Customization,
         GarageMain,
-        // The resolver's names of the screens above.
+        // The names that the resolver and the callers give the screens above.
         Dashboard = DashboardScreen,
         WorkoutFtpSettings = WorkoutSettingsScreen,
         WorkoutFilters = SearchWorkoutsFilterScreen,

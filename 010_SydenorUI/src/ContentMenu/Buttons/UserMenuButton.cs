@@ -32,7 +32,7 @@ namespace Sydenor.UI.ContentMenu.Buttons
             base.Initialize();
 
             // Defaults to the profile screen until Set supplies another address.
-            Address = new BasicScreenAddress(ScreenType.UserProfile);
+            Address = new BasicScreenAddress(ScreenType.Profile);
 
             AvatarImageView = UIView.Create<AvatarView>(transform, "AvatarImageView");
             AvatarImageView.BorderWidth = 0;

@@ -333,7 +333,7 @@ namespace Sydenor.UI.UIToolkit.Search {
         }
 
         private void OpenSortingDropdown() {
-            var dropdown = Screens.Push(new SortingScreenAddress(ScreenType.CollectionSortingScreen)) as SortingScreen;
+            var dropdown = Screens.Push(new SortingScreenAddress(ScreenType.Sorting)) as SortingScreen;
             // The callback is attached before SetSort seeds the dropdown with the current sort.
             dropdown.OnSortApply = SortSet;
             dropdown.SetSort(CurrentSortSettings());

@@ -130,7 +130,7 @@ namespace Sydenor.UI.UIToolkit.UserMenu
             menuItems = root.AssertQ("MenuItems");
             menuItems.AssertQ<Button>("Profile").Clicked(() =>
             {
-                Screens.NavigateTo(new BasicScreenAddress(ScreenType.UserProfile));
+                Screens.NavigateTo(new BasicScreenAddress(ScreenType.Profile));
             });
             menuItems.AssertQ<Button>("RidersPortal").AsyncClicked(OpenRidersPortal);
             menuItems.AssertQ<Button>("Subscription").Clicked(() =>
