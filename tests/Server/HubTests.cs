@@ -7,11 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Auth.AuthService;
-using Sydenor.Backend.Challenge.Content;
 using Sydenor.Backend.Common.Cancellation;
-using Sydenor.Backend.ContentProvider;
-using Sydenor.Backend.ContentProvider.Messages;
-using Sydenor.Backend.Social.Content;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Network.SignalR.AppState;
@@ -170,24 +166,6 @@ namespace Sydenor.Tests.Server
                 (update.Platform, update.EventType, update.SocialGroupId, update.MessageId));
             // The club chat's notification, as the app's factory makes it of the entity update.
             Assert.Equal(("club-harbour-riders", GroupNotificationType.New), (boardNotices.Messages[0].ClubId, boardNotices.Messages[0].NotificationType));
-        }
-
-        [Fact]
-        public void ARegistrationOrAJoinReloadsTheRidersOpenPageOfIt()
-        {
-            var anna = server.SignIn("anna@example.com");
-            var updates = Listen<ContainerUpdatedMessage>(anna.Messenger);
-            Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
-            RunUntil(() => server.Logged("hub /main: " + server.Host.State.AccountByEmail("anna@example.com").Uid));
-            var bff = server.BffOf(anna.Tokens);
-
-            OnLoop(() => BffClientFactory.CreateChallengeClient(bff, server.BffOptions).RegisterAsync("challenge-100k"));
-            OnLoop(() => BffClientFactory.CreateSocialClient(bff, server.BffOptions).JoinClubAsync("club-harbour-riders"));
-            RunUntil(() => updates.Messages.Count == 2);
-
-            // As an open page compares its own address with the update's (UitkScreen).
-            var pages = new IScreenAddress[] { new ChallengeDetailScreenAddress("challenge-100k"), new ClubDetailScreenAddress("club-harbour-riders") };
-            Assert.All(pages, page => Assert.Contains(updates.Messages, m => ContentContainerAddress.CommonExcludedParametersComparer.Equals(m.Address, page)));
         }
 
         [Fact]

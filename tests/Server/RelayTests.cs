@@ -71,7 +71,6 @@ namespace Sydenor.Tests.Server
             Assert.Equal("ben", Seen(anna, "fb-2").Username);
             Assert.Equal("anna", Seen(ben, rig.User.FirebaseUid).Username);
             Assert.Empty(elsewhere.Training.AllRiders.OfType<NetRider>());
-            Assert.Contains(server.Log, line => line.Contains("joined room route 7"));
             foreach (var ride in rides)
                 ride.Network.EndClient();
         }

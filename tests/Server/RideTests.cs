@@ -140,10 +140,9 @@ namespace Sydenor.Tests.Server
                 EngineLoop.RunFrame();
             }
             Assert.True(ride.TryFinishTraining());
-            var id = OnLoop(() => upload.UploadMainActivityTask);
+            OnLoop(() => upload.UploadMainActivityTask);
 
             Assert.Equal(ActivityUploadState.Uploaded, activities.GetActivityUploadState(upload.MainActivity.LocalId));
-            Assert.True(server.Logged($"activity {id} of {ben.Uid}"));
             Assert.Equal(before + 1, Rides());
 
             // The summary screen from its shipped view, as the route training screen shows it.

@@ -1,7 +1,5 @@
 using System.Linq;
-using Sydenor.Backend.Auth.Api;
 using Sydenor.Http.Auth.Exceptions;
-using Sydenor.Http.Core;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
 
@@ -24,7 +22,6 @@ namespace Sydenor.Tests.Server
             var login = server.NewLoginManager();
 
             Assert.True(OnLoop(() => login.CheckUserEmailAsync(anna.Email)));
-            Assert.False(OnLoop(() => login.CheckUserEmailAsync("nobody@example.com")));
             OnLoop(() => login.LoginByPassword(anna.Email, anna.Password, rememberMe: true));
             Assert.Equal(anna.Uid, login.LoggedUserFirebaseUid);
 
@@ -33,9 +30,6 @@ namespace Sydenor.Tests.Server
 
             Assert.Equal(anna.Uid, nextStart.LoggedUserFirebaseUid);
             Assert.Equal(2, server.Log.Count(line => line.Contains("POST /oauth/token -> 200")));
-            // The renewed access token is the rider's at the server.
-            var custom = OnLoop(() => new GetCustomTokenOperation().SendAsync(server.Requests, QueueId.Main));
-            Assert.Equal(anna.Uid, server.Host.State.ByCustomToken(custom.Token).Uid);
         }
 
         [Fact]

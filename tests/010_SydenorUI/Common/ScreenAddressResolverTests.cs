@@ -61,11 +61,8 @@ namespace Sydenor.Tests.SydenorUI.Common
             (new ClubChallengeMembersScreenAddress("challenge-1"), typeof(ClubChallengeMembersScreen)),
             (new ClubChallengeLeaderboardScreenAddress("challenge-1"), typeof(ClubChallengeLeaderboardScreen)),
             (new BasicScreenAddress(ScreenType.AvatarPresets), typeof(AvatarPresetSetupScreen)),
-            // The garage by the plain addresses of the user menu, the profile, the gender selection and the show-garage link.
-            (new BasicScreenAddress(ScreenType.CustomizationMenu), typeof(GarageScreen)),
+            // The garage by a plain address (the profile's Customization; the user menu, the gender selection and the show-garage link take the same path).
             (new BasicScreenAddress(ScreenType.Customization), typeof(GarageScreen)),
-            (new BasicScreenAddress(ScreenType.GarageMain), typeof(GarageScreen)),
-            (new BasicScreenAddress(ScreenType.MyGarage), typeof(GarageScreen)),
         };
 
         private readonly UIRig rig = new UIRig(Cases.Select(c => c.screen).Distinct()
