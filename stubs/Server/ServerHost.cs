@@ -132,7 +132,7 @@ namespace BackendStandIn
             ServerHost host = null;
             builder.Services.AddSingleton(_ => host);
 
-            host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder, urls["CdnUrl"]), log);
+            host = new ServerHost(builder.Build(), urls, new ServerState(dataFolder, urls["CdnUrl"]) { RidersPortalUrl = urls["RidersPortalUrl"] }, log);
             host.app.Use(host.LogRequest);
             foreach (var url in urls)
                 host.routes[url.Key] = host.app.MapGroup("").RequireHost("*:" + url.Value.Port);

@@ -299,7 +299,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// The segments on which the rider's time is among the ten best: a trophy each, whose
-        /// leaderboard is at the segment's address on its route's page.
+        /// leaderboard is the segment's on the riders' portal.
         /// </summary>
         public List<RouteSegmentTrophyContractData> Trophies(Account rider, int offset, int limit)
         {
@@ -313,7 +313,7 @@ namespace BackendStandIn
                         SegmentInfo = segment, Value = place + 1, Type = RouteSegmentTrophyType.Top10, Title = $"#{place + 1} on {segment.Name}",
                         RewardedAt = BestLap(rider, route).Value.Ride.FinishedAt, TimeSeconds = times[place].Seconds,
                         RouteId = route.Id.ToString(), RouteName = route.Name, RideAgainActionUrl = $"com.sydenor://show-route?route-id={route.Id}",
-                        LeaderboardUrl = $"com.sydenor://go-to?path=RouteDetailScreen&parameters[route-id]={route.Id}&parameters[segment-id]={segment.Id}"
+                        LeaderboardUrl = new Uri(RidersPortalUrl, $"route/{route.Id}/segments?segment={segment.Id}").ToString()
                     };
                 })).Where(t => t != null).Skip(offset).Take(limit).ToList();
         }
@@ -343,7 +343,8 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// The route's detail page: its header, buttons, figures and profile.
+        /// The route's detail page: its header, the preview of its video (where it has preview
+        /// videos), buttons, figures and profile.
         /// </summary>
         public JsonObject RouteDetailPage(CatalogRoute route, Account rider)
         {
@@ -360,6 +361,10 @@ namespace BackendStandIn
                     IsVideoRoute = route.IsVideoRoute, IsArRoute = route.IsArRoute, PersonalRecordSeconds = (int)detail.PersonalRecord.TotalSeconds,
                     EstimatedTimeSeconds = (int)route.EstimatedTimeSeconds
                 }),
+                route.PreviewVideoUrls?.Count > 0 ? Part(ContentDataContainerType.Video, new VideoViewModelContractData
+                {
+                    Title = route.Name, ThumbnailUrl = route.Thumbnail, VideoUrls = route.PreviewVideoUrls.ToList()
+                }) : null,
                 Part(ContentDataContainerType.Buttons, new RouteButtonsViewModelContractData
                 {
                     Id = route.Id, IsFavourite = detail.IsFavourite, FromRideLater = detail.FromRideLater, CanWatch = OnlineRiders(route.Id) > 0,
@@ -381,7 +386,7 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// A detail page at its address, holding the given data containers.
+        /// A detail page at its address, holding the given data containers (a null one is left out).
         /// </summary>
         private static JsonObject DetailPage(ContentAddress address, string title, params JsonNode[] containers) => new JsonObject
         {
@@ -390,7 +395,7 @@ namespace BackendStandIn
             ["MetaData"] = Node(new CompositeContainerMetaData { Title = title }),
             ["Preload"] = true,
             ["CanLoadMore"] = false,
-            ["Containers"] = new JsonArray(containers)
+            ["Containers"] = new JsonArray(containers.Where(c => c != null).ToArray())
         };
 
         private static JsonNode DetailContainer(ContentAddress address, ContentEntityType entityType, ContentDataContainerType type, object data) => new JsonObject

@@ -57,6 +57,11 @@ namespace BackendStandIn
         public Uri CdnUrl { get; }
 
         /// <summary>
+        /// The riders' portal's address (the browser's pages, such as a segment's leaderboard).
+        /// </summary>
+        public Uri RidersPortalUrl { get; init; }
+
+        /// <summary>
         /// Held while the state is read or changed; requests come in on many threads.
         /// </summary>
         public object Gate { get; } = new object();

@@ -1,10 +1,10 @@
 // Stand-in for the app's servers: clubs, communities and their groups' pages (the BFF's /social):
 // the rider's club and communities, the searches, a club's or community's detail, joining and
 // leaving, join requests and invitations with their answers, members, the feed with comments and
-// a pinned post, the message board (the club chat) with what the rider read last, permissions,
-// sharing, reports and a club's recruiting. A refusal is a 422 whose code names the reason as the
-// app reads it (ALREADY_MEMBER_OF_ANOTHER_GROUP, NOT_MEMBER, PENDING_REQUEST_EXISTS, …); an unknown
-// group, post or member a 404.
+// a pinned post (at its own address, left out of the feed's pages), the message board (the club
+// chat) with what the rider read last, permissions, sharing, reports and a club's recruiting. A
+// refusal is a 422 whose code names the reason as the app reads it (ALREADY_MEMBER_OF_ANOTHER_GROUP,
+// NOT_MEMBER, PENDING_REQUEST_EXISTS, …); an unknown group, post or member a 404.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -122,7 +122,7 @@ namespace BackendStandIn.Areas
                 {
                     lock (state.Gate)
                     {
-                        var (items, cursors) = ServerState.Page(group.Feed, p => p.Id, after, before, limit ?? 20);
+                        var (items, cursors) = ServerState.Page(group.Feed.Where(p => !p.IsPinned).ToList(), p => p.Id, after, before, limit ?? 20);
                         return Replies.Ok(new GroupFeedContractData { Data = items.Select(p => state.Post(group, p)).ToList(), Cursors = cursors });
                     }
                 }));
