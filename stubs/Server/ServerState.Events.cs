@@ -139,9 +139,10 @@ namespace BackendStandIn
 
         /// <summary>
         /// Registers the rider for the event (accepting the rider's invitations to it) or takes the
-        /// registration back; the reason when the event refuses.
+        /// registration back; the code and reason when the event refuses, with the codes the app
+        /// tells apart: "400" for a closed registration, "401" for a wrong passphrase.
         /// </summary>
-        public string Register(CatalogEvent item, Account rider, bool register, string passphrase)
+        public (string Code, string Reason) Register(CatalogEvent item, Account rider, bool register, string passphrase)
         {
             var detail = EventDetail(item, rider);
             lock (Gate)
@@ -149,18 +150,18 @@ namespace BackendStandIn
                 if (!register)
                 {
                     item.Registered.Remove(rider.Uid);
-                    return null;
+                    return default;
                 }
                 if (item.Registered.Contains(rider.Uid))
-                    return null;
+                    return default;
                 if (!detail.IsRegistrable)
-                    return detail.Status == EventStatus.Finished ? "The event is over." : "The event is full.";
+                    return detail.Status != EventStatus.Finished && item.IsRegistrable ? ("event_full", "The event is full.") : ("400", "Registration for the event is closed.");
                 if (item.IsPasswordSecured && passphrase != item.Passphrase)
-                    return "The passphrase is wrong.";
+                    return ("401", "The passphrase is wrong.");
                 item.Registered.Add(rider.Uid);
                 foreach (var invitation in item.Invitations.Where(i => i.ToFirebaseUid == rider.Uid && i.State == Pending))
                     invitation.State = Accepted;
-                return null;
+                return default;
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Caliburn.Micro;
 using SoldeTia.Bff.Client;
+using SoldeTia.Bff.Client.Model.Exceptions;
 using SoldeTia.Bff.Model.Requests;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Avatar;
@@ -88,19 +89,35 @@ namespace Sydenor.Tests.Server
             Assert.Equal(GroupPermissionDenialReason.AlreadyMemberOfAnotherGroup, refusal.ErrorType);
         }
 
+        private EventManager Events(string email)
+        {
+            var bff = Bff(email);
+            var profiles = server.NewProfileManager(bff);
+            OnLoop(() => profiles.GetUserAsync());
+            return new EventManager(profiles, BffClientFactory.CreateEventsClient(bff, server.BffOptions), server.Requests, new RealDateTimeProvider(), server.NewCaches());
+        }
+
         [Fact]
         public void ARegistrationDropsTheStartListTheAppHadCached()
         {
-            var bff = Bff("anna@example.com");
-            var profiles = server.NewProfileManager(bff);
-            OnLoop(() => profiles.GetUserAsync());
-            var events = new EventManager(profiles, BffClientFactory.CreateEventsClient(bff, server.BffOptions), server.Requests, new RealDateTimeProvider(), server.NewCaches());
+            var events = Events("anna@example.com");
             var race = server.Host.State.Events.Single(e => e.Title == "Highland hill race").Id;
             bool Listed() => OnLoop(() => events.GetStartListAsync(race)).Any(r => r.FirebaseUid == Uid("anna@example.com"));
 
             Assert.False(Listed());
             Assert.True(OnLoop(() => events.RegisterAsync(race)).IsUserRegistered);
             Assert.True(Listed());
+        }
+
+        [Fact]
+        public void AWrongPassphraseIsRefusedWithTheCodeTheEventButtonsTellAsAWrongPassword()
+        {
+            var events = Events("ben@example.com");
+            var ride = server.Host.State.Events.Single(e => e.Title == "Lakeside social ride").Id;
+
+            var refusal = Assert.Throws<BffApiErrorException>(() => OnLoop(() => events.RegisterAsync(ride, "lake")));
+            Assert.Equal("401", refusal.Error.Code);
+            Assert.True(OnLoop(() => events.RegisterAsync(ride, "lakeside")).IsUserRegistered);
         }
 
         [Fact]

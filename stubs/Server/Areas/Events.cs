@@ -76,10 +76,10 @@ namespace BackendStandIn.Areas
         /// The event after the rider's registration or its end (its open page told to load again),
         /// or the refusal.
         /// </summary>
-        private static IResult Registered(HttpContext context, ServerState state, CatalogEvent item, Account rider, string refusal)
+        private static IResult Registered(HttpContext context, ServerState state, CatalogEvent item, Account rider, (string Code, string Reason) refusal)
         {
-            if (refusal != null)
-                return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "registration_refused", refusal);
+            if (refusal.Code != null)
+                return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, refusal.Code, refusal.Reason);
             state.PushPageUpdated(rider.Uid, "EventDetailScreen", "event-id", item.Id);
             return Replies.Ok(state.EventWrapper(item, rider));
         }
