@@ -2,12 +2,14 @@
 // events (events.json), which content pages and tiles refer to by id, with the tags of routes and
 // workouts (tags.json) and their official collections (collections.json). A route's distance,
 // climb, slope, start, simplified line and its segments' length and climb are computed from its
-// geometry file on the CDN; a workout's duration, training stress and intensity from its
-// intervals (also for a workout a rider imports); an event starts the given number of hours after
-// the server's start, on a route of the catalog, with the riders registered for it.
+// geometry file on the CDN, and so is the AR file a video route names on the CDN; a workout's
+// duration, training stress and intensity from its intervals (also for a workout a rider imports);
+// an event starts the given number of hours after the server's start, on a route of the catalog,
+// with the riders registered for it.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text.Json;
 using SoldeTia.Bff.Model.Response;
@@ -27,6 +29,11 @@ namespace BackendStandIn
         public CatalogCollections Collections { get; private set; }
 
         public List<CatalogEvent> Events { get; private set; }
+
+        /// <summary>
+        /// The AR files that routes name on the CDN, by their path there.
+        /// </summary>
+        public Dictionary<string, byte[]> ArFiles { get; } = new Dictionary<string, byte[]>();
 
         private void SeedCatalog()
         {
@@ -101,6 +108,51 @@ namespace BackendStandIn
                 segment.ElevationMeters = Math.Round(AltitudeAt(segment.EndPointDistanceMeters) - AltitudeAt(segment.StartPointDistanceMeters), 1);
                 segment.AverageGrade = Math.Round(100 * segment.ElevationMeters / segment.DistanceMeters, 1);
             }
+            if (route.ArProperties?.ArFileUrl is { } arFile && arFile.StartsWith(CdnUrl.ToString()))
+                ArFiles[arFile.Substring(CdnUrl.ToString().Length)] = ArFile(points, file.RootElement.GetProperty("video_points").EnumerateArray()
+                    .Select(p => (p.GetProperty("time").GetDouble(), p.GetProperty("distance").GetDouble())).ToList());
+        }
+
+        /// <summary>
+        /// A video route's AR file as the app reads it (ARData's fields as gzip JSON): the camera at
+        /// each frame of the video (29.97 a second), where its video points put it on the track, in
+        /// metres east (x), up (y) and north (z) of the start, heading along the track; one
+        /// projection, one SLAM segment and no objects.
+        /// </summary>
+        private static byte[] ArFile(List<RouteGeometryPointContractData> points, List<(double Time, double Distance)> video)
+        {
+            static double Between<T>(List<T> list, Func<T, double> key, double at, Func<T, T, double, double> value)
+            {
+                var i = Math.Clamp(list.FindLastIndex(x => key(x) <= at), 0, list.Count - 2);
+                var span = key(list[i + 1]) - key(list[i]);
+                return value(list[i], list[i + 1], span > 0 ? Math.Clamp((at - key(list[i])) / span, 0, 1) : 0);
+            }
+            var (latitude, longitude) = (points[0].Latitude * Math.PI / 180, points[0].Longitude * Math.PI / 180);
+            var samples = Enumerable.Range(0, (int)(video.Last().Time * 29.97) + 1).Select(frame =>
+            {
+                var distance = Between(video, v => v.Time, frame / 29.97, (a, b, t) => a.Distance + t * (b.Distance - a.Distance));
+                double At(Func<RouteGeometryPointContractData, double> value) =>
+                    Between(points, p => p.Distance, distance, (a, b, t) => value(a) + t * (value(b) - value(a)));
+                return (X: 6371000 * (At(p => p.Longitude) * Math.PI / 180 - longitude) * Math.Cos(latitude), Y: At(p => p.Altitude) - points[0].Altitude,
+                    Z: 6371000 * (At(p => p.Latitude) * Math.PI / 180 - latitude));
+            }).ToList();
+            var headings = samples.Select((_, i) => (Next: samples[Math.Min(i + 1, samples.Count - 1)], Last: samples[Math.Max(i - 1, 0)]))
+                .Select(x => (float)(Math.Atan2(x.Next.X - x.Last.X, x.Next.Z - x.Last.Z) * 180 / Math.PI));
+            using var file = new MemoryStream();
+            using (var zip = new GZipStream(file, CompressionLevel.Optimal))
+                JsonSerializer.Serialize(zip, new
+                {
+                    Version = 1,
+                    Route = new
+                    {
+                        CameraPositions = samples.Select(s => new { x = (float)s.X, y = (float)s.Y, z = (float)s.Z }),
+                        CameraRotations = headings.Select(h => new { x = 0f, y = h, z = 0f }),
+                        SlamSegments = new[] { 0 },
+                        CameraProjectionParameters = new[] { new { alpha = 0f, beta = 0f, cx = 0f, cy = 0f } }
+                    },
+                    Objects = new object[0]
+                });
+            return file.ToArray();
         }
 
         /// <summary>

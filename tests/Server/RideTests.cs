@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using BackendStandIn;
 using Caliburn.Micro;
-using PeldaRia.AR;
 using PeldaRia.AR.Objects;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response.UserStatistics;
@@ -32,7 +31,6 @@ using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.Search.Model;
 using Sydenor.Start;
-using Sydenor.Tests.AR;
 using Sydenor.Tests.SydenorUI;
 using Sydenor.Tests.SydenorUI.Training;
 using Sydenor.UI.Common.ScreenSystem;
@@ -198,10 +196,8 @@ namespace Sydenor.Tests.Server
             RunUntil(() => found.Trainer() != null);
             IoC.Get<DeviceSetManager>().SetSource(DeviceSourceType.CyclingPower, adapter.CreateDevice(found.Trainer()));
 
-            // The seed's video route, with AR data (camera samples along its 50 m) as the routes that the app takes snapshots on carry.
-            var paid = OnLoop(() => IoC.Get<ITrainingScreenSettingsFactory>().CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(2), CancellationToken.None));
-            var ar = new ARData { Route = ARRouteTests.RouteData(ARRouteTests.Line(180, Vector3.forward * 0.28f)), Objects = new ARObjectData[0] };
-            var settings = TrainingScreenSettings.CreateTraining(paid.Route, ar, new ARRoute(ar.Route), null, null, null, null, null, null, paid.SessionId, null);
+            // The seed's video route, with the AR data (camera samples along its 50 m) that the server computes for it.
+            var settings = OnLoop(() => IoC.Get<ITrainingScreenSettingsFactory>().CreateSettingsAsync(TrainingPrepareSettingsData.CreateRide(2), CancellationToken.None));
             // The boot scene's UI root with its controller, which the AR scene looks up, and its player's prefabs (the riders'
             // skeletons); its screens are not built here.
             var ui = new GameObject("UI");

@@ -87,8 +87,8 @@ namespace Sydenor.Tests.SydenorUI.Search
             SignedInWithTiles();
             var screen = (SearchScreen)Screens.Push(new SearchScreenAddress(SearchScreenType.Route));
             var root = screen.RootVisualElement;
-            WaitFor(() => Shown(root).Count == 3);
-            Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+            WaitFor(() => Shown(root).Count == 4);
+            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
 
             root.Q("SearchFieldContainer").Q<TextField>().value = "loop";
             WaitFor(() => Shown(root).Count == 2);
@@ -105,9 +105,9 @@ namespace Sydenor.Tests.SydenorUI.Search
         {
             SignedInWithTiles();
             var root = ((RouteSearchScreen)Screens.Push(new SearchRoutesScreenAddress())).RootVisualElement;
-            WaitFor(() => Shown(root).Count == 3);
+            WaitFor(() => Shown(root).Count == 4);
 
-            Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+            Assert.Equal(new[] { "LAKESIDE LOOP", "SPRINT ALLEY", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
         }
     }
 }
