@@ -1,7 +1,7 @@
 // Stand-in for the app's servers: the routes (the BFF's /routes): overviews by id, a route's
 // detail, the search, the tags, the official and the rider's collections (and changes to the
-// rider's own), ratings, segments with the riders' times, where a segment time would place,
-// segment trophies and virtual partners.
+// rider's own, which reload the collection's open page), ratings, segments with the riders' times,
+// where a segment time would place, segment trophies and virtual partners.
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -28,9 +28,12 @@ namespace BackendStandIn.Areas
             bff.MapGet("/routes/collections", (Account rider) => Replies.Ok(state.RouteCollections(rider, false)));
             bff.MapGet("/routes/collections/global", (Account rider) => Replies.Ok(state.RouteCollections(rider, true)));
             bff.MapPut("/routes/collections/{slug}", (HttpContext context, Account rider, string slug, UpdateRouteCollectionRequestBody body) =>
-                state.UpdateRouteCollection(rider, slug, body) is { } collection
-                    ? Replies.Ok(collection)
-                    : Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "collection_not_editable", $"The collection {slug} is not the rider's own."));
+            {
+                if (state.UpdateRouteCollection(rider, slug, body) is not { } collection)
+                    return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "collection_not_editable", $"The collection {slug} is not the rider's own.");
+                state.PushCollectionUpdated(rider.Uid, slug, "Route");
+                return Replies.Ok(collection);
+            });
             bff.MapPost("/routes/{id:int}/rate", (HttpContext context, Account rider, int id, RateRequest body) =>
                 body.Rating is < 1 or > 5
                     ? Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "invalid_rating", "A rating is 1 to 5.")

@@ -2,7 +2,7 @@
 // pushed to its user, and to the groups it joins (a club's chat). The areas that change the state
 // push through the state's Push methods when another user or a group must hear of the change: a
 // new notification (a friend request, an invitation), a friend's status, a club post, updated
-// content (a page the user registered or joined on).
+// content (a page the user registered or joined on, a collection the user changed).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -63,6 +63,16 @@ namespace BackendStandIn
         /// </summary>
         public void PushPageUpdated(string uid, string screen, string idParameter, string id) =>
             PushContentUpdated(uid, new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } });
+
+        /// <summary>
+        /// Tells the user that one of the user's collections (collection-type Route or Workout)
+        /// changed, so its page loads again where it is open.
+        /// </summary>
+        public void PushCollectionUpdated(string uid, string slug, string type) =>
+            PushContentUpdated(uid, new ContentAddress
+            {
+                Path = "CollectionDetailScreen", Parameters = new Dictionary<string, string> { ["collection-slug"] = slug, ["collection-type"] = type }
+            });
 
         internal void ConnectServerEvents(IHubContext<ServerEventHub> hub, Action<string> log)
         {

@@ -1,8 +1,8 @@
 // Stand-in for the app's servers: the workouts (the BFF's /workouts): overviews, a workout's detail,
-// the route the rider chooses for it, the search, the tags, changes to the rider's collections,
-// the import of a workout file (multipart "file"; a file with no workout is a 400), the rider's
-// changes to and deletion of an imported workout, and the sync with an outside provider (none is
-// connected here).
+// the route the rider chooses for it, the search, the tags, changes to the rider's collections
+// (which reload the collection's open page), the import of a workout file (multipart "file"; a file
+// with no workout is a 400), the rider's changes to and deletion of an imported workout, and the
+// sync with an outside provider (none is connected here).
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -52,9 +52,12 @@ namespace BackendStandIn.Areas
                 Replies.Ok(state.SearchWorkouts(searchQuery, minDuration, maxDuration, searchRange, workoutTags, offset ?? 0, limit ?? 48, rider)));
             bff.MapGet("/workouts/tags", (Account rider) => Replies.Ok(state.Tags.Workouts));
             bff.MapPut("/workouts/collections/{slug}", (HttpContext context, Account rider, string slug, CollectionChange body) =>
-                state.UpdateWorkoutCollection(rider, slug, body.AddWorkoutIds, body.RemoveWorkoutIds) is { } collection
-                    ? Replies.Ok(collection)
-                    : Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "collection_not_editable", $"The collection {slug} is not the rider's own."));
+            {
+                if (state.UpdateWorkoutCollection(rider, slug, body.AddWorkoutIds, body.RemoveWorkoutIds) is not { } collection)
+                    return Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "collection_not_editable", $"The collection {slug} is not the rider's own.");
+                state.PushCollectionUpdated(rider.Uid, slug, "Workout");
+                return Replies.Ok(collection);
+            });
             bff.MapPost("/workouts/import", async (HttpContext context, Account rider) =>
             {
                 var file = context.Request.HasFormContentType ? (await context.Request.ReadFormAsync()).Files.GetFile("file") : null;
