@@ -1,7 +1,11 @@
 using System.Threading;
 using Caliburn.Micro;
+using SoldeTia.Bff.Client;
 using Sydenor.Backend.Career;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.User;
+using Sydenor.Backend.Utils.DateTimeHelper;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
 
@@ -45,6 +49,15 @@ namespace Sydenor.Tests.Server
             var next = OnLoop(() => server.NewProfileManager().GetUserAsync());
             Assert.Equal(76.5f, next.Weight);
             Assert.Equal("de", next.LanguageCode);
+        }
+
+        [Fact]
+        public void AnUnknownCollectionIsAFailedLoadForTheCollectionScreen()
+        {
+            server.Tokens.SetUserToken(OnLoop(() => server.Tokens.ExchangeCustomToken(server.Host.State.IssueCustomToken(server.Host.State.AccountByEmail("ben@example.com")))));
+            var content = new BffContentProvider(BffClientFactory.CreateContentClient(server.Bff, server.BffOptions), new RealDateTimeProvider(), server.NewCaches(), null, null);
+
+            Assert.Throws<FailedToLoadContentException>(() => OnLoop(() => content.GetContentContainerAsync(new CollectionDetailScreenAddress("no-such-collection", "Route"), true)));
         }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the app's servers: the content (the BFF's /content): a composite by its address
 // (the Path and parameters[name] of the query) or a detail page made from the state (those of
 // routes and workouts and the collections' pages from the catalog), more tiles of one by offset, and the sync of the
-// workout of the day, which a content item can show. An address with no content is answered with
-// the error the app reads as "address not supported".
+// workout of the day, which a content item can show. An unknown item of such a page is not found
+// (a failed load to the app); another address with no content is answered with the error the app
+// reads as "address not supported".
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -28,6 +29,7 @@ namespace BackendStandIn.Areas
                     : state.ChallengeDetailPage(path, Parameters(context), rider) is { } challenge ? Replies.Ok(challenge)
                     : state.PlanDetailPage(path, Parameters(context), rider) is { } plan ? Replies.Ok(plan)
                     : state.AchievementsPage(path, Parameters(context), rider) is { } achievements ? Replies.Ok(achievements)
+                    : ItemPages.Contains(path) ? Replies.Error(context, StatusCodes.Status404NotFound, "content_not_found", $"No item of {path} has these parameters.")
                     : NotSupported(context);
             });
             bff.MapGet("/content/load-more", (HttpContext context, Account rider, string path, int? limit, int? offset) =>
@@ -65,6 +67,15 @@ namespace BackendStandIn.Areas
         private static Dictionary<string, string> Parameters(HttpContext context) =>
             context.Request.Query.Where(q => q.Key.StartsWith("parameters[") && q.Key.EndsWith("]"))
                 .ToDictionary(q => q.Key.Substring("parameters[".Length, q.Key.Length - "parameters[".Length - 1), q => q.Value.ToString());
+
+        /// <summary>
+        /// The pages made of one item of the state (by its id or slug).
+        /// </summary>
+        private static readonly HashSet<string> ItemPages = new HashSet<string>
+        {
+            "RouteDetailScreen", "WorkoutDetailScreen", "CollectionDetailScreen", "EventDetailScreen", "ChallengeDetailScreen",
+            "LongTermChallengeDetailScreen", "TrainingPlanDetailScreen", "AchievementDetailScreen"
+        };
 
         private static IResult NotSupported(HttpContext context) =>
             Replies.Error(context, StatusCodes.Status422UnprocessableEntity, "ContentAddressNotSupported",
