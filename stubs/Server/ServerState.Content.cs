@@ -99,6 +99,14 @@ namespace BackendStandIn
                 return DataContainer("QuestLogDetailScreen", null, null, ContentEntityType.QuestLog, Quests(rider));
             if (item.Custom != null)
                 return DataContainer("CustomTile", "tile-id", item.Custom.Id, ContentEntityType.Custom, item.Custom);
+            if (item.WorkoutUpload)
+                return new JsonObject
+                {
+                    ["Address"] = Node(new ContentAddress { Path = "DashboardScreen/WorkoutUpload", Parameters = new Dictionary<string, string>() }),
+                    ["EntityType"] = (int)ContentEntityType.Workout,
+                    ["DataContainerType"] = (int)ContentDataContainerType.WorkoutUpload,
+                    ["Data"] = new JsonObject()
+                };
             return GroupTile(item, rider) ?? ChallengeTile(item, rider);
         }
 
@@ -159,8 +167,8 @@ namespace BackendStandIn
     /// <summary>
     /// An item of a composite: a route, workout or event of the catalog, a club, community or
     /// challenge of any kind, or a training plan, by id; or the rider's workout of the day, the
-    /// rider's quest log, or a tile of the content's own (its title, text, colours and the link it
-    /// opens).
+    /// rider's quest log, a tile of the content's own (its title, text, colours and the link it
+    /// opens), or the workout import's panel (a container with no data of its own).
     /// </summary>
     public sealed class ContentItem
     {
@@ -177,5 +185,6 @@ namespace BackendStandIn
         public int? TrainingPlan { get; set; }
         public bool QuestLog { get; set; }
         public CustomTileViewModelContractData Custom { get; set; }
+        public bool WorkoutUpload { get; set; }
     }
 }

@@ -12,6 +12,8 @@ using SoldeTia.Bff.Model.Response.UserStatistics;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Activity.Summary.Model;
 using Sydenor.Backend.Activity.Upload;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Device;
 using Sydenor.Backend.Device.Messages;
 using Sydenor.Backend.DeviceSet;
@@ -29,6 +31,7 @@ using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout;
+using Sydenor.Backend.Workout.Content.Container;
 using Sydenor.Backend.Workout.Model;
 using Sydenor.Backend.Workout.Search.Model;
 using Sydenor.Start;
@@ -83,6 +86,16 @@ namespace Sydenor.Tests.Server
 
             var workout = Assert.IsType<WorkoutTileViewModel>(Assert.Single(found.Items));
             Assert.Equal(("Tempo blocks", imported.WorkoutId), (workout.Name, workout.Id));
+        }
+
+        [Fact]
+        public void TheWorkoutsTabOffersTheWorkoutImport()
+        {
+            SignInThroughTheApp("ben@example.com");
+
+            var tab = OnLoop(() => IoC.Get<IContentProvider>().GetContentContainerAsync(new DashboardScreenAddress(DashboardScreenTab.WorkoutTab)));
+
+            Assert.Single(Assert.IsAssignableFrom<ICompositeContentContainer>(tab).Containers.OfType<WorkoutUploadContainer>());
         }
 
         [Fact]

@@ -71,6 +71,10 @@ namespace Sydenor.Backend.ContentProvider.Api.Parser
                 case ContentDataContainerType.Tile:
                     return dataJson.Deserialize<WorkoutTileViewModelContractData>(options);
 
+                // The workout upload container carries no data model.
+                case ContentDataContainerType.WorkoutUpload:
+                    return null;
+
                 default:
                     throw new ContentDataContainerTypeNotSupportedException(containerType.ToString());
             }

@@ -9,7 +9,8 @@ using Sydenor.Backend.Workout.WorkoutCollection.Model;
 namespace Sydenor.Backend.ContentProvider.Container.Builder
 {
     /// <summary>
-    /// Builds workout detail parts, workout tiles and workout collection tiles.
+    /// Builds workout detail parts, workout tiles, workout collection tiles and the workout upload
+    /// container.
     /// </summary>
     public class WorkoutContainerBuilder : IContainerBuilder
     {
@@ -36,6 +37,8 @@ namespace Sydenor.Backend.ContentProvider.Container.Builder
                     return new WorkoutTileContainer(address, new WorkoutTileViewModel(tile, address));
                 case WorkoutCollectionTileViewModelContractData tile:
                     return new WorkoutCollectionTileContainer(address, new WorkoutCollectionTileViewModel(tile, address));
+                case null when dataContainer.DataContainerType == ContentDataContainerType.WorkoutUpload:
+                    return new WorkoutUploadContainer(address);
             }
 
             throw new System.ArgumentOutOfRangeException("Unknown container data: " + (dataContainer.Data?.GetType().FullName ?? "null"));
