@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Caliburn.Micro;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Requests;
@@ -17,6 +18,15 @@ using Sydenor.Backend.Friend.Content;
 using Sydenor.Backend.Friend.Content.Container;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Http.Bff;
+using Sydenor.Backend.Http.DeepLink.Messages;
+using Sydenor.Backend.Http.UrlProvider;
+using Sydenor.Backend.Http.UrlProvider.AccountPortal;
+using Sydenor.Backend.Http.UrlProvider.RidersPortal;
+using Sydenor.Backend.Http.UrlProvider.SydenorCom;
+using Sydenor.Backend.Auth.AuthService;
+using Sydenor.UI.Sys.UserDeepLink;
+using Sydenor.UI.Sys.UserDeepLink.MessageResolvers;
+using IHttpRequestManager = Sydenor.Http.IHttpRequestManager;
 using Sydenor.Backend.QuestLog.Actions;
 using Sydenor.Backend.Social;
 using Sydenor.Backend.User;
@@ -142,6 +152,21 @@ namespace Sydenor.Tests.Server
             OnLoop(async () => { await reporter.ReportAsync(AppAction.ConnectTrainer); return 0; });
 
             Assert.Single(server.Log, line => line.Contains("POST /misc/app-actions/trainerConnected"));
+            reporter.Dispose();
+        }
+
+        [Fact]
+        public void TheRidersPortalLinkReportsItsQuestAction()
+        {
+            var reporter = new QuestLogActionReporter(BffClientFactory.CreateMiscClient(Bff("anna@example.com"), server.BffOptions),
+                Fake.Of<IUserSettingsManager>(("GetRemoteSettings", _ => new UserSettingsDataRemote())), server.Cancellation, Fake.Of<IDeviceAdapter>(("GetDevices", _ => new BaseDevice[0])));
+            reporter.Handle(new UserMandatoryDataLoadedMessage(true));
+            IDeeplinkMessageResolver resolver = new ShowRidersPortalResolver(new SydenorUrlProvider(new SydenorComUrlComposer(),
+                new RidersPortalUrlComposer(Fake.Of<IHttpRequestManager>(), Fake.Of<IOAuthTokenProvider>()), new AccountPortalUrlComposer(Fake.Of<IHttpRequestManager>(), Fake.Of<IOAuthTokenProvider>())), reporter);
+
+            OnLoop(() => { resolver.Resolve(new ShowRidersPortalDeepLinkMessage(new Uri("com.sydenor://show-riders-portal"))); return Task.FromResult(0); });
+
+            RunUntil(() => server.Logged("POST /misc/app-actions/ridersPortalOpened -> 204"));
             reporter.Dispose();
         }
     }

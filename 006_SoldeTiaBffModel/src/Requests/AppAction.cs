@@ -10,7 +10,6 @@ namespace SoldeTia.Bff.Model.Requests
         RidersPortalOpened = 3,
         AppTourFinished = 4,
         TutorialFinished = 5,
-        BFFExternalBrowserLoad = 6,
 
         // Other names of the actions above (same values), as the app's code names them.
         ConnectTrainer = TrainerConnected,
@@ -18,5 +17,7 @@ namespace SoldeTia.Bff.Model.Requests
         OpenRidersPortal = RidersPortalOpened,
         FinishAppTour = AppTourFinished,
         FinishTutorial = TutorialFinished,
+        // The riders portal opened in the browser by show-riders-portal (the quest log's goal for it).
+        BFFExternalBrowserLoad = RidersPortalOpened,
     }
 }
