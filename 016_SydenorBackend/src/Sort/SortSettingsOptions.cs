@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Translation;
 using JetBrains.Annotations;
 
 namespace Sydenor.Backend.Sort
@@ -63,10 +64,31 @@ namespace Sydenor.Backend.Sort
 		public IReadOnlyList<string> SupportedSortKeys { get; }
 
 		/// <summary>
-		/// Falls back to the key itself, so a null key gives null.
+		/// Falls back to the key's text from the built-in bundles, so a null key gives null.
 		/// </summary>
-		public string GetSortKeyText(string sortKey) =>
-			sortKey != null && sortKeyTexts != null && sortKeyTexts.TryGetValue(sortKey, out var text) ? text : sortKey;
+		public string GetSortKeyText(string sortKey) => GetSortKeyText(sortKey, sortKeyTexts);
+
+		/// <summary>
+		/// The key's text among the given texts, else from the built-in bundles; a key neither has
+		/// gives the key itself, so a null key gives null.
+		/// </summary>
+		public static string GetSortKeyText(string sortKey, IReadOnlyDictionary<string, string> sortKeyTexts = null) =>
+			sortKey != null && sortKeyTexts != null && sortKeyTexts.TryGetValue(sortKey, out var text) ? text : sortKey switch
+			{
+				RouteSortKeys.Rating => I18n.Get("SortOrderTypeRating"),
+				RouteSortKeys.Distance => I18n.Get("SortOrderTypeDistance"),
+				RouteSortKeys.Duration or ClubChallengeRouteSortKeys.EstimatedTime => I18n.Get("SortOrderTypeEstimatedTime"),
+				RouteSortKeys.Elevation => I18n.Get("SortOrderTypeElevationSimple"),
+				RouteSortKeys.OnlineRiders => I18n.Get("SortOrderTypeOnlineRiders"),
+				RouteSortKeys.Name => I18n.Get("SortOrderTypeName"),
+				RouteSortKeys.DatePublished => I18n.Get("SortOrderTypeDatePublished"),
+				RouteSortKeys.Custom => I18n.Get("SortOrderTypeCustom"),
+				WorkoutSortKeys.Duration => I18n.Get("SortOrderTypeDuration"),
+				WorkoutSortKeys.Difficulty => I18n.Get("SortOrderTypeDifficulty"),
+				WorkoutSortKeys.Latest => I18n.Get("SortOrderTypeLatest"),
+				ClubChallengeRouteSortKeys.Availability => I18n.Get("SortOrderTypeAvailability"),
+				_ => sortKey
+			};
 
 		private static readonly IReadOnlyList<SortOrder> AllSortOrders = new[] { SortOrder.Ascending, SortOrder.Descending };
 		private static readonly IReadOnlyList<SortOrder> AscendingOnly = new SortOrder[] { SortOrder.Ascending };

@@ -22,6 +22,7 @@ using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using Sydenor.UI.UIToolkit.Search;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
+using Sydenor.UI.UIToolkit.Search.Sort;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
@@ -39,7 +40,8 @@ namespace Sydenor.Tests.SydenorUI.Search
         private readonly StandInServer server = new StandInServer();
         private readonly UIRig rig = new UIRig((typeof(SearchScreen),
             File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SearchScreen) + ".uxml"))),
-            (typeof(RouteSearchScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(RouteSearchScreen) + ".uxml"))));
+            (typeof(RouteSearchScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(RouteSearchScreen) + ".uxml"))),
+            (typeof(SortingScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SortingScreen) + ".uxml"))));
         private readonly GameObject tiles = new GameObject("Tiles");
 
         public void Dispose()
@@ -108,6 +110,21 @@ namespace Sydenor.Tests.SydenorUI.Search
             WaitFor(() => Shown(root).Count == 3);
 
             Assert.Equal(new[] { "LAKESIDE LOOP", "HIGHLAND CLIMB", "TUTORIAL LOOP" }, Shown(root));
+        }
+
+        [Fact]
+        public void TheSortListAndTheSortButtonShowTheKeysTexts()
+        {
+            SignedInWithTiles();
+            var root = ((RouteSearchScreen)Screens.Push(new SearchRoutesScreenAddress())).RootVisualElement;
+            Click(root.Q<Button>("SortButton"));
+            var sorting = Assert.IsType<SortingScreen>(rig.Stack.TopScreen).RootVisualElement;
+            var options = sorting.Q("SortingOptionsScrollView").Query<Label>("Label").ToList();
+
+            Assert.Equal(new[] { "Rating", "Distance", "Estimated time", "Elevation", "Riders online", "Name", "Date published" }, options.Select(label => label.text));
+            Click(options[0].parent.Q<Button>("ButtonBackground"));
+            Click(sorting.Q<Button>("ApplyButton"));
+            Assert.Equal("Sort: Rating", root.Q<Button>("SortButton").text);
         }
     }
 }

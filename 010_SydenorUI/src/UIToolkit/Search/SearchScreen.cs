@@ -351,7 +351,7 @@ namespace Sydenor.UI.UIToolkit.Search {
         private void UpdateSortButton(SortSettings sort) => sortButton.text =
             sort.IsNotDefined ?
                 I18n.Get("SortButton") :
-                I18n.Get("SortButton") + ": " + sort.Options.GetSortKeyText(sort.SortKey);
+                I18n.Get("SortButton") + ": " + SortSettingsOptions.GetSortKeyText(sort.SortKey);
 
         /// <summary>
         /// The route defaults are used even though this reads the current filter. Sorting is only

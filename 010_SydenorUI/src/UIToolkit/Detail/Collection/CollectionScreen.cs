@@ -235,7 +235,7 @@ namespace Sydenor.UI.UIToolkit.Detail.Collection
         {
             sortButton.text = newSortSettings.IsNotDefined
                 ? I18n.Get("SortButton")
-                : $"{I18n.Get("SortButton")}: {newSortSettings.Options.GetSortKeyText(newSortSettings.SortKey)}";
+                : $"{I18n.Get("SortButton")}: {SortSettingsOptions.GetSortKeyText(newSortSettings.SortKey)}";
         }
 
         private void SetBackground(BackgroundImageViewModel background)

@@ -348,7 +348,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         {
             // The default sort shows only the plain label; any other shows the key's name after
             // it.
-            sortButton.text = sort.IsDefault ? I18n.Get("SortButton") : I18n.Get("SortButton") + ": " + sort.Options.GetSortKeyText(sort.SortKey);
+            sortButton.text = sort.IsDefault ? I18n.Get("SortButton") : I18n.Get("SortButton") + ": " + SortSettingsOptions.GetSortKeyText(sort.SortKey);
         }
 
         /// <summary>

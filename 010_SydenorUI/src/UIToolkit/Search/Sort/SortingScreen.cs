@@ -141,7 +141,6 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
                 var button = new SortingScreenButton(
                     sortingButtonTemplate.CloneTree(),
                     sortingKey,
-                    sort.Options,
                     () => SelectedOrderType(sortingKey)
                 );
 
@@ -268,7 +267,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
         private readonly string sortingKey;
         private bool selected; 
 
-        public SortingScreenButton(VisualElement root, string sortingKey, SortSettingsOptions options, Action action) : base(root)
+        public SortingScreenButton(VisualElement root, string sortingKey, Action action) : base(root)
         {
             this.sortingKey = sortingKey;
             sortingScreenButton = root.AssertQ<Button>("ButtonBackground");
@@ -279,7 +278,7 @@ namespace Sydenor.UI.UIToolkit.Search.Sort
             });
 
             var label = root.AssertQ<Label>("Label");
-            label.text = options.GetSortKeyText(sortingKey);
+            label.text = SortSettingsOptions.GetSortKeyText(sortingKey);
             
             var icon = root.AssertQ<Image>("Icon");
             icon.vectorImage = Resources.Load<VectorImage>(GetIconPath(sortingKey));
