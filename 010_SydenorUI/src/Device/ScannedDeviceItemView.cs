@@ -139,6 +139,11 @@ namespace Sydenor.UI.Device
                     interfaceImageView.Color  = Colors.Design3.Icon.Active;
                     interfaceImageView.Size = new Vector2(40,40);
                     break;
+                case ConnectionInterface.Simulator:
+                    interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-ride-trainer");
+                    interfaceImageView.Color  = Colors.Design3.Icon.Active;
+                    interfaceImageView.Size = new Vector2(40,40);
+                    break;
                 case ConnectionInterface.WFTNP:
                     interfaceImageView.Sprite = Resources.Load<Sprite>("Images/Design3/icon-wifi-3");
                     interfaceImageView.Color  = Colors.Design3.Icon.Active;

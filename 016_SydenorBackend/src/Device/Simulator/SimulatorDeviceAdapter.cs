@@ -60,7 +60,7 @@ namespace Sydenor.Backend.Device.Simulator
                 "Sydenor",
                 SuperDeviceAttributes,
                 CyclingDeviceSet,
-                CommandType.CyclingDevice
+                CommandType.CyclingDevice | CommandType.GetRollDownCalibrationStatus | CommandType.GetRollDownCalibrationParameters | CommandType.GetRollDownCalibrationType
             ),
             (
                 "Cycling Device",
