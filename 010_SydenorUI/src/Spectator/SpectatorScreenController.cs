@@ -211,7 +211,11 @@ namespace Sydenor.UI.Spectator
 
             // The camera was turned off in InitVideo. It is turned on again only after the screen
             // is set up and a first rider may be followed, so no unplaced frame shows.
-            video.UnityCamera.enabled = true;
+            // A route without a video has none: InitVideo leaves it null.
+            if (video != null)
+            {
+                video.UnityCamera.enabled = true;
+            }
         }
 
         protected override void Update()

@@ -2,7 +2,7 @@
 // elements. No .uxml file is imported, so an asset clones into an empty template container, unless it was made with the
 // stand-in's own entry FromUxml (for the start and tests), which reads the elements of a UXML text: each tag names an element
 // type (UnityEngine.UIElements or a type marked [UxmlElement]), with its name, class, text, tooltip, binding-path, focusable,
-// picking-mode and [UxmlAttribute] attributes, and of its inline style the display, the width and height (px or %) and the
+// picking-mode and [UxmlAttribute] attributes, and of its inline style the display, the width and (min-)height (px or %) and the
 // transition (property, duration and delay lists). A <Template name src> names another UXML file, its src resolved under
 // ViewsFolder (the program's "Views" folder) and read once; an <Instance template> clones that file into a TemplateContainer
 // whose templateSource is its asset. An attribute of an asset type (a list's item template) names such a file too.
@@ -152,6 +152,9 @@ namespace UnityEngine.UIElements
                     return;
                 case "height":
                     element.style.height = Length(values[0]);
+                    return;
+                case "min-height":
+                    element.style.minHeight = Length(values[0]);
                     return;
                 case "transition-property":
                     element.style.transitionProperty = values.Select(v => new StylePropertyName(v)).ToList();

@@ -118,6 +118,40 @@ namespace Sydenor.Tests.SydenorUI.Detail
         }
 
         [Fact]
+        public void AGridLeftToLoadLaterLoadsWhenTheDashboardShowsAgainAfterARoutesDetail()
+        {
+            // As a route tile's show-route link does: the dashboard turns to its Routes tab, whose
+            // grid the page leaves to load later, and the route's detail opens on top of it.
+            var tab = new DashboardScreenAddress(DashboardScreenTab.RouteTab);
+            content[tab.Path] = new PageCompositeContentContainer(tab, new List<IContentContainer>());
+            var dashboard = Open(tab);
+            var grid = new ContentContainerAddress(new ContentAddress { Path = "DashboardScreen/LatestOfficialRoutes" });
+            var title = new ContentContainerMetaData(new CompositeContainerMetaData { Title = "Official routes", PresentationStyle = PresentationStyle.Large });
+            content[tab.Path] = new PageCompositeContentContainer(tab, new List<IContentContainer> { new GridContainer(grid, metaData: title) });
+            content[grid.Path] = new GridContainer(grid, new List<IContentContainer> { Route(ContentDataContainerType.Tile, new RouteTileViewModelContractData { RouteId = 7 }) }, metaData: title);
+            var route = new RouteDetailScreenAddress(7);
+            content[route.Path] = new PageCompositeContentContainer(route, new List<IContentContainer>());
+            // The page comes after the detail has hidden the dashboard, as from the backend.
+            rig.Services[typeof(IContentProvider)] = Fake.Of<IContentProvider>(
+                ("GetContentContainerAsync", args => Task.Delay(200).ContinueWith(_ => content[((IAddressable)args[0]).Path])));
+            Screens.NavigateTo(tab);
+            Screens.Push(route);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 500)
+                UIRig.Frames();
+
+            Screens.Pop(rig.Stack.TopScreen);
+            var shown = dashboard.RootVisualElement;
+            clock.Restart();
+            while (!Texts(shown).Contains("OFFICIAL ROUTES") && clock.ElapsedMilliseconds < 3000)
+            {
+                System.Threading.Thread.Sleep(10);
+                UIRig.Frames();
+            }
+            Assert.Contains("OFFICIAL ROUTES", Texts(shown));
+        }
+
+        [Fact]
         public void TheGlobalChallengeDetailShowsItsHeaderAndProgress()
         {
             // The address that the dashboard's global challenge tile pushes, answered with the

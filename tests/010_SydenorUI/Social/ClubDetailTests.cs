@@ -34,7 +34,7 @@ namespace Sydenor.Tests.SydenorUI.Social
         public void Dispose() => rig.Dispose();
 
         [Fact]
-        public void AClubsDetailListsItsMembersAndFeedPosts()
+        public void AClubsDetailListsItsMembersAndFeedPostsOnceAfterLeavingAndJoining()
         {
             var anna = new PublicUserContractData { FirebaseUid = "fb-1", UserName = "anna" };
             var ben = new PublicUserContractData { FirebaseUid = "fb-2", UserName = "ben" };
@@ -91,6 +91,15 @@ namespace Sydenor.Tests.SydenorUI.Social
             var member = root.Q("MemberItemsList").Children().Single();
             Assert.Equal("ben", member.Q<Label>("UserName").text);
             Assert.Equal("Online", member.Q<Label>("Status").text);
+
+            // Leaving and joining again (each reloads the page) shows the feed once.
+            foreach (var membership in new[] { null, club.ClubUserData })
+            {
+                club.ClubUserData = membership;
+                ((Sydenor.UI.Common.Content.Screens.IAddressableScreen)screen).RequestContainerUpdate();
+                UIRig.Frames(10);
+            }
+            Assert.Equal(new[] { "Sunday ride at nine" }, root.Query<Label>("FeedMessage").ToList().Select(l => l.text));
         }
     }
 }

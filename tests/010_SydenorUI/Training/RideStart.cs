@@ -94,6 +94,7 @@ namespace Sydenor.Tests.SydenorUI.Training
                 [typeof(IRouteVideoSelector)] = new RouteVideoSelector(Fake.Of<Flags>(), rig.Settings),
                 [typeof(IUserProfileManager)] = profile,
                 [typeof(IUserSubscriptionManager)] = subscription,
+                [typeof(ISignalRAppStateProvider)] = AppState,
             };
             var rigServices = IoC.GetInstance;
             IoC.GetInstance = (type, key) => services.TryGetValue(type, out var s) ? s : rigServices(type, key);
@@ -119,13 +120,16 @@ namespace Sydenor.Tests.SydenorUI.Training
                 new AccountPortalUrlComposer(Fake.Of<Sydenor.Http.IHttpRequestManager>(), Fake.Of<Sydenor.Backend.Auth.AuthService.IOAuthTokenProvider>()));
             Commands.Register(new StartTrainingCommandProcessor(Commands, new AppStateMachine(rig.Messenger), settings,
                 new TrainingOrchestratorFactory(new TrainingOrchestratorFactoryParams()), orchestrator, Fake.Of<Sydenor.Backend.Training.Analytics.ITrainingAnalyticsManager>(),
-                rig.Devices, Fake.Of<ISignalRAppStateProvider>(), Fake.Of<Sydenor.Backend.Logging.ILoggingManager>(), Fake.Of<Sydenor.Backend.Logging.ILoggingMetadataManager>(),
+                rig.Devices, AppState, Fake.Of<Sydenor.Backend.Logging.ILoggingManager>(), Fake.Of<Sydenor.Backend.Logging.ILoggingMetadataManager>(),
                 subscription, videos, Fake.Of<Flags>(), new UserStatusManager(Fake.Of<IBffUserClient>()), Fake.Of<Sydenor.Backend.Utils.DateTimeHelper.IServerDateTimeProvider>(),
                 urls, Fake.Of<Sydenor.Backend.Avatar.IUserAvatarManager>(), new LoadingScreenManager(Fake.Of<IBffLoadingScreensClient>())));
             Commands.Register(new ShiftingCommandProcessor(rig.Devices, rig.Messenger));
         }
 
         public AppCommandDispatcher Commands { get; } = new AppCommandDispatcher();
+
+        // The ride's state as the companion app gets it.
+        public SignalRAppStateProvider AppState { get; } = new SignalRAppStateProvider(new Sydenor.Backend.Utils.DateTimeHelper.RealDateTimeProvider());
 
         // The errors and exceptions logged since the start.
         public List<string> Errors { get; } = new List<string>();

@@ -3,6 +3,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Sydenor.Backend.Network.SignalR.AppState.Models;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.Route;
 using Sydenor.UI.Training.Command;
 using Sydenor.UI.UIToolkit.Training;
@@ -69,6 +72,18 @@ namespace Sydenor.Tests.SydenorUI.Training
             Assert.NotNull(start.Ride(300, () => Number(distance.text) > ridden + 20 ? distance.text : null));
             Assert.InRange(Number(ride.Q("MainWidget").Q("FirstLine").Q<Label>("Value").text), 15, 60);
             Assert.Empty(start.Errors);
+        }
+
+        [Fact]
+        public void TheCompanionsHideInterfaceHidesTheRidesInterfaceAndTheCompanionIsToldSo()
+        {
+            start.Commands.Dispatch(new StartTutorialCommand());
+            Assert.NotNull(start.Ride(0, () => ui.Stack.GetScreen<TrainingLoadingScreen>() == null ? ui.Stack.GetScreen<RouteTrainingScreen>() : null));
+
+            Caliburn.Micro.IoC.Get<Caliburn.Micro.IEventAggregator>().PublishOnUIThread(new CompAppActionMessage(CompAppIncomingActionType.ToggleGui));
+            UIRig.Frames(2);
+
+            Assert.False(Assert.IsType<AppTrainingSessionData>(start.AppState.AppState).GuiVisible);
         }
     }
 }

@@ -198,6 +198,8 @@ namespace Sydenor.UI.UIToolkit.Social
                 cts?.Cancel();
                 cts?.Dispose();
                 cts = new CancellationTokenSource();
+                // A first load again (pinned post and first page), as Refresh does.
+                groupFeedData = null;
                 await LoadContent(cts.Token, LoadMoreLimit);
             }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Sydenor.Backend;
+using Sydenor.Backend.Network.SignalR.AppState;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
@@ -154,6 +155,8 @@ namespace Sydenor.UI.UIToolkit.Training
         public virtual void SetHideUI(bool hide)
         {
             uiHidden = hide;
+            // The companion app shows whether the ride's interface is visible.
+            Caliburn.Micro.IoC.Get<ISignalRAppStateProvider>()?.SetGuiState(!hide);
             // Inactivity is kept as it was, and only the hidden state changes.
             UpdateWidgetVisibility(TrainingUiInactive);
 

@@ -129,6 +129,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // tile.
             Root.userData = this;
 
+            // Lazy lists build tiles after their screen's translation pass, so a tile translates
+            // its own static texts (binding-path labels and buttons).
+            AutomaticTranslation();
+
             Root.Clicked(Click);
         }
 
