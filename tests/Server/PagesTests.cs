@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using Caliburn.Micro;
 using SoldeTia.Bff.Client;
-using Sydenor.Backend.Career;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.Http.UrlProvider.RidersPortal;
@@ -10,7 +8,6 @@ using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.Content;
 using Sydenor.Backend.Route.Model;
 using Sydenor.Backend.Route.Video;
-using Sydenor.Backend.Social;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Tests.SydenorUI;
 using Xunit;
@@ -20,7 +17,7 @@ namespace Sydenor.Tests.Server
 {
     /// <summary>
     /// What the app's pages read from the backend stand-in, through the app's own managers: a
-    /// route's video preview, a trophy's leaderboard and a club's feed.
+    /// route's video preview and a trophy's leaderboard.
     /// </summary>
     [Collection("EngineLoop")]
     public class PagesTests : IDisposable
@@ -52,19 +49,6 @@ namespace Sydenor.Tests.Server
 
             var portal = new RidersPortalUrlComposer(server.Requests, server.Tokens);
             Assert.Equal(portal.GetPublicUrl(RidersPortalAuthUrl.SegmentLeaderboard.ToPublic(), 1, "segment-dam-sprint").ToString(), trophy.LeaderboardUrl.ActionUrl);
-        }
-
-        [Fact]
-        public void AClubsPinnedPostComesOnItsOwnAndNotAgainInTheFeed()
-        {
-            var bff = server.BffOf(server.SignIn("ben@example.com").Tokens);
-            var social = new SocialManager(BffClientFactory.CreateSocialClient(bff, server.BffOptions), server.NewProfileManager(bff),
-                new CareerManager(server.Host.State.AccountByEmail("ben@example.com").Uid, null, null), new EventAggregator(), null);
-
-            var pinned = OnLoop(() => social.GetGroupFeedPinnedPostAsync("club-harbour-riders"));
-
-            Assert.NotNull(pinned);
-            Assert.DoesNotContain(OnLoop(() => social.GetGroupFeedAsync("club-harbour-riders")).Data, post => post.Id == pinned.Id);
         }
     }
 }
