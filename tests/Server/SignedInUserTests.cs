@@ -7,13 +7,22 @@ using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Xunit;
+using Sydenor.Backend.ContentProvider.Container;
+using Sydenor.Backend.Http.UrlProvider.RidersPortal;
+using Sydenor.Backend.Route.Content;
+using Sydenor.Backend.Route.Model;
+using Sydenor.Backend.Route.Video;
+using Sydenor.Backend.Route;
+using Sydenor.Tests.SydenorUI;
+using System.Linq;
 using static Sydenor.Tests.Server.StandInServer;
 
 namespace Sydenor.Tests.Server
 {
     /// <summary>
     /// The signed-in rider against the backend stand-in: the data the app loads after a sign-in,
-    /// and the profile the app changes.
+    /// the profile the app changes, and what its pages read: a failed load, a route's video preview
+    /// and a trophy's leaderboard.
     /// </summary>
     [Collection("EngineLoop")]
     public class SignedInUserTests : System.IDisposable
@@ -58,6 +67,31 @@ namespace Sydenor.Tests.Server
             var content = new BffContentProvider(BffClientFactory.CreateContentClient(server.Bff, server.BffOptions), new RealDateTimeProvider(), server.NewCaches(), null, null);
 
             Assert.Throws<FailedToLoadContentException>(() => OnLoop(() => content.GetContentContainerAsync(new CollectionDetailScreenAddress("no-such-collection", "Route"), true)));
+        }
+
+        [Fact]
+        public void AVideoRoutesDetailPageHoldsThePreviewOfItsVideo()
+        {
+            var content = new BffContentProvider(BffClientFactory.CreateContentClient(server.BffOf(server.SignIn("anna@example.com").Tokens), server.BffOptions),
+                new RealDateTimeProvider(), server.NewCaches(), null, null);
+
+            var page = (ICompositeContentContainer)OnLoop(() => content.GetContentContainerAsync(new RouteDetailScreenAddress(2)));
+
+            var preview = Assert.Single(page.Containers.OfType<DetailPageDataVideoContainer<VideoViewModel>>()).Data;
+            Assert.Equal(server.Host.Urls["CdnUrl"] + "videos/route-video.mp4", Assert.Single(preview.VideoUrls));
+        }
+
+        [Fact]
+        public void ATrophysLeaderboardIsTheSegmentsLeaderboardOnTheRidersPortal()
+        {
+            var bff = server.BffOf(server.SignIn("anna@example.com").Tokens);
+            var routes = new RouteManager(server.Host.State.AccountByEmail("anna@example.com").Uid, BffClientFactory.CreateRoutesClient(bff, server.BffOptions),
+                Fake.Of<IRouteVideoManager>(), server.Requests, new RealDateTimeProvider(), server.NewCaches());
+
+            var trophy = OnLoop(() => routes.GetRouteSegmentTrophiesAsync(null, null)).Single(t => t.Segment.Id == "segment-dam-sprint");
+
+            var portal = new RidersPortalUrlComposer(server.Requests, server.Tokens);
+            Assert.Equal(portal.GetPublicUrl(RidersPortalAuthUrl.SegmentLeaderboard.ToPublic(), 1, "segment-dam-sprint").ToString(), trophy.LeaderboardUrl.ActionUrl);
         }
     }
 }

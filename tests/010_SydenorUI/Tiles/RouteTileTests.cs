@@ -12,6 +12,9 @@ using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
+using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.QuestLog.Model;
+using System.Collections.Generic;
 
 namespace Sydenor.Tests.SydenorUI.Tiles
 {
@@ -49,6 +52,25 @@ namespace Sydenor.Tests.SydenorUI.Tiles
                 Assert.Equal("HIGHLAND CLIMB", tile.Root.Q<Label>("TitleLabel").text);
                 Assert.Equal(new[] { "6.81\u00A0km", "427\u00A0m", "00:33:00", "+60" },
                     tile.Root.Q("AttributeList").Query<Label>("Value").ToList().Select(label => label.text));
+            }
+            finally
+            {
+                Object.DestroyImmediate(assets);
+            }
+        }
+
+        // A tile's static texts (its view's binding-path labels), as the tile factory builds it for a lazy list.
+        [Fact]
+        public void TheExploreTileShowsItsTitle()
+        {
+            using var rig = new UIRig();
+            var assets = new GameObject("Tiles");
+            Views.Fill(assets.AddComponent<UitkTileAssets>(), "Tiles");
+            try
+            {
+                var tile = UitkTileAssets.CreateFromViewModel(new QuestLogViewModel(new List<QuestContractData>()), TileSizeType.Huge);
+
+                Assert.Contains("Explore Sydenor", tile.Root.Query<Label>().ToList().Select(label => label.text));
             }
             finally
             {
