@@ -45,7 +45,7 @@ namespace BackendStandIn
                 Flags = route.Flags ?? new List<string>(), Partner = route.Partners?.FirstOrDefault(), IsOfficialContent = route.IsOfficialContent,
                 IsEnhanced = route.IsEnhanced, Accessibility = route.Accessibility, IsVideoRoute = route.IsVideoRoute,
                 OnlineRidersCount = OnlineRiders(route.Id), UserProgress = rider.Rides.Any(r => r.RouteId == route.Id) ? 1 : 0,
-                OnClickAction = new RemoteAppActionContractData { Type = RemoteAppActionType.Button, AppActionUrl = $"com.sydenor://show-route?route-id={route.Id}" }
+                OnClickAction = new RemoteAppActionContractData { Type = RemoteAppActionType.Button, AppActionUrl = $"com.sydenor://go-to?path=RouteDetailScreen&parameters[route-id]={route.Id}" }
             });
 
         /// <summary>
