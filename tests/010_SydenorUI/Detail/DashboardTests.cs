@@ -120,7 +120,7 @@ namespace Sydenor.Tests.SydenorUI.Detail
         [Fact]
         public void AGridLeftToLoadLaterLoadsWhenTheDashboardShowsAgainAfterARoutesDetail()
         {
-            // As a route tile's show-route link does: the dashboard turns to its Routes tab, whose
+            // As the show-route link does (ShowRouteResolver): the dashboard turns to its Routes tab, whose
             // grid the page leaves to load later, and the route's detail opens on top of it.
             var tab = new DashboardScreenAddress(DashboardScreenTab.RouteTab);
             content[tab.Path] = new PageCompositeContentContainer(tab, new List<IContentContainer>());
