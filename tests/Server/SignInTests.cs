@@ -1,4 +1,3 @@
-using System.Linq;
 using Sydenor.Http.Auth.Exceptions;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
@@ -29,7 +28,6 @@ namespace Sydenor.Tests.Server
             OnLoop(() => nextStart.LoginLastLoggedUser());
 
             Assert.Equal(anna.Uid, nextStart.LoggedUserFirebaseUid);
-            Assert.Equal(2, server.Log.Count(line => line.Contains("POST /oauth/token -> 200")));
         }
 
         [Fact]

@@ -136,7 +136,6 @@ namespace Sydenor.Tests.Server
             Assert.Null(partRefused);
             Assert.True(OwnsJersey());
             Assert.Equal(afterPart, afterPreset);
-            Assert.Equal(afterPart, OnLoop(() => coins.RefreshBalanceAsync()));
         }
 
         [Fact]

@@ -343,7 +343,7 @@ namespace Sydenor.Backend.ContentProvider
     public enum ScreenType
     {
         // Some screens have two names of one value: the first commit's, which the links, the backend and the
-        // screens' address checks spell, and a second name the resolvers use (below). An address's path is
+        // screens' address checks spell, and a second name the resolvers and the callers use (below). An address's path is
         // the name declared first (ScreenTypeHelper.ToPath); ToString may give either name.
         DashboardScreen,
         RouteDetailScreen,
