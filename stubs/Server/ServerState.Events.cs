@@ -140,7 +140,7 @@ namespace BackendStandIn
         /// <summary>
         /// Registers the rider for the event (accepting the rider's invitations to it) or takes the
         /// registration back; the code and reason when the event refuses, with the codes the app
-        /// tells apart: "400" for a closed registration, "401" for a wrong passphrase.
+        /// tells apart: "400" for a closed registration (a full or finished event), "401" for a wrong passphrase.
         /// </summary>
         public (string Code, string Reason) Register(CatalogEvent item, Account rider, bool register, string passphrase)
         {
@@ -155,7 +155,7 @@ namespace BackendStandIn
                 if (item.Registered.Contains(rider.Uid))
                     return default;
                 if (!detail.IsRegistrable)
-                    return detail.Status != EventStatus.Finished && item.IsRegistrable ? ("event_full", "The event is full.") : ("400", "Registration for the event is closed.");
+                    return ("400", detail.Status != EventStatus.Finished && item.IsRegistrable ? "The event is full." : "Registration for the event is closed.");
                 if (item.IsPasswordSecured && passphrase != item.Passphrase)
                     return ("401", "The passphrase is wrong.");
                 item.Registered.Add(rider.Uid);
