@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Client.Model.Exceptions;
@@ -17,12 +18,13 @@ using Sydenor.Backend.Social.Club;
 using Sydenor.Backend.Social.Util;
 using Sydenor.Backend.User.Basic;
 using Sydenor.Tests.Http;
+using UnityEngine;
 using Xunit;
 
 namespace Sydenor.Tests.Backend.Social
 {
     /// <summary>
-    /// A friend request and a club join sent to the BFF on 127.0.0.1.
+    /// A friend request, a club join and the club chat's unread count from the BFF on 127.0.0.1.
     /// </summary>
     [Collection("EngineLoop")]
     public class SocialTests : IDisposable
@@ -104,6 +106,27 @@ namespace Sydenor.Tests.Backend.Social
             var error = await Assert.ThrowsAsync<SocialException>(() => Social().JoinClubAsync("club-2"));
 
             Assert.Equal((reason, "joinGroup", "refused"), (error.ErrorType, error.Operation, error.Message));
+        }
+
+        [Fact]
+        public void TheClubChatsUnreadCountComesOnTheMainThreadWhenTheClubLoadsOnAPoolThread()
+        {
+            answers["/social/user/club"] = (200, "{\"id\":\"club-1\",\"name\":\"Hill Climbers\"}");
+            answers["/social/groups/club-1/messageboard/last-read"] = (200, "{\"cursor\":\"m-1\",\"unreadCount\":2}");
+            var social = Social();
+            EngineLoop.RunFrame();
+            bool? onMainThread = null;
+            social.ClubChatController.OnUnreadMessagesCountChanged += _ => onMainThread = EngineLoop.IsMainThread;
+
+            // The status bar loads the user's club on a pool thread (StatusBarContext.LoadData).
+            Task.Run(() => social.GetUserClubAsync()).Wait();
+            for (var i = 0; i < 500 && onMainThread == null; i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal((true, 2), (onMainThread == true, social.ClubChatController.UnreadMessagesCount));
         }
     }
 }

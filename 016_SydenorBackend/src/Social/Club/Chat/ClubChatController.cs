@@ -9,6 +9,7 @@ using PeldaRia.Logging;
 using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent;
 using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Messages.EntityUpdate;
 using Sydenor.Backend.User;
+using UnityEngine;
 
 namespace Sydenor.Backend.Social.Club.Chat
 {
@@ -58,7 +59,7 @@ namespace Sydenor.Backend.Social.Club.Chat
             this.messenger = messenger;
             this.userProfileManager = userProfileManager;
             this.serverEventHub = serverEventHub;
-            this.messenger?.Subscribe(this);
+            this.messenger?.SubscribeBeginOnUIThread(this);
         }
 
         public string ClubId { get; private set; }
@@ -80,10 +81,13 @@ namespace Sydenor.Backend.Social.Club.Chat
 
         /// <summary>
         /// Leaves the old club's chat and loads the first page and unread count of the new one; a
-        /// null id (no club) clears the chat.
+        /// null id (no club) clears the chat. The rest runs on the main thread, since the chat's and
+        /// the status bar's handlers touch the UI and the club load that calls this may run on a
+        /// pool thread (the status bar's load does).
         /// </summary>
         public async Task OnClubChangedAsync(string clubId)
         {
+            await Awaitable.MainThreadAsync();
             if (ClubId == clubId)
             {
                 return;
