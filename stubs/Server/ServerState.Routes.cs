@@ -106,20 +106,7 @@ namespace BackendStandIn
                     && !(search.ExcludeRiddenRoutes && rider.Rides.Any(ride => ride.RouteId == r.Id))
                     && (search.IncludeNonArRoutes || r.IsArRoute)).ToList();
 
-                Func<CatalogRoute, object> key = search.Sort switch
-                {
-                    "rating" => r => r.Rating,
-                    "distance" => r => r.DistanceMeters,
-                    "eta" => r => r.EstimatedTimeSeconds,
-                    "elevation" => r => r.AscendedMeters,
-                    "onlineRiders" => r => OnlineRiders(r.Id),
-                    "name" => r => r.Name,
-                    "published_at" => r => r.PublishedAt,
-                    "order" when !string.IsNullOrEmpty(search.InCollectionSlug) => r => RouteCollectionItems(search.InCollectionSlug, rider).IndexOf(r.Id),
-                    _ => null
-                };
-                if (key != null)
-                    found = search.Order == "asc" ? found.OrderBy(key).ToList() : found.OrderByDescending(key).ToList();
+                found = SortRoutes(found, search.Sort, search.Order, search.InCollectionSlug, rider);
 
                 return new SearchWrapperContractData
                 {
@@ -127,13 +114,38 @@ namespace BackendStandIn
                         .Select(r => JsonSerializer.Deserialize<ContentContractData>(RouteTile(r, rider), Replies.Json)).ToList(),
                     TotalCount = found.Count,
                     ResultsHeaderTitle = string.IsNullOrWhiteSpace(search.SearchQuery) ? "Routes" : $"Routes for \"{search.SearchQuery.Trim()}\"",
-                    SortOptions = new SortOptionsContractData
-                    {
-                        ContainerKey = "routes", DefaultOrder = "desc",
-                        Options = RouteSortKeys.Select(o => new SortOptionContractData { Slug = o.Key, SortKey = o.Key, Text = o.Text }).ToList()
-                    }
+                    SortOptions = RouteSortOptions()
                 };
             }
+        }
+
+        private static SortOptionsContractData RouteSortOptions() => new SortOptionsContractData
+        {
+            ContainerKey = "routes", DefaultOrder = "desc",
+            Options = RouteSortKeys.Select(o => new SortOptionContractData { Slug = o.Key, SortKey = o.Key, Text = o.Text }).ToList()
+        };
+
+        /// <summary>
+        /// The routes in the order of the sort key (descending unless "asc"); "order" is the
+        /// collection's own order; an unknown or no key keeps them as they are.
+        /// </summary>
+        private List<CatalogRoute> SortRoutes(List<CatalogRoute> routes, string sort, string order, string collectionSlug, Account rider)
+        {
+            Func<CatalogRoute, object> key = sort switch
+            {
+                "rating" => r => r.Rating,
+                "distance" => r => r.DistanceMeters,
+                "eta" => r => r.EstimatedTimeSeconds,
+                "elevation" => r => r.AscendedMeters,
+                "onlineRiders" => r => OnlineRiders(r.Id),
+                "name" => r => r.Name,
+                "published_at" => r => r.PublishedAt,
+                "order" when !string.IsNullOrEmpty(collectionSlug) => r => RouteCollectionItems(collectionSlug, rider).IndexOf(r.Id),
+                _ => null
+            };
+            if (key == null)
+                return routes;
+            return order == "asc" ? routes.OrderBy(key).ToList() : routes.OrderByDescending(key).ToList();
         }
 
         /// <summary>

@@ -322,7 +322,8 @@ namespace BackendStandIn
 
         /// <summary>
         /// The page of a collection of routes or workouts (collection-type Route or Workout): its
-        /// tiles in the collection's order, at the size whose route and workout tiles the app has;
+        /// tiles in the collection's order (a route collection's by the address's sort, whose options
+        /// it carries), at the size whose route and workout tiles the app has;
         /// null for no such collection.
         /// </summary>
         public JsonObject CollectionPage(IReadOnlyDictionary<string, string> parameters, Account rider)
@@ -335,9 +336,10 @@ namespace BackendStandIn
             var official = (workouts ? Collections.Workouts : Collections.Routes).FirstOrDefault(c => c.Slug == slug);
             List<JsonNode> tiles;
             lock (Gate)
-                tiles = items.Select(id => workouts
-                    ? Workout(id, rider) is { } workout ? WorkoutTile(workout, rider) : null
-                    : Route(id) is { } route ? RouteTile(route, rider) : null).Where(t => t != null).ToList();
+                tiles = workouts
+                    ? items.Select(id => Workout(id, rider) is { } workout ? WorkoutTile(workout, rider) : null).Where(t => t != null).ToList()
+                    : SortRoutes(items.Select(Route).Where(r => r != null).ToList(), parameters.GetValueOrDefault("sort-settings-sort-key"),
+                        parameters.GetValueOrDefault("sort-settings-sort-order"), slug, rider).Select(r => RouteTile(r, rider)).ToList();
             return new JsonObject
             {
                 ["Address"] = Node(new ContentAddress { Path = "CollectionDetailScreen", Parameters = parameters.ToDictionary(p => p.Key, p => p.Value) }),
@@ -346,7 +348,7 @@ namespace BackendStandIn
                 {
                     Title = official?.Name ?? (slug.EndsWith("-favourite") ? "Favourites" : slug.EndsWith("-ride-later") ? "Ride later" : slug == "created" ? "My workouts"
                         : slug == DownloadedRoutesSlug ? "Downloaded" : slug),
-                    Description = official?.Description, PresentationStyle = PresentationStyle.Large,
+                    Description = official?.Description, PresentationStyle = PresentationStyle.Large, SortOptions = workouts ? null : RouteSortOptions(),
                     CollectionMetaData = new CompositeCollectionMetaData { Slug = slug, TotalCount = tiles.Count, IsEditable = official == null }
                 }),
                 ["Preload"] = true,
