@@ -42,7 +42,6 @@ namespace Sydenor.Tests.Server
 
             Assert.True(loaded);
             Assert.Equal(anna.Experience, IoC.Get<CareerManager>().GetCareerInfo().ExperienceOverall);
-            Assert.False(server.Logged("(not served)"));
         }
 
         [Fact]

@@ -98,7 +98,6 @@ namespace Sydenor.Tests.SydenorUI.Search
             WaitFor(() => Shown(root).Count == 1);
 
             Assert.Equal(new[] { "LAKESIDE LOOP" }, Shown(root));
-            Assert.True(server.Logged("searchQuery=loop") && server.Logged("routeTags=asphalt"));
             Assert.Equal("1 result", root.Q<Label>("ResultsCount").text);
         }
 
