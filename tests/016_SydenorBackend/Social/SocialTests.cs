@@ -24,7 +24,7 @@ using Xunit;
 namespace Sydenor.Tests.Backend.Social
 {
     /// <summary>
-    /// A friend request, a club join and the club chat's unread count from the BFF on 127.0.0.1.
+    /// A friend request, a club join and the club chat's unread count and members online from the BFF on 127.0.0.1.
     /// </summary>
     [Collection("EngineLoop")]
     public class SocialTests : IDisposable
@@ -127,6 +127,26 @@ namespace Sydenor.Tests.Backend.Social
             }
 
             Assert.Equal((true, 2), (onMainThread == true, social.ClubChatController.UnreadMessagesCount));
+        }
+
+        [Fact]
+        public void TheClubChatCountsTheClubsMembersWhoAreOnline()
+        {
+            answers["/social/user/club"] = (200, "{\"id\":\"club-1\",\"name\":\"Hill Climbers\"}");
+            answers["/social/groups/club-1/members"] = (200, "[{\"user\":{\"firebaseUid\":\"fb-7\"}},{\"user\":{\"firebaseUid\":\"fb-8\"}},{\"user\":{\"firebaseUid\":\"fb-9\"}}]");
+            answers["/users/status"] = (200, "[{\"firebaseUid\":\"fb-7\",\"onlineState\":2},{\"firebaseUid\":\"fb-8\",\"onlineState\":1},{\"firebaseUid\":\"fb-9\",\"onlineState\":3}]");
+            var social = Social();
+            int? online = null;
+            social.ClubChatController.OnMembersOnlineCountChanged += count => online = count;
+
+            _ = social.GetUserClubAsync();
+            for (var i = 0; i < 500 && online == null; i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal(2, online);
         }
     }
 }

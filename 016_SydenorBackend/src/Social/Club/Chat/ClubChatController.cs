@@ -9,6 +9,7 @@ using PeldaRia.Logging;
 using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent;
 using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent.Messages.EntityUpdate;
 using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
 using UnityEngine;
 
 namespace Sydenor.Backend.Social.Club.Chat
@@ -34,6 +35,8 @@ namespace Sydenor.Backend.Social.Club.Chat
         }
 
         private const int PageSize = 20;
+        // As many members as the club's leaderboard and detail widgets load: a club's whole roster.
+        private const int ClubMaxMembers = 30;
         private static readonly ILogger Log = SydenorLogger.GetLogger();
 
         private readonly SocialManager socialManager;
@@ -102,6 +105,7 @@ namespace Sydenor.Backend.Social.Club.Chat
             }
 
             SetUnreadCount(0);
+            SetMembersOnlineCount(0);
 
             if (serverEventHub != null && !string.IsNullOrEmpty(oldClubId))
             {
@@ -121,6 +125,7 @@ namespace Sydenor.Backend.Social.Club.Chat
 
             await LoadFirstPageAsync(clubId, CancellationToken.None);
             await RefreshUnreadCountAsync(clubId, CancellationToken.None);
+            await RefreshMembersOnlineCountAsync(clubId, CancellationToken.None);
         }
 
         /// <summary>
@@ -216,6 +221,12 @@ namespace Sydenor.Backend.Social.Club.Chat
         public void SetChatOpen(bool isOpen)
         {
             chatOpen = isOpen;
+            if (isOpen && !string.IsNullOrEmpty(ClubId))
+            {
+                RefreshMembersOnlineCountAsync(ClubId, CancellationToken.None).ContinueWith(
+                    t => Log.Warn(t.Exception, "Club chat: members online could not be counted"),
+                    TaskContinuationOptions.OnlyOnFaulted);
+            }
         }
 
         void IHandle<ClubMessageboardNotificationMessageData>.Handle(ClubMessageboardNotificationMessageData message)
@@ -315,6 +326,24 @@ namespace Sydenor.Backend.Social.Club.Chat
         }
 
         /// <summary>
+        /// Counts the club's members whose online state is known and not offline (as the club's
+        /// members widget shows them active).
+        /// </summary>
+        private async Task RefreshMembersOnlineCountAsync(string clubId, CancellationToken ct)
+        {
+            var members = await socialManager.GetGroupMembersAsync(clubId, ClubMaxMembers, ct: ct);
+            var statuses = members == null || members.Count == 0 || userProfileManager == null
+                ? null
+                : await userProfileManager.GetUsersStatusAsync(members.Select(m => m.User.FirebaseUid), ct);
+            if (statuses == null || clubId != ClubId)
+            {
+                return;
+            }
+
+            SetMembersOnlineCount(statuses.Count(s => s != null && s.OnlineState != UserOnlineState.Unknown && s.OnlineState != UserOnlineState.Offline));
+        }
+
+        /// <summary>
         /// Adds the messages not held yet, keeps the list oldest first, and returns the added ones
         /// in that order.
         /// </summary>
@@ -338,6 +367,17 @@ namespace Sydenor.Backend.Social.Club.Chat
 
             UnreadMessagesCount = count;
             OnUnreadMessagesCountChanged?.Invoke(count);
+        }
+
+        private void SetMembersOnlineCount(int count)
+        {
+            if (MembersOnlineCount == count)
+            {
+                return;
+            }
+
+            MembersOnlineCount = count;
+            OnMembersOnlineCountChanged?.Invoke(count);
         }
 
         private static async Task TryAsync(Func<Task> action, string what)
