@@ -84,7 +84,7 @@ namespace BackendStandIn
         /// <summary>
         /// The routes matching the search's text (in the name, description or country), ranges,
         /// creators, countries, tags (all of them), source, collection and the rider's rides, and
-        /// only the 3D routes unless the others are asked for too; sorted and paged.
+        /// only the AR routes unless the video-only ones are asked for too; sorted and paged.
         /// </summary>
         public SearchWrapperContractData SearchRoutes(RouteSearch search, Account rider)
         {
