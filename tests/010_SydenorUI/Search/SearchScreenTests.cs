@@ -20,6 +20,7 @@ using Sydenor.Tests.Server;
 using Sydenor.UI;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
+using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Search;
 using Sydenor.UI.UIToolkit.Search.RouteSearch;
 using Sydenor.UI.UIToolkit.Search.Sort;
@@ -41,7 +42,8 @@ namespace Sydenor.Tests.SydenorUI.Search
         private readonly UIRig rig = new UIRig((typeof(SearchScreen),
             File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SearchScreen) + ".uxml"))),
             (typeof(RouteSearchScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(RouteSearchScreen) + ".uxml"))),
-            (typeof(SortingScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SortingScreen) + ".uxml"))));
+            (typeof(SortingScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(SortingScreen) + ".uxml"))),
+            (typeof(CollectionScreen), File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(CollectionScreen) + ".uxml"))));
         private readonly GameObject tiles = new GameObject("Tiles");
 
         public void Dispose()
@@ -125,6 +127,24 @@ namespace Sydenor.Tests.SydenorUI.Search
             Click(options[0].parent.Q<Button>("ButtonBackground"));
             Click(sorting.Q<Button>("ApplyButton"));
             Assert.Equal("Sort: Rating", root.Q<Button>("SortButton").text);
+        }
+
+        // The collection's page comes again sorted, and the screen shows it (translating its view anew).
+        [Fact]
+        public void ACollectionsSortButtonKeepsTheKeysTextWhenItsPageComesSorted()
+        {
+            SignedInWithTiles();
+            rig.Services[typeof(IContentProvider)] = new BffContentProvider(BffClientFactory.CreateContentClient(server.Bff, server.BffOptions),
+                new RealDateTimeProvider(), new BasicSydenorCacheBuilderFactory(server.Cancellation, new RealDateTimeProvider(), new DummyMetricManager()), null, null);
+            var root = ((CollectionScreen)Screens.Push(new CollectionDetailScreenAddress("first-rides", "Route"))).RootVisualElement;
+            WaitFor(() => Shown(root).Count == 2);
+            Click(root.Q<Button>("SortButton"));
+            var sorting = Assert.IsType<SortingScreen>(rig.Stack.TopScreen).RootVisualElement;
+            Click(sorting.Q("SortingOptionsScrollView").Query<Label>("Label").ToList().Single(label => label.text == "Date published").parent);
+            Click(sorting.Q<Button>("ApplyButton"));
+            WaitFor(() => Shown(root).FirstOrDefault() == "SPRINT ALLEY");
+
+            Assert.Equal("Sort: Date published", root.Q<Button>("SortButton").text);
         }
     }
 }
