@@ -8,17 +8,26 @@ using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.Career;
 using Sydenor.Backend.Common.Cancellation;
 using Sydenor.Backend.Dashboard;
+using Sydenor.Backend.Logging.Metrics;
 using Sydenor.Backend.Logging.Metrics.Common;
+using Sydenor.Backend.Network.SignalR.Hubs.ServerEvent;
+using Sydenor.Backend.Network.SignalR.SignalRProvider;
 using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.Video;
 using Sydenor.Backend.Search;
+using Sydenor.Backend.Settings;
 using Sydenor.Backend.Social;
+using Sydenor.Backend.Storage;
 using Sydenor.Backend.User;
 using Sydenor.Start;
 using Sydenor.Backend.Utils.DateTimeHelper;
+using Sydenor.Backend.Workout;
+using Sydenor.Http.Downloader;
 using Sydenor.Tests.Server;
 using Sydenor.UI;
+using Sydenor.UI.Common.Command;
 using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.UI.Sys.AppCommand;
 using Sydenor.UI.UIToolkit.Common.Elements.Tiles;
 using Sydenor.UI.UIToolkit.Detail.Collection;
 using Sydenor.UI.UIToolkit.Search;
@@ -144,6 +153,34 @@ namespace Sydenor.Tests.SydenorUI.Search
             WaitFor(() => Shown(root).FirstOrDefault() == "SPRINT ALLEY");
 
             Assert.Equal("Sort: Date published", root.Q<Button>("SortButton").text);
+        }
+
+        // The rider's Edit takes a route out of an own collection; the server's push reloads the open list.
+        [Fact]
+        public void ARouteRemovedByTheCollectionsEditLeavesTheOpenListWhenTheServerPushesTheChange()
+        {
+            SignedInWithTiles();
+            rig.Services[typeof(IContentProvider)] = new BffContentProvider(BffClientFactory.CreateContentClient(server.Bff, server.BffOptions),
+                new RealDateTimeProvider(), server.NewCaches(), null, null);
+            var routes = (IRouteManager)rig.Services[typeof(IRouteManager)];
+            var dispatcher = new AppCommandDispatcher();
+            dispatcher.RegisterAsUserProcessor(new UpdateCollectionProcessor(routes,
+                new RouteVideoManager(new LargeFilesStorageManager(Fake.Of<IMetricManager>()), Fake.Of<IDownloaderFactory>()), Fake.Of<IWorkoutManager>()));
+            typeof(UIController).GetProperty(nameof(UIController.AppCommandDispatcher)).SetValue(rig.Controller, dispatcher);
+            var hub = new ServerEventHub(new SignalRBestHttp(AppConfig.Services.NrtcMainHubUrl, new SignalRAuthenticationProvider(server.Tokens)), rig.Messenger);
+            Assert.True(StandInServer.OnLoop(() => hub.ConnectAsync()));
+            var slug = server.Host.State.AccountByEmail("anna@example.com").Uid + "-favourite";
+            StandInServer.OnLoop(async () => { await routes.UpdateCollectionAsync(slug, new[] { 1, 2 }); return 0; });
+            var root = ((CollectionScreen)Screens.Push(new CollectionDetailScreenAddress(slug, "Route"))).RootVisualElement;
+            WaitFor(() => Shown(root).Count == 2);
+
+            Click(root.Q<Button>("StartEdit"));
+            Click(root.Q<Button>("DeleteButton"));
+            Click(root.Q<Button>("FinishEdit"));
+            WaitFor(() => Shown(root).Count == 1);
+
+            Assert.Equal(new[] { "SPRINT ALLEY" }, Shown(root));
+            StandInServer.OnLoop(async () => { await hub.DisconnectAsync(); return 0; });
         }
     }
 }
