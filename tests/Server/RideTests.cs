@@ -226,7 +226,7 @@ namespace Sydenor.Tests.Server
 
             // The snapshot shortcut.
             ui.GetComponent<InputController>().Screenshot();
-            RunUntil(() => { orchestrator.Update(); return server.Host.State.MediaOfSession(anna, settings.SessionId.ToString()).Count == 1; });
+            RunUntil(() => { orchestrator.Update(); return OnLoop(() => IoC.Get<ISnapshotManager>().GetUploadedSnapshots(settings.SessionId)).UploadedImages.Count == 1; });
             // The rider rides on the video as a model.
             Assert.IsType<RiderRenderer>(orchestrator.RequireController<ArOrchestratedController>().ArController.GetRiderObject(anna.Uid));
 
