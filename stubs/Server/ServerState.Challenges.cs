@@ -272,7 +272,7 @@ namespace BackendStandIn
                     RidingPhaseAvailableFrom = seed.RidingPhaseAvailableFrom, RidingPhaseAvailableTo = seed.RidingPhaseAvailableTo,
                     State = phase == ClubChallengePhase.Upcoming ? ClubChallengeState.Planned : phase == ClubChallengePhase.Preparation ? ClubChallengeState.Open
                         : phase == ClubChallengePhase.Riding ? ClubChallengeState.Running : ClubChallengeState.Closed,
-                    Phase = phase, Rules = seed.Rules, GoalsCount = seed.Goals.Count, IsUserParticipating = mine != null && mine.LockedItems.Count > 0,
+                    Phase = phase, Rules = seed.Rules, GoalsCount = seed.Goals.Count, IsUserParticipating = club != null,
                     HasClubEnoughMembers = club != null && club.Members.Count >= seed.Rules.MinActiveMembersToCompleteChallenge,
                     MembersWithLockedItemsCount = progress.Count(p => p.LockedItems.Count > 0), GoalsLockedCount = locked.Count,
                     UserGoalsLockedCount = mine?.LockedItems.Count ?? 0, GoalsCompletedCount = locked.Count(i => i.Completed),
@@ -635,7 +635,8 @@ namespace BackendStandIn
                     State = club.State, Phase = club.Phase, Rules = club.Rules, GoalsCount = club.GoalsCount, IsUserParticipating = club.IsUserParticipating,
                     HasClubEnoughMembers = club.HasClubEnoughMembers, MembersWithLockedItemsCount = club.MembersWithLockedItemsCount, GoalsLockedCount = club.GoalsLockedCount,
                     UserGoalsLockedCount = club.UserGoalsLockedCount, GoalsCompletedCount = club.GoalsCompletedCount, UserGoalsCompletedCount = club.UserGoalsCompletedCount,
-                    HasQualifiedForRidingPhase = club.HasQualifiedForRidingPhase, ClubPoints = club.ClubPoints, EarnedClubPoints = club.EarnedClubPoints
+                    HasQualifiedForRidingPhase = club.HasQualifiedForRidingPhase, ClubPoints = club.ClubPoints, EarnedClubPoints = club.EarnedClubPoints,
+                    OnClickAction = new RemoteAppActionContractData { Type = RemoteAppActionType.Button, AppActionUrl = "com.sydenor://show-club-challenge-detail?challenge-id=" + club.Id }
                 });
             }
             if (item.LongTermChallenge != null && LongTermChallengeById(item.LongTermChallenge) is { } longTermSeed)

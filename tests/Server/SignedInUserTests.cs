@@ -2,6 +2,8 @@ using System.Threading;
 using Caliburn.Micro;
 using SoldeTia.Bff.Client;
 using Sydenor.Backend.Career;
+using Sydenor.Backend.Challenge.Content.Container;
+using Sydenor.Backend.Http.DeepLink.Messages;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Exceptions;
 using Sydenor.Backend.User;
@@ -21,8 +23,8 @@ namespace Sydenor.Tests.Server
 {
     /// <summary>
     /// The signed-in rider against the backend stand-in: the data the app loads after a sign-in,
-    /// the profile the app changes, and what its pages read: a failed load, a route's video preview
-    /// and a trophy's leaderboard.
+    /// the profile the app changes, and what its pages read: a failed load, a route's video preview,
+    /// a club challenge's tile and a trophy's leaderboard.
     /// </summary>
     [Collection("EngineLoop")]
     public class SignedInUserTests : System.IDisposable
@@ -78,6 +80,19 @@ namespace Sydenor.Tests.Server
 
             var preview = Assert.Single(page.Containers.OfType<DetailPageDataVideoContainer<VideoViewModel>>()).Data;
             Assert.Equal(server.Host.Urls["CdnUrl"] + "videos/route-video.mp4", Assert.Single(preview.VideoUrls));
+        }
+
+        [Fact]
+        public void AClubMembersClubChallengeTileOpensTheChallengesDetailScreen()
+        {
+            var content = new BffContentProvider(BffClientFactory.CreateContentClient(server.BffOf(server.SignIn("ben@example.com").Tokens), server.BffOptions),
+                new RealDateTimeProvider(), server.NewCaches(), null, null);
+
+            var tab = (ICompositeContentContainer)OnLoop(() => content.GetContentContainerAsync(new DashboardScreenAddress(DashboardScreenTab.ChallengesTab)));
+
+            var tile = tab.Containers.OfType<ICompositeContentContainer>().SelectMany(c => c.Containers).OfType<ClubChallengeTileContainer>().Single().Data;
+            Assert.True(tile.IsUserParticipating);
+            Assert.Equal("club-challenge-spring-cup", new ShowClubChallengeDeepLinkMessage(new System.Uri(tile.OnTileClickAction.ActionUrl)).ChallengeId);
         }
 
         [Fact]
