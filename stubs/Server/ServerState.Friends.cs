@@ -2,7 +2,8 @@
 // and friend requests. A request notifies the rider it is sent to, with its accept and reject deep
 // links; accepting makes both riders friends and tells the sender. A friend's online state is what
 // the friend's app last reported (ONLINE, RIDE on a route, WORKOUT, RACE or GROUP_RIDE in an
-// event); a change of it reaches the rider's friends' /main connections. The friends overview page
+// event), ONLINE while the app holds its /main connection and reported nothing else, OFFLINE when
+// the last one ends; a change of it reaches the rider's friends' /main connections. The friends overview page
 // (FriendsOverviewScreen) holds a header with the counts and a grid of the online and of the offline
 // friends, each grid also at its own address.
 using System;
@@ -40,7 +41,7 @@ namespace BackendStandIn
 
         /// <summary>
         /// What the rider is doing, from the status the rider's app last reported: offline until it
-        /// reports one.
+        /// reports one or connects to /main.
         /// </summary>
         private FriendOnlineStateContractData OnlineState(Account rider)
         {
@@ -232,6 +233,24 @@ namespace BackendStandIn
             foreach (var friend in friends)
                 PushFriendStatusUpdated(friend, rider.Uid, rider.Status?.Status, rider.Status?.EntityId);
         }
+
+        /// <summary>
+        /// A /main connection of the rider's app began or ended: the first makes a rider who
+        /// reported nothing (or offline) online, the end of the last makes the rider offline; the
+        /// rider's friends hear of the change.
+        /// </summary>
+        public void ServerEventsConnected(Account rider, bool connected)
+        {
+            lock (Gate)
+            {
+                rider.ServerEventConnections += connected ? 1 : -1;
+                var online = rider.Status?.Status is not (null or "OFFLINE");
+                if (connected == online || (!connected && rider.ServerEventConnections > 0))
+                    return;
+                rider.Status = new RiderStatus { Status = connected ? "ONLINE" : "OFFLINE", UpdatedAt = DateTime.UtcNow };
+            }
+            PushStatusToFriends(rider);
+        }
     }
 
     public sealed partial class Account
@@ -240,5 +259,10 @@ namespace BackendStandIn
         /// The ids of the rider's friends.
         /// </summary>
         public List<string> Friends { get; set; } = new List<string>();
+
+        /// <summary>
+        /// The rider's open /main connections.
+        /// </summary>
+        internal int ServerEventConnections;
     }
 }

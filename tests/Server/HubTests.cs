@@ -136,7 +136,8 @@ namespace Sydenor.Tests.Server
             var request = Assert.Single(OnLoop(() => benFriends.GetFriendRequestsListAsync()));
             Assert.Equal((annaUid, FriendRequestState.Pending), (request.FromFirebaseUid, request.GetFriendRequestState()));
             Assert.Equal("anna", OnLoop(() => benFriends.AcceptFriendRequest(request.Id)).UserName);
-            Assert.Contains(OnLoop(() => annaFriends.GetAllFriendsAsync()), f => f.FirebaseUid == benUid);
+            // Ben's app holds its /main connection, so anna's list shows him online.
+            Assert.Contains(OnLoop(() => annaFriends.GetAllFriendsAsync()), f => f.FirebaseUid == benUid && f.OnlineState.State == Sydenor.Backend.User.Model.UserOnlineState.Online);
             var notifications = BffClientFactory.CreateNotificationsClient(server.BffOf(ben.Tokens), server.BffOptions);
             OnLoop(async () => { await notifications.SetNotificationsAsSeenAsync(new[] { benNotifications.Messages[0].NotificationId }); return 0; });
             var seen = Assert.Single(OnLoop(() => notifications.GetLatestNotificationsAsync("session-1")));

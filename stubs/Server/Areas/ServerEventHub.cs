@@ -96,12 +96,19 @@ namespace BackendStandIn.Areas
         {
         }
 
-        // In the user's group before the connection is logged.
+        // In the user's group before the connection is logged; the user is online while connected.
         public override async Task OnConnectedAsync()
         {
             var user = State.SignedIn(Context.GetHttpContext());
             await Groups.AddToGroupAsync(Context.ConnectionId, ServerState.UserGroup(user.Uid));
             await base.OnConnectedAsync();
+            State.ServerEventsConnected(user, true);
+        }
+
+        public override Task OnDisconnectedAsync(Exception exception)
+        {
+            State.ServerEventsConnected(User, false);
+            return base.OnDisconnectedAsync(exception);
         }
 
         public async Task JoinGroup(string groupId)
