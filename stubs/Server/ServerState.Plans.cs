@@ -2,7 +2,8 @@
 // tagged. A rider who registers for a plan starts a session, and the plan's workouts go into the
 // rider's training calendar, one a day from today; a unit is finished by a ride of its workout
 // after the session started, and the session completed once all are. Unregistering cancels the
-// session and takes its days still to come off the calendar. A plan's detail page shows its
+// session and takes its days still to come off the calendar; the calendar's days also hold the
+// events the rider registered for. A plan's detail page shows its
 // header and its buttons with the next unit.
 using System;
 using System.Collections.Generic;
@@ -107,12 +108,14 @@ namespace BackendStandIn
 
         /// <summary>
         /// The days of the rider's calendar from today on (for the given number of days) that
-        /// have something planned, with its tiles.
+        /// have something planned (a plan's workout, an event the rider registered for), with its tiles.
         /// </summary>
         public List<UserCalendarDayContractData> UpcomingCalendar(Account rider, int days)
         {
             lock (Gate)
-                return rider.Calendar.Where(e => e.Date >= DateTime.UtcNow.Date && e.Date < DateTime.UtcNow.Date.AddDays(days))
+                return rider.Calendar.Concat(Events.Where(e => e.Registered.Contains(rider.Uid))
+                        .Select(e => new CalendarEntry { Date = e.StartDateTime, Item = new ContentItem { Event = e.Id } }))
+                    .Where(e => e.Date >= DateTime.UtcNow.Date && e.Date < DateTime.UtcNow.Date.AddDays(days))
                     .GroupBy(e => e.Date.Date).OrderBy(g => g.Key)
                     .Select(g => new UserCalendarDayContractData
                     {

@@ -112,6 +112,16 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
+        public void ARegisteredEventIsInTheCalendarsUpcomingDays()
+        {
+            var calendar = new Sydenor.Backend.TrainingCalendar.TrainingCalendarManager(BffClientFactory.CreateTrainingCalendarClient(Bff("ben@example.com"), server.BffOptions));
+            var race = server.Host.State.Events.Single(e => e.Title == "Highland hill race").Id;
+
+            var items = OnLoop(() => calendar.GetUpcomingDays()).SelectMany(d => d.Items);
+            Assert.Contains(items, i => i is Sydenor.Backend.Event.Model.EventTileViewModel e && e.EventId == race);
+        }
+
+        [Fact]
         public void AWrongPassphraseIsRefusedWithTheCodeTheEventButtonsTellAsAWrongPassword()
         {
             var events = Events("ben@example.com");
