@@ -21,12 +21,16 @@ namespace BackendStandIn
         private bool Owns(Account rider, string itemId, int? price) => (price ?? 0) == 0 || rider.OwnedItems.Contains(itemId);
 
         /// <summary>
-        /// The ids of the category's parts the rider owns: the free ones and those bought.
+        /// The ids of the category's parts the rider owns (the free ones and those bought) of the
+        /// avatar's gender, which the app reads off the setup's first part.
         /// </summary>
         public string[] OwnedParts(Account rider, string category)
         {
             lock (Gate)
-                return Avatars.Parts.Where(p => p.Category == category && Owns(rider, p.Id, p.Price)).Select(p => p.Id).ToArray();
+            {
+                var gender = Avatars.Parts.First(p => p.Id == AvatarOf(rider).Parts[0].Id).Gender;
+                return Avatars.Parts.Where(p => p.Category == category && p.Gender == gender && Owns(rider, p.Id, p.Price)).Select(p => p.Id).ToArray();
+            }
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Client.Model.Exceptions;
 using SoldeTia.Bff.Model.Requests;
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.AR.Avatar;
 using Sydenor.Backend.Avatar;
 using Sydenor.Backend.Avatar.Model;
 using Sydenor.Backend.Career;
@@ -126,16 +127,26 @@ namespace Sydenor.Tests.Server
         public void AGaragePurchaseOwnsThePartAndARefusedOneKeepsTheBalance()
         {
             var coins = new CoinsManager(BffClientFactory.CreateWalletClient(Bff("anna@example.com"), server.BffOptions));
-            bool OwnsJersey() => OnLoop(() => new PartDetailData { Id = "106", Category = "jersey" }.UserOwnsPart(new AvatarInfoManager(
+            bool OwnsJersey() => OnLoop(() => new PartDetailData { Id = "117", Category = "jersey" }.UserOwnsPart(new AvatarInfoManager(
                 BffClientFactory.CreateAvatarClient(Bff("anna@example.com"), server.BffOptions), new RealDateTimeProvider(), Uid("anna@example.com"), server.NewCaches())));
             Assert.False(OwnsJersey());
 
-            var (afterPart, partRefused) = OnLoop(() => coins.ChargePartAsync("106"));
+            var (afterPart, partRefused) = OnLoop(() => coins.ChargePartAsync("117"));
             var (afterPreset, presetRefused) = OnLoop(() => coins.ChargePresetAsync("20"));
 
             Assert.Null(partRefused);
             Assert.True(OwnsJersey());
             Assert.Equal(afterPart, afterPreset);
+        }
+
+        [Fact]
+        public void AGarageCategoryListsThePartsOfTheAvatarsGenderOnly()
+        {
+            var avatars = BffClientFactory.CreateAvatarClient(Bff("anna@example.com"), server.BffOptions);
+            var garage = new UserAvatarManager(new AvatarInfoManager(avatars, new RealDateTimeProvider(), Uid("anna@example.com"), server.NewCaches()),
+                new AvatarPartsManager(avatars, new RealDateTimeProvider(), server.NewCaches()), new EventAggregator(), Fake.Of<IAssetInstanceManager>(), Fake.Of<IUserSettingsManager>());
+
+            Assert.Equal(new[] { "Team jersey", "Grey jersey" }, OnLoop(() => garage.GetUserCategoryPartsAsync("jersey")).Select(p => p.Title));
         }
 
         [Fact]
