@@ -1,5 +1,5 @@
 // Stand-in for the app's servers: the workouts (the BFF's /workouts): overviews, a workout's detail,
-// the route the rider chooses for it, the search, the tags, changes to the rider's collections
+// the route the rider chooses for it (reloading its open page), the search, the tags, changes to the rider's collections
 // (which reload the collection's open page), the import of a workout file (multipart "file"; a file
 // with no workout is a 400), the rider's changes to and deletion of an imported workout, and the
 // sync with an outside provider (none is connected here).
@@ -77,6 +77,7 @@ namespace BackendStandIn.Areas
         {
             lock (state.Gate)
                 rider.WorkoutRoutes[workout.Id] = routeId;
+            state.PushPageUpdated(rider.Uid, "WorkoutDetailScreen", "workout-id", workout.Id.ToString());
             return Replies.Ok(state.WorkoutDetail(workout, rider));
         }
 
