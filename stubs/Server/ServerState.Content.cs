@@ -43,10 +43,17 @@ namespace BackendStandIn
         /// </summary>
         public ContentPage ContentAt(string path, IReadOnlyDictionary<string, string> parameters)
         {
-            IEnumerable<ContentPage> All(IEnumerable<ContentPage> pages) => pages.SelectMany(p => All(p.Containers).Prepend(p));
             return All(contentPages).FirstOrDefault(p => p.Path == path
                 && p.Parameters.All(kv => parameters.TryGetValue(kv.Key, out var value) && string.Equals(value, kv.Value, StringComparison.OrdinalIgnoreCase)));
         }
+
+        /// <summary>
+        /// The addresses of the composites that list the rider's own route (or workout) collections.
+        /// </summary>
+        public IEnumerable<ContentAddress> CollectionListings(bool workouts) =>
+            All(contentPages).Where(p => p.Items.Any(i => (workouts ? i.WorkoutCollection : i.RouteCollection) != null)).Select(p => p.Address);
+
+        private static IEnumerable<ContentPage> All(IEnumerable<ContentPage> pages) => pages.SelectMany(p => All(p.Containers).Prepend(p));
 
         /// <summary>
         /// A composite as the app reads it: its child composites by address, and its first tiles.
@@ -95,6 +102,10 @@ namespace BackendStandIn
                     IsPasswordSecured = entry.IsPasswordSecured, IsPublic = entry.IsPublic, IsOnlySmartTrainers = entry.IsOnlySmartTrainers,
                     Type = entry.Type, Route = entry.Route
                 });
+            if (item.RouteCollection != null)
+                return RouteCollectionTile(rider.Uid + "-" + item.RouteCollection, rider);
+            if (item.WorkoutCollection != null)
+                return WorkoutCollectionTile(rider.Uid + "-" + item.WorkoutCollection, rider);
             if (item.QuestLog)
                 return DataContainer("QuestLogDetailScreen", null, null, ContentEntityType.QuestLog, Quests(rider));
             if (item.Custom != null)
@@ -166,7 +177,8 @@ namespace BackendStandIn
 
     /// <summary>
     /// An item of a composite: a route, workout or event of the catalog, a club, community or
-    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day, the
+    /// challenge of any kind, or a training plan, by id; or the rider's workout of the day, one of
+    /// the rider's own route or workout collections (by the slug's end: favourite, ride-later), the
     /// rider's quest log, a tile of the content's own (its title, text, colours and the link it
     /// opens), or the workout import's panel (a container with no data of its own).
     /// </summary>
@@ -183,6 +195,8 @@ namespace BackendStandIn
         public string LongTermChallenge { get; set; }
         public bool GlobalChallenge { get; set; }
         public int? TrainingPlan { get; set; }
+        public string RouteCollection { get; set; }
+        public string WorkoutCollection { get; set; }
         public bool QuestLog { get; set; }
         public CustomTileViewModelContractData Custom { get; set; }
         public bool WorkoutUpload { get; set; }

@@ -171,6 +171,20 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// The tile of one of the rider's own route collections, opening its page; null for a slug
+        /// that is none of them.
+        /// </summary>
+        public JsonNode RouteCollectionTile(string slug, Account rider) =>
+            RouteCollections(rider, false).FirstOrDefault(c => c.Slug == slug) is { } collection
+                ? DataContainer("CollectionDetailScreen", "collection-slug", slug, ContentEntityType.RouteCollection, new RouteCollectionTileViewModelContractData
+                {
+                    Name = collection.Name, Slug = slug, CollectionType = collection.CollectionType, ItemsCount = collection.ItemsCount,
+                    Thumbnail = Route(RouteCollectionItems(slug, rider).FirstOrDefault())?.Thumbnail, Description = $"Routes you add to {collection.Name} show here.",
+                    OnClickAction = new RemoteAppActionContractData { AppActionUrl = $"com.sydenor://go-to?path=CollectionDetailScreen&parameters[collection-slug]={slug}&parameters[collection-type]=Route" }
+                })
+                : null;
+
+        /// <summary>
         /// The routes of a collection by id, in its order: an official one or the rider's own;
         /// null for no such collection.
         /// </summary>

@@ -17,6 +17,7 @@ using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
 using SoldeTia.Bff.Model.Content.Response.ControlWorkout;
 using SoldeTia.Bff.Model.Content.Response.Workout;
+using SoldeTia.Bff.Model.Content.Response.Workout.Collection;
 using SoldeTia.Bff.Model.Response;
 
 namespace BackendStandIn
@@ -127,6 +128,21 @@ namespace BackendStandIn
                     Workouts = WorkoutOverviews(string.Join(",", items), rider)
                 };
             }
+        }
+
+        /// <summary>
+        /// The tile of one of the rider's own workout collections (its slug starts with the rider's
+        /// id), opening its page.
+        /// </summary>
+        public JsonNode WorkoutCollectionTile(string slug, Account rider)
+        {
+            var name = slug.EndsWith("-favourite") ? "Favourites" : slug.Substring(rider.Uid.Length + 1);
+            return DataContainer("CollectionDetailScreen", "collection-slug", slug, ContentEntityType.WorkoutCollection, new WorkoutCollectionTileViewModelContractData
+            {
+                Name = name, Slug = slug, CollectionType = slug.EndsWith("-favourite") ? "Favorites" : "Custom", IsEditable = true,
+                ItemsCount = WorkoutCollectionItems(slug, rider).Count, Description = $"Workouts you add to {name} show here.",
+                OnClickAction = new RemoteAppActionContractData { AppActionUrl = $"com.sydenor://go-to?path=CollectionDetailScreen&parameters[collection-slug]={slug}&parameters[collection-type]=Workout" }
+            });
         }
 
         /// <summary>

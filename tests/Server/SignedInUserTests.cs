@@ -6,6 +6,8 @@ using Sydenor.Backend.Challenge.Content.Container;
 using Sydenor.Backend.Http.DeepLink.Messages;
 using Sydenor.Backend.ContentProvider;
 using Sydenor.Backend.ContentProvider.Exceptions;
+using Sydenor.Backend.ContentProvider.Deeplink;
+using Sydenor.Backend.Route.RouteCollection.Content.Container;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Xunit;
@@ -24,7 +26,7 @@ namespace Sydenor.Tests.Server
     /// <summary>
     /// The signed-in rider against the backend stand-in: the data the app loads after a sign-in,
     /// the profile the app changes, and what its pages read: a failed load, a route's video preview,
-    /// a club challenge's tile and a trophy's leaderboard.
+    /// a club challenge's tile, the rider's favourites' tile and a trophy's leaderboard.
     /// </summary>
     [Collection("EngineLoop")]
     public class SignedInUserTests : System.IDisposable
@@ -93,6 +95,20 @@ namespace Sydenor.Tests.Server
             var tile = tab.Containers.OfType<ICompositeContentContainer>().SelectMany(c => c.Containers).OfType<ClubChallengeTileContainer>().Single().Data;
             Assert.True(tile.IsUserParticipating);
             Assert.Equal("club-challenge-spring-cup", new ShowClubChallengeDeepLinkMessage(new System.Uri(tile.OnTileClickAction.ActionUrl)).ChallengeId);
+        }
+
+        [Fact]
+        public void TheRoutesTabsFavouritesTileOpensTheRidersFavourites()
+        {
+            var content = new BffContentProvider(BffClientFactory.CreateContentClient(server.BffOf(server.SignIn("anna@example.com").Tokens), server.BffOptions),
+                new RealDateTimeProvider(), server.NewCaches(), null, null);
+
+            var tab = (ICompositeContentContainer)OnLoop(() => content.GetContentContainerAsync(new DashboardScreenAddress(DashboardScreenTab.RouteTab)));
+
+            var tile = tab.Containers.OfType<ICompositeContentContainer>().SelectMany(c => c.Containers).OfType<RouteCollectionTileContainer>().First().Data;
+            var page = (IScreenAddress)new GoToAddressDeeplinkMessage(new System.Uri(tile.OnTileClickAction.ActionUrl)).Address;
+            Assert.Equal(("Favourites", ScreenType.CollectionDetailScreen, "uid-anna-kovac-favourite"), (tile.Name, page.ScreenType, page.GetParameter("collection-slug")));
+            Assert.NotNull(OnLoop(() => content.GetContentContainerAsync(page)));
         }
 
         [Fact]

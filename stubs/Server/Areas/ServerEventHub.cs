@@ -5,6 +5,7 @@
 // content (a page the user registered or joined on, a collection the user changed).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
 using SoldeTia.Bff.Model.Content;
@@ -66,13 +67,14 @@ namespace BackendStandIn
 
         /// <summary>
         /// Tells the user that one of the user's collections (collection-type Route or Workout)
-        /// changed, so its page loads again where it is open.
+        /// changed, so its page and the composites listing the user's collections load again where
+        /// they are open.
         /// </summary>
         public void PushCollectionUpdated(string uid, string slug, string type) =>
-            PushContentUpdated(uid, new ContentAddress
+            PushContentUpdated(uid, CollectionListings(type == "Workout").Prepend(new ContentAddress
             {
                 Path = "CollectionDetailScreen", Parameters = new Dictionary<string, string> { ["collection-slug"] = slug, ["collection-type"] = type }
-            });
+            }).ToArray());
 
         internal void ConnectServerEvents(IHubContext<ServerEventHub> hub, Action<string> log)
         {
