@@ -81,10 +81,10 @@ namespace BackendStandIn
         public List<JsonNode> Tiles(ContentPage page, Account rider, int offset, int limit)
         {
             lock (Gate)
-                return page.Items.Skip(offset).Take(limit).Select(item => Tile(item, rider)).Where(t => t != null).ToList();
+                return page.Items.Skip(offset).Take(limit).Select(item => Tile(item, rider, page.Path)).Where(t => t != null).ToList();
         }
 
-        public JsonNode Tile(ContentItem item, Account rider)
+        public JsonNode Tile(ContentItem item, Account rider, string container = null)
         {
             var now = DateTime.UtcNow;
             if (item.Route != null && Routes.FirstOrDefault(r => r.Id == item.Route) is { } route)
@@ -108,8 +108,10 @@ namespace BackendStandIn
                 return WorkoutCollectionTile(rider.Uid + "-" + item.WorkoutCollection, rider);
             if (item.QuestLog)
                 return DataContainer("QuestLogDetailScreen", null, null, ContentEntityType.QuestLog, Quests(rider));
+            // A custom tile sits at its composite's address, CustomTile, then its id (the app tour finds
+            // the Routes tab's route search so: DashboardScreen/RoutesMenu/CustomTile/route-search).
             if (item.Custom != null)
-                return DataContainer("CustomTile", "tile-id", item.Custom.Id, ContentEntityType.Custom, item.Custom);
+                return DataContainer($"{container}/CustomTile/{item.Custom.Id}", null, null, ContentEntityType.Custom, item.Custom);
             if (item.WorkoutUpload)
                 return new JsonObject
                 {
