@@ -107,10 +107,12 @@ namespace BackendStandIn
         {
             if (path.StartsWith("GlobalChallengeDetailScreen"))
                 return GlobalChallengePage(path, parameters, rider);
-            if (path == "LongTermChallengeDetailScreen" && LongTermChallengeById(parameters.GetValueOrDefault("long-term-challenge-id") ?? "") is { } longTermSeed)
+            // With no id (the app's show-long-term-challenge link) the current one, at the address asked.
+            var longTermId = parameters.GetValueOrDefault("long-term-challenge-id");
+            if (path == "LongTermChallengeDetailScreen" && (longTermId == null ? CurrentLongTermChallenge() : LongTermChallengeById(longTermId)) is { } longTermSeed)
             {
                 var longTerm = new LongTermChallengeViewModelContractData { Data = LongTermChallenge(longTermSeed, rider), UnitSystem = rider.Profile.UnitSystem };
-                return DetailPage(path, "long-term-challenge-id", longTermSeed.Id, ContentEntityType.LongTermChallenge,
+                return DetailPage(path, "long-term-challenge-id", longTermId, ContentEntityType.LongTermChallenge,
                     (ContentDataContainerType.Header, longTerm), (ContentDataContainerType.Buttons, longTerm));
             }
             if (path != "ChallengeDetailScreen" || ChallengeById(parameters.GetValueOrDefault("challenge-id") ?? "") is not { } seed)
@@ -182,12 +184,12 @@ namespace BackendStandIn
         }
 
         /// <summary>
-        /// A detail page at the screen's address (one id parameter): its parts, each a data container
-        /// of the entity's type.
+        /// A detail page at the screen's address (one id parameter, or none): its parts, each a data
+        /// container of the entity's type.
         /// </summary>
         private static JsonObject DetailPage(string screen, string idParameter, string id, ContentEntityType entityType, params (ContentDataContainerType Type, object Data)[] parts)
         {
-            var address = new ContentAddress { Path = screen, Parameters = new Dictionary<string, string> { [idParameter] = id } };
+            var address = new ContentAddress { Path = screen, Parameters = id == null ? new Dictionary<string, string>() : new Dictionary<string, string> { [idParameter] = id } };
             return new JsonObject
             {
                 ["Address"] = Node(address),
@@ -554,6 +556,8 @@ namespace BackendStandIn
                     seed.Registered.Add(rider.Uid);
             }
             PushPageUpdated(rider.Uid, "LongTermChallengeDetailScreen", "long-term-challenge-id", seed.Id);
+            // and the page with no id, which shows the current one
+            PushContentUpdated(rider.Uid, new ContentAddress { Path = "LongTermChallengeDetailScreen" });
             return true;
         }
 
