@@ -304,6 +304,22 @@ namespace BackendStandIn
         }
 
         /// <summary>
+        /// Tells the rider that the pages carrying the rider's FTP changed (the page of each workout
+        /// the rider may see, and the power control workout's), so the app loads them again.
+        /// </summary>
+        public void PushFtpPagesUpdated(Account rider)
+        {
+            List<ContentAddress> addresses;
+            lock (Gate)
+                addresses = Workouts.Where(w => Visible(w, rider, true)).Select(w => new ContentAddress
+                {
+                    Path = "WorkoutDetailScreen", Parameters = new Dictionary<string, string> { ["workout-id"] = w.Id.ToString() }
+                }).ToList();
+            addresses.Add(new ContentAddress { Path = "PowerControlWorkoutDetailScreen" });
+            PushContentUpdated(rider.Uid, addresses.ToArray());
+        }
+
+        /// <summary>
         /// The page of the power or the slope control workout (a ride at the power or the slope the
         /// rider sets, on a route the rider may change): its header, and its buttons with the
         /// route the rider rode last (else the catalog's first) and the rider's FTP.

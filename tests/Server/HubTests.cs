@@ -8,6 +8,8 @@ using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Auth.AuthService;
 using Sydenor.Backend.Common.Cancellation;
+using Sydenor.Backend.ContentProvider;
+using Sydenor.Backend.ContentProvider.Messages;
 using Sydenor.Backend.Friend;
 using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Network.SignalR.AppState;
@@ -25,6 +27,7 @@ using Sydenor.Backend.Network.SignalR.SignalRProvider;
 using Sydenor.Backend.Settings;
 using Sydenor.Backend.Utils.DateTimeHelper;
 using Sydenor.Backend.Utils.Training;
+using Sydenor.Backend.Workout.Content;
 using Xunit;
 using static Sydenor.Tests.Server.StandInServer;
 
@@ -209,6 +212,22 @@ namespace Sydenor.Tests.Server
 
             OnLoop(async () => { await phone.DisposeAsync(); return 0; });
             RunUntil(() => app.CompAppConnectionState == CompAppState.Disconnected);
+        }
+
+        [Fact]
+        public void AnFtpChangeReloadsTheRidersWorkoutPage()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var updates = Listen<ContainerUpdatedMessage>(anna.Messenger);
+            Connected(new ServerEventHub(Provider(AppConfig.Services.NrtcMainHubUrl, anna.Tokens), anna.Messenger));
+            RunUntil(() => server.Logged("hub /main: " + server.Host.State.AccountByEmail("anna@example.com").Uid));
+            var profiles = server.NewProfileManager(server.BffOf(anna.Tokens));
+            OnLoop(() => profiles.GetUserAsync());
+
+            profiles.Save(update => update.WithFtp(240));
+            RunUntil(() => updates.Messages.Count > 0);
+
+            Assert.Contains(updates.Messages, m => ContentContainerAddress.CommonExcludedParametersComparer.Equals(m.Address, new WorkoutDetailScreenAddress(1)));
         }
     }
 }

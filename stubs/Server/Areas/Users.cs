@@ -20,12 +20,22 @@ namespace BackendStandIn.Areas
             var bff = host.SignedInRoutes("BffApiUrl");
 
             bff.MapGet("/users", (Account rider) => Replies.Ok(rider.Profile));
-            bff.MapPost("/users", (Account rider, UpdateUserDetailRequestBody body) => Replies.Ok(state.UpdateProfile(rider, body.UserDetail)));
+            bff.MapPost("/users", (Account rider, UpdateUserDetailRequestBody body) =>
+            {
+                var ftp = rider.Profile.Ftp;
+                var profile = state.UpdateProfile(rider, body.UserDetail);
+                if (profile.Ftp != ftp)
+                    state.PushFtpPagesUpdated(rider);
+                return Replies.Ok(profile);
+            });
             bff.MapGet("/users/zones", (Account rider) => Replies.Ok(state.Zones(rider)));
             bff.MapGet("/users/estimated-ftp", (Account rider) => Replies.Ok(new { EstimatedFtp = state.EstimatedFtp(rider) }));
             bff.MapPost("/users/reset-ftp", (Account rider) =>
             {
+                var ftp = rider.Profile.Ftp;
                 state.ResetFtp(rider);
+                if (rider.Profile.Ftp != ftp)
+                    state.PushFtpPagesUpdated(rider);
                 return Results.NoContent();
             });
             bff.MapPost("/users/status-changed", (Account rider, UserStatusChangedRequestBody body) =>
