@@ -602,8 +602,9 @@ namespace BackendStandIn
                 (rider.Coins, rider.Experience) = (rider.Coins + quest.Coins, rider.Experience + quest.Experience);
                 if (quest.RewardItemId != null)
                     rider.OwnedItems.Add(quest.RewardItemId);
-                return true;
             }
+            PushContentUpdated(rider.Uid, new ContentAddress { Path = "QuestLogDetailScreen" });
+            return true;
         }
 
         // ---- tiles ----
