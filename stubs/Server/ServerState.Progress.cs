@@ -95,7 +95,7 @@ namespace BackendStandIn
         /// <summary>
         /// The id under which the reward for completing all of a week's goals is claimed.
         /// </summary>
-        public const string FullCompletionRewardId = "all";
+        public const string FullCompletionRewardId = "all-weekly-goals";
 
         /// <summary>
         /// Gives the rider a claimable goal's experience and coins; false when it is not claimable.
