@@ -4,7 +4,8 @@
 // the time series, its route and workout), so it counts in the rider's statistics, records,
 // career and virtual partners from then on. Snapshots of a ride (images) go to signed addresses of
 // their own, are listed by the ride's session and kept on the activity when the app persists
-// them. Also: the training load of a ride before its upload.
+// them. Also: the training load of a ride before its upload. A ride's experience and coins go
+// to the rider.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,6 +81,14 @@ namespace BackendStandIn
                     Timeseries = series, Activity = activity
                 };
                 rider.Rides.Add(ride);
+                // The ride's experience, and its coins as the app's summary reckons them: a finished
+                // event's coins, else the route's coins for completion for the distance ridden,
+                // truncated; a workout ride's summary reckons the workout's coins, not added here.
+                var route = Routes.FirstOrDefault(r => r.Id == ride.RouteId);
+                var coins = activity["event"]?["finishTimeSeconds"] != null && Events.FirstOrDefault(e => e.EventId == activity["event"]["id"]?.GetValue<string>()) is { } item
+                    ? item.CoinsForCompletion
+                    : activity["workout"] == null && route?.DistanceMeters > 0 ? (int)(route.CoinsForCompletion / route.DistanceMeters * ride.DistanceMeters) : 0;
+                (rider.Coins, rider.Experience) = (rider.Coins + coins, rider.Experience + (int)(attributes?["experience"]?.GetValue<double>() ?? 0));
                 return (rider, ride);
             }
         }

@@ -119,6 +119,10 @@ namespace Sydenor.Tests.Server
             var activityClient = BffClientFactory.CreateActivityClient(server.Bff, server.BffOptions);
             float Rides() => OnLoop(() => users.GetUserStatisticsAsync()).Data.Lifetime.Single(s => s.Type == StatisticType.Count).Value;
             var before = Rides();
+            var wallet = BffClientFactory.CreateWalletClient(server.Bff, server.BffOptions);
+            var career = BffClientFactory.CreateCareerClient(server.Bff, server.BffOptions);
+            (int Coins, int Experience) Rewards() => (OnLoop(() => wallet.GetBalance()).Amount, OnLoop(() => career.GetUserStatus()).Experience);
+            var rewards = Rewards();
 
             using var rig = new TrainingRig();
             // The heart rate zones that the rider's zones from the BFF hold beside the power zones.
@@ -134,7 +138,9 @@ namespace Sydenor.Tests.Server
             var buildConfig = Fake.Of<IBuildConfig>();
             var upload = new ActivityUploadOrchestratedController(new TrainingActivityFactory(new WindowsPlatformMethods(buildConfig), buildConfig),
                 rig.Career, activities, Fake.Of<IProgressReportCollector>(), Guid.NewGuid());
-            var route = new RouteDetail(new RouteDetailContractData { Id = 1, Name = "Lakeside Loop", DistanceMeters = 5000 }, new RouteGeometryVideoPointsData());
+            var lakeside = server.Host.State.Routes.Single(r => r.Id == 1);
+            var route = new RouteDetail(new RouteDetailContractData { Id = 1, Name = "Lakeside Loop", DistanceMeters = lakeside.DistanceMeters, CoinsForCompletion = lakeside.CoinsForCompletion },
+                new RouteGeometryVideoPointsData());
             var ride = rig.Ride(orchestrator, 5000, route);
             ride.StateChanged += state =>
             {
@@ -160,8 +166,9 @@ namespace Sydenor.Tests.Server
             using var ui = new UIRig((typeof(ActivitySummaryScreen),
                 File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(ActivitySummaryScreen) + ".uxml"))));
             var screen = UitkScreensManager.Instance.InstantiateScreen<ActivitySummaryScreen>();
-            screen.Set(new RouteActivitySummaryViewModel(upload.MainActivity, new[] { ride.RouteTraining.CareerSession }, route,
-                new ActivitySummaryRouteSegmentsViewModel(new List<RouteSegmentResult>()), null, null));
+            var summary = new RouteActivitySummaryViewModel(upload.MainActivity, new[] { ride.RouteTraining.CareerSession }, route,
+                new ActivitySummaryRouteSegmentsViewModel(new List<RouteSegmentResult>()), null, null);
+            screen.Set(summary);
             Screens.Push(screen);
             UIRig.Frames(3);
             orchestrator.EndTraining();
@@ -176,6 +183,9 @@ namespace Sydenor.Tests.Server
             Assert.InRange(time[time.Length - 2] * 60 + time[time.Length - 1], 30, 33);
             var power = root.Q("PowerZones").Q("PrimaryValue");
             Assert.Equal(("180", "W"), (power.Q<Label>("ValueLabel").text, power.Q<Label>("UnitLabel").text));
+            // The summary's experience and coins are the rider's from then on.
+            Assert.True(summary.EarnedCoins > 0 && summary.EarnedExperience > 0);
+            Assert.Equal((rewards.Coins + summary.EarnedCoins, rewards.Experience + summary.EarnedExperience), Rewards());
         }
 
         private sealed class Found : IHandle<DeviceDiscoveredMessage>
