@@ -43,7 +43,7 @@ namespace BackendStandIn
 
             Workouts = Seed<List<CatalogWorkout>>("workouts.json");
             foreach (var workout in Workouts)
-                MeasureWorkout(workout);
+                MeasureWorkout(workout, 0);
             Tags = Seed<CatalogTags>("tags.json");
             Collections = Seed<CatalogCollections>("collections.json");
 
@@ -64,12 +64,12 @@ namespace BackendStandIn
 
         /// <summary>
         /// A workout's duration, training stress (hours times the square of the effort, times 100)
-        /// and intensity, from its intervals.
+        /// and intensity, from its intervals, for a rider of the FTP.
         /// </summary>
-        private static void MeasureWorkout(WorkoutDetailContractData workout)
+        private static void MeasureWorkout(WorkoutDetailContractData workout, double ftp)
         {
             workout.Duration = workout.Intervals.Sum(i => i.Duration);
-            var stress = workout.Intervals.Sum(i => i.Duration / 3600.0 * Math.Pow(Intensity(i), 2) * 100);
+            var stress = workout.Intervals.Sum(i => i.Duration / 3600.0 * Math.Pow(Intensity(i, ftp), 2) * 100);
             workout.Tss = (int)Math.Round(stress);
             workout.IntensityFactor = workout.Duration > 0 ? Math.Round(Math.Sqrt(stress / (workout.Duration / 3600.0) / 100), 2) : 0;
         }
@@ -77,8 +77,15 @@ namespace BackendStandIn
         /// <summary>
         /// An interval's effort as a share of the FTP (a ramp at its middle).
         /// </summary>
-        private static double Intensity(WorkoutSegment interval) =>
-            (interval.PrimaryIntervalType == WorkoutIntervalType.Ramp ? (interval.PrimaryStart + interval.PrimaryEnd) / 2 : interval.PrimaryValue) / 100;
+        private static double Intensity(WorkoutSegment interval, double ftp) =>
+            Share(interval, interval.PrimaryIntervalType == WorkoutIntervalType.Ramp ? (interval.PrimaryStart + interval.PrimaryEnd) / 2 : interval.PrimaryValue, ftp);
+
+        /// <summary>
+        /// A target of the interval as a share of the FTP: a power-typed one is in watts, so a
+        /// share of the rider's FTP (none without an FTP); another is a percent of it.
+        /// </summary>
+        private static double Share(WorkoutSegment interval, double target, double ftp) =>
+            interval.PrimaryType == SegmentType.Power ? (ftp > 0 ? target / ftp : 0) : target / 100;
 
         private void MeasureRoute(RouteDetailContractData route)
         {

@@ -66,6 +66,7 @@ namespace BackendStandIn
                 detail.IsFavourite = detail.Collections.Contains(rider.Uid + "-favourite");
                 detail.SelectedRouteId = RouteOfWorkout(workout, rider);
                 detail.RecommendedRouteDetail = Route(detail.SelectedRouteId) is { } route ? RouteDetail(route, rider) : null;
+                MeasureWorkout(detail, Math.Round(rider.Profile.Ftp));
                 return detail;
             }
         }
@@ -178,7 +179,7 @@ namespace BackendStandIn
                     CreatedBy = new CreatedByContractData { FirebaseUid = rider.Uid, UserName = rider.Profile.UserName },
                     Tags = new List<TagsContractData>(), Partners = new List<PartnerContractData>(), Collections = new List<string>(), Instructions = new List<Instruction>()
                 };
-                MeasureWorkout(workout);
+                MeasureWorkout(workout, rider.Profile.Ftp);
                 Workouts.Add(workout);
                 return workout;
             }
@@ -275,13 +276,14 @@ namespace BackendStandIn
             var detail = WorkoutDetail(workout, rider);
             var ftp = (int)Math.Round(rider.Profile.Ftp);
             var route = Route(detail.SelectedRouteId);
-            var shares = workout.Intervals.Where(i => i.PrimaryType == SegmentType.Ftp).SelectMany(i => new[] { i.PrimaryStart, i.PrimaryEnd }).DefaultIfEmpty(0).ToList();
+            var shares = workout.Intervals.Where(i => i.PrimaryType is SegmentType.Ftp or SegmentType.Power)
+                .SelectMany(i => new[] { i.PrimaryStart, i.PrimaryEnd }.Select(target => Math.Round(100 * Share(i, target, ftp), 1))).DefaultIfEmpty(0).ToList();
             var address = new ContentAddress { Path = "WorkoutDetailScreen", Parameters = new Dictionary<string, string> { ["workout-id"] = workout.Id.ToString() } };
             JsonNode Part(ContentDataContainerType type, object data) => DetailContainer(address, ContentEntityType.Workout, type, data);
             return DetailPage(address, workout.Name,
                 Part(ContentDataContainerType.Header, new WorkoutHeaderViewModelContractData
                 {
-                    Name = workout.Name, Description = workout.Description, Duration = workout.Duration, Tss = workout.Tss, Rtl = workout.Rtl,
+                    Name = workout.Name, Description = workout.Description, Duration = workout.Duration, Tss = detail.Tss, Rtl = workout.Rtl,
                     CoinsForCompletion = workout.CoinsForCompletion, Tags = workout.Tags, CreatedBy = workout.CreatedBy, Partner = workout.Partners?.FirstOrDefault()
                 }),
                 Part(ContentDataContainerType.Buttons, new WorkoutButtonsViewModelContractData
@@ -298,8 +300,8 @@ namespace BackendStandIn
                 }),
                 Part(ContentDataContainerType.Table, new WorkoutTableViewModelContractData
                 {
-                    AverageWatts = workout.Duration > 0 ? Math.Round(workout.Intervals.Sum(i => i.Duration * Intensity(i)) / workout.Duration * ftp) : 0,
-                    MinFtp = shares.Min(), MaxFtp = shares.Max(), IntensityFactor = workout.IntensityFactor, Tss = workout.Tss
+                    AverageWatts = workout.Duration > 0 ? Math.Round(workout.Intervals.Sum(i => i.Duration * Intensity(i, ftp)) / workout.Duration * ftp) : 0,
+                    MinFtp = shares.Min(), MaxFtp = shares.Max(), IntensityFactor = detail.IntensityFactor, Tss = detail.Tss
                 }));
         }
 
