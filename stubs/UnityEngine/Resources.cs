@@ -23,6 +23,8 @@ namespace UnityEngine
 
         private static Object Load(string path, Type type)
         {
+            if (path == null)
+                return null;
             if (prefabs.TryGetValue(path, out var prefab) && prefab)
                 return prefab is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : prefab;
             if (loaded.TryGetValue((path, type), out var cached) && cached)
