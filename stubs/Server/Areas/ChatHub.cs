@@ -1,8 +1,8 @@
 // Stand-in for the app's servers: the ride chat hub (/chat). A connection joins one room at a time
-// (a route's, an event's or a group ride's id) and gets the room's recent posts as its history
-// options ask, and its user's mute list; a post goes to everyone in the room, the sender too, and
+// (a route's, an event's or a group ride's id) and gets its user's mute list, then the room's recent
+// posts as its history options ask; a post goes to everyone in the room, the sender too, and
 // stays in the room's history. Muting is kept per account and the app hides the muted riders'
-// posts itself.
+// posts itself (the history's by the mute list it holds when the history comes).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,9 +68,9 @@ namespace BackendStandIn.Areas
                 }
                 muted = MuteList();
             }
+            await Clients.Caller.SendAsync("MuteListUpdated", muted);
             if (room.HistoryOptions != null)
                 await Clients.Caller.SendAsync("HistoryReceived", history ?? new List<ChatPost>());
-            await Clients.Caller.SendAsync("MuteListUpdated", muted);
         }
 
         public async Task LeaveRoom(string roomId)
