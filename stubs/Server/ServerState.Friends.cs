@@ -186,8 +186,8 @@ namespace BackendStandIn
             }
             var name = rider.Profile.UserName;
             Notify(to, request.Id, $"{name} sent you a friend request.", rider.Profile.ProfileImageUrl, "New friend request",
-                ("Accept", "com.sydenor://accept-friend-request?friend-request-id=" + request.Id),
-                ("Decline", "com.sydenor://reject-friend-request?friend-request-id=" + request.Id));
+                ("Accept", "com.sydenor://accept-friend-request?friend-request-id=" + request.Id, NotificationImpressionContractData.Positive, "Accepted"),
+                ("Decline", "com.sydenor://reject-friend-request?friend-request-id=" + request.Id, NotificationImpressionContractData.Negative, "Declined"));
             return (request, null);
         }
 
@@ -206,6 +206,9 @@ namespace BackendStandIn
                 if (from == null)
                     return null;
                 request.State = accept ? Accepted : Declined;
+                // However answered, the request's notification tells the answer instead of offering it.
+                foreach (var notice in rider.Notifications.Where(n => n.EntityId == requestId))
+                    notice.UserImpression = accept ? NotificationImpressionContractData.Positive : NotificationImpressionContractData.Negative;
                 if (accept)
                 {
                     rider.Friends.Add(from.Uid);

@@ -24,10 +24,18 @@ namespace BackendStandIn
         /// title when popUpTitle is given; entityId is what it is about. The rider's app hears of
         /// it through its /main connections.
         /// </summary>
-        public Notice Notify(Account rider, string entityId, string message, string imageUrl, string popUpTitle, params (string Text, string Url)[] actions)
+        public Notice Notify(Account rider, string entityId, string message, string imageUrl, string popUpTitle, params (string Text, string Url)[] actions) =>
+            Notify(rider, entityId, message, imageUrl, popUpTitle, actions.Select(a => (a.Text, a.Url, NotificationImpressionContractData.None, (string)null)).ToArray());
+
+        /// <summary>
+        /// As above, with actions that answer the notification: pressing one keeps its impression
+        /// as the rider's answer, after which the app shows its text on press instead of the actions.
+        /// </summary>
+        public Notice Notify(Account rider, string entityId, string message, string imageUrl, string popUpTitle,
+            params (string Text, string Url, NotificationImpressionContractData Impression, string OnPressText)[] actions)
         {
             List<NotificationActionContractData> Actions() => actions
-                .Select(a => new NotificationActionContractData { Text = a.Text, AppActionUrl = a.Url }).ToList();
+                .Select(a => new NotificationActionContractData { Text = a.Text, AppActionUrl = a.Url, Impression = a.Impression, OnPressText = a.OnPressText }).ToList();
             var notice = new Notice
             {
                 Id = "notification-" + Guid.NewGuid().ToString("N"), EntityId = entityId, Type = NotificationTypeContractData.Common,
