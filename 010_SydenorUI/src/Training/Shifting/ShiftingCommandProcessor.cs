@@ -10,7 +10,7 @@ using Sydenor.UI.Sys.AppCommand;
 
 namespace Sydenor.UI.Training.Shifting
 {
-    public class ShiftingCommandProcessor : AppCommandProcessorBase<ShiftingStateCommand>
+    public class ShiftingCommandProcessor : AppCommandProcessorBase<ShiftingStateCommand>, IHandle<ShiftingGearChangedMessage>
     {
         readonly DeviceSetManager deviceSetManager;
         readonly IEventAggregator messenger;
@@ -19,6 +19,7 @@ namespace Sydenor.UI.Training.Shifting
         {
             this.deviceSetManager = deviceSetManager ?? throw new ArgumentNullException(nameof(deviceSetManager));
             this.messenger = messenger ?? throw new ArgumentNullException(nameof(messenger));
+            this.messenger.Subscribe(this);
         }
 
         public override void Process(ShiftingStateCommand command)
@@ -39,13 +40,20 @@ namespace Sydenor.UI.Training.Shifting
         }
 
         /// <summary>
+        /// The device side reports a gear (a shift, or the state at the trainer's change of mode)
+        /// as ShiftingGearChangedMessage; the ride screen and its widget take it as the state
+        /// message.
+        /// </summary>
+        public void Handle(ShiftingGearChangedMessage message) => Process(new ShiftingStateCommand());
+
+        /// <summary>
         /// A null adapter still yields a message: indication off, default shifting type and no gear
         /// indicator.
         /// </summary>
         internal static ShiftingStateMessage CreateStateMessage([CanBeNull] IShiftingAdapter shiftingAdapter)
         {
             // The indicator reports a virtual gear: a gear without a front index is sequential.
-            var gear = shiftingAdapter?.Indicator?.CurrentGear;
+            var gear = shiftingAdapter?.Indicator?.CurrentGear ?? shiftingAdapter?.Controller?.CurrentGear;
             var sequential = gear?.FrontIndex == VirtualGear.InvalidFrontIndex;
             return new ShiftingStateMessage(shiftingAdapter?.ShiftingIndicationActive ?? false,
                 gear == null ? default : sequential ? ShiftingType.Sequential : ShiftingType.FronAndRear,
