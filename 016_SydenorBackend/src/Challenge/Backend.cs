@@ -446,6 +446,7 @@ namespace Sydenor.Backend.ContentProvider
         ClubMemberDetail = GroupMemberDetailScreen,
         Profile = UserProfile,
         CareerDetail = Career,
+        CareerScreen = UserProfile,
         MyGarage = Garage
     }
 }

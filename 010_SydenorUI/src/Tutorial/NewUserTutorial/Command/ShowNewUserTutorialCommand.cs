@@ -89,7 +89,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial.Command
                 TutorialScreenType.NewContent => new DashboardScreenAddress(DashboardScreenTab.NewContentTab),
                 TutorialScreenType.Challenges => new DashboardScreenAddress(DashboardScreenTab.ChallengesTab),
                 TutorialScreenType.Social => new DashboardScreenAddress(DashboardScreenTab.SocialTab),
-                TutorialScreenType.UserProfile => new BasicScreenAddress(ScreenType.Career),
+                TutorialScreenType.UserProfile => new BasicScreenAddress(ScreenType.CareerScreen),
                 TutorialScreenType.UserMenu => new UserMenuScreenAddress(),
                 _ => null
             };

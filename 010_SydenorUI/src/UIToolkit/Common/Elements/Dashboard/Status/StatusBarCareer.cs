@@ -28,7 +28,7 @@ public class StatusBarCareer : StatusBarSwappableItem, IStatusBarItem
         NavigableElement = root.AssertQ("CareerBackground");
         NavigableElement.Clicked(() =>
         {
-	        Screens.NavigateTo(new Backend.ContentProvider.BasicScreenAddress(Backend.ContentProvider.ScreenType.Career));
+	        Screens.NavigateTo(new Backend.ContentProvider.BasicScreenAddress(Backend.ContentProvider.ScreenType.CareerScreen));
         }, "statusbar/career");
         NavigableElement.DeactivateChildrenPicking(false);
     }
