@@ -80,7 +80,7 @@ namespace Sydenor.Tests.SydenorUI.Social
             typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, new StatusBarContext());
 
             var screen = (ClubDetailScreen)Screens.Push(new ClubDetailScreenAddress("club-1"));
-            UIRig.Frames(10);
+            Server.StandInServer.RunUntil(() => screen.RootVisualElement.Q<Label>("FeedMessage") != null && screen.RootVisualElement.Q("MemberItemsList").childCount > 0);
 
             var root = screen.RootVisualElement;
             Assert.Equal("HARBOUR RIDERS", root.Q("Header").Q<Label>("Name").text);
