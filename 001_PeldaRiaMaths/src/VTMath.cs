@@ -265,7 +265,7 @@ namespace PeldaRia.Maths
             
             // Counts shifts until the value is 0, giving floor(log2 v), e.g. 10 gives 3; v of 1 or
             // less gives 0.
-            while ((v >>= 1) != 0)
+            while ((v >>= 1) > 0)
             {
                 result++;
             }
