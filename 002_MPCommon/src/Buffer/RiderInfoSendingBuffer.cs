@@ -79,8 +79,8 @@ namespace MPCommon.Buffer
 
 
         /// <summary>
-        /// The task completes at the next flush. Each call replaces the completion source, so only
-        /// the latest task is tracked.
+        /// The task completes at the next flush. Calls made while the same message is pending
+        /// share one completion source.
         /// </summary>
         public Task WaitForBufferCleanUp()
         {
@@ -90,9 +90,12 @@ namespace MPCommon.Buffer
                 {
                     return Task.CompletedTask;
                 }
-                bufferCompletion = new TaskCompletionSource<bool>();
+                if (bufferCompletion == null || bufferCompletion.Task.IsCompleted)
+                {
+                    bufferCompletion = new TaskCompletionSource<bool>();
+                }
+                return this.bufferCompletion.Task;
             }
-            return this.bufferCompletion.Task;
         }
 
         private bool CanSend(DateTime now)
@@ -111,7 +114,10 @@ namespace MPCommon.Buffer
             {
                 // The timer is disarmed first, so each arming yields a single send.
                 sendTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                OnRiderInfoMessageSend();
+                if (lastRiderInfo != null)
+                {
+                    OnRiderInfoMessageSend();
+                }
             }
         }
 
