@@ -87,7 +87,7 @@ namespace Sydenor.Tests.Zeroconf
             callbacks.OnBrowsingStateChanged(NetServiceBrowserState.Browsing);
             callbacks.OnServiceResolved(new NsdServiceData { Name = "KICKR", Type = "_wahoo._tcp", IpAddress = "10.0.0.2", Port = 1 });
             Assert.ThrowsAny<Exception>(() => browser.StopBrowsing());
-            Assert.Equal(NetServiceBrowserState.Stopping, browser.State);
+            Assert.Equal(NetServiceBrowserState.Browsing, browser.State);
             callbacks.OnBrowsingStateChanged(NetServiceBrowserState.Stopped);
 
             Assert.Equal(NetServiceBrowserState.Stopped, browser.State);

@@ -124,6 +124,7 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Android
                 return;
             }
 
+            var previousState = State;
             try
             {
                 // Stopping is not reported to the listener here. Only the later native Stopped
@@ -143,6 +144,7 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Android
             catch (Exception ex)
             {
                 Log.Error(ex, "Network Service Discovery: Error during Browsing stop call: {Message}", ex.Message);
+                State = previousState;
                 throw;
             }
         }
@@ -193,6 +195,11 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Android
         {
             pluginInstance?.Dispose();
             scanResolvingService.Clear();
+            foreach (var pendingResolve in resolveServiceCompletion.Values.ToList())
+            {
+                pendingResolve.TrySetException(new ObjectDisposedException(nameof(AndroidNsdBrowser), "The AndroidNsdBrowser has been disposed."));
+            }
+            resolveServiceCompletion.Clear();
             browserEventsListener = null;
             disposed = true;
         }
@@ -266,9 +273,9 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Android
             }
                 
             var serviceKey = new NetServiceInfo(serviceName, serviceType, DefaultAndroidDomain, null);
-            // Only the pending scan entry is dropped. The outer listener's OnServiceRemoved is
-            // never called here.
+            // The pending scan entry is dropped and the outer listener is told of the removal.
             scanResolvingService.Remove(serviceKey);
+            browserEventsListener?.OnServiceRemoved(serviceKey);
         }
 
         void INsdCallbackProxyEventListener.OnServiceResolvedFailed(string serviceType, string serviceName, int errorCode)
