@@ -260,10 +260,11 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Apple
             State = MapNativeStateToServiceBrowserState(state);
             browserEventsListener.OnBrowsingStateChanged(State);
             // A failed, zero or unknown native state forces a stop so the managed state does not
-            // stay in Stopping. StopBrowsing only acts if State is still Starting or Browsing.
+            // stay in Stopping. The native stop is called directly, because State is already Stopping here.
             if (state == NativeBonjourBrowserState.Failed || state == default || !EnumUtils<NativeBonjourBrowserState>.IsDefined(state))
             {
-                StopBrowsing();
+                discoveredServices.Clear();
+                NativeMethods.CVTBonjourBridgeStopBrowsing(nativeBonjourBridgePtr);
             }
         }
 
@@ -368,6 +369,11 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Apple
                 NativePtrToBrowserInstanceMap.Remove(nativeBonjourBridgePtr);
                 NativeMethods.CVTBonjourBridgeDestroy(nativeBonjourBridgePtr);
                 nativeBonjourBridgePtr = IntPtr.Zero;
+                foreach (var pendingResolve in resolveServiceCompletion.Values)
+                {
+                    pendingResolve.TrySetCanceled();
+                }
+                resolveServiceCompletion.Clear();
             }
         }
 
