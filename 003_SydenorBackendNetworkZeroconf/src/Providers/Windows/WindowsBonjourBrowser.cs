@@ -78,6 +78,9 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Windows
             browserEventsListener = listener ?? throw new ArgumentNullException(nameof(listener));
             State = NetServiceBrowserState.Starting;
 
+            if (nativeHandle != IntPtr.Zero)
+                NativeMethods.DestroyDnsZeroConfAdapter(nativeHandle);
+
             nativeHandle = NativeMethods.CreateDnsZeroConfAdapter();
 
             // We have to get hold the instances of delegates that are passed to native callbacks
