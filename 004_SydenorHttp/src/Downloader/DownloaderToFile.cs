@@ -102,7 +102,8 @@ public class DownloaderToFile : Downloader, IFileDownloader
         switch (result.Status)
         {
             case DownloaderResultStatus.Downloaded:
-                MoveTmpFile();
+                if (!MoveTmpFile())
+                    result = DownloaderResult.CreateError(DownloaderResultStatus.IOError, string.Empty);
                 break;
             case DownloaderResultStatus.NotModified:
                 break;
@@ -115,23 +116,24 @@ public class DownloaderToFile : Downloader, IFileDownloader
         return result;
     }
 
-    protected void MoveTmpFile()
+    protected bool MoveTmpFile()
     {
         try
         {
             // Target and temp paths are locked in a fixed order so concurrent moves and deletes on
-            // the same paths serialize. Failures are only logged, so the result still reads as
-            // Downloaded.
+            // the same paths serialize. Failures are logged and reported to the caller as false.
             lock (GetPathLock(FilePath))
             {
                 File.Delete(FilePath);
                 lock (GetPathLock(TmpFilePath))
                     File.Move(TmpFilePath, FilePath);
             }
+            return true;
         }
         catch (Exception exception)
         {
             Log.Warn(exception, "MoveTmpFile failed for: {TmpFilePath}", TmpFilePath);
+            return false;
         }
     }
 
