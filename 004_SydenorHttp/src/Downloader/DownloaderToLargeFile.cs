@@ -317,9 +317,11 @@ namespace Sydenor.Http.Downloader
                     await targetFileStream.FlushAsync().ConfigureAwait(false);
                 }
 
-                // File.Move throws when FilePath already exists, which sends this into the cleanup
-                // branch.
-                File.Move(TempFilePath, FilePath);
+                // An existing FilePath is replaced by the joined temp file.
+                if (File.Exists(FilePath))
+                    File.Replace(TempFilePath, FilePath, null);
+                else
+                    File.Move(TempFilePath, FilePath);
 
                 response = DownloaderResult.CreateDownloaded();
             }
