@@ -197,8 +197,8 @@ namespace PeldaRia.AR
                 }
 
                 var assets = await AssetBundleUtils.LoadAllAssetsAsync(item.AssetBundle);
-                // The bundle must contain exactly one non-null asset.
-                if (assets == null || assets.Length != 1 || assets[0] == null)
+                // The bundle must contain exactly one asset, and it must be a game object.
+                if (assets == null || assets.Length != 1 || !(assets[0] is GameObject))
                 {
                     item.AssetBundle.Unload(true);
                     item.AssetBundle = null;
