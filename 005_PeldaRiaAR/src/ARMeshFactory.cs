@@ -29,9 +29,12 @@ namespace PeldaRia.AR
             var triangles = new int[(count - 1) * 6];
             var vertices = new Vector3[(count * 2)];
             CreateVertices(start, route, lOffset, rOffset, out var left, out var right, margin);
-            vertices[0] = left;
-            vertices[1] = right;
-            var vertexIndex = 2;
+            var vertexIndex = 0;
+            if (IsValidVertex(left) && IsValidVertex(right))
+            {
+                vertices[vertexIndex++] = left;
+                vertices[vertexIndex++] = right;
+            }
             var triIndex = 0;
             for (var i = start + 1; i <= end; i++)
             {
@@ -41,6 +44,8 @@ namespace PeldaRia.AR
 
                 vertices[vertexIndex++] = left;
                 vertices[vertexIndex++] = right;
+                if (vertexIndex < 4)
+                    continue;
                 // Two triangles join the previous left/right pair to the new pair.
                 triangles[triIndex++] = vertexIndex - 3;
                 triangles[triIndex++] = vertexIndex - 4;
@@ -51,9 +56,9 @@ namespace PeldaRia.AR
             }
 
             var result = new Mesh();
-            result.vertices = vertices;
             // 32-bit indices let long segments go past 65535 vertices.
             result.indexFormat = IndexFormat.UInt32;
+            result.vertices = vertices;
             result.SetIndices(triangles, MeshTopology.Triangles, 0);
 
             var go = new GameObject($"Segment {segment}", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
