@@ -574,9 +574,8 @@ namespace PeldaRia.AR
 		/// </summary>
 		private void RenderPanorama()
 		{
-			// The camera position uses the frame minus VideoFrameOffset while the rotation uses
-			// the raw panorama frame.
-			PanoramaCamera.transform.position = GetCameraPosition(SelectedPanorama.Frame - Route.VideoFrameOffset) + Route.GetCameraRotation(SelectedPanorama.Frame) * GetPanoramaPosition();
+			// The camera position and the rotation both use the panorama frame.
+			PanoramaCamera.transform.position = GetCameraPosition(SelectedPanorama.Frame) + Route.GetCameraRotation(SelectedPanorama.Frame) * GetPanoramaPosition();
 			var quaternion = GetPanoramaRotation();
 
 			// convert to matrix and create skybox matrix
