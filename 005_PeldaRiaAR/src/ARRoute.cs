@@ -690,10 +690,10 @@ namespace PeldaRia.AR
             }
 
             // FrameDistances and filtered positions must exist before curvatures; version 2 and
-            // later need MainRiderTrajectory for orientations.
+            // later use MainRiderTrajectory for orientations when it is present.
             CreateFilteredCameraPositions(version);
             CreateFrameDistances();
-            if (version > 1)
+            if (version > 1 && HasMainRiderTrajectory)
                 CreateTrajectoryOrientationsForUGC();
             else
                 CreateTrajectoryOrientations();
