@@ -13,9 +13,8 @@ namespace Sydenor.UI.Career
 
         public void Play(int index)
         {
-            // The bounds and name checks use the raw index, while the lookup below adds
-            // indexOffset.
-            if (animationNames == null || index < 0 || animationNames.Length <= index || animationNames[index] == null || string.IsNullOrWhiteSpace(animationNames[index]))
+            // The bounds and name checks use the same offset index as the lookup below.
+            if (animationNames == null || index + indexOffset < 0 || animationNames.Length <= index + indexOffset || animationNames[index + indexOffset] == null || string.IsNullOrWhiteSpace(animationNames[index + indexOffset]))
                 return;
             animator.Play(animationNames[index + indexOffset]);
             // The clip is picked by the same offset index from the controller's clip list, so clip
