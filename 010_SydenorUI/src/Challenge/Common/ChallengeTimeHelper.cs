@@ -14,7 +14,7 @@ namespace Sydenor.UI.Challenge.Common
     {
         public static string GetGlobalChallengeTimeStatusText(GlobalChallengeHeaderViewModel globalChallenge)
         {
-            // All three comparisons are in UTC; the remaining durations subtract from the original
+            // All three comparisons are in UTC; the remaining durations subtract from the UTC-converted
             // StartDate and EndDate values.
             var now = DateTime.UtcNow;
             
@@ -24,9 +24,9 @@ namespace Sydenor.UI.Challenge.Common
             // Upcoming challenges show time to start, running ones show time to end, and past ones
             // show an ended label. Each bound counts as reached at the same instant.
             if (startDate > now)
-                return I18n.Get("ChallengeTileViewChallengeStartsInLabel", new object[]{TimeTextHelper.Abbreviate(globalChallenge.StartDate - now)});
+                return I18n.Get("ChallengeTileViewChallengeStartsInLabel", new object[]{TimeTextHelper.Abbreviate(startDate - now)});
             if (endDate > now)
-                return I18n.Get("ChallengeTileViewChallengeEndsInLabel", new object[]{TimeTextHelper.Abbreviate(globalChallenge.EndDate - now)});
+                return I18n.Get("ChallengeTileViewChallengeEndsInLabel", new object[]{TimeTextHelper.Abbreviate(endDate - now)});
             
             return I18n.Get("ChallengeTileViewChallengeEndedLabel");
         }
