@@ -71,12 +71,12 @@ namespace Sydenor.UI.Common.AddressableScreens
         protected virtual void OnAddressChanged() { }
 
         /// <summary>
-        /// Loads without the screen's cancellation token, so a later address change cannot cancel
+        /// Loads with the screen's cancellation token, so a later address change cancels
         /// this load.
         /// </summary>
         protected void ReloadContainers()
         {
-            controller.LoadData();
+            controller.LoadData(cancellationTokenSource.Token);
         }
 
         /// <summary>
