@@ -22,6 +22,8 @@ namespace UnityEngine
             Write(LogType.Exception, text, exception?.ToString());
         }
 
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+
         private static void Write(LogType type, object message, string stackTrace)
         {
             var text = message?.ToString() ?? "Null";

@@ -200,8 +200,9 @@ namespace Sydenor.UI.Common.Buttons
 
         protected virtual void AsyncTaskFailed(Exception e)
         {
-            // The default failure handling just restores the button. Subclasses can override it to
-            // report the exception.
+            // The default failure handling logs the exception and restores the button. Subclasses
+            // can override it to report the exception differently.
+            Debug.LogException(e, this);
             AsyncTaskFinish();
         }
 
