@@ -97,7 +97,10 @@ namespace Sydenor.UI.Common.Buttons
             }
 
             // The action is assigned whether the component was found or just created.
-            component.Action = action;
+            if (component != null)
+            {
+                component.Action = action;
+            }
 
 			return component;
 		}
