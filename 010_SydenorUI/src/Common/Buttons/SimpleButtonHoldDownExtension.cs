@@ -121,6 +121,7 @@ namespace Sydenor.UI.Common.Buttons
 		public void OnDeselect(BaseEventData eventData)
 		{
 			selected = false;
+			ReleaseHold();
 		}
 	}
 }
