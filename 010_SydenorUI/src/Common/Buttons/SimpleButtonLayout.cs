@@ -262,6 +262,7 @@ namespace Sydenor.UI.Common.Buttons
 				return;
 			}
 
+			image.Active = image.Sprite != null;
 			label.TrimSize(labelWidth);
 
 			float width = label.Width + button.Space + image.Width;
