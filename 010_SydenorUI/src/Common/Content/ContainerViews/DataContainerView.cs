@@ -250,7 +250,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
       void Caliburn.Micro.IHandle<ContainerUpdatedMessage>.Handle(ContainerUpdatedMessage message)
       {
          // Messages for other addresses are ignored; a sub-address of ours counts as ours.
-         var messageWasForMe = message.Address.IsSubAddressOf(ContentContainer.Address);
+         var messageWasForMe = ContentContainer != null && message.Address.IsSubAddressOf(ContentContainer.Address);
          if (!messageWasForMe) return;
          var original = ContentContainer.Address;
          // Parameters from the message are merged into our address; only a real change re-inits
