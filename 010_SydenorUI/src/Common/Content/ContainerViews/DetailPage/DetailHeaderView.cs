@@ -185,6 +185,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
         {
             subtitleAttributes.ForEach(x => Destroy(x.gameObject));
             subtitleAttributes.Clear();
+            authorView = null;
         }
 
         private TileTagView CreateTag(Transform parent, string goName, string iconPath, string text, Color backgroundColor, Color? textColor = null, Color? iconColor = null)
