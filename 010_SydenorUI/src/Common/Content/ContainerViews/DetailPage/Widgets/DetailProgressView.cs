@@ -60,8 +60,8 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage.Widgets
             }
             
             Icon.Active = true;
-            // A total of zero makes this float division produce NaN or infinity.
-            ProgressBarView.Set((float) completed / total);
+            // A total of zero would make this float division produce NaN or infinity, so it shows as empty.
+            ProgressBarView.Set(total == 0 ? 0f : (float) completed / total);
             SetLabels(total, completed);
         }
         
