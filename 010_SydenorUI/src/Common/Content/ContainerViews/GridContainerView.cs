@@ -123,6 +123,12 @@ namespace Sydenor.UI.Common.Content.ContainerViews
         {
             if (appAction == null)
             {
+                if (infoButton != null)
+                {
+                    UnityEngine.Object.Destroy(infoButton.gameObject);
+                    infoButton = null;
+                    NeedsLayoutChildren = true;
+                }
                 return; // No info button if there are no remote control
             }
 
@@ -298,8 +304,9 @@ namespace Sydenor.UI.Common.Content.ContainerViews
 
         /// <summary>
         /// Columns that fit in HorizontalSpace. The last tile needs no trailing gap, so a leftover
-        /// of a full tile width adds one more. E.g. width 924, tile 300, spacing 24: 924/324 gives
-        /// 2, and 2*300+24 = 624 leaves 300, so the result is 3.
+        /// of a full tile width after the counted tiles and their gaps adds one more. E.g. width
+        /// 948, tile 300, spacing 24: 948/324 gives 2, and 2*300+2*24 = 648 leaves 300, so the
+        /// result is 3.
         /// </summary>
         private float GetRatio()
         {
@@ -312,7 +319,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
             float tileWidthWithSpacing = tileSize.x + horizontalSpacing;
 
             int count = (int)(width / tileWidthWithSpacing);
-            if ((width - ((count * tileSize.x) + ((count - 1) * horizontalSpacing)) >= tileSize.x))
+            if ((width - ((count * tileSize.x) + (count * horizontalSpacing)) >= tileSize.x))
             {
                 count++;
             }
@@ -339,7 +346,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
                 var node = navigation.Add(tile.SelectableComponent);
                 if (node)
                 {
-                    if (result.Count <= row)
+                    while (result.Count <= row)
                     {
                         result.Add(new List<Node>());
                     }
@@ -348,7 +355,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
                 }
             }
 
-            return result.NotNull().ToList();
+            return result.NotNull().Where(r => r.Count > 0).ToList();
         }
 
         public override Node.NavBox GetBorderNodes(UINavigation navigation)
