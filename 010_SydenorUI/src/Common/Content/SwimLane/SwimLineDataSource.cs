@@ -71,8 +71,8 @@ namespace Sydenor.UI.Common.Content.SwimLane
 
 		public UIListViewItem GetItem(UIHorizontalListView listView, int index)
 		{
-			const string reuseKey = "unified";
-			// All tiles share one recycle key, so any recycled tile can fill any slot.
+			var reuseKey = Mock ? "placeholder" : "unified";
+			// Placeholders and real tiles use separate recycle keys, so a placeholder never reuses a real tile.
 			var item = (TileContainerView)listView.GetRecycledItem(reuseKey);
 			if (item == null)
 			{
@@ -85,7 +85,7 @@ namespace Sydenor.UI.Common.Content.SwimLane
 			}
 			item.ColumnIndex = index;
 			item.RowIndex = RowIndex;
-			// Placeholders keep their recycled content or stay empty; only real data is set.
+			// Placeholders stay empty; only real data is set.
 			if (!Mock)
 			{
 				item.Set(Data[index]);
