@@ -80,8 +80,11 @@ namespace Sydenor.UI.Common.Factories
                 Style(toggleBar);
                 toggleBar.SetPreferredWidth();
                 toggleBar.AddComponent<MouseOverPointer>();
-                // The handler is added without a null check.
-                toggleBar.OnValueChanged.AddListener(onValueChanged);
+                // The handler is added only when one is given.
+                if (onValueChanged != null)
+                {
+                    toggleBar.OnValueChanged.AddListener(onValueChanged);
+                }
                 return toggleBar;
             }
             
