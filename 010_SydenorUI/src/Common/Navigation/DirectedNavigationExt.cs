@@ -26,7 +26,7 @@ namespace Sydenor.UI.Common.Navigation
             }
 
             var current = sel.transform.parent;
-            do
+            while (current != null)
             {
                 if (current == parent)
                 {
@@ -34,7 +34,7 @@ namespace Sydenor.UI.Common.Navigation
                 }
 
                 current = current.parent;
-            } while (current != null);
+            }
 
             return false;
         }
@@ -61,16 +61,15 @@ namespace Sydenor.UI.Common.Navigation
             else
             {
                 s_SelectableBufferCount = Selectable.AllSelectablesNoAlloc(s_SelectableBuffer);
-                var bufferSizePrevious = s_SelectableBuffer.Length;
 
                 // A configured RectTransform wins over Screen as the parent.
                 var parent = config.Type == DirectedNavigationType.Value.RectTransform && config.RectTransform.RectTransform != null
                     ? config.RectTransform.RectTransform.transform
                     : Screen;
-                // The filter builds a new, compacted array, so the count is cut by the number of
-                // entries removed.
-                s_SelectableBuffer = s_SelectableBuffer.Where(sel => IsInParent(sel, parent)).ToArray();
-                s_SelectableBufferCount -= (bufferSizePrevious - s_SelectableBuffer.Length);
+                // The filter builds a new, compacted array from the filled entries, so the count is
+                // its length.
+                s_SelectableBuffer = s_SelectableBuffer.Take(s_SelectableBufferCount).Where(sel => IsInParent(sel, parent)).ToArray();
+                s_SelectableBufferCount = s_SelectableBuffer.Length;
             }
             return s_SelectableBuffer;
         }
