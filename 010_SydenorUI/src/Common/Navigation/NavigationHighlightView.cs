@@ -57,12 +57,12 @@ namespace Sydenor.UI.Common.Navigation
 
         private Sprite CreateBorder(Vector4 cornerRadius, float borderWidth)
         {
-            // Sign is 0 only for a zero radius, so square corners stay square, while any nonzero
+            // The coefficient is 0 only for a zero radius, so square corners stay square, while any nonzero
             // radius grows by half the border width.
-            Vector4 coefs = new Vector4(Mathf.Sign(cornerRadius.x),
-                Mathf.Sign(cornerRadius.y),
-                Mathf.Sign(cornerRadius.z),
-                Mathf.Sign(cornerRadius.w));
+            Vector4 coefs = new Vector4(cornerRadius.x != 0f ? Mathf.Sign(cornerRadius.x) : 0f,
+                cornerRadius.y != 0f ? Mathf.Sign(cornerRadius.y) : 0f,
+                cornerRadius.z != 0f ? Mathf.Sign(cornerRadius.z) : 0f,
+                cornerRadius.w != 0f ? Mathf.Sign(cornerRadius.w) : 0f);
             return global::PeldaRia.Utils.UIUtils.CreateSprite(cornerRadius + coefs * borderWidth / 2, CreateTexture2D, borderWidth);
         }
 
