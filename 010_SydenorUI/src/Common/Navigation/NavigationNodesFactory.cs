@@ -55,7 +55,7 @@ namespace Sydenor.UI.Common.Navigation
             {
                 nodes[i]
                     .Left(i > 0 ? nodes[i - 1] : left)
-                    .Right(i < nodes.Count - 1 ? nodes[i + 1] : right)
+                    .Right(i < notNullCount - 1 ? nodes[i + 1] : right)
                     .Down(down)
                     .Up(up);
             }
