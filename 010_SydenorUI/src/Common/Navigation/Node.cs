@@ -86,7 +86,7 @@ namespace Sydenor.UI.Common.Navigation {
 			set {
 				// Before the component has been fetched through DirectedNavigation the field is
 				// null, so this only reaches a component that is already cached.
-				if (directedNavigation != null) directedNavigation.Active = value;
+				if (directedNavigation != null) directedNavigation.Active = !value;
 				legacy = value;
 			}
 		}
