@@ -270,7 +270,7 @@ namespace Sydenor.UI.Common.Navigation
 
             // A dropdown item that is still active is returned again, not the next one, so that
             // reselecting it refreshes its visuals.
-            if (Selected.Rect is UIDropdownItem { ActiveInHierarchy: true })
+            if (Selected?.Rect is UIDropdownItem { ActiveInHierarchy: true })
             {
                 return Selected; // Force reselection to update focus visuals
             }
@@ -546,7 +546,7 @@ namespace Sydenor.UI.Common.Navigation
             bool selectionChanged = selected != selectedGameObject;
             bool needsUpdate = selectionChanged
                                || position != lastPosition
-                               || GetTargetSize(currentContainer) != currentContainer.Size;
+                               || (currentContainer != null && GetTargetSize(currentContainer) != currentContainer.Size);
 
             if (needsUpdate)
             {
@@ -837,7 +837,7 @@ namespace Sydenor.UI.Common.Navigation
             BaseScreen screen = GetScreen();
             Vector2 targetSize = GetTargetSize(container);
             Vector2 targetPosition = container.GetTargetUIPosition(screen);
-            Vector3 targetScale = targetUIItem.GetScaleInParent(screen);
+            Vector3 targetScale = targetUIItem != null ? targetUIItem.GetScaleInParent(screen) : container.Scale;
 
             // The move is animated only for short jumps and when no animation is running. A jump
             // of MaxAnimatedDistance (500) or more snaps into place.
