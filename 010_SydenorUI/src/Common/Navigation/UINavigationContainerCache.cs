@@ -31,7 +31,7 @@ namespace Sydenor.UI.Common.Navigation
             // Lookup order is the explicit node type, then the control's class name, then
             // "ClassName/objectName", then "default"; the first key with a known creator wins.
             var type = node.Type;
-            if (type != null) return type;
+            if (type != null && ContainerCreator(type) != null) return type;
             
             type = node.Rect.GetType().Name;
             if (ContainerCreator(type) != null) return type;
@@ -50,9 +50,9 @@ namespace Sydenor.UI.Common.Navigation
             // ContainerCreator, so the creator is never null here.
             var newContainer = ContainerCreator(type)(transform);
             newContainer.Position = Vector2.zero;
-            // Add throws on a duplicate key; this only runs when the cached value is missing or
-            // compares equal to null.
-            highlightObjectCache.Add(type, newContainer);
+            // The indexer replaces any existing entry; this only runs when the cached value is
+            // missing or compares equal to null.
+            highlightObjectCache[type] = newContainer;
             return newContainer;
         }
         
