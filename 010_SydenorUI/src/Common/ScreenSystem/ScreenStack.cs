@@ -372,7 +372,7 @@ namespace Sydenor.UI.Common.ScreenSystem
         {
             // Unity's overloaded == makes destroyed screens compare equal to null, so entries
             // destroyed elsewhere are dropped here.
-            Stack.RemoveAll(s => s == null);
+            Stack.RemoveAll(s => s == null || (s is UnityEngine.Object unityObject && unityObject == null));
 
             CurrentAddress = (TopScreen as IAddressableScreen)?.Address;
 
