@@ -54,9 +54,9 @@ namespace Sydenor.UI.Common.Search.FilterPanel
 
             valueInput.Label.HorizontalAlignment = HorizontalAlignmentOptions.Right;
             valueInput.ContentType = TMPro.TMP_InputField.ContentType.DecimalNumber;
-            // Integer validation replaces the DecimalNumber validation set on the line above, so
-            // only whole numbers can be typed.
-            valueInput.InputFieldComponent.characterValidation = TMPro.TMP_InputField.CharacterValidation.Integer;
+            // Decimal validation matches the DecimalNumber content type set on the line above, so
+            // fractional values keep their decimal point.
+            valueInput.InputFieldComponent.characterValidation = TMPro.TMP_InputField.CharacterValidation.Decimal;
             valueInput.Insets = Insets.zero;
 
             valueInput.PlaceholderText = "-";
