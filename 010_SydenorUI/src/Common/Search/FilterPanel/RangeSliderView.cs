@@ -225,11 +225,11 @@ namespace Sydenor.UI.Common.Search.FilterPanel
 
 		private void OnMinInputValueChanged(string input)
 		{
-			// Text that does not parse is ignored, and the previous stored value stays as it was.
-			if (!float.TryParse(input, out float number))
+			// Empty text clears the bound. Other text that does not parse is ignored, and the previous stored value stays as it was.
+			if (!float.TryParse(input, out float number) && !string.IsNullOrWhiteSpace(input))
 				return;
 
-			storedValues = (ValidateLowerValue(number), storedValues.upper);
+			storedValues = (ValidateLowerValue(string.IsNullOrWhiteSpace(input) ? (float?)null : number), storedValues.upper);
 			// The handles are moved to the validated value, not the typed one, so the slider and
 			// the inputs always show the same clamped numbers.
 			SetSliderValuesWithoutNotify(storedValues.lower, storedValues.upper);
@@ -239,10 +239,10 @@ namespace Sydenor.UI.Common.Search.FilterPanel
 
 		private void OnMaxInputValueChanged(string input)
 		{
-			if (!float.TryParse(input, out float number))
+			if (!float.TryParse(input, out float number) && !string.IsNullOrWhiteSpace(input))
 				return;
 
-			storedValues = (storedValues.lower, ValidateUpperValue(number));
+			storedValues = (storedValues.lower, ValidateUpperValue(string.IsNullOrWhiteSpace(input) ? (float?)null : number));
 			SetSliderValuesWithoutNotify(storedValues.lower, storedValues.upper);
 			FormatInputs();
 			TriggerValueChanged();
