@@ -51,7 +51,7 @@ namespace Sydenor.UI.Common.Search.FilterPanel
 			header.Set(text, nextToTitleItem);
 			if (string.IsNullOrEmpty(text))
 				items.Remove(header);
-			else
+			else if (!items.Contains(header))
 				items.Add(header);
 			NeedsLayoutChildren = true;
 		}
