@@ -63,10 +63,10 @@ namespace Sydenor.UI.Common.Training
                 return;
             }
 
-            // Cancels any save in flight. The continuation that clears the token runs later, so
-            // the Backup call below still sees a token and returns early unless no save was
-            // pending.
+            // Cancels any save in flight and drops its token, so the Backup call below is not
+            // blocked by it; that save's continuation disposes its own token later.
             this.backupCancellationToken?.Cancel();
+            this.backupCancellationToken = null;
 
             // Force backup
             this.Backup(double.MaxValue, targetTraining);
@@ -88,14 +88,18 @@ namespace Sydenor.UI.Common.Training
                 this.nextBackupTimeInSeconds = targetTraining.Time + ActivityBackUpTimeStepInSeconds;
 
                 ITrainingActivity activity = this.trainingActivityFactory.CreateActivity(targetTraining, asBackup: true);
-                this.backupCancellationToken = new CancellationTokenSource();
+                CancellationTokenSource tokenSource = new CancellationTokenSource();
+                this.backupCancellationToken = tokenSource;
                 // The continuation runs on the captured synchronization context, the Unity main
                 // thread when called from Update, so the token is cleared on the same thread that
                 // checks it.
-                this.activityManager.SaveAsync(activity, this.backupCancellationToken.Token).ContinueWith(resultedTask =>
+                this.activityManager.SaveAsync(activity, tokenSource.Token).ContinueWith(resultedTask =>
                 {
-                    this.backupCancellationToken.Dispose();
-                    this.backupCancellationToken = null;
+                    tokenSource.Dispose();
+                    if (this.backupCancellationToken == tokenSource)
+                    {
+                        this.backupCancellationToken = null;
+                    }
                     if (resultedTask.IsFaulted)
                     {
                         this.log.Error(resultedTask.Exception, "Backup activity failed: {Message}", resultedTask.Exception?.Message);
