@@ -30,7 +30,8 @@ namespace Sydenor.UI.Common
             BorderWidth = error ? 2 : 0;
             ErrorLabel.Text = text;
             ErrorLabel.Hidden = !error;
-            ErrorLabel.Size = Vector2.zero;
+            if (ErrorMessageLabelLayout != ErrorMessageLayout.StaticRect)
+                ErrorLabel.Size = Vector2.zero;
             LayoutChildren();
         }
 
