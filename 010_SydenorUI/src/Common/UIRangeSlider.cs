@@ -42,10 +42,15 @@ namespace Sydenor.UI.Common {
         public (float, float) Value {
             get => (ValueLower, ValueUpper);
             set {
-                // Upper is set first so the lower clamp below compares against the new upper
-                // value; setting lower first could clip it to the old upper.
-                ValueUpper = value.Item2;
-                ValueLower = value.Item1;
+                // The order depends on where the new range lies, so neither clamp compares
+                // against the other handle's old value.
+                if (value.Item1 > ValueUpper) {
+                    ValueUpper = value.Item2;
+                    ValueLower = value.Item1;
+                } else {
+                    ValueLower = value.Item1;
+                    ValueUpper = value.Item2;
+                }
             }
         }
 
@@ -129,7 +134,7 @@ namespace Sydenor.UI.Common {
                 sliderLower.HandleSlideArea.Left = sliderUpper.HandleSlideArea.Left = HandleLower.Width;
             } else {
                 sliderLower.HandleSlideArea.Height = sliderUpper.HandleSlideArea.Height = Height - HandleLower.Height - HandleUpper.Height;
-                sliderLower.HandleSlideArea.Top = HandleLower.Height;
+                sliderLower.HandleSlideArea.Top = sliderUpper.HandleSlideArea.Top = HandleLower.Height;
             }
 
             // A negative inset means use the smaller side; with the default 200x40 the bar is 160
