@@ -148,7 +148,7 @@ namespace Sydenor.UI.Common
             // A button target hosts the overlay one level up, so position is copied from the
             // button in layout.
             if (target is UIButton) {
-                transform.parent.SetParent(target.transform);
+                transform.SetParent(target.transform.parent);
             } else {
                 transform.SetParent(target.transform);
             }
