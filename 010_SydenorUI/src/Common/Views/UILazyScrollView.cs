@@ -221,6 +221,7 @@ namespace Sydenor.UI.Common.Views
             if (!enableUpdateItems) return;
 
             var itemOffsetY = margins.top - spacing;
+            var existingCount = items.Count;
 
             // The loop walks the existing rows, then keeps creating rows while more are needed or
             // one add is forced. It stops when CreateItem returns null, and stops at once if a
@@ -229,7 +230,7 @@ namespace Sydenor.UI.Common.Views
             {
                 // The force only applies to the first row that has to be created, so ForceAddItem
                 // adds at most one row.
-                forceAdd = false;
+                if (i >= existingCount) forceAdd = false;
 
                 var item = items[i];
                 item.Top = itemOffsetY + Spacing;
@@ -248,7 +249,7 @@ namespace Sydenor.UI.Common.Views
             }
 
             // Adds the bottom margin after the last rendered row.
-            Content.Height += Margins.bottom;
+            if (!NeedsLayoutChildren) Content.Height = itemOffsetY + Margins.bottom;
         }
 
         public override void EnsureVisible(UIRect item)
