@@ -78,8 +78,11 @@ namespace Sydenor.UI.Common.WaitingIndicator.Command
                 UINavigationToggler.TryEnableScreenNavigation(screen);
             }
 
-            // Assumes an indicator exists; a hide with none shown reaches this with a null field.
-            UnityEngine.Object.Destroy(waitingIndicator.gameObject);
+            // A hide with none shown has nothing to destroy.
+            if (waitingIndicator != null)
+            {
+                UnityEngine.Object.Destroy(waitingIndicator.gameObject);
+            }
             waitingIndicator = null;
         }
 
