@@ -52,6 +52,9 @@ namespace Sydenor.UI.CompletionScreen
         {
             rewardUrl = rewardUrl.Distinct().ToArray();
 
+            coinsReward.gameObject.SetActive(coins > 0);
+            xpReward.gameObject.SetActive(xp > 0);
+
             if (coins > 0)
             {
                 coinsLabel.Text = string.Format("+{0:n0}", coins);
