@@ -134,6 +134,7 @@ namespace Sydenor.UI.Device
 			else
 			{
 				headlineLabel.TrimSize();
+				messageLabel.TrimSize();
 				connectedLabel.TrimSize();
 				headlineLabel.CenterX = base.Width / 2f;
 				headlineLabel.Top = logoImage.Bottom + 40f;
