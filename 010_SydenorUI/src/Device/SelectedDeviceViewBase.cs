@@ -569,7 +569,7 @@ namespace Sydenor.UI.Device {
         
         public void SetCrankLength(double value)
         {
-            crankInputField.Text = "";
+            crankInputField.Text = value.ToString();
         }
 
         /// <summary>
