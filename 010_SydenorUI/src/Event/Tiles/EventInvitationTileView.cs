@@ -15,6 +15,10 @@ namespace Sydenor.UI.Event.Tiles
         public override void Set(EventInvitationTileContainer dataContainer, UnitSystem unitSystem)
         {
             base.Set(dataContainer, unitSystem);
+            if (dataContainer.Data == null)
+            {
+                return;
+            }
             // Keyed by the invitation Id, not by an event id.
             SetDetailPageAddress(new EventInvitationDetailScreenAddress(dataContainer.Data.Id));
         }
