@@ -13,6 +13,10 @@ namespace Sydenor.UI.Event.Tiles
         public override void Set(EventTileContainer dataContainer, UnitSystem unitSystem)
         {
             base.Set(dataContainer, unitSystem);
+            if (dataContainer.Data == null)
+            {
+                return;
+            }
             SetDetailPageAddress(new EventDetailScreenAddress(dataContainer.Data.EventId));
         }
     }
