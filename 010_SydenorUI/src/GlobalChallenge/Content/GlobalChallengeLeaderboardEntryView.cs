@@ -84,8 +84,10 @@ namespace Sydenor.UI.GlobalChallenge.Content
 			distanceLabel.Text = Units.FormatDistance(entryData.Distance, unitSystem);
 			countryImage.Sprite = new CountryCode(entryData.CountryCode, true).CreateSprite();
 
-			// Colours and the friend badge are only ever turned on here, never reset. A reused row
-			// keeps the previous entry's state.
+			// Colours and the friend badge are reset first, so a reused row does not keep the
+			// previous entry's state.
+			backgroundImage.Color = Colors.Design3.Background.Canvas;
+			friendView.Hidden = true;
 			if (isUser)
 			{
 				backgroundImage.Color = Colors.Design3.Background.Subtle;
