@@ -282,8 +282,8 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
             stageTargetLabel.Text = I18n.Get("GlobalChallengeDetailStageFinalTitle");
             stageTargetLabel.TrimSize();
             virtualRewardsDescLabel.Text = I18n.Get("GlobalChallengeVirtualRewardsFinalDescription");
-            // Final-stage descriptions replace the texts set in Initialize. Regular stages do not
-            // restore them, which matters if this screen is reused after a final stage.
+            // Final-stage descriptions replace the texts set in Initialize. Regular stages restore
+            // them, which matters if this screen is reused after a final stage.
             virtualRewardsDescLabel.TrimSize(CommonWidth);
             realRewardsDescLabel.Text = I18n.Get("GlobalChallengeRealRewardsFinalDescription");
             realRewardsDescLabel.TrimSize(CommonWidth);
@@ -292,6 +292,10 @@ namespace Sydenor.UI.GlobalChallenge.Dialogs {
         private void SetAsRegularStage(GlobalChallengeStageViewModel data, UnitSystem unitSystem) {
             stageTargetLabel.Text = Units.FormatDistance(data.TargetMeters, unitSystem);
             stageTargetLabel.TrimSize();
+            virtualRewardsDescLabel.Text = I18n.Get("GlobalChallengeVirtualRewardsDescription");
+            virtualRewardsDescLabel.TrimSize(CommonWidth);
+            realRewardsDescLabel.Text = I18n.Get("GlobalChallengeRealRewardsDescription");
+            realRewardsDescLabel.TrimSize(CommonWidth);
         }
 
         protected override void LayoutChildren() {
