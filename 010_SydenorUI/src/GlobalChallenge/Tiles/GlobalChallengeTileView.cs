@@ -158,6 +158,13 @@ namespace Sydenor.UI.GlobalChallenge.Tiles
                     OnButtonClick?.Invoke();
                 };
             }
+            else
+            {
+                joinButton.Text = I18n.Get("GlobalChallengeJoinButton");
+
+                joinButton.Action = null;
+                joinButton.AsyncAction = controlComponent.RegisterToChallengeAsync;
+            }
 
             userContributionBackground.Active = challenge.Joined && !challenge.Finished;
             ShowParticipationProgress(challenge, unitSystem);
