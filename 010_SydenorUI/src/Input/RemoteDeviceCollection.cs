@@ -76,9 +76,11 @@ namespace Sydenor.UI.Input
             messenger?.Unsubscribe(this);
             messenger?.SubscribeBeginOnUIThread(this);
 
+            InputSystem.onDeviceChange -= HandleDeviceChange;
             InputSystem.onDeviceChange += HandleDeviceChange;
             // The action stays disabled here. It is enabled only during an HID remap in
             // OnChangeMapping, so this handler is quiet outside a scan.
+            anyKeyboardOrGamepadInputAction.performed -= onAnyKeyboardOrGamepadInput;
             anyKeyboardOrGamepadInputAction.performed += onAnyKeyboardOrGamepadInput;
             RescanHidDevices();
             SyncBleDevices();
