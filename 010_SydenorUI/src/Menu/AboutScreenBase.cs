@@ -680,8 +680,12 @@ namespace Sydenor.UI.Menu
 
                 // Animate scale on image
                 float maxScale = 1.1f;
-                // originRateUsScale stays zero until LayoutRateUs first runs. Before that, both
-                // ends of the lerp are zero and the button is scaled to nothing.
+                // If LayoutRateUs has not run yet, the current scale is captured here as the
+                // baseline, so the lerp never runs between two zero ends.
+                if (originRateUsScale == Vector2.zero)
+                {
+                    originRateUsScale = rateUsButton.transform.localScale;
+                }
                 float curScaleX = Mathf.Lerp(originRateUsScale.x, originRateUsScale.x * maxScale, t);
                 float curScaleY = Mathf.Lerp(originRateUsScale.y, originRateUsScale.y * maxScale, t);
 
