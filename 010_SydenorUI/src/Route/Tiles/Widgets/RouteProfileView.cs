@@ -175,6 +175,7 @@ namespace Sydenor.UI.Route.Tiles.Widgets
             this.geometry = geometry;
             this.ascendedMeters = ascendedMeters;
             this.userProgress = userProgress;
+            this.workoutSegments = null;
 
             NeedsLayoutChildren = true;
         }
