@@ -529,8 +529,8 @@ namespace Sydenor.UI.Spectator
         {
             // The rider being left and any finished riders are excluded. Ties in route distance go
             // to whichever comes first in the dictionary.
-            var nearest = riders.Values.Where(rider => rider.Id != disconnectedRider.Id && !rider.IsAtFinish)
-                .OrderBy(rider => Math.Abs(rider.RouteDistance - disconnectedRider.RouteDistance)).FirstOrDefault();
+            var nearest = riders.Values.Where(rider => rider.Id != disconnectedRider?.Id && !rider.IsAtFinish)
+                .OrderBy(rider => Math.Abs(rider.RouteDistance - (disconnectedRider?.RouteDistance ?? 0))).FirstOrDefault();
             return nearest?.Id ?? -1;
         }
 
