@@ -229,7 +229,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Quality
             // catches a destroyed component.
             if (controller is null)
             {
-                controller = GameObject.Find("UI").GetComponent<GraphicsQualityController>();
+                controller = GameObject.Find("UI")?.GetComponent<GraphicsQualityController>();
             }
             
             // If the controller was missing on the first call, isInit stays false and the timed
