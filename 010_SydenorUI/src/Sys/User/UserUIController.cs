@@ -78,8 +78,8 @@ namespace Sydenor.UI.Sys.User
             rateboxManager = userContainer.Get<global::Sydenor.Backend.Ratebox.RateboxManager>();
             rateboxActivityUploadObserver = new RateboxActivityUploadObserver(messenger, rateboxManager);
             notificationPopUpController = userContainer.Get<global::Sydenor.UI.Notification.PopUp.INotificationPopUpController>();
-            // A missing pop-up controller is only logged here, but TryDisplayNotificationPopUp
-            // calls it without a null check once on the dashboard.
+            // A missing pop-up controller is only logged here; TryDisplayNotificationPopUp then
+            // skips pop-ups once on the dashboard.
             if (notificationPopUpController == null)
             {
                 Log.Warn("Falied to get instance of {INotificationPopUpController} from IoC container. Pop ups will not be displayed", typeof(global::Sydenor.UI.Notification.PopUp.INotificationPopUpController));
@@ -233,7 +233,7 @@ namespace Sydenor.UI.Sys.User
                 return;
             }
 
-            var popUp = notificationPopUpController.GetNextPopUp();
+            var popUp = notificationPopUpController?.GetNextPopUp();
             if (popUp == null)
             {
                 return;
