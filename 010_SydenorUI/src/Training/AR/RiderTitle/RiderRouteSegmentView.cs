@@ -48,8 +48,11 @@ namespace Sydenor.UI.Training.AR.RiderTitle
                 return;
             }
 
-            // Each call adds another image child, so calling Show more than once stacks images.
-            image = UIRect.Create<UIRawImage>(transform, "image");
+            // The image child is created on the first call and reused on later calls.
+            if (image == null)
+            {
+                image = UIRect.Create<UIRawImage>(transform, "image");
+            }
             image.Texture = Resources.Load<Texture2D>(icon);
             Size = size;
             image.Size = Size;
