@@ -188,7 +188,8 @@ namespace Sydenor.UI.Training.Command
                 HashSet<int> availableVideoGenerations = trainingScreenSettings.Route?.VideoGenerations.Select(x => x.Generation).ToHashSet();
                 // Runs before the local video check, so an unsupported route aborts with
                 // VideoGenerationNotSupported before any downloaded file is inspected or deleted.
-                bool isVideoSupported = await TrainingCheckVideoControlComponent.CheckVideoCompatibility(trainingScreenSettings.Route.Id, availableVideoGenerations);
+                bool isVideoSupported = trainingScreenSettings.Route == null ||
+                                        await TrainingCheckVideoControlComponent.CheckVideoCompatibility(trainingScreenSettings.Route.Id, availableVideoGenerations);
                 if (!isVideoSupported)
                 {
                     throw new TrainingStartException(TrainingStartFailureReason.VideoGenerationNotSupported);
