@@ -163,11 +163,11 @@ namespace Sydenor.UI.Training.EventFinish
 			var oldDistance = lastKnownDistance;
 			lastKnownDistance = newDistance;
 
-			var routeDistance = settings.EventData!.Route.DistanceMeters;
+			var routeDistance = settings.EventData?.Route.DistanceMeters ?? 0;
 			// Whole laps done, found from total distance over one route length. For example, 2500
 			// m on a 1000 m route gives 2 laps.
-			var lapsPassed = (int)(oldDistance / routeDistance);
-			var lapsPassedNow = (int)(newDistance / routeDistance) > lapsPassed;
+			var lapsPassed = routeDistance > 0 ? (int)(oldDistance / routeDistance) : 0;
+			var lapsPassedNow = routeDistance > 0 && (int)(newDistance / routeDistance) > lapsPassed;
 
 			// The crossing counts only when the rider moves from below the finish distance to at
 			// or past it.
