@@ -12,8 +12,7 @@ namespace Sydenor.UI.Training.Extensions
     {
         /// <summary>
         /// HeartRateZone and PowerZone need userZones. Other attributes are passed to the base
-        /// overload, which ignores zones. Distance falls to the default branch here and throws,
-        /// even though the base overload supports it.
+        /// overload, which ignores zones.
         /// </summary>
         public static double GetCurrentValue(this RealRider rider, UiSydenorAttribute attribute, IUserZonesContainer userZones, out bool support)
         {
@@ -22,6 +21,7 @@ namespace Sydenor.UI.Training.Extensions
                 case UiSydenorAttribute.HeartRate:
                 case UiSydenorAttribute.Cadence:
                 case UiSydenorAttribute.Speed:
+                case UiSydenorAttribute.Distance:
                 case UiSydenorAttribute.Power:
                 case UiSydenorAttribute.Ftp:
                 case UiSydenorAttribute.WKG:
