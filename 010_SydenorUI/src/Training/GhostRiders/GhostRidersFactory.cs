@@ -55,11 +55,11 @@ namespace Sydenor.UI.Training.GhostRiders
             IAssetInstanceManager assetInstanceManager,
             IUserAvatarManager userAvatarManager)
         {
-            // Both bounds are clamped to Count - 1, so at most Count - 1 riders are ever created,
-            // and from >= to yields an empty list. Example: with 11 characters, from 3 and to 20
-            // gives GetRange(3, 10), which throws because only 8 entries remain after index 3.
+            // Both bounds are clamped to the list, so from >= to yields an empty list and a range
+            // reaching past the end is cut short at the last character.
+            var start = UnityEngine.Mathf.Clamp(from, 0, Characters.Count);
             return Characters
-                .GetRange(UnityEngine.Mathf.Clamp(from, 0, Characters.Count - 1), UnityEngine.Mathf.Clamp(to - from, 0, Characters.Count - 1))
+                .GetRange(start, UnityEngine.Mathf.Clamp(to - start, 0, Characters.Count - start))
                 .Select(rider => CreateRider(rider.name, rider.gender, mainRiderFtp, mainRiderWeight, random.Next(70, 90), route, routeMaxSpeed, mainRiderAvatarSetup, assetInstanceManager, userAvatarManager))
                 .ToList();
         }
@@ -175,10 +175,10 @@ namespace Sydenor.UI.Training.GhostRiders
             // than removed.
             if (genderFramePart == null) return;
             // The variant for the ghost's gender takes on the colour of the main rider's part. Any
-            // part with the same id is removed before the variant is added, so the id is never
-            // listed twice.
+            // part of the same category is removed before the variant is added, so the category is
+            // never listed twice.
             genderFramePart.Color = part.Color;
-            setup.Parts.RemoveAll(p => p.Id == part.Id);
+            setup.Parts.RemoveAll(p => p.Category == part.Category);
             setup.Parts.Add(genderFramePart);
         }
 
