@@ -38,6 +38,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         private readonly ITraining training;
 
         private TrainingAnalyticsFpsCounter analyticsFpsCounter;
+        private TrainingAnalyticsFpsData disposedFpsData;
         private bool isGuiAbove = false;
 
         public int LagsCount => trainingFrameRateMonitoring.LagsCount;
@@ -90,7 +91,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         /// </summary>
         public TrainingAnalyticsFpsData GetTrainingFpsData()
         {
-            return analyticsFpsCounter.Create();
+            return analyticsFpsCounter != null ? analyticsFpsCounter.Create() : disposedFpsData;
         }
 
         public void SetIsGuiAbove(bool isAbove)
@@ -146,6 +147,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
         {
             if (analyticsFpsCounter != null)
             {
+                disposedFpsData = analyticsFpsCounter.Create();
                 UnityEngine.Object.Destroy(analyticsFpsCounter.gameObject);
                 analyticsFpsCounter = null;
             }
