@@ -51,7 +51,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 // Treated as a first-in-ride celebration only when segments can be shown and the
                 // rider beat the best or a personal record.
                 var isFirstInRide = RouteSegmentsController.CanShowRouteSegments && (segmentResult.OvercomeBest || segmentResult.OvercomePr);
-                arController?.ArController.TriggerRouteSegmentCelebration(isFirstInRide);
+                arController?.ArController?.TriggerRouteSegmentCelebration(isFirstInRide);
                 TriggerRouteSegmentAccomplishmentScreenshot(s.Id);
             };
 
