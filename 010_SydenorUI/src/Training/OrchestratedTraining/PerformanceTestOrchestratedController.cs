@@ -76,7 +76,7 @@ namespace Sydenor.UI.Training.OrchestratedTraining
 
             // Waits until the video is prepared and its player and control exist; until then it
             // retries every frame.
-            if (video.Prepared && video.VideoPlayer != null && video.VideoPlayerControl != null)
+            if (video != null && video.Prepared && video.VideoPlayer != null && video.VideoPlayerControl != null)
             {
                 var videoPlayerLogMetadata = video.VideoPlayer.GetLogMetadata();
                 performanceTestController.SetPerformanceTestVideoPlayerMetadata(videoPlayerLogMetadata);
