@@ -73,7 +73,7 @@ namespace Sydenor.UI.Training.PacePartnerRiders
         public void AddPacePartner(bool adaptive = false)
         {
             var remoteData = userSettingsManager.GetRemoteSettings();
-            var pps = remoteData.PacePartners;
+            var pps = remoteData.PacePartners ?? Array.Empty<(int Id, float Wkg)>();
             var adaptivePps = remoteData.AdaptivePacePartners ?? Array.Empty<int>();
 
             // Regular and adaptive partners share one ID space, so an ID taken by either kind
