@@ -94,9 +94,9 @@ namespace Sydenor.UI.Training.Snapshots
             // before clearing the active target.
             result.ReadPixels(captureRect, 0, 0);
             RenderTexture.active = null;
-            // Clears the target even when the camera had its own, leaving the camera rendering to
-            // screen afterwards.
-            targetCamera.targetTexture = null;
+            // Restores the camera's own target when it had one, otherwise clears the target so the
+            // camera renders to screen afterwards.
+            targetCamera.targetTexture = releaseRenderTexture ? null : renderTexture;
             result.Apply();
 
             if (releaseRenderTexture)
