@@ -126,8 +126,8 @@ namespace Sydenor.UI.TrainingPlan.Tiles
             Data = dataContainer;
 
             SetDetailPageAddress(new TrainingPlanDetailScreenAddress(plan.Id));
-            // Throws if BackgroundImageUrl is null, since OriginalString is read directly.
-            SetTrainingPlanBackgroundImage(plan.BackgroundImageUrl.OriginalString);
+            // A null BackgroundImageUrl leaves the placeholder showing.
+            SetTrainingPlanBackgroundImage(plan.BackgroundImageUrl?.OriginalString);
 
             SetTitle(plan.Name);
             SetSubtitle(plan.Description);
