@@ -218,6 +218,7 @@ namespace Sydenor.UI.Tutorial.NewUserTutorial
             descriptionLabel.Active = false;
             closeTutorialButton.Active = false;
             completeTutorialButton.Active = false;
+            transparentButton.Active = false;
 
             // Focused steps need a target to cut out. This is checked before any view is switched,
             // so a bad step leaves the previous state untouched.
