@@ -298,11 +298,14 @@ namespace Sydenor.UI
                 this.GraphicsQualityController.Set60FpsForAppleTV(isFpsApplied);
             }
 
-            // Creates an empty object named after VirtualGearController with no component
-            // attached. Each call adds another such object.
-            var virtualGearController = new GameObject();
-            virtualGearController.transform.parent = this.transform;
-            virtualGearController.name = nameof(Sys.VirtualGear.VirtualGearController);
+            // Creates the VirtualGearController object once. Later calls reuse the existing one.
+            if (this.GetComponentInChildren<Sys.VirtualGear.VirtualGearController>(true) == null)
+            {
+                var virtualGearController = new GameObject();
+                virtualGearController.transform.parent = this.transform;
+                virtualGearController.name = nameof(Sys.VirtualGear.VirtualGearController);
+                virtualGearController.AddComponent<Sys.VirtualGear.VirtualGearController>();
+            }
 
             this.ShowDashboard();
 
