@@ -60,8 +60,8 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         private SydenorUrlProvider urlProvider;
 
         /// <summary>
-        /// Restarted by ReUploadAction, so the Processing timeout counts from the latest upload
-        /// attempt, not from Awake.
+        /// Restarted by ReUploadAction and on entering Pending, so the Pending timeout counts
+        /// from when Pending began, not from Awake.
         /// </summary>
         private IClock activityProcessCheckClock;
         /// <summary>
@@ -310,8 +310,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
         }
 
         /// <summary>
-        /// Clock and state are reset before awaiting, so the screen shows Uploading at once and any
-        /// later Processing is timed from now.
+        /// Clock and state are reset before awaiting, so the screen shows Uploading at once.
         /// </summary>
         public async Task ReUploadAction()
         {
@@ -461,6 +460,11 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             if (message.ActivityLocalId != ActivityLocalId)
             {
                 return;
+            }
+
+            if (message.State == ActivityUploadState.Pending && activityUploadState != ActivityUploadState.Pending)
+            {
+                activityProcessCheckClock = new ClockDefault();
             }
 
             this.activityUploadState = message.State;
