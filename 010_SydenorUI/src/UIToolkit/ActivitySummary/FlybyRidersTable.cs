@@ -73,6 +73,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
 
             loadingSpinner.SetDisplay(false);
             ridersList.SetDisplay(true);
+            footer.SetDisplay(true);
 
             ridersList.Clear();
 
