@@ -166,9 +166,9 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.RouteSegments
 			AddEntriesToColumn(firstColumn, leaderboard, 0, 3, false, myResult);
 			
 			secondColumn.Clear();
-			// One row means only the rider's own entry, so the friends column falls back to places
+			// With no friends' entries, the friends column falls back to places
 			// 4 to 6 of the overall list.
-			var hasFriends = friendsLeaderboard.Count > 1;
+			var hasFriends = expectedResult.FriendsLeaderboard.Count > 0;
 			friendsLeaderboardTitle.SetVisible(hasFriends);
 
 			if (!hasFriends)
