@@ -160,7 +160,7 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary.Snapshots
                     selectIcon.style.display = DisplayStyle.Flex;
                     deselectIcon.style.display = DisplayStyle.None;
 
-                    var order = deselectIcon.AssertQ<Label>("Order");
+                    var order = selectIcon.AssertQ<Label>("Order");
                     order.text = $"{selectedImages.IndexOf(image.name) + 1}";
                 }
                 else
