@@ -332,9 +332,9 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
 
             // The vertical scale spans the highest recorded power and the highest planned target,
             // with a floor of MinimumWattRange. Example: a 150 W peak against 180 W targets still
-            // gives a 200 W scale. Max() throws on an empty PowerSamples sequence.
+            // gives a 200 W scale. An empty PowerSamples sequence counts as 0 W.
             graphRange = Mathf.Max(
-                (float)effort.PowerSamples.Max(),
+                (float)effort.PowerSamples.DefaultIfEmpty().Max(),
                 workoutMax,
                 MinimumWattRange);
             
@@ -342,10 +342,11 @@ namespace Sydenor.UI.UIToolkit.ActivitySummary
             horizontalRuler.Type = HorizontalGraphRuler.DurationType.DurationInSeconds;
             minVerticalLabel.text = Units.FormatPower(0);
             maxVerticalLabel.text = Units.FormatPower(graphRange);
-            // The effort line and hover dot are ordered above the workout blocks. Only the effort
-            // graph is marked for repaint here.
+            // The effort line and hover dot are ordered above the workout blocks. Both the workout
+            // profile and the effort graph are marked for repaint here.
             effortGraph.BringToFront();
             hoverIndicator.BringToFront();
+            graphCanvas.contentContainer.MarkDirtyRepaint();
             effortGraph.MarkDirtyRepaint();
         }
 
