@@ -132,12 +132,12 @@ namespace Sydenor.UI.UIToolkit.Clubs
         }
 
         /// <summary>
-        /// Outside the Riding phase, ordering follows RidingPhaseGroup; in Riding, only ownership
+        /// In the Riding phase, ordering follows RidingPhaseGroup; outside Riding, only ownership
         /// counts.
         /// </summary>
         private List<ClubChallengeRouteViewModel> SortRoutesByAvailability(List<ClubChallengeRouteViewModel> routes, string currentUserId, ClubChallengePhase phase)
         {
-            if (phase == ClubChallengePhase.Riding)
+            if (phase != ClubChallengePhase.Riding)
             {
                 // Descending ranks mine 0, available 1, others' 2; ascending swaps mine and
                 // others'. LINQ ordering is stable, so ties keep their input order.
