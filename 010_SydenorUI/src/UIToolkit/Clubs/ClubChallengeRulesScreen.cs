@@ -61,7 +61,7 @@ namespace Sydenor.UI.UIToolkit.Clubs
             IsOverlayScreen = true;
             // Read once in Awake. It is null when the user has no club, and that decides both the
             // button label and where it leads.
-            userClubId = IoC.Get<IUserProfileManager>().GetUser().Club?.Id;
+            userClubId = IoC.Get<IUserProfileManager>().GetUser()?.Club?.Id;
         }
 
         protected override void LoadViews()
