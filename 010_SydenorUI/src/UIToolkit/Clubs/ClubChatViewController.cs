@@ -191,8 +191,8 @@ namespace Sydenor.UI.UIToolkit.Clubs
             var childList = content.ChildrenList();
             
             // A grouped element can hold several messages, so each element's MessageData is
-            // searched for the id. The whole group element is removed, not just the single
-            // message.
+            // searched for the id. A group that still holds other messages is rebuilt without
+            // the deleted one.
             var child = childList.FirstOrDefault(element => 
                 element.AttachedScript<ClubChatUserMessage>()?.MessageData.Any(m => m.Id == messageId) ?? false);
             
@@ -202,6 +202,20 @@ namespace Sydenor.UI.UIToolkit.Clubs
             }
             
             var index = childList.IndexOf(child);
+            
+            var remainingMessages = child.AttachedScript<ClubChatUserMessage>().MessageData
+                .Where(m => m.Id != messageId).ToList();
+            if (remainingMessages.Count > 0)
+            {
+                var replacement = (ClubChatUserMessage)CreateMessage(remainingMessages[0]);
+                for (var i = 1; i < remainingMessages.Count; i++)
+                {
+                    replacement.AppendMessage(remainingMessages[i]);
+                }
+                content.RemoveAt(index);
+                content.Insert(index, replacement.Root);
+                return;
+            }
             
             // This must be checked before the removal, because DeletePreviousSeparatorCheck works
             // on the indices of the current list.
