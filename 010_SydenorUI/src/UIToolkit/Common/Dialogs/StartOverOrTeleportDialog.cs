@@ -40,15 +40,15 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
 
             this.pedalingChecker = pedalingChecker;
 
-            startOverButton.Clicked(() => CloseAnd(StartOverAction));
-            continueButton.Clicked(() => CloseAnd(ResumeAction));
+            startOverButton.Clicked(StartOverAction);
+            continueButton.Clicked(ResumeAction);
 
             // Reports the dialog type to the app state; subclasses may overwrite it with a more
             // specific type.
             appStateProvider?.SetTrainingSessionDialog(AppTrainingSessionDialogType.ResumeOrRestartJustRide);
 
             // Expiry closes the dialog and starts over.
-            timeoutElement.Set(timeoutDuration, () => CloseAnd(StartOverTimeOuted));
+            timeoutElement.Set(timeoutDuration, StartOverTimeOuted);
 
             // Polls every 500 ms. Once training time passes 30 the timeout fires at once instead
             // of waiting.
@@ -79,7 +79,7 @@ namespace Sydenor.UI.UIToolkit.Common.Dialogs
         /// </summary>
         public override void OnEscape()
         {
-            CloseAnd(StartOverAction);
+            StartOverAction();
         }
 
         protected void StartOverAction()
