@@ -298,7 +298,7 @@ public class StatusBar : UitkTemplateScript
 		    item.NavigableElement.Navigation(navigation)
 			    .Down(down)
 			    .Left(line, left)
-			    .Right(line);
+			    .Right(line, right);
 	    }
     }
 }
