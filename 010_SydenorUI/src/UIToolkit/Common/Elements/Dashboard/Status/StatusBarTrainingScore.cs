@@ -51,20 +51,18 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Dashboard.Status {
             // score exists.
             var compAppNeeded = !dataContext.DeviceStatusCompanion.HasValue || dataContext.TrainingScore == null;
             
-            // This runs before the display changes below, so focusability reflects the promo
-            // visibility from the previous Set call.
-            UpdateInteractivity();
-
             if (compAppNeeded) {
                 status?.SetDisplay(false);
                 score.SetDisplay(false);
                 promo?.SetDisplay(true);
+                UpdateInteractivity();
                 return;
             }
             
             status?.SetDisplay(true);
             score.SetDisplay(true);
             promo?.SetDisplay(false);
+            UpdateInteractivity();
             
             if (status != null) {
                 status.text = dataContext.TrainingScore.Label;
