@@ -260,6 +260,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
 
         protected virtual void SetTexture(Texture2D texture)
         {
+            if (this.loadedImage != null && this.loadedImage != texture)
+                UnityEngine.Object.Destroy(this.loadedImage);
             this.loadedImage = texture;
             this.style.backgroundImage = texture;
             this.IsLoaded = true;
