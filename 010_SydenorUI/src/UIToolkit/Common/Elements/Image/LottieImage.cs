@@ -172,7 +172,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
             // size, asset or fallback never leaks the previous texture.
             DisposeRenderer();
 
-            if (!SystemSupportHelper.IsLottieSupported)
+            if (!SystemSupportHelper.IsLottieSupported ||
+                (animationAsset == null && (fallbackVector != null || fallbackImage != null)))
             {
                 style.backgroundImage = fallbackVector != null
                     ? Background.FromVectorImage(fallbackVector)
@@ -192,6 +193,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
             animationRenderer.OnAnimationEnded += AnimationEnded;
             texture = animationRenderer.CreateTexture();
             style.backgroundImage = texture;
+            style.scale = new Vector2(1, -1);
             if (StartOnLoad) animationRenderer.PlayAnimation(true);
             else animationRenderer.RenderFirstFrame();
         }
