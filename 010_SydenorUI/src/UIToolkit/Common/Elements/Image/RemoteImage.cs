@@ -348,6 +348,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
         private void Reload()
         {
             var defaultImg = defaultImage;
+            vectorImage = null;
             image = defaultImg;
             imageServiceUrl = null;
             IsLoaded = false;
@@ -438,6 +439,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
 
         private void SetTexture(Texture2D texture)
         {
+            if (loadedImage != null && loadedImage != texture)
+                UnityEngine.Object.Destroy(loadedImage);
             loadedImage = texture;
             IsLoaded = true;
             image = texture;
@@ -446,6 +449,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
 
         private void SetVector(VectorImage vector)
         {
+            if (loadedVector != null && loadedVector != vector)
+                UnityEngine.Object.Destroy(loadedVector);
             loadedVector = vector;
             IsLoaded = true;
             vectorImage = vector;
