@@ -156,7 +156,10 @@ public class MouseScrollManipulator : MouseManipulator
         var horizontalAxisMove = -evt.delta.x * ScrollSpeedFactor;
         var verticalAxisMove = -evt.delta.y * ScrollSpeedFactor;
 
-        if (higherScrollView == null)
+        if (higherScrollView == null ||
+            !(ScrollViewMap.ContainsKey(higherScrollView) &&
+              higherScrollView.mode == ScrollViewMode.Vertical &&
+              scrollView.mode != ScrollViewMode.Vertical))
         {
             switch (scrollView.mode)
             {
