@@ -60,6 +60,12 @@ public static class ScrollViewExtensions
             await Awaitable.NextFrameAsync();
         }
         
+        if (float.IsNaN(item.FocusingElement.layout.width) || float.IsNaN(item.FocusingElement.layout.height))
+        {
+            item.FocusingElement.RemoveFromClassList(NavigateCenterClassName);
+            return;
+        }
+
         Vector2 startOffset = me.scrollOffset;
         Vector2 scrollDelta = me.FindDeltaPositionWithMargin(item.FocusingElement, Vector2.zero, Vector2.zero);
         Vector2 targetOffset = startOffset + scrollDelta;
