@@ -338,6 +338,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                 return;
             }
             
+            attributes.Clear();
+            attributes.SetDisplay(true);
             AddAttribute(new RegisteredUsers(data.MembersWithLockedItemsCount).GetFormattedValue(), "Images/Vector/icon-user-check");
             
             // In preparation the tile shows locked against total routes, for example "3/10". After
