@@ -92,9 +92,9 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
 
         private void SetActionButton(Button button, RemoteAppAction action, bool isDualAction = false)
         {
-            // Dereferences action and ActionTitle with no null check, so the primary action must
+            // Dereferences action with no null check, so the primary action must
             // exist whenever the layout has a button.
-            button.text = action.ActionTitle.ToUpper();
+            button.text = action.ActionTitle?.ToUpper() ?? string.Empty;
 
             if (action.ActionType == RemoteAppActionType.Button)
             {
