@@ -91,6 +91,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements
         {
             Value = (float) maxValue.TotalSeconds;
             MaxValue = (float) maxValue.TotalSeconds;
+            lastUpdate = Clock.Now;
+            scheduledUpdate.Resume();
             // Analytics fire before the caller's action, and only when a name was given.
             TimeoutAction = () =>
             {
