@@ -194,10 +194,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils
 
     private void OnPointerCancelInternal(PointerCancelEvent e)
     {
-      if (isManipulating)
-        return;
       if (e.pointerId != capturedPointerId)
         return;
+      if (isManipulating)
+        LetGoOfTracking();
 
       if (OnLeave != null)
       {
