@@ -27,10 +27,13 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils
 
     protected override void UnregisterCallbacksFromTarget()
     {
-      // Only the panel callbacks are removed here; the PointMove subscription stays until a detach
-      // event.
+      // The panel callbacks are removed here; if still on a panel, the PointMove subscription is
+      // dropped now as well.
       target.UnregisterCallback<AttachToPanelEvent>(OnAttachToPanelEventInternal);
       target.UnregisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEventInternal);
+
+      if (target.panel != null)
+        OnDetachFromPanelEventInternal(null);
     }
 
     private void OnAttachToPanelEventInternal(AttachToPanelEvent a)
