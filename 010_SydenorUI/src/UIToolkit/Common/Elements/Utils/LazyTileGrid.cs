@@ -317,9 +317,11 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils {
             (data[firstIndex], data[secondIndex]) = (data[secondIndex], data[firstIndex]);
             (items[firstIndex], items[secondIndex]) = (items[secondIndex], items[firstIndex]);
             (sparseLoadedTiles[firstIndex], sparseLoadedTiles[secondIndex]) = (sparseLoadedTiles[secondIndex], sparseLoadedTiles[firstIndex]);
-            // Moving the later element before the earlier one in the hierarchy swaps their flow
-            // positions. This only works because firstIndex is less than secondIndex.
+            // Moving the later element before the earlier one, then the earlier one after the
+            // element now preceding its new slot, swaps their flow positions. This relies on
+            // firstIndex being less than secondIndex.
             second.PlaceBehind(first);
+            first.PlaceInFront(items[secondIndex - 1]);
             
             // Animate back
             AnimateTransformToZero(first);
