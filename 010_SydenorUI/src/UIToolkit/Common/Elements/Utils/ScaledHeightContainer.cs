@@ -37,8 +37,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils
 
         /// <summary>
         /// Scales the single child down to fit: a height of 150 with a target of 300 gives scale
-        /// 0.5. It is never scaled up, and a scale set earlier stays once the height reaches the
-        /// target.
+        /// 0.5. It is never scaled up, and the child returns to full size once the height reaches
+        /// the target.
         /// </summary>
         private void UpdateSize(GeometryChangedEvent _ = null)
         {
@@ -56,6 +56,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils
             {
                 var scaler = resolvedStyle.height / TargetHeight;
                 child.style.scale = new StyleScale(Vector2.one * scaler);
+            }
+            else
+            {
+                child.style.scale = StyleKeyword.Null;
             }
         }
     }
