@@ -62,7 +62,9 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Utils
         /// <summary>
         /// Runs every frame while attached, so the height keeps following the content.
         /// </summary>
-        private void AttachToPanel(AttachToPanelEvent evt) => schedule.Execute(AnimateHeight).Every(0);
+        private void AttachToPanel(AttachToPanelEvent evt) => animation ??= schedule.Execute(AnimateHeight).Every(0);
+
+        private IVisualElementScheduledItem animation;
 
         private void AnimateHeight()
         {
