@@ -177,6 +177,8 @@ namespace Sydenor.UI.UIToolkit.Common.Graph
         /// </summary>
         public static void DrawSpacedRouteMesh(MeshGenerationContext mgc, List<RouteDrawData> samples, float spacingBetweenSamples, float meshTopOpacity = MeshTopOpacity)
         {
+            if (samples.Count < 2) return;
+
             Rect mgContentRect = mgc.visualElement.contentRect;
 
             int count = samples.Count;
