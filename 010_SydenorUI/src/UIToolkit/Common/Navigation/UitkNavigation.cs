@@ -207,7 +207,7 @@ namespace Sydenor.UI.UIToolkit.Common.Navigation
 
         public void TearDown() {
             activeNavigationSwitched -= OnNavigationSwitch;
-            root.UnregisterCallback<NavigationMoveEvent>(OnNavigationMove);
+            root?.UnregisterCallback<NavigationMoveEvent>(OnNavigationMove);
             root = null;
             Highlight.Visible = false;
             Highlight.Target = null;
