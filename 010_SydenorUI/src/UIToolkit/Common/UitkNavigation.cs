@@ -126,6 +126,7 @@ namespace Sydenor.UI.UIToolkit.Common
             InputController.Instance.Click -= HideNavigation;
             InputController.Instance.Scroll -= HideNavigation;
             InputController.Instance.NavigationTrigger -= ShowNavigation;
+            InputController.Instance.Cancel -= OnCancel;
         }
 
         public void FocusDefault( )
