@@ -203,6 +203,11 @@ namespace Sydenor.UI.UIToolkit.Dashboard
 
             if (TryUpdateCurrentContainers(combinatoryContainer.Containers))
             {
+                if (!content.GetDisplay())
+                {
+                    ShowContent();
+                }
+
                 return;
             }
 
