@@ -240,6 +240,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                 // first load switches to the error view.
                 if (!reload)
                 {
+                    await Awaitable.MainThreadAsync();
                     ShowError();
                 }
             }
