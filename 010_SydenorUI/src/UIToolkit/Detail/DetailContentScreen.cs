@@ -142,6 +142,8 @@ namespace Sydenor.UI.UIToolkit.Detail
             {
                 // if it is a repeated request and the containers are equal (based on category - ignoring input parameters from filters),
                 // then just update the existing containers.
+                if (!content.GetDisplay())
+                    ShowContent();
                 return;
             }
 
