@@ -58,6 +58,7 @@ public class GlobalChallengeProgress : DetailContainerScript
         progressText.text = Units.FormatDistance(progress.CurrentMeters, UnitSystem);
         progressFill.style.width = Length.Percent(progressValue * 100);
         progressPointer.style.left = Length.Percent(progressValue * 100);
+        PositionProgressLabel();
 
         // Cleared first so repeated loads do not stack duplicate badges.
         stageImages.Clear();
