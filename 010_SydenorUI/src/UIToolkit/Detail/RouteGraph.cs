@@ -115,6 +115,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             segmentFlags.Clear();
             climbFlags.ForEach(x => x.RemoveFromHierarchy());
             climbFlags.Clear();
+            highlightClimbIndex = -1;
             
             // Cancels a pending detailed-geometry load so a late result cannot replace the new
             // route's data.
@@ -206,14 +207,14 @@ namespace Sydenor.UI.UIToolkit.Detail
                 return;
 
             // A new token source is created per load. Set cancels the one stored here.
-            enhancedGeometryCts = new CancellationTokenSource();
+            var cts = enhancedGeometryCts = new CancellationTokenSource();
 
             await Awaitable.BackgroundThreadAsync();
 
             // The fetch runs on a background thread. The result is applied only after returning to
             // the main thread, because UI Toolkit elements must be changed there.
             var videoPointsData = await IoC.Get<IRouteManager>()
-                ?.FetchRouteGeometryVideoPointsAsync(routeId, geometryJsonUrl, enhancedGeometryCts.Token);
+                ?.FetchRouteGeometryVideoPointsAsync(routeId, geometryJsonUrl, cts.Token);
             var detailedGeometry = videoPointsData.Geometry;
 
             await Awaitable.MainThreadAsync();
@@ -221,7 +222,7 @@ namespace Sydenor.UI.UIToolkit.Detail
             // The result is dropped when it is empty, when the element is detached, or when a
             // newer Set cancelled this load.
             if (detailedGeometry == null || detailedGeometry.Length == 0 ||
-                IsDetached || enhancedGeometryCts.IsCancellationRequested)
+                IsDetached || cts.IsCancellationRequested)
                 return;
 
             geometry = detailedGeometry;
