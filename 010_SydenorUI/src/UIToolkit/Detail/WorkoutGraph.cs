@@ -125,9 +125,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 
 
 			// The peak is at least 100 W and never below the FTP, so the FTP marker stays inside
-			// the graph. Max throws on an empty sequence, so an empty segment list fails here
-			// before drawing.
-			var workoutPeak = Mathf.Max(100, userFtp, segments.Max(x => x.MaxVisualValueInWatts(userFtp, userWeight)));
+			// the graph. An empty segment list contributes a peak of zero.
+			var workoutPeak = Mathf.Max(100, userFtp, segments.Select(x => x.MaxVisualValueInWatts(userFtp, userWeight)).DefaultIfEmpty().Max());
 			graphRange = new Vector2(workout.Duration, workoutPeak);
 
 			horizontalRuler.Duration = workout.Duration;
