@@ -228,6 +228,7 @@ namespace Sydenor.UI.UIToolkit.Device
 			{
 				trainerHelper.Name = null;
 				trainerHelper.ResistanceLevel = null;
+				trainerHelper.ClassicTrainerParameters = null;
 			}
 
 			var buttons = brandList.ChildrenList();
@@ -242,6 +243,7 @@ namespace Sydenor.UI.UIToolkit.Device
 					b.userData is string bb && bb == name)));
 
 			PopulateTrainers(name);
+			CheckSelection();
 		}
 
 		private void PopulateTrainers(string brand)
