@@ -258,15 +258,14 @@ namespace Sydenor.UI.UIToolkit.Device
         }
 
         /// <summary>
-        /// Called on every timer tick, so the chosen target is reasserted at that rate. It uses
-        /// ResistanceController without a null check, so it relies on a bike device set still being
-        /// present.
+        /// Called on every timer tick, so the chosen target is reasserted at that rate. Nothing is
+        /// sent while no bike device set is present.
         /// </summary>
         private void UpdateResistance()
         {
             if (powerMode)
             {
-                ResistanceController.SetTargetPower(targetPower);
+                ResistanceController?.SetTargetPower(targetPower);
                 return;
             }
 
@@ -276,7 +275,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
             // Resistance comes from the rider physics, built from the user's weight and the
             // default road bike.
-            ResistanceController.SetTargetSlope(physicalModel, targetSlope, 0, 1);
+            ResistanceController?.SetTargetSlope(physicalModel, targetSlope, 0, 1);
         }
 
         private void UpdateWirelessIndicators()
