@@ -435,6 +435,7 @@ namespace Sydenor.UI.UIToolkit.Device
         {
             // A connect or disconnect can change both which style list applies and whether the
             // warning shows, so both rows are refreshed.
+            if (styleButton == null) return;
             RefreshAvailability();
             RefreshStyleButton();
         }
