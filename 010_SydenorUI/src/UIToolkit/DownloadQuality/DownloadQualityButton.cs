@@ -18,7 +18,7 @@ namespace Sydenor.UI.UIToolkit.DownloadQuality
 
         /// <summary>
         /// Maps a video height in pixels to its quality name; a height missing from this table
-        /// makes Set throw KeyNotFoundException.
+        /// leaves the quality label empty in Set.
         /// </summary>
         private readonly IReadOnlyDictionary<int, string> resolutionToQuality = new Dictionary<int, string>
         {
@@ -38,9 +38,9 @@ namespace Sydenor.UI.UIToolkit.DownloadQuality
 
         public void Set(double videoSizeBytes, int videoQuality, Action onButtonClicked)
         {
-            // Throws for any videoQuality not keyed in resolutionToQuality, so only 540, 720, 1080
-            // and 1440 can be shown.
-            qualityLabel.text = resolutionToQuality[videoQuality];
+            // Any videoQuality not keyed in resolutionToQuality gets an empty quality name; only 540,
+            // 720, 1080 and 1440 have one.
+            qualityLabel.text = resolutionToQuality.TryGetValue(videoQuality, out var quality) ? quality : string.Empty;
             sizeLabel.text = ConvertSize(videoSizeBytes);
             resolutionLabel.text = videoQuality + "p";
             downloadButton.Clicked(onButtonClicked);
