@@ -395,6 +395,8 @@ namespace Sydenor.UI.UIToolkit.Friends
                 if (this == null)
                     return;
 
+                ct.ThrowIfCancellationRequested();
+
                 SetData(friend, routeOverview, eventDetail);
             }
             catch (OperationCanceledException)
