@@ -69,11 +69,10 @@ namespace Sydenor.UI.UIToolkit.Ftp
         private IntegerFieldContainer birthYearValueFieldContainer;
         private Label birthYearValueErrorLabel;
         /// <summary>
-        /// The fallback birth year when no athlete info is loaded. It is the lowest value the birth
-        /// year check accepts.
+        /// The fallback birth year when no athlete info is loaded.
         /// </summary>
-        private int birthYearValue = MinBirthYear;
-        private const int MinBirthYear = 2000;
+        private int birthYearValue = 2000;
+        private const int MinBirthYear = 1900;
 
         private Button powerAndHeartZoneSettigsButton;
 
@@ -252,7 +251,7 @@ namespace Sydenor.UI.UIToolkit.Ftp
             birthYearSection.SetDisplay(categoryOfAthleteSelectionEnabled);
             birthYearValueFieldContainer.OnChanged = val =>
             {
-                // maxBirthYear is inclusive. If the current year were 2025, entries from 2000 to
+                // maxBirthYear is inclusive. If the current year were 2025, entries from 1900 to
                 // 2025 would pass.
                 if (val is not null && val >= MinBirthYear && val <= maxBirthYear)
                 {
