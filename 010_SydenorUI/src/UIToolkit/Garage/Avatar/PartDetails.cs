@@ -192,31 +192,30 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             }
 
             // Looks up the part currently equipped in the same category; with none equipped the
-            // panel is left unchanged.
+            // part is compared against an empty slot.
             var partId = setup.Parts.FirstOrDefault(p => p.Category == part.Category)?.Id;
-            if (string.IsNullOrEmpty(partId))
+            AvatarPartItem currentPart = null;
+            if (!string.IsNullOrEmpty(partId))
             {
-                return;
-            }
+                // The view may be detached while awaiting, so the detached check is repeated before
+                // any element is touched.
+                currentPart = await userAvatarManager.GetAvatarPartItemById(partId);
+                if (IsDetached)
+                {
+                    return;
+                }
 
-            // The view may be detached while awaiting, so the detached check is repeated before
-            // any element is touched.
-            var currentPart = await userAvatarManager.GetAvatarPartItemById(partId);
-            if (IsDetached)
-            {
-                return;
-            }
-
-            if (currentPart == null)
-            {
-                return;
+                if (currentPart == null)
+                {
+                    return;
+                }
             }
 
             title.text = part.Title.ToUpper();
             description.text = part.Description;
             // Equip is shown only for an owned part that differs from the equipped one;
             // ColorChanged can later show it for a colour change.
-            equipButton.SetDisplay(currentPart.Id != part.Id && part.Owned);
+            equipButton.SetDisplay(currentPart?.Id != part.Id && part.Owned);
             // Fire-and-forget: the physical properties fill in independently of the rest of this
             // method.
             SetPhysicalProperties(part, currentPart).AsyncCall();
@@ -278,14 +277,14 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             // from the previous part.
             physicalProperties.SetDisplay(false);
             if (!part.HasPhysicalProperties
-                || !equippedPart.HasPhysicalProperties)
+                || (equippedPart != null && !equippedPart.HasPhysicalProperties))
             {
                 return;
             }
 
-            comparedTo.text = I18n.Get("GarageComparedToLabel", equippedPart.Title);
-            // The comparison caption is hidden when the shown part is the equipped one.
-            comparedTo.SetDisplay(equippedPart.Id != part.Id);
+            comparedTo.text = I18n.Get("GarageComparedToLabel", equippedPart?.Title);
+            // The comparison caption is hidden when the shown part is the equipped one or none is equipped.
+            comparedTo.SetDisplay(equippedPart != null && equippedPart.Id != part.Id);
 
             SetValueLabel(aero.Query<VisualElement>(null, "physicalPropertyDot").ToList(), aeroValue, part.AeroRank, equippedPart?.AeroRank ?? 0);
             SetValueLabel(weight.Query<VisualElement>(null, "physicalPropertyDot").ToList(), weightValue, part.WeightRank, equippedPart?.WeightRank ?? 0);
