@@ -49,6 +49,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 		private AvatarGaragePresetData otherGenderPreset;
 
 		private bool avatarLoaded;
+		private bool saving;
 		
 		protected override void Awake()
 		{
@@ -107,6 +108,12 @@ namespace Sydenor.UI.UIToolkit.Garage
 		{
 			// The shared model view is destroyed before saving starts, so the preview is gone even
 			// while the save is still running.
+			if (saving)
+			{
+				return;
+			}
+
+			saving = true;
 			RenderedRiderModelView.DestroySharedInstanceImmediate();
 			SaveAndClose().AsyncCall();
 		}
@@ -123,7 +130,15 @@ namespace Sydenor.UI.UIToolkit.Garage
 			maleAvatar.SetDisplay(false);
 			femaleAvatar.SetDisplay(false);
 			
-			await Save();
+			// A failed save lets a later Close try again.
+			try
+			{
+				await Save();
+			}
+			finally
+			{
+				saving = false;
+			}
 			base.Close();
 			Screens.NavigateTo(new BasicScreenAddress(ScreenType.GarageMain));
 		}
@@ -132,7 +147,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 		{
 			// Nothing is saved when both the gender and the skin colour match what was loaded, so
 			// closing without changes makes no backend calls.
-			if (selectedGender == originalGender.Code && selectedColor == originalColor)
+			if (!avatarLoaded || (selectedGender == originalGender.Code && selectedColor == originalColor))
 			{
 				return;
 			}
@@ -140,7 +155,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			var genderChanged = selectedGender != originalGender.Code;
 
 			// Prefer the user's own garage preset for the other gender; fall back to that gender's
-			// default preset only when no custom presets exist.
+			// default preset only when no custom preset exists for that gender.
 			if (genderChanged)
 			{
 				if (otherGenderPreset != null)
@@ -222,13 +237,6 @@ namespace Sydenor.UI.UIToolkit.Garage
 		{
 			selectedColor = color.ToUnityColorString();
 
-			// Returning to the original colour does not repaint the preview, so the view keeps the
-			// last colour that differed from it.
-			if (selectedColor == originalColor)
-			{
-				return;
-			}
-
 			// The slider can fire before LoadAvatar finishes; the view is only painted once an
 			// avatar is loaded.
 			if (!avatarLoaded)
@@ -266,9 +274,9 @@ namespace Sydenor.UI.UIToolkit.Garage
 
 			var genderPresets = await avatarInfoManager.GetCustomUserAvatarPresetsAsync();
 
-			// With no custom presets, otherGenderPreset stays null, and Save then uses the default
-			// preset for the new gender.
-			if (genderPresets.IsNullOrEmpty())
+			// With no custom preset for the other gender, otherGenderPreset stays null, and Save
+			// then uses the default preset for the new gender.
+			if (genderPresets.IsNullOrEmpty() || !genderPresets.Any(p => p.Gender == (maleSelected ? "female" : "male")))
 			{
 				var preset = await userAvatarManager.GetDefaultPresetForGender(maleSelected ? "female" : "male");
 				otherGenderSetup = new UserAvatarSetupBuilder()
@@ -277,8 +285,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 			}
 			else
 			{
-				// Custom presets must include one for the other gender, otherwise First throws and
-				// loading stops before the avatar is shown.
+				// Custom presets here include one for the other gender, so First finds it.
 				otherGenderPreset = genderPresets.First(p => p.Gender == (maleSelected ? "female" : "male"));
 				otherGenderSetup = new UserAvatarSetupBuilder()
 					.WithGaragePreset(otherGenderPreset)
