@@ -97,20 +97,32 @@ namespace Sydenor.UI.UIToolkit.Garage
             this.equipButton.Clicked(() => this.EquipPresetAsync(this.currentlySelectedPresetId).AsyncCall());
 
             // The spinner stays up until SetupPresets finishes building the tiles and the first
-            // preview.
+            // preview, or fails.
             this.ToggleLoading(true);
             
             try
             {
-                // SetupPresets is not awaited, so this catch only sees exceptions thrown before
-                // its first await; later failures stay in the returned task and the spinner never
-                // hides.
-                this.SetupPresets();
+                // SetupPresets is not awaited here; the wrapper logs its failures and hides the
+                // spinner, so this catch only sees exceptions from starting it.
+                this.SetupPresetsLoggedAsync().AsyncCall();
             }
             catch (Exception e)
             {
                 Log.Error(e, "Error loading presets, cause; {Message}", e.Message);
                 throw;
+            }
+        }
+
+        private async Task SetupPresetsLoggedAsync()
+        {
+            try
+            {
+                await this.SetupPresets();
+            }
+            catch (Exception e)
+            {
+                Log.Error(e, "Error loading presets, cause; {Message}", e.Message);
+                this.ToggleLoading(false);
             }
         }
 
