@@ -94,7 +94,9 @@ namespace Sydenor.UI.UIToolkit.ProgressReport
             // Fits n items with n-1 gaps: n*72 + (n-1)*8 <= maxWidth, so (maxWidth+8)/80. Example:
             // 400 wide gives floor(408/80) = 5. At least one slot is kept even when the width is
             // tiny.
-            int maxVisibleItems = Mathf.Max(1, Mathf.FloorToInt((maxWidth + ItemSpacing) / (ItemWidth + ItemSpacing)));
+            int maxVisibleItems = float.IsPositiveInfinity(maxWidth)
+                ? int.MaxValue
+                : Mathf.Max(1, Mathf.FloorToInt((maxWidth + ItemSpacing) / (ItemWidth + ItemSpacing)));
             int totalCount = shownItems.Count;
             // When items overflow, one slot is given up for the "+N" label, so 5 slots with 7
             // items show 4 and "+3". Before SetMaxWidth is called, maxWidth is infinite and every
