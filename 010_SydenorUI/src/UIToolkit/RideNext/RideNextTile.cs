@@ -200,9 +200,10 @@ namespace Sydenor.UI.UIToolkit.RideNext {
             // The bar runs one frame ahead of the counter. For example, counter 15 with delta 0.02
             // gives a scale of about 0.5007.
             progressBar.style.scale = new Vector2(1 - (pedallingCounter - delta) / InitialCounterCount, 1);
-            // The counter clamps at 0, so once it reaches 0 this fires again on every later frame
-            // while the tile stays Active.
+            // Once the counter reaches 0 this fires a single time and the checker stops running
+            // down.
             if (pedallingCounter <= 0) {
+                pedallingCheckerState = PedallingCheckerState.Cancelled;
                 Clicked?.Invoke(RideNextAnalyticsActionType.AcceptViaPedalling);
             }
         }
