@@ -308,7 +308,12 @@ namespace Sydenor.UI.UIToolkit.Search.EventSearch
             // label are already refreshed. The results container keeps its previous display state
             // because nothing below runs.
             if (searchResults == null || searchResults.Count == 0)
+            {
+                ReScan();
+                if (toFocusButton != null)
+                    Focus(toFocusButton.ButtonElement);
                 return;
+            }
 
             // Authors already in the filter appear in the selected row, so they are left out of
             // the results to avoid showing the same user twice.
