@@ -38,7 +38,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
         private IRouteManager routeManager;
         /// <summary>
         /// A non-null source marks a load as in flight. Both load methods set it back to null when
-        /// they finish.
+        /// they finish, unless a newer load has replaced it.
         /// </summary>
         private CancellationTokenSource cts = new();
 
@@ -187,7 +187,8 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             finally
             {
                 // Clears the in-flight marker, including after cancellation or an error.
-                cts = null;
+                if (cts != null && cts.Token == ct)
+                    cts = null;
             }
         }
 
@@ -230,7 +231,8 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             }
             finally
             {
-                cts = null;
+                if (cts != null && cts.Token == ct)
+                    cts = null;
             }
         }
 
