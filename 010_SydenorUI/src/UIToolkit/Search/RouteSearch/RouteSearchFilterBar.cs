@@ -65,10 +65,12 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             // The flag is OR-ed in, so a later call with false never clears it; only UpdateState
             // resets it when nothing would show.
             showOnlyCheckedTags |= showOnlyChecked;
+            separators.Clear();
+            filterButtonGroups.Clear();
             Populate(data);
 
-            // The callbacks are set after Populate, so Init also rewires the groups that earlier
-            // Init calls added, since the list is not cleared here.
+            // The callbacks are set after Populate, so every group that Populate just added gets
+            // wired.
             foreach (var b in filterButtonGroups)
             {
                 b.ButtonChecked = ButtonStateChanged;
