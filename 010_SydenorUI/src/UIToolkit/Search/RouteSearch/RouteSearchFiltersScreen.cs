@@ -460,6 +460,8 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             {
                 // all matched tags
                 tagCategory.Tags.ForEach(x => x.Selected = selectedTags.Contains(x.Slug));
+                tagCategory.Tags.ForEach(x => x.SetDisplay(true));
+                tagCategory.ExpandButton.SetDisplay(false);
 
                 // Categories with five or fewer tags never overflow, so they skip the hiding
                 // logic.
