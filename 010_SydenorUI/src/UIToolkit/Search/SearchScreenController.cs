@@ -120,18 +120,18 @@ namespace Sydenor.UI.UIToolkit.Search
             searchProvider.SelectionId = selectionId;
             searchProvider.InitialAuthorFuid = initialAuthorFilterFuid;
             
-            // If the screen has already appeared, the new provider has to be initialised now,
-            // because OnAppear only calls Init on its first run.
-            if(initialized)
-                Init().AsyncCall();
+            // The new provider is not initialised yet, so Reload does nothing until Init has run
+            // for it. Every address change ends with an OnAppear (the screen is pushed or popped
+            // to), and that OnAppear runs Init.
+            initialized = false;
         }
 
         public override void OnAppear(bool pushed)
         {
             base.OnAppear(pushed);
             
-            // Only the first appearance initialises the screen. After that, a change of type goes
-            // through SetSearchType.
+            // Initialises the screen on the first appearance and after a change of type; any
+            // other appearance finds it initialised.
             if (initialized)
                 return;
             
@@ -304,6 +304,8 @@ namespace Sydenor.UI.UIToolkit.Search
                 {
                     Log.Error(ex, "Error during search load {ControllerType}", provider.GetType().Name);
 
+                    await Awaitable.MainThreadAsync();
+
                     StateChanged?.Invoke(ContentState.Error, new Results());
                 }
             }
@@ -311,7 +313,8 @@ namespace Sydenor.UI.UIToolkit.Search
             {
                 // Clearing cts here is what lets TryLoadMore run again. It also means a Reload
                 // after this point has no earlier token left to cancel.
-                cts = null;
+                if (cts != null && cts.Token == ct)
+                    cts = null;
             }
         }
         
@@ -354,7 +357,8 @@ namespace Sydenor.UI.UIToolkit.Search
             }
             finally
             {
-                cts = null;
+                if (cts != null && cts.Token == ct)
+                    cts = null;
             }
         }
     }
