@@ -135,7 +135,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             }
             finally
             {
-                cts = null;
+                if (!ct.IsCancellationRequested) cts = null;
             }
         }
 
@@ -183,7 +183,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             }
             finally
             {
-                cts = null;
+                if (!ct.IsCancellationRequested) cts = null;
             }
         }
     }
