@@ -137,6 +137,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             }
             catch (Exception exc)
             {
+                await Awaitable.MainThreadAsync();
                 Log.Error("Error during community search load: " + exc.Message);
                 if (screen != null)
                 {
@@ -146,7 +147,10 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             finally
             {
                 // Clearing cts marks that no load is running, which lets TryLoadMore proceed.
-                cts = null;
+                if (!ct.IsCancellationRequested)
+                {
+                    cts = null;
+                }
             }
         }
 
@@ -188,6 +192,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             }
             catch (Exception exc)
             {
+                await Awaitable.MainThreadAsync();
                 Log.Error("Error during community search load more: " + exc.Message);
                 if (screen != null)
                 {
@@ -196,7 +201,10 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             }
             finally
             {
-                cts = null;
+                if (!ct.IsCancellationRequested)
+                {
+                    cts = null;
+                }
             }
         }
     }
