@@ -146,7 +146,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             }
             finally
             {
-                cts = null;
+                if (cts != null && cts.Token == ct) cts = null;
             }
         }
 
@@ -179,7 +179,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             }
             finally
             {
-                cts = null;
+                if (cts != null && cts.Token == ct) cts = null;
             }
         }
 
