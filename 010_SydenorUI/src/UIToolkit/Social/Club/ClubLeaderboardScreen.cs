@@ -211,6 +211,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
             catch (Exception e)
             {
                 Log.Error(e, "Failed to load club leaderboard data for club {ClubId}", clubId);
+                await Awaitable.MainThreadAsync();
                 // Only an initial load swaps the view to the error state; a failed re-sort or
                 // container refresh keeps the previous content on screen.
                 if (!reload)
