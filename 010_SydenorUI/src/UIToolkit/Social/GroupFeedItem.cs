@@ -358,6 +358,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 loadCommentCts?.Cancel();
                 loadCommentCts?.Dispose();
                 loadCommentCts = new CancellationTokenSource();
+                var loadToken = loadCommentCts.Token;
                 
                 GroupFeedCommentsData data;
                 // Once a page has been received, its Next cursor continues the listing. With no
@@ -379,7 +380,7 @@ namespace Sydenor.UI.UIToolkit.Social
                 
                 // After coming back to the main thread, the result is dropped if a newer load has
                 // cancelled this one in the meantime.
-                if (loadCommentCts.Token.IsCancellationRequested)
+                if (loadToken.IsCancellationRequested)
                 {
                     return;
                 }
@@ -388,11 +389,13 @@ namespace Sydenor.UI.UIToolkit.Social
             }
             catch (OperationCanceledException)
             {
+                await Awaitable.MainThreadAsync();
                 loadingSpinner.SetDisplay(false);
             }
             catch (Exception e)
             {
                 Log.Error(e, "Failed to load club feed data for club {ClubId}", groupFeedItemData.GroupId);
+                await Awaitable.MainThreadAsync();
                 ShowErrorToastMessage("SocialFeedLoadCommentsError");
                 loadingSpinner.SetDisplay(false);
             }
@@ -477,6 +480,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
                 // A larger page is used while searching, so a deep comment needs fewer round
                 // trips.
+                var previousPage = groupFeedCommentsData;
                 await LoadMoreComments(LoadMoreCommentsLimitForSearching);
                 result = FindCommentWithId(commentId);
                 if (result != null)
@@ -485,8 +489,8 @@ namespace Sydenor.UI.UIToolkit.Social
                 }
 
                 // The loop stops when the last page has been reached, even if the comment was not
-                // found. This prevents endless reloading.
-                if (groupFeedCommentsData?.Cursors?.Next == null)
+                // found, or when a load brought no new page. This prevents endless reloading.
+                if (groupFeedCommentsData?.Cursors?.Next == null || ReferenceEquals(previousPage, groupFeedCommentsData))
                     break;
             }
 
@@ -566,6 +570,7 @@ namespace Sydenor.UI.UIToolkit.Social
             catch (Exception e)
             {
                 Log.Error(e, "Failed to create comment feed for club {ClubId}", groupFeedItemData.GroupId);
+                await Awaitable.MainThreadAsync();
                 ShowErrorToastMessage("SocialFeedCreateCommentError");
             }
         }
@@ -619,6 +624,7 @@ namespace Sydenor.UI.UIToolkit.Social
             catch (Exception e)
             {
                 Log.Error(e, "Failed to pin club feed data for club {ClubId}", groupFeedItemData.GroupId);
+                await Awaitable.MainThreadAsync();
                 ShowErrorToastMessage("SocialFeedPinPostError");
             }
         }
