@@ -62,6 +62,12 @@ namespace Sydenor.UI.UIToolkit.Training.Common
             }
 
             zoneCounts = new int[zones.Count];
+            if (zones.Count == 0)
+            {
+                zoneDistribution = Array.Empty<float>();
+                return;
+            }
+
             if (zoneDistribution is null || zoneDistribution.Length != zones.Count)
             {
                 zoneDistribution = new float[zones.Count];
@@ -71,7 +77,7 @@ namespace Sydenor.UI.UIToolkit.Training.Common
                 zoneDistribution[0] = 1f;
             }
 
-            // Needs at least one zone. With an empty zone list, zones[0] throws here.
+            // Needs at least one zone; the empty case has already returned above.
             zones[0].zoneView.Root.style.width = new Length(100, LengthUnit.Percent);
             // Zones after the first start hidden at zero width; UpdateZones shows them once they
             // hold a share or become current.
