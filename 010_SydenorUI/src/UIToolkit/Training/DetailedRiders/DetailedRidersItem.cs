@@ -299,11 +299,8 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
             var power = data.Power;
             // The labels are hidden here but the code goes on to format the NaN value into the
             // text below.
-            if (double.IsNaN(power))
-            {
-                powerValue.SetDisplay(false);
-                powerUnit.SetDisplay(false);
-            }
+            powerValue.SetDisplay(!double.IsNaN(power));
+            powerUnit.SetDisplay(!double.IsNaN(power));
 
             switch (data.PowerUnit)
             {
@@ -357,11 +354,8 @@ namespace Sydenor.UI.UIToolkit.Training.DetailedRiders
         private void UpdateSpeedValue(double speed)
         {
             // As with power, the labels are hidden but NaN is still formatted into the text.
-            if (double.IsNaN(speed))
-            {
-                speedValue.SetDisplay(false);
-                speedUnit.SetDisplay(false);
-            }
+            speedValue.SetDisplay(!double.IsNaN(speed));
+            speedUnit.SetDisplay(!double.IsNaN(speed));
 
             var parts = Units.FormatSpeedParts(speed, UnitSystem, 1).ToArray();
             speedValue.text = parts[0].ToUpper();
