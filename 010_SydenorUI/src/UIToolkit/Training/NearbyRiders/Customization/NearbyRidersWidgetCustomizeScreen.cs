@@ -113,6 +113,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders.Customization
             // Setup re-reads the stored unit, so the highlight and the preview follow the reset
             // value.
             Setup();
+            messenger.PublishOnUIThread(new OtherRidersPowerUnitChangedMessage(selectedUnit));
         }
 
         protected override void SetUpNavigation(INavigationSetup navigation)
