@@ -129,6 +129,7 @@ namespace Sydenor.UI.UIToolkit.Training.NearbyRiders
 			this.isRace = isRace;
 			this.eventFinishResultsProvider = eventFinishResultsProvider;
 			rideScreenVariant = variant;
+			riderItems.Clear();
 			list.Clear();
 			raceLine.SetDisplay(isRaceOrGr);
 			gapContainer.SetDisplay(false);
