@@ -208,6 +208,7 @@ namespace Sydenor.UI.UIToolkit.Training.Profile {
             // Creates one climb pin per climb per lap, in lap order. UpdateClimbPins relies on
             // this exact count and order to match pins back to climbs.
             int laps = LapCount;
+            routeClimbs.Clear();
             for (int i = 0; i < laps; i++) {
                 foreach (var climb in routeClimbData) {
                     var climbPin = climbPinAsset.CloneTree();
