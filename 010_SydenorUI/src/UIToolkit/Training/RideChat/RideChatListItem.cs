@@ -115,7 +115,13 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
             // Both the name and the message sit inside noparse tags, so user text is shown
             // literally and cannot inject rich-text tags or sprites. Only the icon and colour
             // values, which are fixed constants, are parsed as markup.
-            nameAndMessage.text = $"{userNameIcon}<b><color={userNameColor}><noparse>{resolvedUserName}</noparse></color></b> <color=#FFFFFF><noparse>{message}</noparse></color>";
+            nameAndMessage.text = $"{userNameIcon}<b><color={userNameColor}><noparse>{EscapeNoParse(resolvedUserName)}</noparse></color></b> <color=#FFFFFF><noparse>{EscapeNoParse(message)}</noparse></color>";
+        }
+
+        private static string EscapeNoParse(string text)
+        {
+            // A zero-width space after each '<' keeps user text from closing the noparse section.
+            return text?.Replace("<", "<\u200B");
         }
         
         private void OnClick()
