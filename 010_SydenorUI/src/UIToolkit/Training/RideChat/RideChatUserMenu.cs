@@ -85,9 +85,13 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
             muteButton.text = isMuted ? I18n.Get("RideChatUnMuteButton") : I18n.Get("RideChatMuteButton");
             muteButton.iconImage = Background.FromVectorImage(isMuted ? UnMuteIcon : MuteIcon);
             
-            // The profile fetch can finish after the menu was reopened for another author; see the
-            // Root.userData check below.
+            // The profile fetch can finish after the menu was reopened for another author; then
+            // AuthorId names that author and this late profile is dropped.
             var user = await userProfileManager.GetByUidAsync(authorId);
+            if (AuthorId != authorId)
+            {
+                return;
+            }
             userNameLabel.text = user.Username;
             avatarImage.Url = user.ProfileImageUrl;
 
@@ -106,7 +110,7 @@ namespace Sydenor.UI.UIToolkit.Training.RideChat
 
             // Root.userData is compared to the requested author; if the menu now belongs to
             // someone else, the club label is left untouched. Name, avatar and badge above are
-            // written before this check.
+            // guarded by the AuthorId check right after the await.
             if (!Equals(Root.userData, authorId))
             {
                 return;
