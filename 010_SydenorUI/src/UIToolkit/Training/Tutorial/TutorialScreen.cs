@@ -412,8 +412,8 @@ namespace Sydenor.UI.UIToolkit.Training.Tutorial
 
             messageRect.AddToClassList("fade");
             await Task.Delay(TimeSpan.FromSeconds(FadeDurationSec));
-            // Stops if something else has already hidden the box during the fade.
-            if (this == null || !messageRect.GetDisplay())
+            // Stops if something else has already hidden the box, or shown a new message, during the fade.
+            if (this == null || !messageRect.GetDisplay() || !messageRect.ClassListContains("fade"))
             {
                 return;
             }
