@@ -70,7 +70,13 @@ namespace Sydenor.UI.Common.Navigation
 
         public virtual Vector2 GetTargetUIPosition(UIRect screen)
         {
-            TargetUIItem().TryGetPositionInParent(screen, out Vector2 position);
+            UIRect targetUIItem = TargetUIItem();
+            if (targetUIItem == null)
+            {
+                return UIRect.InactivePosition;
+            }
+
+            targetUIItem.TryGetPositionInParent(screen, out Vector2 position);
 
             return position;
         }
