@@ -63,5 +63,29 @@ namespace Sydenor.Tests.Http
                 Assert.False(File.Exists(path));
             }
         }
+
+        /// <summary>
+        /// A video downloaded again over the file it left before replaces that file with the new data.
+        /// </summary>
+        [Fact]
+        public async Task LargeFileDownload_ReplacesAnExistingFile()
+        {
+            var payload = new byte[70_000];
+            new Random(5).NextBytes(payload);
+            server.Handler = async context =>
+            {
+                context.Response.ContentLength64 = payload.Length;
+                await context.Response.OutputStream.WriteAsync(payload, 0, payload.Length);
+            };
+
+            var path = Path.Combine(folder, "route.mp4");
+            File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+            var downloader = new DownloaderFactory(TestServer.CreateManager()).CreateLargeFileDownloader(new Uri(server.BaseUri, "route.mp4"), path);
+
+            var result = await downloader.DownloadAsync(QueueId.Videos);
+
+            Assert.True(result.Status == DownloaderResultStatus.Downloaded, result.ToString());
+            Assert.Equal(payload, File.ReadAllBytes(path));
+        }
     }
 }
