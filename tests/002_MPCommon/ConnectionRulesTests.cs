@@ -72,5 +72,23 @@ namespace Sydenor.Tests.Multiplayer
             Assert.Equal((ConnectionStateType.Disconnected, expected), (state.State, state.DisconnectedReason));
             Assert.Equal(expectedEndpoint, info.Endpoint);
         }
+
+        [Fact]
+        public void Rider_info_sent_directly_before_the_armed_timer_fires_is_not_followed_by_an_empty_send()
+        {
+            using var buffer = new RiderInfoSendingBuffer(System.TimeSpan.FromMilliseconds(500));
+            var sent = new List<RiderInfoMessage>();
+            buffer.SendRiderInfo += (_, e) => sent.Add(e.Message);
+            var first = new RiderInfoMessage();
+            var latest = new RiderInfoMessage();
+            var now = System.DateTime.UtcNow;
+
+            buffer.Send(first, sendTime: now);
+            buffer.Send(new RiderInfoMessage(), sendTime: now);
+            buffer.Send(latest, sendTime: now.AddSeconds(1));
+            System.Threading.Thread.Sleep(1000);
+
+            Assert.Equal(new[] { first, latest }, sent);
+        }
     }
 }
