@@ -93,9 +93,8 @@ namespace Sydenor.UI.Common.Content.Screens
 
         protected void ReloadContainers()
         {
-            // Reloads without the address token, so changing the address does not cancel this
-            // load.
-            controller.LoadData();
+            // Reloads with the address token, so changing the address cancels this load.
+            controller.LoadData(cancellationTokenSource.Token);
         }
         
         private void Set(IContentContainer container)
