@@ -61,6 +61,18 @@ namespace Sydenor.Tests.AR
             Assert.True(Vector3.Distance(direction, forward) < 1e-3f, $"forward {forward}");
         }
 
+        // A user route of version 2 may come without the main rider's path; it still loads and
+        // heads along the camera path.
+        [Fact]
+        public void UserRouteWithoutMainRiderPathLoads()
+        {
+            var route = new ARRoute(RouteData(Line(20, Vector3.forward)), 2);
+
+            var forward = route.GetTrajectoryOrientation(7.5f) * Vector3.forward;
+
+            Assert.True(Vector3.Distance(Vector3.forward, forward) < 1e-3f, $"forward {forward}");
+        }
+
         // A 50 m radius bend sampled every metre: positive curvature to the left, negative to the
         // right, about 1/50 in size (the smoothed neighbours pull the fitted circle in a little).
         [Theory]
