@@ -78,6 +78,26 @@ namespace Sydenor.Tests.SydenorUI.Common
         }
 
         [Fact]
+        public void AScreenDestroyedElsewhereLeavesTheStackAtTheNextPush()
+        {
+            var stack = rig.Stack;
+            var home = rig.Manager.InstantiateScreen<HomeScreen>();
+            var detail = rig.Manager.InstantiateScreen<DetailScreen>();
+            stack.Push(home);
+            stack.Push(detail);
+
+            UnityEngine.Object.Destroy(detail.gameObject);
+            UIRig.Frames();
+            var info = rig.Manager.InstantiateScreen<InfoOverlay>();
+            stack.Push(info);
+            stack.Pop(info);
+            UIRig.Frames();
+
+            Assert.Same(home, stack.TopScreen);
+            Assert.True(home.Active);
+        }
+
+        [Fact]
         public void AScreenWithNoPrefabIsNotDefined()
         {
             var error = Assert.Throws<ArgumentOutOfRangeException>(() => rig.Manager.InstantiateScreen<UitkScreen>());
