@@ -18,6 +18,7 @@ using Sydenor.Backend.GlobalChallenge.Content;
 using Sydenor.Backend.Route.Content;
 using Sydenor.Start;
 using Sydenor.UI;
+using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.Dashboard;
@@ -149,6 +150,48 @@ namespace Sydenor.Tests.SydenorUI.Detail
                 UIRig.Frames();
             }
             Assert.Contains("OFFICIAL ROUTES", Texts(shown));
+        }
+
+        [Fact]
+        public void TryAgainAfterAFailedRefreshShowsTheSameSectionsAgain()
+        {
+            var dashboard = new DashboardScreenAddress(DashboardScreenTab.HomeTab);
+            var lane = new SwimLaneContainer(dashboard, new List<IContentContainer> { Route(ContentDataContainerType.Tile, new RouteTileViewModelContractData { RouteId = 7, Name = "Col de Test" }) },
+                metaData: new ContentContainerMetaData(new CompositeContainerMetaData { Title = "Popular routes", PresentationStyle = PresentationStyle.Large }));
+            content[dashboard.Path] = new PageCompositeContentContainer(dashboard, new List<IContentContainer> { lane });
+            var route = new RouteDetailScreenAddress(7);
+            content[route.Path] = new PageCompositeContentContainer(route, new List<IContentContainer>
+                { Route(ContentDataContainerType.Header, new RouteHeaderViewModelContractData { RouteId = 7, Name = "Col de Test" }) });
+
+            foreach (var address in new IScreenAddress[] { dashboard, route })
+            {
+                var screen = Open(address);
+                var page = content[address.Path];
+                // A refresh in the background fails, then "try again" gets the same sections.
+                content[address.Path] = null;
+                ((IAddressableScreen)screen).RequestContainerUpdate();
+                var error = screen.RootVisualElement.Q(className: "dynamic-error-view");
+                FramesUntil(() => error.resolvedStyle.display != DisplayStyle.None);
+                Assert.NotEqual(DisplayStyle.None, error.resolvedStyle.display);
+                content[address.Path] = page;
+                using (var submit = NavigationSubmitEvent.GetPooled())
+                    error.Q<Button>().SendEvent(submit);
+                var shown = screen.RootVisualElement.Q(className: "dynamic-content");
+                FramesUntil(() => shown.resolvedStyle.display != DisplayStyle.None);
+
+                Assert.NotEqual(DisplayStyle.None, shown.resolvedStyle.display);
+                Assert.Equal(DisplayStyle.None, screen.RootVisualElement.Q(className: "dynamic-loading").resolvedStyle.display);
+            }
+        }
+
+        private static void FramesUntil(Func<bool> done)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < 3000)
+            {
+                System.Threading.Thread.Sleep(10);
+                UIRig.Frames();
+            }
         }
 
         [Fact]
