@@ -331,6 +331,7 @@ namespace Sydenor.UI.UIToolkit.Detail {
                 Log.Error(e, "Failed to load club detail data for club {ClubId}", clubId);
 
                 if (!reload) {
+                    await Awaitable.MainThreadAsync();
                     ShowError();
                 }
             }
