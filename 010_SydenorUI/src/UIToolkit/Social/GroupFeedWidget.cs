@@ -310,6 +310,7 @@ namespace Sydenor.UI.UIToolkit.Social
             catch (Exception e)
             {
                 Log.Error(e, "Failed to load club feed data for club {ClubId}", groupId);
+                await Awaitable.MainThreadAsync();
                 ShowError("SocialClubLoadFeedError");
                 loadingPostsContainer.SetDisplay(false);
                 ShowLoadMoreSpinner(false);
@@ -401,6 +402,7 @@ namespace Sydenor.UI.UIToolkit.Social
             catch (Exception e)
             {
                 Log.Error(e, "Failed to create club feed post for club {ClubId}", groupId);
+                await Awaitable.MainThreadAsync();
                 ShowError("SocialCreatePostError");
             }
         }
