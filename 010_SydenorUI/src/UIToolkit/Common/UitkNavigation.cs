@@ -113,7 +113,7 @@ namespace Sydenor.UI.UIToolkit.Common
         public void TearDown( )
         {
             activeNavigationSwitched -= OnNavigationSwitch;
-            root.UnregisterCallback<NavigationMoveEvent>(OnNavigationMove);
+            root?.UnregisterCallback<NavigationMoveEvent>(OnNavigationMove);
             root = null;
             Highlight.Visible = false;
             Highlight.Target = null;
