@@ -95,8 +95,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements {
         private void AttachToPanel(AttachToPanelEvent evt) {
             // Every(0) polls once per scheduler tick, so the rectangle follows targets that move
             // or animate.
-            schedule.Execute(Update).Every(0);
+            scheduledUpdate ??= schedule.Execute(Update).Every(0);
         }
+
+        private IVisualElementScheduledItem scheduledUpdate;
 
         private void Update() {
             if (target == null || !isVisible) {
