@@ -77,8 +77,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements
             
             // An interval of zero runs the update as often as the scheduler allows, usually every
             // frame.
-            schedule.Execute(PeriodicUpdate).Every(0);
+            periodicUpdate ??= schedule.Execute(PeriodicUpdate).Every(0);
         }
+
+        private IVisualElementScheduledItem periodicUpdate;
 
         private void PeriodicUpdate()
         {
