@@ -31,11 +31,12 @@ namespace Sydenor.UI.UIToolkit.Common.Elements {
             // avoids re-tessellating the element every frame.
             root.usageHints |= UsageHints.DynamicTransform;
             lastUpdateTime = GetTime();
-            // Each new attach adds another scheduled update; nothing shown removes the earlier one
-            // on detach.
-            root.schedule.Execute(PeriodicUpdate).Every(0);
+            // One scheduled update serves every attach; the scheduler skips it while detached.
+            periodicUpdate ??= root.schedule.Execute(PeriodicUpdate).Every(0);
             PeriodicUpdate();
         }
+
+        private IVisualElementScheduledItem periodicUpdate;
 
         private void PeriodicUpdate() {
             float deltaTime = GetTime() - lastUpdateTime;
