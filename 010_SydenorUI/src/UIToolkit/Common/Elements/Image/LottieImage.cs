@@ -158,8 +158,10 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Image
             // Frames are uploaded on the UI scheduler every tick rather than inside the render
             // callback, so at most one texture upload happens per tick and only the newest frame
             // is kept.
-            schedule.Execute(ApplyTexture).Every(0);
+            applyTexture ??= schedule.Execute(ApplyTexture).Every(0);
         }
+
+        private IVisualElementScheduledItem applyTexture;
 
         private void OnDetach(DetachFromPanelEvent evt)
         {
