@@ -134,7 +134,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 
             Address = address;
             isCurrentPresetSelected = garageScreenAddress.IsEditingCurrentAvatar;
-            SetCurrentPresetAsync(garageScreenAddress.Preset);
+            SetCurrentPresetAsync(garageScreenAddress.Preset).AsyncCall();
         }
 
         /// <summary>
