@@ -82,5 +82,31 @@ namespace Sydenor.Tests.SydenorUI.Garage
             await details.Set(aero, setup);
             Assert.Equal(DisplayStyle.None, buy.resolvedStyle.display);
         }
+
+        [Fact]
+        public async Task APartFromACategoryWithNothingEquippedIsShownAndBought()
+        {
+            var helmet = new AvatarPartItem
+            {
+                Id = "h2", Category = "helmet", Title = "Aero helmet", Price = 500,
+                AvailableColors = new AvatarColorsData { Colors = new List<string> { "#202020" } }
+            };
+            var wheels = new AvatarPartItem { Id = "w1", Category = "wheels", Title = "Basic wheels", Owned = true };
+            rig.Services[typeof(ICoinsManager)] = Fake.Of<ICoinsManager>(("GetBalance", _ => 900));
+            rig.Services[typeof(IUserAvatarManager)] = Fake.Of<IUserAvatarManager>(("GetAvatarPartItemById", _ => Task.FromResult(wheels)));
+            var screen = rig.Manager.InstantiateScreen<PartsScreen>();
+            rig.Stack.Push(screen);
+            UIRig.Frames();
+            var details = new PartDetails(screen.RootVisualElement.Q("Details"));
+            var setup = new UserAvatarSetup { Parts = new List<AvatarPart> { new AvatarPart { Id = "w1", Category = "wheels", Color = "#ffffff" } } };
+
+            await details.Set(wheels, setup);
+            await details.Set(helmet, setup);
+
+            Assert.Equal("AERO HELMET", screen.RootVisualElement.Q<Label>("Title").text);
+            Click(screen.RootVisualElement.Q<Button>("Buy"));
+            var confirmation = Assert.IsType<PurchaseConfirmationDialog>(screen.CurrentDialog);
+            Assert.Equal("Aero helmet", confirmation.Root.Q<Label>("PartName").text);
+        }
     }
 }
