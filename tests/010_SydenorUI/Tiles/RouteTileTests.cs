@@ -15,6 +15,16 @@ using Xunit;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.QuestLog.Model;
 using System.Collections.Generic;
+using PeldaRia.UI;
+using PeldaRia.UI.Analytics.Basic;
+using PeldaRia.Utils.Units;
+using SoldeTia.Bff.Model.Content.Response.GlobalChallenge;
+using Sydenor.Backend.GlobalChallenge.Content.Container;
+using Sydenor.Backend.GlobalChallenge.Model;
+using Sydenor.UI.Common.Buttons;
+using Sydenor.UI.GlobalChallenge;
+using Sydenor.UI.GlobalChallenge.Tiles;
+using Sydenor.UI.Sys.RemoteAnalytics;
 
 namespace Sydenor.Tests.SydenorUI.Tiles
 {
@@ -76,6 +86,31 @@ namespace Sydenor.Tests.SydenorUI.Tiles
             {
                 Object.DestroyImmediate(assets);
             }
+        }
+
+        // A recycled challenge tile that showed a finished challenge, set again with one the rider has not joined.
+        [Fact]
+        public void ARecycledChallengeTileJoinsTheNextChallenge()
+        {
+            using var rig = new UIRig();
+            rig.Services[typeof(IUiAnalyticsManager)] = Fake.Of<IUiAnalyticsManager>(("CreateInteractionDataCollector", _ => new InteractionAnalyticsEventDataCollector()));
+            int registrations = 0;
+            rig.Services[typeof(IGlobalChallengeRegistrationManager)] = Fake.Of<IGlobalChallengeRegistrationManager>(
+                ("RegisterForChallengeAsync", _ => { registrations++; return System.Threading.Tasks.Task.CompletedTask; }));
+            GlobalChallengeTileContainer Challenge(bool finished) => new GlobalChallengeTileContainer(null, new GlobalChallengeViewModel(
+                new GlobalChallengeTileViewModelContractData { ChallengeId = "gc-1", Finished = finished, Stages = new[] { new GlobalChallengeStageContractData {
+                    TargetMeters = 1000, VirtualRewards = new GlobalChallengeVirtualRewardsContractData { Parts = new List<GlobalChallengeRewardAvatarPartContractData>() },
+                    RealRewards = new List<GlobalChallengeRealRewardsContractData>() } } }));
+
+            var tile = UIRect.Create<GlobalChallengeTileView>();
+            tile.Set(Challenge(finished: true), UnitSystem.Metric);
+            tile.Set(Challenge(finished: false), UnitSystem.Metric);
+            UIRig.Frames();
+            var join = tile.GetComponentsInChildren<SimpleButton>().Single(button => button.name == "joinButton");
+            join.ButtonComponent.onClick.Invoke();
+
+            Assert.Equal(1, registrations);
+            Object.Destroy(tile.gameObject);
         }
     }
 }
