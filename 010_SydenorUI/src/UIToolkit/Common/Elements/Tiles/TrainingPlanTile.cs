@@ -57,7 +57,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // The title is shown upper-cased, whatever the data's case.
             titleLabel.text = data.Name.ToUpper();
             descriptionLabel.SetTextOrHide(data.Description);
-            image.Url = data.BackgroundImageUrl.OriginalString;
+            image.Url = data.BackgroundImageUrl?.OriginalString;
 
             // OnTileClickAction may be null. The tile still gets a click action and pointer
             // cursor, but clicking only fires analytics.
