@@ -16,6 +16,7 @@ using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.Backend.Utils;
 using Sydenor.Backend.Utils.DateTimeHelper;
+using Sydenor.UI.Training.PacePartnerRiders;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.RideSettings;
@@ -92,6 +93,20 @@ namespace Sydenor.Tests.SydenorUI.RideSettings
             Assert.Equal((id, (float)Math.Round(wkg + 0.2, 1)), settings.GetRemoteSettings().PacePartners.Single());
             row = Top.Q("PacingSection").Q("List").Children().Single();
             Assert.Equal(Units.FormatWkg(wkg + 0.2f), row.Q("Power").Q<Label>("Value").text);
+        }
+
+        // A rider whose stored list of pace partners is null (not yet written) still gets the partner added.
+        [Fact]
+        public void APacePartnerIsAddedWhenNoneAreStoredYet()
+        {
+            var settings = new UserSettingsManager(rig.User, new UserDao("1"), Fake.Of<IDataStoreManager>());
+            rig.Services[typeof(IUserSettingsManager)] = settings;
+            rig.Services[typeof(IUserProfileManager)] = Fake.Of<IUserProfileManager>(("GetUserAsync", _ => Task.FromResult<IUserProfile>(rig.User)));
+            settings.SaveRemoteSettings(s => { s.PacePartners = null; });
+
+            new PacePartnerManager(7, false).AddPacePartner();
+
+            Assert.Equal(0, settings.GetRemoteSettings().PacePartners.Single().Id);
         }
     }
 }
