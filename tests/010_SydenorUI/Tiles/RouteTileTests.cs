@@ -14,6 +14,7 @@ using UnityEngine.UIElements;
 using Xunit;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.QuestLog.Model;
+using Sydenor.Backend.TrainingPlan.Model;
 using System.Collections.Generic;
 using PeldaRia.UI;
 using PeldaRia.UI.Analytics.Basic;
@@ -111,6 +112,27 @@ namespace Sydenor.Tests.SydenorUI.Tiles
 
             Assert.Equal(1, registrations);
             Object.Destroy(tile.gameObject);
+        }
+
+        // A plan of the plans list whose background image address is missing gets its tile, as the list builds it.
+        [Fact]
+        public void ATrainingPlanWithoutABackgroundImageGetsItsTile()
+        {
+            using var rig = new UIRig();
+            var assets = new GameObject("Tiles");
+            Views.Fill(assets.AddComponent<UitkTileAssets>(), "Tiles");
+            try
+            {
+                var plan = new TrainingPlanTileViewModel(new TrainingPlanViewModel(new TrainingPlanContractData { Id = 2, Name = "Easy Week" }));
+
+                var tile = Assert.IsType<TrainingPlanTile>(UitkTileAssets.CreateFromViewModel(plan, TileSizeType.Large));
+
+                Assert.Equal("EASY WEEK", tile.Root.Q<Label>("TitleLabel").text);
+            }
+            finally
+            {
+                Object.DestroyImmediate(assets);
+            }
         }
     }
 }
