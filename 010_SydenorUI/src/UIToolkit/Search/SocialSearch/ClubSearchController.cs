@@ -127,6 +127,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             catch (Exception e)
             {
                 Log.Error("Error during club search load: " + e.Message);
+                await Awaitable.MainThreadAsync();
                 
                 if(screen != null)
                 {
@@ -175,6 +176,7 @@ namespace Sydenor.UI.UIToolkit.Search.SocialSearch
             catch (Exception e)
             {
                 Log.Error("Error during club search load: " + e.Message);
+                await Awaitable.MainThreadAsync();
                 
                 if(screen != null)
                 {
