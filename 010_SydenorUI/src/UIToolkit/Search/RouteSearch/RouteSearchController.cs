@@ -180,6 +180,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             catch (Exception ex)
             {
                 Log.Error(ex, "Error during route search load");
+                await Awaitable.MainThreadAsync();
 
                 if (screen != null)
                     screen.OnLoadError();
