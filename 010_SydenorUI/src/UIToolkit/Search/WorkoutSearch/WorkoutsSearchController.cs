@@ -139,6 +139,7 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             catch (Exception e)
             {
                 Log.Error(e, "Error during workout search load");
+                await Awaitable.MainThreadAsync();
                 if (screen != null)
                 {
                     screen.OnLoadError();
