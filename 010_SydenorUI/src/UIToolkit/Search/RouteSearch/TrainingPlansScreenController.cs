@@ -118,6 +118,7 @@ namespace Sydenor.UI.UIToolkit.Search.RouteSearch
             catch (System.Exception e)
             {
                 Log.Error(e, "Error during training plan search load");
+                await Awaitable.MainThreadAsync();
                 if (screen != null) screen.OnLoadError();
             }
         }
