@@ -59,6 +59,8 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch
             // turns it off, when nothing would be shown.
             showOnlyCheckedTags |= showOnlyChecked;
         
+            separators.Clear();
+            filterButtonGroups.Clear();
             Populate(data);
 
             foreach (SearchFilterGroup b in filterButtonGroups)
