@@ -63,6 +63,8 @@ namespace Sydenor.UI.UIToolkit.Search.EventSearch
             // The flag is OR-ed, so a later call with false never turns it off; only UpdateState
             // resets it.
             showOnlyCheckedTags |= showOnlyChecked;
+            separators.Clear();
+            filterButtonGroups.Clear();
             Populate(data);
             foreach (var g in filterButtonGroups)
             {
