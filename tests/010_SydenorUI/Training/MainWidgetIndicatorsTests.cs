@@ -1,8 +1,13 @@
 using System;
 using Sydenor.Backend.Activity.Model;
+using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
+using Sydenor.UI.UIToolkit.Common.Elements.Utils;
+using Sydenor.UI.UIToolkit.Training.DetailedRiders;
 using Sydenor.UI.UIToolkit.Training.Main;
+using Sydenor.UI.UIToolkit.Training.NearbyRiders;
+using Sydenor.Start;
 using PeldaRia.Utils.Units;
 using UnityEngine;
 using UnityEngine.UIElements;
@@ -96,6 +101,25 @@ namespace Sydenor.Tests.SydenorUI.Training
             Assert.Equal(("-", ""), Show(TrainingStatsIndicatorType.PowerAvg, null));
             // A lap just made has no seconds of its own yet.
             Assert.Equal(("-", ""), Show(TrainingStatsIndicatorType.LapPowerAvg, rider));
+        }
+
+        // The riders list reuses its rows: one that showed a finished rider (no power, no speed)
+        // then shows a rider still riding.
+        [Fact]
+        public void ARiderRowReusedAfterAFinishedRiderShowsThePowerAndSpeedAgain()
+        {
+            var riding = Fake.Of<IRouteRider>(("get_Weight", _ => 70.0),
+                ("GetCurrentValue", args => (Sydenor.Backend.SydenorAttribute)args[0] == Sydenor.Backend.SydenorAttribute.Power ? 250.0 : 9.0));
+            var row = new DetailedRidersItem(Views.Load("Templates/DetailedRidersItem").Instantiate(), null,
+                new DetailedRiderItemViewModel(new UserEventFinishResult { Time = TimeSpan.FromSeconds(300) }, VisualRiderType.None, 1000));
+
+            row.UpdateRider(new DetailedRiderItemViewModel(riding, OtherRidersPowerUnit.PowerPerWeight, VisualRiderType.None));
+
+            foreach (var stat in new[] { "Power", "Speed" })
+            {
+                Assert.True(row.Root.Q(stat).Q<Label>("Value").GetDisplay(), stat);
+                Assert.True(row.Root.Q(stat).Q<Label>("Unit").GetDisplay(), stat);
+            }
         }
     }
 }
