@@ -1,13 +1,19 @@
 using System;
+using System.Threading.Tasks;
 using Sydenor.Backend.Activity.Model;
+using Sydenor.Backend.Friend.Model;
 using Sydenor.Backend.Route.Detail;
 using Sydenor.Backend.Training.Customization;
 using Sydenor.Backend.Training.Riders;
+using Sydenor.Backend.User;
+using Sydenor.Backend.User.Model;
 using Sydenor.UI.UIToolkit.Common.Elements.Utils;
 using Sydenor.UI.UIToolkit.Training.DetailedRiders;
 using Sydenor.UI.UIToolkit.Training.Main;
 using Sydenor.UI.UIToolkit.Training.NearbyRiders;
+using Sydenor.UI.UIToolkit.Training.RideChat;
 using Sydenor.Start;
+using PeldaRia.Utils.Threading;
 using PeldaRia.Utils.Units;
 using UnityEngine;
 using UnityEngine.UIElements;
@@ -17,7 +23,8 @@ namespace Sydenor.Tests.SydenorUI.Training
 {
     /// <summary>
     /// The training screen's indicator tiles, filled from a rider whose trainer gave its power:
-    /// 10 s at 160 W, a lap, then 5 s at 250 W.
+    /// 10 s at 160 W, a lap, then 5 s at 250 W; also a riders-list row and the ride chat's author
+    /// menu.
     /// </summary>
     [Collection("EngineLoop")]
     public class MainWidgetIndicatorsTests : IDisposable
@@ -120,6 +127,26 @@ namespace Sydenor.Tests.SydenorUI.Training
                 Assert.True(row.Root.Q(stat).Q<Label>("Value").GetDisplay(), stat);
                 Assert.True(row.Root.Q(stat).Q<Label>("Unit").GetDisplay(), stat);
             }
+        }
+
+        // The menu is opened for one author, then for another before the first's profile came;
+        // the first profile then comes last.
+        [Fact]
+        public void TheChatMenuShowsTheAuthorItWasLastOpenedFor()
+        {
+            var root = Views.Load("Templates/RideChatWidget").Instantiate();
+            var menu = new RideChatUserMenu(root.Q("UserMenu"));
+            var anna = new TaskCompletionSource<IPublicUserProfile>();
+            var ben = new TaskCompletionSource<IPublicUserProfile>();
+            var profiles = Fake.Of<IUserProfileManager>(("GetByUidAsync", args => (string)args[0] == "uid-anna" ? anna.Task : ben.Task));
+
+            menu.SetUserData(profiles, rig.Career, "uid-anna", false, FriendRequestState.NotSent, false).AsyncCall();
+            menu.SetUserData(profiles, rig.Career, "uid-ben", false, FriendRequestState.NotSent, false).AsyncCall();
+            ben.SetResult(new BffPublicUserProfile { Username = "ben" });
+            anna.SetResult(new BffPublicUserProfile { Username = "anna" });
+            EngineLoop.RunFrame();
+
+            Assert.Equal("ben", root.Q("UserMenu").Q<Label>("UserName").text);
         }
     }
 }
