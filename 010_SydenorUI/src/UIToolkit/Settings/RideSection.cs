@@ -179,8 +179,8 @@ namespace Sydenor.UI.UIToolkit.Settings
                 });
             }
 
-            // These handlers mark later changes as made mid-ride; they are added next to the ones
-            // from Init, so one click runs both and the last registered sets the flag.
+            // These handlers mark later changes as made mid-ride; Clicked replaces the ones from
+            // Init, so one click changes the level once.
             increaseRealityLevelButton.Clicked(() => OnRealityLevelButtonClicked(true, true));
             decreaseRealityLevelButton.Clicked(() => OnRealityLevelButtonClicked(false, true));
 

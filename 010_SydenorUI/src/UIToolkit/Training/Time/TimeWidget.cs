@@ -63,9 +63,9 @@ namespace Sydenor.UI.UIToolkit.Training.Time
                 this.lapLabel.text = I18n.Training.Get("lapLabel").ToUpper();
                 this.lapValueLabel.text = $"1/{this.settings.EventData.Laps}";
 
-                // The handler receives a zero-based lap index, so finishing lap index 0 shows
-                // "1/3" for a three-lap event. It is never unsubscribed, so it lives as long as
-                // the controller.
+                // The handler receives the finished lap's number, counted from 1, so finishing the
+                // first lap shows "2/3" for a three-lap event. It is never unsubscribed, so it lives
+                // as long as the controller.
                 eventFinishController.OnLapFinishAction += (_, _, lapIndex, _) =>
                 {
                     if (this.lapBox.GetDisplay())
