@@ -67,8 +67,9 @@ namespace Sydenor.UI.UIToolkit.Training.WarmUp
         protected override void UpdateUI()
         {
             base.UpdateUI();
-            // getSecondsToStart is null until Init, but the base UpdateUI returns early before
-            // then, so the tick does not reach this line.
+            // getSecondsToStart is null until Init, so ticks before then skip the countdown.
+            if (getSecondsToStart == null)
+                return;
             countDownTimeLabel.text = TimeFormatter.Format(getSecondsToStart());
         }
 
