@@ -103,6 +103,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutList
             ExecutionIcon = root.AssertQ<Image>("ExecutionIcon");
 
             ExecutionIcon.SetVisible(false);
+            background.EnableInClassList(FollowingClassName, currentState == State.Following);
 
             // A flex shrink of 0 keeps rows at full height in the list, so overflow hides rows
             // instead of squashing them.
