@@ -390,7 +390,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutTutorial
             await Task.Delay(TimeSpan.FromSeconds(Math.Clamp(step.DurationTimeSec - FadeDurationSec, 0, float.MaxValue)));
             // Unity's overloaded equality reports a destroyed object as null. This stops the timer
             // from touching the UI after the screen has gone.
-            if (this == null) return;
+            if (this == null || messageRectText.text != step.Text) return;
 
             messageRect.AddToClassList("fade");
             await Task.Delay(TimeSpan.FromSeconds(FadeDurationSec));
