@@ -176,6 +176,7 @@ namespace Sydenor.UI.UIToolkit.Video
             }
 
             "custom-video-player".Fire($"video-opened/video/{videoName}");
+            videoPlayer.Prepare();
         }
 
         public void Retry()
