@@ -213,7 +213,10 @@ namespace Sydenor.UI.UserProfile.Settings
                 SetNormalState();
             }
 
-            currentlyEditedSettingsItem = null;
+            if (currentlyEditedSettingsItem == this)
+            {
+                currentlyEditedSettingsItem = null;
+            }
         }
 
         public void SetTitle(string title)
@@ -276,8 +279,8 @@ namespace Sydenor.UI.UserProfile.Settings
             SetNormalState();
             EndEdit();
 
-            // EndEdit already clears the shared reference unconditionally; this check runs after
-            // it.
+            // EndEdit already clears the shared reference when it points to this item; this check
+            // runs after it.
             if (currentlyEditedSettingsItem == this)
             {
                 currentlyEditedSettingsItem = null;
