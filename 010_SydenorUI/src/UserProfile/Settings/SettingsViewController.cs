@@ -114,6 +114,10 @@ namespace Sydenor.UI.UserProfile.Settings
         private async Task UpdateWithFreshData()
         {
             var freshUser = await userProfileManager.GetUserAsync(true);
+            if (IsDestroyed)
+            {
+                return;
+            }
             UpdateUserData(freshUser);
         }
 
