@@ -88,6 +88,7 @@ namespace Sydenor.UI.Utils
         private string platformDirectoryName;
         private GameObject currentPrefab;
         private List<MeshRenderer> allActiveObjects;
+        private List<SkinnedMeshRenderer> allActiveSkinnedObjects = new List<SkinnedMeshRenderer>();
 
         [SerializeField]
         private CharacterMainSkeleton[] femaleSkeleton;
@@ -221,7 +222,7 @@ namespace Sydenor.UI.Utils
 
                 ErrorLine.gameObject.SetActive(false);
                 allBundles.Clear();
-                ListToSave.Clear();
+                ClearListToSave();
                 lastDisplayID = singleObjectsInput.text.Trim();
                 _ = DownloadPrefabsAsync();
             }
@@ -230,6 +231,15 @@ namespace Sydenor.UI.Utils
                 ErrorLine.gameObject.SetActive(true);
                 ErrorLine.text = "Input is empty";
             }
+        }
+
+        private void ClearListToSave()
+        {
+            for (int i = 0; i < ListToSave.Count; i++)
+            {
+                Destroy(ListToSave[i]);
+            }
+            ListToSave.Clear();
         }
 
         public async Task InitAsync(CancellationToken ct = default)
@@ -289,12 +299,14 @@ namespace Sydenor.UI.Utils
             readTextureBlack.ReadPixels(new Rect(0, 0, texture.width, texture.height), 0, 0);
             readTextureBlack.Apply();
             Color[] blackColors = readTextureBlack.GetPixels();
+            Destroy(readTextureBlack);
 
             RenderTexture.active = textureTransparencyWhite;
             readTextureBlack = new Texture2D(texture.width, texture.height, TextureFormat.RGBA32, false);
             readTextureBlack.ReadPixels(new Rect(0, 0, texture.width, texture.height), 0, 0);
             readTextureBlack.Apply();
             Color[] whiteColors = readTextureBlack.GetPixels();
+            Destroy(readTextureBlack);
 
             RenderTexture.active = texture;
             readTextureBlack = new Texture2D(texture.width, texture.height, TextureFormat.RGBA32, false);
@@ -324,6 +336,7 @@ namespace Sydenor.UI.Utils
             readTextureBlack.SetPixels(objColors);
             readTextureBlack.Apply();
             Graphics.Blit(readTextureBlack, texture);
+            Destroy(readTextureBlack);
         }
 
         private async Task DownloadAndSaveMultipleIcons(CancellationToken ct = default)
@@ -350,7 +363,7 @@ namespace Sydenor.UI.Utils
                     }
 
                     allBundles.Clear();
-                    ListToSave.Clear();
+                    ClearListToSave();
                     lastDisplayID = id;
                     // Each ID is downloaded, rendered and saved in turn. The yield lets the UI
                     // update between parts.
@@ -524,6 +537,12 @@ namespace Sydenor.UI.Utils
                 Destroy(allActiveObjects[i].gameObject);
             }
 
+            for (int i = 0; i < allActiveSkinnedObjects.Count; i++)
+            {
+                Destroy(allActiveSkinnedObjects[i].gameObject);
+            }
+            allActiveSkinnedObjects.Clear();
+
             allActiveObjects = new List<MeshRenderer>();
             partType = AvatarConstants.StringToPartType(category);
             RenderExtraDownscaled = false;
@@ -687,10 +706,9 @@ namespace Sydenor.UI.Utils
                 string filename = currentPrefab.name + "_" + i + ".png";
                 using (FileStream fileStream = new FileStream(Path.Combine(path, filename), FileMode.Create))
                 {
-                    // Every saved image is shrunk by Upscale, and the full-size texture is
-                    // destroyed once it has been downscaled.
+                    // Every saved image is shrunk by Upscale. The full-size texture stays in
+                    // ListToSave until the list is cleared for the next part.
                     var downscaledTexture = DownscaleTexture(ListToSave[i]);
-                    Object.Destroy(ListToSave[i]);
                     BinaryWriter binaryWriter = new BinaryWriter(fileStream);
                     binaryWriter.Write(downscaledTexture.EncodeToPNG());
                     Object.Destroy(downscaledTexture);
@@ -823,6 +841,7 @@ namespace Sydenor.UI.Utils
                     // Skinned renderers are moved under this manager so they survive the Destroy
                     // of loadedModel at the end.
                     skinnedMeshRenderer.SkinnedMeshRenderer.transform.parent = transform;
+                    allActiveSkinnedObjects.Add(skinnedMeshRenderer.SkinnedMeshRenderer);
 
                     // The new bone array keeps the renderer's original length. Indexes maps each
                     // slot to a bone of the chosen skeleton (character or bike).
@@ -876,7 +895,9 @@ namespace Sydenor.UI.Utils
                 if (findingIndex >= 0)
                 {
                     findingIndex = json.IndexOf("[", findingIndex) + 1;
-                    var endIndex = Math.Min(json.IndexOf(",", findingIndex), json.IndexOf("]", findingIndex)) - 1;
+                    var commaIndex = json.IndexOf(",", findingIndex);
+                    var bracketIndex = json.IndexOf("]", findingIndex);
+                    var endIndex = (commaIndex < 0 ? bracketIndex : Math.Min(commaIndex, bracketIndex)) - 1;
                     colorHash = json.Substring(findingIndex, endIndex - findingIndex).Replace("\"", "").Trim();
                 }
             }
@@ -939,7 +960,8 @@ namespace Sydenor.UI.Utils
             }
             
             // Only the emptied prefab root goes. Renderers moved out above stay alive and are
-            // tracked in allActiveObjects, which ProcessPart destroys before the next part.
+            // tracked in allActiveObjects and allActiveSkinnedObjects, which ProcessPart destroys
+            // before the next part.
             Destroy(loadedModel.gameObject);
         }
 
