@@ -130,7 +130,7 @@ namespace Sydenor.UI.Utils
                 var colorSum = new ColorSum();
                 // Pre-fills the window for the pixel before column 0. The first loop step then
                 // shifts the window onto column 0.
-                for (int j = -radius; j <= radius; j++)
+                for (int j = -radius - 1; j < radius; j++)
                 {
                     colorSum.Add(colors[Mathf.Clamp(j, 0, width - 1) + i * width]);
                 }
@@ -148,7 +148,7 @@ namespace Sydenor.UI.Utils
             for (int i = 0; i < width; i++)
             {
                 var colorSum = new ColorSum();
-                for (int j = -radius; j <= radius; j++)
+                for (int j = -radius - 1; j < radius; j++)
                 {
                     colorSum.Add(colors[i + Mathf.Clamp(j, 0, height - 1) * width]);
                 }
