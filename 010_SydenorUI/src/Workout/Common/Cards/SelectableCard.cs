@@ -135,7 +135,7 @@ namespace Sydenor.UI.Workout.Common.Cards
 
             // Shadow.Size equals view.Size here, so the x scale is (width + HoverOffset) / width
             // and y stays 1.
-            view.Scale = new Vector3((view.Size.x + HoverOffset) / shadow.Size.x, 1);
+            view.Scale = new Vector3((view.Size.x + HoverOffset) / shadow.Size.x, 1, 1);
             view.Position += shift;
             shiftedPosition = view.Position;
         }
