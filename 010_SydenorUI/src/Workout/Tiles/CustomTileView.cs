@@ -121,11 +121,12 @@ public class CustomTileView : BaseTileView, ISettableTile<CustomTileContainer>, 
         titleLabel.Color = data.TitleColor;
 
         titleIcon.Active = false;
+        // Clearing Loaded and Url drops a download still pending for earlier data. It also makes
+        // assigning the same URL again count as a change, so Loaded fires again for the new data.
+        titleIcon.Loaded = null;
+        titleIcon.Url = null;
         if (!string.IsNullOrEmpty(data.TitleIconUrl))
         {
-            // Clearing Url before setting it makes assigning the same URL again count as a change,
-            // so Loaded fires again for the new data.
-            titleIcon.Url = null;
             titleIcon.Loaded = ()=>titleIcon.Active=true;
             titleIcon.Url = data.TitleIconUrl;
         }
@@ -135,9 +136,10 @@ public class CustomTileView : BaseTileView, ISettableTile<CustomTileContainer>, 
         descriptionLabel.Active = !string.IsNullOrEmpty(data.DescriptionText);
         
         descriptionIcon.Active = false;
+        descriptionIcon.Loaded = null;
+        descriptionIcon.Url = null;
         if (!string.IsNullOrEmpty(data.DescriptionIconUrl))
         {
-	        descriptionIcon.Url = null;
             descriptionIcon.Loaded = () =>
             {
                 descriptionIcon.Active = true;
@@ -153,9 +155,10 @@ public class CustomTileView : BaseTileView, ISettableTile<CustomTileContainer>, 
         descriptionBackground.Active = descriptionLabel.Active || descriptionIcon.Active;
         
         topIcon.Active = false;
+        topIcon.Loaded = null;
+        topIcon.Url = null;
         if (!string.IsNullOrEmpty(data.TopIconUrl))
         {
-            topIcon.Url = null;
             topIcon.Loaded = () => topIcon.Active = true;
             topIcon.Url = data.TopIconUrl;
         }
