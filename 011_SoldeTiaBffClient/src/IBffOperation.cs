@@ -37,7 +37,7 @@ namespace SoldeTia.Bff.Client
 
 		/// <summary>
 		/// The default format writes the value with a literal Z suffix; the format string does not
-		/// itself convert to UTC.
+		/// itself convert to UTC, but a local-kind value is converted to UTC first.
 		/// </summary>
 		public IBffOperation WithQuery(string name, DateTime value, string format = "yyyy-MM-ddTHH:mm:ssZ");
 

@@ -190,14 +190,14 @@ namespace SoldeTia.Bff.Client.Common
         /// <returns>Returns operation for chaining method calls.</returns>
         public IBffOperation WithQuery(string name, string value)
         {
-            // Neither the name nor the value is URL-encoded. Repeating a name adds a second
+            // The value is URL-encoded; the name is not. Repeating a name adds a second
             // "name=value" pair rather than replacing the first.
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(value))
             {
                 return this;
             }
 
-            queries.Add($"{name}={value}");
+            queries.Add($"{name}={Uri.EscapeDataString(value)}");
             return this;
         }
 
@@ -206,12 +206,13 @@ namespace SoldeTia.Bff.Client.Common
         public IBffOperation WithQuery(string name, double? value)
             => WithQuery(name, value?.ToString(CultureInfo.InvariantCulture));
         /// <summary>
-        /// The default format writes the time with a literal Z, and value.Kind is not converted.
-        /// For example, a local time of 14:30 is sent as "…T14:30:00Z" without any shift to UTC.
+        /// The default format writes the time with a literal Z. A local-kind value is converted to
+        /// UTC first; other kinds are written as given, without any shift.
         /// </summary>
         public IBffOperation WithQuery(string name, DateTime value,
                     string format = "yyyy-MM-ddTHH:mm:ssZ")
-            => WithQuery(name, value.ToString(format, CultureInfo.InvariantCulture));
+            => WithQuery(name, (value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value)
+                .ToString(format, CultureInfo.InvariantCulture));
 
         /// <summary>
         /// Each enum value becomes its own pair. For example, {A, B} gives "n=A&amp;n=B".

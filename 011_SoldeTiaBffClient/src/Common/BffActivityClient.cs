@@ -34,8 +34,8 @@ namespace SoldeTia.Bff.Client.Common
         public async Task<ActivityUploadContractData> GetActivitySignedUrlAsync(
                     DateTime finishedAt, CancellationToken ct = default)
         {
-            // The Z-suffixed format does not convert the time, so finishedAt should already be in
-            // UTC for the value sent to be correct.
+            // A local-kind finishedAt is converted to UTC by WithQuery before the Z-suffixed
+            // format is written.
             IBffOperation op = client.CreateGetOperation(options.BffUrlHost, SignedUrl, ct)
                 .WithQuery(FinishedAtQueryParamName, finishedAt, "yyyy-MM-ddTHH:mm:ssZ");
 

@@ -89,8 +89,8 @@ public class BffEventsClient : IBffEventsClient
             .WithQuery("order", order);
 
         // The date filters are added only when set, formatted as yyyy-MM-ddTHH:mm:ssZ. For
-        // example, 5 March 2024 14:30 becomes 2024-03-05T14:30:00Z. The Z is literal text and no
-        // conversion to UTC happens here, so callers should pass UTC times.
+        // example, 5 March 2024 14:30 UTC becomes 2024-03-05T14:30:00Z. The Z is literal text;
+        // WithQuery converts a local-kind time to UTC first.
         if (fromDateTime.HasValue)
         {
             operation.WithQuery("fromDateTime", fromDateTime.Value, "yyyy-MM-ddTHH:mm:ssZ");

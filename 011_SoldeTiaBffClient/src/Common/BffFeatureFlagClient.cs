@@ -50,10 +50,10 @@ public class BffFeatureFlagClient : IBffFeatureFlagClient
 
         operation = BuildContextsQuery(operation, context);
 
-        // The default value is sent as its ToString() text, escaped here. A null default is sent
-        // as an empty string.
+        // The default value is sent as its ToString() text, escaped by WithQuery. A null default
+        // gives an empty string, which WithQuery leaves out.
         operation
-            .WithQuery("defaultValue", Uri.EscapeDataString(defaultValue?.ToString() ?? string.Empty));
+            .WithQuery("defaultValue", defaultValue?.ToString() ?? string.Empty);
 
         return await client.ExecuteAsync<T>(operation).ConfigureAwait(false);
     }
@@ -85,15 +85,15 @@ public class BffFeatureFlagClient : IBffFeatureFlagClient
     /// <summary>
     /// Flattens the contexts into indexed query keys. For example, the first context becomes
     /// context[0].Kind and context[0].Key, plus context[0].Attributes[name] for each attribute.
-    /// Kind and Key are escaped without a null check.
+    /// Kind and Key are escaped by WithQuery, which leaves out a null one.
     /// </summary>
     private static IBffOperation BuildContextsQuery(IBffOperation operation, List<FeatureFlagContext> context)
     {
         for (var i = 0; i < context.Count; ++i)
         {
             var c = context[i];
-            operation.WithQuery($"context[{i}].Kind", Uri.EscapeDataString(c.Kind));
-            operation.WithQuery($"context[{i}].Key", Uri.EscapeDataString(c.Key));
+            operation.WithQuery($"context[{i}].Kind", c.Kind);
+            operation.WithQuery($"context[{i}].Key", c.Key);
 
             if (c.Attributes != null)
             {
@@ -106,7 +106,7 @@ public class BffFeatureFlagClient : IBffFeatureFlagClient
                         continue;
                     }
 
-                    operation.WithQuery($"context[{i}].Attributes[{Uri.EscapeDataString(pair.Key)}]", Uri.EscapeDataString(pair.Value));
+                    operation.WithQuery($"context[{i}].Attributes[{Uri.EscapeDataString(pair.Key)}]", pair.Value);
                 }
             }
         }

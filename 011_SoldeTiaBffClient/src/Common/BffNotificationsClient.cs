@@ -40,8 +40,8 @@ namespace SoldeTia.Bff.Client.Common
             if (sessionStart.HasValue)
             {
                 // Only added when supplied, so the backend receives no sessionStart at all rather
-                // than an empty value. The format string puts a literal Z after the time but does
-                // not convert to UTC, so callers must pass a UTC time.
+                // than an empty value. The format string puts a literal Z after the time; WithQuery
+                // converts a local-kind time to UTC first.
                 operation.WithQuery(SessionStartQueryParamName, sessionStart.Value, "yyyy-MM-ddTHH:mm:ssZ");
             }
 
@@ -50,7 +50,7 @@ namespace SoldeTia.Bff.Client.Common
 
         /// <summary>
         /// Pages back through older notifications: createdBefore fixes the cutoff, and offset and
-        /// limit page within it. The same unconverted-UTC rule applies to createdBefore.
+        /// limit page within it. The same UTC conversion applies to createdBefore.
         /// </summary>
         public async Task<List<NotificationContractData>> GetNotificationsHistoryAsync(string sessionId, DateTime createdBefore, int offset, int limit, CancellationToken ct = default(CancellationToken))
         {

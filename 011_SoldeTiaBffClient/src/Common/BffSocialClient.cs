@@ -500,8 +500,8 @@ public class BffSocialClient : IBffSocialClient
         {
             // The timestamp is written with seven fractional digits, the full 100-nanosecond tick
             // precision of DateTime, so the server gets the exact boundary the previous page
-            // returned. The trailing Z is literal text and not a conversion, so the value must
-            // already be in UTC or the server will read a shifted instant.
+            // returned. The trailing Z is literal text; WithQuery converts a local-kind value to
+            // UTC first.
             op.WithQuery(NewerPageOldestAtParamName, page.NewerPageOldestAt.Value, PreciseUtcTimeFormat);
         }
         return await client.ExecuteAsync<GroupMessageboardEntriesContractData>(op)
