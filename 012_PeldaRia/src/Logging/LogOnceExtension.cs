@@ -17,10 +17,11 @@ namespace PeldaRia.Logging
         /// </summary>
         public static ILogger Once(this ILogger logger, int hash)
         {
-            if (logged.Contains(hash))
-                return null;
-
-            logged.Add(hash);
+            lock (logged)
+            {
+                if (!logged.Add(hash))
+                    return null;
+            }
             return logger;
         }
         
@@ -60,19 +61,22 @@ namespace PeldaRia.Logging
         
         public static void Clear()
         {
-            logged.Clear();
+            lock (logged)
+                logged.Clear();
         }
 
         public static void Remove(int hash)
         {
-            logged.Remove(hash);
+            lock (logged)
+                logged.Remove(hash);
         }
         
         public static void Remove(params object[] objects)
         {
             var hash = Util.CountHash(objects);
             if (hash != null)
-                logged.Remove(hash.Value);
+                lock (logged)
+                    logged.Remove(hash.Value);
         }
     }
 }
