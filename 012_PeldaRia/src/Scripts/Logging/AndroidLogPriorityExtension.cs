@@ -34,6 +34,8 @@ namespace PeldaRia.Scripts.Logging
                 case AndroidLogPriority.WARN:
                     return LogLevel.Warn;
                 case AndroidLogPriority.ERROR:
+                case AndroidLogPriority.ASSERT:
+                    return LogLevel.Error;
                 default:
                     return LogLevel.Info;
             }
