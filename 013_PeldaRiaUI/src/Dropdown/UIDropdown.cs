@@ -39,7 +39,13 @@ namespace PeldaRia.UI.Dropdown {
             get => items.FindIndex(x => x.IsOn);
             // The toggle changes without notify, so the label Text and OnValueChanged are not
             // updated.
-            set => items[value].ToggleComponent.SetIsOnWithoutNotify(true);
+            set
+            {
+                UIDropdownItem selected = items[value];
+                foreach (UIDropdownItem item in items) {
+                    item.ToggleComponent.SetIsOnWithoutNotify(item == selected);
+                }
+            }
         }  
 
         public float MaxHeight { get; set; }
