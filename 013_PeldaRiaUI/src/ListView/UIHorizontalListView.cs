@@ -188,11 +188,11 @@ namespace PeldaRia.UI.ListView
                     item.Position = new Vector2(itemOffsets[index], 0.0f);
                 }
 
-                // Items found in inactiveItems are reactivated here without moving them; their
-                // position was set to InactivePosition when parked, and only newly created items
-                // get a position.
+                // Items found in inactiveItems are reactivated here and moved back from
+                // InactivePosition, where they were set when parked.
                 if (!activeItems.ContainsKey(index))
                 {
+                    item.Position = new Vector2(itemOffsets[index], 0.0f);
                     item.Height = Height;
                     activeItems[index] = item;
 
