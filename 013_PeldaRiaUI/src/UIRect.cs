@@ -705,7 +705,7 @@ namespace PeldaRia.UI
 
             // If in above events animations are manipulated they can get into inconsistent state,
             // to allow easier recovery without checking state it is wiped clean if empty at the end of update
-            if(animations.Count == 0)
+            if(animations != null && animations.Count == 0)
             {
                 // Resetting to null makes IsAnimating false once no animations remain.
                 animations = null;
