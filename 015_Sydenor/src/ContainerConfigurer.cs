@@ -456,7 +456,7 @@ namespace Sydenor
             container.GetInstance<ICancellationManager>().Dispose();
             container.GetInstance<IHttpClientFactory>().Dispose();
             container.GetInstance<IFeatureFlagManager>().Dispose();
-            container.GetInstance<IAnalyticEventPublisher>().Dispose();
+            container.GetInstance<IAnalyticEventPublisher>()?.Dispose();
         }
         
         private static void ConfigurePlatform(SimpleContainer container)
