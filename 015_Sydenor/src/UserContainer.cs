@@ -381,7 +381,7 @@ namespace Sydenor
 
             var challangeBffDataProvider = new ChallengeBffDataProvider(IoC.Get<IBffChallengeClient>(),
                 IoC.Get<ICancellationSourceProvider>());
-            Set(challangeBffDataProvider);
+            Set<IChallengeDataProvider>(challangeBffDataProvider);
 
             var challangeManager = new ChallengeManager(challangeBffDataProvider, messenger);
             Set<IChallengeManager>(challangeManager);
