@@ -87,6 +87,7 @@ namespace Sydenor.Backend.AR.Avatar
             // Bundles are matched by name equal to assetId. A match is reused instead of loading
             // the file again, and the warning shows the caller's own cache did not have it.
             var bundle = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == assetId);
+            var foundLoaded = bundle != null;
             if (bundle != null)
             {
                 Log.Warn(
@@ -121,9 +122,9 @@ namespace Sydenor.Backend.AR.Avatar
             }
             catch
             {
-                // Unload(true) also destroys objects already loaded from the bundle. This applies
-                // to a bundle found already loaded, not only to one loaded by this call.
-                if (bundle != null)
+                // Unload(true) also destroys objects already loaded from the bundle, so only a
+                // bundle loaded by this call is unloaded, not one found already loaded.
+                if (bundle != null && !foundLoaded)
                 {
                     bundle.Unload(true);
                 }
@@ -148,6 +149,7 @@ namespace Sydenor.Backend.AR.Avatar
             // This uses the same lookup as the dependency path, so a loaded bundle whose name
             // equals assetId is reused.
             var bundle = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == assetId);
+            var foundLoaded = bundle != null;
             if (bundle != null)
             {
                 Log.Warn(
@@ -175,7 +177,7 @@ namespace Sydenor.Backend.AR.Avatar
                 }
 
                 // The prefab inside the bundle must be named exactly assetId, otherwise this call
-                // fails and the bundle is unloaded.
+                // fails and a bundle loaded by this call is unloaded.
                 var prefab = bundle.LoadAsset<GameObject>(assetId);
                 if (prefab == null)
                     throw new ArgumentNullException("prefab", "Failed to load prefab from asset bundle");
@@ -184,7 +186,7 @@ namespace Sydenor.Backend.AR.Avatar
             }
             catch
             {
-                if (bundle != null)
+                if (bundle != null && !foundLoaded)
                 {
                     bundle.Unload(true);
                 }
