@@ -53,7 +53,7 @@ namespace Sydenor.Backend.Activity
             // 33.3 give 33, 33 and 34.
             for (var i = list.Count - 1; i >= 0; i--)
             {
-                var val = list[i];
+                var val = double.IsNaN(list[i]) ? 0d : list[i];
                 var valInt = (int) System.Math.Round(val + div);
                 div = val + div - valInt;
                 intList[i] = (int) valInt;
