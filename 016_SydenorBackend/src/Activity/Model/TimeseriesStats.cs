@@ -84,9 +84,9 @@ namespace Sydenor.Backend.Activity.Model
             {
                 Avg = sum / count;
                 // Min and Max read the list after zeros are dropped. If excludeZeros leaves it
-                // empty while count is still non-zero, they throw.
-                Min = replaceNaNInStats ? values.Min() : validValues.Min();
-                Max = replaceNaNInStats ? values.Max() : validValues.Max();
+                // empty while count is still non-zero, they become NaN.
+                Min = replaceNaNInStats ? values.DefaultIfEmpty(double.NaN).Min() : validValues.Min();
+                Max = replaceNaNInStats ? values.DefaultIfEmpty(double.NaN).Max() : validValues.Max();
             }
         }
 
