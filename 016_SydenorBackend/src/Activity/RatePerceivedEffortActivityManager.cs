@@ -52,6 +52,7 @@ namespace Sydenor.Backend.Activity
             // Continuations run asynchronously so that Submit or Skip callers do not run the
             // upload on their own thread.
             var ratingSource = new TaskCompletionSource<int?>(TaskCreationOptions.RunContinuationsAsynchronously);
+            pendingRating?.Source.TrySetResult(null);
             pendingRating = (trainingActivity, ratingSource);
 
             try
