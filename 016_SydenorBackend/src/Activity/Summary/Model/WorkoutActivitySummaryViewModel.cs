@@ -34,7 +34,7 @@ namespace Sydenor.Backend.Activity.Summary.Model
                     EarnedCoins = Workout.CoinsForCompletion;
                 }
             }
-            else
+            else if (!Workout.IsFtpTest)
             {
                 // Coins scale with execution score and round up, capped at the full reward. For
                 // example, 40 coins at 62.5% gives ceil(25.0) = 25. With no execution data the
