@@ -361,8 +361,8 @@ namespace Sydenor.Backend.Auth.AuthService
             }
             catch (OperationCanceledException)
             {
-                // Cancellation also drops the current token but does not publish a logout message.
-                if (IsCurrent(requestToken))
+                // A caller's own cancellation keeps the current token; other cancellations drop it without a logout message.
+                if (IsCurrent(requestToken) && !ct.IsCancellationRequested)
                 {
                     SetUserToken(null);
                 }
