@@ -144,9 +144,9 @@ namespace Sydenor.Backend.Avatar
                     // added, so the result holds exactly one part for that category. Changed
                     // categories move to the end of the list.
                     updatedParts.RemoveAll(x => x.Category == category);
-                    // The preset's part object is added itself, not a copy, so later colour
-                    // overrides on the result also change the preset's part.
-                    updatedParts.Add(presetPart);
+                    // A copy of the preset's part is added, so later colour overrides on the
+                    // result do not change the preset's part.
+                    updatedParts.Add(presetPart.DeepCopy());
                 }
             }
 
