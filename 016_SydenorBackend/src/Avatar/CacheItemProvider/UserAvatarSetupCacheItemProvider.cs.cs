@@ -44,11 +44,11 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
       public override async Task<ISydenorCacheItem<SydenorCacheStringKey, UserAvatarSetup>> Refresh(ISydenorCacheItem<SydenorCacheStringKey, UserAvatarSetup> item, CancellationToken ct)
       {
          ContractWithHttpMetadataWrapper<UserAvatarContractData> wrapper = await avatarClient.GetUserAvatarSetup(item.Id.Key, ct);
-         UserAvatarSetup setup = wrapper.Data.ToUserAvatarSetup();
+         UserAvatarSetup setup = wrapper.Data.ToUserAvatarSetup() ?? new UserAvatarSetup();
          DateTimeOffset now = currentDateTimeProvider.GetNow();
          HttpOperationResponseMetadata metadata = wrapper.ResponseMetadata;
          // Storage is rewritten only for a newer response; the returned item is still built from
-         // the freshly fetched setup, which may be null.
+         // the freshly fetched setup, which is empty when the response carries none.
          if (IsNewer(metadata, item))
          {
             ItemDao.SaveOrUpdate(item.Id, setup ?? new UserAvatarSetup());
