@@ -73,11 +73,12 @@ namespace Sydenor.Backend.Avatar
             
             if (DebugLog) Log.Debug("Count {Count} before filtering", results.Count);
 
-            // Parts from other categories in the current setup, used to check compatibility; First
-            // throws if a setup part is missing from the catalogue.
+            // Parts from other categories in the current setup, used to check compatibility; setup
+            // parts missing from the catalogue are skipped.
             var currentSetup = (await avatarInfoManager.GetCurrentUserAvatarSetupAsync()).Parts
                 .Where(x => x.Category != category)
-                .Select(x => allParts.First(p => p.Category == x.Category && p.Id == x.Id))
+                .Select(x => allParts.FirstOrDefault(p => p.Category == x.Category && p.Id == x.Id))
+                .Where(p => p != null)
                 .ToArray();
 
             // A part survives only if, for every parent category it names, the current part in
@@ -329,11 +330,11 @@ namespace Sydenor.Backend.Avatar
             }
             
             // Swaps in the gender counterpart when one exists for the user's gender; otherwise the
-            // part is kept even though its gender differs. The counterpart lookup can return null,
-            // which goes on to ConvertPart.
+            // part is kept even though its gender differs. If the counterpart is not in the
+            // catalogue, the original part is kept.
             if (part.Gender != userGender && part.GenderRelatedParts.ContainsKey(userGender))
             {
-                part = allParts.Parts.FirstOrDefault(p => p.Id == part.GenderRelatedParts[userGender]);
+                part = allParts.Parts.FirstOrDefault(p => p.Id == part.GenderRelatedParts[userGender]) ?? part;
             }
 
             return await ConvertPart(part, avatarInfoManager);
