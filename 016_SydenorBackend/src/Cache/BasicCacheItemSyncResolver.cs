@@ -453,10 +453,10 @@ namespace Sydenor.Backend.Cache
             var tasks = cachedItems.Values.ToList();
             foreach (var task in tasks)
             {
-                // A completed task that faulted or was canceled throws when Result is read here.
+                // A completed task that faulted or was canceled has no value and is skipped here.
                 // Pending items are kept and only invalidated, since they cannot be deleted before
                 // their value exists.
-                if (task.IsCompleted)
+                if (task.IsCompletedSuccessfully)
                 {
                     var item = task.Result;
                     cachedItems.Remove(item.Id);
@@ -504,6 +504,11 @@ namespace Sydenor.Backend.Cache
                                                                              CancellationToken ct)
         {
             var newValue = manipulation.Data;
+            if (oldItemTask != null && (oldItemTask.IsFaulted || oldItemTask.IsCanceled))
+            {
+                oldItemTask = null;
+            }
+
             if (manipulation.HasUpdateFnc)
             {
                 // An update function needs a current value; with no existing entry the item is
