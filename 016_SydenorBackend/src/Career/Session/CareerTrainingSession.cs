@@ -244,6 +244,11 @@ namespace Sydenor.Backend.Career.Session
                 return false;
             }
 
+            if (GoalsIncrements == null || sessionAchievements == null)
+            {
+                return true;
+            }
+
             if (!CareerHelper.AchievemenstGoalsRulesMap.TryGetValue(sample, out var goals))
             {
                 return true;
