@@ -39,7 +39,7 @@ namespace Sydenor.Backend.ClubChallenge
         }
 
         /// <summary>
-        /// Prefers the earliest challenge by start time in any state. If none exists, it falls back
+        /// Prefers the open challenge with the earliest start time. If none exists, it falls back
         /// to the challenge that closed most recently. Returns null when neither query yields a
         /// result, including when both requests fail.
         /// </summary>
@@ -47,6 +47,7 @@ namespace Sydenor.Backend.ClubChallenge
         {
             var list = await GetClubChallengesAsync(new ClubChallengeQuery
             {
+                State = ClubChallengeState.Open,
                 SortOrder = Sort.SortOrder.Ascending,
                 Limit = 1,
                 SortBy = Sort.SortBy.AvailableFrom,
