@@ -26,7 +26,7 @@ namespace Sydenor.Backend.ContentProvider.Container
         /// </summary>
         public static ICompositeContentContainer CreateSwimLaneLaneDetail(IAddressable address, List<IContentContainer> containers, CollectionMetaData metaData, bool canLoadMore = false)
         {
-            if (address.IsScreen(AnySwimLaneDetailAddress) == false)
+            if (address.IsOfScreen(AnySwimLaneDetailAddress) == false)
             {
                 throw new ArgumentException($"The container factory method does not support given address: {address}!");
             }
