@@ -202,7 +202,7 @@ namespace Sydenor.Backend.ContentProvider
 
             // !!! WARNING !!!
             // Very limited usage - Only root screen addresses qualify
-            if (this.Components.Count != 1 && address.Components.Count != 1)
+            if (this.Components.Count != 1 || address.Components.Count != 1)
             {
                 return false;
             }
