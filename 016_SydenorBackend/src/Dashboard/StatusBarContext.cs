@@ -207,6 +207,7 @@ namespace Sydenor.Backend.Dashboard
                 if (!e.InnerExceptions.All(_ => _ is OperationCanceledException))
                 {
                     Log.Error(e, "Failed to load data.");
+                    if (!dataReady) cts = null;
                 }
 
                 return;
@@ -214,6 +215,7 @@ namespace Sydenor.Backend.Dashboard
             catch (Exception e)
             {
                 Log.Error(e, "Failed to load data.");
+                if (!dataReady) cts = null;
 
                 return;
             }
@@ -246,10 +248,11 @@ namespace Sydenor.Backend.Dashboard
             {
                 cts?.Cancel();
                 cts = null;
-                // reloadSections still holds the cancelled load's sections here, because LoadData
-                // only clears it after it finishes.
-                sections |= reloadSections;
             }
+
+            // reloadSections still holds the cancelled or failed load's sections here, because
+            // LoadData only clears it after it finishes.
+            sections |= reloadSections;
 
             cts = new CancellationTokenSource();
             LoadData(sections, cts.Token).AsyncCall();
@@ -463,9 +466,13 @@ namespace Sydenor.Backend.Dashboard
                     break;
                 }
 
-                // Each tick goes through ReloadData, so it cancels any running load and merges
-                // that load's sections into the device refresh.
-                ReloadData(DataSection.Devices);
+                // Each tick refreshes the device section directly, so a running load is left to
+                // complete.
+                if (dataReady)
+                {
+                    UpdateDevices(DataSection.Devices);
+                    DataUpdated?.Invoke(this, DataSection.Devices);
+                }
             }
         }
 
