@@ -363,6 +363,7 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
                     // Stored only after an acknowledged write, so a failed write leaves the next
                     // attempt free to resend.
                     targetPowerOnDevice = powerParams;
+                    targetSimParamsOnDevice = null;
 
                     command.InvokeSuccessAction(targetPowerOnDevice?.Power);
                 });
