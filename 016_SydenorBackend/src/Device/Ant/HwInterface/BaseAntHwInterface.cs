@@ -162,12 +162,11 @@ namespace Sydenor.Backend.Device.Ant.HwInterface
         /// </summary>
         protected void ScanChannelResponse(AntChannelId channelId, AntResponse response)
         {
-            // Index 9 of MessageContents is read here, so this debug line expects a payload of at
-            // least ten bytes.
+            // Index 9 of MessageContents is logged only when the payload has at least ten bytes.
             if (Debug) Log.Debug(
                 "Scan Channel response {ResponseId:X}-{MessageContent:X}: {MessageContentRaw}", 
                 response.ResponseId, 
-                response.MessageContents[9], 
+                response.MessageContents.Length > 9 ? (byte?)response.MessageContents[9] : null, 
                 response.MessageContents.ToHexString());
             
             switch((AntMessageId)response.ResponseId)
