@@ -93,14 +93,18 @@ namespace ANT_Managed_Library
             return true;
         }
 
-        public bool closeChannel()
+        public bool closeChannel() => closeChannel(0);
+
+        public bool closeChannel(uint responseWaitTime)
         {
             bool wasOpen = IsOpen;
             IsOpen = false;
             return wasOpen;
         }
 
-        public bool unassignChannel()
+        public bool unassignChannel() => unassignChannel(0);
+
+        public bool unassignChannel(uint responseWaitTime)
         {
             if (IsOpen || !assigned)
                 return false;

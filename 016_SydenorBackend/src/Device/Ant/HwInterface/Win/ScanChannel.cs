@@ -8,11 +8,11 @@ namespace Sydenor.Backend.Device.Ant.HwInterface.Win
 	/// </summary>
 	public class ScanChannel : BaseAntChannel
 	{
+		// Passed to each setup call as the wait for the stick's reply to that command.
+		private const uint scanTimeout = 33;
+
 		public ScanChannel(ANT_Device device, ChannelConfiguration config) : base(device, config)
 		{
-			// Passed to each setup call as the wait for the stick's reply to that command.
-			const uint scanTimeout = 33;
-
 			// Setup runs in order: assign, id, frequency, period, search timeouts, then open; the
 			// channel must be assigned before any other setting is accepted.
 			channel.assignChannelExt((ANT_ReferenceLibrary.ChannelType)config.ChannelType, config.Network, (ANT_ReferenceLibrary.ChannelTypeExtended)config.ChannelTypeExtended, scanTimeout);
@@ -31,9 +31,10 @@ namespace Sydenor.Backend.Device.Ant.HwInterface.Win
 
 		protected override void DoDispose()
 		{
-			// Unassign runs before the base close and release so the channel number can be
-			// assigned again.
-			channel?.unassignChannel();
+			// The channel is closed and then unassigned before the base release so the channel
+			// number can be assigned again.
+			channel?.closeChannel(scanTimeout);
+			channel?.unassignChannel(scanTimeout);
 			base.DoDispose();
 		}
 
