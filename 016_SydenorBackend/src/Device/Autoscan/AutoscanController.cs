@@ -189,6 +189,10 @@ namespace Sydenor.Backend.Device.Autoscan
             {
                 foreach (var pair in pairs)
                 {
+                    if (pair.Key == DeviceSourceType.CyclingPower)
+                    {
+                        DisposePowerTimer();
+                    }
                     connectingDevices.Remove(pair.Key);
                 }
 
