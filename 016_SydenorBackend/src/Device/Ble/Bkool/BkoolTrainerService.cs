@@ -43,8 +43,8 @@ namespace Sydenor.Backend.Device.Ble.Bkool
         // When basic resistance packet is not sent and values of notifications are not read, the device could start and stop after some time.
         private bool basicResistanceSent;
         /// <summary>
-        /// Set once a sim command completes without further writes and cleared once a power command
-        /// completes the same way; gates the power correction in magnitude notifications.
+        /// Set once a sim command completes and cleared once a power command completes; gates the
+        /// power correction in magnitude notifications.
         /// </summary>
         private bool simParamsActive;
 
@@ -299,6 +299,7 @@ namespace Sydenor.Backend.Device.Ble.Bkool
                     targetSimParamsOnDevice = new ComposedParams<TrackParams, WindParams>(targetSimParamsOnDevice?.Param1, windParams);
                     // Completes directly since slope is already up to date when wind is reached.
                     RemoveAndInvokeCommandSuccess(command, characteristic, SimModeParamsOnDevice());
+                    simParamsActive = true;
                 });
 
                 if (!result)
@@ -517,6 +518,7 @@ namespace Sydenor.Backend.Device.Ble.Bkool
                                              // sim cache is dropped.
                                              targetSimParamsOnDevice = null;
                                              RemoveAndInvokeCommandSuccess(command, characteristic, targetPowerOnDevice.Power);
+                                             simParamsActive = false;
                                          });
 
                 if (!result)
