@@ -30,9 +30,9 @@ namespace Sydenor.Backend.Device.Ble.Ftms
         protected override byte[] GenerateBytes()
         {
             MemoryStreamWriter writer = new MemoryStreamWriter();
-            // Scales back to tenths, so 2105.5 is written as 21055. The encoding depends on the
-            // writer's overload for double.
-            writer.Write(Circumference * 10);
+            // Scales back to tenths, so 2105.5 is written as 21055. The value is written as a
+            // 16-bit unsigned integer.
+            writer.Write((ushort)System.Math.Round(Circumference * 10));
             return writer.GetBytes();
         }
     }
