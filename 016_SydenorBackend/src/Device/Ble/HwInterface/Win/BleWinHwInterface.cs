@@ -502,6 +502,7 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
 				var error = new BleHwInterfaceError(connectResult, "WclBleGattClientErrorDomain", connectResult.Error2String());
 				// A failed connect stops the thread, which through GattThreadStopped also clears
 				// any pending request.
+				CleanUpPeripheral(peripheral);
 				gattClient.Stop();
 
 				peripheralConnectedCallbacks
