@@ -223,10 +223,10 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
 
             // The characteristic must come from this thread's characteristic discovery; other
             // instances are rejected with the same code as the not-loadable case.
-            if (!charMapping.ContainsKey(characteristic))
-                return 196609;
-
-            var nCh = charMapping[characteristic];
+            GattCharacteristic nCh;
+            lock (charMapping)
+                if (!charMapping.TryGetValue(characteristic, out nCh))
+                    return 196609;
 
             if (Debug)
                 Log.Debug("Read char enqueued {Address:X} / {Uuid}", address, nCh.Uuid);
@@ -254,10 +254,10 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
             if (!CanLoadWork)
                 return 196609;
 
-            if (!charMapping.ContainsKey(characteristic))
-                return 196609;
-
-            var nCh = charMapping[characteristic];
+            GattCharacteristic nCh;
+            lock (charMapping)
+                if (!charMapping.TryGetValue(characteristic, out nCh))
+                    return 196609;
 
             if (Debug)
                 Log.Debug("Subscribe char enqueued {Address:X} / {Uuid}", address, nCh.Uuid);
@@ -288,10 +288,10 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
             if (!CanLoadWork)
                 return 196609;
 
-            if (!charMapping.ContainsKey(characteristic))
-                return 196609;
-
-            var nCh = charMapping[characteristic];
+            GattCharacteristic nCh;
+            lock (charMapping)
+                if (!charMapping.TryGetValue(characteristic, out nCh))
+                    return 196609;
 
             // The data array is kept by reference until the action runs, so a caller that changes
             // it after this call changes what gets written.
@@ -674,7 +674,8 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
                 var ch = characteristics.Chars[i];
                 var info = new WinBleCharacteristicInfo(service, ch.Uuid.WclGuidToNormalizedGuid());
                 // Map characteristic native object reference
-                charMapping[info] = ch;
+                lock (charMapping)
+                    charMapping[info] = ch;
                 result.Add(info);
             }
 
