@@ -360,7 +360,7 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
                 targetPowerOnDevice = powerParam;
                 simParamsOnDevice = null;
 
-                this.RemoveAndInvokeCommandSuccess(command, characteristic, powerParam);
+                this.RemoveAndInvokeCommandSuccess(command, characteristic, powerParam.Power);
             };
         }
     }
