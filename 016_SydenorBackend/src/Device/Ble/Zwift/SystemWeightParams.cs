@@ -17,7 +17,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift
 		private readonly uint scaledBikeWeightInKg;
 
 		private const double MinRiderWeightKg = 0.0;
-		private const double MaxRiderWeightKg = 110.0;
+		private const double MaxRiderWeightKg = uint.MaxValue / WeightScale;
 
 		private const double MinBikeWeightKg = 0.0;
 		private const double MaxBikeWeightKg = 20.0;
@@ -35,7 +35,7 @@ namespace Sydenor.Backend.Device.Ble.Zwift
 			RiderWeightInKg = Math.Round(userWeightInKg, 2);
 			BikeWeightInKg = Math.Round(bikeWeightInKg, 2);
 			// Example: 72.456 kg rounds to 72.46 and is sent as 7246; rider weight is clamped to
-			// 0..110 kg, bike weight to 0..20 kg.
+			// the non-negative range of the scaled field, bike weight to 0..20 kg.
 			scaledRiderWeightInKg = ToScaledUInt(RiderWeightInKg, MinRiderWeightKg, MaxRiderWeightKg, WeightScale);
 			scaledBikeWeightInKg = ToScaledUInt(BikeWeightInKg, MinBikeWeightKg, MaxBikeWeightKg, WeightScale);
 			if (Version.UsesGenericSet())
