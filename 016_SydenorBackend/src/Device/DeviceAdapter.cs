@@ -67,7 +67,8 @@ namespace Sydenor.Backend.Device
                 }
                 else if (IsScanning)
                 {
-                    StopScan();
+                    IsScanning = false;
+                    StopScanInternal();
                 }
             }
         }
