@@ -143,7 +143,7 @@ namespace Sydenor.Backend.Device
             if (current.Interface != other.Interface || current.Address != other.Address)
                 throw new ArgumentException("Both arguments' Interface and Address must match");
 
-            var attributes = current.supportedAttributes ?? new HashSet<SydenorAttribute>();
+            var attributes = new HashSet<SydenorAttribute>(current.supportedAttributes ?? new HashSet<SydenorAttribute>());
             attributes.UnionWith(other.supportedAttributes);
 
             // The result is a new instance; only the merged attribute set is taken from current,
@@ -173,11 +173,11 @@ namespace Sydenor.Backend.Device
                 .WithUnityInputDeviceClass(other.UnityInputDeviceClass ?? current.UnityInputDeviceClass)
                 .WithUnityInputDeviceCapabilities(other.UnityInputDeviceCapabilities ??
                                                   current.UnityInputDeviceCapabilities);
-            // BatteryLevel is set only when other has a value, so a report without a battery
+            // BatteryLevel is taken from other when it has a value, so a report without a battery
             // reading keeps the earlier level.
-            if (other.BatteryLevel.HasValue)
+            if (other.BatteryLevel.HasValue || current.BatteryLevel.HasValue)
             {
-                builder.WithBatteryLevel(other.BatteryLevel.Value);
+                builder.WithBatteryLevel((other.BatteryLevel ?? current.BatteryLevel).Value);
             }
 
             return builder.Build();
