@@ -184,6 +184,12 @@ namespace Sydenor.Backend.Device.RemoteControl
                 return;
             }
 
+            if (!UnityDispatcher.IsMainThread)
+            {
+                this.PostToMainThread(this.OnRepeat);
+                return;
+            }
+
             // Cleared before the tick so SyncRepeatWakeUp schedules the follow-up instead of
             // matching the wake-up that just fired.
             this.scheduledDue = null;
