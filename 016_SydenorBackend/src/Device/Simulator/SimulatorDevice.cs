@@ -158,6 +158,10 @@ namespace Sydenor.Backend.Device.Simulator
 
             foreach (SydenorAttribute oAttribute in DeviceInfo.SupportedAttributes)
             {
+                if (oAttribute == SydenorAttribute.None)
+                {
+                    continue;
+                }
                 RecordValue(oAttribute, UpdateAttributeValue(oAttribute));
             }
         }
@@ -258,8 +262,7 @@ namespace Sydenor.Backend.Device.Simulator
                     break;
 
                 default:
-                    // Any other supported attribute, including None, throws from the timer
-                    // callback.
+                    // Any other supported attribute throws from the timer callback.
                     throw new ArgumentException($"Unsupported attribute {attr}");
             }
 
