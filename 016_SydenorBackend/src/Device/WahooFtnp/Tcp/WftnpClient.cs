@@ -157,7 +157,7 @@ namespace Sydenor.Backend.Device.WahooFtnp.Tcp
             // Wraps the counter before taking the next id: once it reaches 255 it is reset to 0,
             // so ids run 1..255 and never 0, which the send path rejects. These two steps are not
             // one atomic operation, so concurrent callers can receive the same id.
-            sequenceNumber = System.Threading.Interlocked.CompareExchange(ref sequenceNumber, 0, SequenceNumberMax);
+            System.Threading.Interlocked.CompareExchange(ref sequenceNumber, 0, SequenceNumberMax);
             // The cast to byte is lossless because the wrap above keeps the counter at or below
             // 255; for example 254 becomes 255 and the next call resets 255 to 0 and yields 1.
             messageId = (byte)System.Threading.Interlocked.Increment(ref sequenceNumber);
