@@ -316,13 +316,14 @@ namespace Sydenor.Backend.Device.WahooFtnp.Tcp
 		}
 		
 		/// <summary>
-		/// An echo succeeds only when the code is UnknownProtocolVersion. A Success code is
+		/// An echo succeeds when the code is Success or UnknownProtocolVersion. Any other code is
 		/// rejected here.
 		/// </summary>
 		public static void CheckEchoResponse(WftnpResponse response)
 		{
 			// accept UnknownProtocolVersion response code, as this is what some devices return for successful echo
-			if (response.Header.ResponseCode != WftnpMessageResponseCode.UnknownProtocolVersion)
+			if (response.Header.ResponseCode != WftnpMessageResponseCode.Success &&
+			    response.Header.ResponseCode != WftnpMessageResponseCode.UnknownProtocolVersion)
 				throw new WftnpResponseException(response.Header.ResponseCode, response.Header.Identifier, response.Header.Id,
 					$"Request {response.Header.Identifier} with id {response.Header.Id} failed with echo response code {response.Header.ResponseCode}");
 		}
