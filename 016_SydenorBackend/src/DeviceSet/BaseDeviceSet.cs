@@ -199,9 +199,11 @@ namespace Sydenor.Backend.DeviceSet
                                             $"{string.Join(", ", device.SourceDevices.Select<BaseDevice, IEnumerable<SydenorAttribute>>(baseDevice => baseDevice.SupportedAttributes)).Distinct()}");
             }
 
-            // The previous wrapper is released before it is replaced, even when the new device is
-            // the same type.
-            if (GetSource(type) is WrapperDevice currentWrapper)
+            // The previous wrapper is released before it is replaced, unless it is set again or
+            // still mapped under another type.
+            if (GetSource(type) is WrapperDevice currentWrapper
+                && !currentWrapper.Equals(device)
+                && sampleSourceMapping.Count(pair => pair.Value.Equals(currentWrapper)) == 1)
                 currentWrapper.Release();
 
             SetSourceInternal(device, type);
