@@ -202,8 +202,8 @@ namespace Sydenor.Backend.Event.Search.Model
 
         public bool Equals(EventFilterData other)
         {
-            // CreatedBy is compared by content here, but the hash uses the list reference. Two
-            // equal filters with separate list instances can therefore hash differently.
+            // CreatedBy is compared by content here, and the hash also uses its content, so
+            // equal filters with separate list instances hash the same.
             return SearchedText == other.SearchedText && DateFrom == other.DateFrom && DateTo == other.DateTo && Upcoming == other.Upcoming && Tomorrow == other.Tomorrow && RaceOnly == other.RaceOnly && GroupRideOnly == other.GroupRideOnly && ExcludeNonOfficial == other.ExcludeNonOfficial && ExcludeNonJoined == other.ExcludeNonJoined && SmartTrainersOnly == other.SmartTrainersOnly && NonDraftingOnly == other.NonDraftingOnly && (ReferenceEquals(CreatedBy, other.CreatedBy) || (CreatedBy != null && other.CreatedBy != null && CreatedBy.SequenceEqual(other.CreatedBy))) && IncludeFriendsEvents == other.IncludeFriendsEvents && IncludeMyEvents == other.IncludeMyEvents && SortBy == other.SortBy && SortOrder == other.SortOrder;
         }
 
@@ -226,7 +226,7 @@ namespace Sydenor.Backend.Event.Search.Model
             DateTo,
             RaceOnly,
             HashCode.Combine(GroupRideOnly, Upcoming, Tomorrow, ExcludeNonOfficial, ExcludeNonJoined, SmartTrainersOnly),
-            HashCode.Combine(NonDraftingOnly, CreatedBy, IncludeFriendsEvents, IncludeMyEvents));
+            HashCode.Combine(NonDraftingOnly, CreatedBy?.Aggregate(17, (h, a) => HashCode.Combine(h, a)) ?? 0, IncludeFriendsEvents, IncludeMyEvents));
         
         public static bool operator ==(EventFilterData left, EventFilterData right) => left.Equals(right);
 
