@@ -40,6 +40,7 @@ namespace Sydenor.Backend.FeatureFlags
         /// </summary>
         private readonly Dictionary<FeatureFlagBff, FeatureFlagDetail> flagsCache = new();
         private CancellationTokenSource delayCancellationToken;
+        private readonly HashSet<string> pendingFlagUpdates = new();
 
         /// <summary>
         /// Device and environment contexts are fixed for the lifetime of the manager; the user
@@ -141,10 +142,10 @@ namespace Sydenor.Backend.FeatureFlags
                         }
                     }
                 }
-                // The ready message is published before IsInitialized is set, so a handler reading
-                // switches immediately may still get defaults.
-                messenger?.PublishOnBackgroundThread(new FeatureFlagManagerInitializedMessage());
+                // IsInitialized is set before the ready message is published, so a handler reading
+                // switches immediately gets the loaded values.
                 IsInitialized = true;
+                messenger?.PublishOnBackgroundThread(new FeatureFlagManagerInitializedMessage());
             }
             catch (Exception e)
             {
@@ -314,13 +315,15 @@ namespace Sydenor.Backend.FeatureFlags
         }
         
         /// <summary>
-        /// Debounces updates: each new message cancels the pending wait, so only the last key
-        /// received within one second is refreshed; earlier keys in the burst are dropped.
+        /// Debounces updates: each new message cancels the pending wait, and every key received
+        /// within the burst is refreshed once the last wait completes.
         /// </summary>
         private async Task HandleFlagUpdateWithDelay(string flag)
         {
             try
             {
+                // Locked, as update messages are handled on background threads.
+                lock (pendingFlagUpdates) pendingFlagUpdates.Add(flag);
                 if (delayCancellationToken is not null)
                 {
                     delayCancellationToken.Cancel();
@@ -334,7 +337,14 @@ namespace Sydenor.Backend.FeatureFlags
                 try
                 {
                     await Task.Delay(notificationUpdateDelay, delayCancellationToken.Token);
-                    await TryRefreshFlag(flag, delayCancellationToken.Token);
+                    CancellationToken refreshToken = delayCancellationTokenRef.Token;
+                    string[] pendingFlags;
+                    lock (pendingFlagUpdates) pendingFlags = pendingFlagUpdates.ToArray();
+                    foreach (string pendingFlag in pendingFlags)
+                    {
+                        await TryRefreshFlag(pendingFlag, refreshToken);
+                        lock (pendingFlagUpdates) pendingFlagUpdates.Remove(pendingFlag);
+                    }
                 }
                 catch (Exception ex)
                 {
