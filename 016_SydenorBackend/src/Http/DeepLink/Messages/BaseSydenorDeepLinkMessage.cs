@@ -292,6 +292,12 @@ namespace Sydenor.Backend.Http.DeepLink.Messages
                 {
                     if (valueStart == -1)
                     {
+                        if (parametersString[j] == '&')
+                        {
+                            valueEnd = j;
+                            break;
+                        }
+
                         if (parametersString[j] != '=')
                         {
                             continue;
@@ -308,14 +314,15 @@ namespace Sydenor.Backend.Http.DeepLink.Messages
 
                 string key;
                 string value;
-                // No '=' up to the end of the string, so the rest is all one key with a null
-                // value. A segment like "x&y=1" therefore becomes the key "x&y" with value "1".
+                // No '=' before the next '&' or the end, so the segment is one key with a null
+                // value. A segment like "x&y=1" therefore becomes the key "x" and then "y" = "1".
                 if (valueStart == -1)
                 {
-                    key = UnityWebRequest.UnEscapeURL(parametersString.Substring(i, length - i), encoding);
+                    var keyEnd = valueEnd == -1 ? length : valueEnd;
+                    key = UnityWebRequest.UnEscapeURL(parametersString.Substring(i, keyEnd - i), encoding);
                     value = null;
-                    // Past the end, so the loop ends after this last segment.
-                    i = length + 1;
+                    // Continues after the '&', or past the end when this is the last segment.
+                    i = keyEnd + 1;
                 }
                 else
                 {
