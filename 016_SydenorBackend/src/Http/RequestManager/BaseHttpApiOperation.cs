@@ -117,11 +117,11 @@ namespace Sydenor.Backend.Http.RequestManager {
 		}
 
 		/// <summary>
-		/// The payload is pasted between quotes as it is, with no JSON escaping. A quote or
-		/// backslash inside it changes the body's structure.
+		/// The payload is written as a JSON string value, so quotes and backslashes inside it are
+		/// escaped.
 		/// </summary>
 		public void SetJsonPayloadBody( string payload ) {
-			var jsonBody = @"{""payload"": """ + payload + @"""}";
+			var jsonBody = @"{""payload"": " + JsonSerializer.Serialize( payload ?? string.Empty ) + "}";
 			SetJsonBody( jsonBody );
 		}
 
