@@ -54,7 +54,11 @@ namespace Sydenor.Backend.Http.RequestManager.DelegationHandler
                 await Task.Delay(this.SimulatedAsyncDelay, cancellationToken);
 
                 cancellationToken.ThrowIfCancellationRequested();
-                return generator.GenerateResponse(request);
+                var response = generator.GenerateResponse(request);
+                if (response != null)
+                {
+                    return response;
+                }
             }
 
             return await base.SendAsync(request, cancellationToken);
