@@ -125,10 +125,15 @@ namespace Sydenor.Backend.Http.RequestManager
     {
       lock (this.runningRequests)
       {
-        // A cancelled handle that gets dequeued here is dropped without taking a slot, and nothing
-        // else starts on this call. Its caller has already been released by the token callback.
-        if (this.runningRequests.Count >= this.ConcurrentRequestLimit || !this.queue.TryDequeue(out var operation) || operation.Operation.IsCancelled)
-          return;
+        // A cancelled handle that gets dequeued here is dropped without taking a slot, and the next
+        // queued handle is tried instead. Its caller has already been released by the token callback.
+        RequestOperationHandle operation;
+        do
+        {
+          if (this.runningRequests.Count >= this.ConcurrentRequestLimit || !this.queue.TryDequeue(out operation))
+            return;
+        }
+        while (operation.Operation.IsCancelled);
         this.runningRequests.Add(operation);
         operation.DequeueEvent.Set();
       }
