@@ -64,7 +64,7 @@ namespace Sydenor.Backend.Jwt {
                                             .ToList();
                 if (dataMemberAttributes.Any()) {
                     result.Add(dataMemberAttributes.First()
-                                                   .Name,
+                                                   .Name ?? p.Name,
                         p.GetValue(source));
                 } else {
                     result.Add(p.Name,
@@ -83,7 +83,7 @@ namespace Sydenor.Backend.Jwt {
                                             .ToList();
                 if (dataMemberAttributes.Any()) {
                     result.Add(dataMemberAttributes.First()
-                                                   .Name,
+                                                   .Name ?? f.Name,
                         f.GetValue(source));
                 } else {
                     result.Add(f.Name,
