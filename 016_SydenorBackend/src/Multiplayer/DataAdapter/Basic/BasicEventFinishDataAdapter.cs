@@ -200,9 +200,8 @@ namespace Sydenor.Backend.Multiplayer.DataAdapter.Basic
 
         public void UpdateMainRiderEventFinish(short msgIndex, SplitResult sr, RiderInfo mainRiderInfo)
         {
-            // Keyed by message index rather than peer id, so it shares keys with other riders'
-            // peer ids.
-            eventFinishResults[msgIndex] = new UserEventFinishResult
+            // Keyed by peer id, like the results of other riders.
+            eventFinishResults[sr.PeerId] = new UserEventFinishResult
             {
                 FirebaseUid = mainRiderInfo.FirebaseUid,
                 Time = TimeSpan.FromMilliseconds(sr.Time),
