@@ -44,9 +44,9 @@ namespace Sydenor.Backend.Multiplayer
             catch (Exception e)
             {
                 Log.Warn(e, "An error occured while getting multiplayer info for event: {EventId} ", eventDetail.Id);
-                // Also reached when eventDetail.Route is null, which then throws here, outside the
-                // try block.
-                return await GetRouteInfoAsync(eventDetail.Route.Id);
+                // Also reached when eventDetail.Route is null, in which case there is no route to
+                // fall back to and null is returned.
+                return eventDetail.Route == null ? null : await GetRouteInfoAsync(eventDetail.Route.Id);
             }
         }
 
