@@ -44,9 +44,9 @@ namespace Sydenor.Backend.Network
             // Example: an MTU of 1000 with a 28-byte header gives (1000-28)/18 = 54 riders per
             // packet.
             int dataInPacketCount = (mtuSize - RuntimeDataPacketHeaderSize) / RuntimeDataSize;
-            // Example: with 54 per packet, 5 high-rate packets and 400 riders, (400-270+4)/54 = 2
+            // Example: with 54 per packet, 5 high-rate packets and 400 riders, (400-270+53)/54 = 3
             // seconds. The result is never below 1 second.
-            LowRatePeriod = Math.Max((ridersCount - highRatePacketCount * dataInPacketCount + highRatePacketCount - 1) / dataInPacketCount, 1);
+            LowRatePeriod = Math.Max((ridersCount - highRatePacketCount * dataInPacketCount + dataInPacketCount - 1) / dataInPacketCount, 1);
             DataCountPerPacket = dataInPacketCount;
         }
     }
