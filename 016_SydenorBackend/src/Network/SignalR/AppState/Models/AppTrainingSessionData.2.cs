@@ -159,7 +159,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState.Models
 		}
 
 		/// <summary>
-		/// Hashes the lists and sequences by reference, not by content, and includes Countdown,
+		/// Hashes the snapshot sequences by reference, not by content, and includes Countdown,
 		/// which Equals ignores.
 		/// </summary>
 		public override int GetHashCode()
@@ -172,7 +172,7 @@ namespace Sydenor.Backend.Network.SignalR.AppState.Models
 			hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(ItemId);
 			hashCode = hashCode * -1521134295 + RouteId.GetHashCode();
 			hashCode = hashCode * -1521134295 + TrainingState.GetHashCode();
-			hashCode = hashCode * -1521134295 + EqualityComparer<List<string>>.Default.GetHashCode(ConnectedSensors);
+			hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(string.Join(",", ConnectedSensors));
 			hashCode = hashCode * -1521134295 + Countdown.GetHashCode();
 			hashCode = hashCode * -1521134295 + AppRideCameraMode.GetHashCode();
 			hashCode = hashCode * -1521134295 + GuiVisible.GetHashCode();
