@@ -158,7 +158,12 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.Chat
             {
                 // Read before the success branch clears it, so the log still shows the room.
                 var roomId = _pendingRoomId; // _pendingRoomId is set to null on success, store it before
-                if (success)
+                if (success && (ChatState == ChatStatus.Leaving || ChatState == ChatStatus.ReadyToLeave))
+                {
+                    // A leave was sent after this join, so the room stays pending for that leave.
+                    _joinSuccessCount++;
+                }
+                else if (success)
                 {
                     _joinSuccessCount++;
                     _roomId = _pendingRoomId;
@@ -179,12 +184,14 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.Chat
             SignalRProvider.On<bool>("RoomLeft", success =>
             {
                 var roomId = _pendingRoomId; // _pendingRoomId is set to null on success, store it before
-                if (success)
+                // A newer join may have replaced this leave; its confirmation then leaves the state alone.
+                var isLeaving = ChatState == ChatStatus.Leaving || ChatState == ChatStatus.ReadyToLeave;
+                if (success && isLeaving)
                 {
                     _pendingRoomId = null;
                     ChatState = ChatStatus.None;
                 }
-                else
+                else if (isLeaving)
                 {
                     // A refused leave is kept pending so a reconnect sends it again.
                     ChatState = ChatStatus.ReadyToLeave;
