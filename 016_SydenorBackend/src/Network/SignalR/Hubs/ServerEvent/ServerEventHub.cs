@@ -153,11 +153,11 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.ServerEvent
             messenger.PublishOnBackgroundThread(new ServerEventHubStateChangedMessage(HubConnectionState));
 
             // Any state other than Connected, including a connecting state, moves the groups to
-            // pending; the count check keeps an earlier pending set from being overwritten by an
-            // empty one.
+            // pending, added to any earlier pending set so groups not yet rejoined stay in it.
             if (!HubConnected && groupIds.Count > 0)
             {
-                pendingGroupIds = new HashSet<string>(groupIds);
+                pendingGroupIds ??= new HashSet<string>();
+                pendingGroupIds.UnionWith(groupIds);
                 groupIds.Clear();
                 Log.Info(EnhanceLog($"Disconnected, saving {pendingGroupIds.Count} pending group(s) for rejoin"));
             }
@@ -180,7 +180,8 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.ServerEvent
         {
             if (groupIds.Count > 0)
             {
-                pendingGroupIds = new HashSet<string>(groupIds);
+                pendingGroupIds ??= new HashSet<string>();
+                pendingGroupIds.UnionWith(groupIds);
                 groupIds.Clear();
                 Log.Info(EnhanceLog($"Disconnect attempt, saving {pendingGroupIds.Count} pending group(s) for rejoin"));
             }
@@ -192,10 +193,22 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.ServerEvent
             // store a new pending set without it being lost.
             var immutableGroupIds = pendingGroupIds;
             pendingGroupIds = null;
+            var remaining = new HashSet<string>(immutableGroupIds);
 
             foreach (var groupId in immutableGroupIds)
             {
-                await JoinGroup(groupId);
+                try
+                {
+                    await JoinGroup(groupId);
+                    remaining.Remove(groupId);
+                }
+                catch (System.Exception e)
+                {
+                    Log.Warn(e, EnhanceLog($"Rejoin failed, keeping {remaining.Count} group(s) pending"));
+                    pendingGroupIds ??= new HashSet<string>();
+                    pendingGroupIds.UnionWith(remaining);
+                    return;
+                }
             }
         }
 
