@@ -65,7 +65,7 @@ namespace Sydenor.Backend.Network.SignalR.SignalRProvider
             AuthenticationProvider = authenticationProvider ??
                 throw new ArgumentNullException(nameof(authenticationProvider));
             // Without a policy given, each provider gets its own SignalRDefaultRetryPolicy, whose
-            // counter is kept for its whole life.
+            // counter starts again with each reconnect.
             ReconnectPolicy = reconnectPolicy ?? new SignalRDefaultRetryPolicy();
         }
 

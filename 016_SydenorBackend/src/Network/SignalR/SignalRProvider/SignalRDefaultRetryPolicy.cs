@@ -24,8 +24,13 @@ namespace Sydenor.Backend.Network.SignalR.SignalRProvider
         /// <inheritdoc />
         public TimeSpan? GetNextRetryDelay(RetryContext context)
         {
-            // The counter never resets, so after ten delays this policy stops all later reconnects
-            // for the connection's lifetime.
+            // The counter resets at the start of each reconnect episode, so every disconnect
+            // gets up to ten delays.
+            if (context.PreviousRetryCount == 0)
+            {
+                count = 0;
+            }
+
             if (count >= MaxCount)
             {
                 return null;
