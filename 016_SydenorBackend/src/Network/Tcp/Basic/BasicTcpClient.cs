@@ -85,6 +85,8 @@ namespace Sydenor.Backend.Network.Tcp.Basic
             catch (Exception e)
             {
                 Log.Warn(e, "Connection failed. Reason: {Message}", e.Message);
+                client?.Close();
+                client = null;
                 // Any failure, including a timeout or cancellation, returns the status to
                 // Disconnected so a later ConnectAsync is allowed again.
                 SetStatus(TcpClientConnectionStatusType.Disconnected);
