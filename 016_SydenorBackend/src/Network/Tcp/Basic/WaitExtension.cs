@@ -57,8 +57,8 @@ namespace Sydenor.Backend.Network.Tcp.Basic
         /// <exception cref="TimeoutException">If working task is not complete until timeout come</exception>
         internal static async Task WaitAsync(this Task workingTask, TimeSpan timeout, string timeoutMessage, CancellationToken ct)
         {
-            // The wrapper swallows the task's own exception, so a failure is never rethrown here;
-            // only a timeout throws.
+            // The wrapper passes the task's own exception on, so a failure is rethrown here;
+            // a timeout throws TimeoutException.
             await WaitAsync(new Func<Task<bool>>(async () =>
             {
                 try
@@ -68,7 +68,7 @@ namespace Sydenor.Backend.Network.Tcp.Basic
                 }
                 catch (Exception)
                 {
-                    return false;
+                    throw;
                 }
             })(), timeout, timeoutMessage, ct);
         }
