@@ -66,7 +66,7 @@ namespace Sydenor.Backend.PersonalRecords.Cache
 
 			var data = response.Data?.Where(r=>r != null)
                 .Select(r => new PersonalRecordData(r))
-                .ToArray();
+                .ToArray() ?? Array.Empty<PersonalRecordData>();
 			
 			// Disk is written only when the response metadata is newer than the cached item; the
 			// returned item still carries the fresh data either way.
@@ -124,8 +124,7 @@ namespace Sydenor.Backend.PersonalRecords.Cache
             SydenorCacheStringKey id, PersonalRecordData[] newValue, ApiOperationResponseMetadata metadata = null)
 		{
 			var now = (DateTimeOffset)currentDateTimeProvider.GetNow();
-			// Disk gets an empty array for null input, while the item itself keeps the original
-			// value, which may be null.
+			// Null input is stored as an empty array, both on disk and in the item.
 			var data = newValue ?? Array.Empty<PersonalRecordData>();
 			ItemDao.SaveOrUpdate(id, data);
 
@@ -140,7 +139,7 @@ namespace Sydenor.Backend.PersonalRecords.Cache
 					LastUsed = now,
 					LifeTime = CacheSetup.DefaultItemLifeTime,
 					ValidityTime = CacheSetup.DefaultItemValidityTime
-				}, newValue)
+				}, data)
 			{
 				LastUpdated = now,
 				LastUsed = now
