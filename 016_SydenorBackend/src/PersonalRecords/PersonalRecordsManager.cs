@@ -144,8 +144,19 @@ namespace Sydenor.Backend.PersonalRecords
 
             foreach (PersonalRecordData record in records)
             {
-                // An unknown root id makes Parse throw instead of reaching this warning.
-                if (!recordAnalyzers.TryGetValue(PersonalRecordTypeExtension.Parse(record.RootId), out PersonalRecordAnalyzer analyzer))
+                // An unknown root id makes Parse throw; such an entry is logged and skipped.
+                PersonalRecordType recordType;
+                try
+                {
+                    recordType = PersonalRecordTypeExtension.Parse(record.RootId);
+                }
+                catch (ArgumentException ex)
+                {
+                    Log.Warn(ex, "Personal record {RootId} (id:{PersonalRecordId}) couln't be parsed", record.RootId, record.Id);
+                    continue;
+                }
+
+                if (!recordAnalyzers.TryGetValue(recordType, out PersonalRecordAnalyzer analyzer))
                 {
                     Log.Warn("Analyzer for personal record {RootId} (id:{PersonalRecordId}) is not implemented", record.RootId, record.Id);
                     continue;
