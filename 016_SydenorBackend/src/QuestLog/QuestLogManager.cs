@@ -81,6 +81,7 @@ namespace Sydenor.Backend.QuestLog
         public async Task ClaimQuest(string questId, CancellationToken ct = default)
         {
             await questsClient.ClaimTheQuestAsync(questId, ct);
+            cachedQuests = null;
         }
 
         /// <summary>
