@@ -37,7 +37,7 @@ namespace Sydenor.Backend.Route.Detail
         public IReadOnlyList<RouteVideoPointData> VideoPoints { get; }
         public bool IsFavourite { get; }
         public bool HasVideo => this.VideoGenerations?.Count > 0;
-        public bool IsAr => !string.IsNullOrEmpty(this.ArProperties.ArFileUrl);
+        public bool IsAr => !string.IsNullOrEmpty(this.ArProperties?.ArFileUrl);
         private int? UserRouteRating { get; }
 
         public List<RouteSegment> RouteSegments { get; }
