@@ -221,13 +221,13 @@ namespace Sydenor.Backend.Route.Model
             hash.Add(AscendedMeters);
             hash.Add(CoinsForCompletion);
             hash.Add(OnlineRidersCount);
-            // The lists are hashed by reference, not by content, so two overviews that are equal
-            // by sequence can still hash differently.
-            hash.Add(SimplifiedGeometryPoints);
+            // The lists contribute only their counts, so two overviews that are equal by sequence
+            // always hash the same.
+            hash.Add(SimplifiedGeometryPoints?.Count ?? 0);
             hash.Add(Thumbnail);
             hash.Add(Rating);
             hash.Add(EstimatedTime);
-            hash.Add(Flags);
+            hash.Add(Flags?.Count ?? 0);
             hash.Add(CountryCodeIso);
             hash.Add(LastPosition);
             hash.Add(UserProgress);
