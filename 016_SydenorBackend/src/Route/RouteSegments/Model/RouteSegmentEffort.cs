@@ -33,11 +33,10 @@ namespace Sydenor.Backend.Route.RouteSegments.Model
 
             Rider = new RouteSegmentEffortRider(container.User);
 
-            // PresetId is read without a null check, so a missing avatar setup throws before the
-            // null-conditional Parts read is reached.
+            // A missing avatar setup falls back to default values for PresetId and Parts.
             AvatarSetup = new UserAvatarSetup
             {
-                PresetId = container.AvatarSetup.PresetId,
+                PresetId = container.AvatarSetup?.PresetId ?? default,
                 Parts = container.AvatarSetup?.Parts?.Select(p => p.ToAvatarPart()).ToList() ?? new List<AvatarPart>(),
             };
 
