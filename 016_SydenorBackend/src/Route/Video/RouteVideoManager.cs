@@ -411,6 +411,8 @@ namespace Sydenor.Backend.Route.Video
         {
             var data = GetVideoDownloadData(routeId);
             if (data == null) return;
+            // An entry restored by Init has no download to stop, so it is left as it is.
+            if (data.CancellationTokenSource == null) return;
             // A second pause or cancel is ignored, so the first call decides whether the partial
             // file is kept.
             if (data.CancellationTokenSource.IsCancellationRequested) return;
