@@ -99,7 +99,7 @@ namespace Sydenor.Backend.Storage
                 if (this.keyStorage.HasKey(key + "_items"))
                 {
                     // Names with spaces would split into several items.
-                    var items = this.keyStorage.GetString(key + "_items").Split(' ');
+                    var items = this.keyStorage.GetString(key + "_items").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     List<string> result = new List<string>(items);
                     if (searchLeaves)
                     {
