@@ -68,6 +68,8 @@ namespace Sydenor.Backend.Training.OrchestratedTraining.Controllers
 
         private void TryAutoPause()
         {
+            // The training is running, so any earlier automatic pause has ended.
+            autoResume = false;
             if (trainingController.Training.Time < allowAutoResumeTimestamp) 
             {
                 return;
