@@ -21,12 +21,16 @@ namespace Sydenor.Backend.Training.Physics
         }
 
         /// <summary>
-        /// Copies the raw CdA points into a spline so both rank functions can sample it.
+        /// Copies the raw CdA points into a spline so both rank functions can sample it. A missing or
+        /// empty spline counts as the single factor 1.0, as in the constructor.
         /// </summary>
         public static int GetAeroRank(PhysicalPropertiesData data, string category)
         {
             LinearSpline cda = new LinearSpline();
-            data.CdaSpline.ForEach(p => cda.AddPoint(p.Slope, p.Value));
+            if (data.CdaSpline == null || data.CdaSpline.Count == 0)
+                cda.AddPoint(0, 1.0);
+            else
+                data.CdaSpline.ForEach(p => cda.AddPoint(p.Slope, p.Value));
       
             return category switch
             {
