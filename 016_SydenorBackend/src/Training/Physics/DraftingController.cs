@@ -221,7 +221,7 @@ namespace Sydenor.Backend.Training.Physics
             var cwOrigin = PhysicalModel.GetCw(slope, 0);
             var cwDraft = PhysicalModel.GetCw(slope, draftingFactor);
            
-            var forceWithoutDrafting = PhysicalModel.GetOpposingForce(speed, slope, draftingFactor, 1.0);
+            var forceWithoutDrafting = PhysicalModel.GetOpposingForce(speed, slope, 0, 1.0);
 
             return ComputePowerSaving(speed, cwOrigin, cwDraft, forceWithoutDrafting);
         }
