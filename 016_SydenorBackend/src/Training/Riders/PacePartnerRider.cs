@@ -185,6 +185,7 @@ namespace Sydenor.Backend.Training.Riders
             Speed = 0;
             FinishTime = double.MaxValue;
             pidController?.Reset();
+            riderSimulation?.TeleportTo(0, 0, double.NaN);
         }
 
         /// <summary>
