@@ -82,7 +82,7 @@ namespace Sydenor.Backend.Utils
 			// Accepts both whole-second and millisecond forms, e.g. "2020-05-01T10:00:00Z" or
 			// "2020-05-01T10:00:00.123Z"; SpecifyKind pins the result to UTC regardless of how the
 			// parse styles set the kind.
-			return DateTime.SpecifyKind(DateTime.ParseExact(value.ToString(), new[] { JsonDateTimeFormat, JsonDateTimeFffFormat }, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal), DateTimeKind.Utc);
+			return DateTime.SpecifyKind(DateTime.ParseExact(value.ToString(), new[] { JsonDateTimeFormat, JsonDateTimeFffFormat }, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal), DateTimeKind.Utc);
 		}
 
 		public static string FormatDateTimeUtc(DateTime? value)
