@@ -221,7 +221,7 @@ namespace Sydenor.Backend.Utils
 			// An empty, blank or literal "null" value (in any case) reads as null instead of
 			// failing to parse.
 			var strValue = GetString(json, key);
-			if (string.IsNullOrEmpty(strValue))
+			if (string.IsNullOrWhiteSpace(strValue))
 			{
 				return null;
 			}
