@@ -132,7 +132,15 @@ namespace Sydenor.Backend.Utils
         private static double FloorToDecimals(double value, int decimalPlaces)
         {
             var pow = Math.Pow(10, decimalPlaces);
-            return Math.Floor(value * pow) / pow;
+            try
+            {
+                var factor = (decimal)pow;
+                return (double)(Math.Floor((decimal)value * factor) / factor);
+            }
+            catch (OverflowException)
+            {
+                return Math.Floor(value * pow) / pow;
+            }
         }
 
         // Distance:
