@@ -75,13 +75,13 @@ namespace Sydenor.Backend.Workout.Search
 
 		public bool Equals(WorkoutFilterData other)
 		{
-			// Tags are compared element by element, while the hash below uses the list reference.
+			// Tags are compared element by element, and the hash below combines them in order.
 			return Duration.Equals(other.Duration) && SearchedText == other.SearchedText && ((SelectedTags != null && other.SelectedTags != null && SelectedTags.SequenceEqual(other.SelectedTags)) || (SelectedTags == null && other.SelectedTags == null)) && AllPublic == other.AllPublic;
 		}
 
 		public override int GetHashCode()
 		{
-			return HashCode.Combine(Duration, SearchedText, SelectedTags, AllPublic);
+			return HashCode.Combine(Duration, SearchedText, SelectedTags?.Aggregate(0, (hash, tag) => HashCode.Combine(hash, tag)), AllPublic);
 		}
 	}
 }
