@@ -89,7 +89,10 @@ namespace Sydenor.UI.UserProfile.Settings
             valueLabel.Hidden = false;
             editIcon.Hidden = false;
             editing = false;
-            currentlyEditedSettingsItem = null;
+            if (currentlyEditedSettingsItem == this)
+            {
+                currentlyEditedSettingsItem = null;
+            }
         }
 
         public override void SaveChanges()
