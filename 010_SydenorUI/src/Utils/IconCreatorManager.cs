@@ -679,7 +679,9 @@ namespace Sydenor.UI.Utils
                 // saved at 4096 / 16 = 256 pixels instead of 1024.
                 if (RenderExtraDownscaled)
                 {
-                    readTexture = DownscaleTexture(readTexture);
+                    var fullSizeTexture = readTexture;
+                    readTexture = DownscaleTexture(fullSizeTexture);
+                    Destroy(fullSizeTexture);
                 }
                 ListToSave.Add(readTexture);
                 if (singleObjectsParent.gameObject.activeSelf)
