@@ -129,7 +129,7 @@ namespace Sydenor.UI.Common.Tiles.Utils
             {
                 var sum = new ColorSum();
                 // Edge pixels are repeated past the border so every window keeps the same count.
-                for (var i = -radius; i <= radius; i++)
+                for (var i = -radius - 1; i < radius; i++)
                     sum.Add(colors[Mathf.Clamp(i, 0, width - 1) + h * width]);
                 for (var w = 0; w < width; w++)
                 {
@@ -147,7 +147,7 @@ namespace Sydenor.UI.Common.Tiles.Utils
             for (var w = 0; w < width; w++)
             {
                 var sum = new ColorSum();
-                for (var i = -radius; i <= radius; i++)
+                for (var i = -radius - 1; i < radius; i++)
                     sum.Add(colors[w + Mathf.Clamp(i, 0, height - 1) * width]);
                 for (var h = 0; h < height; h++)
                 {
