@@ -74,5 +74,24 @@ namespace Sydenor.Tests.SydenorUI.Training
             Assert.Equal("2", list.Q<Label>("CurrentSegmentIndex").text);
             Assert.Empty(start.Errors);
         }
+
+        [Fact]
+        public void TheStepsStillToComeAreShownAsFollowing()
+        {
+            start.Commands.Dispatch(new StartTrainingCommand(TrainingPrepareSettingsData.CreateWorkout(31, 0)));
+            var screen = start.Ride(0, () => ui.Stack.GetScreen<TrainingLoadingScreen>() == null ? ui.Stack.GetScreen<WorkoutTrainingScreen>() : null);
+            Assert.NotNull(screen);
+            using (var submit = NavigationSubmitEvent.GetPooled())
+                screen.CurrentDialog.Root.Q<Button>("StartButton").SendEvent(submit);
+
+            // While the first step runs, the second is the one still to come.
+            var list = RideStart.Root(screen).Q("WorkoutListWidget").Q("List");
+            var rows = start.Ride(110, () => list.Children().Select(i => i.Q("Background")).ToList() is { Count: 2 } r
+                && r[0].ClassListContains("current") ? r : null);
+            Assert.NotNull(rows);
+            Assert.False(rows[0].ClassListContains("following"));
+            Assert.True(rows[1].ClassListContains("following"));
+            Assert.Empty(start.Errors);
+        }
     }
 }
