@@ -35,8 +35,9 @@ namespace Sydenor.Backend.Activity.Delayed {
 			// Asynchronous continuations keep the UI thread that calls Submit from running the
 			// upload inline.
 			var ratingSource = new TaskCompletionSource<int?>(TaskCreationOptions.RunContinuationsAsynchronously);
-			// A newer call replaces any earlier pending rating, so the earlier one can only end by
-			// cancellation.
+			// A newer call replaces any earlier pending rating and releases it unrated, so the
+			// earlier upload goes on.
+			pendingRating?.Source.TrySetResult(null);
 			pendingRating = (activity, ratingSource);
 
 			var responseTask = ratingSource.Task;
