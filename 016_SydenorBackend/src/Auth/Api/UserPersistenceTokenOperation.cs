@@ -11,8 +11,8 @@ using Sydenor.Http.Core;
 namespace Sydenor.Backend.Auth.Api
 {
     /// <summary>
-    /// Posts the current access token to the persistence endpoint, with retries on an exponential
-    /// delay.
+    /// Posts the current access token to the persistence endpoint. SendDirectlyAsync sends once:
+    /// the exponential retry policy given to the base applies only to SendAsync(HttpClient).
     /// </summary>
     public sealed class UserPersistenceTokenOperation : BaseAuthHttpApiOperation<UserPersistenceTokenApiResponse>
     {
