@@ -99,6 +99,30 @@ namespace Sydenor.Tests.Backend.Auth
             Assert.Equal(("fb-2", invalidClient), (logout.FirebaseUid, logout.InvalidClient));
         }
 
+        [Fact]
+        public async Task ACallerThatCancelsWhileTheTokenIsRefreshedLeavesTheUserSignedIn()
+        {
+            var asked = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            backend.Server.Handler = async context =>
+            {
+                asked.TrySetResult(true);
+                await answer.Task;
+                await TestServer.Answer(context, 200, Backend.TokenJson("fb-4", "r4"));
+            };
+            backend.SignIn("fb-4", expiresIn: 0);
+            using var cts = new CancellationTokenSource();
+
+            var call = backend.Tokens.GetAccessTokenAsync(cts.Token);
+            await asked.Task.WaitAsync(TimeSpan.FromSeconds(5));
+            cts.Cancel();
+            answer.SetResult(true);
+
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => call);
+            Assert.True(backend.Tokens.HasUserToken);
+            Assert.Equal("fb-4", backend.Tokens.FirebaseUid);
+        }
+
         [Theory]
         [InlineData("{\"token_type\":\"mac\",\"access_token\":\"a\",\"refresh_token\":\"r\",\"expires_in\":60}")]
         [InlineData("{\"token_type\":\"Bearer\",\"access_token\":\"a\",\"expires_in\":60}")]
