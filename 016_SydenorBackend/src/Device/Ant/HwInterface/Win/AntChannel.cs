@@ -40,7 +40,9 @@ namespace Sydenor.Backend.Device.Ant.HwInterface.Win
         
         protected override void DoDispose()
         {
-            channel?.unassignChannel();
+            // Closed first: an open channel refuses the unassign and keeps its number assigned.
+            channel?.closeChannel(33);
+            channel?.unassignChannel(33);
             base.DoDispose();
         }
 
