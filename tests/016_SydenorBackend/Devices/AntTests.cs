@@ -83,6 +83,54 @@ namespace Sydenor.Tests.Backend.Devices
             }
         }
 
+        // Runs frames until the condition holds, so the write callbacks queued on the loop get to run.
+        private static void FramesUntil(System.Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                EngineLoop.RunFrame();
+            }
+        }
+
+        [Fact]
+        public void TheSameSlopeIsSentAgainAfterATargetPower()
+        {
+            AntDeviceAdapter adapter = null;
+            try
+            {
+                var device = ConnectTrainer(out adapter, out _);
+                var sent = new List<byte>();
+                for (int i = 0; i < ANT_Device.Current.getNumChannels(); i++)
+                    ANT_Device.Current.getChannel(i).AcknowledgedDataHandler = page => { sent.Add(page[0]); return true; };
+                // The capabilities page: target power and simulation.
+                Broadcast(0x36, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x07);
+                Assert.Equal(DeviceConnectionStatus.Connected, device.ConnectionStatus);
+
+                // Sends a command and runs frames until it completes; whether it succeeded.
+                bool Send(CommandType type, object parameters)
+                {
+                    bool? success = null;
+                    Assert.True(device.SendCommand(new Command(type, parameters, (status, _) => success = status.IsSuccess)));
+                    FramesUntil(() => success != null);
+                    return success == true;
+                }
+
+                var slope = new SimModeParameters(0.05, 0.51);
+                Assert.True(Send(CommandType.SetSimParameters, slope));
+                Assert.True(Send(CommandType.SetTargetPower, 200));
+                int before = sent.Count;
+                Assert.True(Send(CommandType.SetSimParameters, slope));
+
+                // The track resistance page takes the trainer out of ERG.
+                Assert.Contains((byte)0x33, sent.GetRange(before, sent.Count - before));
+            }
+            finally
+            {
+                Unplug(adapter);
+            }
+        }
+
         [Fact]
         public void AveragePowerComesFromTheCountersAndAPageWithoutPowerIsSkipped()
         {
