@@ -529,7 +529,7 @@ namespace Sydenor.Backend.Device.WahooFtnp.Tcp
                                     {
                                         // The message is written once at Warn level, and after
                                         // that only when debug logging is on.
-                                        if (response.Header.Identifier == WftnpMessageTypes.Echo && response.Header.ResponseCode != WftnpMessageResponseCode.UnknownProtocolVersion)
+                                        if (response.Header.Identifier == WftnpMessageTypes.Echo && response.Header.ResponseCode != WftnpMessageResponseCode.Success && response.Header.ResponseCode != WftnpMessageResponseCode.UnknownProtocolVersion)
                                         {
                                             Log.OnceOrDebug(LogLevel.Warn, Debug,
                                                 $"Request {response.Header.Identifier} with id {response.Header.Id} failed with echo response code {response.Header.ResponseCode}",
