@@ -51,5 +51,18 @@ namespace Sydenor.Tests.SydenorUI.Device
             var status = screen.GetComponentsInChildren<UILabel>().Single(label => label.name == "calibrationStatusLabel");
             Assert.Equal("Not calibrated yet", status.Text);
         }
+
+        [Fact]
+        public void TheSimulatedRemoteControlConnectsAndKeepsTicking()
+        {
+            adapter.TurnOn();
+            var remote = (BaseDevice)adapter.CreateDevice(adapter.GenerateDiscoveredDevice(7));
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed < TimeSpan.FromSeconds(4))
+                UIRig.Frames();
+
+            Assert.Equal(DeviceSourceType.RemoteControl, remote.DeviceInfo.SupportedSourceTypes);
+            Assert.True(remote.IsConnected);
+        }
     }
 }
