@@ -117,6 +117,29 @@ namespace Sydenor.Tests.Server
         }
 
         [Fact]
+        public void ALeaveSentDuringAJoinOrAJoinDuringALeaveEndsWhereTheRiderAskedLast()
+        {
+            var anna = server.SignIn("anna@example.com");
+            var chat = Connected(new ChatHub(Provider(AppConfig.Services.NrtcChatHubUrl, anna.Tokens), anna.Messenger));
+            var left = Listen<ChatRoomLeftMessage>(anna.Messenger);
+            var posts = Listen<ChatNewPostMessage>(anna.Messenger);
+
+            // Left before the join's answer came: no room to post to.
+            OnLoop(async () => { var join = chat.JoinRoom("route-7", RideChatMode.RouteRider, "anna", null); await chat.LeaveRoom(); await join; return 0; });
+            RunUntil(() => left.Messages.Count == 1);
+            Assert.False(OnLoop(() => chat.SendMessage("Still here?")));
+
+            // Off to another room before the leave's answer came: the posts go there.
+            OnLoop(async () => { await chat.JoinRoom("route-7", RideChatMode.RouteRider, "anna", null); return 0; });
+            RunUntil(() => chat.IsInRoom);
+            OnLoop(async () => { var leave = chat.LeaveRoom(); await chat.JoinRoom("route-8", RideChatMode.RouteRider, "anna", null); await leave; return 0; });
+            RunUntil(() => chat.IsInRoom && left.Messages.Count == 2);
+            Assert.True(OnLoop(() => chat.SendMessage("On the other route now")));
+            RunUntil(() => posts.Messages.Count == 1);
+            Assert.Equal("route-8", posts.Messages[0].Post.RoomId);
+        }
+
+        [Fact]
         public void AFriendRequestReachesTheOtherAccountsMainConnectionAndGoesRound()
         {
             var anna = server.SignIn("anna@example.com");
