@@ -22,8 +22,8 @@ namespace Sydenor.Backend.Network.SignalR
         // Lifecycle
         public SignalRStateType State { get; }
         /// <summary>
-        /// Register handlers with On before connecting so messages that arrive first are not
-        /// missed.
+        /// Each call makes a fresh connection with no handlers, so handlers are registered with On
+        /// after every connect; On before the first connect throws.
         /// </summary>
         public Task ConnectAsync();
         public Task DisconnectAsync();
