@@ -59,8 +59,8 @@ namespace Sydenor.Backend.Network.SignalR.Hubs
             signalRProvider.OnReconnected += OnSignalRReconnected;
             signalRProvider.OnConnectionStateChange += OnHubConnectionStateChanged;
 
-            // The clock policy calls ReconnectScheduledFunction on the 30-second period until it
-            // reports a successful stop.
+            // RefreshAsync runs ReconnectScheduledFunction through this policy when a run is due, on
+            // the 30-second period until it reports a successful stop; once disposed, nothing runs.
             ReconnectScheduler = SchedulePolicyFactory.ClockSchedulePolicyAsync(ReconnectAttemptRepeatSeconds, ReconnectScheduledFunction);
             // Nothing is scheduled at construction; the first connect has to come from
             // ConnectAsync or a network-connected message.
