@@ -150,5 +150,13 @@ namespace Sydenor.Tests.SydenorUI.Sys
             Assert.Equal((Sydenor.Backend.ContentProvider.ScreenType.DashboardScreen, nameof(Sydenor.Backend.ContentProvider.ScreenType.DashboardScreen), "RouteTab"),
                 (address.ScreenType, address.Path, address.GetParameter("active-tab")));
         }
+
+        [Fact]
+        public void AParameterWithoutAValueBeforeTheRouteIdLeavesTheRouteLinkWhole()
+        {
+            var link = new Sydenor.Backend.Route.DeepLink.StartRouteDeepLinkMessage(new Uri("com.sydenor://start-route?shared&route-id=42"));
+
+            Assert.Equal(42, link.RouteId);
+        }
     }
 }
