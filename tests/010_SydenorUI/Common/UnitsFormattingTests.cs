@@ -1,10 +1,12 @@
 using Caliburn.Micro;
 using PeldaRia.Utils.Units;
+using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.PersonalRecords.Model;
 using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Formatting;
+using Sydenor.UI.UIToolkit.ProgressReport;
 using Xunit;
 
 namespace Sydenor.Tests.SydenorUI.Common
@@ -42,6 +44,17 @@ namespace Sydenor.Tests.SydenorUI.Common
         public void ARecordIsShownInItsQuantitysUnit(PersonalRecordType type, UnitSystem units, double value, string shown)
         {
             Assert.Equal(shown, PersonalRecordsHelper.FormatQuantity(value, type, units));
+        }
+
+        // The progress value is floored, so a reached goal must still show its full target.
+        [Fact]
+        public void AReachedDistanceGoalShowsItsTarget()
+        {
+            var target = ProgressReportWeeklyQuestItem.GetFormattedValueParts(GoalType.Distance, 4350f, UnitSystem.Metric);
+            var current = ProgressReportWeeklyQuestItem.GetFormattedValueParts(GoalType.Distance, 4350f, UnitSystem.Metric, floor: true);
+
+            Assert.Equal(("4.35", "km"), current);
+            Assert.Equal(target, current);
         }
     }
 }
