@@ -71,6 +71,20 @@ namespace Sydenor.Tests.Backend.Training
             Assert.InRange(climbSpeed, 2, flatSpeed - 2);
         }
 
+        [Fact]
+        public void ADraftedRiderSavesTheSoloPowerLessTheDraftedPower()
+        {
+            var physics = new RiderPhysics(75, BikePhysicalModelProperties.DefaultRoad);
+            double speed = 10, slope = 0.02;
+            var solo = physics.GetOpposingForce(speed, slope, 0).Total;
+            var drafted = physics.GetOpposingForce(speed, slope, 0.5).Total;
+
+            var (power, percent) = new DraftingController(1, physics).GetPowerSaving(0.5f, slope, speed);
+
+            Assert.Equal((solo - drafted) * speed, power, 6);
+            Assert.Equal((solo - drafted) / solo * 100, percent, 6);
+        }
+
         [Theory]
         [InlineData(0.05, 0.5, 0.025)]
         [InlineData(0.05, 0.0, 0.0)]
