@@ -4,6 +4,7 @@ using System.Threading;
 using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.OrchestratedTraining;
 using Sydenor.Backend.Training.OrchestratedTraining.Controllers;
+using Sydenor.Backend.Training.Riders.Checkers;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +77,32 @@ namespace Sydenor.Tests.SydenorUI.Training
             Assert.False(controller.TryPauseTraining());
             Assert.True(controller.TryStartCooldownTraining());
             Assert.Equal(OrchestratedTrainingState.Cooldown, controller.State);
+        }
+
+        [Fact]
+        public void OnlyAnAutomaticPauseResumesWhenTheRiderPedalsAgain()
+        {
+            var controller = rig.Ride(orchestrator, 1000);
+            var moving = false;
+            var autoPause = new AutoPauseResumeOrchestratedController(controller,
+                Fake.Of<IMotionChecker>(("get_IsActive", _ => moving)));
+            Assert.True(controller.TryStartTraining());
+
+            autoPause.OrchestratedUpdate();
+            Assert.Equal(TrainingState.Paused, controller.RouteTraining.State);
+            moving = true;
+            autoPause.OrchestratedUpdate();
+            Assert.Equal(TrainingState.Running, controller.RouteTraining.State);
+
+            // Stopped again, the rider resumes by hand, then pauses by hand and pedals.
+            moving = false;
+            autoPause.OrchestratedUpdate();
+            Assert.True(controller.TryResumeTraining());
+            moving = true;
+            autoPause.OrchestratedUpdate();
+            Assert.True(controller.TryPauseTraining());
+            autoPause.OrchestratedUpdate();
+            Assert.Equal(TrainingState.Paused, controller.RouteTraining.State);
         }
     }
 }
