@@ -9,6 +9,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Client.Model.Exceptions;
+using SoldeTia.Bff.Model.Requests;
 using Xunit;
 
 namespace Sydenor.Tests.BffClient
@@ -20,6 +21,7 @@ namespace Sydenor.Tests.BffClient
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly string host;
+        private System.Collections.Specialized.NameValueCollection query;
 
         public BffClientTests()
         {
@@ -78,17 +80,33 @@ namespace Sydenor.Tests.BffClient
             }
         }
 
-        private IBffRoutesClient RoutesClient()
+        [Fact]
+        public async Task QueryValues_ReachTheServerAsGiven()
         {
-            var options = new BffClientOptions
-            {
-                BffUrlHost = host,
-                DeserializationFunc = (stream, type) => JsonSerializer.Deserialize(stream, type,
-                    new JsonSerializerOptions { PropertyNameCaseInsensitive = true }),
-                SerializationFunc = obj => JsonSerializer.Serialize(obj, (JsonSerializerOptions)null)
-            };
-            return BffClientFactory.CreateRoutesClient(new HttpExecutor(), options);
+            var served = Serve(200, "[]");
+            await BffClientFactory.CreateUserClient(new HttpExecutor(), Options()).SearchUsersAsync("Tom & Jerry");
+            await served;
+            Assert.Equal("Tom & Jerry", query["username"]);
+
+            served = Serve(200, "\"on\"");
+            await BffClientFactory.CreateFeatureFlagsClient(new HttpExecutor(), Options()).Get(
+                new FeatureFlagBff { Flag = "mode", Type = FeatureFlagType.String },
+                new System.Collections.Generic.List<FeatureFlagContext> { new FeatureFlagContext { Kind = "user", Key = "a+b@c" } },
+                "x y");
+            await served;
+            Assert.Equal("a+b@c", query["context[0].Key"]);
+            Assert.Equal("x y", query["defaultValue"]);
         }
+
+        private IBffRoutesClient RoutesClient() => BffClientFactory.CreateRoutesClient(new HttpExecutor(), Options());
+
+        private BffClientOptions Options() => new BffClientOptions
+        {
+            BffUrlHost = host,
+            DeserializationFunc = (stream, type) => JsonSerializer.Deserialize(stream, type,
+                new JsonSerializerOptions { PropertyNameCaseInsensitive = true }),
+            SerializationFunc = obj => JsonSerializer.Serialize(obj, (JsonSerializerOptions)null)
+        };
 
         /// <summary>
         /// Answers the next request with the given status and body; yields what was asked.
@@ -107,6 +125,7 @@ namespace Sydenor.Tests.BffClient
             context.Response.ContentType = "application/json";
             await context.Response.OutputStream.WriteAsync(bytes);
             context.Response.Close();
+            query = context.Request.QueryString;
             return (context.Request.HttpMethod, context.Request.Url.AbsolutePath, context.Request.Headers["Accept"], body);
         }
 
