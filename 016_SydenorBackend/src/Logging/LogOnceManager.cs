@@ -38,36 +38,46 @@ namespace Sydenor.Backend.Logging
 
         public bool CheckAndAddLogPerUser(int hash)
         {
-            // With no user, per-user logs are always suppressed.
-            if (userDao == null)
-                return false;
-            if (loggedPerUser.Contains(hash))
-                return false;
-            loggedPerUser.Add(hash);
-            // Each new hash is stored at once so it is still known after a restart.
-            SaveUserDao();
-            return true;
+            lock (loggedPerApp)
+            {
+                // With no user, per-user logs are always suppressed.
+                if (userDao == null)
+                    return false;
+                if (!loggedPerUser.Add(hash))
+                    return false;
+                // Each new hash is stored at once so it is still known after a restart.
+                SaveUserDao();
+                return true;
+            }
         }
 
         public void ClearUserHashes()
         {
-            loggedPerUser?.Clear();
-            SaveUserDao();
+            lock (loggedPerApp)
+            {
+                loggedPerUser?.Clear();
+                SaveUserDao();
+            }
         }
 
         public bool CheckAndAddLogPerApp(int hash)
         {
-            if (loggedPerApp.Contains(hash))
-                return false;
-            loggedPerApp.Add(hash);
-            SaveAppDao();
-            return true;
+            lock (loggedPerApp)
+            {
+                if (!loggedPerApp.Add(hash))
+                    return false;
+                SaveAppDao();
+                return true;
+            }
         }
 
         public void ClearAppHashes()
         {
-            loggedPerApp.Clear();
-            SaveAppDao();
+            lock (loggedPerApp)
+            {
+                loggedPerApp.Clear();
+                SaveAppDao();
+            }
         }
 
         private void LoadUserDao()
