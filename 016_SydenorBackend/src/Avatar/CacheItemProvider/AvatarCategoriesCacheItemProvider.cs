@@ -54,7 +54,7 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
             var response = await this.BffRequest(ct);
             // The provider's time is converted once and shared by LastUpdated and LastUsed.
             var now = (DateTimeOffset)this.currentDateTimeProvider.GetNow();
-            var languages = response.Data;
+            var languages = response.Data ?? new T();
             var metadata = response.Metadata;
 
             if (IsNewer(metadata, item))
