@@ -43,7 +43,7 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
             // The timestamp is taken after the request completes, so LastUpdated and LastUsed
             // reflect when the response arrived.
             var now = (DateTimeOffset)this.currentDateTimeProvider.GetNow();
-            var avatarData = bffContractResponse.Data.ToAllAvatarGendersData();
+            var avatarData = bffContractResponse.Data.ToAllAvatarGendersData() ?? new AllAvatarGendersData();
             var metadata = bffContractResponse.ResponseMetadata;
 
             // Storage is only rewritten when IsNewer reports the server copy as newer; otherwise
@@ -54,8 +54,7 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
             }
 
             // The returned item carries the fresh response data even when storage was not
-            // rewritten, and it may be null here because the empty fallback above is applied only
-            // to the stored copy.
+            // rewritten, and it is empty when the response carries none.
             return new AvatarGenderCacheItem(item, avatarData)
             {
                 LastUpdated = now,
