@@ -54,10 +54,10 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
             var now = (DateTimeOffset)this.currentDateTimeProvider.GetNow();
 
             var metadata = bffContractResponse.ResponseMetadata;
-            var avatarData = bffContractResponse.Data.ToAllAvatarPartsData();
+            var avatarData = bffContractResponse.Data.ToAllAvatarPartsData() ?? new AllAvatarPartsData();
 
             // Storage changes only when the server copy is newer, yet the returned item always
-            // holds the just-fetched data, which may be null.
+            // holds the just-fetched data, which is empty when the response carries none.
             if (IsNewer(metadata, item))
             {
                 this.ItemDao.SaveOrUpdate(item.Id, avatarData ?? new AllAvatarPartsData());
