@@ -49,13 +49,13 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
         public override async Task<ISydenorCacheItem<SydenorCacheStringKey, AllAvatarPresetsData>> Refresh(ISydenorCacheItem<SydenorCacheStringKey, AllAvatarPresetsData> item, CancellationToken ct)
         {
             var bffContractResponse = await this.avatarClient.GetPresetsAsync(ct);
-            var avatarPresetsData = bffContractResponse.Data.ToAllAvatarPresetsData();
+            var avatarPresetsData = bffContractResponse.Data.ToAllAvatarPresetsData() ?? new AllAvatarPresetsData();
 
             var now = (DateTimeOffset)this.currentDateTimeProvider.GetNow();
             var metadata = bffContractResponse.ResponseMetadata;
 
             // Storage is rewritten only when the server data is newer; the returned item still
-            // carries the response data as is, possibly null.
+            // carries the response data, which is empty when the response carries none.
             if (IsNewer(metadata, item))
             {
                 this.ItemDao.SaveOrUpdate(item.Id, avatarPresetsData ?? new AllAvatarPresetsData());
@@ -159,9 +159,9 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
         public override async Task<ISydenorCacheItem<SydenorCacheStringKey, T>> Refresh(ISydenorCacheItem<SydenorCacheStringKey, T> item, CancellationToken ct)
         {
             // Refresh always takes the new data without a version check, since there is no stored
-            // copy to protect; unlike ResolveAsync, a null result is kept as null.
+            // copy to protect; as in ResolveAsync, a null result is replaced by new T().
             var bffContractResponse = await this.BffRequest(item.Id, ct);
-            var result = bffContractResponse.Data;
+            var result = bffContractResponse.Data ?? new T();
 
             var now = (DateTimeOffset)this.currentDateTimeProvider.GetNow();
             var metadata = bffContractResponse.Metadata;
