@@ -51,15 +51,15 @@ namespace Sydenor.Backend.Avatar.CacheItemProvider
          ContractWithHttpMetadataWrapper<AvatarUserPresetsContractData> wrapper = await avatarClient.GetAvailablePresetsAsync(ct);
          DateTimeOffset now = currentDateTimeProvider.GetNow();
          HttpOperationResponseMetadata metadata = wrapper.ResponseMetadata;
-         UserAvatarPresetsData data = wrapper.Data.ToUserAvatarPresetsData();
+         UserAvatarPresetsData data = wrapper.Data.ToUserAvatarPresetsData() ?? new UserAvatarPresetsData();
          // The file is rewritten only when the response is newer than the cached item; otherwise
          // the stored copy stays as it was.
          if (IsNewer(metadata, item))
          {
             ItemDao.SaveOrUpdate(item.Id, data ?? new UserAvatarPresetsData());
          }
-         // The returned item still carries the fresh data, even if null and even when the file was
-         // not rewritten. Missing response metadata keeps the old ETag and Size.
+         // The returned item still carries the fresh data, empty when the response carries none,
+         // even when the file was not rewritten. Missing response metadata keeps the old ETag and Size.
          UserAvatarPresetsCacheItem cacheItem = new UserAvatarPresetsCacheItem(item, data) { LastUpdated = now, ETag = metadata?.ETag ?? item.ETag, LastUsed = now, Size = metadata?.ContentSize ?? item.Size };
          return cacheItem;
       }
