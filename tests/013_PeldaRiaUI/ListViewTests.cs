@@ -47,6 +47,22 @@ namespace Sydenor.Tests.UI
             public void UpdateItem(UIListView listView, int section, int row) => Updated.Add(new ListViewPath(section, row));
         }
 
+        private sealed class Tiles : IHorizontalListViewDataSource
+        {
+            public int RowIndex { get; set; }
+
+            public int GetItemCount(UIHorizontalListView listView) => 20;
+
+            public float GetItemWidth(UIHorizontalListView listView, int index) => 100f;
+
+            public UIListViewItem GetItem(UIHorizontalListView listView, int index)
+            {
+                var item = UIRect.Create<UIListViewItem>();
+                item.AutoDestroy = false;
+                return item;
+            }
+        }
+
         private static UIListView CreateList(UIScene scene, Rows rows, float height = 200f, float topMargin = 0f)
         {
             var list = UIRect.Create<UIListView>(scene.Root);
@@ -85,6 +101,28 @@ namespace Sydenor.Tests.UI
             // The five rows that left were recycled for the five that came in.
             Assert.Equal(5, rows.Created);
             Assert.Equal(5, list.VisibleItems.Length);
+        }
+
+        [Fact]
+        public void AKeptItemScrolledSidewaysOutAndBackReturnsToItsSlot()
+        {
+            using var scene = new UIScene();
+            var list = UIRect.Create<UIHorizontalListView>(scene.Root);
+            list.Size = new Vector2(300f, 100f);
+            list.Position = Vector2.zero;
+            list.DataSource = new Tiles();
+            list.ReloadData();
+            UIScene.Frame();
+            var second = list.GetVisibleItem(1);
+
+            list.ContentOffsetX = 1000f;
+            UIScene.Frame();
+            Assert.Null(list.GetVisibleItem(1));
+            list.ContentOffsetX = 0f;
+            UIScene.Frame();
+
+            Assert.Same(second, list.GetVisibleItem(1));
+            Assert.Equal(new Vector2(100f, 0f), second.Position);
         }
 
         [Theory]
