@@ -68,7 +68,7 @@ public class UdpClientListener: INetEventListener
     void INetEventListener.OnPeerDisconnected(NetPeer peer, DisconnectInfo disconnectInfo)
     {
         mpLogger.Info("Peer disconnected {Address}, reason: {Reason} (socketErrorCode: {SocketErrorCode})", 
-            ((IPEndPoint)peer)?.Address, disconnectInfo.Reason, disconnectInfo.SocketErrorCode);
+            peer?.Address, disconnectInfo.Reason, disconnectInfo.SocketErrorCode);
         
         // Mapped before the body is read, so this generic reason is what gets reported whenever no
         // ConnectRefused body can be read.
@@ -93,18 +93,18 @@ public class UdpClientListener: INetEventListener
                     }
                     else
                     {
-                        mpLogger.Error("Wrong disconnect message type: {MsgType} form: {EndPoint}", messageType, ((IPEndPoint)peer)?.Address);
+                        mpLogger.Error("Wrong disconnect message type: {MsgType} form: {EndPoint}", messageType, peer?.Address);
                     }
                 }
                 catch (MPNetSerializerException ser)
                 {
                     mpLogger.Error(ser, "Error deserializing disconnect data from: {EndPoint}", 
-                        ((IPEndPoint)peer)?.Address);
+                        peer?.Address);
                 }
                 catch (Exception ex)
                 {
                     mpLogger.Error(ex, "Error processing disconnect message from: {EndPoint}", 
-                        ((IPEndPoint)peer)?.Address);
+                        peer?.Address);
                 }
             }
         }
@@ -164,19 +164,19 @@ public class UdpClientListener: INetEventListener
                     clientWorker.ReceiveKudos(serializer.DeserializeBody<KudosDataMessage>(reader));
                     break;
                 default:
-                    mpLogger.Error("Wrong message type: {MsgType} form: {EndPoint}", messageType, ((IPEndPoint)peer)?.Address);
+                    mpLogger.Error("Wrong message type: {MsgType} form: {EndPoint}", messageType, peer?.Address);
                     break;
             }
         } 
         catch (MPNetSerializerException ser)
         {
             mpLogger.Error(ser, "Error deserializing data from: {EndPoint}", 
-                ((IPEndPoint)peer)?.Address);
+                peer?.Address);
         }
         catch (Exception ex)
         {
             mpLogger.Error(ex, "Error processing message from: {EndPoint}", 
-                ((IPEndPoint)peer)?.Address);
+                peer?.Address);
         }
     }
 
