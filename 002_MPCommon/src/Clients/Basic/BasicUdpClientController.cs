@@ -22,13 +22,13 @@ public class BasicUdpClientController: INetClientController
         this.netPeer = netPeer;
     }
     
-    public string Address => ((System.Net.IPEndPoint)netPeer).Address.ToString();
+    public string Address => netPeer.Address.ToString();
 
     public bool IsConnected => netPeer is { ConnectionState: ConnectionState.Connected };
 
     public int Latency => LiteNetLibUtils.GetLatency(netPeer);
 
-    public uint LocalPort => (uint) ((System.Net.IPEndPoint)netPeer).Port;
+    public uint LocalPort => (uint) netPeer.Port;
     public int PeerId => netPeer.RemoteId;
     public int Mtu => netPeer.Mtu;
 
