@@ -65,7 +65,7 @@ public class LiteNetLayerManager: INetLayerManager
         {
             // let's drop the connection and first try to establish a new one
             logger.Warn("Reconnecting live connection. Local port: {LocalPort} Endpoint: {EndPoint}", 
-                peer.NetManager.LocalPort, ((System.Net.IPEndPoint)peer)?.Address);
+                peer.NetManager.LocalPort, peer?.Address);
             peer.Disconnect();
             peer.Tag = null;
             peer = null;
