@@ -77,15 +77,15 @@ public class UdpClientListener: INetEventListener
         // read disconnect reason from body
         if (disconnectInfo.Reason == DisconnectReason.RemoteConnectionClose)
         {
-            var ar = disconnectInfo.AdditionalData;
-            if (!ar.EndOfData)
+            var additionalData = disconnectInfo.AdditionalData;
+            if (!additionalData.EndOfData)
             {
                 try
                 {
-                    var messageType = serializer.DeserializeType(ar);
+                    var messageType = serializer.DeserializeType(additionalData);
                     if (messageType == MessageType.ConnectRefused)
                     {
-                        var body = serializer.DeserializeBody<ConnectRefusedMessage>(ar);
+                        var body = serializer.DeserializeBody<ConnectRefusedMessage>(additionalData);
                         handler.OnDisconnected(peer.GetController(), body);
                         // Returns so the handler gets the refusal once and not the generic reason
                         // as well.
