@@ -74,13 +74,13 @@ public class LiteNetLayerManager: INetLayerManager
         // Endpoints given without a port use DefaultPort.
         peer = client!.Connect(IpUtils.ParseIPEndPoint(ci.Endpoint, DefaultPort), ConnectionKey);
         
-        var c = new BasicUdpClientController(peer);
+        var controller = new BasicUdpClientController(peer);
         // The Tag carries the controller so that listener callbacks can find it from the peer.
-        peer.Tag = c;
+        peer.Tag = controller;
         
         logger.Info("Starting connection from {LocalPort} to {Endpoint}:{Port}", 
             client.LocalPort, ci.Endpoint, DefaultPort);
-        return c;
+        return controller;
     }
 
     public INetClientController? GetClientController()
