@@ -19,15 +19,15 @@ namespace PeldaRia.Video
         /// </summary>
         public VideoPointsSync(IEnumerable<VideoPoint> points, float frameRate = 29.97f)
         {
-            var list = points.ToArray();
-            if (list.Length == 0)
+            var pointArray = points.ToArray();
+            if (pointArray.Length == 0)
             {
                 throw new ArgumentException("No video points", nameof(points));
             }
 
             this.frameRate = frameRate;
-            distances = list.Select(p => p.Distance).ToArray();
-            frames = list.Select(p => p.Time * frameRate).ToArray();
+            distances = pointArray.Select(p => p.Distance).ToArray();
+            frames = pointArray.Select(p => p.Time * frameRate).ToArray();
         }
 
         public int LastVideoFrame => (int)frames[frames.Length - 1];
