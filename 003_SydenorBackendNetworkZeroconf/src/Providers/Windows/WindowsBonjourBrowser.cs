@@ -292,7 +292,7 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Windows
 
             if (svcUuidCount > 0 && svcUuidArray != IntPtr.Zero)
             {
-                var list = new List<string>(svcUuidCount);
+                var serviceUuids = new List<string>(svcUuidCount);
                 var ptrSize = IntPtr.Size;
                 for (var i = 0; i < svcUuidCount; i++)
                 {
@@ -300,12 +300,12 @@ namespace Sydenor.Backend.Network.Zeroconf.Providers.Windows
                     // one pointer wide, so the offset steps by IntPtr.Size.
                     var uuidStrPtr = Marshal.ReadIntPtr(svcUuidArray, i * ptrSize);
                     var uuidString = uuidStrPtr != IntPtr.Zero ? Marshal.PtrToStringAnsi(uuidStrPtr) : null;
-                    if (!string.IsNullOrEmpty(uuidString)) list.Add(uuidString);
+                    if (!string.IsNullOrEmpty(uuidString)) serviceUuids.Add(uuidString);
                 }
 
                 // Duplicate UUIDs are collapsed and the rest are stored as one comma-separated
                 // value, in the order they were first seen.
-                if (list.Count > 0) dict["ble-service-uuids"] = string.Join(",", list.Distinct());
+                if (serviceUuids.Count > 0) dict["ble-service-uuids"] = string.Join(",", serviceUuids.Distinct());
             }
 
             return dict;
