@@ -170,11 +170,11 @@ namespace PeldaRia.Utils.Drawing
                     // outside inwards - as locked in by the image being generated specifically with an origin - then we can just index to the color we need
                     // via the magnitude/distance, plus we shouldn't have to worry about leaky gradient regions
                     var distance = Mathf.Clamp(Vector2.Distance(origin, position), 0, radius - 1);
-                    var index = (int) Mathf.Floor(distance);
-                    var index2 = (int) Mathf.Ceil(distance);
+                    var lowerIndex = (int) Mathf.Floor(distance);
+                    var upperIndex = (int) Mathf.Ceil(distance);
 
                     // Since we're approximating circle positions, we have to lerp colours to increase the accuracy of the gradient fields
-                    output[x][y] = Color.Lerp(colorLine[index], colorLine[index2], distance - index);
+                    output[x][y] = Color.Lerp(colorLine[lowerIndex], colorLine[upperIndex], distance - lowerIndex);
                 }
             }
 
