@@ -123,7 +123,7 @@ namespace PeldaRia.Utils.Drawing
 
             for (int i = 1; i < steps; ++i)
             {
-                var t = (float)i / (float)steps;
+                var t = (float)i / steps;
                 var p = GetQuadraticBezierPoint(x0, y0, x1, y1, x2, y2, t);
                 DrawLine(texture, pen, (int)prev.x, (int)prev.y, (int)p.x, (int)p.y);
                 prev = p;
