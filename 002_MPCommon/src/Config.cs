@@ -17,7 +17,7 @@ namespace MPCommon
         /// <summary>
         /// At most one riders info request per this window on one connection.
         /// </summary>
-        public static readonly TimeSpan SendRindersInfoTimeout = TimeSpan.FromSeconds(1);
+        public static readonly TimeSpan SendRidersInfoTimeout = TimeSpan.FromSeconds(1);
 
         /// <summary>
         /// Own rider info is sent at most once per this interval (the sending buffer keeps the

@@ -15,7 +15,7 @@ public class BasicUdpClientController: INetClientController
     /// Throttles riders info requests for this connection; see SendRidersInfoRequest in the
     /// service.
     /// </summary>
-    public TimeOutDecision SendRiderInfoTimeout { get; } = new(Config.SendRindersInfoTimeout);
+    public TimeOutDecision SendRiderInfoTimeout { get; } = new(Config.SendRidersInfoTimeout);
 
     public BasicUdpClientController(NetPeer netPeer)
     {
