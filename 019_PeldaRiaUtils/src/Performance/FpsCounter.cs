@@ -21,12 +21,12 @@ namespace PeldaRia.Utils.Performance
         {
             get
             {
-                var m = movingAverage.Value;
-                if (m == 0)
+                var averageFrameSeconds = movingAverage.Value;
+                if (averageFrameSeconds == 0)
                 {
                     return 0;
                 }
-                return 1 / m;
+                return 1 / averageFrameSeconds;
             }
         }
         public long FrameIndex => frameIndex;
