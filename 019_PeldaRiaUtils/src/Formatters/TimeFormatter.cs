@@ -20,17 +20,17 @@ namespace PeldaRia.Utils.Formatters
                 case TimeFormat.Style5: return FormatInternal(ts, @"hh\:mm\:ss\.f");
                 case TimeFormat.Style6: return FormatInternal(ts, @"hh\:mm");
                 case TimeFormat.Style7: 
-                    var t7 = FormatInternal(ts, @"hh\:mm");
-                    return (interval < 0 ? "-" : "+") + t7;
+                    var unsignedHoursMinutes = FormatInternal(ts, @"hh\:mm");
+                    return (interval < 0 ? "-" : "+") + unsignedHoursMinutes;
                 case TimeFormat.Style8: return $"{(Math.Floor(ts.TotalHours))} h {ts.Minutes} m {ts.Seconds} s";
                 case TimeFormat.Style9: return $"{(Math.Floor(ts.TotalHours))}h {ts.Minutes}m {ts.Seconds}s";
                 case TimeFormat.Style10: return $"{(Math.Floor(ts.TotalHours))} h {ts.Minutes} m";
                 case TimeFormat.Style11: return $"{(Math.Floor(ts.TotalHours))}h {ts.Minutes}min";
                 case TimeFormat.Style12: 
-                    var t12 = ts.Hours == 0
+                    var unsignedTime = ts.Hours == 0
                         ? FormatInternal(ts, ts.Minutes == 0 ? @"ss" : @"mm\:ss")
                         : FormatInternal(ts, @"hh\:mm\:ss");
-                    return (interval < 0 ? "-" : "+") + t12;
+                    return (interval < 0 ? "-" : "+") + unsignedTime;
                 case TimeFormat.Style13:
                     if (ts.Hours != 0) return FormatInternal(ts, @"h\:mm\:ss\.f");
                     return ts.Minutes != 0 ? FormatInternal(ts, @"m\:ss\.f") : FormatInternal(ts, @"s\.f");
