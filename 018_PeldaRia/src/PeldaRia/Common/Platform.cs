@@ -150,9 +150,9 @@ namespace PeldaRia.Common
             }
 
             var mainDisplay = Display.displays[Camera.main.targetDisplay];
-            var w1 = (float)mainDisplay.systemWidth;
-            var h1 = (float)mainDisplay.systemHeight;
-            return new Vector2(w1, h1);
+            var mainWidth = (float)mainDisplay.systemWidth;
+            var mainHeight = (float)mainDisplay.systemHeight;
+            return new Vector2(mainWidth, mainHeight);
         }
     }
 }
