@@ -48,8 +48,8 @@ namespace PeldaRia.Logging
 
             // Frames are hashed by their string form, so two traces through the same frames give
             // the same hash.
-            var originString = frames.Select((frame) => frame.ToString()).ToArray();
-            return CountObjectHash(originString);
+            var frameStrings = frames.Select((frame) => frame.ToString()).ToArray();
+            return CountObjectHash(frameStrings);
         }
     }
 }
