@@ -28,15 +28,13 @@ namespace PeldaRia.AR
         public byte[] SaveToByteData()
         {
             var jsonString = JsonUtils.ToJSON(this);
-            var b = EncoderUtils.ToGzipBytes(jsonString);
-            return b;
+            return EncoderUtils.ToGzipBytes(jsonString);
         }
 
         public static ARData LoadFromByteData(byte[] data)
         {
             var jsonString = EncoderUtils.UncompressGzipToString(data);
-            var newData = JsonUtility.FromJson<ARData>(jsonString);
-            return newData;
+            return JsonUtility.FromJson<ARData>(jsonString);
         }
 
         /// <summary>
