@@ -134,8 +134,7 @@ public class BffUserClient : IBffUserClient
     public async Task<ContractWithHttpMetadataWrapper<UserStatisticsContractData>> GetUserStatisticsAsync(CancellationToken ct = default)
     {
         var operation = client.CreateGetOperation(options.BffUrlHost, UserStatistics, ct);
-        var result = await client.ExecuteWithMetadataAsync<UserStatisticsContractData>(operation);
-        return result;
+        return await client.ExecuteWithMetadataAsync<UserStatisticsContractData>(operation);
     }
 
     /// <summary>
