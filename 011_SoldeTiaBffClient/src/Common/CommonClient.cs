@@ -130,12 +130,11 @@ namespace SoldeTia.Bff.Client.Common
 
                     T result = await this.DeserializeAsync<T>(response, operation.CancellationToken).ConfigureAwait(false);
                     this.Options.Logger?.LogDebug("Operation finished successfully [Id: {Id}]", operation.Id);
-                    ContractWithHttpMetadataWrapper<T> resultWithMetadata = new ContractWithHttpMetadataWrapper<T>()
+                    return new ContractWithHttpMetadataWrapper<T>()
                     {
                         Data = result,
                         ResponseMetadata = responseMetadata
                     };
-                    return resultWithMetadata;
                 }
             }
             catch (Exception ex)
