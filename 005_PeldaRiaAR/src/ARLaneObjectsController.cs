@@ -131,10 +131,10 @@ namespace PeldaRia.AR
             // Sorted list by lane, distance desc
             collisionList.Sort((r1, r2) =>
             {
-                int val = r1.Lane.CompareTo(r2.Lane);
-                if (val == 0)
-                    val = r2.DistanceSort.CompareTo(r1.DistanceSort);
-                return val;
+                int comparison = r1.Lane.CompareTo(r2.Lane);
+                if (comparison == 0)
+                    comparison = r2.DistanceSort.CompareTo(r1.DistanceSort);
+                return comparison;
             });
 
             var deltaTime = Time.deltaTime;
