@@ -285,16 +285,16 @@ namespace PeldaRia.AR
         /// </summary>
         public double GetFrameAtDistance(double distance)
         {
-            var array = FrameDistances;
-            int i = Array.BinarySearch(array, distance);
+            var frameDistances = FrameDistances;
+            int i = Array.BinarySearch(frameDistances, distance);
             if (i < 0) i = ~i;
 
             if (i == 0) return 0;
-            if (i == array.Length) return array.Length - 1;
+            if (i == frameDistances.Length) return frameDistances.Length - 1;
 
             // For distances 10 and 14 at frames 2 and 3, distance 11 gives frameT 0.25 and a frame
             // of 2.25.
-            double frameT = VTMath.InverseLerp(array[i - 1], array[i], distance);
+            double frameT = VTMath.InverseLerp(frameDistances[i - 1], frameDistances[i], distance);
             return i + frameT - 1;
         }
 
