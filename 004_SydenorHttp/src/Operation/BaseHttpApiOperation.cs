@@ -277,8 +277,8 @@ namespace Sydenor.Http.Operation
         /// </summary>
         protected string ConvertToQueryString(IList<KeyValuePair<string, string>> queryParams)
         {
-            var array = queryParams.Select(q => string.Format(QueryTemplate, HttpUtils.UrlEncode(q.Key), HttpUtils.UrlEncode(q.Value))).ToArray();
-            return string.Join("&", array);
+            var encodedPairs = queryParams.Select(q => string.Format(QueryTemplate, HttpUtils.UrlEncode(q.Key), HttpUtils.UrlEncode(q.Value))).ToArray();
+            return string.Join("&", encodedPairs);
         }
 
         /// <summary>
