@@ -14,7 +14,7 @@ namespace Sydenor.Http.Streams
         /// <summary>
         /// Same defaults as the base; only the read loop differs.
         /// </summary>
-        public AdvancedAndroidStreamCopier(int bufferSize, int bufferCount = 16, int minUpdateDelta = 1024 * 1024) : 
+        public AdvancedAndroidStreamCopier(int bufferSize, int bufferCount = StreamCopyConstants.BuffersCountInQueue, int minUpdateDelta = StreamCopyConstants.LargerStreamUpdateInterval) : 
             base(bufferSize, bufferCount, minUpdateDelta)
         {
         }

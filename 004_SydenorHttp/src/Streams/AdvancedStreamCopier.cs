@@ -28,7 +28,7 @@ namespace Sydenor.Http.Streams
         protected bool hasData;
         protected bool failed;
 
-        public AdvancedStreamCopier(int bufferSize, int bufferCount = 16, int minUpdateDelta = 1024*1024)
+        public AdvancedStreamCopier(int bufferSize, int bufferCount = StreamCopyConstants.BuffersCountInQueue, int minUpdateDelta = StreamCopyConstants.LargerStreamUpdateInterval)
         {
             this.minUpdateDelta = minUpdateDelta;
             this.bufferCount = bufferCount;

@@ -17,7 +17,7 @@ namespace Sydenor.Http.Streams
         /// <summary>
         /// Defaults report progress every 16 KB, that is every four 4 KB reads.
         /// </summary>
-        public BasicStreamCopier(int bufferSize = 4096, long updateInterval = 4096 * 4)
+        public BasicStreamCopier(int bufferSize = StreamCopyConstants.BaseBufferSize, long updateInterval = StreamCopyConstants.DefaultUpdateInterval)
         {
             BufferSize = bufferSize;
             buffer = new byte[bufferSize];

@@ -9,14 +9,14 @@ namespace Sydenor.Http.Streams
             // Android gets the blocking-read copier with larger 256 KB buffers: 16 of them hold 4
             // MB.
             if (Platform.IsAndroid)
-                return new AdvancedAndroidStreamCopier(256 * 1024, 16, 1024 * 1024);
+                return new AdvancedAndroidStreamCopier(StreamCopyConstants.BigSizeBuffer, StreamCopyConstants.BuffersCountInQueue, StreamCopyConstants.LargerStreamUpdateInterval);
             
-            return new AdvancedStreamCopier(64 * 1024, 16, 1024*1024);
+            return new AdvancedStreamCopier(StreamCopyConstants.MidSizeBuffer, StreamCopyConstants.BuffersCountInQueue, StreamCopyConstants.LargerStreamUpdateInterval);
         }
 
         public static IStreamCopier CreateBasic()
         {
-            return new BasicStreamCopier(4096, 4096 * 4);
+            return new BasicStreamCopier(StreamCopyConstants.BaseBufferSize, StreamCopyConstants.DefaultUpdateInterval);
         }
     }
 }
