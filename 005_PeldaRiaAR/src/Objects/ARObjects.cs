@@ -250,7 +250,7 @@ namespace PeldaRia.AR.Objects
 			base.Awake();
 
 			// Use layer 9
-			gameObject.layer = 9;
+			gameObject.layer = Layer;
 
 			LoadingStopper = new System.Threading.CancellationTokenSource();
 		}
