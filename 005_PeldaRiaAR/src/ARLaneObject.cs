@@ -90,34 +90,34 @@ namespace PeldaRia.AR
                 float positiveOffsetTimepoint = frm + forwardWorldTimepointDelta * v;
                 float negativeOffsetTimepoint = frm - backwardWorldTimepointDelta * v;
 
-                var leftSideCurvatureAtTime = route.GetLeftSideOffset(positiveOffsetTimepoint);
-                var rightSideCurvatureAtAtTime2 = route.GetRightSideOffset(positiveOffsetTimepoint);
+                var forwardLeftSideOffset = route.GetLeftSideOffset(positiveOffsetTimepoint);
+                var forwardRightSideOffset = route.GetRightSideOffset(positiveOffsetTimepoint);
                 // The lane ratio is the rider's position across the width between the left and
                 // right route edges. A zero total width would divide by zero.
-                var forwardLaneRatio = (laneOffsetInAWorld + leftSideCurvatureAtTime) /
-                                       (leftSideCurvatureAtTime + rightSideCurvatureAtAtTime2);
+                var forwardLaneRatio = (laneOffsetInAWorld + forwardLeftSideOffset) /
+                                       (forwardLeftSideOffset + forwardRightSideOffset);
 
-                var leftSideCurvatureAtTime1537 = route.GetLeftSideOffset(negativeOffsetTimepoint);
-                var rightSideCurvatureAtAtTime1537 = route.GetRightSideOffset(negativeOffsetTimepoint);
-                var backwardLaneRatio = (laneOffsetInAWorld + leftSideCurvatureAtTime1537) /
-                                        (leftSideCurvatureAtTime1537 + rightSideCurvatureAtAtTime1537);
+                var backwardLeftSideOffset = route.GetLeftSideOffset(negativeOffsetTimepoint);
+                var backwardRightSideOffset = route.GetRightSideOffset(negativeOffsetTimepoint);
+                var backwardLaneRatio = (laneOffsetInAWorld + backwardLeftSideOffset) /
+                                        (backwardLeftSideOffset + backwardRightSideOffset);
 
-                var curvature = route.GetRiderVerticalOffset(positiveOffsetTimepoint, forwardLaneRatio);
-                var curvature1 = route.GetRiderVerticalOffset(negativeOffsetTimepoint, backwardLaneRatio);
-                var angle2 = Mathf.Atan2(curvature1 - curvature, worldTimepointsDevisor * v);
+                var forwardVerticalOffset = route.GetRiderVerticalOffset(positiveOffsetTimepoint, forwardLaneRatio);
+                var backwardVerticalOffset = route.GetRiderVerticalOffset(negativeOffsetTimepoint, backwardLaneRatio);
+                var verticalAngle = Mathf.Atan2(backwardVerticalOffset - forwardVerticalOffset, worldTimepointsDevisor * v);
 
                 // The two heights are weighted by the opposite offset so the result interpolates
                 // at the current frame. For example, the ahead sample is weighted 0.5/1.06 and the
                 // behind sample 0.56/1.06.
                 riderVerticalOffset =
-                    curvature * inverseBackwardWorldTimepointDelta + curvature1 * inverseForwardWorldTimepointDelta;
-                laneVerticalAngle = Quaternion.AngleAxis(angle2 * Mathf.Rad2Deg, Vector3.right);
+                    forwardVerticalOffset * inverseBackwardWorldTimepointDelta + backwardVerticalOffset * inverseForwardWorldTimepointDelta;
+                laneVerticalAngle = Quaternion.AngleAxis(verticalAngle * Mathf.Rad2Deg, Vector3.right);
 
-                var lagneWidthAtTime = (rightSideCurvatureAtAtTime2 - rightSideCurvatureAtAtTime1537);
+                var rightSideOffsetDelta = (forwardRightSideOffset - backwardRightSideOffset);
                 var horizontalAngleBase = worldTimepointsDevisor;
                 // The horizontal angle is measured over a fixed base of 1.06, not over the sampled
                 // span of frames.
-                var horizontalAngle = Mathf.Atan2(lagneWidthAtTime, horizontalAngleBase) * Mathf.Rad2Deg;
+                var horizontalAngle = Mathf.Atan2(rightSideOffsetDelta, horizontalAngleBase) * Mathf.Rad2Deg;
                 laneHorizontalAngle = Quaternion.Euler(0, horizontalAngle, 0);
             }
 
