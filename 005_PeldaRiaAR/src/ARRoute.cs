@@ -1069,8 +1069,8 @@ namespace PeldaRia.AR
             Vector3 p1 = CameraPositions[index + 1];
             float t = VTMath.ProjectPointToLineParameter(point, p0, p1);
             t = VTMath.Clamp01(t);
-            Vector3 p5_ = Vector3.Lerp(p0, p1, t);
-            error = Vector3.Magnitude(point - p5_);
+            Vector3 closestPoint = Vector3.Lerp(p0, p1, t);
+            error = Vector3.Magnitude(point - closestPoint);
             return t;
         }
     }
