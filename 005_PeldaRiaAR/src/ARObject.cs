@@ -187,8 +187,8 @@ namespace PeldaRia.AR
             // can show up on the next lap.
             if (multiLap && visibilityLevel <= 0f)
             {
-                var visibilityLevel2 = GetVisibilityParameter(frame + videoSync.LastVideoFrame, videoFrame, visibilityRear, visibilityFront, maxDeltaVisibility);
-                visibilityLevel = Mathf.Max(visibilityLevel, visibilityLevel2);
+                var nextLapVisibilityLevel = GetVisibilityParameter(frame + videoSync.LastVideoFrame, videoFrame, visibilityRear, visibilityFront, maxDeltaVisibility);
+                visibilityLevel = Mathf.Max(visibilityLevel, nextLapVisibilityLevel);
                 if (visibilityLevel > 0)
                     useMultilapTransform = true;
             }
