@@ -816,11 +816,11 @@ namespace PeldaRia.AR.Objects
 				renderersList.Add(renderer);
 			}
 
-			foreach (var renderer2 in GetComponentsInChildren<Renderer>())
+			foreach (var childRenderer in GetComponentsInChildren<Renderer>())
 			{
-				if (renderer2 != null)
+				if (childRenderer != null)
 				{
-					renderersList.Add(renderer2);
+					renderersList.Add(childRenderer);
 				}
 			}
 
