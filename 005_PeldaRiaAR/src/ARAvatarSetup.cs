@@ -328,8 +328,8 @@ namespace PeldaRia.AR
 
             var usedData = new UsedPartData();
             Transform[] skeletonBones;
-            var enumCat = AvatarConstants.StringToPartType(category);
-            switch (enumCat)
+            var partType = AvatarConstants.StringToPartType(category);
+            switch (partType)
             {
                 case PartType.BIKE_WHEELS:
                     SetupWheels(loadedModel, category, color);
