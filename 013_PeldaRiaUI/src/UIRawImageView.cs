@@ -64,10 +64,10 @@ namespace PeldaRia.UI
         {
             // Clamped at zero so insets larger than the requested size never give the image a
             // negative size.
-            float width2 = Mathf.Max(0.0f, width - Insets.leftRight);
-            float height2 = Mathf.Max(0.0f, height - Insets.topBottom);
+            float imageWidth = Mathf.Max(0.0f, width - Insets.leftRight);
+            float imageHeight = Mathf.Max(0.0f, height - Insets.topBottom);
 
-            RawImage.Size = new Vector2(width2, height2);
+            RawImage.Size = new Vector2(imageWidth, imageHeight);
 
             if (preserveAspect)
             {
@@ -88,11 +88,11 @@ namespace PeldaRia.UI
             float w = Texture.width;
             float h = Texture.height;
 
-            float width2 = width - Insets.leftRight;
+            float imageWidth = width - Insets.leftRight;
 
             // A zero-sized texture or insets wider than the requested width fall back to a view
             // that is only as large as its insets.
-            if(w == 0.0f || h == 0.0f || width2 < 0.0f)
+            if(w == 0.0f || h == 0.0f || imageWidth < 0.0f)
             {
                 Size = new Vector2(Insets.leftRight, Insets.topBottom);
                 return;
@@ -100,7 +100,7 @@ namespace PeldaRia.UI
 
             // Example: a 200x100 texture, width 110 and insets of 10 on each side give 100 *
             // 100/200 + 20 = 70.
-            float height = h / w * width2 + Insets.topBottom;
+            float height = h / w * imageWidth + Insets.topBottom;
 
             Size = new Vector2(width, height);
         }
@@ -115,8 +115,8 @@ namespace PeldaRia.UI
             float w = Texture.width;
             float h = Texture.height;
 
-            float height2 = height - Insets.topBottom;
-            if (w == 0.0f || h == 0.0f || height2 < 0.0f)
+            float imageHeight = height - Insets.topBottom;
+            if (w == 0.0f || h == 0.0f || imageHeight < 0.0f)
             {
                 Size = new Vector2(Insets.leftRight, Insets.topBottom);
                 return;
@@ -124,7 +124,7 @@ namespace PeldaRia.UI
 
             // Example: a 200x100 texture, height 70 and insets of 10 on each side give 50 *
             // 200/100 + 20 = 120.
-            float width = w / h * height2 + Insets.leftRight;
+            float width = w / h * imageHeight + Insets.leftRight;
 
             Size = new Vector2(width, height);
         }
