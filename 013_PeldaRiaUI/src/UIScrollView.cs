@@ -250,12 +250,12 @@ namespace PeldaRia.UI
         public virtual void ScrollTo(Rect rect, bool animated = false)
         {
             float x = ContentOffsetX;
-            float offsetX1 = x + Width;
+            float visibleXMax = x + Width;
             float y = ContentOffsetY;
-            float offsetY1 = y + Height;
+            float visibleYMax = y + Height;
             // Returns early when the rect already lies fully inside the visible area, so no scroll
             // or animation is started.
-            if (rect.xMin >= x && rect.xMax <= offsetX1 && rect.yMin >= y && rect.yMax <= offsetY1)
+            if (rect.xMin >= x && rect.xMax <= visibleXMax && rect.yMin >= y && rect.yMax <= visibleYMax)
                 return;
 
             // Kept in a field so subclasses can read the last target after the call.
