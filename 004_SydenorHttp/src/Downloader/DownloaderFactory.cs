@@ -28,12 +28,12 @@ public class DownloaderFactory : IDownloaderFactory
     /// <summary>
     /// partSize defaults to 150,000,000 bytes.
     /// </summary>
-    public IFileDownloader CreateLargeFileDownloader(string? requestUri, string filePath, long partSize = 150_000_000)
+    public IFileDownloader CreateLargeFileDownloader(string? requestUri, string filePath, long partSize = DownloaderToLargeFile.DefaultPartSize)
     {
         return new DownloaderToLargeFile(httpRequestManager, requestUri, filePath, partSize);
     }
 
-    public IFileDownloader CreateLargeFileDownloader(Uri? requestUri, string filePath, long partSize = 150_000_000)
+    public IFileDownloader CreateLargeFileDownloader(Uri? requestUri, string filePath, long partSize = DownloaderToLargeFile.DefaultPartSize)
     {
         return new DownloaderToLargeFile(httpRequestManager, requestUri, filePath, partSize);
     }

@@ -9,8 +9,8 @@ namespace Sydenor.Http.Downloader
         /// <summary>
         /// The default partSize is 150000000 bytes, about 150 MB per part.
         /// </summary>
-        IFileDownloader CreateLargeFileDownloader(string requestUri, string filePath, long partSize = 150000000L);
+        IFileDownloader CreateLargeFileDownloader(string requestUri, string filePath, long partSize = DownloaderToLargeFile.DefaultPartSize);
 
-        IFileDownloader CreateLargeFileDownloader(System.Uri requestUri, string filePath, long partSize = 150000000L);
+        IFileDownloader CreateLargeFileDownloader(System.Uri requestUri, string filePath, long partSize = DownloaderToLargeFile.DefaultPartSize);
     }
 }
