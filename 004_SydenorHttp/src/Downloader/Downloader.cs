@@ -226,7 +226,7 @@ public abstract class Downloader : IDownloader
     /// </summary>
     private TimeSpan GetDownloadingTimeout(long contentLength)
     {
-        var estimatedDownload = Math.Round(contentLength / 200_000d, 0);
+        var estimatedDownload = Math.Round(contentLength / (double)StreamCopyConstants.MinAcceptedDownloadingSpeedBytePerSecond, 0);
         return estimatedDownload < RequestTimeout.TotalSeconds
             ? RequestTimeout
             : TimeSpan.FromSeconds(estimatedDownload);

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Sydenor.Http.Core;
 using Sydenor.Http.Operation;
+using Sydenor.Http.Streams;
 using Sydenor.Http.Uploader.Model;
 
 namespace Sydenor.Http.Uploader;
@@ -19,7 +20,7 @@ internal static class FileUploaderExtensions
     public static TimeSpan GetUploadingTimeout(this FileUploaderOptions options, long contentLength)
     {
         // Average minimum - 400 kbps
-        double timeoutSec = Math.Round(contentLength / 50000d, 0);
+        double timeoutSec = Math.Round(contentLength / (double)StreamCopyConstants.MinAcceptedUploadingSpeedBytePerSecond, 0);
         if (timeoutSec < options.RequestTimeout.TotalSeconds)
         {
             return options.RequestTimeout;
