@@ -108,9 +108,9 @@ public abstract class Downloader : IDownloader
 
             // Shrink the remaining count by what earlier attempts wrote, e.g. from=100, size=1000,
             // 300 written: the next request asks for 700 bytes from offset 400.
-            long? size2 = size != null ? size.Value - (DownloadedBytes - from) : null;
+            long? remainingSize = size != null ? size.Value - (DownloadedBytes - from) : null;
 
-            var param = new RequestMessageParams(timeout, DownloadedBytes, size2);
+            var param = new RequestMessageParams(timeout, DownloadedBytes, remainingSize);
             return ProcessDownloadAsync(queueId, param, cToken);
         }, token);
     }
