@@ -101,19 +101,19 @@ namespace Sydenor.UI.UIToolkit.Detail
 			routeStageIcon = stagePreview.AssertQ<RemoteImage>("StageIcon");
 			routeOpenInfo = stagePreview.AssertQ<Label>("RouteOpenInfoLabel");
 			routeSpinner = stagePreview.AssertQ<LoadingSpinner>("RouteSpinner");
-			VisualElement root2 = root.AssertQ("RewardSection");
-			rewardsScrollView = root2.AssertQ<ScrollView>("ContentScrollView");
-			leftIndicator = root2.AssertQ("LeftIndicator");
-			rightIndicator = root2.AssertQ("RightIndicator");
-			VisualElement stageProgress = root2.AssertQ("StageProgress");
+			VisualElement rewardSection = root.AssertQ("RewardSection");
+			rewardsScrollView = rewardSection.AssertQ<ScrollView>("ContentScrollView");
+			leftIndicator = rewardSection.AssertQ("LeftIndicator");
+			rightIndicator = rewardSection.AssertQ("RightIndicator");
+			VisualElement stageProgress = rewardSection.AssertQ("StageProgress");
 			rewardDone = stageProgress.AssertQ<Label>("Done");
 			rewardTotal = stageProgress.AssertQ<Label>("Total");
-			rewardsList = root2.AssertQ("ContentList");
+			rewardsList = rewardSection.AssertQ("ContentList");
 			// The sample reward entry supplies the template and is then removed so it never shows
 			// as a reward column.
-			VisualElement visualElement = rewardsList.AssertQ("RewardsSample");
-			rewardAsset = visualElement.GetTemplate();
-			visualElement.RemoveFromHierarchy();
+			VisualElement rewardsSample = rewardsList.AssertQ("RewardsSample");
+			rewardAsset = rewardsSample.GetTemplate();
+			rewardsSample.RemoveFromHierarchy();
 			progressBackground = rewardsList.AssertQ("StageProgressBackground");
 			progressValue = rewardsList.AssertQ("StageProgressValue");
 			previousStage.Clicked(delegate
@@ -171,13 +171,13 @@ namespace Sydenor.UI.UIToolkit.Detail
 			data = ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.Data;
 			// Zip pairs stages with user data by position and stops at the shorter list, so the
 			// completed count and reward columns cover only stages that have user data.
-			List<(LongTermChallengeStageData, LongTermChallengeUserStageData)> list = data.Stages.Zip(data.UserData.Stages, (LongTermChallengeStageData data, LongTermChallengeUserStageData userData) => (data, userData)).ToList();
+			List<(LongTermChallengeStageData, LongTermChallengeUserStageData)> stagesWithUserData = data.Stages.Zip(data.UserData.Stages, (LongTermChallengeStageData data, LongTermChallengeUserStageData userData) => (data, userData)).ToList();
 			int count = data.Stages.Count;
-			int num = list.Count((s) => s.Item2.HasCompleted);
+			int completedCount = stagesWithUserData.Count((s) => s.Item2.HasCompleted);
 			mapImage.Url = data.MapImageUrl;
 			mapImage.Clear();
 			mapStages.Clear();
-			mapStages.AddRange(list.Select(stage => new LongTermChallengeMapStage(mapStageAsset, stage.Item1, stage.Item2.HasCompleted, SelectStage)));
+			mapStages.AddRange(stagesWithUserData.Select(stage => new LongTermChallengeMapStage(mapStageAsset, stage.Item1, stage.Item2.HasCompleted, SelectStage)));
 			mapStages.ForEach(delegate(LongTermChallengeMapStage stage)
 			{
 				mapImage.Add(stage.Root);
@@ -188,30 +188,30 @@ namespace Sydenor.UI.UIToolkit.Detail
 			mapStages.FirstOrDefault((LongTermChallengeMapStage x) => x.Data == nextToUnlockStage)?.SetUnlockText(I18n.Get("LongTermChallengeOpensIn", TimeTextHelper.Abbreviate(nextToUnlockStage.UnlockDate.Value - DateTime.UtcNow)));
 			SelectStage(data.GetInitiallySelectedStage()?.Id);
 			AlignMapStages();
-			rewardDone.text = num.ToString();
+			rewardDone.text = completedCount.ToString();
 			rewardTotal.text = count.ToString();
-			using List<(LongTermChallengeStageData, LongTermChallengeUserStageData)>.Enumerator enumerator = list.GetEnumerator();
+			using List<(LongTermChallengeStageData, LongTermChallengeUserStageData)>.Enumerator enumerator = stagesWithUserData.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				var (longTermChallengeStageData, longTermChallengeUserStageData) = enumerator.Current;
-				TemplateContainer val = rewardAsset.CloneTree();
-				val.AddToClassList("stage-reward-clone");
-				val.style.flexShrink = 0f;
-				RemoteImage remoteImage = val.AssertQ<RemoteImage>("Badge");
+				TemplateContainer rewardColumn = rewardAsset.CloneTree();
+				rewardColumn.AddToClassList("stage-reward-clone");
+				rewardColumn.style.flexShrink = 0f;
+				RemoteImage remoteImage = rewardColumn.AssertQ<RemoteImage>("Badge");
 				remoteImage.Url = (longTermChallengeUserStageData.HasCompleted ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
 				((VisualElement)remoteImage).style.opacity = (longTermChallengeStageData.IsUnlocked ? 1f : 0.5f);
-				_ = new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, showBackground: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, isYearlyReward: false);
-				new LongTermChallengeStageReward((VisualElement)(object)val.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, showBackground: true, !longTermChallengeStageData.IsUnlocked || !((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeStageData.Id, isYearlyReward: true);
-				rewardsList.Add((VisualElement)(object)val);
+				_ = new LongTermChallengeStageReward((VisualElement)(object)rewardColumn.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, showBackground: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, isYearlyReward: false);
+				new LongTermChallengeStageReward((VisualElement)(object)rewardColumn.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, showBackground: true, !longTermChallengeStageData.IsUnlocked || !((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeStageData.Id, isYearlyReward: true);
+				rewardsList.Add((VisualElement)(object)rewardColumn);
 			}
 			// A completed run fills the bar to the end; otherwise it stops half a slot short so
 			// the bar ends in the middle of the last completed stage's reward column. Example: 2
 			// of 5 done gives 1.5 * 216 = 324 of 1080.
-			float num3 = (float)((num == count) ? num : (num - 0.5));
+			float filledColumns = (float)((completedCount == count) ? completedCount : (completedCount - 0.5));
 			// 216 is the width of one reward column, matching the step used by the scroll
 			// indicators, so bar width and column positions line up.
 			progressBackground.style.width = count * 216;
-			progressValue.style.width = num3 * 216f;
+			progressValue.style.width = filledColumns * 216f;
 		}
 
 		private void SwitchStage(int direction)
@@ -225,13 +225,13 @@ namespace Sydenor.UI.UIToolkit.Detail
 				SelectStage(data.Stages.FirstOrDefault()?.Id);
 				return;
 			}
-			int num = data.Stages.FindIndex((LongTermChallengeStageData s) => s.Id == selectedStageId);
+			int index = data.Stages.FindIndex((LongTermChallengeStageData s) => s.Id == selectedStageId);
 			// Steps through stages with wrap-around. C# % keeps the sign, so stepping back from
 			// index 0 gives -1, which the next line maps to the last stage. If the id is no longer
 			// found, FindIndex gives -1, so moving forward selects the first stage.
-			num = (num + direction) % data.Stages.Count;
-			num = ((num >= 0) ? num : (data.Stages.Count - 1));
-			SelectStage(data.Stages[num].Id);
+			index = (index + direction) % data.Stages.Count;
+			index = ((index >= 0) ? index : (data.Stages.Count - 1));
+			SelectStage(data.Stages[index].Id);
 		}
 
 		private void SelectStage(string stageId)
@@ -259,15 +259,15 @@ namespace Sydenor.UI.UIToolkit.Detail
 			}
 			// Completed stages and the current stage share the same description text; other stages
 			// show either the unlocked or the locked "next" text.
-			bool flag = data.UserCompletedStage(stageId);
-			int num = data.Stages.IndexOf(longTermChallengeStageData);
-			stageName.text = I18n.Get("LongTermChallengeStageTitle", num + 1);
-			stageCompletionDescription.text = (flag ? I18n.Get("LongTermChallengeCurrentStageDescription", num + 1) : ((!(stageId == data.GetCurrentStage()?.Id)) ? (longTermChallengeStageData.IsUnlocked ? I18n.Get("LongTermChallengeNextUnlockedStageDescription") : I18n.Get("LongTermChallengeNextStageDescription", num + 1)) : I18n.Get("LongTermChallengeCurrentStageDescription", num + 1)));
+			bool isCompleted = data.UserCompletedStage(stageId);
+			int stageIndex = data.Stages.IndexOf(longTermChallengeStageData);
+			stageName.text = I18n.Get("LongTermChallengeStageTitle", stageIndex + 1);
+			stageCompletionDescription.text = (isCompleted ? I18n.Get("LongTermChallengeCurrentStageDescription", stageIndex + 1) : ((!(stageId == data.GetCurrentStage()?.Id)) ? (longTermChallengeStageData.IsUnlocked ? I18n.Get("LongTermChallengeNextUnlockedStageDescription") : I18n.Get("LongTermChallengeNextStageDescription", stageIndex + 1)) : I18n.Get("LongTermChallengeCurrentStageDescription", stageIndex + 1)));
 			// Cancelling the previous token stops an earlier, slower route load from filling the
 			// tile after the selection has changed.
 			routeTileLoadCts?.Cancel();
 			routeTileLoadCts = new CancellationTokenSource();
-			routeStageIcon.Url = (flag ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
+			routeStageIcon.Url = (isCompleted ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
 			((VisualElement)routeStageIcon).EnableInClassList("locked", !longTermChallengeStageData.IsUnlocked);
 			routeTile.Root.EnableInClassList("locked", !longTermChallengeStageData.IsUnlocked);
 			// Locked stages show a countdown, which requires UnlockDate to be set for every locked
@@ -344,13 +344,13 @@ namespace Sydenor.UI.UIToolkit.Detail
 				// A leg is coloured by whether the stage it leads to is completed, not the stage
 				// it starts from.
 				painter2D.strokeColor = (data.UserData.Stages[i + 1].HasCompleted ? new Color32(246, 141, 64, byte.MaxValue) : new Color32(111, 16, 231, byte.MaxValue));
-				LongTermChallengeStageData longTermChallengeStageData = data.Stages[i];
-				LongTermChallengeStageData longTermChallengeStageData2 = data.Stages[i + 1];
-				Vector2 relativePos = new Vector2((float)longTermChallengeStageData.RelativeBadgePositionX, (float)longTermChallengeStageData.RelativeBadgePositionY);
-				Vector2 relativePos2 = new Vector2((float)longTermChallengeStageData2.RelativeBadgePositionX, (float)longTermChallengeStageData2.RelativeBadgePositionY);
+				LongTermChallengeStageData stageData = data.Stages[i];
+				LongTermChallengeStageData nextStageData = data.Stages[i + 1];
+				Vector2 stageRelativePos = new Vector2((float)stageData.RelativeBadgePositionX, (float)stageData.RelativeBadgePositionY);
+				Vector2 nextRelativePos = new Vector2((float)nextStageData.RelativeBadgePositionX, (float)nextStageData.RelativeBadgePositionY);
 				painter2D.BeginPath();
-				painter2D.MoveTo(RelativeMapPosToAbs(contentRect, texture, relativePos));
-				painter2D.LineTo(RelativeMapPosToAbs(contentRect, texture, relativePos2));
+				painter2D.MoveTo(RelativeMapPosToAbs(contentRect, texture, stageRelativePos));
+				painter2D.LineTo(RelativeMapPosToAbs(contentRect, texture, nextRelativePos));
 				painter2D.Stroke();
 			}
 			// Badge positions depend on the final content rect, so they are realigned on the next
@@ -375,8 +375,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 			foreach (LongTermChallengeMapStage mapStage in mapStages)
 			{
 				Vector2 relativePos = new Vector2((float)mapStage.Data.RelativeBadgePositionX, (float)mapStage.Data.RelativeBadgePositionY);
-				Vector2 vector = RelativeMapPosToAbs(((VisualElement)mapImage).contentRect, texture, relativePos);
-				((VisualElement)(object)mapStage.Root).style.translate = (StyleTranslate)vector;
+				Vector2 position = RelativeMapPosToAbs(((VisualElement)mapImage).contentRect, texture, relativePos);
+				((VisualElement)(object)mapStage.Root).style.translate = (StyleTranslate)position;
 			}
 		}
 
@@ -396,26 +396,26 @@ namespace Sydenor.UI.UIToolkit.Detail
 		/// </summary>
 		private Vector2 RelativeMapPosToAbs(Rect mapElementRect, Texture2D mapTexture, Vector2 relativePos)
 		{
-			float num = mapElementRect.width / mapElementRect.height;
-			float num2 = (float)((Texture)mapTexture).width / (float)((Texture)mapTexture).height;
+			float elementAspect = mapElementRect.width / mapElementRect.height;
+			float textureAspect = (float)((Texture)mapTexture).width / (float)((Texture)mapTexture).height;
 			Rect rect;
 			// A texture wider than the element fills the full width and leaves equal bands above
 			// and below; otherwise it fills the height and leaves bands left and right.
-			if (num2 > num)
+			if (textureAspect > elementAspect)
 			{
-				float height = mapElementRect.width / num2;
-				float num3 = (mapElementRect.height - height) / 2f;
-				rect = new Rect(mapElementRect.x, mapElementRect.y + num3, mapElementRect.width, height);
+				float height = mapElementRect.width / textureAspect;
+				float offsetY = (mapElementRect.height - height) / 2f;
+				rect = new Rect(mapElementRect.x, mapElementRect.y + offsetY, mapElementRect.width, height);
 			}
 			else
 			{
-				float width = mapElementRect.height * num2;
-				float num5 = (mapElementRect.width - width) / 2f;
-				rect = new Rect(mapElementRect.x + num5, mapElementRect.y, width, mapElementRect.height);
+				float width = mapElementRect.height * textureAspect;
+				float offsetX = (mapElementRect.width - width) / 2f;
+				rect = new Rect(mapElementRect.x + offsetX, mapElementRect.y, width, mapElementRect.height);
 			}
 			float x = rect.x + relativePos.x * rect.width;
-			float num6 = rect.y + relativePos.y * rect.height;
-			return new Vector2(x, num6);
+			float y = rect.y + relativePos.y * rect.height;
+			return new Vector2(x, y);
 		}
 	}
 }
