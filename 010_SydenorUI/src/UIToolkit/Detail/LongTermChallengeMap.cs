@@ -168,7 +168,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			{
 				x.RemoveFromHierarchy();
 			});
-			data = ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.Data;
+			data = container.Data.Data;
 			// Zip pairs stages with user data by position and stops at the shorter list, so the
 			// completed count and reward columns cover only stages that have user data.
 			List<(LongTermChallengeStageData, LongTermChallengeUserStageData)> stagesWithUserData = data.Stages.Zip(data.UserData.Stages, (LongTermChallengeStageData data, LongTermChallengeUserStageData userData) => (data, userData)).ToList();
@@ -199,10 +199,10 @@ namespace Sydenor.UI.UIToolkit.Detail
 				rewardColumn.style.flexShrink = 0f;
 				RemoteImage remoteImage = rewardColumn.AssertQ<RemoteImage>("Badge");
 				remoteImage.Url = (longTermChallengeUserStageData.HasCompleted ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
-				((VisualElement)remoteImage).style.opacity = (longTermChallengeStageData.IsUnlocked ? 1f : 0.5f);
-				_ = new LongTermChallengeStageReward((VisualElement)(object)rewardColumn.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, showBackground: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, isYearlyReward: false);
-				new LongTermChallengeStageReward((VisualElement)(object)rewardColumn.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, showBackground: true, !longTermChallengeStageData.IsUnlocked || !((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && ((BaseDataContentContainer<LongTermChallengeViewModel>)container).Data.HasYearlySubscription, longTermChallengeStageData.Id, isYearlyReward: true);
-				rewardsList.Add((VisualElement)(object)rewardColumn);
+				remoteImage.style.opacity = (longTermChallengeStageData.IsUnlocked ? 1f : 0.5f);
+				_ = new LongTermChallengeStageReward(rewardColumn.AssertQ("MonthlyReward"), longTermChallengeStageData.Rewards, showBackground: false, !longTermChallengeStageData.IsUnlocked, longTermChallengeUserStageData.HasCompleted, longTermChallengeStageData.Id, isYearlyReward: false);
+				new LongTermChallengeStageReward(rewardColumn.AssertQ("YearlyReward"), longTermChallengeStageData.YearlyPlanRewards, showBackground: true, !longTermChallengeStageData.IsUnlocked || !container.Data.HasYearlySubscription, longTermChallengeUserStageData.HasCompleted && container.Data.HasYearlySubscription, longTermChallengeStageData.Id, isYearlyReward: true);
+				rewardsList.Add(rewardColumn);
 			}
 			// A completed run fills the bar to the end; otherwise it stops half a slot short so
 			// the bar ends in the middle of the last completed stage's reward column. Example: 2
@@ -268,7 +268,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			routeTileLoadCts?.Cancel();
 			routeTileLoadCts = new CancellationTokenSource();
 			routeStageIcon.Url = (isCompleted ? longTermChallengeStageData.CompletedBadgeUrl : longTermChallengeStageData.BadgeUrl);
-			((VisualElement)routeStageIcon).EnableInClassList("locked", !longTermChallengeStageData.IsUnlocked);
+			routeStageIcon.EnableInClassList("locked", !longTermChallengeStageData.IsUnlocked);
 			routeTile.Root.EnableInClassList("locked", !longTermChallengeStageData.IsUnlocked);
 			// Locked stages show a countdown, which requires UnlockDate to be set for every locked
 			// stage.
@@ -313,10 +313,10 @@ namespace Sydenor.UI.UIToolkit.Detail
 					taskOnClickAction.Process().AsyncCall();
 				}
 			});
-			RemoteImage remoteImage = ((VisualElement)routeTile.Root).Q<RemoteImage>((string)null, "tile__image");
+			RemoteImage remoteImage = routeTile.Root.Q<RemoteImage>((string)null, "tile__image");
 			if (remoteImage != null)
 			{
-				((VisualElement)remoteImage).style.opacity = (stage.IsUnlocked ? 1f : 0.5f);
+				remoteImage.style.opacity = (stage.IsUnlocked ? 1f : 0.5f);
 			}
 		}
 
@@ -326,7 +326,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			{
 				return;
 			}
-			Texture2D texture = ((VisualElement)mapImage).style.backgroundImage.value.texture;
+			Texture2D texture = mapImage.style.backgroundImage.value.texture;
 			if (!(texture != null))
 			{
 				return;
@@ -367,7 +367,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 			{
 				return;
 			}
-			Texture2D texture = ((VisualElement)mapImage).style.backgroundImage.value.texture;
+			Texture2D texture = mapImage.style.backgroundImage.value.texture;
 			if (!(texture != null))
 			{
 				return;
@@ -375,8 +375,8 @@ namespace Sydenor.UI.UIToolkit.Detail
 			foreach (LongTermChallengeMapStage mapStage in mapStages)
 			{
 				Vector2 relativePos = new Vector2((float)mapStage.Data.RelativeBadgePositionX, (float)mapStage.Data.RelativeBadgePositionY);
-				Vector2 position = RelativeMapPosToAbs(((VisualElement)mapImage).contentRect, texture, relativePos);
-				((VisualElement)(object)mapStage.Root).style.translate = (StyleTranslate)position;
+				Vector2 position = RelativeMapPosToAbs(mapImage.contentRect, texture, relativePos);
+				mapStage.Root.style.translate = (StyleTranslate)position;
 			}
 		}
 
@@ -397,7 +397,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 		private Vector2 RelativeMapPosToAbs(Rect mapElementRect, Texture2D mapTexture, Vector2 relativePos)
 		{
 			float elementAspect = mapElementRect.width / mapElementRect.height;
-			float textureAspect = (float)((Texture)mapTexture).width / (float)((Texture)mapTexture).height;
+			float textureAspect = (float)mapTexture.width / (float)mapTexture.height;
 			Rect rect;
 			// A texture wider than the element fills the full width and leaves equal bands above
 			// and below; otherwise it fills the height and leaves bands left and right.
