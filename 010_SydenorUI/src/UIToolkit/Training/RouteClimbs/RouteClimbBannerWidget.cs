@@ -108,23 +108,23 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 			background = root.AssertQ("Background", null);
 			mainPart = root.AssertQ("MainPart", null);
 			mainPartContentSpace = mainPart.AssertQ("ContentSpace", null);
-			VisualElement visualElement = mainPart.AssertQ("ApproachState");
-			approachIcon = visualElement.AssertQ<Image>("CategoryIcon");
-			approachClimbApproachingIn = visualElement.AssertQ("Info").AssertQ<Label>("ApproachingIn");
-			approachClimbName = visualElement.AssertQ("Info").AssertQ<Label>("Name");
-			VisualElement visualElement2 = visualElement.AssertQ("Data");
-			distance = visualElement2.AssertQ("Distance").AssertQ<Label>("Value");
-			elevation = visualElement2.AssertQ("Elevation").AssertQ<Label>("Value");
-			grade = visualElement2.AssertQ("Grade").AssertQ<Label>("Value");
-			VisualElement visualElement3 = mainPart.AssertQ("StartState");
-			startIcon = visualElement3.AssertQ<Image>("CategoryIcon");
-			VisualElement visualElement4 = mainPart.AssertQ("FinishState");
-			finishIcon = visualElement4.AssertQ<Image>("CategoryIcon");
-			VisualElement visualElement5 = mainPart.AssertQ("SummaryState");
-			summaryIcon = visualElement5.AssertQ<Image>("CategoryIcon");
-			summaryClimbName = visualElement5.AssertQ("Info").AssertQ<Label>("Name");
-			summaryTime = visualElement5.AssertQ("Time").AssertQ<Label>("Value");
-			summaryAvgPower = visualElement5.AssertQ("AvgPower").AssertQ<Label>("Value");
+			VisualElement approachState = mainPart.AssertQ("ApproachState");
+			approachIcon = approachState.AssertQ<Image>("CategoryIcon");
+			approachClimbApproachingIn = approachState.AssertQ("Info").AssertQ<Label>("ApproachingIn");
+			approachClimbName = approachState.AssertQ("Info").AssertQ<Label>("Name");
+			VisualElement approachData = approachState.AssertQ("Data");
+			distance = approachData.AssertQ("Distance").AssertQ<Label>("Value");
+			elevation = approachData.AssertQ("Elevation").AssertQ<Label>("Value");
+			grade = approachData.AssertQ("Grade").AssertQ<Label>("Value");
+			VisualElement startState = mainPart.AssertQ("StartState");
+			startIcon = startState.AssertQ<Image>("CategoryIcon");
+			VisualElement finishState = mainPart.AssertQ("FinishState");
+			finishIcon = finishState.AssertQ<Image>("CategoryIcon");
+			VisualElement summaryState = mainPart.AssertQ("SummaryState");
+			summaryIcon = summaryState.AssertQ<Image>("CategoryIcon");
+			summaryClimbName = summaryState.AssertQ("Info").AssertQ<Label>("Name");
+			summaryTime = summaryState.AssertQ("Time").AssertQ<Label>("Value");
+			summaryAvgPower = summaryState.AssertQ("AvgPower").AssertQ<Label>("Value");
 			// The banner starts in None, with no display, content at the top and the main part
 			// faded out.
 			SwitchState(State.None);
@@ -366,12 +366,12 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 
 		private void RootGeometryChanged(GeometryChangedEvent evt)
 		{
-			float num = (evt.target as VisualElement)?.contentRect.width ?? 0f;
+			float width = (evt.target as VisualElement)?.contentRect.width ?? 0f;
 			// Widths under 10 or NaN are skipped because layout is not settled yet. Below 1600 the
 			// background switches to the compact style.
-			if (!float.IsNaN(num) && !(num < 10f))
+			if (!float.IsNaN(width) && !(width < 10f))
 			{
-				background.EnableInClassList("compact", num < 1600f);
+				background.EnableInClassList("compact", width < 1600f);
 			}
 		}
 
