@@ -144,15 +144,12 @@ namespace Sydenor.UI.UIToolkit.Training.RouteClimbs
 			rideScreenVariant = variant;
 			customizationManager = manager;
 			climbsController = routeClimbsController;
-			RouteClimbsController routeClimbsController2 = climbsController;
-			routeClimbsController2.OnClimbApproaching = (Action<RouteClimb, float>)Delegate.Combine(routeClimbsController2.OnClimbApproaching, new Action<RouteClimb, float>(SetApproaching));
-			RouteClimbsController routeClimbsController3 = climbsController;
-			routeClimbsController3.OnClimbStarted = (Action<RouteClimb, RouteClimbsController.ClimbRemainingData>)Delegate.Combine(routeClimbsController3.OnClimbStarted, (Action<RouteClimb, RouteClimbsController.ClimbRemainingData>)((RouteClimb climb, RouteClimbsController.ClimbRemainingData data) =>
+			climbsController.OnClimbApproaching = (Action<RouteClimb, float>)Delegate.Combine(climbsController.OnClimbApproaching, new Action<RouteClimb, float>(SetApproaching));
+			climbsController.OnClimbStarted = (Action<RouteClimb, RouteClimbsController.ClimbRemainingData>)Delegate.Combine(climbsController.OnClimbStarted, (Action<RouteClimb, RouteClimbsController.ClimbRemainingData>)((RouteClimb climb, RouteClimbsController.ClimbRemainingData data) =>
 			{
 				SetStart(climb, data, FreshToken).AsyncCall();
 			}));
-			RouteClimbsController routeClimbsController4 = climbsController;
-			routeClimbsController4.OnClimbEnded = (Action<bool, float, float>)Delegate.Combine(routeClimbsController4.OnClimbEnded, (Action<bool, float, float>)((bool completed, float time, float avgPower) =>
+			climbsController.OnClimbEnded = (Action<bool, float, float>)Delegate.Combine(climbsController.OnClimbEnded, (Action<bool, float, float>)((bool completed, float time, float avgPower) =>
 			{
 				SetFinished(completed, time, avgPower, FreshToken).AsyncCall();
 			}));
