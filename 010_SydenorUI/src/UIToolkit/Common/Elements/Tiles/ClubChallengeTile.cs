@@ -214,8 +214,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     SetButtonText(I18n.Get("ClubChallengeViewChallengeButton").ToUpper());
                     ClickAction = async () =>
                     {
-                        RemoteAppAction remoteAppAction1 = data.OnTileClickAction;
-                        if (remoteAppAction1 != null) await remoteAppAction1.Process();
+                        RemoteAppAction remoteAppAction = data.OnTileClickAction;
+                        if (remoteAppAction != null) await remoteAppAction.Process();
                     };
                     break;
                 
@@ -225,8 +225,8 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
                     SetButtonText(I18n.Get("ClubChallengeLockRoutesButton").ToUpper());
                     ClickAction = async () =>
                     {
-                        RemoteAppAction remoteAppAction2 = data.OnTileClickAction;
-                        if (remoteAppAction2 != null) await remoteAppAction2.Process();
+                        RemoteAppAction remoteAppAction = data.OnTileClickAction;
+                        if (remoteAppAction != null) await remoteAppAction.Process();
                     };
                     break;
                 
