@@ -114,12 +114,12 @@ namespace Sydenor.UI.UIToolkit.Search.WorkoutSearch {
 			// still shows it even though the search uses trimmed text.
 			clearButton.SetDisplay(searchField.Text.Length > 0);
 			searchField.RegisterValueChangedCallback(evt => {
-				string val = evt.newValue.Trim();
+				string searchText = evt.newValue.Trim();
 
 				clearButton.SetDisplay(evt.newValue.Length > 0);
 				// Typing replaces the whole filter with a text-only one, dropping any tag filters
 				// set before.
-				controller.CurrentFilter = new WorkoutFilterData(null, null, val);
+				controller.CurrentFilter = new WorkoutFilterData(null, null, searchText);
 			});
 
 			filterPanelButton.Clicked(controller.ShowFilterPanel);
