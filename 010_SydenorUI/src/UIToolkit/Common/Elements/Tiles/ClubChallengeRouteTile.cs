@@ -371,7 +371,7 @@ namespace Sydenor.UI.UIToolkit.Common.Elements.Tiles
             // Right from the tile background leads to the lock button, or to the unlock button
             // through Or. Both buttons lead back left to the background.
             tileBackground.Navigation(navigation).Right(
-                ((VisualElement)lockButton).Or(unlockButton));
+                lockButton.Or(unlockButton));
 
             lockButton.Navigation(navigation).Left(tileBackground);
             unlockButton.Navigation(navigation).Left(tileBackground);
