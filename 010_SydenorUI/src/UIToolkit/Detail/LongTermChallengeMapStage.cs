@@ -20,7 +20,7 @@ namespace Sydenor.UI.UIToolkit.Detail
         /// Only true after SetUnlockText has been given non-empty text; the constructor clears the
         /// label.
         /// </summary>
-        public bool HasUnlockText => !((TextElement)openInfo).text.IsNullOrEmpty();
+        public bool HasUnlockText => !openInfo.text.IsNullOrEmpty();
 
         public bool Selected
         {
