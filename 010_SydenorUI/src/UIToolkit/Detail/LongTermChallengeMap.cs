@@ -313,7 +313,7 @@ namespace Sydenor.UI.UIToolkit.Detail
 					taskOnClickAction.Process().AsyncCall();
 				}
 			});
-			RemoteImage remoteImage = routeTile.Root.Q<RemoteImage>((string)null, "tile__image");
+			RemoteImage remoteImage = routeTile.Root.Q<RemoteImage>(null, "tile__image");
 			if (remoteImage != null)
 			{
 				remoteImage.style.opacity = (stage.IsUnlocked ? 1f : 0.5f);
