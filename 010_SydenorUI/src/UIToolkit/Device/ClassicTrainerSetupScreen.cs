@@ -256,9 +256,9 @@ namespace Sydenor.UI.UIToolkit.Device
 				.FirstOrDefault(b => b.Item1 == brand);
 			// FirstOrDefault on a value tuple yields (null, null) when nothing matches, hence the
 			// check on both parts.
-			var (brand1, brand2) = brandData;
+			var (foundBrand, brandTrainers) = brandData;
 
-			if (brand1 == null && brand2 == null)
+			if (foundBrand == null && brandTrainers == null)
 			{
 				Log.Error("Brand {Brand} not found in trainer data", brand);
 				return;
