@@ -266,8 +266,7 @@ namespace Sydenor.UI.UIToolkit.Device
 
 			foreach (var (trainer, models) in brandData.Item2)
 			{
-				var trainer1 = trainer;
-				var newItem = new Button(() => SelectTrainer(brand, trainer1));
+				var newItem = new Button(() => SelectTrainer(brand, trainer));
 				newItem.text = trainer;
 				newItem.userData = trainer;
 				newItem.AddToClassList("option-button");
