@@ -162,12 +162,12 @@ namespace Sydenor.UI.UIToolkit.Detail
                 ).Root);
 
             // Tags that are null or have an empty name are skipped and get no element.
-            foreach (var tagfoo in data.Tags.Where(x => x != null && !string.IsNullOrEmpty(x.Name)))
+            foreach (var tag in data.Tags.Where(x => x != null && !string.IsNullOrEmpty(x.Name)))
                 tags.Add(new Tag(
                     tagAsset.CloneTree(), 
-                    tagfoo.Name, 
+                    tag.Name, 
                     Design3.Background.Canvas, 
-                    tagfoo.Color)
+                    tag.Color)
                 .Root);
         }
     }
