@@ -417,8 +417,8 @@ namespace Sydenor.UI.UIToolkit.Detail {
             }
             
             if (hasInvitation) {
-                var invitedyBy = inviterProfile?.Username;
-                invitationText.text = I18n.Get("SocialInvitationText", invitedyBy);
+                var invitedBy = inviterProfile?.Username;
+                invitationText.text = I18n.Get("SocialInvitationText", invitedBy);
             }
 
             // The last argument tells the feed that joining is currently blocked, either because
