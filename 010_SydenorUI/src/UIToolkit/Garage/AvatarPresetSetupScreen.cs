@@ -200,8 +200,7 @@ namespace Sydenor.UI.UIToolkit.Garage
 
             var createdPresets = await avatarInfoManager.GetCustomUserAvatarPresetsAsync();
             
-            var g = await userAvatarManager.GetUserAvatarGenderAsync();
-            var currentGender = g;
+            var currentGender = await userAvatarManager.GetUserAvatarGenderAsync();
             
             if (isScreenClosed)
             {
