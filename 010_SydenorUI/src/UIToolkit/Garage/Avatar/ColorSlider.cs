@@ -108,7 +108,7 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
             Array.Reverse(sliderColors);
             
             var w = Mathf.Ceil(20);
-            var h = Mathf.Ceil(212);
+            var h = Mathf.Ceil(Height);
             var borderRadius = 10 * Vector4.one;
             var borderWidth = 0;
 
