@@ -114,17 +114,17 @@ namespace Sydenor.UI.UIToolkit.Garage.Avatar
 
             var tex = UIUtils.CreateTexture2D((int)w, (int)h, borderRadius, borderWidth, true);
             var pixels = tex.GetPixels32();
-            var w1 = tex.width;
-            var h1 = tex.height;
+            var texWidth = tex.width;
+            var texHeight = tex.height;
 
-            for (int i = 0; i < h1; i++)
+            for (int i = 0; i < texHeight; i++)
             {
-                for (int j = 0; j < w1; j++)
+                for (int j = 0; j < texWidth; j++)
                 {
-                    var pixelIndex = i * w1 + j;
-                    // Scales texture rows to gradient samples; with h1 equal to Height (212) this
+                    var pixelIndex = i * texWidth + j;
+                    // Scales texture rows to gradient samples; with texHeight equal to Height (212) this
                     // is one-to-one.
-                    var colorIndex = i * Height / h1;
+                    var colorIndex = i * Height / texHeight;
                     var sliderColor = sliderColors[colorIndex];
                     // Keeps the rounded-corner alpha from the generated texture and takes only RGB
                     // from the gradient.
