@@ -750,9 +750,9 @@ namespace Sydenor.UI.UIToolkit.Detail
                 challengeDetailData.UserGoalsLockedCount <
                 challengeDetailData.Rules.MaxCountOfItemsLockedByUser;
 
-            // Despite the name, this is true only for club admins and superadmins. A plain member
+            // This is true only for club admins and superadmins. A plain member
             // or a missing club gives false.
-            var isMemberOfClub = clubDetailData is
+            var isClubAdminOrOwner = clubDetailData is
             {
                 ClubUserData:
                 {
@@ -777,7 +777,7 @@ namespace Sydenor.UI.UIToolkit.Detail
                     OpenUnlockRouteWarningDialog,
                     ct,
                     canSelect,
-                    isMemberOfClub,
+                    isClubAdminOrOwner,
                     () => { LoadContent(ct, true).AsyncCall(); });
                 goalsListItem.SetGridMargins();
                 goalsListItem.Root.style.width = new Length(49, LengthUnit.Percent);
