@@ -271,7 +271,7 @@ namespace Sydenor.UI.UIToolkit.CompletionScreen
 
         protected override void SetUpNavigation(INavigationSetup navigation)
         {
-            navigation.Default = (VisualElement)continueButton;
+            navigation.Default = continueButton;
         }
 
         /// <summary>
