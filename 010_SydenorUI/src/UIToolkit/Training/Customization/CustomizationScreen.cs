@@ -338,7 +338,7 @@ namespace Sydenor.UI.UIToolkit.Training.Customization
             navigation.Default = finishButton;
             var buttons = new List<Button> { zoomIncreaseButton, zoomDecreaseButton, finishButton, resetButton };
             var overlays = widgetOverlays?.ToList();
-            var allTargets = overlays.Select(x => (VisualElement)x.Root).Concat(buttons)
+            var allTargets = overlays.Select(x => x.Root).Concat(buttons)
                 .ToList();
             // The rider labels edit button is a navigation target only while it is displayed.
             if(riderLabelsEditButton.GetDisplayInHierarchy())
