@@ -28,7 +28,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteSegments
         /// </summary>
         public double? LastDistanceForSort { get; set; }
 
-        public RouteSegmentRider(VisualTreeAsset asset, RouteSegmentEffort effort, bool isFriend) : this((VisualElement)asset.CloneTree())
+        public RouteSegmentRider(VisualTreeAsset asset, RouteSegmentEffort effort, bool isFriend) : this(asset.CloneTree())
         {
             TimeInSeconds = effort.TimeInSeconds;
             FirebaseUid = effort.Rider.FirebaseUid;
@@ -52,7 +52,7 @@ namespace Sydenor.UI.UIToolkit.Training.RouteSegments
         /// The current rider starts at 0 seconds with a placeholder time; the real time arrives
         /// through UpdateTotalTime when the segment is finished.
         /// </summary>
-        public RouteSegmentRider(VisualTreeAsset asset, IUserProfile mainRiderProfile) : this((VisualElement)asset.CloneTree())
+        public RouteSegmentRider(VisualTreeAsset asset, IUserProfile mainRiderProfile) : this(asset.CloneTree())
         {
             TimeInSeconds = 0;
             FirebaseUid = mainRiderProfile.FirebaseUid;
