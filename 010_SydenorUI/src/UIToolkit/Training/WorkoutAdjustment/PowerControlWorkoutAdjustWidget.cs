@@ -189,7 +189,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
         {
             var screen = UitkScreensManager.Instance.InstantiateScreen<Customization.WorkoutAdjustmentCustomizationScreen>();
             
-            screen.Init(rideScreenVariant, ActivityTrainingType.PowerControlWorkout, () => ((ICustomizableMock)this).MockInit(rideScreenVariant));
+            screen.Init(rideScreenVariant, ActivityTrainingType.PowerControlWorkout, () => MockInit(rideScreenVariant));
 
             Sydenor.UI.Common.ScreenSystem.Screens.Push(screen);
         }
