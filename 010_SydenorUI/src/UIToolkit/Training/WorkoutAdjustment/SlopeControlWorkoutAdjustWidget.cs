@@ -234,7 +234,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
         {
             var screen = UitkScreensManager.Instance.InstantiateScreen<Customization.WorkoutAdjustmentCustomizationScreen>();
             
-            screen.Init(rideScreenVariant, ActivityTrainingType.SlopeControlWorkout, () => ((ICustomizableMock)this).MockInit(rideScreenVariant));
+            screen.Init(rideScreenVariant, ActivityTrainingType.SlopeControlWorkout, () => MockInit(rideScreenVariant));
 
             Sydenor.UI.Common.ScreenSystem.Screens.Push(screen);
         }
