@@ -57,8 +57,8 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment.Customization
             var user = Caliburn.Micro.IoC.Get<IUserProfileManager>().GetUser();
             isUserMinor = user.IsMinor();
             ((ICustomizableMock)workoutAdjustmentWidget).MockInit(rideScreenVariant);
-            ((ICustomizableMock)powerAdjustmentWidget).MockInit(rideScreenVariant);
-            ((ICustomizableMock)slopeAdjustmentWidget).MockInit(rideScreenVariant);
+            powerAdjustmentWidget.MockInit(rideScreenVariant);
+            slopeAdjustmentWidget.MockInit(rideScreenVariant);
             // The first Reload brings the toggles and preview into line with the stored settings
             // before the rider sees them.
             Reload();
