@@ -514,7 +514,7 @@ namespace Sydenor.UI.Training.AR
                     riderObject.RouteDistance = (float)rider.RouteDistance;
                     riderObject.StartPosition = riderId;
 
-                    var speed = ((IRider)rider).GetCurrentValue(SydenorAttribute.Speed);
+                    var speed = rider.GetCurrentValue(SydenorAttribute.Speed);
                     if (double.IsNaN(speed))
                         speed = 0;
 
@@ -522,11 +522,11 @@ namespace Sydenor.UI.Training.AR
 
                     if (riderRenderer != null)
                     {
-                        var power = ((IRider)rider).GetCurrentValue(SydenorAttribute.Power);
+                        var power = rider.GetCurrentValue(SydenorAttribute.Power);
                         if (double.IsNaN(power))
                             power = 0;
 
-                        var cadence = ((IRider)rider).GetCurrentValue(SydenorAttribute.Cadence);
+                        var cadence = rider.GetCurrentValue(SydenorAttribute.Cadence);
                         // Unknown cadence is treated as 80 while the rider is pedalling. Known
                         // cadence under load has a floor of 40. Otherwise cadence is 0.
                         if (double.IsNaN(cadence))
@@ -537,11 +537,11 @@ namespace Sydenor.UI.Training.AR
                             cadence = 0;
 
                         riderRenderer.WinAnimation = rider == firstRiderInFinish && OnlineRaceMode;
-                        riderRenderer.Weight = (float)(((IRider)rider).Weight);
+                        riderRenderer.Weight = (float)rider.Weight;
                         riderRenderer.Power = (float)power;
                         riderRenderer.Cadence = (float)cadence;
                         riderRenderer.Slope = (float)trajectory.GetSlope(rider.RouteDistance);
-                        riderRenderer.IsBraking = ((IRider)rider).IsBraking;
+                        riderRenderer.IsBraking = rider.IsBraking;
                         
                         riderRenderer.LockIdleAnimations = LockIdleAnimations && !IsInWarmup(riderRenderer);
 
