@@ -113,9 +113,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Cache
 
         private void ClearActivities()
         {
-            // The cast throws InvalidCastException if the activity manager does not implement
-            // ICachedData. Only the null check is done first.
-            ResourceClear(IoC.Get<IActivityManager>(), "activity manager", m => ((ICachedData)m).ClearCachedData());
+            ResourceClear(IoC.Get<IActivityManager>(), "activity manager", m => m.ClearCachedData());
         }
 
         private void ClearChallenges()
