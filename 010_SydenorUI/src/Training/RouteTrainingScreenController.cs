@@ -1247,9 +1247,9 @@ namespace Sydenor.UI.Training
             pacePartnerRidersController?.Dispose();
             pacePartnerRidersController = null;
 
-            ((EventAggregatorSubscriber)warmUp)?.Dispose();
-            ((EventAggregatorSubscriber)Training)?.Dispose();
-            ((EventAggregatorSubscriber)coolDown)?.Dispose();
+            warmUp?.Dispose();
+            Training?.Dispose();
+            coolDown?.Dispose();
         }
 
         public override void Close()
