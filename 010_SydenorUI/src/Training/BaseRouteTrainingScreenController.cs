@@ -225,8 +225,8 @@ namespace Sydenor.UI.Training
                 MpClientAppId = PlatformMethods.GetPlatform() + "//" + Application.version,
                 MpEndPointUrl = serverInfo.ConnectionString,
                 TrainingSessionId = settings.SessionId.ToString(),
-                ForceMalePresetId = settings.EventData?.ForcePresetMaleId ?? ((EventDetail)settings.GroupRide)?.ForcePresetMaleId,
-                ForceFemalePresetId = settings.EventData?.ForcePresetFemaleId ?? ((EventDetail)settings.GroupRide)?.ForcePresetFemaleId,
+                ForceMalePresetId = settings.EventData?.ForcePresetMaleId ?? settings.GroupRide?.ForcePresetMaleId,
+                ForceFemalePresetId = settings.EventData?.ForcePresetFemaleId ?? settings.GroupRide?.ForcePresetFemaleId,
                 ConnectionLimitation = serverInfo.ConnectionLimitation
             };
         }
