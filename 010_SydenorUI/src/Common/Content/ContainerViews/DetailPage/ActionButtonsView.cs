@@ -132,8 +132,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
         /// </summary>
         protected virtual List<Node> GetNodes(UINavigation navigation)
         {
-            var list = buttons.Select(item => navigation.Add(item.ButtonComponent)).NotNull().ToList();
-            return list;
+            return buttons.Select(item => navigation.Add(item.ButtonComponent)).NotNull().ToList();
         }
 
         public override Node.NavBox GetBorderNodes(UINavigation navigation)
