@@ -150,8 +150,7 @@ namespace Sydenor.UI.Common.Content.SwimLane
                 return tile;
             }
             
-            var newTile = UIRect.Create<TTileView>(poolTransform, typeof(TTileView).Name);
-            return newTile;
+            return UIRect.Create<TTileView>(poolTransform, typeof(TTileView).Name);
         }
 
         private BaseTileView UpdateTileInternal<TContainer, TTileView>(TileContainerView container, ITileContainer data)
