@@ -333,8 +333,7 @@ namespace Sydenor.UI.Common.Dialog
             
             var buttonNodes = Buttons.Select(button =>
             {
-                var node = navigation.Add(button.ButtonComponent);
-                return node;
+                return navigation.Add(button.ButtonComponent);
             }).ToList();
 
             // The last button is treated as the cancel choice and gets the initial selection. It
