@@ -768,8 +768,7 @@ namespace Sydenor.UI.Training
 
         private async Task<UserAvatarSetup> GetRealRiderSetup(string firebaseUid)
         {
-            var setup = await avatarInfoManager.GetAnyUserAvatarSetupAsync(firebaseUid);
-            return setup;
+            return await avatarInfoManager.GetAnyUserAvatarSetupAsync(firebaseUid);
         }
 
         /// <summary>
@@ -1381,8 +1380,7 @@ namespace Sydenor.UI.Training
             ActivitySummaryRouteSegmentsViewModel routeSegmentData = this.TrySafeExecute(() =>
             {
                 var segments = routeSegmentsController?.CompletedSegments ?? new List<RouteSegmentResult>();
-                var vm = new ActivitySummaryRouteSegmentsViewModel(segments);
-                return vm;
+                return new ActivitySummaryRouteSegmentsViewModel(segments);
             }, "Error while getting sydenor route segments widget data for activity summary");
 
             var careerLevelData = this.TrySafeExecute(() => careerManager.GetCareerLevels(), "Error while getting career level data for activity summary");
