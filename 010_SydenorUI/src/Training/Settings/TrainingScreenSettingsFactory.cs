@@ -415,19 +415,19 @@ namespace Sydenor.UI.Training.Settings
         {
             var setup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync(ct);
             ct.ThrowIfCancellationRequested();
-            var result = await assetInstanceManager.LoadPrefabsAsync(setup, true, ct);
+            var userPrefabsLoaded = await assetInstanceManager.LoadPrefabsAsync(setup, true, ct);
             ct.ThrowIfCancellationRequested();
 
             // The user's own prefabs and the default prefabs must both load. Either returning
             // false aborts with AvatarFetchGeneralError.
-            if (!result)
+            if (!userPrefabsLoaded)
             {
                 throw new TrainingStartException(TrainingStartFailureReason.AvatarFetchGeneralError);
             }
             
-            var result2 = await assetInstanceManager.LoadDefaultPrefabsAsync(ct);
+            var defaultPrefabsLoaded = await assetInstanceManager.LoadDefaultPrefabsAsync(ct);
             ct.ThrowIfCancellationRequested();
-            if (!result2)
+            if (!defaultPrefabsLoaded)
             {
                 throw new TrainingStartException(TrainingStartFailureReason.AvatarFetchGeneralError);
             }
