@@ -401,12 +401,12 @@ namespace Sydenor.UI.Common.Content.ContainerViews.DetailPage
         public override Node.NavBox GetBorderNodes(UINavigation navigation)
         {
             var navBox = base.GetBorderNodes(navigation);
-            var item1 = navigation.Add(subtitleWidget.ButtonActive ? subtitleWidget.ButtonComponent : null, null, true, null, Node.ModePresetAuto);
-            var item2 = navigation.Add(authorView?.ButtonComponent, null, true, null, Node.ModePresetAuto);
+            var subtitleNode = navigation.Add(subtitleWidget.ButtonActive ? subtitleWidget.ButtonComponent : null, null, true, null, Node.ModePresetAuto);
+            var authorNode = navigation.Add(authorView?.ButtonComponent, null, true, null, Node.ModePresetAuto);
             // The author node comes first when entering from above and the subtitle button when
             // entering from below; if one is missing the other is used in both cases.
-            var left = item2 ?? item1;
-            var right = item1 ?? item2;
+            var left = authorNode ?? subtitleNode;
+            var right = subtitleNode ?? authorNode;
 
             // Left and right are swapped from the base box, as the code passes them.
             return new Node.NavBox(top: left, left: navBox.Right, bottom: right, right: navBox.Left,
