@@ -94,23 +94,23 @@ namespace Sydenor.UI.Sys.Debug.AdminDebugView
             base.LayoutChildren();
             // Two columns. Each label spans the full height and is aligned top or bottom with a
             // 5-unit inset.
-            float c = 2;
-            mainThreadLabel.Width = Width / c;
+            float columnCount = 2;
+            mainThreadLabel.Width = Width / columnCount;
             mainThreadLabel.Height = Height;
             mainThreadLabel.Left = 0;
             mainThreadLabel.Top = 5;
 
-            renderThreadLabel.Width = Width / c;
+            renderThreadLabel.Width = Width / columnCount;
             renderThreadLabel.Height = Height;
             renderThreadLabel.Left = 0;
             renderThreadLabel.Bottom = Height - 5;
 
-            gpuLabel.Width = Width / c;
+            gpuLabel.Width = Width / columnCount;
             gpuLabel.Height = Height;
             gpuLabel.Right = Width;
             gpuLabel.Top = 5;
 
-            waitTimeLabel.Width = Width / c;
+            waitTimeLabel.Width = Width / columnCount;
             waitTimeLabel.Height = Height;
             waitTimeLabel.Right = Width;
             waitTimeLabel.Bottom = Height - 5;
