@@ -245,11 +245,11 @@ namespace Sydenor.UI.Sys.Debug.DebugBar
             // Zooming in shrinks the reference width by 10 percent, which makes the UI larger.
             // Zooming out divides by 0.9, so one step in and one step out give back the same
             // multiplier, apart from rounding. For example, 1920 becomes 1728 and then 1920 again.
-            var r = direction > 0 ? 0.9f : 1f / 0.9f;
-            panelSettings.referenceResolution = new Vector2Int(Mathf.RoundToInt(panelSettings.referenceResolution.x * r), panelSettings.referenceResolution.y);
+            var zoomFactor = direction > 0 ? 0.9f : 1f / 0.9f;
+            panelSettings.referenceResolution = new Vector2Int(Mathf.RoundToInt(panelSettings.referenceResolution.x * zoomFactor), panelSettings.referenceResolution.y);
             // The multiplier is tracked separately as a float so the saved value does not build up
             // the integer rounding error of the resolution.
-            referenceResMultiplier *= r;
+            referenceResMultiplier *= zoomFactor;
             SetPrefValue("referenceResMultiplier", referenceResMultiplier);
         }
 
