@@ -1067,7 +1067,7 @@ namespace Sydenor.UI.Training.AR
 
             riderGameObject.transform.parent = transform;
             riderGameObject.transform.position = DefaultObjectPosition;
-            riderGameObject.layer = 9; // AR layer.
+            riderGameObject.layer = ARObject.Layer; // AR layer.
 
             riderRenderer.Route = Route;
             riderRenderer.VideoSync = videoSync;
@@ -1209,7 +1209,7 @@ namespace Sydenor.UI.Training.AR
 
         private ARLaneObject CreateRiderObject(IRouteRider rider, float lane)
         {
-            ARLaneObject riderObject = new GameObject(rider is TestRider ? $"RiderObject {rider.Username}" : $"RiderObject {rider.Id}") { transform = { parent = transform }, layer = 9 }.AddComponent<ARLaneObject>();
+            ARLaneObject riderObject = new GameObject(rider is TestRider ? $"RiderObject {rider.Username}" : $"RiderObject {rider.Id}") { transform = { parent = transform }, layer = ARObject.Layer }.AddComponent<ARLaneObject>();
 
             riderObject.Route = Route;
             riderObject.VideoSync = videoSync;
@@ -1248,7 +1248,7 @@ namespace Sydenor.UI.Training.AR
 
             RiderLabelView riderLabelView = UIRect.Create<RiderLabelView>(transform, $"RiderLabel {rider.Id}");
             riderLabelView.RectTransform.pivot = new Vector2(0.5f, 0.0f); // Pivot = bottom center
-            riderLabelView.gameObject.layer = 9; // AR layer.
+            riderLabelView.gameObject.layer = ARObject.Layer; // AR layer.
 
             riderLabelView.Init(rider, GetRiderTitleBackgroundColor(rider), IsFriend(rider), IsGroupLeader(rider), ActivityTrainingType);
             riderLabelViews.Add(rider.Id, riderLabelView);
@@ -1259,7 +1259,7 @@ namespace Sydenor.UI.Training.AR
         {
             RiderLabelPlaceholderView placeholderView = UIRect.Create<RiderLabelPlaceholderView>(transform, $"RiderLabel {rider.Id} (placeholder)");
             placeholderView.RectTransform.pivot = new Vector2(0.5f, 0.0f);
-            placeholderView.gameObject.layer = 9; // AR layer.
+            placeholderView.gameObject.layer = ARObject.Layer; // AR layer.
 
             riderLabelViews.Add(rider.Id, placeholderView);
         }
