@@ -792,7 +792,7 @@ public abstract class BaseTrainingScreenController : UitkScreenController, IHand
         try
         {
             startInitARTimestamp = Clock.Now;
-            var go = new GameObject("AR") { layer = 9 };
+            var go = new GameObject("AR") { layer = ARObject.Layer };
             trainingARController = go.AddComponent<TrainingARController>();
             trainingARController.Initialize(video, ArData, trajectory, settings.ArRoute, settings.Friends, RideScreenVariant);
             trainingARController.SetUpdateResolver(ridersUpdateResolver);
