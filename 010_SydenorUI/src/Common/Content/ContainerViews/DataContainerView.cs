@@ -74,7 +74,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
    public abstract class DataContainerView<TContainer> : DataContainerView
      where TContainer : IContentContainer
    {
-      protected UILabel ckt;
+      protected UILabel headerTitleLabel;
       UILabel descriptionLabel;
       protected TContainer ContentContainer { get; private set; }
 
@@ -93,13 +93,13 @@ namespace Sydenor.UI.Common.Content.ContainerViews
          // Empty or null text destroys the label; TopMargin and layout then treat it as absent.
          if (title == null || string.IsNullOrEmpty(title))
          {
-            if (ckt != null) Destroy(ckt.gameObject);
+            if (headerTitleLabel != null) Destroy(headerTitleLabel.gameObject);
          }
          else
          {
-            if (ckt == null) ckt = LabelFactory.Design3.Create(transform, "titleLabel", LabelStyles.Uppercase24,
+            if (headerTitleLabel == null) headerTitleLabel = LabelFactory.Design3.Create(transform, "titleLabel", LabelStyles.Uppercase24,
               Consts.Colors.Design3.Text.Default);
-            ckt.Text = title;
+            headerTitleLabel.Text = title;
          }
 
          if (description == null || string.IsNullOrEmpty(description))
@@ -126,7 +126,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
             // Content starts 40 units below the lowest header label, or at 0 when there are no
             // titles.
             if (descriptionLabel != null) return descriptionLabel.Bottom + 40;
-            if (ckt != null) return ckt.Bottom + 40;
+            if (headerTitleLabel != null) return headerTitleLabel.Bottom + 40;
             return 0;
          }
       }
@@ -160,17 +160,17 @@ namespace Sydenor.UI.Common.Content.ContainerViews
       protected override void LayoutChildren()
       {
          base.LayoutChildren();
-         if (ckt != null)
+         if (headerTitleLabel != null)
          {
             // Titles are capped at 840 wide even when more space is available.
-            ckt.TrimSize(Mathf.Min(HorizontalSpace, HeaderWidth));
-            ckt.Position = new Vector2(LeftMargin, 0);
+            headerTitleLabel.TrimSize(Mathf.Min(HorizontalSpace, HeaderWidth));
+            headerTitleLabel.Position = new Vector2(LeftMargin, 0);
          }
          if (descriptionLabel != null)
          {
             descriptionLabel.TrimSize(Mathf.Min(HorizontalSpace, HeaderWidth));
             // The description sits 16 below the title, or at the top when there is no title.
-            descriptionLabel.Position = new Vector2(LeftMargin, ckt != null ? ckt.Bottom + 16 : 0);
+            descriptionLabel.Position = new Vector2(LeftMargin, headerTitleLabel != null ? headerTitleLabel.Bottom + 16 : 0);
          }
          if (errorView != null)
          {

@@ -231,18 +231,18 @@ namespace Sydenor.UI.Common.Content.ContainerViews
                 return;
             }
 
-            if (ckt == null)
+            if (headerTitleLabel == null)
             {
                 infoButton.Position = Vector2.zero;
                 return;
             }
 
-            // Trimming first makes ckt.Right the end of the text, so the button sits 16 units
+            // Trimming first makes headerTitleLabel.Right the end of the text, so the button sits 16 units
             // after it.
-            ckt.TrimWidth();
+            headerTitleLabel.TrimWidth();
 
-            infoButton.Left = ckt.Right + 16;
-            infoButton.CenterY = ckt.CenterY;
+            infoButton.Left = headerTitleLabel.Right + 16;
+            infoButton.CenterY = headerTitleLabel.CenterY;
         }
 
         private TileContainerView CreateTile()
