@@ -51,7 +51,7 @@ namespace Sydenor.UI.Common.Formatting
         public virtual Sprite CreateSprite()
         {
             // IconUrl is a Resources path, not a web address.
-            return IconUrl == null ? (Sprite) null : Resources.Load<Sprite>(IconUrl);
+            return IconUrl == null ? null : Resources.Load<Sprite>(IconUrl);
         }
 
         public SubtitleAttributeView CreateSubtitleAttributeView(Transform transform)
