@@ -109,7 +109,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar
             document.visualTreeAsset  = this.debugBarAsset;
             // This writes to the shared PanelSettings asset, so every document using these
             // settings gets the debug bar's sorting order.
-            document.panelSettings.sortingOrder = (int) ScreenOrder.DebugBar;
+            document.panelSettings.sortingOrder = ScreenOrder.DebugBar;
             root                      = document.rootVisualElement;
 
             LoadViews();
