@@ -256,7 +256,7 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Quality
             
             // The texture label is looked up by masterTextureLimit, so that value must lie within
             // the range of DebugTextureQualityItems.
-            textureQuality.text = controller.DebugTextureQualityItems[(int) QualitySettings.masterTextureLimit];
+            textureQuality.text = controller.DebugTextureQualityItems[QualitySettings.masterTextureLimit];
             shadowQuality.text = $"{QualitySettings.shadows:G}";
             shadowResolution.text= $"{QualitySettings.shadowResolution:G}";
             shadowCascade.text = $"{QualitySettings.shadowCascades}";
