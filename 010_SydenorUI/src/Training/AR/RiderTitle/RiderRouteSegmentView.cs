@@ -39,7 +39,7 @@ namespace Sydenor.UI.Training.AR.RiderTitle
                 RouteSegmentEffortType.Qom => ("Images/Design3/Training/rrs-qom-ar-indicator", new Vector2(154, 960)),
                 RouteSegmentEffortType.BeatMe => ("Images/Design3/Training/rrs-beatme-ar-indicator", new Vector2(286, 960)),
                 RouteSegmentEffortType.Pr => ("Images/Design3/Training/rrs-pr-ar-indicator", new Vector2(95, 960)),
-                _ => ((string)null, Vector2.zero),
+                _ => (null, Vector2.zero),
             };
             // Effort types without an image leave the view hidden.
             if (string.IsNullOrEmpty(icon))
