@@ -131,7 +131,7 @@ namespace Sydenor.UI.Common.Content.ContainerViews
          }
       }
 
-      const int M = 40;
+      const int SideMargin = 40;
       const int MaxWidth = 1704;
       const int HeaderWidth = 840;
 
@@ -139,11 +139,11 @@ namespace Sydenor.UI.Common.Content.ContainerViews
       {
          get
          {
-            if (IsDashboardScreen) return M;
+            if (IsDashboardScreen) return SideMargin;
             // Outside the dashboard, content is centred at most 1704 wide. Example: Width 2000
             // gives 40 + (1920 - 1704) / 2 = 148.
-            if (Width - 2 * M > MaxWidth) return M + (Width - 2 * M - MaxWidth) / 2;
-            return M;
+            if (Width - 2 * SideMargin > MaxWidth) return SideMargin + (Width - 2 * SideMargin - MaxWidth) / 2;
+            return SideMargin;
          }
       }
 
@@ -152,8 +152,8 @@ namespace Sydenor.UI.Common.Content.ContainerViews
          get
          {
             // The dashboard uses the full width minus the 40-unit margins, with no 1704 cap.
-            if (IsDashboardScreen) return Width - 2 * M;
-            return Mathf.Min(Width - 2 * M, MaxWidth);
+            if (IsDashboardScreen) return Width - 2 * SideMargin;
+            return Mathf.Min(Width - 2 * SideMargin, MaxWidth);
          }
       }
 
