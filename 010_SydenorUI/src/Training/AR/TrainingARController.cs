@@ -457,10 +457,10 @@ namespace Sydenor.UI.Training.AR
 
         public void RideAgain()
         {
-            foreach (ARObject obj in arObjects) {
-                if (obj is ARLaneObject o) {
-                    o.ResetCollisionDetectionParameters();
-                    o.Speed = 0;
+            foreach (ARObject arObject in arObjects) {
+                if (arObject is ARLaneObject laneObject) {
+                    laneObject.ResetCollisionDetectionParameters();
+                    laneObject.Speed = 0;
                 }
             }
         }
@@ -988,21 +988,21 @@ namespace Sydenor.UI.Training.AR
             var lookRotation = Quaternion.LookRotation(-forward, up);
             var euler = (Quaternion.Inverse(trajectoryRotation) * lookRotation).eulerAngles;
 
-            var obj = CreateARObject(path, distance, default, position, euler, scale, default);
+            var groundLine = CreateARObject(path, distance, default, position, euler, scale, default);
 
-            if (obj == null)
+            if (groundLine == null)
                 return null;
 
-            obj.name = objectName;
-            obj.VideoPlayer = videoPlayer;
+            groundLine.name = objectName;
+            groundLine.VideoPlayer = videoPlayer;
 
             // Segment markers never cast shadows.
-            foreach (var r in obj.GetComponentsInChildren<Renderer>(true))
+            foreach (var r in groundLine.GetComponentsInChildren<Renderer>(true))
             {
                 r.shadowCastingMode = ShadowCastingMode.Off;
             }
 
-            return obj;
+            return groundLine;
         }
 
         private void RiderAdded(IRider rider)
@@ -1166,16 +1166,16 @@ namespace Sydenor.UI.Training.AR
             // part.
             foreach (var key in AvatarConstants.AllCategoriesStrings)
             {
-                var list = parts.Where(x => x.Category == key).ToList();
+                var categoryParts = parts.Where(x => x.Category == key).ToList();
 
-                if (list.Count == 1)
+                if (categoryParts.Count == 1)
                 {
-                    partDictionary[key] = list.First();
+                    partDictionary[key] = categoryParts.First();
                 }
-                else if (list.Count > 1)
+                else if (categoryParts.Count > 1)
                 {
-                    duplicates.Add(key, list.Count);
-                    partDictionary[key] = list.First();
+                    duplicates.Add(key, categoryParts.Count);
+                    partDictionary[key] = categoryParts.First();
                 }
                 else
                 {
