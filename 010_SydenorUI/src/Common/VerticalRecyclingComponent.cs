@@ -149,11 +149,11 @@ namespace Sydenor.UI.Common {
             // stops at the first invisible item after a visible one was found.
             for (var i = this.visibleItems.Count > 0 ? direction > 0 ? this.visibleItems.LastOrDefault().Key + 1 : this.visibleItems.FirstOrDefault().Key - 1 : 0; i >= 0 && i < this.TotalItemCount; i += direction) {
                 if (this.IsItemVisible(i, this.ShowItemMargin, this.ShowItemMargin)) {
-                    var res = this.GetItem();
+                    var item = this.GetItem();
                     // GetItem may return null when CreateItem is unset and no item is pooled.
-                    res.Active = true;
-                    this.visibleItems.Add(i, res);
-                    this.SetItem?.Invoke(res, i);
+                    item.Active = true;
+                    this.visibleItems.Add(i, item);
+                    this.SetItem?.Invoke(item, i);
                     change = true;
                 } else if (change) {
                     break;
@@ -191,9 +191,9 @@ namespace Sydenor.UI.Common {
 
         private T RecycleItem() {
             if (this.trashedItems.Count > 0) {
-                var res = this.trashedItems.Pop();
-                res.Active = true;
-                return res;
+                var item = this.trashedItems.Pop();
+                item.Active = true;
+                return item;
             }
             return null;
         }
