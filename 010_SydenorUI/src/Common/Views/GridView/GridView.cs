@@ -209,7 +209,7 @@ namespace Sydenor.UI.Common.Views.GridView
         
         private List<List<Node>> GetNodes(UINavigation navigation)
         {
-            var res = new List<List<Node>>();
+            var nodeRows = new List<List<Node>>();
 
             // Navigation rows use the index within the active visible tiles, not the data index.
             var items = recycling.VisibleItems.Values.NotNull().Where(tile => tile.Active).ToList();
@@ -224,15 +224,15 @@ namespace Sydenor.UI.Common.Views.GridView
                 var node = navigation.Add(tile.SelectableComponent);
                 if (!node) continue;
                 
-                if (res.Count <= row)
+                if (nodeRows.Count <= row)
                 {
-                    res.Add(new List<Node>());
+                    nodeRows.Add(new List<Node>());
                 }
 
-                res[row].Add(node);
+                nodeRows[row].Add(node);
             }
 
-            return res.NotNull().ToList();
+            return nodeRows.NotNull().ToList();
         }
 
         private void SetHeight(float height)
