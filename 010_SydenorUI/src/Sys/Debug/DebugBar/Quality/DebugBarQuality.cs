@@ -248,9 +248,9 @@ namespace Sydenor.UI.Sys.Debug.DebugBar.Quality
             if (updateResolution)
             {
                 updateResolution = false;
-                var res = controller.LastResolutionAttempt;
+                var resolution = controller.LastResolutionAttempt;
                 var reason = controller.LastResolutionAttemptReason;
-                infoRes.text = $"{res.x}x{res.y}";
+                infoRes.text = $"{resolution.x}x{resolution.y}";
                 infoReason.text = reason;
             }
             
