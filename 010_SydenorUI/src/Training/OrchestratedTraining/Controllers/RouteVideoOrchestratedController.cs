@@ -245,8 +245,8 @@ namespace Sydenor.UI.Training.OrchestratedTraining.Controllers
                 foreach (var url in urls)
                 {
                     var req = new HttpRequestOperation(new HttpRequestMessage(HttpMethod.Head, url), HttpCompletionOption.ResponseHeadersRead, ct);
-                    var res = await httpRequestManager.AddOperation(req, QueueId.Videos).ConfigureAwait(false);
-                    responses.Add((url, res));
+                    var response = await httpRequestManager.AddOperation(req, QueueId.Videos).ConfigureAwait(false);
+                    responses.Add((url, response));
                 }
 
                 foreach (var (url, response) in responses)
