@@ -58,8 +58,7 @@ namespace Sydenor.UI.Training.PacePartnerRiders
         {
             // Returns null when no regular partners are stored, so callers must handle null as
             // well as an empty list.
-            var data = userSettingsManager.GetRemoteSettings().PacePartners;
-            return data?.ToList();
+            return userSettingsManager.GetRemoteSettings().PacePartners?.ToList();
         }
 
         public async Task<IUserProfile> LoadPacePartners()
