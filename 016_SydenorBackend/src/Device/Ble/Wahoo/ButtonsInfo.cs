@@ -74,71 +74,71 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 			}
 			// Running index into data. It goes up by one only for flags that are present, so
 			// buttons that are left out take no byte.
-			int num = 0;
+			int dataIndex = 0;
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftBrakeIncluded))
 			{
-				leftBrake = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftBrake = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftTiltForwardIncluded))
 			{
-				leftTiltForward = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftTiltForward = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftTiltBackIncluded))
 			{
-				leftTiltBack = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftTiltBack = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftShift2Included))
 			{
-				leftShift2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftShift2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftShift1Included))
 			{
-				leftShift1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftShift1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.LeftFunctionIncluded))
 			{
-				leftFunction = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				leftFunction = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightBrakeIncluded))
 			{
-				rightBrake = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightBrake = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightMinusIncluded))
 			{
-				rightMinus = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightMinus = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightPlusIncluded))
 			{
-				rightPlus = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightPlus = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightShift2Included))
 			{
-				rightShift2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightShift2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightShift1Included))
 			{
-				rightShift1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightShift1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.RightFunctionIncluded))
 			{
-				rightFunction = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				rightFunction = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.TT1Included))
 			{
-				tt1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				tt1 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.TT2Included))
 			{
-				tt2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				tt2 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.TT3Included))
 			{
-				tt3 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num++]);
+				tt3 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex++]);
 			}
 			if (flag.HasFlag(global::Sydenor.Backend.Device.Ble.Wahoo.WahooBikeShifterButtonFlags.TT4Included))
 			{
 				// Last possible read, so the index is not advanced.
-				tt4 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[num]);
+				tt4 = global::Sydenor.Backend.Device.Ble.Wahoo.WahooFlagUtils.IsBit7Set(data[dataIndex]);
 			}
 		}
 
@@ -150,16 +150,16 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 		{
 			// Bits above the sixteen named flags also count here, which can ask for more bytes
 			// than the reads below will use.
-			int num = (int)flag;
-			int num2 = 0;
-			while (num != 0)
+			int remainingBits = (int)flag;
+			int setBitsCount = 0;
+			while (remainingBits != 0)
 			{
-				num2 += num & 0x1;
+				setBitsCount += remainingBits & 0x1;
 				// A shift of a negative int keeps the sign bit, so the loop ends only for values
 				// that are not negative.
-				num >>= 1;
+				remainingBits >>= 1;
 			}
-			return num2;
+			return setBitsCount;
 		}
 
 		/// <summary>
