@@ -77,9 +77,9 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 			ResponseStatus = (ResponseStatusCode)data.ToUInt8(3);
 			// Everything after byte 3 is the payload, and it may be empty when the message is
 			// exactly 4 bytes long.
-			int num = data.Length - 4;
-			ResponseData = new byte[num];
-			Array.Copy(data, 4, ResponseData, 0, num);
+			int payloadLength = data.Length - 4;
+			ResponseData = new byte[payloadLength];
+			Array.Copy(data, 4, ResponseData, 0, payloadLength);
 			switch (RequestCode)
 			{
 			case ControlPointOpCode.SetSimMode:
