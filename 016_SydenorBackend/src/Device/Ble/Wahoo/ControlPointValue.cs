@@ -105,8 +105,7 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 
 		public override CommandResponseCode ToDeviceCommandResponseCode()
 		{
-			ResponseCode responseCode = ResponseCode;
-			switch (responseCode)
+			switch (ResponseCode)
 			{
 			case ResponseCode.Success:
 				return CommandResponseCode.Success;
