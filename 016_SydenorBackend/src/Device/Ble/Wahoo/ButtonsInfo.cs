@@ -320,44 +320,44 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 				stringBuilder.Append(' ');
 			}
 			stringBuilder.Append('}');
-			return ((object)stringBuilder).ToString();
+			return stringBuilder.ToString();
 		}
 
 		protected virtual bool PrintMembers(global::System.Text.StringBuilder builder)
 		{
 			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			builder.Append("C0 = ");
-			builder.Append(((object)(bool)C0).ToString());
+			builder.Append(C0.ToString());
 			builder.Append(", C1 = ");
-			builder.Append(((object)(bool)C1).ToString());
+			builder.Append(C1.ToString());
 			builder.Append(", C2 = ");
-			builder.Append(((object)(bool)C2).ToString());
+			builder.Append(C2.ToString());
 			builder.Append(", C3 = ");
-			builder.Append(((object)(bool)C3).ToString());
+			builder.Append(C3.ToString());
 			builder.Append(", C4 = ");
-			builder.Append(((object)(bool)C4).ToString());
+			builder.Append(C4.ToString());
 			builder.Append(", C5 = ");
-			builder.Append(((object)(bool)C5).ToString());
+			builder.Append(C5.ToString());
 			builder.Append(", C6 = ");
-			builder.Append(((object)(bool)C6).ToString());
+			builder.Append(C6.ToString());
 			builder.Append(", C7 = ");
-			builder.Append(((object)(bool)C7).ToString());
+			builder.Append(C7.ToString());
 			builder.Append(", C8 = ");
-			builder.Append(((object)(bool)C8).ToString());
+			builder.Append(C8.ToString());
 			builder.Append(", C9 = ");
-			builder.Append(((object)(bool)C9).ToString());
+			builder.Append(C9.ToString());
 			builder.Append(", C10 = ");
-			builder.Append(((object)(bool)C10).ToString());
+			builder.Append(C10.ToString());
 			builder.Append(", C11 = ");
-			builder.Append(((object)(bool)C11).ToString());
+			builder.Append(C11.ToString());
 			builder.Append(", C12 = ");
-			builder.Append(((object)(bool)C12).ToString());
+			builder.Append(C12.ToString());
 			builder.Append(", C13 = ");
-			builder.Append(((object)(bool)C13).ToString());
+			builder.Append(C13.ToString());
 			builder.Append(", C14 = ");
-			builder.Append(((object)(bool)C14).ToString());
+			builder.Append(C14.ToString());
 			builder.Append(", C15 = ");
-			builder.Append(((object)(bool)C15).ToString());
+			builder.Append(C15.ToString());
 			return true;
 		}
 
