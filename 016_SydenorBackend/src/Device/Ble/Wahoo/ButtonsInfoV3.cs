@@ -239,7 +239,7 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 				stringBuilder.Append(' ');
 			}
 			stringBuilder.Append('}');
-			return ((object)stringBuilder).ToString();
+			return stringBuilder.ToString();
 		}
 
 		/// <summary>
@@ -249,37 +249,37 @@ namespace Sydenor.Backend.Device.Ble.Wahoo
 		{
 			global::System.Runtime.CompilerServices.RuntimeHelpers.EnsureSufficientExecutionStack();
 			builder.Append("C0 = ");
-			builder.Append(((object)(bool)C0).ToString());
+			builder.Append(C0.ToString());
 			builder.Append(", LeftHoodNorthSelected = ");
-			builder.Append(((object)(bool)LeftHoodNorthSelected).ToString());
+			builder.Append(LeftHoodNorthSelected.ToString());
 			builder.Append(", LeftHoodSouthSelected = ");
-			builder.Append(((object)(bool)LeftHoodSouthSelected).ToString());
+			builder.Append(LeftHoodSouthSelected.ToString());
 			builder.Append(", C3 = ");
-			builder.Append(((object)(bool)C3).ToString());
+			builder.Append(C3.ToString());
 			builder.Append(", C4 = ");
-			builder.Append(((object)(bool)C4).ToString());
+			builder.Append(C4.ToString());
 			builder.Append(", C5 = ");
-			builder.Append(((object)(bool)C5).ToString());
+			builder.Append(C5.ToString());
 			builder.Append(", C6 = ");
-			builder.Append(((object)(bool)C6).ToString());
+			builder.Append(C6.ToString());
 			builder.Append(", RightHoodNorthSelected = ");
-			builder.Append(((object)(bool)RightHoodNorthSelected).ToString());
+			builder.Append(RightHoodNorthSelected.ToString());
 			builder.Append(", RightHoodSouthSelected = ");
-			builder.Append(((object)(bool)RightHoodSouthSelected).ToString());
+			builder.Append(RightHoodSouthSelected.ToString());
 			builder.Append(", C9 = ");
-			builder.Append(((object)(bool)C9).ToString());
+			builder.Append(C9.ToString());
 			builder.Append(", C10 = ");
-			builder.Append(((object)(bool)C10).ToString());
+			builder.Append(C10.ToString());
 			builder.Append(", C11 = ");
-			builder.Append(((object)(bool)C11).ToString());
+			builder.Append(C11.ToString());
 			builder.Append(", LeftHoodWestSelected = ");
-			builder.Append(((object)(bool)LeftHoodWestSelected).ToString());
+			builder.Append(LeftHoodWestSelected.ToString());
 			builder.Append(", LeftHoodEastSelected = ");
-			builder.Append(((object)(bool)LeftHoodEastSelected).ToString());
+			builder.Append(LeftHoodEastSelected.ToString());
 			builder.Append(", RightHoodWestSelected = ");
-			builder.Append(((object)(bool)RightHoodWestSelected).ToString());
+			builder.Append(RightHoodWestSelected.ToString());
 			builder.Append(", RightHoodEastSelected = ");
-			builder.Append(((object)(bool)RightHoodEastSelected).ToString());
+			builder.Append(RightHoodEastSelected.ToString());
 			return true;
 		}
 
