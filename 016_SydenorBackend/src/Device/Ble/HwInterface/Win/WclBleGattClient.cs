@@ -158,31 +158,31 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
                 return 327729;
             }
 
-            var val = IntPtr.Zero;
+            var buffer = IntPtr.Zero;
             try
             {
                 // The bytes are copied to unmanaged memory because the native call takes a raw
                 // pointer and a length.
-                val = System.Runtime.InteropServices.Marshal.AllocHGlobal(value.Length);
+                buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(value.Length);
             }
             catch
             {
-                val = IntPtr.Zero;
+                buffer = IntPtr.Zero;
             }
 
-            if (val == IntPtr.Zero)
+            if (buffer == IntPtr.Zero)
             {
                 // Returned when the unmanaged buffer cannot be allocated, and in that case the
                 // native write is never called.
                 return 65537;
             }
 
-            System.Runtime.InteropServices.Marshal.Copy(value, 0, val, value.Length);
-            var res = WCLGattClientWriteCharacteristicValue(mPtr, ref characteristic, val, (uint)value.Length);
+            System.Runtime.InteropServices.Marshal.Copy(value, 0, buffer, value.Length);
+            var res = WCLGattClientWriteCharacteristicValue(mPtr, ref characteristic, buffer, (uint)value.Length);
 
             // The buffer belongs to this method and is released after the call returns, so the
             // native side must not keep the pointer.
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(val);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
             return res;
         }
 
@@ -198,18 +198,18 @@ namespace Sydenor.Backend.Device.Ble.HwInterface.Win
                 return 327729;
             }
 
-            var val = IntPtr.Zero;
+            var buffer = IntPtr.Zero;
             uint size = 0;
             // On success the native side allocates the buffer and sets its size, and this method
             // copies it and then frees it with the native free call.
-            int res = WCLGattClientReadCharacteristicValue(mPtr, ref characteristic, ref val, ref size);
+            int res = WCLGattClientReadCharacteristicValue(mPtr, ref characteristic, ref buffer, ref size);
             // When the read succeeds but returns no data, value stays null and the result is still
             // zero.
-            if (res == 0 && val != IntPtr.Zero && size > 0)
+            if (res == 0 && buffer != IntPtr.Zero && size > 0)
             {
                 value = new byte[size];
-                System.Runtime.InteropServices.Marshal.Copy(val, value, 0, (int)size);
-                WCLGattClientFreeMem(val);
+                System.Runtime.InteropServices.Marshal.Copy(buffer, value, 0, (int)size);
+                WCLGattClientFreeMem(buffer);
             }
 
             return res;
