@@ -169,7 +169,7 @@ namespace Sydenor.Backend.Device.Ant.HwInterface
                 response.MessageContents.Length > 9 ? (byte?)response.MessageContents[9] : null, 
                 response.MessageContents.ToHexString());
             
-            switch((AntMessageId)response.ResponseId)
+            switch(response.ResponseId)
             {
                 case AntMessageId.ResponseEvent0X40:
                     if (response.GetChannelEventCode() == AntEventId.EventChannelClosed0X07 && Debug) 
@@ -218,7 +218,7 @@ namespace Sydenor.Backend.Device.Ant.HwInterface
 
             var invokeResponse = false;
 
-            switch((AntMessageId)response.ResponseId)
+            switch(response.ResponseId)
             {
                 case AntMessageId.ResponseEvent0X40:
                 case AntMessageId.BroadcastData0X4E:
