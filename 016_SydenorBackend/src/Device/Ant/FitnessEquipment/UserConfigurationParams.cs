@@ -136,7 +136,7 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
             var rawWheelDiameter = BitConvertHelper.ToUInt8(data, 5);
             var rawGearRatio = BitConvertHelper.ToUInt8(data, 6);
 
-            var value = (UInt16) rawUserWeight;
+            var value = rawUserWeight;
             if (value == UserWeightInvalidValue)
             {
                 userWeightValid = false;
@@ -202,7 +202,7 @@ namespace Sydenor.Backend.Device.Ant.FitnessEquipment
             }
             else
             {
-                value = (UInt16) UserWeightInvalidValue;
+                value = UserWeightInvalidValue;
             }
 
             int rawWheelDiameter;
