@@ -40,12 +40,12 @@ namespace Sydenor.Backend.Device.Ble.Norrator
 
       if (Message.StatusResponse != null)
       {
-        this.StatusCode = (StatusCodeEnum)Message.StatusResponse.Code;
+        this.StatusCode = Message.StatusResponse.Code;
       }
 
       if (Message.ControlPermissionResponse != null)
       {
-        this.ControlPermission = (ControlPermissionEnum)Message.ControlPermissionResponse.Permission;
+        this.ControlPermission = Message.ControlPermissionResponse.Permission;
       }
     }
 
