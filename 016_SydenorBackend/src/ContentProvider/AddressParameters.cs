@@ -46,9 +46,9 @@ namespace Sydenor.Backend.ContentProvider
 			{
 				throw new ArgumentNullException("paramName");
 			}
-			if (parameters.TryGetValue(paramName, out var value2) && value2 is T)
+			if (parameters.TryGetValue(paramName, out var storedValue) && storedValue is T)
 			{
-				value = (T)value2;
+				value = (T)storedValue;
 				return true;
 			}
 			value = default(T);
@@ -57,7 +57,7 @@ namespace Sydenor.Backend.ContentProvider
 
 		public bool TryGetValue(string paramName, out string value)
 		{
-			if (parameters.TryGetValue(paramName, out var value2) && value2 is string text)
+			if (parameters.TryGetValue(paramName, out var storedValue) && storedValue is string text)
 			{
 				value = text;
 				return true;
@@ -197,15 +197,15 @@ namespace Sydenor.Backend.ContentProvider
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int num = 0;
+			int hashCode = 0;
 			foreach (KeyValuePair<string, object> parameter in parameters)
 			{
-				int num2 = 17;
-				num2 = num2 * 31 + parameter.Key.GetHashCode();
-				num2 = num2 * 31 + parameter.Value.GetHashCode();
-				num ^= num2;
+				int entryHash = 17;
+				entryHash = entryHash * 31 + parameter.Key.GetHashCode();
+				entryHash = entryHash * 31 + parameter.Value.GetHashCode();
+				hashCode ^= entryHash;
 			}
-			return num;
+			return hashCode;
 		}
 
 		public override string ToString()
