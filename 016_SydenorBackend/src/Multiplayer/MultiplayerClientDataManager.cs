@@ -252,8 +252,8 @@ namespace Sydenor.Backend.Multiplayer
 			{
 				// The local rider's own entry is never added as another rider; only its ban reason
 				// is taken from it.
-				bool flag = mainRiderDataAdapter.IsMainRider(rider.FirebaseUid);
-				if (!flag)
+				bool isMainRider = mainRiderDataAdapter.IsMainRider(rider.FirebaseUid);
+				if (!isMainRider)
 				{
 					riderInfoDataAdapter.AddOrUpdateRiderInfo(rider);
 				}
@@ -265,7 +265,7 @@ namespace Sydenor.Backend.Multiplayer
 				{
 					// Fires for every banned entry in every message, including the local rider, so
 					// handlers may see the same ban more than once.
-					this.UserBanned?.Invoke(rider.FirebaseUid, rider.Username, flag);
+					this.UserBanned?.Invoke(rider.FirebaseUid, rider.Username, isMainRider);
 				}
 			}
 			if (DebugLog)
