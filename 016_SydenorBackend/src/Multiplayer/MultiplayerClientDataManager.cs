@@ -376,7 +376,7 @@ namespace Sydenor.Backend.Multiplayer
 				firebaseUid = MainRiderFirebaseUid;
 				return true;
 			}
-			return ((IPeerToFirebaseMapper)riderInfoDataAdapter).TryGetFirebaseUidByPeerId(peerId, out firebaseUid);
+			return riderInfoDataAdapter.TryGetFirebaseUidByPeerId(peerId, out firebaseUid);
 		}
 
 		public void SetClientPeerId(int peerId)
