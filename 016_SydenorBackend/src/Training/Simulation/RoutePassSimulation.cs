@@ -110,7 +110,7 @@ namespace Sydenor.Backend.Training.Simulation
         /// <summary>
         /// Method to simulate the entire route with the current state of the simulation.
         /// </summary>
-        public async Task<(float PassingTime, float AveragePower)> SimulatePass(float wkg, CancellationToken ct)
+        public async Task<(float PassingTime, float AverageSpeed)> SimulatePass(float wkg, CancellationToken ct)
         {
             try
             {
@@ -133,7 +133,7 @@ namespace Sydenor.Backend.Training.Simulation
             }
         }
 
-        private async Task<(float PassingTime, float AveragePower)> SimulatePassInternal(float wkg, CancellationToken ct)
+        private async Task<(float PassingTime, float AverageSpeed)> SimulatePassInternal(float wkg, CancellationToken ct)
         {
             // Everything after this point runs off the main thread, so it must not touch Unity
             // objects.
