@@ -120,7 +120,7 @@ namespace Sydenor.Backend.Training.Physics
 
         private static DraftRiderState ToRiderState(int id, ARLaneObject rider)
         {
-            return new DraftRiderState(id, ((ARObject)rider).Distance, rider.Speed, rider.Lane, rider.DeltaLane);
+            return new DraftRiderState(id, rider.Distance, rider.Speed, rider.Lane, rider.DeltaLane);
         }
 
         internal void UpdateDraftingState(double slope, double speed, DraftRiderState? mainRider,
