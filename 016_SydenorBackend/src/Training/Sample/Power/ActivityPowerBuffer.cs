@@ -110,15 +110,15 @@ namespace Sydenor.Backend.Training.Sample.Power
 			var recentValues = new Queue<double>();
 			foreach (var v in Samples)
 			{
-				var num = (double.IsNaN(v)) ? 0 : v;
+				var power = (double.IsNaN(v)) ? 0 : v;
 
 				// Once the queue holds a full window, slide it by swapping the oldest sample for
 				// the newest.
 				if (recentValues.Count >= interval.TotalSeconds)
 				{
-					cur += num;
+					cur += power;
 					cur -= recentValues.Dequeue();
-					recentValues.Enqueue(num);
+					recentValues.Enqueue(power);
 
 					// return max of cur
 					max = Math.Max(max, cur);
@@ -126,8 +126,8 @@ namespace Sydenor.Backend.Training.Sample.Power
 				else
 				{
 					// Update current
-					cur += num;
-					recentValues.Enqueue(num);
+					cur += power;
+					recentValues.Enqueue(power);
 
 					// return max of cur
 					max = cur;
