@@ -49,11 +49,11 @@ namespace Sydenor.Backend.ContentProvider
 				{
 					throw new InvalidOperationException("Provider returned null during content request which is not allowed! The provider has to throw an exception instead. " + $"Provider: {owner?.GetType().Name}, Address: {address}");
 				}
-				if (container is ICompositeContentContainer container2)
+				if (container is ICompositeContentContainer compositeContainer)
 				{
-					await BuildComposite(container2, forceLoad);
+					await BuildComposite(compositeContainer, forceLoad);
 					ct.ThrowIfCancellationRequested();
-					container = container2;
+					container = compositeContainer;
 				}
 				return container;
 			}
@@ -67,17 +67,17 @@ namespace Sydenor.Backend.ContentProvider
 				// a load failure.
 				throw;
 			}
-			catch (OperationCanceledException ex2)
+			catch (OperationCanceledException ex)
 			{
 				if (DebugLog)
 				{
-					Log.Debug(ex2, "Get content operation cancelled! [Addr: {Addr}]", address);
+					Log.Debug(ex, "Get content operation cancelled! [Addr: {Addr}]", address);
 				}
 				throw;
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
-				throw new FailedToLoadContentException(owner, address, "Content container data load has failed!\nProvider: " + owner?.GetType().Name + $"\nAddress: {address}\n" + ExtractExceptionMessage(ex3), ex3);
+				throw new FailedToLoadContentException(owner, address, "Content container data load has failed!\nProvider: " + owner?.GetType().Name + $"\nAddress: {address}\n" + ExtractExceptionMessage(ex), ex);
 			}
 		}
 
@@ -88,17 +88,17 @@ namespace Sydenor.Backend.ContentProvider
 		/// </summary>
 		private async Task BuildComposite(ICompositeContentContainer parent, bool forceLoad)
 		{
-			ICompositeContentContainer compositeContainer;
+			ICompositeContentContainer loadedChild;
 			// A null child list is treated as empty.
 			foreach (IContentContainer container in parent.Containers ?? new List<IContentContainer>())
 			{
-				if (!(container is ICompositeContentContainer compositeContainer2))
+				if (!(container is ICompositeContentContainer compositeChild))
 				{
 					continue;
 				}
-				if (!compositeContainer2.ContainersSet)
+				if (!compositeChild.ContainersSet)
 				{
-					if (!forceLoad && !compositeContainer2.Preload)
+					if (!forceLoad && !compositeChild.Preload)
 					{
 						continue;
 					}
@@ -107,23 +107,23 @@ namespace Sydenor.Backend.ContentProvider
 						// The child is always loaded with forceLoad true, so its own subtree is
 						// filled in full. This call is made without the caller's cancellation
 						// token.
-						compositeContainer = await BuildAsync(compositeContainer2.Address, forceLoad: true) as ICompositeContentContainer;
-						if (compositeContainer == null)
+						loadedChild = await BuildAsync(compositeChild.Address, forceLoad: true) as ICompositeContentContainer;
+						if (loadedChild == null)
 						{
-							throw new ArgumentException($"The container has to be composite container! Addr: {compositeContainer2.Address}");
+							throw new ArgumentException($"The container has to be composite container! Addr: {compositeChild.Address}");
 						}
-						compositeContainer2.SetContainers(compositeContainer.Containers);
+						compositeChild.SetContainers(loadedChild.Containers);
 					}
 					catch (FailedToLoadContentException e)
 					{
 						// One failing child is marked faulted rather than failing the whole tree;
 						// other exceptions from BuildAsync propagate.
-						compositeContainer2.SetAsFaulted(e);
+						compositeChild.SetAsFaulted(e);
 					}
 				}
 				else
 				{
-					await BuildComposite(compositeContainer2, forceLoad);
+					await BuildComposite(compositeChild, forceLoad);
 				}
 			}
 		}
@@ -134,9 +134,9 @@ namespace Sydenor.Backend.ContentProvider
 		/// </summary>
 		private static string ExtractExceptionMessage(Exception ex)
 		{
-			if (ex is BffApiErrorException ex2 && ex2.Error != null && ex2.Error.Code != null && ex2.Error.Message != null)
+			if (ex is BffApiErrorException apiError && apiError.Error != null && apiError.Error.Code != null && apiError.Error.Message != null)
 			{
-				return "Code: " + ex2.Error.Code + ", Err: " + ex2.Error.Message + ", TraceId: " + ex2.Error.TraceId;
+				return "Code: " + apiError.Error.Code + ", Err: " + apiError.Error.Message + ", TraceId: " + apiError.Error.TraceId;
 			}
 			return "Err: " + ex.Message;
 		}
