@@ -171,8 +171,8 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.CompApp
         try
         {
           // A malformed action is logged and dropped so one bad message cannot break the handler.
-          var data2 = CompAppIncomingDataFactory.CreateMessage(action, data);
-          this.ProcessMessage(data2);
+          var message = CompAppIncomingDataFactory.CreateMessage(action, data);
+          this.ProcessMessage(message);
         }
         catch (Exception e)
         {
