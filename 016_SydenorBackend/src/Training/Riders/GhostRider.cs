@@ -147,10 +147,10 @@ namespace Sydenor.Backend.Training.Riders
 			// If the first-in-group does not have negative delta training time it's possible
 			// that he might get stuck on finish line forever, because nobody will pass that time.
 			// In this case we treat him like physical rider. He will sync back when finished.
-			var deltaTime2 = IsMainRiderAtFinishLine && !IsAtFinish && deltaTrainingTime == 0 ?
+			var effectiveDeltaTime = IsMainRiderAtFinishLine && !IsAtFinish && deltaTrainingTime == 0 ?
 				deltaTime : deltaTrainingTime;
 			// Update values on last delta training time
-			if (!ShouldUpdateCurrentValues(deltaTime2))
+			if (!ShouldUpdateCurrentValues(effectiveDeltaTime))
 			{
 				// Steps of zero, negative or at least one second are skipped entirely, with no
 				// movement or finish check.
@@ -170,14 +170,14 @@ namespace Sydenor.Backend.Training.Riders
 				slope *= RealityLevel;
 			}
 
-			var newSpeed = PhysicalModel.CalculateSpeed(Speed, power, slope, DraftingParameter, deltaTime2, ForceReductionCoefficient);
+			var newSpeed = PhysicalModel.CalculateSpeed(Speed, power, slope, DraftingParameter, effectiveDeltaTime, ForceReductionCoefficient);
 			Speed = TryApplyBraking(newSpeed, LapDistance);
 
 			// At the finish line...
 			var finishDistance = Route.Length;
 
 			var oldDistance = RouteDistance;
-			var deltaPos = Speed * deltaTime2;
+			var deltaPos = Speed * effectiveDeltaTime;
 			RouteDistance += deltaPos;
 			// Clamped at the finish so the crossing check below fires only once.
 			RouteDistance = Math.Min(RouteDistance, finishDistance);
