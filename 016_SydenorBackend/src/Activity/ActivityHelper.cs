@@ -56,7 +56,7 @@ namespace Sydenor.Backend.Activity
                 var val = double.IsNaN(list[i]) ? 0d : list[i];
                 var valInt = (int) System.Math.Round(val + div);
                 div = val + div - valInt;
-                intList[i] = (int) valInt;
+                intList[i] = valInt;
             }
             return new List<int>(intList);
         }
