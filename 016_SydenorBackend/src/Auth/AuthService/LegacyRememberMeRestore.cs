@@ -22,7 +22,7 @@ namespace Sydenor.Backend.Auth.AuthService
     /// recovers the user's OAuth tokens via the auth-provider BFF. Confined to the Remember-Me
     /// flow on purpose — it must not be wired into any other call site.
     /// </summary>
-    [Obsolete("Remove after the 4.8 release together with the auth-provider persist/restore endpoints (PLAT-969)")]
+    [Obsolete("Remove after the 4.8 release together with the auth-provider persist/restore endpoints")]
     public class LegacyRememberMeRestore
     {
         // Exactly 20 chars is the discriminator between a persistence token and a go-sydenor JWT.
