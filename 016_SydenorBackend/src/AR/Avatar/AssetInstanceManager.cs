@@ -611,8 +611,8 @@ namespace Sydenor.Backend.AR.Avatar
 
         public async Task DownloadPresetsAsync(List<string> presetIDs, CancellationToken ct = default)
         {
-            var array = presetIDs.Select(GetPresetData).Where(x => x != null).SelectMany(x => x.Parts);
-            foreach (var part in array)
+            var presetParts = presetIDs.Select(GetPresetData).Where(x => x != null).SelectMany(x => x.Parts);
+            foreach (var part in presetParts)
             {
                 if (!AvatarExtension.ClothesCategories.Contains(part.Category))
                 {
@@ -646,10 +646,10 @@ namespace Sydenor.Backend.AR.Avatar
         {
             using var loadScope = metricManager.CreateDurationMetricScope(
                 Log.ForInfoEvent().Message("AssetInstanceManager | load presets"), "LoadPresetsAsync");
-            var array = presetIDs.Select(id => GetPresetData(id)).Where(x => x != null)
+            var presetParts = presetIDs.Select(id => GetPresetData(id)).Where(x => x != null)
                 .SelectMany(x => x.Parts);
 
-            foreach (var part in array)
+            foreach (var part in presetParts)
             {
                 if (!AvatarExtension.ClothesCategories.Contains(part.Category))
                 {
