@@ -192,14 +192,14 @@ namespace Sydenor.Backend.Challenge.Models
         {
             if (this.SegmentType == ChallengeSegmentType.Distance)
             {
-                string[] array = Units.FormatDistanceParts(unitSystem, TargetValue, this.Value);
-                return (array[0], array[1], array[2]);
+                string[] formattedParts = Units.FormatDistanceParts(unitSystem, TargetValue, this.Value);
+                return (formattedParts[0], formattedParts[1], formattedParts[2]);
             }
 
             if (this.Unit == ChallengeSegmentItem.Meters)
             {
-                string[] array = Units.FormatClimbParts(unitSystem, TargetValue, this.Value);
-                return (array[0], array[1], array[2]);
+                string[] formattedParts = Units.FormatClimbParts(unitSystem, TargetValue, this.Value);
+                return (formattedParts[0], formattedParts[1], formattedParts[2]);
             }
 
             if (this.SegmentType == ChallengeSegmentType.Time)
