@@ -77,9 +77,9 @@ namespace Sydenor.Backend.User.Basic
         /// Runs whenever the profile cache provider reports new data, including the first load, so
         /// GetUser can answer synchronously without awaiting the cache.
         /// </summary>
-        private void OnCacheChanged(UserDetailContractData obj)
+        private void OnCacheChanged(UserDetailContractData userDetail)
         {
-            var userProfile = obj.ToUserProfile();
+            var userProfile = userDetail.ToUserProfile();
 
             userProfileQueue.Enqueue(userProfile);
             // The queue holds at most one profile. A second entry means the profile changed after
@@ -97,9 +97,9 @@ namespace Sydenor.Backend.User.Basic
         /// <summary>
         /// Keeps the latest converted zones available to GetUserZones without an await.
         /// </summary>
-        private void OnCacheChanged(AllUserZonesContractData obj)
+        private void OnCacheChanged(AllUserZonesContractData userZones)
         {
-            userZonesContainerQueue.Enqueue(obj.Convert());
+            userZonesContainerQueue.Enqueue(userZones.Convert());
 
             // Same single-slot rule as the profile queue: keep only the most recent zones, with no
             // further refresh.
