@@ -19,9 +19,9 @@ namespace Sydenor.Backend.DeviceSet {
     /// Cross-multiplies so ratios compare without rounding: 50/25 and 34/17 both give 850 and
     /// compare equal.
     /// </summary>
-    public int CompareTo(GearData obj) {
-      return (Front * obj.Rear)
-        .CompareTo(obj.Front * Rear);
+    public int CompareTo(GearData other) {
+      return (Front * other.Rear)
+        .CompareTo(other.Front * Rear);
     }
 
   }
