@@ -187,8 +187,7 @@ namespace Sydenor.Backend.Avatar
         public async Task<AvatarPresetData> GetDefaultPresetForGender(string gender)
         {
             // Single throws unless exactly one preset is marked default for the given gender.
-            var result = (await GetUserAvatarPresets()).Single(preset => preset.DefaultForGender && preset.Gender == gender);
-            return result;
+            return (await GetUserAvatarPresets()).Single(preset => preset.DefaultForGender && preset.Gender == gender);
         }
 
         public async Task<List<AvatarGenderItem>> GetAllGendersAsync()
@@ -208,9 +207,7 @@ namespace Sydenor.Backend.Avatar
         public async Task<AvatarGenderItem> GetUserAvatarGenderAsync()
         {
             var avatarSetup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
-            var result = await GetGenderFromAvatarSetup(avatarSetup);
-            
-            return result;
+            return await GetGenderFromAvatarSetup(avatarSetup);
         }
 
         /// <summary>
@@ -225,8 +222,7 @@ namespace Sydenor.Backend.Avatar
             {
                 var allParts = await avatarPartsManager.GetAllAvailablePartsAsync();
                 var userPart = allParts.Parts.First(p => p.Id == avatarSetup.Parts.First().Id);
-                var result = allGenders.FirstOrDefault(g => g.Code == userPart.Gender);
-                return result;
+                return allGenders.FirstOrDefault(g => g.Code == userPart.Gender);
             }
             catch (Exception e)
             {
@@ -239,9 +235,7 @@ namespace Sydenor.Backend.Avatar
         public async Task<UserAvatarPartItem> GetCurrentSetupPartAsync(string category)
         {
             var currentSetup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
-            var result = GetPartFromAvatarSetup(category, currentSetup);
-            
-            return result;
+            return GetPartFromAvatarSetup(category, currentSetup);
         }
 
         public UserAvatarPartItem GetPartFromAvatarSetup(string category, UserAvatarSetup setup)
@@ -268,8 +262,7 @@ namespace Sydenor.Backend.Avatar
             var builder = await GetAvatarSetupBuilderAsync();
             changeValuesFunc(builder);
             
-            var result = await avatarInfoManager.SetCurrentAvatarSetupAsync(builder.Build());
-            return result;
+            return await avatarInfoManager.SetCurrentAvatarSetupAsync(builder.Build());
         }
 
         public Task<UserAvatarSetup> GetCurrentUserAvatarSetupAsync()
@@ -418,8 +411,7 @@ namespace Sydenor.Backend.Avatar
         {
             // Passes false to the presets query, unlike GetUserAvatarPresets, which passes true;
             // null when no preset has this id.
-            var result = (await avatarInfoManager.GetAvatarPresetsAsync(false)).FirstOrDefault(p => p.Id == presetId);
-            return result;
+            return (await avatarInfoManager.GetAvatarPresetsAsync(false)).FirstOrDefault(p => p.Id == presetId);
         }
     }
 }
