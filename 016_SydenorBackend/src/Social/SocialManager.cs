@@ -538,8 +538,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.GetGroupMemberAsync(groupId, userId, ct);
-                var result = contractData == null ? null : new GroupUserData(contractData);
-                return result;
+                return contractData == null ? null : new GroupUserData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -629,8 +628,7 @@ namespace Sydenor.Backend.Social
                 };
 
                 var contractData = await socialClient.GetGroupMessageboardEntriesAsync(groupId, messageboardRequest, authorId, ct);
-                var result = contractData == null ? null : new GroupMessageboardEntriesData(contractData);
-                return result;
+                return contractData == null ? null : new GroupMessageboardEntriesData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -649,8 +647,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.PostGroupMessageboardMessageAsync(groupId, content, ct);
-                var result = contractData == null ? null : new GroupMessageboardItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupMessageboardItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -669,8 +666,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.GetGroupMessageboardLastReadAsync(groupId, ct);
-                var result = contractData == null ? null : new GroupMessageboardLastReadData(contractData);
-                return result;
+                return contractData == null ? null : new GroupMessageboardLastReadData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -689,8 +685,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.UpdateGroupMessageboardLastReadAsync(groupId, messageId, ct);
-                var result = contractData == null ? null : new GroupMessageboardLastReadData(contractData);
-                return result;
+                return contractData == null ? null : new GroupMessageboardLastReadData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -751,8 +746,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.GetGroupFeedAsync(groupId, after, before, limit, ct);
-                var result = contractData == null ? null : new GroupFeedData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -771,8 +765,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.GetGroupFeedPinnedPostAsync(groupId, ct);
-                var result = contractData == null ? null : new GroupFeedItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -801,8 +794,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.PostGroupFeedPostAsync(groupId, text, ct);
-                var result = contractData == null ? null : new GroupFeedItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -821,8 +813,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.GetGroupFeedPostCommentsAsync(groupId, postId, after, before, limit, ct);
-                var result = contractData == null ? null : new GroupFeedCommentsData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedCommentsData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -842,8 +833,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.PostGroupFeedPostCommentAsync(groupId, postId, text, ct);
-                var result = contractData == null ? null : new GroupFeedCommentItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedCommentItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -862,8 +852,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.PinGroupFeedPostAsync(groupId, postId, ct);
-                var result = contractData == null ? null : new GroupFeedItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -882,8 +871,7 @@ namespace Sydenor.Backend.Social
             try
             {
                 var contractData = await socialClient.UnpinGroupFeedPostAsync(groupId, postId, ct);
-                var result = contractData == null ? null : new GroupFeedItemData(contractData);
-                return result;
+                return contractData == null ? null : new GroupFeedItemData(contractData);
             }
             catch(OperationCanceledException e) when (ct.IsCancellationRequested)
             {
@@ -1047,8 +1035,7 @@ namespace Sydenor.Backend.Social
 
         private Sydenor.Backend.Social.Club.SocialException GenerateSocialException(BffApiErrorException bffEx, string operation)
         {
-            var ex = Sydenor.Backend.Social.Club.SocialException.FromBffException(bffEx, operation);
-            return ex;
+            return Sydenor.Backend.Social.Club.SocialException.FromBffException(bffEx, operation);
         }
 
         private string userClubId;
