@@ -100,9 +100,7 @@ namespace Sydenor.Backend.Cache
                 Log.Debug("Query item {Query} wait for work task | ThreadId: {ThreadID}", query, Thread.CurrentThread.ManagedThreadId);
             }
 
-            var result = await resultTask.ConfigureAwait(false);
-
-            return result;
+            return await resultTask.ConfigureAwait(false);
         }
 
         public async Task ManipulateCacheAsync(CacheManipulation<K> manipulation, CancellationToken ct = default)
