@@ -157,8 +157,7 @@ namespace Sydenor.Backend.Cache
         public ISydenorCache<T> Build()
         {
             var composite = this.builder.BuildComposite();
-            var basic = new BasicSydenorAppStringKeyCache<T>(composite);
-            return basic;
+            return new BasicSydenorAppStringKeyCache<T>(composite);
         }
     }
 }
