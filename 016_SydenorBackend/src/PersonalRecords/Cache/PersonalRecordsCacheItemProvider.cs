@@ -49,9 +49,7 @@ namespace Sydenor.Backend.PersonalRecords.Cache
 			
 			// Metadata is taken only from a non-null response; otherwise the item gets no ETag and
 			// a zero size.
-			var ret = Add(id, data, apiResult != null ? apiResult.ResponseMetadata.FromBffMetadata() : null);
-			
-			return ret;
+			return Add(id, data, apiResult != null ? apiResult.ResponseMetadata.FromBffMetadata() : null);
 		}
 		
 		/// <summary>
