@@ -39,7 +39,7 @@ namespace Sydenor.Backend.Avatar
             ? TimeSpan.FromMinutes(1)
             : TimeSpan.FromDays(1);
 
-        private const string GandersCacheName = "gender";
+        private const string GenderCacheName = "gender";
         private const string AllGenderItemId = "all_genders";
         private readonly ISydenorCache<AllAvatarPartsData> partsCache;
         private readonly ISydenorCache<AllAvatarGendersData> gendersCache;
@@ -71,7 +71,7 @@ namespace Sydenor.Backend.Avatar
                 .Build();
 
             gendersCache = cacheBuilderFactory
-                .GetStringCacheBuilder(GandersCacheName,
+                .GetStringCacheBuilder(GenderCacheName,
                     setup => new AvatarGenderCacheItemProvider(avatarClient, currentDateTimeProvider, setup))
                 .WithoutUser()
                 .WithDefaultLifeTime(AssetPartsLifeTime)
