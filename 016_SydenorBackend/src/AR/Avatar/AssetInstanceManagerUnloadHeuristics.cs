@@ -50,7 +50,7 @@ namespace Sydenor.Backend.AR.Avatar
             this.unloadAction = unloadAction;
 
             UnloadingStrategy = UnloadingStrategyType.None;
-            CheckInteval = TimeSpan.FromMilliseconds(100);
+            CheckInterval = TimeSpan.FromMilliseconds(100);
             UnloadOlderThan = TimeSpan.FromSeconds(60);
 
             // Starts a loop that never exits. It keeps running, and keeps this instance alive,
@@ -58,7 +58,7 @@ namespace Sydenor.Backend.AR.Avatar
             Update();
         }
 
-        public TimeSpan CheckInteval { get; set; }
+        public TimeSpan CheckInterval { get; set; }
 
         public TimeSpan UnloadOlderThan { get; set; }
 
@@ -144,7 +144,7 @@ namespace Sydenor.Backend.AR.Avatar
                     }
                 }
 
-                await Task.Delay(CheckInteval);
+                await Task.Delay(CheckInterval);
             }
         }
 
