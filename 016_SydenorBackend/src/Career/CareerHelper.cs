@@ -30,7 +30,7 @@ namespace Sydenor.Backend.Career
         // tIMapper(PP/FTP) -> IntensityMultiplier (TI)
         private static readonly LinearSpline tIMapper;
         private static readonly NumberFormatInfo ExperienceFormatInfo;
-        public static readonly ReadOnlyDictionary<CareerAchievementSampleAttribute, List<CareerAchievementGoalCalculationRule>> AchievemenstGoalsRulesMap;
+        public static readonly ReadOnlyDictionary<CareerAchievementSampleAttribute, List<CareerAchievementGoalCalculationRule>> AchievementsGoalsRulesMap;
 
         public const string SydenorAchievementSampleKey = "sample";
         public const string SydenorAchievementSecondsKey = "seconds";
@@ -54,7 +54,7 @@ namespace Sydenor.Backend.Career
 
             ExperienceFormatInfo = new NumberFormatInfo { NumberGroupSeparator = " " };
 
-            AchievemenstGoalsRulesMap = CreateAchievementsMapping();
+            AchievementsGoalsRulesMap = CreateAchievementsMapping();
         }
 
         public static double MinIntensityFactor

@@ -249,7 +249,7 @@ namespace Sydenor.Backend.Career.Session
                 return true;
             }
 
-            if (!CareerHelper.AchievemenstGoalsRulesMap.TryGetValue(sample, out var goals))
+            if (!CareerHelper.AchievementsGoalsRulesMap.TryGetValue(sample, out var goals))
             {
                 return true;
             }
