@@ -79,7 +79,7 @@ namespace Sydenor.Backend.LongTermChallenge
             if (now > stage.UnlockDate)
                 return 1;
 
-            var unlockPeriodFromPrevStage = challenge.GetUnlockPerdiodFromPreviousStage(stage);
+            var unlockPeriodFromPrevStage = challenge.GetUnlockPeriodFromPreviousStage(stage);
             var timeUnderUnlock = stage.UnlockDate.Value.Subtract(now);
             // Also catches a zero interval from the first stage or a missing previous date, since
             // any positive remaining time exceeds it.
@@ -146,7 +146,7 @@ namespace Sydenor.Backend.LongTermChallenge
         /// Interval between this stage's unlock and the previous stage's. Zero for the first stage,
         /// for a stage not in the list, or when either date is missing.
         /// </summary>
-        private static TimeSpan GetUnlockPerdiodFromPreviousStage(this LongTermChallengeData challenge,
+        private static TimeSpan GetUnlockPeriodFromPreviousStage(this LongTermChallengeData challenge,
             LongTermChallengeStageData stage)
         {
             if (challenge.Stages.IsNullOrEmpty() || !stage.UnlockDate.HasValue)
