@@ -32,7 +32,7 @@ namespace Sydenor.Backend.UnityCloudServices
 
             // Initialization starts in the constructor, so every InitAsync call awaits the same
             // single attempt sequence instead of starting a new one.
-            initTask = InitIniternalWithRetryAsync();
+            initTask = InitInternalWithRetryAsync();
         }
 
         public async Task<bool> InitAsync()
@@ -44,7 +44,7 @@ namespace Sydenor.Backend.UnityCloudServices
         /// Makes one attempt and then up to MaxRetryAttempts retries, 1000 ms apart, so at most 4
         /// attempts over about 3 seconds; returns false and never throws once all of them fail.
         /// </summary>
-        private async Task<bool> InitIniternalWithRetryAsync()
+        private async Task<bool> InitInternalWithRetryAsync()
         {
             // try initialize without retry
             if (await InitInternalAsync())
