@@ -416,13 +416,11 @@ namespace Sydenor.Backend.Avatar
             if (contractData == null)
                 return null;
 
-            var allpartcategoriessData = new AvatarCategoriesData()
+            return new AvatarCategoriesData()
             {
                 Categories = contractData.Categories.Select(x => ToAvatarCategoryData(x))
                                     .ToArray(),
             };
-
-            return allpartcategoriessData;
         }
 
         public static AvatarCategoryData ToAvatarCategoryData(this AvatarCategoryContractData contractData)
@@ -430,14 +428,12 @@ namespace Sydenor.Backend.Avatar
             if (contractData == null)
                 return null;
 
-            var cateogyr = new AvatarCategoryData()
+            return new AvatarCategoryData()
             {
                 Id = contractData.Slug,
                 CategoryType = contractData.Category,
                 Title = contractData.Title,
             };
-
-            return cateogyr;
         }
 
         public static AvatarCategoryTypesData ToAvatarCategoryTypesData(this AvatarCategoryTypesContractData contractData)
@@ -445,12 +441,10 @@ namespace Sydenor.Backend.Avatar
             if (contractData == null)
                 return null;
 
-            var cateogyr = new AvatarCategoryTypesData()
+            return new AvatarCategoryTypesData()
             {
                 Types = contractData.CategoryTypes.Select(x => ToAvatarCategoryTypeData(x)).ToArray(),
             };
-
-            return cateogyr;
         }
 
         public static AvatarCategoryTypeData ToAvatarCategoryTypeData(this AvatarCategoryTypeContractData contractData)
@@ -458,13 +452,11 @@ namespace Sydenor.Backend.Avatar
             if (contractData == null)
                 return null;
 
-            var cateogyr = new AvatarCategoryTypeData()
+            return new AvatarCategoryTypeData()
             {
                 Id = contractData.Slug,
                 Title = contractData.Title,
             };
-
-            return cateogyr;
         }
 
         public static AllAvatarPartsData ToAllAvatarPartsData(this AllAvatarPartsContractData contractData)
@@ -472,13 +464,11 @@ namespace Sydenor.Backend.Avatar
             if (contractData == null)
                 return null;
 
-            var allpartscontractData = new AllAvatarPartsData()
+            return new AllAvatarPartsData()
             {
                 BucketUrl = contractData.AssetBundlesBucketUrl,
                 Parts = contractData.Parts.Select(x => ToPartDetailData(x)).ToList(),
             };
-
-            return allpartscontractData;
         }
 
         public static PartDetailData ToPartDetailData(this AvatarPartItemContractData contractData)
