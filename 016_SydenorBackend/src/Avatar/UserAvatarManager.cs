@@ -301,11 +301,11 @@ namespace Sydenor.Backend.Avatar
         public async Task<List<string>> GetColorableCategoriesInCurrentUserSetup()
         {
             var currentSetup = await GetCurrentUserAvatarSetupAsync();
-            var allparts = await avatarPartsManager.GetAllAvailablePartsAsync();
+            var allParts = await avatarPartsManager.GetAllAvailablePartsAsync();
             
             // A category counts as colourable only when its selected part offers more than one
             // colour.
-            return allparts.Parts
+            return allParts.Parts
                 .Where(part => currentSetup.Parts.Any(currentSelectedPart => 
                                    currentSelectedPart.Id == part.Id && part.AvailableColors.Colors.Count > 1))
                 .Select(part => part.Category).ToList();
@@ -355,9 +355,9 @@ namespace Sydenor.Backend.Avatar
         
         public async Task<UserAvatarSetupBuilder> GetAvatarSetupBuilderAsync()
         {
-            var uasb = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
+            var currentSetup = await avatarInfoManager.GetCurrentUserAvatarSetupAsync();
             // With no stored setup the builder starts from an empty one.
-            return new UserAvatarSetupBuilder(uasb ?? new UserAvatarSetup());
+            return new UserAvatarSetupBuilder(currentSetup ?? new UserAvatarSetup());
         }
 
         public UserAvatarSetup GetCurrentUserAvatarSetup()
