@@ -131,7 +131,7 @@ namespace Sydenor.Backend.Social.Club
 
                 // Ranks are 1-based and follow the sorted order. Ties in distance keep the
                 // members' input order, because OrderByDescending is a stable sort.
-                var reuslt = new List<ClubLeaderboardWidgetItemData>();
+                var result = new List<ClubLeaderboardWidgetItemData>();
                 for (var i = 0; i < topUsers.Count; i++)
                 {
                     var user = topUsers[i];
@@ -139,7 +139,7 @@ namespace Sydenor.Backend.Social.Club
 
                     var rank = i + 1;
 
-                    reuslt.Add(new ClubLeaderboardWidgetItemData(
+                    result.Add(new ClubLeaderboardWidgetItemData(
                         rank,
                         user.FirebaseUid,
                         user.Username,
@@ -147,7 +147,7 @@ namespace Sydenor.Backend.Social.Club
                         user.FirebaseUid == currentUserFirebaseUid));
                 }
 
-                return reuslt;
+                return result;
             }
             catch (OperationCanceledException ex) when (ct.IsCancellationRequested)
             {
