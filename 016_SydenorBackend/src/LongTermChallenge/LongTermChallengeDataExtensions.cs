@@ -103,13 +103,13 @@ namespace Sydenor.Backend.LongTermChallenge
             var lastStageUnlockDate = challenge.Stages.LastOrDefault().UnlockDate;
             if (!firstStageUnlockDate.HasValue || !lastStageUnlockDate.HasValue)
                 return 0;
-            var totalCylingPeriodSeconds = lastStageUnlockDate.Value.Subtract(firstStageUnlockDate.Value).TotalSeconds;
+            var totalCyclingPeriodSeconds = lastStageUnlockDate.Value.Subtract(firstStageUnlockDate.Value).TotalSeconds;
             // Guards against division by zero when there is only one stage or the first and last
             // dates are equal.
-            if (totalCylingPeriodSeconds <= 0)
+            if (totalCyclingPeriodSeconds <= 0)
                 return 0;
             var currentStageDateSeconds = currentStage.UnlockDate.Value.Subtract(firstStageUnlockDate.Value).TotalSeconds;
-            return (float)(currentStageDateSeconds / totalCylingPeriodSeconds);
+            return (float)(currentStageDateSeconds / totalCyclingPeriodSeconds);
         }
 
         public static bool UserCompletedAllStages(this LongTermChallengeData challenge)
