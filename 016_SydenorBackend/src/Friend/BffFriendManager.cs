@@ -143,10 +143,10 @@ namespace Sydenor.Backend.Friend
             }
 
             // A friend with no online state counts as offline; everyone else counts as online.
-            var offlinedFriendCount = result.Count(f =>
+            var offlineFriendCount = result.Count(f =>
                 (f.OnlineState?.State ?? UserOnlineState.Offline) == UserOnlineState.Offline);
             // A full list load also refreshes the cached counts and resets the refresh timer.
-            SetFriendsCount(result.Count - offlinedFriendCount, offlinedFriendCount);
+            SetFriendsCount(result.Count - offlineFriendCount, offlineFriendCount);
             return result;
         }
 
