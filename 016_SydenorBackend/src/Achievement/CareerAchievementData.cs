@@ -279,9 +279,9 @@ namespace Sydenor.Backend.Achievement
 					return (currentDistance, totalDistance, distancePostfix);
 				case SoldeTia.Bff.Model.Response.AchievementType.Climb:
 					var (currentElevation, _) = Backend.Utils.Units.FormatClimbParts(currentProgress, unitSystem);
-					var (totalElevation, climpPostfix) = Backend.Utils.Units.FormatClimbParts(totalGoal, unitSystem);
+					var (totalElevation, climbPostfix) = Backend.Utils.Units.FormatClimbParts(totalGoal, unitSystem);
 
-					return (currentElevation, totalElevation, climpPostfix);
+					return (currentElevation, totalElevation, climbPostfix);
 				case SoldeTia.Bff.Model.Response.AchievementType.Kcal:
 					var (currentCalories, _) = Backend.Utils.Units.FormatCaloriesParts(currentProgress);
 					var (totalCalories, caloriesPostfix) = Backend.Utils.Units.FormatCaloriesParts(totalGoal);
