@@ -672,10 +672,10 @@ namespace Sydenor.Backend.Career
         private void Init()
         {
             // Data must be loaded synchronous to avoid reading empty cache in GetCareerInfo etc.
-            var carreerInfo = careerDao.LoadCareerInfoData();
-            if (carreerInfo != null)
+            var careerInfo = careerDao.LoadCareerInfoData();
+            if (careerInfo != null)
             {
-                infoInternal = carreerInfo;
+                infoInternal = careerInfo;
             }
 
             var careerHistogram = careerDao.LoadCareerHistogram();
