@@ -184,19 +184,19 @@ namespace Sydenor.Backend.Logging
         /// </summary>
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
-            foreach (Exception innerExceptoin in e.Exception.InnerExceptions)
+            foreach (Exception innerException in e.Exception.InnerExceptions)
             {
-                if (storageErrorReporter.TryReport(innerExceptoin))
+                if (storageErrorReporter.TryReport(innerException))
                 {
                     e.SetObserved();
                     log.Warn(
-                        innerExceptoin,
+                        innerException,
                         "Device is out of storage: {Message}",
-                        innerExceptoin.StrictToString());
+                        innerException.StrictToString());
                 }
                 else
                 {
-                    TaskScheduler_UnobservedTaskException(sender, innerExceptoin);
+                    TaskScheduler_UnobservedTaskException(sender, innerException);
                 }
             }
         }
