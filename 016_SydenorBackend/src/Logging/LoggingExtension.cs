@@ -27,15 +27,15 @@ namespace Sydenor.Backend.Logging
             return builder;
         }
 
-        public static LogEventBuilder WithThreadId(this LogEventBuilder builder, int treadId)
+        public static LogEventBuilder WithThreadId(this LogEventBuilder builder, int threadId)
         {
-            builder.Property("ThreadId", treadId);
+            builder.Property("ThreadId", threadId);
             return builder;
         }
 
-        public static LogEventBuilder WithFinishedThreadId(this LogEventBuilder builder, int treadId)
+        public static LogEventBuilder WithFinishedThreadId(this LogEventBuilder builder, int threadId)
         {
-            builder.Property("finished_thread_id", treadId);
+            builder.Property("finished_thread_id", threadId);
             return builder;
         }
 
