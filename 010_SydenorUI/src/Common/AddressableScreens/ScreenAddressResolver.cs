@@ -139,7 +139,7 @@ namespace Sydenor.UI.Common.AddressableScreens
             {
                 var profileScreen = UIScreen
                     .CreateScreen<ProfileScreenBase, ProfileScreenDesktop, ProfileScreenBase, ProfileScreenDesktop>();
-                profileScreen.SetScrollToStats(profileScreenAddress.ScrollToStatistiscs);
+                profileScreen.SetScrollToStats(profileScreenAddress.ScrollToStatistics);
                 return profileScreen;
             }
 

@@ -8,13 +8,13 @@ namespace Sydenor.Backend.User.Content
     /// </summary>
     public class UserProfileScreenAddress : BaseScreenAddress
     {
-        public bool ScrollToStatistiscs { get; }
+        public bool ScrollToStatistics { get; }
 
         public UserProfileScreenAddress(bool scrollToStats = false) : base(
             ScreenType.UserProfile,
             AddressParameters.Empty
         ) {
-            ScrollToStatistiscs = scrollToStats;
+            ScrollToStatistics = scrollToStats;
         }
     }
 }

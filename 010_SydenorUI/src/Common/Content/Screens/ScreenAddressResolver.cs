@@ -189,7 +189,7 @@ namespace Sydenor.UI.Common.Content.Screens
                 // The four type arguments pick the variant per platform; this one uses the base
                 // screen where no separate variant exists.
                 var screen = UIScreen.CreateScreen<ProfileScreenBase, ProfileScreenDesktop, ProfileScreenBase, ProfileScreenDesktop>();
-                screen.SetScrollToStats(profileAddress.ScrollToStatistiscs);
+                screen.SetScrollToStats(profileAddress.ScrollToStatistics);
                 return screen;
             }
             
