@@ -56,12 +56,12 @@ namespace Sydenor.UI.Event.StartList
         
             // Only selections inside the scroll view drive list selection, so focusing a filter
             // button or the close button leaves the selected rider unchanged.
-            if (((Component)selected).GetComponentInParent<UIScrollView>() == null)
+            if (selected.GetComponentInParent<UIScrollView>() == null)
             {
                 return;
             }
         
-            var item = ((Component)selected).GetComponentInParent<RacersListItemView>();
+            var item = selected.GetComponentInParent<RacersListItemView>();
             racersListView.SetSelectedItem(item);
         }
 
