@@ -316,7 +316,7 @@ namespace Sydenor.UI.Workout.Training
             Screens.PopTo(Screen);
 
             var newFtp = result.Ftp;
-            var oldFtp = ((SydenorRider)trainingController.WorkoutTraining.MainRider).Ftp;
+            var oldFtp = trainingController.WorkoutTraining.MainRider.Ftp;
 
             // The first button starts the cooldown and carries a timeout of 30. The second ends
             // the ride through EndRide.
