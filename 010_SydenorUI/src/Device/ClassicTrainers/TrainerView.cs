@@ -33,7 +33,7 @@ namespace Sydenor.UI.Device.ClassicTrainers
 		    selectButton.SetPreferredWidth();
 		    // The button forwards to the row's own click handler with a null event, so pressing it
 		    // acts the same as tapping the row.
-		    selectButton.OnClick.AddListener(() => OnPointerClick((PointerEventData)null));
+		    selectButton.OnClick.AddListener(() => OnPointerClick(null));
 	    }
 
 	    public void SetTrainerName(string trainerName)
