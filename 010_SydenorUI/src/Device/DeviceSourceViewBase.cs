@@ -228,7 +228,7 @@ namespace Sydenor.UI.Device
             
             // The cast picks the (string, string) overload; a bare null would be ambiguous with
             // the array overload.
-            SetValueUnits((string)null, null);
+            SetValueUnits(null, null);
             SetConnectButton(I18n.Get("AddButton"));
         }
 
