@@ -35,7 +35,7 @@ namespace Sydenor.UI.Friend.DeepLink
                 return;
             }
 
-            var routeId = (int)friendData.OnlineState.RouteId.GetValueOrDefault();
+            var routeId = friendData.OnlineState.RouteId.GetValueOrDefault();
             var eventId = friendData.OnlineState.EventId;
 
             // An event id is passed only when one is present, so a free ride and an event ride use
