@@ -230,9 +230,9 @@ namespace Sydenor.UI.Tutorial
 
             // Draw order matters: glow first, then the border disc, then the cut-out disc, each
             // covering the centre of the one before.
-            DrawCircleGradient(colorGlow, colorOutside, textureSize / 2, textureSize / 2, (int) radius, outlineSize);
+            DrawCircleGradient(colorGlow, colorOutside, textureSize / 2, textureSize / 2, radius, outlineSize);
             DrawCircle(colorBorder, textureSize / 2, textureSize / 2, radius + borderSize);
-            DrawCircle(colorCutOut, textureSize / 2, textureSize / 2, (int) radius);
+            DrawCircle(colorCutOut, textureSize / 2, textureSize / 2, radius);
             // The texture is made unreadable once uploaded, so later SetPixel calls on it are not
             // possible.
             tex.Apply(updateMipmaps: false, makeNoLongerReadable: true);
