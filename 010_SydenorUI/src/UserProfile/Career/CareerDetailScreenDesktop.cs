@@ -54,7 +54,7 @@ namespace Sydenor.UI.UserProfile.Career
         {
             // This is always called, including when MoreInfoButton was created disabled on
             // platforms without an external browser.
-            return navigation.Add((Button)MoreInfoButton.ButtonComponent);
+            return navigation.Add(MoreInfoButton.ButtonComponent);
         }
         
         #region Main methods
