@@ -148,7 +148,7 @@ namespace Sydenor.UI.UserProfile.Career
                 // Bars are scaled to the tallest value, and every bar gets GraphZeroLevel extra
                 // pixels so empty levels still show a 10 px stub. For example, with a height of
                 // 110 and a ratio of 0.5, the bar is 50 + 10 = 60.
-                return Mathf.RoundToInt(((float)levelDistribution[s] / maxValue) * (uiHeight - GraphZeroLevel)) + GraphZeroLevel;
+                return Mathf.RoundToInt((levelDistribution[s] / maxValue) * (uiHeight - GraphZeroLevel)) + GraphZeroLevel;
             }
 
             /*
@@ -181,7 +181,7 @@ namespace Sydenor.UI.UserProfile.Career
                     ? levelColor
                     : BaseBarColor;
 
-                graphTexture.SetPixels32((int)barPosition, 
+                graphTexture.SetPixels32(barPosition, 
                     0,
                     barWidth, barHeight, 
                     ColorArray(barWidth * barHeight, color));
