@@ -110,7 +110,7 @@ namespace Sydenor.UI.Workout.Training.ControlWorkout
 
         protected override void UpdateDrafting()
         {
-            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, (ARLaneObjectsController)this.trainingARController);
+            draftingController?.Update(Training.Route.GetSlope(Training.MainRider.RouteDistance), Training.MainRider.Speed, this.trainingARController);
         }
 
         protected override bool AreShiftingButtonsEnabled(Backend.DeviceSet.BikeDeviceSet deviceSet)
