@@ -27,7 +27,7 @@ namespace Sydenor.UI.Workout.Training.FtpTest
 
 		public override FtpTestState UpdateTest()
 		{
-			var currentInterval = (WorkoutSegment)training.CurrentInterval;
+			var currentInterval = training.CurrentInterval;
 			// A null current interval counts as not being in the test.
 			var isTestRunning = currentInterval is { IsTestSegment: true };
 
