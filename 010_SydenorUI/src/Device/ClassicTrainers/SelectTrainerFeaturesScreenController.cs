@@ -118,18 +118,18 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
 		private void SetFeaturesList()
 		{
-			var list = new List<TrainerFeature>();
+			var features = new List<TrainerFeature>();
 			if (ResistanceLevelSupported)
 			{
-				list.Add(new TrainerFeature(TrainerFeatureType.ResistanceLevel, I18n.Settings.Get("classicTrainersResistanceLevel"), trainerHelper.ResistanceLevel));
+				features.Add(new TrainerFeature(TrainerFeatureType.ResistanceLevel, I18n.Settings.Get("classicTrainersResistanceLevel"), trainerHelper.ResistanceLevel));
 				// With levels present, resistance level is row 0 and becomes the starting feature.
 				// Otherwise the WheelSize default stays.
 				SelectedFeatureType = TrainerFeatureType.ResistanceLevel;
 			}
 
-			list.Add(new TrainerFeature(TrainerFeatureType.WheelSize, I18n.Settings.Get("classicTrainersWheelSize"), trainerHelper.TireSize?.Name));
+			features.Add(new TrainerFeature(TrainerFeatureType.WheelSize, I18n.Settings.Get("classicTrainersWheelSize"), trainerHelper.TireSize?.Name));
 
-			(screen.FeaturesListView.DataSource as FeaturesListViewDataSource).Data = list;
+			(screen.FeaturesListView.DataSource as FeaturesListViewDataSource).Data = features;
 			CheckAndPerformAllFeaturesSelected();
 		}
 
