@@ -227,12 +227,12 @@ namespace Sydenor.UI.UserProfile.Career
 
         private static Color32[] ColorArray(int size, Color32 color = default) 
         {
-            var array = new Color32[size];
-            for (int i = 0; i < array.Length; i++) 
+            var colors = new Color32[size];
+            for (int i = 0; i < colors.Length; i++) 
             {
-                array[i] = color;
+                colors[i] = color;
             }
-            return array;
+            return colors;
         }
         
         private void UpdateItemsVisibility()
