@@ -109,7 +109,7 @@ namespace Sydenor.Assets.Scripts.UI.UIToolkit.Garage
             ItemEditClicked?.Invoke(item.DataIndex);
         }
 
-        private void OnScroll(float obj)
+        private void OnScroll(float scrollValue)
         {
             UpdateItems();
         }
