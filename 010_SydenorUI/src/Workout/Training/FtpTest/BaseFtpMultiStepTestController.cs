@@ -85,10 +85,10 @@ namespace Sydenor.UI.Workout.Training.FtpTest
 		/// TestInfoViewUpdateAction must be set before the test starts, as it is called without a
 		/// null check.
 		/// </summary>
-		protected void UpdateInfoView(FtpTestInfoViewType type, double val = 0)
+		protected void UpdateInfoView(FtpTestInfoViewType type, double value = 0)
 		{
 			TestInfoViewUpdateAction.Invoke(new FtpTestInfoViewContent()
-				{Type = type, Value = val});
+				{Type = type, Value = value});
 		}
 		
 	}
