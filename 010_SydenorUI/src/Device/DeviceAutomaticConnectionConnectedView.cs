@@ -57,7 +57,7 @@ namespace Sydenor.UI.Device
 			// layout is not held up by the network call.
 			this.GetAnalytics().GetViewTypeAnalyticEvent("DeviceAutomaticConnectionConnectedView").SendAsync().AsyncCall(null, null, "Initialize", "/Volumes/Data/jenkins/workspace/SydenorApp/Release/Windows/Assets/Scripts/UI/Device/DeviceAutomaticConnectionConnectedView.cs");
 			logoImage = UIRect.Create<UIImage>(base.transform, "logoImage");
-			logoImage.Sprite = Resources.Load<Sprite>("Images/sydenorLogoSmall");
+			logoImage.Sprite = Resources.Load<Sprite>(SydenorLogoPath);
 			logoImage.Size = new Vector2(238f, 34f);
 			// The headline is upper-cased in code after translation, so the translated text itself
 			// stays in normal case.
@@ -70,13 +70,13 @@ namespace Sydenor.UI.Device
 			// The trainer icon sits inside the grey device card, so it is positioned relative to
 			// deviceBackground rather than the screen.
 			iconConnected = UIRect.Create<UIImage>(deviceBackground.transform, "logoImage");
-			iconConnected.Sprite = Resources.Load<Sprite>("Images/Design3/icon-ride-trainer");
+			iconConnected.Sprite = Resources.Load<Sprite>(ConnectTrainerPath);
 			iconConnected.PreserveAspect = true;
 			iconConnected.Size = new Vector2(78f, 78f);
 			iconConnected.Color = Colors.Design3.Icon.Inactive;
 			deviceLabel = LabelFactory.Design3.Create(deviceBackground.transform, "deviceLabel", LabelStyles.Text32Bold, Colors.Design3.Text.Default);
 			connectedLabel = LabelFactory.Design3.CreateImageLabel(deviceBackground.transform, "connectedLabel", LabelStyles.Text20, 
-                Colors.Design3.NonContextual.Eucalyptus.Default, I18n.Other.Get("deviceAutoConnectConnectedIndicator"), Resources.Load<Sprite>("Images/Design3/icon-wifi-3"));
+                Colors.Design3.NonContextual.Eucalyptus.Default, I18n.Other.Get("deviceAutoConnectConnectedIndicator"), Resources.Load<Sprite>(WifiIconPath));
 			connectedLabel.Image.Size = new Vector2(32f, 32f);
 			connectedLabel.Image.Color = Colors.Design3.NonContextual.Eucalyptus.Default;
 			bottomWrapper = UIRect.Create<UIView>(base.transform, "bottomWrapper");
