@@ -55,7 +55,7 @@ namespace Sydenor.UI.Device
 			circleAnimation = UIRect.Create<UIRawImage>(base.transform, "circleAnimation");
 			// The Animator drives the pulsing circle; without the controller asset the circle
 			// stays still.
-			circleAnimation.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Images/Design3/PulsingAnimation/AnimationController");
+			circleAnimation.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(AnimationController);
 			image = UIRect.Create<UIRawImage>(base.transform, "image");
 			image.Texture = Resources.Load<Texture>("Images/Design3/icon-ride-trainer");
 			autoConnectingLabel =
