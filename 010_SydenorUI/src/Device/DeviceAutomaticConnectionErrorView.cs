@@ -56,9 +56,9 @@ namespace Sydenor.UI.Device
 			// The image's bottom edge sits on the vertical midpoint, so the image fills the upper
 			// half and the label and button hang below it, each 32 units apart.
 			image.Bottom = base.Height * 0.5f;
-			label.Top = image.Bottom + 32f;
+			label.Top = image.Bottom + VerticalSpace;
 			label.CenterX = image.CenterX;
-			SelectManuallyButton.Top = label.Bottom + 32f;
+			SelectManuallyButton.Top = label.Bottom + VerticalSpace;
 			SelectManuallyButton.CenterX = label.CenterX;
 		}
 	}
