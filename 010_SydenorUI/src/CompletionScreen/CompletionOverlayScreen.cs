@@ -333,7 +333,7 @@ namespace Sydenor.UI.CompletionScreen
             {
                 AnimateReward(Rewards[i], i);
                 if (i < Rewards.Count - 1)
-                    yield return new WaitForSeconds(RewardAnimationDuration + 0.2f);
+                    yield return new WaitForSeconds(RewardAnimationDuration + BetweenAnimationsDelay);
             }
         }
 
