@@ -395,9 +395,7 @@ namespace Sydenor.UI {
 		}
 
 		public IRemoteDeviceData GetSelectedDevice() {
-			var deviceIndex = SelectedDeviceIndex;
-			var d = connectedDevices.GetAt(deviceIndex);
-			return d;
+			return connectedDevices.GetAt(SelectedDeviceIndex);
 		}
 
 		private void NavigateUp() {
