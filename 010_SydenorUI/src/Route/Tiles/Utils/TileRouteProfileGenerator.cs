@@ -349,16 +349,16 @@ namespace Sydenor.UI.Route.Tiles.Utils
             // we want to know the thickness close to the diagonal line
             // so we measure the approximate density in that place
 
-            float a = height * values[index];
+            float current = height * values[index];
             // Neighbour indices are clamped, so the first and last columns compare with themselves
             // on one side, which gives a factor of 1 for that side.
-            float b = height * values[Mathf.Clamp(index - 1, 0, values.Length - 1)];
-            float c = Math.Abs(a - b);
-            float f = height * values[Mathf.Clamp(index + 1, 0, values.Length - 1)];
-            float d = Math.Abs(f - a);
-            float e = (float)Math.Sqrt(1 + c * c);
-            float g = (float)Math.Sqrt(1 + d * d);
-            return (e + g) / 2;
+            float previous = height * values[Mathf.Clamp(index - 1, 0, values.Length - 1)];
+            float previousDiff = Math.Abs(current - previous);
+            float next = height * values[Mathf.Clamp(index + 1, 0, values.Length - 1)];
+            float nextDiff = Math.Abs(next - current);
+            float previousLength = (float)Math.Sqrt(1 + previousDiff * previousDiff);
+            float nextLength = (float)Math.Sqrt(1 + nextDiff * nextDiff);
+            return (previousLength + nextLength) / 2;
         }
 
         /// <summary>
