@@ -65,13 +65,13 @@ namespace Sydenor.UI.Device
 			{
 				return false;
 			}
-			Node node = navigation.Add(CloseButton.ButtonComponent);
-			Node node2 = navigation.Add(ConnectingView.SkipSearchButton.ButtonComponent);
+			Node closeNode = navigation.Add(CloseButton.ButtonComponent);
+			Node skipSearchNode = navigation.Add(ConnectingView.SkipSearchButton.ButtonComponent);
 			// Close sits top-right, so moving left or down from it reaches the skip button, and
 			// right or up leads back.
-			node.Left(node2).Down(node2);
-			node2.Right(node).Up(node);
-			navigation.Default = node2;
+			closeNode.Left(skipSearchNode).Down(skipSearchNode);
+			skipSearchNode.Right(closeNode).Up(closeNode);
+			navigation.Default = skipSearchNode;
 			return true;
 		}
 
@@ -81,14 +81,14 @@ namespace Sydenor.UI.Device
 			{
 				return false;
 			}
-			Node node = navigation.Add(CloseButton.ButtonComponent);
-			Node node2 = navigation.Add(ConnectedView.ConnectedContinueButton.ButtonComponent);
-			Node node3 = navigation.Add(ConnectedView.SelectManuallyButton.ButtonComponent);
-			node.Down(node2);
-			node2.Left(node3).Up(node);
-			node3.Right(node2).Up(node);
+			Node closeNode = navigation.Add(CloseButton.ButtonComponent);
+			Node continueNode = navigation.Add(ConnectedView.ConnectedContinueButton.ButtonComponent);
+			Node selectManuallyNode = navigation.Add(ConnectedView.SelectManuallyButton.ButtonComponent);
+			closeNode.Down(continueNode);
+			continueNode.Left(selectManuallyNode).Up(closeNode);
+			selectManuallyNode.Right(continueNode).Up(closeNode);
 			// The start button gets focus by default, so confirming at once begins the ride.
-			navigation.Default = node2;
+			navigation.Default = continueNode;
 			return true;
 		}
 
@@ -98,11 +98,11 @@ namespace Sydenor.UI.Device
 			{
 				return false;
 			}
-			Node node = navigation.Add(CloseButton.ButtonComponent);
-			Node node2 = navigation.Add(ErrorView.SelectManuallyButton.ButtonComponent);
-			node.Left(node2).Down(node2);
-			node2.Right(node).Up(node);
-			navigation.Default = node2;
+			Node closeNode = navigation.Add(CloseButton.ButtonComponent);
+			Node selectManuallyNode = navigation.Add(ErrorView.SelectManuallyButton.ButtonComponent);
+			closeNode.Left(selectManuallyNode).Down(selectManuallyNode);
+			selectManuallyNode.Right(closeNode).Up(closeNode);
+			navigation.Default = selectManuallyNode;
 			return true;
 		}
 	}
