@@ -247,20 +247,20 @@ namespace Sydenor.UI.Device
                 return;
             }
 
-            var node0 = navigation.Add(titleView.CloseButton.ButtonComponent);
-            var node1 = navigation.Add(powerMinusButton.ButtonComponent);
-            var node2 = navigation.Add(powerPlusButton.ButtonComponent);
-            var node3 = navigation.Add(slopeMinusButton.ButtonComponent);
-            var node4 = navigation.Add(slopePlusButton.ButtonComponent);
+            var closeNode = navigation.Add(titleView.CloseButton.ButtonComponent);
+            var powerMinusNode = navigation.Add(powerMinusButton.ButtonComponent);
+            var powerPlusNode = navigation.Add(powerPlusButton.ButtonComponent);
+            var slopeMinusNode = navigation.Add(slopeMinusButton.ButtonComponent);
+            var slopePlusNode = navigation.Add(slopePlusButton.ButtonComponent);
 
             // Close goes down to power plus; the four buttons form a 2x2 grid under it.
-            node0.Down(node2);
-            node1.Down(node3).Up(node0).Right(node2);
-            node2.Down(node4).Up(node0).Left(node1);
-            node3.Up(node1).Right(node4);
-            node4.Up(node2).Left(node3);
+            closeNode.Down(powerPlusNode);
+            powerMinusNode.Down(slopeMinusNode).Up(closeNode).Right(powerPlusNode);
+            powerPlusNode.Down(slopePlusNode).Up(closeNode).Left(powerMinusNode);
+            slopeMinusNode.Up(powerMinusNode).Right(slopePlusNode);
+            slopePlusNode.Up(powerPlusNode).Left(slopeMinusNode);
 
-            navigation.Default = node0;
+            navigation.Default = closeNode;
             navigation.UpdateTopology();
         }
     }
