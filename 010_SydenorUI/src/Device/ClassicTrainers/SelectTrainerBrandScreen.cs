@@ -206,50 +206,50 @@ namespace Sydenor.UI.Device.ClassicTrainers
 
             var backButtonNode = navigation.Add(titleView.CloseButton.ButtonComponent);
 
-            var listViewNodes = new System.Collections.Generic.List<Node>();
+            var brandNodes = new System.Collections.Generic.List<Node>();
             foreach (var item in BrandsListView.VisibleItems)
             {
                 var node = navigation.Add(item.SelectableComponent);
 
-                listViewNodes.Add(node);
+                brandNodes.Add(node);
             }
             
-            var listViewNodes2 = new System.Collections.Generic.List<Node>();
+            var trainerNodes = new System.Collections.Generic.List<Node>();
             foreach (var item in TrainersListView.VisibleItems)
             {
                 var node = navigation.Add(item.SelectableComponent);
 
-                listViewNodes2.Add(node);
+                trainerNodes.Add(node);
             }
 
-            var firstListViewNode = listViewNodes.FirstOrDefault();
-            var firstListViewNode2 = listViewNodes2.FirstOrDefault();
-            backButtonNode.Down(firstListViewNode);
+            var firstBrandNode = brandNodes.FirstOrDefault();
+            var firstTrainerNode = trainerNodes.FirstOrDefault();
+            backButtonNode.Down(firstBrandNode);
 
-            for (var i = 0; i < listViewNodes.Count; ++i)
+            for (var i = 0; i < brandNodes.Count; ++i)
             {
-                var navigationProvider = listViewNodes[i];
+                var navigationProvider = brandNodes[i];
 
                 // The top row of each list goes up to the back button, and the last row has
                 // nothing below it.
-                var up = i > 0 ? listViewNodes[i - 1] : backButtonNode;
-                var down = i < listViewNodes.Count - 1 ? listViewNodes[i + 1] : null;
+                var up = i > 0 ? brandNodes[i - 1] : backButtonNode;
+                var down = i < brandNodes.Count - 1 ? brandNodes[i + 1] : null;
                 // Moving right from a brand goes to the first trainer, or to the back button when
                 // the trainers list is empty.
-                var left = firstListViewNode2 ?? backButtonNode;
-                navigationProvider.Up(up).Down(down).Right(left);
+                var right = firstTrainerNode ?? backButtonNode;
+                navigationProvider.Up(up).Down(down).Right(right);
             }
             
             
-            for (var i = 0; i < listViewNodes2.Count; ++i)
+            for (var i = 0; i < trainerNodes.Count; ++i)
             {
-                var navigationProvider = listViewNodes2[i];
+                var navigationProvider = trainerNodes[i];
 
-                var up = i > 0 ? listViewNodes2[i - 1] : backButtonNode;
-                var down = i < listViewNodes2.Count - 1 ? listViewNodes2[i + 1] : null;
+                var up = i > 0 ? trainerNodes[i - 1] : backButtonNode;
+                var down = i < trainerNodes.Count - 1 ? trainerNodes[i + 1] : null;
                 // Moving left from a trainer goes to the first brand, which can be null when the
                 // brands list is empty.
-                var left = firstListViewNode;
+                var left = firstBrandNode;
                 var right = backButtonNode;
                 navigationProvider.Up(up).Down(down).Left(left).Right(right);
             }
