@@ -152,17 +152,17 @@ namespace Sydenor.UI.Route.Utils
                 // compensate offset based on surrounding differences (mitigates height glitch between two segments)
                 delta *= GetThicknessCompensation(normalized, x, height);
                 
-                var start2 = targetOffset - delta;
+                var lineStart = targetOffset - delta;
                 var end = targetOffset + delta;
                 // Pixels within delta of the line get the full line color. The partial pixels at
                 // each edge are blended toward the background by their fractional distance, which
                 // gives anti-aliased edges.
-                for (var i = Mathf.Clamp(Mathf.FloorToInt(start2), 0, height - 1); i <= Mathf.Clamp(Mathf.CeilToInt(end), 0, height - 1); i++)
+                for (var i = Mathf.Clamp(Mathf.FloorToInt(lineStart), 0, height - 1); i <= Mathf.Clamp(Mathf.CeilToInt(end), 0, height - 1); i++)
                 {
                     Color blended;
-                    if (i < start2)
+                    if (i < lineStart)
                     {                        
-                        blended = Color.Lerp(lineColor, columns[x][i], start2 - i);
+                        blended = Color.Lerp(lineColor, columns[x][i], lineStart - i);
                     }
                     else if (i > end)
                     {
@@ -267,14 +267,14 @@ namespace Sydenor.UI.Route.Utils
                 // compensate offset based on surrounding differences (mitigates height glitch between two segments)
                 delta *= GetThicknessCompensation(normalized, x, height);
                 
-                var start2 = targetOffset - delta;
+                var lineStart = targetOffset - delta;
                 var end = targetOffset + delta;
-                for (var i = Mathf.Clamp(Mathf.FloorToInt(start2), 0, height - 1); i <= Mathf.Clamp(Mathf.CeilToInt(end), 0, height - 1); i++)
+                for (var i = Mathf.Clamp(Mathf.FloorToInt(lineStart), 0, height - 1); i <= Mathf.Clamp(Mathf.CeilToInt(end), 0, height - 1); i++)
                 {
                     Color blended;
-                    if (i < start2)
+                    if (i < lineStart)
                     {                        
-                        blended = Color.Lerp(lineColor, columns[x][i], start2 - i);
+                        blended = Color.Lerp(lineColor, columns[x][i], lineStart - i);
                     }
                     else if (i > end)
                     {
