@@ -351,21 +351,21 @@ namespace Sydenor.UI.CompletionScreen
         private void AnimateLabels()
         {
             // Badge moves to the top inset, keeping its horizontal position.
-            var newSubTitleLabelPosition = new Vector2(badge.Left, Inset);
+            var newBadgePosition = new Vector2(badge.Left, Inset);
             
             // Centres the subtitle vertically in an Inset-high band starting at Inset.
             var newSubTitleLabelYOffset = Inset + (Inset - subTitleLabel.Height) * 0.5f;
 
-            var newSubTitleLabelPosition2 = new Vector2(subTitleLabel.Left, newSubTitleLabelYOffset);
+            var newSubTitleLabelPosition = new Vector2(subTitleLabel.Left, newSubTitleLabelYOffset);
 
             var newMessageLabelPosition = new Vector2(titleLabel.CenterX, Inset + BadgeSize + BadgeVerticalSpacing);
             
             // e.g. 120 / 220 ≈ 0.545; the title box shrinks by the same ratio as the font.
             var titleFontSizeRatio = titleLabel.FontSizeMin / titleLabel.FontSizeMax;
             
-            subTitleLabel.SetPositionAnimated(newSubTitleLabelPosition2, TextAnimationDuration); 
+            subTitleLabel.SetPositionAnimated(newSubTitleLabelPosition, TextAnimationDuration); 
             
-            badge.SetPositionAnimated(newSubTitleLabelPosition, TextAnimationDuration);
+            badge.SetPositionAnimated(newBadgePosition, TextAnimationDuration);
             
             
             titleLabel.SetPositionAnimated(newMessageLabelPosition, TextAnimationDuration);
