@@ -16,9 +16,9 @@ public class CoroutineRunner : MonoBehaviour
             // the same object.
             if (instance == null)
             {
-                GameObject obj = new GameObject("CoroutineRunner");
-                DontDestroyOnLoad(obj);
-                instance = obj.AddComponent<CoroutineRunner>();
+                GameObject runnerObject = new GameObject("CoroutineRunner");
+                DontDestroyOnLoad(runnerObject);
+                instance = runnerObject.AddComponent<CoroutineRunner>();
             }
             return instance;
         }
