@@ -632,7 +632,7 @@ namespace Sydenor.UI
             this.userUIController.Update();
         }
 
-        private void DeepLinkProcessorOnExternalDeepLinkReceived(Uri obj)
+        private void DeepLinkProcessorOnExternalDeepLinkReceived(Uri deepLink)
         {
             if (!this.loginManager.IsLogged)
             {
