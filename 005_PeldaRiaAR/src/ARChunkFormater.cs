@@ -79,8 +79,8 @@ namespace PeldaRia.AR
         }
 
         /// <summary>
-        /// With a single MeshFilter, its mesh is returned unchanged. Otherwise the first filter's
-        /// mesh is overwritten with the combined geometry of every child.
+        /// With a single MeshFilter, its mesh is returned unchanged. Otherwise a new mesh holds the
+        /// combined geometry of every child, leaving the children's meshes as they are.
         /// </summary>
         private static Mesh GetBakedMesh(GameObject chunk)
         {
@@ -109,6 +109,7 @@ namespace PeldaRia.AR
                     indices.Add(t + offset);
             }
 
+            result = new Mesh { indexFormat = result.indexFormat };
             result.vertices = vertices.ToArray();
             result.uv = uvs.ToArray();
             result.triangles = indices.ToArray();
