@@ -116,8 +116,8 @@ namespace Sydenor.Backend.Jwt {
          }
 
         public Model.JwtTokenVerified Verify(Model.JwtToken token, object key, Model.JwtTokenVerificationSetup verificationSetup) {
-            var encoder = JwtTokenEncoderFactory.GetEncoder((string) token.Header["alg"]);
-            if (!encoder.Verify(key, token.RawData, token.SignData)) {
+            var encoder = JwtTokenEncoderFactory.GetEncoder(key is byte[] ? Model.JwtHashAlgorithm.HS256 : Model.JwtHashAlgorithm.RS256);
+            if ((string) token.Header["alg"] != encoder.EncoderAlgorithmId || !encoder.Verify(key, token.RawData, token.SignData)) {
                 throw new System.Security.SecurityException("Invalid signature..");
             }
 
