@@ -102,13 +102,13 @@ namespace Sydenor.UI.Common.Factories
 		}
 
 		/// <summary>
-		/// Same steps as Create, in a different order: text and icon are set before the height and
-		/// style.
+		/// Same steps as Create, in a different order: text and icon are set before the height.
 		/// </summary>
 		public static UIButtonWithBorder CreateWithBorder(Transform parent, string text, Color backgroundColor, Color labelColor, Color borderColor, int borderSize, Sprite icon = null, ButtonSize size = ButtonSize.Plain, ButtonStyle style = ButtonStyle.Plain)
 		{
 			var button = UIRect.Create<UIButtonWithBorder>(parent);
 			button.MinWidth = MinWidth;
+			SetStyle(button, size);
 			if (text != null)
 			{
 				button.Text = text;
@@ -132,9 +132,6 @@ namespace Sydenor.UI.Common.Factories
 				default:
 					break;
 			}
-			// SetStyle runs after the text is trimmed and the preferred width is taken, so that
-			// width reflects the label's font before restyling.
-			SetStyle(button, size);
 			button.BackgroundColor = backgroundColor;
 			button.Label.Color = labelColor;
 			button.BorderColor = borderColor;
