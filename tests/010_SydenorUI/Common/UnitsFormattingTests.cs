@@ -6,7 +6,10 @@ using Sydenor.Backend.User;
 using Sydenor.Backend.User.Model;
 using Sydenor.UI.Common;
 using Sydenor.UI.Common.Formatting;
+using Sydenor.UI.Common.Styles;
+using Sydenor.UI.Common.Tiles.Widgets;
 using Sydenor.UI.UIToolkit.ProgressReport;
+using UnityEngine;
 using Xunit;
 
 namespace Sydenor.Tests.SydenorUI.Common
@@ -55,6 +58,25 @@ namespace Sydenor.Tests.SydenorUI.Common
 
             Assert.Equal(("4.35", "km"), current);
             Assert.Equal(target, current);
+        }
+
+        // An icon above its value keeps the sprite's aspect at the height asked.
+        [Fact]
+        public void AValueViewsIconAboveTakesTheHeightAsked()
+        {
+            using var rig = new UIRig();
+            var view = (TileAttributeView)new IconValue().CreateValueView(null, LabelStyles.Text20, Color.white, iconHeight: 10f, iconPosition: IconPosition.Top);
+
+            Assert.Equal(new Vector2(20f, 10f), view.Image.Size);
+        }
+
+        private class IconValue : ApiBaseFormatter
+        {
+            public IconValue() : base(null) { }
+
+            public override Sprite CreateSprite() => Sprite.Create(new Texture2D(40, 20), new Rect(0, 0, 40, 20), Vector2.zero);
+
+            public override string GetFormattedValue() => "12";
         }
     }
 }

@@ -81,6 +81,7 @@ namespace Sydenor.UI.Common.Formatting
             var tileAttributeView = UIRect.Create<TileAttributeView>(transform, "valueLabel");
             LabelFactory.Design3.Style(tileAttributeView.Label, style, textColor);
             tileAttributeView.Space = 8f;
+            tileAttributeView.Image.Sprite = CreateSprite();
 
             // A zero native height would make the aspect-ratio scaling divide by zero, so the size
             // is then left as it is.
@@ -94,7 +95,6 @@ namespace Sydenor.UI.Common.Formatting
             // Default Color (all zero) means no colour was passed, so the active icon colour is
             // used.
             tileAttributeView.Image.Color = iconColor != new Color() ? iconColor : Colors.Design3.Icon.Active;
-            tileAttributeView.Image.Sprite = CreateSprite();
             tileAttributeView.Label.Text = GetFormattedValue();
             tileAttributeView.TrimWidth();
             tileAttributeView.NeedsLayoutChildren = true;
