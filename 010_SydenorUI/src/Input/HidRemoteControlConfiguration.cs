@@ -50,8 +50,7 @@ namespace Sydenor.UI.Input
 
         /// <summary>
         /// Keyed by HidDeviceType name. An empty path means the action has no default on that
-        /// device type and is skipped when bindings are applied. Both Select and PauseResume
-        /// default to buttonSouth on the gamepad.
+        /// device type and is skipped when bindings are applied.
         /// </summary>
         public static readonly Dictionary<string, Dictionary<RemoteControlUiAction, string>> Defaults = new()
         {
@@ -83,7 +82,7 @@ namespace Sydenor.UI.Input
                 [RemoteControlUiAction.Back] = "<Gamepad>/buttonEast",
                 [RemoteControlUiAction.Select] = "<Gamepad>/buttonSouth",
                 [RemoteControlUiAction.Screenshot] = "<Gamepad>/buttonNorth",
-                [RemoteControlUiAction.PauseResume] = "<Gamepad>/buttonSouth",
+                [RemoteControlUiAction.PauseResume] = "<Gamepad>/leftTrigger",
                 [RemoteControlUiAction.HideInterface] = "<Gamepad>/start",
                 [RemoteControlUiAction.SkipWorkoutSegment] = "<Gamepad>/buttonWest",
                 [RemoteControlUiAction.ToggleERGMode] = "<Gamepad>/select",

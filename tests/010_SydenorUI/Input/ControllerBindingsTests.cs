@@ -15,8 +15,8 @@ namespace Sydenor.Tests.SydenorUI.Input
         [Theory]
         [InlineData("<Gamepad>/buttonEast", RemoteControlUiAction.Back)]
         [InlineData("<Keyboard>/escape", RemoteControlUiAction.Back)]
-        // Select and pause both default to the south button; the first bound keeps it.
         [InlineData("<Gamepad>/buttonSouth", RemoteControlUiAction.Select)]
+        [InlineData("<Gamepad>/leftTrigger", RemoteControlUiAction.PauseResume)]
         [InlineData("<Keyboard>/p", RemoteControlUiAction.PauseResume)]
         // Directions are parts of the Navigate action, told apart by their part name.
         [InlineData("<Gamepad>/dpad/left", RemoteControlUiAction.NavigateLeft)]
@@ -33,6 +33,32 @@ namespace Sydenor.Tests.SydenorUI.Input
                 input.AddComponent<InputController>();
 
                 Assert.Equal(action, HidRemoteControlConfiguration.GetActionFromPath(path));
+            }
+            finally
+            {
+                Object.DestroyImmediate(input);
+            }
+        }
+
+        // A rebind, then resetting the gamepad to its defaults, leaves each default action bound.
+        [Fact]
+        public void ResettingAGamepadKeepsSelectAndPauseBound()
+        {
+            EngineLoop.RunFrame();
+            UIRig.UseDefaultServices();
+            HidRemoteControlConfiguration.ResetAllBindings();
+            var input = new GameObject("Input");
+            try
+            {
+                input.AddComponent<InputController>();
+                HidRemoteControlConfiguration.AddDeviceConfiguration(HidDeviceType.Gamepad, "pad1");
+                HidRemoteControlConfiguration.UpdateBindingFromInputSystem("<Gamepad>/leftStickButton", "<Gamepad>/rightShoulder", RemoteControlUiAction.Kudos, "pad1");
+
+                HidRemoteControlConfiguration.ResetDevice(HidDeviceType.Gamepad, "pad1");
+
+                Assert.Equal(RemoteControlUiAction.Select, HidRemoteControlConfiguration.GetActionFromPath("<Gamepad>/buttonSouth", "pad1"));
+                Assert.False(HidRemoteControlConfiguration.IsUnboundPath(HidRemoteControlConfiguration.GetBindingData(HidDeviceType.Gamepad, RemoteControlUiAction.Select, "pad1").Path));
+                Assert.False(HidRemoteControlConfiguration.IsUnboundPath(HidRemoteControlConfiguration.GetBindingData(HidDeviceType.Gamepad, RemoteControlUiAction.PauseResume, "pad1").Path));
             }
             finally
             {
