@@ -311,14 +311,12 @@ namespace Sydenor.UI.Login
         }
 
         /// <summary>
-        /// The mesh has to be rebuilt first so character info matches the current text. The index
-        /// comes from the desktop subtitle string, so it only lines up while that exact text is
-        /// shown.
+        /// The mesh has to be rebuilt first so character info matches the current text.
         /// </summary>
         private Vector3 FindUrlButtonPosition()
         {
             LogInToSydenorSubTitle.TextComponent.ForceMeshUpdate();
-            int lastCharIndex = I18n.Get("LoginToSydenorSubtitleLabel").Length - 1;
+            int lastCharIndex = LogInToSydenorSubTitle.TextComponent.textInfo.characterCount - 1;
             var charInfo = LogInToSydenorSubTitle.TextComponent.textInfo.characterInfo[lastCharIndex];
             return charInfo.topLeft;
         }
