@@ -62,6 +62,8 @@ namespace Sydenor.Tests.SydenorUI.Input
             }
             finally
             {
+                // The device's saved bindings would otherwise be loaded by the next run's rigs.
+                HidRemoteControlConfiguration.ResetAllBindings();
                 Object.DestroyImmediate(input);
             }
         }
