@@ -629,9 +629,8 @@ namespace Sydenor.UI.Training
                 }
             };
 
-            // Reached only after the guard checks pass, but trainingARController is not
-            // null-checked here.
-            trainingARController.SetRouteSegments(routeSegmentsController);
+            // There is no AR controller on a route without video or AR data.
+            trainingARController?.SetRouteSegments(routeSegmentsController);
         }
 
         private void InitRouteClimbsController()
