@@ -148,10 +148,10 @@ public abstract class DetailContainerScript : UitkTemplateScript, IHandle<Contai
         // newer one.
         cts?.Cancel();
         cts = new CancellationTokenSource();
+        CancellationToken token = cts.Token;
 
         // The fetch runs off the main thread; UI changes happen only after the switch back below.
         await Awaitable.BackgroundThreadAsync();
-        CancellationToken token = cts.Token;
 
         IContentContainer result = null;
         try
