@@ -5,8 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using SoldeTia.Bff.Model.Basic;
 using SoldeTia.Bff.Model.Content;
+using SoldeTia.Bff.Model.Content.Response.ControlWorkout;
 using SoldeTia.Bff.Model.Content.Response.GlobalChallenge;
 using SoldeTia.Bff.Model.Content.Response.Route;
 using SoldeTia.Bff.Model.Response;
@@ -15,11 +17,21 @@ using Sydenor.Backend.ContentProvider.Container;
 using Sydenor.Backend.ContentProvider.Container.Builder;
 using Sydenor.Backend.Dashboard;
 using Sydenor.Backend.GlobalChallenge.Content;
+using Sydenor.Backend.Logging.Metrics;
+using Sydenor.Backend.Route;
 using Sydenor.Backend.Route.Content;
+using Sydenor.Backend.Route.Detail;
+using Sydenor.Backend.Route.Messages;
+using Sydenor.Backend.Route.Video;
+using Sydenor.Backend.Settings;
+using Sydenor.Backend.Storage;
+using Sydenor.Backend.Sys.AppCommand;
+using Sydenor.Http.Downloader;
 using Sydenor.Start;
 using Sydenor.UI;
 using Sydenor.UI.Common.Content.Screens;
 using Sydenor.UI.Common.ScreenSystem;
+using Sydenor.UI.Sys.AppCommand;
 using Sydenor.UI.UIToolkit;
 using Sydenor.UI.UIToolkit.Dashboard;
 using Sydenor.UI.UIToolkit.Detail;
@@ -182,6 +194,41 @@ namespace Sydenor.Tests.SydenorUI.Detail
                 Assert.NotEqual(DisplayStyle.None, shown.resolvedStyle.display);
                 Assert.Equal(DisplayStyle.None, screen.RootVisualElement.Q(className: "dynamic-loading").resolvedStyle.display);
             }
+        }
+
+        [Fact]
+        public void APowerWorkoutOnAnotherPickedRouteIsCheckedForThatRoutesVideo()
+        {
+            // The loaded route's video plays here; the route picked instead has videos of a newer generation only.
+            AppConfig.LoadForTests(string.Empty);
+            rig.Services[typeof(RouteVideoManager)] = new RouteVideoManager(new LargeFilesStorageManager(Fake.Of<IMetricManager>()), Fake.Of<IDownloaderFactory>());
+            rig.Services[typeof(IRouteManager)] = Fake.Of<IRouteManager>(("GetRouteDetailAsync", args => Task.FromResult(new RouteDetail(
+                new RouteDetailContractData { Id = (int)args[0], IsVideoRoute = true, VideoGenerations = new[] { new VideoGenerationContractData { Generation = 3 } } },
+                new RouteGeometryVideoPointsData()))));
+            var started = new List<IAppCommand>();
+            var commands = new AppCommandDispatcher();
+            commands.Register(Fake.Of<IAppCommandProcessor>(("IsSupported", _ => true), ("Process", args => { started.Add((IAppCommand)args[0]); return null; })));
+            typeof(UIController).GetProperty(nameof(UIController.AppCommandDispatcher)).SetValue(rig.Controller, commands);
+            var page = new PowerControlWorkoutDetailScreenAddress();
+            content[page.Path] = new PageCompositeContentContainer(page, new List<IContentContainer>
+            {
+                new ControlWorkoutContainerBuilder().Build(new ContentDataContainerContractData
+                {
+                    Address = new ContentAddress { Path = page.Path + "/buttons" },
+                    EntityType = ContentEntityType.ControlWorkoutPowerContent,
+                    DataContainerType = ContentDataContainerType.ButtonsViewModel,
+                    Data = new PowerControlWorkoutButtonsViewModelContractData { RouteId = 7, RouteName = "Col de Test", Ftp = 250, AvailableVideoGenerations = new HashSet<int> { 2 } },
+                }),
+            });
+            var detail = Open(page);
+
+            rig.Messenger.PublishOnCurrentThread(new ControlWorkoutRouteChangedMessage(8, "Newer video"));
+            UIRig.Frames(5);
+            using (var submit = NavigationSubmitEvent.GetPooled())
+                detail.RootVisualElement.Q<Button>("Start").SendEvent(submit);
+            UIRig.Frames(5);
+
+            Assert.Empty(started);
         }
 
         private static void FramesUntil(Func<bool> done)

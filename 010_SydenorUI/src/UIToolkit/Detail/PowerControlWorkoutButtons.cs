@@ -1,6 +1,10 @@
+using Caliburn.Micro;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Sydenor.Backend.ContentProvider.Container;
+using Sydenor.Backend.Route;
+using Sydenor.Backend.Route.Messages;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Utils.Training;
@@ -20,7 +24,7 @@ namespace Sydenor.UI.UIToolkit.Detail
     /// Detail-page button bar that starts a power-target workout on the route picked in the
     /// change-route widget, at the target power set in the starting-value widget.
     /// </summary>
-    public class PowerControlWorkoutButtons : DetailContainerScript
+    public class PowerControlWorkoutButtons : DetailContainerScript, IHandle<ControlWorkoutRouteChangedMessage>
     {
         private readonly Button startButton;
         private readonly ChangeRouteWidget changeRouteWidget;
@@ -78,6 +82,22 @@ namespace Sydenor.UI.UIToolkit.Detail
             };
 
             UIController.Instance.AppCommandDispatcher.Dispatch(new StartTrainingCommand(settings));
+        }
+
+        /// <summary>
+        /// A route picked in the change-route widget is the one ridden, so the video check moves to
+        /// it with its own video generations.
+        /// </summary>
+        public void Handle(ControlWorkoutRouteChangedMessage message)
+        {
+            if (message.RouteId <= 0) return;
+            SetCheckedRoute(message.RouteId).AsyncCall();
+        }
+
+        private async Task SetCheckedRoute(int routeId)
+        {
+            var route = await IoC.Get<IRouteManager>().GetRouteDetailAsync(routeId);
+            await checkVideoComponent.SetRoute(routeId, route.VideoGenerations?.Select(x => x.Generation).ToHashSet());
         }
     }
 }

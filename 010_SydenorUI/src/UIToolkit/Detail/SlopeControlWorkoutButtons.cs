@@ -1,5 +1,9 @@
+using Caliburn.Micro;
+using System.Linq;
 using System.Threading.Tasks;
 using Sydenor.Backend.ContentProvider.Container;
+using Sydenor.Backend.Route;
+using Sydenor.Backend.Route.Messages;
 using Sydenor.Backend.Sys.AppCommand;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Utils.Training;
@@ -19,7 +23,7 @@ namespace Sydenor.UI.UIToolkit.Detail
     /// Start panel for the slope control workout: route choice, starting slope and the start
     /// button.
     /// </summary>
-    public class SlopeControlWorkoutButtons : DetailContainerScript
+    public class SlopeControlWorkoutButtons : DetailContainerScript, IHandle<ControlWorkoutRouteChangedMessage>
     {
         private readonly Button startButton;
         private readonly ChangeRouteWidget changeRouteWidget;
@@ -82,6 +86,22 @@ namespace Sydenor.UI.UIToolkit.Detail
             };
 
             UIController.Instance.AppCommandDispatcher.Dispatch(new StartTrainingCommand(settings));
+        }
+
+        /// <summary>
+        /// A route picked in the change-route widget is the one ridden, so the video check moves to
+        /// it with its own video generations.
+        /// </summary>
+        public void Handle(ControlWorkoutRouteChangedMessage message)
+        {
+            if (message.RouteId <= 0) return;
+            SetCheckedRoute(message.RouteId).AsyncCall();
+        }
+
+        private async Task SetCheckedRoute(int routeId)
+        {
+            var route = await IoC.Get<IRouteManager>().GetRouteDetailAsync(routeId);
+            await checkVideoComponent.SetRoute(routeId, route.VideoGenerations?.Select(x => x.Generation).ToHashSet());
         }
     }
 }
