@@ -81,8 +81,8 @@ public class UnfinishedAccountScreen : UitkScreen, IScaling<DashboardScaling>
     {
         controller.SignUpEmail = email;
         SetTexts(true);
-        // Adds a handler to the button; the finish-profile handler set in LoadViews is not removed
-        // here.
+        // Replaces the finish-profile handler set in LoadViews, as Clicked clears the button's
+        // clickable first.
         ctaButton.Clicked(controller.GoToSignup, "create-account");
     }
 
