@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
@@ -100,6 +101,72 @@ namespace Sydenor.Tests.SydenorUI.Social
                 UIRig.Frames(10);
             }
             Assert.Equal(new[] { "Sunday ride at nine" }, root.Query<Label>("FeedMessage").ToList().Select(l => l.text));
+        }
+
+        // A member opens a club at a linked post further down the feed and posts while the search
+        // pages: the search stops there and leaves the post running.
+        [Fact]
+        public void PostingWhileALinkedPostIsSoughtStopsTheSearch()
+        {
+            var anna = new PublicUserContractData { FirebaseUid = "fb-1", UserName = "anna" };
+            var club = new ClubDetailContractData
+            {
+                Id = "club-1", Name = "Harbour Riders", Tag = "HBR", ApprovalStatus = GroupApprovalStatus.Approved,
+                ClubUserData = new GroupUserContractData { User = anna, UserRole = GroupUserRole.Member },
+            };
+            var firstPage = new GroupFeedContractData
+            {
+                Data = new List<GroupFeedItemContractData>
+                {
+                    new GroupFeedItemContractData { Id = "p1", GroupId = "club-1", Author = anna, Content = "Sunday ride at nine", CreatedAt = DateTime.UtcNow },
+                },
+                Cursors = new GroupFeedCursorsContractData { Next = "c2" },
+            };
+            var laterPages = new List<TaskCompletionSource<GroupFeedContractData>>();
+            var postToken = default(CancellationToken?);
+            var socialClient = Fake.Of<IBffSocialClient>(
+                ("GetClubDetailAsync", _ => Task.FromResult(club)),
+                ("GetGroupMembersAsync", _ => Task.FromResult(new List<GroupUserContractData>())),
+                ("GetGroupFeedAsync", a =>
+                {
+                    if (a[1] == null)
+                        return Task.FromResult(firstPage);
+                    var page = new TaskCompletionSource<GroupFeedContractData>(TaskCreationOptions.RunContinuationsAsynchronously);
+                    lock (laterPages)
+                        laterPages.Add(page);
+                    return page.Task;
+                }),
+                ("PostGroupFeedPostAsync", a =>
+                {
+                    postToken = (CancellationToken)a[2];
+                    return new TaskCompletionSource<GroupFeedItemContractData>().Task;
+                }));
+            rig.User.Age = 30;
+            var userProfiles = Fake.Of<IUserProfileManager>(("GetUser", _ => rig.User),
+                ("GetUserAsync", _ => Task.FromResult<IUserProfile>(rig.User)),
+                ("GetUsersStatusAsync", _ => Task.FromResult(new List<UserStatusData>())));
+            var career = new CareerManager("fb-1", null, null);
+            rig.Services[typeof(IUserProfileManager)] = userProfiles;
+            rig.Services[typeof(CareerManager)] = career;
+            rig.Services[typeof(SocialManager)] = new SocialManager(socialClient, userProfiles, career, rig.Messenger, null);
+            rig.Services[typeof(ClubLeaderboardManager)] = new ClubLeaderboardManager(Fake.Of<IBffUserClient>(), userProfiles, Fake.Of<IFriendManager>());
+            typeof(UIController).GetProperty(nameof(UIController.StatusBarDataContext)).SetValue(rig.Controller, new StatusBarContext());
+
+            var screen = (ClubDetailScreen)Screens.Push(new ClubDetailScreenAddress("club-1", "p9"));
+            Server.StandInServer.RunUntil(() => { lock (laterPages) return laterPages.Count == 1; });
+            var writePost = screen.RootVisualElement.Q("WritePostContainer");
+            writePost.Q<TextField>().value = "Who is in?";
+            using (var submit = NavigationSubmitEvent.GetPooled())
+                writePost.Q<Button>("CreatePostButton").SendEvent(submit);
+            Server.StandInServer.RunUntil(() => postToken != null);
+
+            // The page the search asked for comes after the post has replaced it.
+            laterPages[0].SetResult(firstPage);
+            UIRig.Frames(10);
+
+            Assert.False(postToken.Value.IsCancellationRequested);
+            lock (laterPages)
+                Assert.Single(laterPages);
         }
     }
 }

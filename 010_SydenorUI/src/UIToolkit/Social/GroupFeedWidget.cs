@@ -228,11 +228,12 @@ namespace Sydenor.UI.UIToolkit.Social
                 cts?.Cancel();
                 cts?.Dispose();
                 cts = new CancellationTokenSource();
-                await LoadContent(cts.Token, LoadMoreLimitWhenSearching);
+                var ct = cts.Token;
+                await LoadContent(ct, LoadMoreLimitWhenSearching);
                 // A cancelled token means another action replaced cts mid-search. Stopping here
                 // avoids fighting that action. An empty page also stops the loop even if a cursor
                 // was returned.
-                if (cts.Token.IsCancellationRequested || groupFeedData?.Data == null || groupFeedData.Data.Count == 0)
+                if (ct.IsCancellationRequested || groupFeedData?.Data == null || groupFeedData.Data.Count == 0)
                 {
                     break;
                 }
