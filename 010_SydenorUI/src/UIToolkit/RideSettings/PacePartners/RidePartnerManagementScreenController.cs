@@ -187,8 +187,7 @@ namespace Sydenor.UI.UIToolkit.RideSettings.PacePartners
                 var suggestedWkg = (float)(sweetSpotWatts / user.Weight * suggestion);
                 MarkAsAutoCalculated(ppId);
                 calculatingPpIds.Remove(ppId);
-                // Settings are not written here, so a later explicit edit through UpdateRiderPower
-                // stays the one that persists the value.
+                // Saved to settings as an edit is, but without the edit's analytics event.
                 pacePartnerManager.UpdateRiderPower(ppId, suggestedWkg, logAnalytics: false);
             }
             finally
