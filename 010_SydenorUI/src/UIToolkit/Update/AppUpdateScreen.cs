@@ -99,8 +99,8 @@ namespace Sydenor.UI.UIToolkit.Update
         }
 
         /// <summary>
-        /// Polled every frame. While downloading, only the progress text and ring change. Any other
-        /// state resets the button through UpdateStatus.
+        /// Polled every frame. While downloading, the button is soft-disabled and only the progress
+        /// text and ring change. Any other state resets the button through UpdateStatus.
         /// </summary>
         protected override void Update()
         {
@@ -112,6 +112,7 @@ namespace Sydenor.UI.UIToolkit.Update
             var status = updater.InstallerDownloadStatus;
             if (status == InstallerFileDownloadStatus.DownloadInProgress)
             {
+                updateButton.SetSoftEnabled(false);
                 // An unknown total size (zero) skips the update, which avoids dividing by zero.
                 // The button then keeps its previous text until the size is known.
                 if (updater.InstallerFullFileSize > 0)
