@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using SimpleFileBrowser;
 using SoldeTia.Bff.Client;
 using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Route;
+using Sydenor.Backend.Translation;
 using Sydenor.Backend.User;
 using Sydenor.Backend.Workout;
 using Sydenor.UI.Common.ScreenSystem;
 using Sydenor.UI.UIToolkit;
+using Sydenor.UI.UIToolkit.Toasts;
 using Sydenor.UI.UIToolkit.WorkoutImport;
 using TMPro;
 using UnityEngine;
@@ -90,6 +93,54 @@ namespace Sydenor.Tests.SydenorUI.Menu
 
             Assert.Equal((41, "Sweet spot, shorter", "3 x 10 min"), updated);
             Assert.Null(Screens.GetScreen<WorkoutImportScreen>());
+        }
+
+        // Opens the import screen as the workouts page does and selects a workout file in the picker.
+        private static WorkoutImportScreen OpenAndPick()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("sydenor-import-").FullName, "sweet-spot.zwo");
+            File.WriteAllText(file, "<workout_file><name>Sweet spot</name></workout_file>");
+            var import = UitkScreensManager.Instance.InstantiateScreen<WorkoutImportScreen>();
+            Screens.Push(import);
+            Until(() => GameObject.Find("FileBrowser") != null);
+            var picker = GameObject.Find("FileBrowser").transform;
+            picker.Find("Path").GetComponent<TMP_InputField>().text = file;
+            ExecuteEvents.Execute(picker.Find("Select").gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+            return import;
+        }
+
+        [Fact]
+        public void AnImportThatGivesNoWorkoutClosesWithTheFailureToast()
+        {
+            rig.Services[typeof(IWorkoutManager)] = Fake.Of<IWorkoutManager>(
+                ("ImportWorkoutAsync", _ => Task.FromResult<Sydenor.Backend.Workout.Model.ImportWorkoutDialogViewModel>(null)));
+
+            OpenAndPick();
+            Until(() => Screens.GetScreen<WorkoutImportScreen>() == null);
+
+            Assert.True(Toast.IsShown(I18n.Get("WorkoutImportFailed")));
+        }
+
+        [Fact]
+        public void CancellingTheLoadClosesWithoutAToast()
+        {
+            // The upload only ends when cancelled, as the app's request queue ends it.
+            var upload = new TaskCompletionSource<Sydenor.Backend.Workout.Model.ImportWorkoutDialogViewModel>();
+            var uploading = false;
+            rig.Services[typeof(IWorkoutManager)] = Fake.Of<IWorkoutManager>(("ImportWorkoutAsync", a =>
+            {
+                uploading = true;
+                ((CancellationToken)a[2]).Register(() => upload.SetCanceled());
+                return upload.Task;
+            }));
+
+            var import = OpenAndPick();
+            Until(() => uploading);
+            Click(import.RootVisualElement.Q("Loading").Q<Button>("CancelButton"));
+
+            Assert.True(upload.Task.IsCanceled);
+            Assert.Null(Screens.GetScreen<WorkoutImportScreen>());
+            Assert.False(Toast.IsShown(I18n.Get("WorkoutImportFailed")));
         }
     }
 }

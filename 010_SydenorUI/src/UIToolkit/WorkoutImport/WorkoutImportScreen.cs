@@ -131,6 +131,9 @@ namespace Sydenor.UI.UIToolkit.WorkoutImport {
 
                 OnFail(e, "Failed to import workout");
                 return;
+            } catch (OperationCanceledException) when (importCts.IsCancellationRequested) {
+                // CancelLoad has already closed the overlay, so a cancelled import shows no toast.
+                return;
             } catch (Exception e) {
                 OnFail(e, "Failed to import workout");
                 return;
@@ -157,11 +160,11 @@ namespace Sydenor.UI.UIToolkit.WorkoutImport {
                 importBox.SetDisplay(true);
 
                 Focus(uploadButton);
-            } else if (importCts.IsCancellationRequested) {
-                // Call OnFail only when request to cancel submitted.
+            } else if (!importCts.IsCancellationRequested) {
+                // Call OnFail only when no request to cancel was submitted.
                 OnFail(null, "Failed to import workout");
             } else {
-                // With no data and no cancellation, the overlay closes without a toast.
+                // With no data after a cancellation, the overlay closes without a toast.
                 Close();
             }
         }
