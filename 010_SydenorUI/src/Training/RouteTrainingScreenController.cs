@@ -1338,10 +1338,12 @@ namespace Sydenor.UI.Training
 
         private async Task SendTrainingAndPerformanceAnalyticsAsync()
         {
+            // Taken before the awaits, because EndNetworkConnection clears the field meanwhile.
+            var networkMonitoring = trainingNetworkMonitoring;
             await trainingAnalyticsManager.SendActivityCompletedAsync(this);
             await this.SendPerformanceAnalyticEventsAsync();
 
-            trainingNetworkMonitoring?.Send(TrainingSessionId);
+            networkMonitoring?.Send(TrainingSessionId);
         }
 
         private void EndNetworkConnection()

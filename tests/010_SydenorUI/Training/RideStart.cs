@@ -64,7 +64,8 @@ namespace Sydenor.Tests.SydenorUI.Training
     {
         private readonly TrainingRig rig;
 
-        public RideStart(TrainingRig rig, UIRig ui, IRouteManager routes, IWorkoutManager workouts = null, bool paid = false)
+        public RideStart(TrainingRig rig, UIRig ui, IRouteManager routes, IWorkoutManager workouts = null, bool paid = false,
+            Sydenor.Backend.Multiplayer.IMultiplayerDataManager multiplayer = null)
         {
             this.rig = rig;
             Application.logMessageReceivedThreaded += Log;
@@ -112,7 +113,7 @@ namespace Sydenor.Tests.SydenorUI.Training
                 workouts ?? Fake.Of<IWorkoutManager>(), new ARManager(Fake.Of<global::PeldaRia.Configurations.IBuildConfig>()),
                 Fake.Of<Sydenor.Backend.Avatar.IAvatarInfoManager>(), Fake.Of<Sydenor.Backend.AR.Avatar.IAssetInstanceManager>(),
                 Fake.Of<Sydenor.Backend.Training.Riders.VirtualPartner.IVirtualPartnerManager>(), Fake.Of<Sydenor.Backend.Utils.DateTimeHelper.IServerDateTimeProvider>(),
-                rig.Devices, reverseTrial, Fake.Of<Sydenor.Backend.Multiplayer.IMultiplayerDataManager>(), Fake.Of<IUserProfileManager>(),
+                rig.Devices, reverseTrial, multiplayer ?? Fake.Of<Sydenor.Backend.Multiplayer.IMultiplayerDataManager>(), Fake.Of<IUserProfileManager>(),
                 Fake.Of<Sydenor.Backend.Friend.IFriendManager>(), new RideTutorialManager(rig.User.FirebaseUid, Fake.Of<Flags>(), Fake.Of<IBffTutorialRideClient>(), default),
                 Fake.Of<Flags>(), Fake.Of<Sydenor.Backend.Avatar.IUserAvatarManager>());
             var urls = new SydenorUrlProvider(new SydenorComUrlComposer(),

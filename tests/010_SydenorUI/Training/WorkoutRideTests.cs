@@ -3,12 +3,21 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Caliburn.Micro;
+using MPCommon.Messages;
+using PeldaRia.Analytics;
 using SoldeTia.Bff.Model.Response;
+using Sydenor.Backend.Activity;
+using Sydenor.Backend.Multiplayer;
+using Sydenor.Backend.Multiplayer.Model;
+using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.Route;
+using Sydenor.Backend.Training.Analytics;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Utils.Training;
 using Sydenor.Backend.Workout;
 using Sydenor.Backend.Workout.Model;
+using Sydenor.UI.Workout.Training;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.UIToolkit.Training.Loading;
 using UnityEngine.UIElements;
@@ -37,13 +46,16 @@ namespace Sydenor.Tests.SydenorUI.Training
             .Select(t => (t, File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", t.Name + ".uxml")))).ToArray());
         private readonly TrainingRig rig = new TrainingRig();
         private readonly RideStart start;
+        // The multiplayer server that the route's info names: none, unless a test rides with others.
+        private MultiplayerServerInfo server;
 
         public WorkoutRideTests()
         {
             var workout = new WorkoutDetail(JsonSerializer.Deserialize<WorkoutDetailContractData>(Workout,
                 new JsonSerializerOptions { PropertyNameCaseInsensitive = true }), isFavourite: false);
             start = new RideStart(rig, ui, Fake.Of<IRouteManager>(("GetRouteDetailAsync", _ => Task.FromResult(RideStart.Route(93582, 2000)))),
-                Fake.Of<IWorkoutManager>(("GetWorkoutAsync", _ => Task.FromResult(workout))), paid: true);
+                Fake.Of<IWorkoutManager>(("GetWorkoutAsync", _ => Task.FromResult(workout))), paid: true,
+                multiplayer: Fake.Of<IMultiplayerDataManager>(("GetRouteInfoAsync", _ => Task.FromResult(server))));
         }
 
         public void Dispose()
@@ -92,6 +104,43 @@ namespace Sydenor.Tests.SydenorUI.Training
             Assert.False(rows[0].ClassListContains("following"));
             Assert.True(rows[1].ClassListContains("following"));
             Assert.Empty(start.Errors);
+        }
+
+        [Fact]
+        public void AWorkoutWithOthersEndedWhileItsActivityIsStillReportedSendsItsNetworkMonitoring()
+        {
+            // The route's multiplayer server (in summary, only its broadcast); the activity report
+            // answers only after the screen has closed, as over the network.
+            server = new MultiplayerServerInfo("127.0.0.1:5080", ConnectionLimitationStatus.BroadCast);
+            var report = new TaskCompletionSource<bool>();
+            var sent = false;
+            var networkEvent = Fake.Of<IAnalyticEventDataCollector>(("get_HasParams", _ => true), ("ContainsAndHasValue", _ => true),
+                ("SendAsync", _ => { sent = true; return Task.CompletedTask; }));
+            var buildConfig = Fake.Of<global::PeldaRia.Configurations.IBuildConfig>();
+            var activities = new TrainingActivityFactory(new WindowsPlatformMethods(buildConfig), buildConfig);
+            var services = IoC.GetInstance;
+            IoC.GetInstance = (type, key) =>
+                type == typeof(ITrainingActivityFactory) ? activities
+                : type == typeof(ITrainingAnalyticsManager) ? Fake.Of<ITrainingAnalyticsManager>(("SendActivityCompletedAsync", _ => report.Task))
+                : type == typeof(IAnalyticEventManager) ? Fake.Of<IAnalyticEventManager>(("CreateEventDataCollector", a =>
+                    a.Length == 0 ? null : "activity_network_event".Equals(a[0]) ? networkEvent : Fake.Of<IAnalyticEventDataCollector>()))
+                : services(type, key);
+
+            start.Commands.Dispatch(new StartTrainingCommand(TrainingPrepareSettingsData.CreateWorkout(31, 0)));
+            var screen = start.Ride(0, () => ui.Stack.GetScreen<TrainingLoadingScreen>() == null ? ui.Stack.GetScreen<WorkoutTrainingScreen>() : null);
+            Assert.NotNull(screen);
+            using (var submit = NavigationSubmitEvent.GetPooled())
+                screen.CurrentDialog.Root.Q<Button>("StartButton").SendEvent(submit);
+            // The ride runs: its first step is the current one.
+            var list = RideStart.Root(screen).Q("WorkoutListWidget");
+            Assert.NotNull(start.Ride(110, () => list.Q<Label>("CurrentSegmentIndex").text == "1" ? "" : null));
+
+            // The rider ends the ride; the report comes back after the screen has closed.
+            ((WorkoutTrainingScreenController)screen.BaseController).EndRide(forceEnd: true);
+            report.SetResult(true);
+            start.Ride(0, () => sent ? "" : null);
+
+            Assert.True(sent);
         }
     }
 }

@@ -455,10 +455,12 @@ namespace Sydenor.UI.Workout.Training
         private async Task SendTrainingAndPerformanceAnalyticsAsync(float powerRation)
         {
             // Activity analytics are awaited before the performance events. Network monitoring is
-            // sent last, and only in multiplayer.
+            // sent last, and only in multiplayer. It is taken before the awaits, because closing
+            // the screen clears the field meanwhile.
+            var networkMonitoring = trainingNetworkMonitoring;
             await trainingAnalyticsManager.SendActivityCompletedAsync(Training, VideoAvailable, powerRation);
             await SendPerformanceAnalyticEventsAsync();
-            trainingNetworkMonitoring?.Send(TrainingSessionId);
+            networkMonitoring?.Send(TrainingSessionId);
         }
 
         /// <summary>
