@@ -179,7 +179,7 @@ namespace Sydenor.Backend.Activity
             try
             {
                 op = new ActivityBaseSignedUrlUploadOperation(signedUrl.UploadUrl!, trainingActivity, ct);
-                await op.SendAsync(requestManager, QueueId.Activities).ConfigureAwait(false);
+                await op.SendAsync(requestManager, QueueId.Activities);
                 // The server id is registered before the Uploaded state is published, because the
                 // status message reads it from the registry.
                 activityServerIdRegistry.Set(trainingActivity.LocalId, signedUrl.ActivityId!);
