@@ -58,7 +58,7 @@ namespace Sydenor.Tests.Backend.Activity
         [Theory]
         [InlineData(true, false, 2.0, 0.0, 4.0)]
         [InlineData(false, false, 3.0, 2.0, 4.0)]
-        [InlineData(true, true, 2.0, 2.0, 4.0)]
+        [InlineData(true, true, 3.0, 2.0, 4.0)]
         public void RecalculatedStatsCountInvalidSamplesAsZeroOnlyWhenAsked(bool replaceNaN, bool excludeZeros, double avg, double min, double max)
         {
             var stats = new TimeseriesStats(SydenorAttribute.Power, new ActivityPowerBuffer());

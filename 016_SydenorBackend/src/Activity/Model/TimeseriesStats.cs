@@ -69,10 +69,10 @@ namespace Sydenor.Backend.Activity.Model
             InvalidCount = buffer.Count(s => !ActivityValuesBuffer.IsValidSample(s));
             ValidCount = validValues.Count;
             var sum = replaceNaNInStats ? values.Sum() : validValues.Sum();
-            // With replacement, the divisor is the full buffer count, including zeros that
-            // excludeZeros removed from the sum. For example, [4, invalid, 2] gives an average of
-            // 6/3 = 2, or 6/2 = 3 without replacement.
-            var count = ReplaceNaNInStats ? Count : ValidCount;
+            // With replacement, the divisor counts the values summed, invalid samples included as
+            // zeros unless excludeZeros dropped them. For example, [4, invalid, 2] gives an average
+            // of 6/3 = 2, or 6/2 = 3 without replacement or with excludeZeros.
+            var count = ReplaceNaNInStats ? values.Count : ValidCount;
             
             // When no samples are usable, the average, min and max become NaN rather than throwing
             // inside Min or Max.
@@ -83,8 +83,7 @@ namespace Sydenor.Backend.Activity.Model
             else
             {
                 Avg = sum / count;
-                // Min and Max read the list after zeros are dropped. If excludeZeros leaves it
-                // empty while count is still non-zero, they become NaN.
+                // Min and Max read the list after zeros are dropped.
                 Min = replaceNaNInStats ? values.DefaultIfEmpty(double.NaN).Min() : validValues.Min();
                 Max = replaceNaNInStats ? values.DefaultIfEmpty(double.NaN).Max() : validValues.Max();
             }
