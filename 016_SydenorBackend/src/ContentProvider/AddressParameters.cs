@@ -192,8 +192,7 @@ namespace Sydenor.Backend.ContentProvider
 
 		/// <summary>
 		/// Entries are combined with XOR so the result does not depend on enumeration order.
-		/// Because Equals also accepts ToString matches, two instances that are Equal may still get
-		/// different hash codes.
+		/// Values are hashed by their ToString() form, as Equals also accepts ToString matches.
 		/// </summary>
 		public override int GetHashCode()
 		{
@@ -202,7 +201,7 @@ namespace Sydenor.Backend.ContentProvider
 			{
 				int entryHash = 17;
 				entryHash = entryHash * 31 + parameter.Key.GetHashCode();
-				entryHash = entryHash * 31 + parameter.Value.GetHashCode();
+				entryHash = entryHash * 31 + parameter.Value.ToString().GetHashCode();
 				hashCode ^= entryHash;
 			}
 			return hashCode;

@@ -438,7 +438,7 @@ namespace Sydenor.Backend.ContentProvider
 
                     var hash = 17;
                     hash = hash * 31 + kv.Key.GetHashCode();
-                    hash = hash * 31 + kv.Value.GetHashCode();
+                    hash = hash * 31 + kv.Value.ToString().GetHashCode();
 
                     cmpsHash ^= hash;
                 }

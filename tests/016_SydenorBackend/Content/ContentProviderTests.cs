@@ -145,5 +145,16 @@ namespace Sydenor.Tests.Backend.Content
 
             Assert.Equal((expectedKey, expectedOrder), (read.SortKey, read.SortOrder));
         }
+
+        [Fact]
+        public void ParametersThatAreEqualFindTheSameEntryWhetherAValueIsANumberOrItsText()
+        {
+            var asNumber = AddressParameters.Builder().Add("route-id", 7).Add("collection-slug", "alps").Build();
+            var asText = AddressParameters.Builder().Add("route-id", "7").Add("collection-slug", "alps").Build();
+            var loaded = new Dictionary<AddressParameters, string> { [asNumber] = "Stelvio" };
+
+            Assert.Equal(asNumber, asText);
+            Assert.True(loaded.TryGetValue(asText, out var name) && name == "Stelvio");
+        }
     }
 }
