@@ -155,7 +155,8 @@ namespace Sydenor.Backend.Logging.Metrics.Common
 
       void IHandle<FeatureFlagChangedMessage>.Handle(FeatureFlagChangedMessage message)
       {
-         // A change to any other flag also ends up saving None, which turns diagnostics off.
+         // Only a change to the diagnostics level flag is saved; other flags leave the stored
+         // level as it was.
          var levelString = DiagnosticsLevelType.None;
 
          if (message.Flag.IsFeatureFlag(FeatureFlag.DiagnosticsLevel))
@@ -171,9 +172,9 @@ namespace Sydenor.Backend.Logging.Metrics.Common
 
                _ => DiagnosticsLevelType.None
             };
-         }
 
-         SaveNewLevel(levelString);
+            SaveNewLevel(levelString);
+         }
       }
 
       void IHandle<FeatureFlagManagerInitializedMessage>.Handle(FeatureFlagManagerInitializedMessage _)
