@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Org.BouncyCastle.Crypto;
 using PeldaRia.Utils.Units;
+using Sydenor.Backend.Device.Ble;
+using CycleOpsService = Sydenor.Backend.Device.Ble.CycleOps.CycleOpsService;
+using ProductType = Sydenor.Backend.Device.Ble.CycleOps.ProductType;
 using Sydenor.Backend.Device.Ble.Ftms;
+using Sydenor.Backend.Device.Ble.HwInterface;
+using Sydenor.Backend.Device.WahooFtnp.Model;
+using Sydenor.Backend.Device.WahooFtnp.Tcp;
 using Sydenor.Backend.Device.Ble.Zwift.Crypto;
 using Sydenor.Backend.Device.Commands;
 using Xunit;
@@ -10,12 +17,44 @@ using Xunit;
 namespace Sydenor.Tests.Backend.Devices
 {
     /// <summary>
-    /// What the BLE services read from and write to a trainer: FTMS bike data and control point,
+    /// What the BLE services read from and write to a trainer: FTMS bike data and control point, a CycleOps gear,
     /// and the Zwift protocol's packet encryption.
     /// </summary>
     public class BleTests
     {
         private static byte[] Hex(string hex) => hex.Split(' ').Select(b => Convert.ToByte(b, 16)).ToArray();
+
+        // A trainer link that enables every notification, keeps what is written and passes on what the trainer sends.
+        private sealed class TrainerLink : IBleHwInterface
+        {
+            public readonly List<byte[]> Written = new List<byte[]>();
+            public BleState BleState => default;
+            public bool IsDisposed => false;
+            public event BluetoothStateChangedCallback BluetoothStateChangedEvent { add { } remove { } }
+            public event HwInterfaceErrorCallback HwInterfaceErrorEvent { add { } remove { } }
+            public event PeripheralDisconnectedCallback PeripheralDisconnectedEvent { add { } remove { } }
+            public event CharacteristicReadCallback CharacteristicReadEvent;
+            public event CharacteristicWroteCallback CharacteristicWroteEvent { add { } remove { } }
+            public void Send(BleCharacteristicInfo characteristic, byte[] data) =>
+                CharacteristicReadEvent?.Invoke(this, characteristic, new BleResponse<byte[]> { IsSuccess = true, Data = data });
+            public void ScanForPeripheralsWithServices(List<Guid> serviceUuid, PeripheralDiscoveredCallback callback) { }
+            public void StopScan() { }
+            public BlePeripheralInfo GetPeripheral(string address) => null;
+            public void ConnectPeripheral(BlePeripheralInfo peripheral, PeripheralConnectedCallback callback) { }
+            public void DisconnectPeripheral(BlePeripheralInfo peripheral, PeripheralDisconnectedCallback callback) { }
+            public void ReleasePeripheral(BlePeripheralInfo peripheral) { }
+            public void DiscoverServices(BlePeripheralInfo peripheral, ServicesDiscoveredCallback callback) { }
+            public void DiscoverCharacteristic(BleServiceInfo service, CharacteristicsDiscoveredCallback callback) { }
+            public void ReadCharacteristic(BleCharacteristicInfo characteristic, CharacteristicReadCallback callback) { }
+            public bool WriteCharacteristic(BleCharacteristicInfo characteristic, byte[] data, BleCharacteristicWriteType writeType, CharacteristicWroteCallback callback)
+            {
+                Written.Add(data);
+                return true;
+            }
+            public void SubscribeCharacteristic(BleCharacteristicInfo characteristic, CharacteristicNotificationEnabledCallback callback) =>
+                callback(this, characteristic, new BleResponse { IsSuccess = true });
+            public void Dispose() { }
+        }
 
         [Fact]
         public void IndoorBikeDataGivesSpeedCadenceAndPower()
@@ -74,6 +113,24 @@ namespace Sydenor.Tests.Backend.Devices
         public void TargetPowerIsWrittenAsOpCodeAndSignedWatts()
         {
             Assert.Equal(Hex("05 FA 00"), FtmsFactory.SetPowerPacket(new PowerParams(250)));
+        }
+
+        [Fact]
+        public void APhantomTrainerIsSentTheGearAndReportsIt()
+        {
+            var link = new TrainerLink();
+            var service = new WftnpBleServiceInfo(BleApi.Services.CycleOps, new WftnpBlePeripheralInfo("127.0.0.1:36866", "Phantom"));
+            var controlPoint = new WftnpBleCharacteristicInfo(BleApi.Characteristics.CycleOpsControlPoint, service, BleCharacteristicProperties.Write | BleCharacteristicProperties.Notify);
+            var phantom = new CycleOpsService(service, null, link, (s, state) => { }, s => { }, ProductType.Phantom);
+            phantom.DiscoverCharacteristics(new BleResponse<List<BleCharacteristicInfo>> { IsSuccess = true, Data = new List<BleCharacteristicInfo> { controlPoint } });
+            double? reported = null;
+
+            Assert.True(phantom.SendCommand(CommandFactory.SetTargetGear(new TargetGearParameter(2.5), (status, ratio) => reported = ratio)));
+            link.Send(controlPoint, Hex("01 00 02 10 FA 00 00 00 00 00"));
+
+            Assert.Equal(Hex("02 10 FA 00"), link.Written.Single().Take(4));
+            Assert.Equal(2.5, reported);
+            Assert.Equal(2.5, phantom.CurrentGear);
         }
 
         [Fact]

@@ -119,6 +119,13 @@ namespace Sydenor.Backend.Device.Ble.CycleOps
                     // the caller can receive more than one callback for this command.
                     command.Action?.Invoke(new CommandResponseStatus(CommandType.GetRollDownCalibrationStatus, CommandResponseCode.Success), calibrationStatus);
                     return ProcessBasicCommand(command, characteristic, GetCalibrationValue);
+                case CommandType.SetTargetGear:
+                    // A ratio outside what SetTargetGear can send is refused before the command is
+                    // queued, so it does not hold the shared control point.
+                    return command.GetTypedParam(out TargetGearParameter gear) && gear.GearRatio is >= 0.01 and <= 4.83
+                           && ProcessBasicCommand(command, characteristic, c => SetTargetGear(c, VirtualGear.WithRatio(gear.GearRatio)));
+                case CommandType.GetCurrentGear:
+                    return ProcessBasicCommand(command, characteristic, GetCurrentGear);
                 default:
                     return base.SendCommand(command);
             }
@@ -134,6 +141,8 @@ namespace Sydenor.Backend.Device.Ble.CycleOps
                 case CommandType.StartRollDownCalibration:
                 case CommandType.StopRollDownCalibration:
                 case CommandType.GetRollDownCalibrationStatus:
+                case CommandType.SetTargetGear:
+                case CommandType.GetCurrentGear:
                     // Every control command shares one characteristic, so responses are matched to
                     // the pending command on that characteristic.
                     return cycleOpsControlPointCharacteristic;
@@ -300,6 +309,14 @@ namespace Sydenor.Backend.Device.Ble.CycleOps
                     break;
                 case CommandResponseCode.Success:
                     InvokeCharacteristicChanged(controlPointValue);
+
+                    if (controlPointValue.RequestCommand is ControlPointOpCode.SetGearRatio or ControlPointOpCode.GetGearRatio
+                        && command.Type is CommandType.SetTargetGear or CommandType.GetCurrentGear)
+                    {
+                        CurrentGear = controlPointValue.GearRatio;
+                        command.InvokeSuccessAction(CurrentGear);
+                        return;
+                    }
 
                     // Cached targets are updated only when the echoed control type matches the
                     // pending command; any other combination clears both caches, so the next set
