@@ -98,6 +98,8 @@ namespace Sydenor.Backend.Network.SignalR.Hubs.CompApp
                     return new CompAppActionMessage(CompAppIncomingActionType.PacePartnerGroupIncrease);
                 case "pacePartnerGroupDecrease":
                     return new CompAppActionMessage(CompAppIncomingActionType.PacePartnerGroupDecrease);
+                case "toggleChat":
+                    return new CompAppActionMessage(CompAppIncomingActionType.ToggleChat);
                 // Placed after the string cases so only a true null, not an unknown name, gets the
                 // null-specific exception.
                 case null:
