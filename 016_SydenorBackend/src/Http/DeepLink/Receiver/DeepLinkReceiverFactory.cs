@@ -1,3 +1,4 @@
+using UnityEngine;
 
 namespace Sydenor.Backend.Http.DeepLink.Receiver
 {
@@ -5,9 +6,12 @@ namespace Sydenor.Backend.Http.DeepLink.Receiver
     {
         public static IDeepLinkReceiver CreateReceiver()
         {
-            // Always returns the Windows receiver; BasicDeepLinkReceiver is never created here.
-            return new WindowsDeepLinkReceiver();
+            // Windows gets links on the command line and from a second instance; the other
+            // platforms get them from the engine.
+            if (Application.platform is RuntimePlatform.WindowsPlayer or RuntimePlatform.WindowsEditor)
+                return new WindowsDeepLinkReceiver();
 
+            return new BasicDeepLinkReceiver();
         }
     }
 }
