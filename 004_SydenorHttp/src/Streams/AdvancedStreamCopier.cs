@@ -53,8 +53,9 @@ namespace Sydenor.Http.Streams
             hasData = true;
             failed = false;
             // Leftovers from an aborted copy are dropped; the free pool is refilled with new
-            // buffers to bufferCount, since the dropped ones are lost.
-            if (!loadedBuffers.IsEmpty)
+            // buffers to bufferCount, since the dropped ones and any the reader or writer held
+            // when it failed are lost.
+            if (freeBuffers.Count < bufferCount)
             {
                 loadedBuffers.Clear();
                 while (freeBuffers.Count < bufferCount)
