@@ -148,6 +148,9 @@ namespace PeldaRia.AR
                         tris[i] = rdr.ReadInt32();
 
                     var mesh = new Mesh();
+                    // 32-bit indices let chunks go past 65535 vertices.
+                    if (verts.Length > 65535)
+                        mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
                     mesh.vertices = verts;
                     mesh.triangles = tris;
                     mesh.RecalculateNormals();

@@ -44,5 +44,34 @@ namespace Sydenor.Tests.AR
                 Object.DestroyImmediate(chunk);
             }
         }
+
+        [Fact]
+        public void LoadingAChunkOfMoreThan65535VerticesGivesItsMesh32BitIndices()
+        {
+            var chunk = new GameObject("chunk");
+            var part = new GameObject("part");
+            part.transform.parent = chunk.transform;
+            part.AddComponent<MeshFilter>().sharedMesh = new Mesh
+            {
+                indexFormat = UnityEngine.Rendering.IndexFormat.UInt32,
+                vertices = new Vector3[70000],
+                triangles = new[] { 0, 1, 69999 }
+            };
+            part.AddComponent<MeshRenderer>();
+            var file = Path.GetTempFileName();
+            try
+            {
+                ARChunkFormater.SaveChunk(chunk, file);
+
+                var mesh = ARChunkFormater.LoadChunk(file).GetComponent<MeshFilter>().sharedMesh;
+                Assert.Equal(UnityEngine.Rendering.IndexFormat.UInt32, mesh.indexFormat);
+                Assert.Equal(70000, mesh.vertices.Length);
+            }
+            finally
+            {
+                File.Delete(file);
+                Object.DestroyImmediate(chunk);
+            }
+        }
     }
 }
