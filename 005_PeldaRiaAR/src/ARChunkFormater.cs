@@ -110,6 +110,9 @@ namespace PeldaRia.AR
             }
 
             result = new Mesh { indexFormat = result.indexFormat };
+            // 32-bit indices let the merged mesh go past 65535 vertices.
+            if (vertices.Count > 65535)
+                result.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
             result.vertices = vertices.ToArray();
             result.uv = uvs.ToArray();
             result.triangles = indices.ToArray();
