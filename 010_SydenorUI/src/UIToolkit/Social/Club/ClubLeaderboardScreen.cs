@@ -188,9 +188,8 @@ namespace Sydenor.UI.UIToolkit.Social.Club
                 // The fetch is capped at ClubMaxMembers, so a club larger than 30 members shows
                 // only the first 30 returned.
                 clubMembers = await socialManager.GetGroupMembersAsync(clubId, ClubMaxMembers, role: null, ct: ct);
-                // Only the first successful load fetches leaderboard data from the manager; after
-                // that the cached list is re-sorted locally, so a reload or retry refreshes
-                // clubMembers but not the item stats.
+                // Leaderboard data is fetched from the manager while none is cached; a sort change
+                // re-sorts the cached list locally, and a container update clears it to fetch anew.
                 clubLeaderboardItemsData = clubLeaderboardItemsData == null
                     ? await leaderboardManager.GetClubLeaderboardScreenList(clubMembers, currentSortingParameter, ct)
                     : leaderboardManager.SortLeaderboardList(clubLeaderboardItemsData, currentSortingParameter);
@@ -497,6 +496,7 @@ namespace Sydenor.UI.UIToolkit.Social.Club
             // Marks the address to skip the cache before reloading; the reload keeps the current
             // content visible while it runs.
             Address.WithCacheOmit(true);
+            clubLeaderboardItemsData = null;
             ResetCts();
             LoadContent(cts.Token, true).AsyncCall();
         }
