@@ -12,6 +12,7 @@ using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Multiplayer.Model;
 using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.Route;
+using Sydenor.Backend.Training;
 using Sydenor.Backend.Training.Analytics;
 using Sydenor.Backend.Training.Command;
 using Sydenor.Backend.Utils.Training;
@@ -20,6 +21,7 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Workout.Training;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.UIToolkit.Training.Loading;
+using Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch;
 using UnityEngine.UIElements;
 using Xunit;
 
@@ -48,10 +50,11 @@ namespace Sydenor.Tests.SydenorUI.Training
         private readonly RideStart start;
         // The multiplayer server that the route's info names: none, unless a test rides with others.
         private MultiplayerServerInfo server;
+        private readonly WorkoutDetail workout;
 
         public WorkoutRideTests()
         {
-            var workout = new WorkoutDetail(JsonSerializer.Deserialize<WorkoutDetailContractData>(Workout,
+            workout = new WorkoutDetail(JsonSerializer.Deserialize<WorkoutDetailContractData>(Workout,
                 new JsonSerializerOptions { PropertyNameCaseInsensitive = true }), isFavourite: false);
             start = new RideStart(rig, ui, Fake.Of<IRouteManager>(("GetRouteDetailAsync", _ => Task.FromResult(RideStart.Route(93582, 2000)))),
                 Fake.Of<IWorkoutManager>(("GetWorkoutAsync", _ => Task.FromResult(workout))), paid: true,
@@ -141,6 +144,21 @@ namespace Sydenor.Tests.SydenorUI.Training
             start.Ride(0, () => sent ? "" : null);
 
             Assert.True(sent);
+        }
+
+        // A workout whose training is in manual resistance mode shows the ERG button as off.
+        [Fact]
+        public void TheErgButtonOfATrainingInManualModeShowsOff()
+        {
+            var view = VisualTreeAsset.FromUxml(File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(WorkoutTrainingScreen) + ".uxml")),
+                nameof(WorkoutTrainingScreen)).CloneTree().Q("ErgModeWidget");
+            var widget = new ErgModeWidget(view);
+            var training = rig.Trainings.CreateWorkoutTraining(workout, RideStart.Route(93582, 2000), TrainingRig.Route(2000), Guid.NewGuid());
+            training.ClassicWorkoutControlMode = ResistanceControlMode.SimMode;
+
+            widget.SetTraining(training);
+
+            Assert.True(view.Q<Button>("ErgModeButton").ClassListContains("off"));
         }
     }
 }

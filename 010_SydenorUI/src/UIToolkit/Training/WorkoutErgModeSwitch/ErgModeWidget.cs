@@ -91,6 +91,7 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch
             }
 
             isErgOn = training.ClassicWorkoutControlMode == ResistanceControlMode.ErgMode;
+            ergButton.EnableInClassList("off", !isErgOn);
             
             // Re-checks IsErgSwitchEnabled every 500 ms because the training can allow or block
             // switching while the screen is open.
