@@ -221,8 +221,7 @@ namespace Sydenor.UI.UIToolkit.Social
             // for them.
             activity.SetDisplay(false);
 
-            // Tags are added without clearing the list first. Each successful load, including
-            // reloads, appends another owner tag.
+            // Tags are rebuilt on each successful load, including reloads.
             SetTags();
 
             loading.SetDisplay(false);
@@ -485,6 +484,7 @@ namespace Sydenor.UI.UIToolkit.Social
 
         private void SetTags()
         {
+            tags.Clear();
             if (isOwner)
             {
                 tags.Add(new Tag(tagAsset.CloneTree(), I18n.Get("SocialOwner"), Colors.Design3.NonContextual.ElectricIndigo.Default).Root);
