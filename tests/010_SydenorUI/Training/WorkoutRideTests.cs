@@ -10,6 +10,8 @@ using SoldeTia.Bff.Model.Response;
 using Sydenor.Backend.Activity;
 using Sydenor.Backend.Multiplayer;
 using Sydenor.Backend.Multiplayer.Model;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp;
+using Sydenor.Backend.Network.SignalR.Hubs.CompApp.Messages;
 using Sydenor.Backend.PlatformSpecific;
 using Sydenor.Backend.Route;
 using Sydenor.Backend.Training;
@@ -21,6 +23,7 @@ using Sydenor.Backend.Workout.Model;
 using Sydenor.UI.Workout.Training;
 using Sydenor.UI.UIToolkit.Training;
 using Sydenor.UI.UIToolkit.Training.Loading;
+using Sydenor.UI.UIToolkit.Training.WorkoutAdjustment;
 using Sydenor.UI.UIToolkit.Training.WorkoutErgModeSwitch;
 using UnityEngine.UIElements;
 using Xunit;
@@ -159,6 +162,21 @@ namespace Sydenor.Tests.SydenorUI.Training
             widget.SetTraining(training);
 
             Assert.True(view.Q<Button>("ErgModeButton").ClassListContains("off"));
+        }
+
+        // The companion's power increase, arriving before the workout screen has its training, does nothing.
+        [Fact]
+        public void TheCompanionsPowerIncreaseBeforeTheTrainingIsSetDoesNothing()
+        {
+            var view = VisualTreeAsset.FromUxml(File.ReadAllText(Path.Combine(VisualTreeAsset.ViewsFolder, "Screens", nameof(WorkoutTrainingScreen) + ".uxml")),
+                nameof(WorkoutTrainingScreen)).CloneTree().Q("WorkoutAdjustmentWidget");
+            var widget = new WorkoutAdjustmentWidget(view);
+            var training = rig.Trainings.CreateWorkoutTraining(workout, RideStart.Route(93582, 2000), TrainingRig.Route(2000), Guid.NewGuid());
+            widget.Init(new WorkoutEffortController(training), null);
+
+            ((IHandle<CompAppActionMessage>)widget).Handle(new CompAppActionMessage(CompAppIncomingActionType.IncreasePower));
+
+            Assert.Equal(1, training.EffortMultiplicator);
         }
     }
 }

@@ -170,6 +170,9 @@ namespace Sydenor.UI.UIToolkit.Training.WorkoutAdjustment
 
 		void Caliburn.Micro.IHandle<CompAppActionMessage>.Handle(CompAppActionMessage message)
 		{
+			if (training == null)
+				return;
+
 			switch (message.Action)
 			{
 				case CompAppIncomingActionType.IncreasePower:
