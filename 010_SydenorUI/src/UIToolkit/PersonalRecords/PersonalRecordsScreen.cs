@@ -98,7 +98,7 @@ namespace Sydenor.UI.UIToolkit.PersonalRecords
             recordList = root.AssertQ("RecordList");
             
             continueButton = root.Q<Button>("ContinueButton");
-            continueButton.clicked += Close;
+            continueButton.clicked += controller.Close;
             
             // Set callbacks for updating layout
             root.RegisterCallback<GeometryChangedEvent>(e => 
