@@ -46,8 +46,8 @@ namespace Sydenor.Backend.Cache.Provider
         protected static bool Debug => Log.IsDebugEnabled && AppConfig.Debug.DebugCaching;
 
         /// <summary>
-        /// Read without locking by InvalidateAllAsync, InvalidateItemAsync and Init, while Resolve
-        /// may be changing it on another thread.
+        /// Changed and read only by Resolve's jobs, apart from Init, which runs before any job is
+        /// queued.
         /// </summary>
         protected List<ISydenorCacheItem> Items { get; set; }
 
@@ -196,10 +196,10 @@ namespace Sydenor.Backend.Cache.Provider
                 Log.Debug("Try to invalidate all items");
             }
 
-            // The item set is captured now, but the flags are set only when the job runs; items
-            // added in between stay valid.
+            // Deleting nothing and invalidating the others flags every item held when the job runs,
+            // including items whose adds were queued before it.
             var job =
-                new CacheMetaDataManipulationJob(Items.Select(i => new SydenorCacheMetaDataItem(i)), CacheMetaDataJobType.Invalidate);
+                new CacheMetaDataManipulationJob(Enumerable.Empty<SydenorCacheMetaDataItem>(), CacheMetaDataJobType.DeleteItemsAndInvalidateOthers);
             await AddToQueue(job).ConfigureAwait(false);
 
             if (Debug)
@@ -218,10 +218,9 @@ namespace Sydenor.Backend.Cache.Provider
                 Log.Debug("Try to invalidate item with id: {Id}", id);
             }
 
-            // The lookup runs outside the queue, so an AddOrUpdate still queued is not seen and
-            // this returns early.
-            var item = Items.FirstOrDefault(i => i.SerializationKeyData == id.SerializationData);
-            // An unknown key is a no-op, and no job is queued.
+            // The lookup is a queued job, so an AddOrUpdate queued before it is seen.
+            var item = await TryGetItemAsync(id).ConfigureAwait(false);
+            // An unknown key is a no-op, and no invalidate job is queued.
             if (item == null)
             {
                 return;
