@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Runtime.Loader;
 using System.Threading.Tasks;
 using PeldaRia.Utils.Formatters;
@@ -40,6 +42,25 @@ namespace Sydenor.Tests.Utils
             await first;
 
             Assert.Equal(2, calls);
+        }
+
+        [Fact]
+        public async Task PipelineRunsAgainAfterTheJobThrew()
+        {
+            var saved = new TaskCompletionSource<string>();
+            var pipeline = new GroupLongRunningJobPipeline<string>(data =>
+            {
+                if (data == "first")
+                    throw new IOException("disk full");
+                saved.SetResult(data);
+                return Task.CompletedTask;
+            }, TimeSpan.Zero);
+
+            pipeline.Add("first");
+            await Assert.ThrowsAsync<IOException>(() => pipeline.WaitForDone().WaitAsync(TimeSpan.FromSeconds(5)));
+            pipeline.Add("second");
+
+            Assert.Equal("second", await saved.Task.WaitAsync(TimeSpan.FromSeconds(5)));
         }
 
         [Fact]

@@ -68,41 +68,46 @@ namespace PeldaRia.Utils.Threading
         private async Task Work()
         {
             int attempt = 0;
-            while (this.dataQueue.Count > 0 && !this.ct.IsCancellationRequested)
+            try
             {
-                this.dataQueue.TryDequeue(out var data);
-
-                long pendingGroupMs = (long)this.groupInterval.TotalMilliseconds;
-                while (pendingGroupMs > 0 && !this.ct.IsCancellationRequested)
+                while (this.dataQueue.Count > 0 && !this.ct.IsCancellationRequested)
                 {
-                    Thread.Sleep(SleepIntervalMs);
-                    if (this.dataQueue.Count > 0)
+                    this.dataQueue.TryDequeue(out var data);
+
+                    long pendingGroupMs = (long)this.groupInterval.TotalMilliseconds;
+                    while (pendingGroupMs > 0 && !this.ct.IsCancellationRequested)
                     {
-                        pendingGroupMs = (long)this.groupInterval.TotalMilliseconds;
-                        if (this.dataQueue.TryDequeue(out data))
+                        Thread.Sleep(SleepIntervalMs);
+                        if (this.dataQueue.Count > 0)
                         {
-                            attempt++;
-                            if (this.attemptsWithoutWaiting > 0 && attempt % this.attemptsWithoutWaiting == 0)
+                            pendingGroupMs = (long)this.groupInterval.TotalMilliseconds;
+                            if (this.dataQueue.TryDequeue(out data))
                             {
-                                break;
+                                attempt++;
+                                if (this.attemptsWithoutWaiting > 0 && attempt % this.attemptsWithoutWaiting == 0)
+                                {
+                                    break;
+                                }
                             }
+
+                            continue;
                         }
 
-                        continue;
+                        pendingGroupMs -= SleepIntervalMs;
                     }
 
-                    pendingGroupMs -= SleepIntervalMs;
-                }
-
-                if (!this.ct.IsCancellationRequested && data != null)
-                {
-                    await this.jobWorker(data);
+                    if (!this.ct.IsCancellationRequested && data != null)
+                    {
+                        await this.jobWorker(data);
+                    }
                 }
             }
-
-            lock (this.runningLock)
+            finally
             {
-                this.isRunning = false;
+                lock (this.runningLock)
+                {
+                    this.isRunning = false;
+                }
             }
         }
     }
