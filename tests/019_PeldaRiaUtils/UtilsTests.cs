@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Loader;
+using System.Threading;
 using System.Threading.Tasks;
 using PeldaRia.Utils.Formatters;
 using PeldaRia.Utils.Security;
@@ -61,6 +64,36 @@ namespace Sydenor.Tests.Utils
             pipeline.Add("second");
 
             Assert.Equal("second", await saved.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public async Task PipelineSavesWhatIsAddedWhileItsWorkerStops()
+        {
+            var saved = new List<string>();
+            Thread workerThread = null;
+            var pipeline = new GroupLongRunningJobPipeline<string>(data =>
+            {
+                saved.Add(data);
+                workerThread = Thread.CurrentThread;
+                return Task.CompletedTask;
+            }, TimeSpan.Zero);
+            var runningLock = pipeline.GetType().GetField("runningLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pipeline);
+
+            Monitor.Enter(runningLock);
+            try
+            {
+                pipeline.Add("first");
+                // The worker has saved "first", found the queue empty and waits for the lock to clear its running flag.
+                Assert.True(SpinWait.SpinUntil(() => workerThread?.ThreadState.HasFlag(ThreadState.WaitSleepJoin) == true, TimeSpan.FromSeconds(5)));
+                pipeline.Add("second");
+            }
+            finally
+            {
+                Monitor.Exit(runningLock);
+            }
+
+            await pipeline.WaitForDone().WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(new[] { "first", "second" }, saved);
         }
 
         [Fact]

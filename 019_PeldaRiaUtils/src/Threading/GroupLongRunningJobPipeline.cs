@@ -37,9 +37,12 @@ namespace PeldaRia.Utils.Threading
 
         public async Task WaitForDone()
         {
-            if (this.worker != null)
+            // A worker that stops with data left starts the next one: wait for that one too.
+            Task done = null;
+            while (this.worker != done)
             {
-                await this.worker.ConfigureAwait(false);
+                done = this.worker;
+                await done.ConfigureAwait(false);
             }
         }
 
@@ -108,6 +111,12 @@ namespace PeldaRia.Utils.Threading
                 {
                     this.isRunning = false;
                 }
+            }
+
+            // An Add made after the loop found the queue empty saw isRunning still set and started no worker.
+            if (this.dataQueue.Count > 0 && !this.ct.IsCancellationRequested)
+            {
+                this.CheckOrStartWorker();
             }
         }
     }
