@@ -9,7 +9,7 @@ using PeldaRia.Utils.Units;
 namespace Sydenor.Backend.Training.Menu.Model
 {
     /// <summary>
-    /// Pause-screen stats for a route, with remaining distance, climb and coins; workout-count goals
+    /// Pause-screen stats for a route, with remaining distance, climb and coins; time-type goals
     /// are left out.
     /// </summary>
     public class RouteTrainingPausedStatsViewModel : TrainingPausedStatsViewModel

@@ -11,7 +11,7 @@ using PeldaRia.Utils.Units;
 namespace Sydenor.Backend.Training.Menu.Model
 {
     /// <summary>
-    /// Pause-screen stats for slope-controlled workouts, showing only workout-count weekly goals.
+    /// Pause-screen stats for slope-controlled workouts, showing only time-type weekly goals.
     /// </summary>
     public class SlopeControlWorkoutTrainingPausedStatsViewModel : TrainingPausedStatsViewModel
     {
